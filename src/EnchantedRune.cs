@@ -1,0 +1,11 @@
+using System;
+using ProtoBuf;
+
+/// <summary>
+/// Used for scriptable object: EnchantedRune
+/// </summary>
+[Serializable]
+[ProtoContract]
+public class EnchantedRune : ResourcesItem
+{
+}

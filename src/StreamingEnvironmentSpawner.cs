@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no behaviour of its own.
+/// </summary>
+public class StreamingEnvironmentSpawner : MonoBehaviour
+{
+}

@@ -1,0 +1,30 @@
+using BLINK.RPGBuilder.Managers;
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.Events;
+using Steamworks;
+using BLINK.RPGBuilder.Crafting;
+using BLINK.RPGBuilder.Networking;
+using BLINK.RPGBuilder.Saving;
+using IG.SpellCasting;
+using TMPro;
+using UnityEngine.UI;
+
+/// <summary>
+/// Forwards enable and disable calls from outside to inspector events; it has no state of its own.
+/// </summary>
+public class UICanvasCallBack : MonoBehaviour
+{
+    public UnityEvent CanvasIsEnabled;
+    public UnityEvent CanvasIsDisabled;
+
+    public void OnCanvasEnabled()
+    {
+        CanvasIsEnabled?.Invoke();
+    }
+
+    public void OnCanvasDisabled()
+    {
+        CanvasIsDisabled?.Invoke();
+    }
+}
