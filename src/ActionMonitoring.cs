@@ -34,7 +34,7 @@ public class ActionMonitoring : GameplayTrigger
         {
             // After reload the state is forced to match the target, since the effect was already
             // applied.
-            this.currentTriggerState = this.triggerStateToOperate == TriggerStateCurrent.On ? TriggerStateCurrent.On : TriggerStateCurrent.Off;
+            this.currentTriggerState = this.triggerStateToOperate == TriggerStateRequired.On ? TriggerStateCurrent.On : TriggerStateCurrent.Off;
             return;
         }
     }

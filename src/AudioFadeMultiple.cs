@@ -41,7 +41,7 @@ public class AudioFadeMultiple : MonoBehaviour
         {
             Utils.DebugCustomDisplay
             (
-                forceDebug: true,
+                isDebugPrintEnabled: true,
                 gameObject,
                 Utils.DebugCode.Error, "audioSourceComponents is not assigned!"
             );
@@ -149,7 +149,7 @@ public class AudioFadeMultiple : MonoBehaviour
         {
             Utils.DebugCustomDisplay
             (
-                forceDebug: true,
+                isDebugPrintEnabled: true,
                 gameObject,
                 Utils.DebugCode.Error, "AudioSources are null or empty! Cancelling audio!"
             );

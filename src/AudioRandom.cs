@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Creatures;
+using static Creatures;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -237,13 +237,13 @@ return listOfHint;
     {
         // Names are tested in the order raw, refined, key. A property whose three types are all
         // Nothing returns empty and can never be repaired.
-        if (itemProperty.brokenItemRaw != ResourcesEnum.RawType.Nothing)
+        if (itemProperty.brokenItemRaw != ResourcesEnum.RawType.None)
             return itemProperty.brokenItemRaw.ToString();
 
-        if (itemProperty.brokenItemRefined != ResourcesEnum.RefinedType.Nothing)
+        if (itemProperty.brokenItemRefined != ResourcesEnum.RefinedType.None)
             return itemProperty.brokenItemRefined.ToString();
 
-        if (itemProperty.brokenItemKey != ResourcesEnum.KeyType.Nothing)
+        if (itemProperty.brokenItemKey != ResourcesEnum.KeyType.None)
             return itemProperty.brokenItemKey.ToString();
 
         return string.Empty;

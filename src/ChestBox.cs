@@ -1,3 +1,4 @@
+using Dravivan.Items;
 using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -250,7 +251,7 @@ public class ChestBox : Gameplay
         if (isLocked)
         {
             //Get players
-            var returnIfLockpickIsPossible = LockedItemManager.Instance.ReturnPlayerWhoCanTryToLockPick(_Id, PlayerManager.Instance.ReturnCharactersInTeamFromClass(Classes.Class.Thief), out var eligiblePlayers, out var playersWhoNeedToWait);
+            LockedItemManager.Instance.ReturnPlayerWhoCanTryToLockPick(_Id, PlayerManager.Instance.ReturnCharactersInTeamFromClass(Classes.Class.Thief), out var eligiblePlayers, out var playersWhoNeedToWait);
             foreach (var p in eligiblePlayers)
             {
                 DebugCustomDisplay(true, gameObject, DebugCode.Informative, "Eligible player:" + p.attributes.currentLevel + " " + p.attributes.name, DebugCode.Informative, "", DebugCode.Informative, "", DebugCode.Informative, "");

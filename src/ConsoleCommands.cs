@@ -127,7 +127,7 @@ public class ConsoleCommands : MonoBehaviour
 
         if (dialogManager != null)
         {
-            if (dialogManager.GetItem(questName) is Item itemQuest)
+            if (dialogManager.GetItem(questName) is PixelCrushers.DialogueSystem.Item itemQuest)
             {
                 if (itemQuest.fields.ToList() is List<Field> questFields)
                 {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Solvetec.AStar;
+using static Solvetec.AStar;
 using UnityEngine;
 public class CreatureAttack : CreatureBase
 {
@@ -199,7 +199,7 @@ public class CreatureAttack : CreatureBase
                         dmg *= 2;
                     }
                     var CreatureHP = AStar.CreatureTarget.GetComponent<CreatureHP>();
-                    CreatureHP.UpdateHP(dmg, isCriticalHit);
+                    CreatureHP.UpdateHP(dmg, isCriticalHit, false, false, false);
                     CreatureHP.CreatureHP.CheckSecondaryEffect(null, null, dmg, useSpellEffect ? this.SpellEffect : null);
                 }
                 else

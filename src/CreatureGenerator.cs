@@ -1,3 +1,4 @@
+using PixelCrushers;
 using System.Linq;
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Facepunch.Steamworks;
+using Dravivan.Items;
 using System.Collections;
 using UnityEngine;
 
@@ -331,7 +331,7 @@ public class CreatureHP : CreatureBase
     /// Only player hits roll effects. For a Barbarian, BloodTaste raises the roll, which makes
     /// beating reductionEffect easier.
     /// </summary>
-    public void CheckSecondaryEffect(PlayerManager.Player currentPlayer, InventoryManager.Item item, int dmg, Spells spell)
+    public void CheckSecondaryEffect(PlayerManager.Player currentPlayer, InventoryManager.Item item, int dmg, Spells spell = null)
     {
         int randomNb = UnityEngine.Random.Range(0, 101);
 

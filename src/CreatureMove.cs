@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Solvetec.AStar;
+using static Solvetec.AStar;
 
 public class CreatureMove : CreatureBase
 {

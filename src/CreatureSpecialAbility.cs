@@ -7,7 +7,7 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 
 using EZCameraShake;
-using Solvetec.AStar;
+using static Solvetec.AStar;
 
 [RequireComponent(typeof(CreatureAttack))]
 [RequireComponent(typeof(BehaviorTree))]
@@ -1482,7 +1482,7 @@ public class CreatureSpecialAbility : CreatureBase
                 else
                 {
                     // In the default branch the creature keeps charging one tile. ChargeLoop and
-                    // ChargeLoop1 alternate so consecutive loop clips differ.
+                    // ChargeAltLoop alternate so consecutive loop clips differ.
                     if (IsCreatureCharging)
                     {
                         TileManager.instance.UpdateTileStateInDictionary(_startingPos, true);
@@ -1496,7 +1496,7 @@ public class CreatureSpecialAbility : CreatureBase
                         else
                         {
                             yield return StartCoroutine(PlayAnimation(_startingPos, destPosition, gameObject, LastPlayedLoopAnimation, returnsToIdle: false));
-                            LastPlayedLoopAnimation = LastPlayedLoopAnimation == CreatureAnimController.AnimationType.ChargeLoop ? CreatureAnimController.AnimationType.ChargeLoop1 : CreatureAnimController.AnimationType.ChargeLoop;
+                            LastPlayedLoopAnimation = LastPlayedLoopAnimation == CreatureAnimController.AnimationType.ChargeLoop ? CreatureAnimController.AnimationType.ChargeAltLoop : CreatureAnimController.AnimationType.ChargeLoop;
                         }
                     }
 
@@ -1676,7 +1676,7 @@ public class CreatureSpecialAbility : CreatureBase
 
                 CameraEffects.Instance.TriggerStunEffect(true);
 
-                PlayerFormulas.UpdateAllPlayersHealth(-(int)BehaviorTree.CreatureAbility.MyCreature.chargeDmg, dieOnUnconscious: false, false);
+                PlayerFormulas.UpdateAllPlayersHealth(-(int)BehaviorTree.CreatureAbility.MyCreature.chargeDmg, false, false);
 
                 // This is one tile behind the player's last known position in the creature's
                 // forward direction. For example, a player at (0,0,6) hit by a creature facing +z

@@ -744,7 +744,7 @@ public class DebugMethods : MonoBehaviour
 
     public void ReduceHealthPlayers()
     {
-        PlayerFormulas.UpdateAllPlayersHealth(-25, false);
+        PlayerFormulas.UpdateAllPlayersHealth(-25, false, false);
     }
 
     public void KillPlayer()

@@ -1,3 +1,4 @@
+using Dravivan.Player;
 using Dravivan;
 using System.Collections;
 using System.Collections.Generic;
@@ -124,7 +125,7 @@ public class DragHandler : MonoBehaviour, IPointerClickHandler
                 ResourcesInstanceItemDragged = null;
                 ItemDraggedToSave = null;
                 ItemIsReleased?.Invoke(true);
-                UICanvasManager.instance.SetItemUIInfoOnScreen(null);
+                UICanvasManager.instance.SetItemUIInfoOnScreen(null, false);
             }
 
             if (QuestManager.Instance && itemBeingDragged!=null)
@@ -155,7 +156,7 @@ public class DragHandler : MonoBehaviour, IPointerClickHandler
                     // A thrown item plays the inventory sound; any other release plays the fall
                     // sound at the player's position.
                     if (!UIAudioManager.Instance.IsThrowingItem)
-                        UIAudioManager.Instance.ItemFallOnGround(itemName, PlayerMovement.Instance.playerTr.position);
+                        UIAudioManager.Instance.ItemFallOnGround(itemName, PlayerMovement.Instance.playerTr.position, true, false);
                     else
                         UIAudioManager.Instance.PlayInventoryItem();
             }
@@ -454,7 +455,7 @@ public class DragHandler : MonoBehaviour, IPointerClickHandler
                 {
                     UpdateStackableItemsInSlot(currentItemSiblingPosition, currentInventorySection);
                 }
-                UIAudioManager.Instance.ItemFallOnGround(ItemBeingDragged.name, PlayerMovement.Instance.playerTr.position);
+                UIAudioManager.Instance.ItemFallOnGround(ItemBeingDragged.name, PlayerMovement.Instance.playerTr.position, true, false);
 
 
 
@@ -482,8 +483,8 @@ public class DragHandler : MonoBehaviour, IPointerClickHandler
                 {
 
                     // Check if we are over pocket or normal crafting zone.
-                    int currentSlot = (currentItemSiblingPosition >= UICraftingPlayersInventory.NbOfPocketsSlots ? (currentItemSiblingPosition - UICraftingPlayersInventory.NbOfPocketsSlots) : currentItemSiblingPosition);
-                    dataUpdatedResult = InventoryManager.Instance.UpdateInventory(resourcesItem, int.Parse(ItemBeingDragged.GetComponentInChildren<TextMeshProUGUI>().text), currentSlot, InventoryManager.InventorySection.BackPack);
+                    int craftingSlot = (currentItemSiblingPosition >= UICraftingPlayersInventory.NbOfPocketsSlots ? (currentItemSiblingPosition - UICraftingPlayersInventory.NbOfPocketsSlots) : currentItemSiblingPosition);
+                    dataUpdatedResult = InventoryManager.Instance.UpdateInventory(resourcesItem, int.Parse(ItemBeingDragged.GetComponentInChildren<TextMeshProUGUI>().text), craftingSlot, InventoryManager.InventorySection.BackPack);
 
                 }
                 else if (currentInventorySection == InventoryManager.InventorySection.Bank)
@@ -504,7 +505,7 @@ public class DragHandler : MonoBehaviour, IPointerClickHandler
 
                 TextMeshProUGUI countTextOut = gameObject.GetComponentInChildren<TextMeshProUGUI>();
                 countTextOut.text = dataUpdatedResult.StackableValue.ToString();
-                UIAudioManager.Instance.ItemFallOnGround(resourcesItem.itemName, PlayerMovement.Instance.playerTr.position);
+                UIAudioManager.Instance.ItemFallOnGround(resourcesItem.itemName, PlayerMovement.Instance.playerTr.position, true, false);
 
 
                 // The manager returns what did not fit. Any left over stays on the cursor with an

@@ -69,9 +69,9 @@ public class DungeonEntrance : MonoBehaviour
         var levelsToSpawn = StreamingManager.Instance.ReturnLevelsNotLoaded(destinationNeighbour);
         TeleportManager.Instance.SetStreamingLevels(levelsToLoad, destinationNeighbour, levelsToSpawn);
 
-        yield return StartCoroutine(TeleportManager.Instance.TeleportPlayer(teleportTransform.transform, delayBeforeTeleport: delayBeforeTeleport,
-        delayBeforeFadeIn: delayBeforeFadeIn, fadeSpeed: fadeSpeed, fadeColor: fadeColor,
-        EnterHideout, teleportPlayer: true, character: AreaLocation.AreaLocationName.None, trackAndWaitCharacters: false));
+        yield return StartCoroutine(TeleportManager.Instance.TeleportPlayer(teleportTransform.transform, delayBeforeTeleport,
+        delayBeforeFadeIn, fadeSpeed, fadeColor,
+        EnterHideout, areaLocationName: AreaLocation.AreaLocationName.None));
 
         // Destroyed only after the teleport coroutine completes, because it is read as the
         // destination while the teleport runs.

@@ -152,7 +152,7 @@ public class Elevator : NavigationGameplay
 				StartCoroutine(AnimateLever(true));
 				StartCoroutine(Climb(false));
 			}
-			else if (NavigationManager.instance.CurrentNavigation != NavigationManager.NavigationType.ElevatorTransition)
+			else if (!NavigationManager.instance.IsinElevatorTransitionArea)
 			{
 				StartCoroutine(AnimateLever(true));
 				StartCoroutine(Climb(true));
@@ -300,7 +300,7 @@ public class Elevator : NavigationGameplay
 	// isGoingUp = TRUE
 	public void UpdateTileManager()
 	{
-		TileManager.instance.AddRemoveTileToDictionary(elevatorPlatform.position);
+		TileManager.instance.AddRemoveTileToDictionary(elevatorPlatform.position, true);
 	}
 
 	void UpdatePlatformColliders()

@@ -9,6 +9,22 @@ using System.Text.RegularExpressions;
 
 public static class ExtensionMethods
 {
+    private static readonly Dictionary<int, string> intStringLookup = new Dictionary<int, string>();
+
+    /// <summary>
+    /// Returns the int as text, reusing the cached string of an earlier call so hot paths such as
+    /// the path finder's node keys don't allocate a new string each time.
+    /// </summary>
+    public static string ToStringLookup(this int value)
+    {
+        if (!intStringLookup.TryGetValue(value, out string text))
+        {
+            text = value.ToString(CultureInfo.InvariantCulture);
+            intStringLookup[value] = text;
+        }
+        return text;
+    }
+
     /// <summary>
     /// Coroutine that lerps a light's range over timer seconds; isLerpIn true goes from the current
     /// range to newValue, false goes from newValue back to the starting range. A timer of zero
@@ -683,7 +699,7 @@ public static class ExtensionMethods
         return false;
     }
 
-    public static List<string> ReturnTextToList(this string myString, char[] delimiters)
+    public static List<string> ReturnTextToList(this string myString, params char[] delimiters)
     {
         // A null delimiter array falls back to newline. Empty entries are dropped, so blank lines
         // disappear.

@@ -1,4 +1,3 @@
-using CrafingSystem;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

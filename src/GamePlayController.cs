@@ -162,7 +162,7 @@ public class GamePlayController : MonoBehaviour
 	/// True only when every source under every listed target is enabled. Targets that are not
 	/// registered add nothing, and if nothing is found at all the result is false.
 	/// </summary>
-	public bool ConfirmTriggerGameplayRequirement(Gameplay[] target)
+	public bool ConfirmTriggerGameplayRequirement(params Gameplay[] target)
     {
 		bool result = false;
 		int _maximumAmountOfEnabled = 0;

@@ -1,3 +1,4 @@
+using Dravivan.Items;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -192,7 +193,7 @@ public class InventoryManager : MonoBehaviour
 
     }
 
-    public void ConsumeItem(Item item, int slotIndex, InventorySection section, PlayerManager.Player currentPlayer)
+    public void ConsumeItem(Item item, int slotIndex, InventorySection section, PlayerManager.Player currentPlayer = null)
     {
         if(currentPlayer == null)
             currentPlayer = PlayerManager.Instance.ReturnCurrentSelectedCharacter();
@@ -353,7 +354,7 @@ public class InventoryManager : MonoBehaviour
             {
                 Item newItem = new Item
                 {
-                    resourcesItem = ResourceManager.Instance.ReturnResourcesItemNewSerialized(ResourcesEnum.RefinedType.PotionEmpty.ToString())
+                    resourcesItem = (ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized(ResourcesEnum.RefinedType.PotionEmpty.ToString())
                 };
 
                 AddItemToInventoryAtSpecificSlot(slotIndex, newItem, 1, section, currentPlayer);
@@ -363,7 +364,7 @@ public class InventoryManager : MonoBehaviour
         InventoryChanged?.Invoke();
     }
 
-    public Item RemoveItemFromHand(InventorySection section, PlayerManager.Player currentPlayer, int? nb)
+    public Item RemoveItemFromHand(InventorySection section, PlayerManager.Player currentPlayer, int? nb = null)
     {
         if(currentPlayer == null)
             currentPlayer = PlayerManager.Instance.ReturnCurrentSelectedCharacter();
@@ -871,7 +872,7 @@ public class InventoryManager : MonoBehaviour
         return itemFound;
     }
 
-    public List<Item> ReturnSameItemTypeEquippedToCompare(Item item, PlayerManager.Player myPlayer)
+    public List<Item> ReturnSameItemTypeEquippedToCompare(Item item, PlayerManager.Player myPlayer = null)
     {
         PlayerManager.Player player;
         List<Item> itemList = new List<Item>();
@@ -925,7 +926,7 @@ public class InventoryManager : MonoBehaviour
         return false;
     }
 
-    public bool UpdateInventory(ResourcesItem item, int nb, InventorySection section)
+    public bool UpdateInventory(ResourcesItem item, int nb, InventorySection section = InventorySection.BackPack)
     {
         ShouldCreateNewItem = true;
         UpdateCharacterInventory(item, nb, null, section,null,false, out bool isSpaceFound);
@@ -966,7 +967,7 @@ public class InventoryManager : MonoBehaviour
         }
     }
 
-    public Item ReturnItemFromSectionSlot(int slotIndex, InventorySection section, PlayerManager.Player myPlayer)
+    public Item ReturnItemFromSectionSlot(int slotIndex, InventorySection section, PlayerManager.Player myPlayer = null)
     {
         if (section == InventorySection.Quests)
             myPlayer = PlayerManager.Instance.ReturnCharacterPlayer();
@@ -989,7 +990,7 @@ public class InventoryManager : MonoBehaviour
         return null;
     }
 
-    public int? ReturnInventoryItemPositionFromInventorySlot(int slotIndex, InventorySection section, PlayerManager.Player myPlayer)
+    public int? ReturnInventoryItemPositionFromInventorySlot(int slotIndex, InventorySection section, PlayerManager.Player myPlayer = null)
     {
         if(section == InventorySection.Quests)
             myPlayer = PlayerManager.Instance.ReturnCharacterPlayer();
@@ -1898,7 +1899,7 @@ public class InventoryManager : MonoBehaviour
     /// Takes nb units from the item at list index indexInList. A null nb removes the whole entry
     /// whatever its count. Returns the item so callers can read the old section and slot.
     /// </summary>
-    public Item RemoveItemFromInventory(int indexInList, PlayerManager.Player currentSelectedPlayer,bool isFromCraftingPanel, int? nb,bool isFromQuestPanel = false)
+    public Item RemoveItemFromInventory(int indexInList, PlayerManager.Player currentSelectedPlayer,bool isFromCraftingPanel, int? nb = null,bool isFromQuestPanel = false)
     {
         if (isFromQuestPanel)
             currentSelectedPlayer = PlayerManager.Instance.ReturnCharacterPlayer();
@@ -3026,7 +3027,8 @@ public class InventoryManager : MonoBehaviour
         [ProtoEnum(Name = nameof(RightHand), Value = (int)RightHand)] RightHand = 15,
         [ProtoEnum(Name = nameof(LeftHand), Value = (int)LeftHand)] LeftHand = 16,
         [ProtoEnum(Name = nameof(Bracers), Value = (int)Bracers)] Bracers = 17,
-        [ProtoEnum(Name = nameof(Quests), Value = (int)Quests)] Quests = 18
+        [ProtoEnum(Name = nameof(Quests), Value = (int)Quests)] Quests = 18,
+        [ProtoEnum(Name = nameof(Deactivated), Value = (int)Deactivated)] Deactivated = 19
     }
 
     private enum ListSortType

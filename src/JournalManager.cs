@@ -148,6 +148,6 @@ public class JournalManager : MonoBehaviour
         // "ch01_journalintro_title".
         string entryName = I2.Loc.LocalizationManager.GetTranslation(LocalizationPathsList.journalPath + journalEntries.entryTitleId);
 
-        QuestAlertManager.Instance.ShowAlertEntryAdded(text, entryName, showAlertIcon: true);
+        QuestAlertManager.Instance.ShowAlertEntryAdded(text, entryName, isPlayingAudio: true);
     }
 }

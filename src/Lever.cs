@@ -125,7 +125,7 @@ public class Lever : GameplayTrigger
     /// </summary>
     public override void EnableGameplayOnReload()
     {
-        if (triggerStateToOperate == GameplayTrigger.TriggerState.On)
+        if (triggerStateToOperate == GameplayTrigger.TriggerStateRequired.On)
         {
             currentTriggerState = GameplayTrigger.TriggerStateCurrent.On;
 

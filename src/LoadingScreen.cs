@@ -119,7 +119,7 @@ public class LoadingScreen : MonoBehaviour
         if (DebugPrintManager.Instance.enableLoadingScreenDebug)
         {
             Utils.DebugCustomDisplay(
-                DebugUpdateCode: Utils.DebugCode.UI,
+                debugCode: Utils.DebugCode.UI,
                 msg: $"BEFORE - FADETOGAME - Time.time: {Time.time.ToString()}");
         }
 
@@ -156,7 +156,7 @@ public class LoadingScreen : MonoBehaviour
         if (DebugPrintManager.Instance.enableLoadingScreenDebug)
         {
             Utils.DebugCustomDisplay(
-                DebugUpdateCode: Utils.DebugCode.UI,
+                debugCode: Utils.DebugCode.UI,
                 msg: $"IN - WAITING FOR INSTANCES - Time.time: {Time.time.ToString()}");
         }
         #endregion
@@ -276,7 +276,7 @@ public class LoadingScreen : MonoBehaviour
     /// Same as FadeToBlack but over a plain colour with no concept art, since no level maps to
     /// None, and no text.
     /// </summary>
-    public IEnumerator FadeToCustomColor(Color customColor, bool shouldFadeAudio, float? customSpeed)
+    public IEnumerator FadeToCustomColor(Color customColor, bool shouldFadeAudio = false, float? customSpeed = null)
     {
         // Lock movement of player
         if (PlayerMovement.Instance != null)
@@ -301,7 +301,7 @@ public class LoadingScreen : MonoBehaviour
         yield return StartCoroutine(Fade(true, customSpeed, LevelManager.AllLevels.None, customColor));
     }
     
-    public IEnumerator FadeToGameCustomColor(Color customColor, bool shouldFadeAudio, float? customSpeed)
+    public IEnumerator FadeToGameCustomColor(Color customColor, bool shouldFadeAudio = false, float? customSpeed = null)
     {
         SetConceptArt(LevelManager.AllLevels.None, customColor);
         
@@ -422,7 +422,7 @@ public class LoadingScreen : MonoBehaviour
         if (DebugPrintManager.Instance.enableLoadingScreenDebug)
         {
             Utils.DebugCustomDisplay(
-                DebugUpdateCode: Utils.DebugCode.UI,
+                debugCode: Utils.DebugCode.UI,
                 msg: $"IS FADE TO BLACK: {isFadeToBlack.ToString()} BEFORE Fade - CurrentAlpha: {CurrentAlpha.ToString()} Time.unscaledTime: {Time.unscaledTime.ToString()} mainLevelToload: {mainLevelToload.ToString()}");
         }
 
@@ -443,7 +443,7 @@ public class LoadingScreen : MonoBehaviour
         if (DebugPrintManager.Instance.enableLoadingScreenDebug)
         {
             Utils.DebugCustomDisplay(
-                DebugUpdateCode: Utils.DebugCode.UI,
+                debugCode: Utils.DebugCode.UI,
                 msg: $"IS FADE TO BLACK: {isFadeToBlack} AFTER Fade - CurrentAlpha: {CurrentAlpha} Time.unscaledTime: {Time.unscaledTime.ToString()} mainLevelToload: {mainLevelToload.ToString()}");
         }
 

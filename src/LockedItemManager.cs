@@ -144,7 +144,7 @@ public class LockedItemManager : MonoBehaviour
     }
 
 
-    public void RegisterLockedItemToManager(string _Id, bool islocked, bool isLootSpawned, bool isTreasureHunterLootFound = false)
+    public void RegisterLockedItemToManager(string _Id, bool islocked, bool isLootSpawned = false, bool isTreasureHunterLootFound = false)
     {
         if (DictOfLockedItems == null)
         {

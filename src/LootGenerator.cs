@@ -394,7 +394,7 @@ public class LootGenerator : MonoBehaviour
         
         var exitTeleportObjects = FindObjectsByType<TeleportPlayer>(FindObjectsInactive.Include, FindObjectsSortMode.None)?.Select(x => x.transform.position.ToVector3Int()).ToList();
         
-        var unavailableTiles = FindObjectsByType<TileVisibility>(FindObjectsInactive.Include, FindObjectsSortMode.None)?.Where(x => x.tileType != TileVisibility.SpecificTileType.None).Select(x => x.parentTransform.position.ToVector3Int()).ToList();
+        var unavailableTiles = FindObjectsByType<TileVisibility>(FindObjectsInactive.Include, FindObjectsSortMode.None)?.Where(x => x.tileType != TileVisibility.TileType.None).Select(x => x.parentTransform.position.ToVector3Int()).ToList();
 
         // Keeps only occupied tiles that lie inside at least one spawn volume and outside every
         // forbidden volume.

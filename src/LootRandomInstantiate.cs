@@ -1,3 +1,4 @@
+using Dravivan.Items;
 using UnityEngine;
 using System;
 

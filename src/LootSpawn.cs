@@ -1,3 +1,4 @@
+using Dravivan.Items;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -63,7 +64,7 @@ public class LootSpawn : MonoBehaviour {
 		loot.IsPushableOnSpawn = true;
 
 		if (item.ReturnIfFloatingItem()) {
-			ThrowManager.Instance.ReturnVerticalOffsetForFloatingItemOnPlate (out var verticalOffset);
+			ThrowManager.Instance.ReturnVerticalOffsetForFloatingItemOnPlate (out Vector3 verticalOffset);
 			projectile.transform.position += verticalOffset;
 		}
 

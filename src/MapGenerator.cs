@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 public class MapGenerator : MonoBehaviour
 {
@@ -261,11 +260,11 @@ public class MapGenerator : MonoBehaviour
     public void SetGameplayTileSprite(WorldMapManager.VisitedTilesAttributes dictValue, Vector3Int playerPos)
     {
         // Setup Gameplay and Fences tile map sprites
-        if (dictValue.tileType != TilemapGameplay.GameplayTileType.None || dictValue.fenceType != TilemapGameplay.FenceTileType.None)
+        if (dictValue.tileType != TileVisibility.TileType.None || dictValue.fenceType != TileVisibility.FenceType.None)
         {
             Sprite tileInfo = null;
 
-            if (dictValue.tileType != TilemapGameplay.GameplayTileType.None)
+            if (dictValue.tileType != TileVisibility.TileType.None)
             {
                 // Picking the right gameplay sprite.
                 tileInfo = ReturnRandomSpriteFromName(dictValue.tileType.ToString());
@@ -274,7 +273,7 @@ public class MapGenerator : MonoBehaviour
                 TileMapManager.Instance.UpdateTile(playerPos, tileInfo.name, dictValue.currentMapGroupInt, true);
             }
 
-            if (dictValue.fenceType != TilemapGameplay.FenceTileType.None)
+            if (dictValue.fenceType != TileVisibility.FenceType.None)
             {
                 // The condition tests fenceType while the sprite is looked up from fenceTileType.
                 tileInfo = ReturnRandomSpriteFromName(dictValue.fenceTileType.ToString());

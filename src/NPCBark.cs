@@ -1,6 +1,5 @@
 using System;
 using PixelCrushers.DialogueSystem;
-using PixelCrushers.DialogueSystem.Wrappers;
 using UnityEngine;
 using UnityEngine.Playables;
 

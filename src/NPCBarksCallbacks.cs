@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using PixelCrushers.DialogueSystem.Wrappers;
 using UnityEngine.Playables;
 using UnityEngine.AI;
 using I2.Loc;

@@ -92,7 +92,7 @@ public class NavigationBase : MonoBehaviour
 
 		if (playerMovement == null || cameraSetup == null )
 		{
-			Utils.DebugCustomDisplay(true,debugCode:Utils.DebugCode.Spell, "No Player / Camera found! Aborting - Camera : " + cameraSetup +  " Player: " + playerMovement);
+			Utils.DebugCustomDisplay(true, null, Utils.DebugCode.Spell, "No Player / Camera found! Aborting - Camera : " + cameraSetup +  " Player: " + playerMovement);
 			return;
 		}
 

@@ -19,7 +19,8 @@ public class NavigationGameplay : NavigationBase
 		Up, 
 		Down,
 		Front,
-		Back
+		Back,
+		UpDown
 	}
 
 	[Header("Indicates if the item is going up or down.")]

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using DCurves;
 using ProtoBuf;
 using System;
 using UnityEngine.Playables;

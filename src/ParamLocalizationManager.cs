@@ -591,7 +591,7 @@ public class ParamLocalizationManager
 	/// <summary>
 	/// useLoca true, display the class loca, else, find the replace place holder with empty or a value
 	/// </summary>
-	public static string LocalizeClassText(string classPrefixTxt, string text, ClassVariables classVariables, string textToCheck)
+	public static string LocalizeClassText(string classPrefixTxt, string text, ClassVariables classVariables, string textToCheck = null)
 	{
 		string textFileAffix = classVariables.ToString();
 		// A text passed in is used as is; only null, not empty, falls back to the class term built
@@ -650,7 +650,7 @@ public class ParamLocalizationManager
 
 		if (text.Contains(playerTitle))
 		{
-			if (item.playerTitle == Titles.PlayerTitle.None)
+			if (item.playerTitle == TitleTables.Titles.None)
 			{
 				// A None title clears the placeholder so no title word appears.
 				text = text.Replace(ReturnReplaceSegment(playerTitle), "");

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LevelManagement;
 
 /// <summary>
 /// Manages the sequence for pausing the game logic. Also creates a static accessor.

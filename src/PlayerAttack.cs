@@ -26,7 +26,7 @@ public class PlayerAttack : MonoBehaviour
     /// result, which is 0 for shields.
     /// </summary>
     public int AttackIsSuccess(PlayerSlashes.SlashAudioType slashAudioType, InventoryManager.Item item, CreatureAbility myCreature,
-         ResourceManager.CombatAttributes attributes, PlayerManager.Player currentPlayer, bool isSecondChance)
+         ResourceManager.CombatAttributes attributes, PlayerManager.Player currentPlayer, bool isSecondChance = false)
     {
         int myDmgs = 0;
         bool isTorch = false;
@@ -39,7 +39,7 @@ public class PlayerAttack : MonoBehaviour
 
         if (myCreature == null) //the attack fail
         {
-            PlayerSlashes.StartVFXSlashEffect(item, isTorch == false ? PlayerSlashes.SlashAudioType.Default : PlayerSlashes.SlashAudioType.Torch);
+            PlayerSlashes.StartVFXSlashEffect(item, isTorch == false ? PlayerSlashes.SlashAudioType.Missed : PlayerSlashes.SlashAudioType.Torch);
 
             return -1;
         }
@@ -47,7 +47,7 @@ public class PlayerAttack : MonoBehaviour
         if (PlayerFormulas.ReturnIfMeleeAttackHitTarget(currentPlayer, myCreature.MyCreature
             , true, out bool isCriticalHit, item.resourcesItem.isWeaponBroken, false, null) == false) //the attack fail
         {
-            PlayerSlashes.StartVFXSlashEffect(item, isTorch == false ? PlayerSlashes.SlashAudioType.Default : PlayerSlashes.SlashAudioType.Torch);
+            PlayerSlashes.StartVFXSlashEffect(item, isTorch == false ? PlayerSlashes.SlashAudioType.Missed : PlayerSlashes.SlashAudioType.Torch);
 
             return -1;
         }

@@ -170,7 +170,7 @@ public class PlayerFall : NavigationBase
         // Landing in water causes no damage.
         if (!ReturnIfPlayerInWater())
         {
-            PlayerFormulas.UpdateAllPlayersHealth(dmg, true);
+            PlayerFormulas.UpdateAllPlayersHealth(dmg, true, false);
         }
         SteamworksAchievements.Instance.UpdateAchievement(SteamworksAchievements.AchievementEnums.FallHole01);
         PlayerManager.Instance.UpdateCustomAchievement(SteamworksAchievements.AchievementEnums.FallHole25);

@@ -926,7 +926,7 @@ public class PlayerFormulas : MonoBehaviour
         }
     }
 
-    public static void UpdatePlayerHealth(PlayerManager.Player currentPlayer, int hpModifier, bool isPoison)
+    public static void UpdatePlayerHealth(PlayerManager.Player currentPlayer, int hpModifier, bool isPoison = false)
     {
         // Dead players ignore all health changes, including healing. Only RevivePlayer brings them
         // back.
@@ -951,7 +951,7 @@ public class PlayerFormulas : MonoBehaviour
         // than a fraction.
         if (currentPlayer.attributes.currentHealth < 1)
         {
-            if (InventoryManager.Instance.ReturnIfSecondChance())
+            if (InventoryManager.Instance.ReturnIfSecondChance(true))
             {
                 PlayerSecondChance?.Invoke(currentPlayer);
                 currentPlayer.attributes.currentHealth = currentPlayer.attributes.maxHealth;
@@ -1812,7 +1812,7 @@ public class PlayerFormulas : MonoBehaviour
         return Mathf.Round(spellsArmor + lightArmor + heavyArmor + shield + strongSkinValue[0]);
     }
 
-    public static bool ReturnIfMeleeAttackHitTarget(PlayerManager.Player currentPlayer, Creatures creature, bool isPlayerAttacking, out bool isCriticalSuccess, bool isWeaponBroken, bool isCreatureAttackingCreature, Creatures creatureTarget)
+    public static bool ReturnIfMeleeAttackHitTarget(PlayerManager.Player currentPlayer, Creatures creature, bool isPlayerAttacking, out bool isCriticalSuccess, bool isWeaponBroken = false, bool isCreatureAttackingCreature = false, Creatures creatureTarget = null)
     {
         float chanceResult;
         bool hasClaustrophobia;

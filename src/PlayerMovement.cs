@@ -795,7 +795,7 @@ public class PlayerMovement : NavigationBase
 	/// <summary>
 	/// FallCoroutine
 	/// </summary>
-	public IEnumerator StartFallFromLedge(float negativeDistance, bool hasTrapOpenedBelow, float trapDepth)
+	public IEnumerator StartFallFromLedge(float negativeDistance, bool hasTrapOpenedBelow = false, float trapDepth = 0f)
 	{
         float PlayerFrontOffset = 1.0f + offsetLandFront;
         float CalculateFallingDistance;

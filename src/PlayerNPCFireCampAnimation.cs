@@ -36,7 +36,7 @@ public class PlayerNPCFireCampAnimation : MonoBehaviour
             if (lastSaveGame.Count > 0)
             {
                 //Is in team
-                _ = SaveGameManager.Instance.ReturnSaveGameInfo(lastSaveGame[0].saveGameName, out List<PlayerManager.Player> playerList);
+                SaveGameManager.Instance.ReturnSaveGameInfo(lastSaveGame[0].saveGameName, out List<PlayerManager.Player> playerList);
 
                 List<PlayerManager.Player> team = playerList.Where(x => x.attributes.isInTeam == true).ToList();
                 currentNPCAtCamp = team.Count();

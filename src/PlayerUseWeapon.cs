@@ -105,7 +105,7 @@ public class PlayerUseWeapon : MonoBehaviour
             PlayerHarvest.HarvestItem(hit.transform.gameObject);
 
             // For tool durability loss
-            PlayerFormulas.DurabilityDmg.SetItemDurabilityLoss(0f, item.resourcesItem.IsHarvestingTool(harvestingRequirement) ? PlayerFormulas.DurabilityDmg.DurabilityType.Harvest : PlayerFormulas.DurabilityDmg.DurabilityType.Combat, item);
+            PlayerFormulas.DurabilityDmg.SetItemDurabilityLoss(0f, item.resourcesItem.IsHarvestingTool(harvestingRequirement) ? PlayerFormulas.DurabilityDmg.DurabilityType.HarvestingTool : PlayerFormulas.DurabilityDmg.DurabilityType.NoHarvestingTool, item);
 
             StartCoroutine(TutorialManager.Instance.DisplayTutorialDelay(new() { TutorialManager.TutorialSection.HarvestingResources }, -1));
         }

@@ -1,3 +1,4 @@
+using PixelCrushers;
 using UnityEngine;
 
 public class ProjectileBreak : MonoBehaviour

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
-using Facepunch.Steamworks;
 using System.Xml.Serialization;
 using UnityEngine.Events;
 
@@ -140,7 +139,7 @@ public class QuestManager : MonoBehaviour
         ResourceInProgress.ResourceCraftingIsCompleted -= ResourceCraftingIsCompleted;
     }
 
-    public void RemoveQuestItemsForPatchUpdate(SaveGameManager.SaveGameStats saveGame)
+    public void RemoveQuestItemsForPatchUpdate(SaveGameManager.SaveGameStats saveGame = null)
     {
         if (saveGame == null)
         {
@@ -180,7 +179,7 @@ public class QuestManager : MonoBehaviour
     /// </summary>
     /// <param name="saveGame"></param>
     /// <param name="questName">If set, only the fields of this quest are reset.</param>
-    public void ResetAllQuestFieldsForCraftingQuests(SaveGameManager.SaveGameStats saveGame, string questName = "")
+    public void ResetAllQuestFieldsForCraftingQuests(SaveGameManager.SaveGameStats saveGame = null, string questName = "")
     {
         if (saveGame == null)
         {
@@ -746,7 +745,7 @@ public class QuestManager : MonoBehaviour
         for (int i = 0; i < currentQuest.myQuestConditions.Count; i++)
         {
             //Get items info
-            Dictionary<string, string> itemNameFromQuest = currentQuest.myQuestConditions[i].questItem.ReturnLootItems();
+            Dictionary<string, string> itemNameFromQuest = ResourcesEnum.ReturnLootItems(currentQuest.myQuestConditions[i].questItem);
 
             //Boolean to check that the item is the right type. Even if the quest is turned active, if the item is not the right type, can't increment
             bool isRightItem = true;
@@ -908,9 +907,9 @@ public class QuestManager : MonoBehaviour
         }
         else
         {
-            //ItemRemovedFromInventoryQuestComplete on the first one make  anotification to remove the quest item not destroying it.
+            //QuestItemRemovedFromInventory on the first one make  anotification to remove the quest item not destroying it.
             UIMessageManager.Instance.SpawnMessage(resourceItem.IsQuestItem() ?
-                UIMessageManager.GenericMsg.ItemRemovedFromInventoryQuestComplete :
+                UIMessageManager.GenericMsg.QuestItemRemovedFromInventory :
                 UIMessageManager.GenericMsg.ItemRemovedFromInventory, false, questRemovedItemMsgDelay, true, itemName, amount);
         }
     }
@@ -924,7 +923,7 @@ public class QuestManager : MonoBehaviour
         for (int i = 0; i < currentQuest.questRewards.Count; i++)
         {
             //Get Quest Rewards 
-            Dictionary<string, string> quesReward = currentQuest.questRewards[i].ReturnLootItems();
+            Dictionary<string, string> quesReward = ResourcesEnum.ReturnLootItems(currentQuest.questRewards[i]);
 
             foreach (var item in quesReward)
             {
@@ -975,7 +974,7 @@ public class QuestManager : MonoBehaviour
         for (int i = 0; i < rewardItems.Count; i++)
         {
             //Get Quest Rewards 
-            Dictionary<string, string> quesReward = rewardItems[i].ReturnLootItems();
+            Dictionary<string, string> quesReward = ResourcesEnum.ReturnLootItems(rewardItems[i]);
 
             foreach (var item in quesReward)
             {
@@ -1025,7 +1024,7 @@ public class QuestManager : MonoBehaviour
 
         // A false result means there was no room, and the item is reported as fallen on the
         // ground.
-        bool isAddedToInventory = InventoryManager.Instance.UpdateInventory(queryResource, nbOfItems, isQuestItem ? InventoryManager.InventorySection.QuestAndKeyItem : InventoryManager.InventorySection.ItemInventory);
+        bool isAddedToInventory = InventoryManager.Instance.UpdateInventory(queryResource, nbOfItems, isQuestItem ? InventoryManager.InventorySection.Quests : InventoryManager.InventorySection.BackPack);
 
         if (DebugPrintManager.Instance.enableQuestsDebug)
         {

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Kryz.CharacterStats;
-using LevelManagement;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -63,7 +61,7 @@ public class QuitGame : MonoBehaviour
                 {
                     QuitGamePopupMsgMainMenu.GetComponentInChildren<UIPopupSetPosition>(true).SetPopupPosition(null);
                 }
-                else { Utils.DebugCustomDisplay(true, debugCode2: Utils.DebugCode.Error, debugMessage2: "No Quit Confirmation UI Menu found!"); }
+                else { Utils.DebugCustomDisplay(true, debugCode2: Utils.DebugCode.Error, msg2: "No Quit Confirmation UI Menu found!"); }
             }
             else
                 QuitGamePopupMsg.GetComponentInChildren<UIPopupSetPosition>(true).SetPopupPosition(null);

@@ -40,7 +40,7 @@ public class RecipesManager : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
 
-        UIMessageManager.Instance.SpawnRecipeMessage(isSingleRecipe ? UIMessageManager.RecipeMsg.ONE_RECIPE : UIMessageManager.RecipeMsg.MULTIPLE_RECIPES, false);
+        UIMessageManager.Instance.SpawnRecipeMessage(isSingleRecipe ? UIMessageManager.RecipeMsg.NewRecipeFound : UIMessageManager.RecipeMsg.NewRecipesFound, false);
 
         // When no crafting tab manager was found, only the message is shown.
         if (UICraftingTabManager != null)

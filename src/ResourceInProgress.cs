@@ -234,7 +234,7 @@ public class ResourceInProgress : MonoBehaviour
     /// Checks run in priority order: repair, building, fizzle, full inventory, enchant, then plain
     /// craft; each earlier case returns.
     /// </summary>
-    public void ItemIsCraftedDisplayUIMessage(string recipeName, int? value, bool isCraftingBuilding, bool isRepair, bool isEnchanting)
+    public void ItemIsCraftedDisplayUIMessage(string recipeName, int? value, bool isCraftingBuilding = false, bool isRepair = false, bool isEnchanting = false)
     {
         // Read before the item is added, so it shows whether the result will fall to the ground.
         bool inventoryFull = InventoryManager.Instance.ReturnIfAllInventoryAreFull(); // if inventory was full

@@ -1556,7 +1556,7 @@ public class ResourcesEnum
 
     /// <summary>
     /// A bit set where each member owns one bit, so spells can combine types with |. For example,
-    /// FireArcane | FireResistance = 17. The next free bit after Weapon is 4194304. Bit 31 is the
+    /// FireArcane | FireResistance = 17. The next free bit after AirArcane is 536870912. Bit 31 is the
     /// last one an int enum can hold.
     /// </summary>
     [System.Flags]
@@ -1585,7 +1585,14 @@ public class ResourcesEnum
         [ProtoEnum(Name = "Heal")] Heal = 262144,
         [ProtoEnum(Name = "Armor")] Armor = 524288,
         [ProtoEnum(Name = "Benediction")] Benediction = 1048576,
-        [ProtoEnum(Name = "Weapon")] Weapon = 2097152
+        [ProtoEnum(Name = "Weapon")] Weapon = 2097152,
+        [ProtoEnum(Name = "Arcane")] Arcane = 4194304,
+        [ProtoEnum(Name = "Buff")] Buff = 8388608,
+        [ProtoEnum(Name = "Damage")] Damage = 16777216,
+        [ProtoEnum(Name = "LifeSteal")] LifeSteal = 33554432,
+        [ProtoEnum(Name = "Sprint")] Sprint = 67108864,
+        [ProtoEnum(Name = "ManaBoost")] ManaBoost = 134217728,
+        [ProtoEnum(Name = "AirArcane")] AirArcane = 268435456
     }
 
     /// <summary>

@@ -75,7 +75,7 @@ public class ResurrectionManager : MonoBehaviour
     /// If the GUID is already revived, spawning and the achievement are skipped, but the loot
     /// object is still removed.
     /// </summary>
-    public void ResurrectPlayer(string DeadCharacterGUIDRef, GameObject DeadCharacterGO)
+    public void ResurrectPlayer(string DeadCharacterGUIDRef, GameObject DeadCharacterGO = null)
     {
         //New System
         if (!PlayerFormulas.IsPlayerRevived(DeadCharacterGUIDRef))

@@ -175,6 +175,9 @@ public class Skills
         [ProtoBuf.ProtoEnum(Name = "Forbidden", Value = 16)]
         Forbidden = 16,
 
+        [ProtoBuf.ProtoEnum(Name = "Profession", Value = 32)]
+        Profession = 32,
+
 
 
     }

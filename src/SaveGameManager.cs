@@ -5,7 +5,6 @@ using ProtoBuf;
 using ProtoBuf.Meta;
 using System.IO;
 using PixelCrushers.DialogueSystem;
-using GameMakerTools;
 using EZCameraShake;
 using UnityEngine.UI;
 using System.Linq;
@@ -14,17 +13,12 @@ using static WhisperManager;
 using static ActionMonitoringManager;
 using static SerializationManager;
 using static SpellsManager;
-using static HealthManager;
-using static WagonCartController;
-using static AltarManager;
 using static NPCQuestUpdateAnimation;
 using static QuestNPCUpdateStates;
 using static LootGenerator;
 using static AreaLocation;
 using static DifficultyLevelManager;
 using static SettingsManager;
-using UnityEngine.TextCore.Text;
-using static RewiredConsts;
 using static VersionSO;
 
 public class SaveGameManager : MonoBehaviour
@@ -385,7 +379,7 @@ public class SaveGameManager : MonoBehaviour
         return inNumberToReturn;
     }
 
-    public void SaveNewFile(string desc, SaveGameStats saveGameStats)
+    public void SaveNewFile(string desc, SaveGameStats saveGameStats = null)
     {
         // A null entry means a brand new slot; a non-null one is an already loaded slot whose
         // header is updated and rewritten under its existing name.

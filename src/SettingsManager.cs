@@ -364,7 +364,7 @@ public class SettingsManager : MonoBehaviour
     /// </summary>
     /// <param name="isDefault"></param>
     /// <returns></returns>
-    public GlobalSettings ReturnSelectedGlobalSettings(bool isDefault, bool isModified)
+    public GlobalSettings ReturnSelectedGlobalSettings(bool isDefault, bool isModified = false)
     {
         if(isDefault)
             return GameDefaultPlayerGlobalSettings;

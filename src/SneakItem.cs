@@ -53,7 +53,7 @@ public class SneakItem : MonoBehaviour
     private void OnEnable()
     {
         // NONE here means no buff can ever match, so the item always closes on the player.
-        if(spellTypeRequired == ResourcesEnum.SpellType.NONE)
+        if(spellTypeRequired == ResourcesEnum.SpellType.None)
         {
             Utils.DebugCustomDisplay(true, gameObject, Utils.DebugCode.Error, "No Spell defined for SneakItem item: " +gameObject.name, Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative);
         }

@@ -50,7 +50,7 @@ public class Stairs : NavigationGameplay
             NavigationGameplay navHit = hit.transform.gameObject.GetComponent<NavigationGameplay>();
 
             if (navHit != null)
-                isGoingUp = navHit.direction == Direction.UP ? true : false;
+                isGoingUp = navHit.direction == NavigationGameplay.DirectionNav.Up ? true : false;
         }
 
         PlayerMovement.Instance.IsTeamUsingNavGameplay(true);

@@ -277,12 +277,12 @@ public class TileMapManager : MonoBehaviour
                     {
                         Vector3Int positionInTileMap = WorldMapManager.Instance.ReturnPositionForMapTileSprite(csvCord.Value.vecIndexCoordinatesOnGrid);
                         tileMapEntry.Value.environmentTileMap.SetTile(positionInTileMap, ReturnTileFromName(csvCord.Value.spriteName));
-                        // A tile that is not EMPTY goes to the gameplay layer only for interior
-                        // fences. Every other fence type is drawn on the extra walls layer, using
+                        // A tile that is not None goes to the gameplay layer only without a
+                        // fence. Every fence or wall is drawn on the extra walls layer, using
                         // the name of its fenceTileType.
-                        if (csvCord.Value.tileType != WorldMapManager.TileType.EMPTY)
+                        if (csvCord.Value.tileType != TileVisibility.TileType.None)
                         {
-                            if (csvCord.Value.fenceType == WorldMapManager.FenceType.INTERIOR_FENCE)
+                            if (csvCord.Value.fenceType == TileVisibility.FenceType.None)
                             {
                                 tileMapEntry.Value.gameplayTileMap.SetTile(positionInTileMap, ReturnTileFromName(csvCord.Value.tileType.ToString()));
                             }
@@ -571,7 +571,7 @@ public class TileMapManager : MonoBehaviour
 
     // Updates the tile map given a new sprite. If the tilemap is for gameplay
     // it updates the gameplay or extra walls tilemap instead.
-    public void UpdateTile(Vector3Int position, string spriteName, int elevationLevel, bool isGameplay, bool isFenceType)
+    public void UpdateTile(Vector3Int position, string spriteName, int elevationLevel, bool isGameplay = false, bool isFenceType = false)
     {
         // If the map type has changed, change it
         if(CurrentPlayerLevel != elevationLevel)

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AreaLocation;
+using static AreaLocation;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "TileUnreachable", menuName = "ScriptableObjects/TileUnreachableSO", order = 2)]

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using static Utils;
-using static GridDisplayDebugMode;
 using Newtonsoft.Json;
 using PixelCrushers.DialogueSystem;
 using static PlayerManager;
-using static AbilitiesManager;
 
 public class TraitsManager : MonoBehaviour
 {
@@ -206,7 +204,7 @@ public class TraitsManager : MonoBehaviour
         switch (traitsClass)
         {
             case nameof(Traits.TraitsClass.Clumsy):
-                InventoryManager.Instance.DropItemFromHand();
+                InventoryManager.Instance.DropItemFromHand(PlayerManager.Instance.ReturnCurrentSelectedCharacter());
                 break;
             case nameof(Traits.TraitsClass.ScalpTenderness):
                 // This always passes true, so isEnabled has no effect on the scalp effect.

@@ -625,7 +625,7 @@ public class TutorialManager : MonoBehaviour
 			// inspector anchor is not moved, yet it is still marked as set.
 			if (tutorial.UIRefAnchorForTutorial != null)
 			{
-				if (tutorial.arrowDisplay == TutorialFrame.ArrowDisplay.Default)
+				if (tutorial.arrowDisplay == TutorialFrame.ArrowDisplay.None)
 				{
 					// This shifts the window so the chosen anchor child lands on the target. For
 					// example, with the target at (100,50), the center anchor at (20,10) and the
@@ -728,7 +728,7 @@ public class TutorialManager : MonoBehaviour
 			[Tooltip("If True, we override the UIRefAnchorForTutorial from the tutorial manager with a custom one from another script.In this case, we need for the script event to trigger the window.")]
 			public bool hasUIRefAnchorOverride;
 
-			public TutorialFrame.ArrowDisplay arrowDisplay = TutorialFrame.ArrowDisplay.Default;
+			public TutorialFrame.ArrowDisplay arrowDisplay = TutorialFrame.ArrowDisplay.None;
 		}
 
 		//Section for tutorial window being displayed when the event is trigger.

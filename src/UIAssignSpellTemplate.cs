@@ -51,7 +51,7 @@ public class UIAssignSpellTemplate : MonoBehaviour
     /// </summary>
     private void UpdateSpellLockPanel()
     {
-        if (Skills.SkillsManager.instance.ReturnIfPlayerReachedMinimumSkillForSpell(PlayerManager.Instance.ReturnCurrentSelectedCharacter(), MySpell))
+        if (SkillsManager.instance.ReturnIfPlayerReachedMinimumSkillForSpell(PlayerManager.Instance.ReturnCurrentSelectedCharacter(), MySpell))
         {
             lockedSpellPanel.SetActive(false);
         }

@@ -1,12 +1,7 @@
-using BLINK.RPGBuilder.Managers;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.Events;
 using Steamworks;
-using BLINK.RPGBuilder.Crafting;
-using BLINK.RPGBuilder.Networking;
-using BLINK.RPGBuilder.Saving;
-using IG.SpellCasting;
 using TMPro;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using BLINK.RPGBuilder.Saving;
 using UnityEngine;
 
 [RequireComponent(typeof(Canvas))]

@@ -1,15 +1,9 @@
-using BLINK.RPGBuilder.Characters;
-using BLINK.RPGBuilder.Managers;
-using BLINK.RPGBuilder.Randomizer;
-using EZ_Pooling;
 using I2.Loc;
 using Steamworks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
-using Wally;
 
 /// <summary>
 /// We manage main canvas UI

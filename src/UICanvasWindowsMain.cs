@@ -1,7 +1,4 @@
 using I2.Loc;
-using BLINK.RPGBuilder.Events;
-using BLINK.RPGBuilder.Managers;
-using BLINK.RPGBuilder.Saving;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,3 +1,4 @@
+using Dravivan.Items;
 using UnityEngine;
 using TMPro;
 using System;
@@ -875,7 +876,7 @@ public class UICharacterInGameUpdate : MonoBehaviour
                                 ThrowItem(attributesThrow, ReturnItemInOppositeHand(usedHand), ReturnCurrentHandStatus(usedHand), (usedHand != PlayerUsingHands.RightHand), false);
                                 if (ReturnItemInOppositeHand(usedHand) != null)
                                 {
-                                    int goQuiverBonus = (int)PlayerFormulas.ReturnExtraBonusPerTypeFromEquippedAndSkills(isBowAndArrow ? ResourcesEnum.EffectBonusType.MultipleArrow : ResourcesEnum.EffectBonusType.MultipleBolt, UICharacterInGame.MyPlayer);
+                                    int goQuiverBonus = (int)PlayerFormulas.ReturnExtraBonusPerTypeFromEquippedAndSkills(isBowAndArrow ? ResourcesEnum.EffectBonusType.ArrowMultiply : ResourcesEnum.EffectBonusType.BoltMultiply, UICharacterInGame.MyPlayer);
                                     if (goQuiverBonus > 0)
                                     {
                                         StartCoroutine(MultipleThrowItem(attributesThrow, ReturnItemInOppositeHand(usedHand), ReturnCurrentHandStatus(usedHand), (usedHand != PlayerUsingHands.RightHand), true, goQuiverBonus));
@@ -918,7 +919,7 @@ public class UICharacterInGameUpdate : MonoBehaviour
                         // not cast and the scroll is not used up.
                         if (itemToUse.resourcesItem.minIntReq > IntellectBonus.bonusStat)
                         {
-                            StartCoroutine(uISpellRuneBehavior.DisplayFeedBackMessage(displayText: string.Empty, isMinStatsMissing: true));
+                            StartCoroutine(uISpellRuneBehavior.DisplayFeedBackMessage(string.Empty, true));
                         }
                         else
                         {
@@ -1644,7 +1645,7 @@ public class UICharacterInGameUpdate : MonoBehaviour
         yield return null;
     }
 
-    private IEnumerator DisplayUsedWeapon(ResourceManager.CombatAttributes attributes, PlayerUsingHands playerUsingHands, bool canReach, int dmg, bool isThrowRange, bool isParry, bool isHarvesting = false)
+    private IEnumerator DisplayUsedWeapon(ResourceManager.CombatAttributes attributes, PlayerUsingHands playerUsingHands, bool canReach, int dmg, bool isThrowRange, bool isParry = false, bool isHarvesting = false)
     {
         float timeForCoolDown = SwitchPanel(attributes, playerUsingHands, true, canReach, dmg, isThrowRange, isParry, isHarvesting:isHarvesting);
 

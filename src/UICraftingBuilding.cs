@@ -89,7 +89,7 @@ public  class UICraftingBuilding : MonoBehaviour
     {
         titleText.text = textName;
     }
-    public void MaxReached(BuildingClass.BuildingType buildingType, bool openWindow, BuildingClass.BuildingLevel buildingLevel, bool reachedMax)
+    public void MaxReached(BuildingClass.BuildingType buildingType, bool openWindow, BuildingClass.BuildingLevel buildingLevel, bool reachedMax = false)
     {
         DisplayBuildingCraftingMenu(buildingType, openWindow, buildingLevel, reachedMax);
         // The max-tier view is forced after DisplayBuildingCraftingMenu, which skips panel
@@ -98,7 +98,7 @@ public  class UICraftingBuilding : MonoBehaviour
         maxTierReachedMessage.text = buildingLevel.ToString();
     }
 
-    public void DisplayBuildingCraftingMenu(BuildingClass.BuildingType buildingType, bool openWindow, BuildingClass.BuildingLevel buildingLevel, bool reachedMax)
+    public void DisplayBuildingCraftingMenu(BuildingClass.BuildingType buildingType, bool openWindow, BuildingClass.BuildingLevel buildingLevel, bool reachedMax = false)
     {
         if (openWindow)
         {

@@ -1,3 +1,4 @@
+using Dravivan.Player;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
@@ -664,7 +665,7 @@ public class UICraftingManualSlots : MonoBehaviour
         {
             KeyValuePair<int, GameObject> firstitem = dictOfResources.First();
             item = dictOfResources[firstitem.Key].GetComponent<DragHandler>().Item;
-            isDisenchanteable = item.resourcesItem.prefixItemName != ResourcesEnum.PrefixItemName.none;
+            isDisenchanteable = item.resourcesItem.prefixItemName != EnchantingTables.RunePrefixQuality.None;
         }
         else
         {

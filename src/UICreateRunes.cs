@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using static ResourcesEnum;
-using static UIPanelButtonSwitch;
+using static UIPanelType;
 
 /// <summary>
 /// Builds the rune list once: title, a spacer, then a hidden header and spacer per rune type, shown
@@ -122,7 +122,7 @@ public class UICreateRunes : MonoBehaviour
             return;
         }
 
-        if (Skills.SkillsManager.instance == null || PlayerManager.Instance == null)
+        if (SkillsManager.instance == null || PlayerManager.Instance == null)
         {
             return;
         }

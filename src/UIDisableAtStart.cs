@@ -1,9 +1,4 @@
-using BLINK.RPGBuilder.Enchanting;
 using I2.Loc;
-using BLINK.RPGBuilder.Managers;
-using BLINK.RPGBuilder.Saving;
-using BLINK.RPGBuilder.UI;
-using DialogueSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

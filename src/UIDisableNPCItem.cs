@@ -1,11 +1,4 @@
 using I2.Loc;
-using BLINK.RPGBuilder.Achievements;
-using BLINK.RPGBuilder.Characters;
-using BLINK.RPGBuilder.Currency;
-using BLINK.RPGBuilder.Events;
-using BLINK.RPGBuilder.Managers;
-using BLINK.RPGBuilder.Networking;
-using Mirror;
 using UnityEngine;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using Dravivan.Player;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

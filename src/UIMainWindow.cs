@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using static UIPanelButtonSwitch;
+using static UIPanelType;
 using static UIPanelCharacterSwitch;
 using static Utils;
 
@@ -172,8 +172,8 @@ public class UIMainWindow : MonoBehaviour
         return listOfPanelType.Contains(panel);
     }
 
-    public CharacterType characterType;
-    public CharacterType CharacterType
+    public UICharacterCustomization.CharacterType characterType;
+    public UICharacterCustomization.CharacterType CharacterType
     {
         get { return characterType; }
         set

@@ -1,7 +1,7 @@
 using System.Collections;
 using TMPro;
 using UnityEngine;
-using static UIPanelButtonSwitch;
+using static UIPanelType;
 
 /// <summary>
 /// This handles the UI for the Player's current inventory. InventoryManager should update the icons directly, and not go through this to call all the SetImages

@@ -29,7 +29,7 @@ public class UIResourceUpdate : MonoBehaviour
             int _resourceValue = int.Parse(listOfResources[resourceName].text);
             _resourceValue += nb;
 
-            listOfResources[resourceName].text = _resourceValue.LookUpStringInDict();
+            listOfResources[resourceName].text = _resourceValue.ToStringLookup();
         }
     }
 }

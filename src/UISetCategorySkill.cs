@@ -1,4 +1,4 @@
-using Skills;
+using static Skills;
 using UnityEngine;
 using static ClassesManager;
 using static PlayerManager;
@@ -10,7 +10,7 @@ using static PlayerManager;
 public class UISetCategorySkill : MonoBehaviour
 {
    
-    public Skills.Skills.SkillCategory currentSkillCategory;
+    public Skills.SkillCategory currentSkillCategory;
 
     #region Class Components
     [SerializeField] private GameObject skillTemplate;
@@ -31,7 +31,7 @@ public class UISetCategorySkill : MonoBehaviour
 
         // The GameObject name is passed as the category key, so the group must be named exactly
         // after its category.
-        System.Collections.Generic.List<Skills.Skills> skills = Skills.SkillsManager.instance.ReturnListOfCategorySkills(name, Classes.ReturnPlayerClassString(localPlayer.attributes.playerClass));
+        System.Collections.Generic.List<Skills> skills = SkillsManager.instance.ReturnListOfCategorySkills(name, Classes.ReturnPlayerClassString(localPlayer.attributes.playerClass));
 
         
         if (DebugPrintManager.Instance.enableSkillsDebug)

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using static PlayerManager;
-using static Skills.SkillsManager;
+using static SkillsManager;
 using static Utils;
 
 /// <summary>
@@ -21,7 +21,7 @@ public class UISetCurrentSkill : MonoBehaviour
 
     [SerializeField] private GameObject arrow;
 
-    public Skills.Skills MySkill;
+    public Skills MySkill;
     [SerializeField] private Button UpgradeButton;
 
     [SerializeField] private float disabledCanvasAlpha = 0; // this is 0 by default, as we're hiding that UI completely
@@ -198,7 +198,7 @@ public class UISetCurrentSkill : MonoBehaviour
         }
     }
 
-    private int SetSkillPointsForCharacterCreation(Skills.Skills mySkill, Classes playerClassInfo)
+    private int SetSkillPointsForCharacterCreation(Skills mySkill, Classes playerClassInfo)
     {
         // startingSkills and skillsPointsAtStart are parallel arrays; the second must be at least
         // as long as the first.
@@ -255,7 +255,7 @@ public class UISetCurrentSkill : MonoBehaviour
     {
         arrow.SetActive(enableArrow);
 
-        MySkill = Skills.SkillsManager.instance.ReturnSelectedSkillReference(name);
+        MySkill = SkillsManager.instance.ReturnSelectedSkillReference(name);
 
         if (MySkill != null)
         {

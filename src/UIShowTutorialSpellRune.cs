@@ -1,17 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
 using I2.Loc;
-using BLINK.RPGBuilder.Characters;
-using BLINK.RPGBuilder.Managers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using BLINK.RPGBuilder.Randomizer;
-using DialogueSystem;
 using PixelCrushers.DialogueSystem;
 using UnityEngine.Events;
 using UnityEngine.Playables;
-using BLINK.RPGBuilder.Currency;
 using TMPro;
 
 public class UIShowTutorialSpellRune : MonoBehaviour

@@ -727,7 +727,7 @@ public class UISpellRuneBehavior : MonoBehaviour
                 {
                     if (spell.affectGroup)
                     {
-                        PlayerFormulas.UpdateAllPlayersHealth(spell.buffBonus);
+                        PlayerFormulas.UpdateAllPlayersHealth(spell.buffBonus, false, true);
                     }
                     else
                     {

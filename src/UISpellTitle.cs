@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using static UICharacterIconCreation;
 using static UIMainWindow;
-using static UIPanelButtonSwitch;
+using static UIPanelType;
 
 /// <summary>
 /// Chooses between the not-a-caster message and the no-spells-found message whenever the spells

@@ -1,5 +1,3 @@
-using PixelCrushers.DialogueSystem.ChatMapper;
-using PixelCrushers.DialogueSystem.Wrappers;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -120,7 +118,7 @@ public class UISpellUpdate : MonoBehaviour {
 		// Only HealRegeneration spells do anything on a tick; other buff types only count down.
 		if(mySpell.spellTypeEnum == ResourcesEnum.SpellType.HealRegeneration) {
 			if (mySpell.affectGroup) {
-				PlayerFormulas.UpdateAllPlayersHealth(mySpell.buffBonusOvertime, false);
+				PlayerFormulas.UpdateAllPlayersHealth(mySpell.buffBonusOvertime, false, true);
 			} else {
 				PlayerFormulas.UpdatePlayerHealth(currentPlayer, mySpell.buffBonusOvertime, false);
 			}

@@ -36,7 +36,7 @@ public class UIToggleSkillCategory : MonoBehaviour
 
         // If the name does not parse, skillCategory stays at the enum default and that category's
         // cost is shown.
-        if (System.Enum.TryParse(categoryName, out Skills.Skills.SkillCategory skillCategory))
+        if (System.Enum.TryParse(categoryName, out Skills.SkillCategory skillCategory))
         {
             instantiatedCategory.GetComponentInChildren<UISetCategorySkill>().currentSkillCategory = skillCategory;
         }
@@ -44,7 +44,7 @@ public class UIToggleSkillCategory : MonoBehaviour
         buttonImage.sprite = closedMenuSprite;
         expandableButton.onClick.AddListener(() => ButtonPressed());
 
-        costValue.text = Skills.SkillsManager.instance.ReturnSkillCategoryCost(skillCategory).ToString();
+        costValue.text = SkillsManager.instance.ReturnSkillCategoryCost(skillCategory).ToString();
 
 
     }

@@ -1,7 +1,6 @@
 using I2.Loc;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
 public class UIToolTipSkillSet : MonoBehaviour
@@ -21,7 +20,7 @@ public class UIToolTipSkillSet : MonoBehaviour
 
     private void Start()
     {
-        Skills.Skills newSkill = Skills.SkillsManager.instance.ReturnSelectedSkillReference(this.name);
+        Skills newSkill = SkillsManager.instance.ReturnSelectedSkillReference(this.name);
 
 
     

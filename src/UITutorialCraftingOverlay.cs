@@ -1,14 +1,9 @@
 using I2.Loc;
-using BLINK.RPGBuilder.Characters;
-using BLINK.RPGBuilder.Managers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using BLINK.RPGBuilder.Randomizer;
-using DialogueSystem;
 using PixelCrushers.DialogueSystem;
 using UnityEngine.Playables;
-using BLINK.RPGBuilder.Currency;
 using TMPro;
 
 

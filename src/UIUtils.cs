@@ -1,3 +1,4 @@
+using Dravivan.Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using TMPro;

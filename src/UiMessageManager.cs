@@ -186,7 +186,7 @@ public class UIMessageManager : MonoBehaviour
     /// A positive delay defers the message through a coroutine; zero or the -1 default shows it at
     /// once.
     /// </summary>
-    public void SpawnMessage(GenericMsg genericMsg, bool isWarning, float delay = -1f, bool displaySpriteItem = false, string itemName = "", int itemCount = 1)
+    public void SpawnMessage(GenericMsg genericMsg, bool isWarning = false, float delay = -1f, bool displaySpriteItem = false, string itemName = "", int itemCount = 1)
     {
         if(delay > 0f)
         {
@@ -221,7 +221,7 @@ public class UIMessageManager : MonoBehaviour
     /// <summary>
     /// With isLocalized false, genericMsg is shown as given, without translation.
     /// </summary>
-    public void SpawnMessage(string genericMsg, bool isWarning, bool isLocalized = true, bool displaySpriteItem = false, string itemName = "", int itemCount = 1)
+    public void SpawnMessage(string genericMsg, bool isWarning = false, bool isLocalized = true, bool displaySpriteItem = false, string itemName = "", int itemCount = 1)
     {
 
         UiMessage = isLocalized ? LocalizationManager.GetTranslation(string.Concat("Script", "/", defaultPrefixMsg, genericMsg)) : genericMsg;

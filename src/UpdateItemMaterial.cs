@@ -46,7 +46,7 @@ public class UpdateItemMaterial : MonoBehaviour
         Renderer[] renderers = customRendererGroup.GetComponentsInChildren<Renderer>(true);
         // With no material set, the flag is already true, so a material assigned later is not
         // applied on a later enable.
-        if (!newMaterial)
+        if (!this.newMaterial)
         {
             return;
         }

@@ -55,7 +55,7 @@ public class Village : NPCDropLocation
         // If no free point is found (null), a random patrol point is used instead.
         var go = Instantiate(characterPrefab,_position.HasValue ? _position.Value : ReturnRandomPatrolPointPosition(), Quaternion.identity, transform);
         PlayerNPC playerNPC = go.GetComponent<PlayerNPC>();
-        playerNPC.SetCharacter(currentPlayer, transform, location);
+        playerNPC.SetCharacter(currentPlayer, transform, location, false);
         // On reload currentPlayer may be null, so the player is read back from the spawned
         // PlayerNPC.
         AssignedNPCRef.Add(new AssignedNPC{player = currentPlayer == null ? playerNPC.CurrentPlayer : currentPlayer, point = go});

@@ -1,3 +1,4 @@
+using PixelCrushers;
 using System;
 using System.Collections;
 using ProtoBuf;

@@ -54,7 +54,7 @@ public class WaterAudio : MonoBehaviour
 
         if (CameraEffects.Instance)
         {
-            CameraEffects.Instance.TriggerHeatWaveEffect(false);
+            CameraEffects.Instance.TriggerHeatWaveEffect(false, true);
         }
         ResetVolume();
     }
@@ -107,7 +107,7 @@ public class WaterAudio : MonoBehaviour
 
     System.Collections.IEnumerator PlayerExitWater()
     {
-        CameraEffects.Instance.TriggerHeatWaveEffect(false);
+        CameraEffects.Instance.TriggerHeatWaveEffect(false, true);
         //Play cue when player is no longer underwater
         PoolManager.Instance.PlayClipAtPointSpawn(playerExitWater[UnityEngine.Random.Range(0, playerExitWater.Length)], PlayerMovement.Instance.playerTr.position);
         yield return null;
@@ -124,7 +124,7 @@ public class WaterAudio : MonoBehaviour
     {
         //Play cue when player is underwater
         PoolManager.Instance.PlayClipAtPointSpawn(playerSplouch[UnityEngine.Random.Range(0, playerSplouch.Length)], PlayerMovement.Instance.playerTr.position);
-        CameraEffects.Instance.TriggerHeatWaveEffect(true);
+        CameraEffects.Instance.TriggerHeatWaveEffect(true, true);
         // The filter and breathing loop wait for this delay; exiting during it stops the
         // coroutine, so neither starts.
         yield return new WaitForSeconds(WaterManager.Instance.audioEffectDelay);

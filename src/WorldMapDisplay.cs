@@ -250,6 +250,6 @@ public class WorldMapDisplay : MonoBehaviour
 
     private void CloseSignMsg()
     {
-        UICanvasManager.instance.SetSignMessage(string.Empty);
+        UICanvasManager.instance.SetSignMessage(string.Empty, false);
     }
 }

@@ -1,6 +1,5 @@
 namespace Dravivan.Environment
 {
-    using Dravivan.PlayerCharacter;
     using System.Collections;
     using UnityEngine;
 

@@ -1,9 +1,6 @@
 namespace Dravivan.Environment
 {
-    using Dravivan.Managers;
     using Dravivan.Player;
-    using Dravivan.PlayerCharacter;
-    using Dravivan.UI;
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;

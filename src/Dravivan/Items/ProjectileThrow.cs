@@ -1,13 +1,7 @@
 namespace Dravivan.Items
 {
     using Dravivan.Environment;
-    using Dravivan.Managers;
-    using Dravivan.NPC;
     using Dravivan.Player;
-    using Dravivan.Serialization;
-    using Dravivan.Sound;
-    using Dravivan.UI;
-    using Dravivan.Utilities;
     using System.Collections;
     using UnityEngine;
 

@@ -1,17 +1,7 @@
 namespace Dravivan.Player
 {
     using Dravivan.Environment;
-    using Dravivan.Environment.Container;
-    using Dravivan.Environment.DungeonNightmare;
     using Dravivan.Items;
-    using Dravivan.Location;
-    using Dravivan.Managers;
-    using Dravivan.PlayerCharacter;
-    using Dravivan.Serialization;
-    using Dravivan.Sound;
-    using Dravivan.UI;
-    using Dravivan.UI.Message;
-    using Dravivan.Utilities;
     using System;
     using System.Collections;
     using UnityEngine;

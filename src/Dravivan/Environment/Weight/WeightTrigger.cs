@@ -1,7 +1,5 @@
 using Dravivan.Environment;
 using Dravivan.Player;
-using Dravivan.PlayerCharacter;
-using Dravivan.UI;
 using System.Collections;
 using UnityEngine;
 

@@ -1,0 +1,122 @@
+// Stand-in for the Dialogue System's scene components (DialogueActor, DialogueSystemTrigger, Usable, Selector,
+// BarkOnIdle): who speaks, what starts a conversation or a bark when used, and idle barks.
+using System;
+using UnityEngine;
+
+namespace PixelCrushers.DialogueSystem
+{
+    [Serializable]
+    public class BarkUISettings
+    {
+        public StandardBarkUI barkUI;
+    }
+
+    /// <summary>Names the database actor a GameObject speaks as, with its portrait and bark UI.</summary>
+    public class DialogueActor : MonoBehaviour
+    {
+        [ActorPopup] public string actor;
+        public string persistentDataName;
+        public Sprite spritePortrait;
+        public BarkUISettings barkUISettings = new BarkUISettings();
+
+        /// <summary>The actor's name, or the GameObject's when none is set.</summary>
+        public string GetActorName()
+        {
+            return string.IsNullOrEmpty(actor) ? name : actor;
+        }
+
+        public static DialogueActor GetDialogueActorComponent(Transform t)
+        {
+            if (t == null) return null;
+            var dialogueActor = t.GetComponent<DialogueActor>();
+            return dialogueActor != null ? dialogueActor : t.GetComponentInChildren<DialogueActor>();
+        }
+    }
+
+    /// <summary>Marks an object the player can use (talk to).</summary>
+    public class Usable : MonoBehaviour
+    {
+    }
+
+    /// <summary>When used, starts its conversation (the actor talking with this object) and/or barks its bark conversation.</summary>
+    public class DialogueSystemTrigger : MonoBehaviour
+    {
+        [ConversationPopup] public string conversation;
+        public Transform conversationActor;
+        [ConversationPopup] public string barkConversation;
+
+        public virtual void OnUse(Transform actor)
+        {
+            if (!enabled) return;
+            if (!string.IsNullOrEmpty(conversation))
+            {
+                DialogueManager.StartConversation(conversation, conversationActor != null ? conversationActor : actor, transform);
+            }
+            if (!string.IsNullOrEmpty(barkConversation))
+            {
+                DialogueManager.Bark(barkConversation, conversationActor != null ? conversationActor : transform);
+            }
+        }
+    }
+
+    /// <summary>The player's pointer on usable objects: raises the events when the selection changes, and uses it.</summary>
+    public class Selector : MonoBehaviour
+    {
+        public event Action<Usable> SelectedUsableObject;
+        public event Action<Usable> DeselectedUsableObject;
+
+        public Usable CurrentUsable { get; private set; }
+
+        public void Select(Usable usable)
+        {
+            if (usable == CurrentUsable) return;
+            Deselect();
+            if (usable == null || !usable.enabled) return;
+            CurrentUsable = usable;
+            SelectedUsableObject?.Invoke(usable);
+        }
+
+        public void Deselect()
+        {
+            if (CurrentUsable == null) return;
+            var previous = CurrentUsable;
+            CurrentUsable = null;
+            DeselectedUsableObject?.Invoke(previous);
+        }
+
+        /// <summary>Sends OnUse, with this (the player's) transform, to the selected object.</summary>
+        public void UseCurrentSelection()
+        {
+            if (CurrentUsable != null && CurrentUsable.enabled)
+            {
+                CurrentUsable.gameObject.SendMessage("OnUse", transform, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
+
+    /// <summary>Barks a line of its conversation every few seconds while enabled and its condition holds.</summary>
+    public class BarkOnIdle : MonoBehaviour
+    {
+        [ConversationPopup] public string conversation;
+        public Condition condition = new Condition();
+        public float minSeconds = 5f;
+        public float maxSeconds = 10f;
+
+        private float nextBarkTime;
+
+        private void OnEnable()
+        {
+            nextBarkTime = Time.time + UnityEngine.Random.Range(minSeconds, maxSeconds);
+        }
+
+        private void Update()
+        {
+            if (Time.time < nextBarkTime) return;
+            nextBarkTime = Time.time + UnityEngine.Random.Range(minSeconds, maxSeconds);
+            if (!string.IsNullOrEmpty(conversation) && !DialogueManager.isConversationActive && condition.IsTrue())
+            {
+                DialogueManager.Bark(conversation, transform);
+            }
+        }
+    }
+}

@@ -1,0 +1,204 @@
+// Stand-in for the Dialogue System's quest displays (QuestInfo, StandardUIQuestLogWindow, StandardUIQuestTracker,
+// StandardUIQuestTrackTemplate, QuestStateListener, QuestStateIndicator): they read the quest log and show it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+
+namespace PixelCrushers.DialogueSystem
+{
+    public class QuestInfo
+    {
+        public string Group;
+        public string Title;
+        public FormattedText Description;
+        public FormattedText[] Entries;
+        public QuestState[] EntryStates;
+    }
+
+    /// <summary>The quest journal: when opened it gathers what the quest log holds on the active and finished quests.</summary>
+    public class StandardUIQuestLogWindow : MonoBehaviour
+    {
+        public List<QuestInfo> quests = new List<QuestInfo>();
+        public bool isOpen { get; private set; }
+
+        public virtual void Open()
+        {
+            quests = QuestLog.GetAllQuests(QuestState.Active | QuestState.Success | QuestState.Failure)
+                .Select(quest => GetQuestInfo(string.Empty, quest)).ToList();
+            isOpen = true;
+            gameObject.SetActive(true);
+        }
+
+        public virtual void Close()
+        {
+            isOpen = false;
+            gameObject.SetActive(false);
+        }
+
+        protected virtual QuestInfo GetQuestInfo(string group, string questName)
+        {
+            int count = QuestLog.GetQuestEntryCount(questName);
+            var info = new QuestInfo
+            {
+                Group = group,
+                Title = QuestLog.GetQuestTitle(questName),
+                Description = FormattedText.Parse(QuestLog.GetQuestDescription(questName, QuestLog.GetQuestState(questName))),
+                Entries = new FormattedText[count],
+                EntryStates = new QuestState[count]
+            };
+            for (int i = 0; i < count; i++)
+            {
+                info.Entries[i] = FormattedText.Parse(QuestLog.GetQuestEntry(questName, i + 1));
+                info.EntryStates[i] = QuestLog.GetQuestEntryState(questName, i + 1);
+            }
+            return info;
+        }
+    }
+
+    /// <summary>The on-screen tracker: one template instance a quest that is active, listing its assigned entries.</summary>
+    public class StandardUIQuestTracker : MonoBehaviour
+    {
+        public Transform container;
+        public StandardUIQuestTrackTemplate questTrackTemplate;
+
+        protected List<StandardUIQuestTrackTemplate> instantiatedItems = new List<StandardUIQuestTrackTemplate>();
+
+        private void Start()
+        {
+            UpdateTracker();
+        }
+
+        public virtual void UpdateTracker()
+        {
+            foreach (var item in instantiatedItems)
+            {
+                if (item != null) Destroy(item.gameObject);
+            }
+            instantiatedItems.Clear();
+            if (container == null || questTrackTemplate == null) return;
+            foreach (var quest in QuestLog.GetAllQuests(QuestState.Active))
+            {
+                var questTrack = Instantiate(questTrackTemplate, container);
+                questTrack.gameObject.SetActive(true);
+                instantiatedItems.Add(questTrack);
+                SetupQuestTrackInstance(questTrack, quest, QuestLog.GetQuestTitle(quest));
+            }
+        }
+
+        public virtual void ShowTracker()
+        {
+            if (container != null) container.gameObject.SetActive(true);
+            UpdateTracker();
+        }
+
+        public virtual void HideTracker()
+        {
+            if (container != null) container.gameObject.SetActive(false);
+        }
+
+        protected virtual string GetQuestEntryText(string quest, int entryNum, QuestState entryState)
+        {
+            return QuestLog.GetQuestEntry(quest, entryNum);
+        }
+
+        protected virtual void SetupQuestTrackInstance(StandardUIQuestTrackTemplate questTrack, string quest, string heading)
+        {
+            questTrack.Initialize();
+            questTrack.SetDescription(heading, QuestLog.GetQuestState(quest));
+            int count = QuestLog.GetQuestEntryCount(quest);
+            for (int i = 1; i <= count; i++)
+            {
+                var state = QuestLog.GetQuestEntryState(quest, i);
+                if (state != QuestState.Unassigned) questTrack.AddEntryDescription(GetQuestEntryText(quest, i, state), state);
+            }
+        }
+    }
+
+    /// <summary>One quest in the tracker: its heading and its entry lines.</summary>
+    public class StandardUIQuestTrackTemplate : MonoBehaviour
+    {
+        public TextMeshProUGUI description;
+        public TextMeshProUGUI entryText;
+        public List<string> entryDescriptions = new List<string>();
+
+        public virtual void Initialize()
+        {
+            entryDescriptions.Clear();
+            if (description != null) description.text = string.Empty;
+            if (entryText != null) entryText.text = string.Empty;
+        }
+
+        public virtual void SetDescription(string text, QuestState questState)
+        {
+            if (description != null) description.text = text;
+        }
+
+        public virtual void AddEntryDescription(string text, QuestState entryState)
+        {
+            entryDescriptions.Add(text);
+            if (entryText != null) entryText.text = string.Join("\n", entryDescriptions);
+        }
+    }
+
+    [Serializable]
+    public class Condition
+    {
+        public string[] luaConditions = new string[0];
+
+        /// <summary>True when every Lua condition holds.</summary>
+        public bool IsTrue()
+        {
+            return luaConditions.All(Lua.IsTrue);
+        }
+    }
+
+    [Serializable]
+    public class QuestStateIndicatorLevel
+    {
+        [Tooltip("Quest states this level applies to; none means any.")]
+        public QuestState questState;
+        public Condition condition = new Condition();
+        public int indicatorLevel;
+    }
+
+    /// <summary>Watches a quest and sets the indicator to the highest level whose state and condition hold (0 if none).</summary>
+    public class QuestStateListener : MonoBehaviour
+    {
+        [QuestPopup] public string questName;
+        public QuestStateIndicatorLevel[] questStateIndicatorLevels = new QuestStateIndicatorLevel[0];
+
+        private void Start()
+        {
+            UpdateIndicator();
+        }
+
+        public void UpdateIndicator()
+        {
+            var state = QuestLog.GetQuestState(questName);
+            int level = 0;
+            foreach (var candidate in questStateIndicatorLevels)
+            {
+                if (candidate == null || candidate.indicatorLevel <= level) continue;
+                if ((candidate.questState == 0 || (candidate.questState & state) != 0) && candidate.condition.IsTrue()) level = candidate.indicatorLevel;
+            }
+            var indicator = GetComponent<QuestStateIndicator>();
+            if (indicator != null) indicator.SetIndicatorLevel(level);
+        }
+    }
+
+    /// <summary>Shows the indicator object of the current level and hides the others.</summary>
+    public class QuestStateIndicator : MonoBehaviour
+    {
+        public GameObject[] indicators = new GameObject[0];
+
+        public void SetIndicatorLevel(int level)
+        {
+            for (int i = 0; i < indicators.Length; i++)
+            {
+                if (indicators[i] != null) indicators[i].SetActive(i == level);
+            }
+        }
+    }
+}

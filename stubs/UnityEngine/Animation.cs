@@ -1,0 +1,158 @@
+// Stand-in for Unity's legacy animation (Animation, AnimationState, AnimationClip) and the animation
+// data types (AnimationEvent, AnimationCurve, Keyframe, WrapMode). A played state runs for its clip's
+// length in game time; no pose is changed.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public WrapMode wrapMode { get; set; }
+
+        // Clips hold no curves here, so sampling leaves the object as it is.
+        public void SampleAnimation(GameObject go, float time) { }
+    }
+
+    public class AnimationState
+    {
+        internal float m_StartTime, m_StartOffset;
+        internal bool m_Playing;
+
+        public string name { get; internal set; }
+        public AnimationClip clip { get; internal set; }
+        public float length { get { return clip != null ? clip.length : 0f; } }
+        public float speed { get; set; } = 1f;
+        public WrapMode wrapMode { get; set; }
+
+        internal bool Loops { get { var w = wrapMode != WrapMode.Default ? wrapMode : clip != null ? clip.wrapMode : WrapMode.Default; return w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever; } }
+
+        public float time
+        {
+            get { return m_Playing ? m_StartOffset + (Time.time - m_StartTime) * speed : m_StartOffset; }
+            set { m_StartOffset = value; m_StartTime = Time.time; }
+        }
+
+        internal bool Running
+        {
+            get
+            {
+                if (m_Playing && !Loops && (speed >= 0f ? time >= length : time <= 0f)) m_Playing = false;
+                return m_Playing;
+            }
+        }
+    }
+
+    // Its states: the default clip's and those named so far.
+    public class Animation : Behaviour, IEnumerable
+    {
+        readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
+
+        public AnimationClip clip { get; set; }
+        public WrapMode wrapMode { get; set; }
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                if (!m_States.TryGetValue(name, out var s))
+                {
+                    var c = clip != null && clip.name == name ? clip : null;
+                    m_States[name] = s = new AnimationState { name = name, clip = c, wrapMode = wrapMode };
+                }
+                return s;
+            }
+        }
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (!isActiveAndEnabled) return false;
+                foreach (var s in m_States.Values) if (s.Running) return true;
+                return false;
+            }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            if (clip != null) _ = this[clip.name];
+            return new List<AnimationState>(m_States.Values).GetEnumerator();
+        }
+
+        public bool Play() { return clip != null && Play(clip.name); }
+
+        // Plays the named state from its start (its end when running backwards), stopping the others.
+        public bool Play(string animation)
+        {
+            if (string.IsNullOrEmpty(animation)) return false;
+            var state = this[animation];
+            foreach (var s in m_States.Values) s.m_Playing = false;
+            state.time = state.speed >= 0f ? 0f : state.length;
+            state.m_Playing = true;
+            return true;
+        }
+
+        public void Stop()
+        {
+            foreach (var s in m_States.Values) { s.m_Playing = false; s.time = 0f; }
+        }
+
+        public void Stop(string name)
+        {
+            if (m_States.TryGetValue(name, out var s)) { s.m_Playing = false; s.time = 0f; }
+        }
+    }
+
+    public sealed class AnimationEvent
+    {
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
+        public float time { get; set; }
+        public AnimatorClipInfo animatorClipInfo { get; internal set; }
+    }
+
+    public struct Keyframe
+    {
+        public float time { get; set; }
+        public float value { get; set; }
+
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    public class AnimationCurve
+    {
+        Keyframe[] m_Keys;
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            m_Keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone();
+            Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
+        }
+
+        public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } set { m_Keys = new AnimationCurve(value).m_Keys; } }
+        public int length { get { return m_Keys.Length; } }
+
+        // Smooth curve through the keys (flat tangents at each key), held flat before the first and after the last.
+        public float Evaluate(float time)
+        {
+            if (m_Keys.Length == 0) return 0f;
+            if (time <= m_Keys[0].time) return m_Keys[0].value;
+            var last = m_Keys[m_Keys.Length - 1];
+            if (time >= last.time) return last.value;
+            int i = 1;
+            while (m_Keys[i].time < time) i++;
+            Keyframe k0 = m_Keys[i - 1], k1 = m_Keys[i];
+            float dt = k1.time - k0.time;
+            if (dt <= 0f) return k1.value;
+            float s = (time - k0.time) / dt;
+            return k0.value + (k1.value - k0.value) * s * s * (3f - 2f * s);
+        }
+    }
+}

@@ -1,0 +1,112 @@
+// Stand-in for Unity's Animator and its data types: the animator keeps its parameters and the state
+// that was played (with its clip from the controller, timed in game time); no state machine runs.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+    public class AnimatorControllerParameter
+    {
+        public string name { get; set; }
+        public AnimatorControllerParameterType type { get; set; }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
+    public struct AnimatorStateInfo
+    {
+        public int fullPathHash { get; internal set; }
+        public float normalizedTime { get; internal set; }
+        public bool IsName(string name) { return Animator.StringToHash(name) == fullPathHash; }
+    }
+
+    public struct AnimatorClipInfo
+    {
+        public AnimationClip clip { get; internal set; }
+    }
+
+    public class Animator : Behaviour
+    {
+        // Parameters by name, in the order they were first set; each keeps its type and value.
+        readonly List<AnimatorControllerParameter> m_Params = new List<AnimatorControllerParameter>();
+        readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
+        readonly Dictionary<int, string> m_HashNames = new Dictionary<int, string>();
+
+        [NonSerialized] int m_StateHash;
+        [NonSerialized] float m_StateStartTime, m_StateStartNormalized;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+
+        public static int StringToHash(string name) { var b = Encoding.UTF8.GetBytes(name ?? ""); return (int)Crc32.Compute(b, 0, b.Length); }
+
+        public AnimatorControllerParameter[] parameters { get { return m_Params.ToArray(); } }
+
+        void Set(string name, AnimatorControllerParameterType type, float value)
+        {
+            if (!m_Values.ContainsKey(name))
+            {
+                m_Params.Add(new AnimatorControllerParameter { name = name, type = type });
+                m_HashNames[StringToHash(name)] = name;
+            }
+            m_Values[name] = value;
+        }
+        float Get(string name) { return m_Values.TryGetValue(name, out float v) ? v : 0f; }
+        string NameOf(int id) { return m_HashNames.TryGetValue(id, out var n) ? n : "#" + id; }
+
+        public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value ? 1f : 0f); }
+        public void SetBool(int id, bool value) { SetBool(NameOf(id), value); }
+        public bool GetBool(string name) { return Get(name) != 0f; }
+        public bool GetBool(int id) { return GetBool(NameOf(id)); }
+        public void SetInteger(string name, int value) { Set(name, AnimatorControllerParameterType.Int, value); }
+        public void SetInteger(int id, int value) { SetInteger(NameOf(id), value); }
+        public void SetFloat(string name, float value) { Set(name, AnimatorControllerParameterType.Float, value); }
+        public void SetFloat(int id, float value) { SetFloat(NameOf(id), value); }
+        public float GetFloat(string name) { return Get(name); }
+        // A trigger stays set: no state machine runs to consume it.
+        public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, 1f); }
+        public void SetTrigger(int id) { SetTrigger(NameOf(id)); }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
+
+        // Hash 0 replays the current state; no time given starts the state from the beginning.
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            if (stateNameHash != 0) m_StateHash = stateNameHash;
+            m_StateStartNormalized = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime;
+            m_StateStartTime = Time.time;
+        }
+
+        AnimationClip CurrentClip
+        {
+            get
+            {
+                if (runtimeAnimatorController == null || m_StateHash == 0) return null;
+                foreach (var c in runtimeAnimatorController.animationClips)
+                    if (c != null && StringToHash(c.name) == m_StateHash) return c;
+                return null;
+            }
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            var clip = CurrentClip;
+            float length = clip != null ? clip.length : 0f;
+            float t = m_StateStartNormalized;
+            if (length > 0f) t += (Time.time - m_StateStartTime) * speed / length;
+            return new AnimatorStateInfo { fullPathHash = m_StateHash, normalizedTime = t };
+        }
+
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            var clip = CurrentClip;
+            return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = clip } };
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for Unity UI's UnityEngine.EventSystems event data: what a pointer or selection event
+// carries to its handlers. The host fills a PointerEventData when it drives a pointer event.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+        protected readonly EventSystem m_EventSystem;
+
+        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public InputButton button { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public GameObject pointerEnter;
+        public GameObject pointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+    }
+}

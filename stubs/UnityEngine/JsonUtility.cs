@@ -1,0 +1,102 @@
+// Stand-in for UnityEngine.JsonUtility: hands on to Newtonsoft.Json with Unity's field rules (public or
+// [SerializeField] fields of serializable types; no properties, no dictionaries). An Object reference is
+// written as {"instanceID":n}; on reading, a string is taken as a Resources path to load.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerSettings s_Settings = new JsonSerializerSettings
+        {
+            ContractResolver = new UnityFieldResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+            MissingMemberHandling = MissingMemberHandling.Ignore,
+        };
+
+        public static string ToJson(object obj) { return ToJson(obj, false); }
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null) return "";
+            if (obj.GetType().IsPrimitive || obj is string) throw new ArgumentException("JsonUtility.ToJson does not support engine types or primitives.");
+            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
+        }
+
+        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
+        public static object FromJson(string json, Type type)
+        {
+            if (string.IsNullOrEmpty(json)) return null;
+            if (typeof(Object).IsAssignableFrom(type))
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+            return JsonConvert.DeserializeObject(json, type, s_Settings);
+        }
+
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
+            JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
+        }
+
+        sealed class UnityFieldResolver : DefaultContractResolver
+        {
+            static readonly ObjectRefConverter s_Ref = new ObjectRefConverter();
+
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                return Cloner.SerializedFields(objectType).Cast<MemberInfo>().ToList();
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.Readable = true;
+                p.Writable = true;
+                var t = ((FieldInfo)member).FieldType;
+                if (typeof(Object).IsAssignableFrom(t)) p.Converter = s_Ref;
+                var element = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : null;
+                if (element != null && typeof(Object).IsAssignableFrom(element)) p.ItemConverter = s_Ref;
+                return p;
+            }
+
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                var c = base.CreateObjectContract(objectType);
+                if (c.DefaultCreator == null && !objectType.IsAbstract && !objectType.IsInterface)
+                    c.DefaultCreator = () => Cloner.CreateInstance(objectType);
+                return c;
+            }
+        }
+
+        sealed class ObjectRefConverter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                writer.WriteStartObject();
+                writer.WritePropertyName("instanceID");
+                writer.WriteValue(value is Object o && o ? o.GetInstanceID() : 0);
+                writer.WriteEndObject();
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                var token = JToken.Load(reader);
+                if (token.Type == JTokenType.String) return Resources.Load((string)token, objectType);
+                if (token is JObject jo && jo["instanceID"] != null)
+                {
+                    int id = (int)jo["instanceID"];
+                    return id == 0 ? null : Lifecycle.AllObjects().FirstOrDefault(o => o.GetInstanceID() == id && objectType.IsInstanceOfType(o));
+                }
+                return null;
+            }
+        }
+    }
+}

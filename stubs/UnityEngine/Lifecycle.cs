@@ -1,0 +1,382 @@
+// Stand-in engine internals (not Unity API): the object registry and the script lifecycle that Unity runs
+// (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy), called by reflection.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Lifecycle
+    {
+        static readonly List<Object> s_All = new List<Object>();
+        static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+        static readonly List<Object> s_PendingDestroy = new List<Object>();
+        static readonly List<KeyValuePair<Object, float>> s_TimedDestroy = new List<KeyValuePair<Object, float>>();
+        internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
+        internal static readonly HashSet<MonoBehaviour> Invokers = new HashSet<MonoBehaviour>();
+        internal static readonly List<Exception> Exceptions = new List<Exception>();
+        static int s_Suspended; // > 0 while a scene is being built: Awake/OnEnable wait for its end
+
+        internal static void Register(Object o)
+        {
+            s_All.Add(o);
+            if (o is MonoBehaviour mb) s_Behaviours.Add(mb);
+        }
+
+        internal static IEnumerable<Object> AllObjects()
+        {
+            for (int i = 0; i < s_All.Count; i++)
+                if (!s_All[i].m_Destroyed) yield return s_All[i];
+        }
+
+        internal static int RootIndex(Transform t)
+        {
+            var scene = t.m_GameObject.m_Scene;
+            int i = 0;
+            foreach (var o in AllObjects())
+            {
+                if (!(o is GameObject go) || go.m_Transform.m_Parent != null || go.m_Scene != scene) continue;
+                if (go == t.m_GameObject) return i;
+                i++;
+            }
+            return 0;
+        }
+
+        // ---- reflection ----
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
+
+        internal static MethodInfo FindMethod(Type type, string name, int paramCount)
+        {
+            var key = (type, name, paramCount);
+            if (s_Methods.TryGetValue(key, out var found)) return found;
+            MethodInfo result = null;
+            for (var t = type; t != null && result == null; t = t.BaseType)
+                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == paramCount) { result = m; break; }
+            s_Methods[key] = result;
+            return result;
+        }
+
+        // Calls a message method if the script has one; exceptions are logged as Unity does and the loop goes on.
+        internal static object Call(Object target, string name, object arg = null, bool withArg = false)
+        {
+            var m = FindMethod(target.GetType(), name, withArg ? 1 : 0);
+            if (m == null) return null;
+            try
+            {
+                return m.Invoke(target, withArg ? new[] { arg } : null);
+            }
+            catch (TargetInvocationException e)
+            {
+                Report(e.InnerException ?? e);
+            }
+            catch (ArgumentException e)
+            {
+                Report(e);
+            }
+            return null;
+        }
+
+        internal static void Report(Exception e)
+        {
+            Exceptions.Add(e);
+            Debug.LogException(e);
+        }
+
+        internal static bool SendMessage(GameObject go, string method, object value)
+        {
+            bool any = false;
+            foreach (var c in go.m_Components.ToArray())
+            {
+                if (!(c is MonoBehaviour mb) || mb.m_Destroyed) continue;
+                var m = FindMethod(mb.GetType(), method, 1);
+                if (m != null && (value == null || m.GetParameters()[0].ParameterType.IsInstanceOfType(value)))
+                {
+                    any = true;
+                    Call(mb, method, value, true);
+                    continue;
+                }
+                if (FindMethod(mb.GetType(), method, 0) != null)
+                {
+                    any = true;
+                    Call(mb, method);
+                }
+            }
+            return any;
+        }
+
+        // ---- enable / disable ----
+        static void Awaken(MonoBehaviour mb)
+        {
+            if (mb.m_Awoken) return;
+            mb.m_Awoken = true;
+            Call(mb, "Awake");
+        }
+
+        static void Enable(MonoBehaviour mb)
+        {
+            if (mb.m_OnEnableCalled || !mb.m_Enabled || mb.m_Destroyed) return;
+            mb.m_OnEnableCalled = true;
+            Call(mb, "OnEnable");
+        }
+
+        static void Disable(MonoBehaviour mb)
+        {
+            if (!mb.m_OnEnableCalled) return;
+            mb.m_OnEnableCalled = false;
+            Call(mb, "OnDisable");
+        }
+
+        internal static void ComponentAdded(Component c)
+        {
+            if (!(c is MonoBehaviour mb) || s_Suspended > 0 || !c.m_GameObject.activeInHierarchy) return;
+            Awaken(mb);
+            if (c.m_GameObject.activeInHierarchy) Enable(mb);
+        }
+
+        internal static void ScriptableObjectCreated(ScriptableObject so)
+        {
+            Call(so, "Awake");
+            Call(so, "OnEnable");
+        }
+
+        internal static void EnabledChanged(Behaviour b)
+        {
+            if (!(b is MonoBehaviour mb) || !mb.m_Awoken || mb.m_Destroyed || !mb.m_GameObject.activeInHierarchy) return;
+            if (mb.m_Enabled) Enable(mb);
+            else Disable(mb);
+        }
+
+        // A subtree became active or inactive in the hierarchy (SetActive, SetParent, scene build end).
+        internal static void HierarchyActiveChanged(GameObject root, bool active)
+        {
+            if (s_Suspended > 0) return;
+            var objects = new List<GameObject>();
+            Collect(root, objects, true);
+            foreach (var go in objects)
+            {
+                foreach (var c in go.m_Components.ToArray())
+                {
+                    if (!(c is MonoBehaviour mb) || mb.m_Destroyed) continue;
+                    if (active)
+                    {
+                        if (!go.activeInHierarchy) break;
+                        Awaken(mb);
+                        if (go.activeInHierarchy) Enable(mb);
+                    }
+                    else
+                    {
+                        if (go.activeInHierarchy) break;
+                        Disable(mb);
+                        mb.StopAllCoroutines();
+                    }
+                }
+            }
+        }
+
+        // The subtree in depth-first order, skipping branches switched off by their own activeSelf.
+        static void Collect(GameObject go, List<GameObject> into, bool isRoot)
+        {
+            if (!isRoot && !go.m_ActiveSelf) return;
+            into.Add(go);
+            foreach (var child in go.m_Transform.m_Children.ToArray()) Collect(child.m_GameObject, into, false);
+        }
+
+        internal static void Suspend() { s_Suspended++; }
+        internal static void Resume(IEnumerable<GameObject> roots)
+        {
+            s_Suspended--;
+            if (s_Suspended > 0) return;
+            foreach (var go in roots.ToArray())
+                if (go && go.activeInHierarchy) HierarchyActiveChanged(go, true);
+        }
+
+        // A GameObject (and its subtree) becomes a prefab asset: out of every scene and of the lifecycle.
+        internal static void MakeAsset(GameObject go)
+        {
+            foreach (var t in go.m_Transform.SelfAndDescendants().ToArray())
+            {
+                var g = t.m_GameObject;
+                if (g.m_IsAsset) continue;
+                foreach (var c in g.m_Components)
+                    if (c is MonoBehaviour mb) { Disable(mb); mb.StopAllCoroutines(); }
+                g.m_IsAsset = true;
+                g.m_Scene = null;
+            }
+        }
+
+        // ---- destroy ----
+        internal static void MarkForDestroy(Object o)
+        {
+            if (o.m_DestroyPending) return;
+            o.m_DestroyPending = true;
+            s_PendingDestroy.Add(o);
+        }
+
+        internal static void ScheduleDestroy(Object o, float when) { s_TimedDestroy.Add(new KeyValuePair<Object, float>(o, when)); }
+
+        internal static void DestroyNow(Object o)
+        {
+            if (o.m_Destroyed) return;
+            if (o is GameObject go) DestroyGameObject(go);
+            else if (o is Transform)
+            {
+                Debug.LogError("Destroying the transform component is not allowed.");
+                o.m_DestroyPending = false;
+            }
+            else if (o is Component c)
+            {
+                if (c is MonoBehaviour mb) EndBehaviour(mb);
+                if (c.m_GameObject != null) c.m_GameObject.m_Components.Remove(c);
+                c.m_Destroyed = true;
+            }
+            else
+            {
+                if (o is ScriptableObject)
+                {
+                    Call(o, "OnDisable");
+                    Call(o, "OnDestroy");
+                }
+                o.m_Destroyed = true;
+            }
+        }
+
+        static void EndBehaviour(MonoBehaviour mb)
+        {
+            if (mb.m_GameObject.activeInHierarchy) Disable(mb);
+            mb.StopAllCoroutines();
+            mb.CancelInvoke();
+            if (mb.m_Awoken) Call(mb, "OnDestroy");
+        }
+
+        static void DestroyGameObject(GameObject go)
+        {
+            var all = go.m_Transform.SelfAndDescendants().Select(t => t.m_GameObject).ToList();
+            foreach (var g in all) g.m_DestroyPending = true;
+            // OnDisable for everything that was enabled, then OnDestroy, as Unity does.
+            foreach (var g in all)
+                foreach (var c in g.m_Components.ToArray())
+                    if (c is MonoBehaviour mb) { Disable(mb); mb.StopAllCoroutines(); }
+            foreach (var g in all)
+                foreach (var c in g.m_Components.ToArray())
+                    if (c is MonoBehaviour mb && !mb.m_Destroyed)
+                    {
+                        mb.CancelInvoke();
+                        if (mb.m_Awoken) Call(mb, "OnDestroy");
+                    }
+            var parent = go.m_Transform.m_Parent;
+            if (parent != null) parent.m_Children.Remove(go.m_Transform);
+            foreach (var g in all)
+            {
+                foreach (var c in g.m_Components) c.m_Destroyed = true;
+                g.m_Destroyed = true;
+            }
+        }
+
+        static void FlushDestroy()
+        {
+            for (int i = s_TimedDestroy.Count - 1; i >= 0; i--)
+            {
+                if (s_TimedDestroy[i].Value > Time.time) continue;
+                var o = s_TimedDestroy[i].Key;
+                s_TimedDestroy.RemoveAt(i);
+                if (Object.IsAlive(o)) MarkForDestroy(o);
+            }
+            while (s_PendingDestroy.Count > 0)
+            {
+                var batch = s_PendingDestroy.ToArray();
+                s_PendingDestroy.Clear();
+                foreach (var o in batch) DestroyNow(o);
+            }
+            s_All.RemoveAll(o => o.m_Destroyed);
+            s_Behaviours.RemoveAll(o => o.m_Destroyed);
+            Coroutines.RemoveAll(c => c.m_Done);
+            Invokers.RemoveWhere(mb => mb.m_Destroyed || mb.m_Invokes.Count == 0);
+        }
+
+        // ---- the frame ----
+        static MonoBehaviour[] Running()
+        {
+            return s_Behaviours.Where(mb => mb.m_Awoken && mb.isActiveAndEnabled).ToArray();
+        }
+
+        static void CallEach(string method, bool needsStart)
+        {
+            foreach (var mb in Running())
+                if (mb.isActiveAndEnabled && (!needsStart || mb.m_Started)) Call(mb, method);
+        }
+
+        internal static void RunFrame()
+        {
+            Time.BeginFrame();
+            Input.BeginFrame();
+            SceneManagement.SceneManager.Tick();
+
+            RunStarts();
+            while (Time.NextFixedStep())
+            {
+                CallEach("FixedUpdate", true);
+                ResumeCoroutines(Coroutine.Wait.FixedUpdate);
+            }
+            Time.EndFixedSteps();
+
+            RunStarts();
+            CallEach("Update", true);
+            RunInvokes();
+            ResumeCoroutines(Coroutine.Wait.Frame);
+            CallEach("LateUpdate", true);
+            ResumeCoroutines(Coroutine.Wait.EndOfFrame);
+            FlushDestroy();
+        }
+
+        static void RunStarts()
+        {
+            foreach (var mb in Running())
+            {
+                if (mb.m_Started || !mb.isActiveAndEnabled) continue;
+                mb.m_Started = true;
+                if (Call(mb, "Start") is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
+            }
+        }
+
+        static void RunInvokes()
+        {
+            foreach (var mb in Invokers.ToArray())
+            {
+                if (mb.m_Destroyed) continue;
+                foreach (var e in mb.m_Invokes.ToArray())
+                {
+                    if (e.due > Time.time || !mb.m_Invokes.Contains(e)) continue;
+                    if (e.repeat < 0f) mb.m_Invokes.Remove(e);
+                    else e.due += Math.Max(e.repeat, 0.0001f);
+                    if (mb.m_GameObject.activeInHierarchy) Call(mb, e.method);
+                }
+            }
+        }
+
+        static void ResumeCoroutines(Coroutine.Wait phase)
+        {
+            foreach (var co in Coroutines.ToArray())
+                if (!co.m_Done && co.ReadyIn(phase)) co.Step();
+        }
+
+        internal static void Reset()
+        {
+            foreach (var o in s_All.ToArray())
+                if (o is GameObject go && !go.m_Destroyed && go.m_Transform.m_Parent == null)
+                {
+                    try { DestroyNow(go); } catch (Exception e) { Debug.LogException(e); }
+                }
+            foreach (var o in s_All) o.m_Destroyed = true;
+            s_All.Clear();
+            s_Behaviours.Clear();
+            s_PendingDestroy.Clear();
+            s_TimedDestroy.Clear();
+            Coroutines.Clear();
+            Invokers.Clear();
+            Exceptions.Clear();
+            s_Suspended = 0;
+        }
+    }
+}

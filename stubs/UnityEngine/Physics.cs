@@ -1,0 +1,104 @@
+// Stand-in for Unity's physics queries and bodies (Physics, Ray, RaycastHit, Rigidbody):
+// rays are cast against the enabled colliders of the active objects; bodies keep their values and
+// forces change their velocity, but nothing is simulated.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+
+    public struct Ray
+    {
+        Vector3 m_Direction;
+        public Vector3 origin { get; set; }
+        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; m_Direction = direction.normalized; }
+        public Vector3 GetPoint(float distance) { return origin + m_Direction * distance; }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+
+        // Every enabled collider on an active object, in the layers of the mask, that the ray enters
+        // within maxDistance, triggers included (Unity's default); in the order the scene holds them.
+        static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
+                if (c.IntersectRay(ray, out float d, out Vector3 n) && d <= maxDistance)
+                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = n });
+            }
+            return hits;
+        }
+
+        static bool Nearest(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            bool found = false;
+            foreach (var h in Cast(ray, maxDistance, layerMask))
+                if (!found || h.distance < hitInfo.distance) { hitInfo = h; found = true; }
+            return found;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Nearest(new Ray(origin, direction), out _, maxDistance, layerMask);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Nearest(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Nearest(ray, out hitInfo, maxDistance, layerMask);
+        }
+
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Cast(new Ray(origin, direction), maxDistance, layerMask).ToArray();
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public bool isKinematic { get; set; }
+
+        // A force changes the velocity of the (unit-mass) body as over one physics step; an impulse
+        // at once. A kinematic body ignores forces.
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic) return;
+            velocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
+        }
+
+        // Pushes away from the centre, weaker with distance, with the upward lift Unity applies.
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            var from = explosionPosition - Vector3.up * upwardsModifier;
+            var dir = transform.position - from;
+            float dist = dir.magnitude;
+            if (explosionRadius > 0f && dist > explosionRadius) return;
+            float falloff = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
+            AddForce((dist > 0f ? dir / dist : Vector3.up) * explosionForce * falloff, mode);
+        }
+    }
+}

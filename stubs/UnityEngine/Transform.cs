@@ -1,0 +1,223 @@
+// Stand-in for UnityEngine.Transform: position, rotation and scale in a parent/child tree.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform m_Parent;
+        internal readonly List<Transform> m_Children = new List<Transform>();
+        Vector3 m_LocalPosition;
+        Quaternion m_LocalRotation = Quaternion.identity;
+        Vector3 m_LocalScale = Vector3.one;
+
+        protected internal Transform() { }
+
+        public bool hasChanged { get; set; }
+
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; hasChanged = true; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.Normalized(); hasChanged = true; } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; hasChanged = true; } }
+
+        public Vector3 position
+        {
+            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+        public Vector3 lossyScale
+        {
+            get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+
+
+        static Vector3 Divide(Vector3 v, Vector3 s)
+        {
+            return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
+        }
+
+        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformPoint(Vector3 p) { return Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale); }
+        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
+        public Vector3 InverseTransformVector(Vector3 v) { return Divide(Quaternion.Inverse(rotation) * v, lossyScale); }
+
+        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+        }
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
+        public void Translate(Vector3 translation, Transform relativeTo)
+        {
+            position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
+        }
+
+        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            var q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
+            else rotation = q * rotation;
+        }
+        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
+        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
+            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            var q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            var dir = worldPosition - position;
+            if (dir.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(dir, worldUp);
+        }
+
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
+        public void SetLocalPositionAndRotation(Vector3 localPosition, Quaternion localRotation) { this.localPosition = localPosition; this.localRotation = localRotation; }
+
+        // ---- hierarchy ----
+        public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
+        public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
+        public int childCount { get { return m_Children.Count; } }
+        public Transform GetChild(int index)
+        {
+            if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
+            return m_Children[index];
+        }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == m_Parent) return;
+            for (var t = p; t != null; t = t.m_Parent)
+                if (t == this) { Debug.LogError("Cannot set the parent of a Transform to itself or a child of it."); return; }
+            Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
+            bool wasActive = m_GameObject.activeInHierarchy;
+            var scene = root.m_GameObject.m_Scene; // a child detached to the root stays in its scene
+            if (m_Parent != null) m_Parent.m_Children.Remove(this);
+            m_Parent = p;
+            if (p != null)
+            {
+                m_GameObject.m_Scene = null;
+                p.m_Children.Add(this);
+                if (p.m_GameObject.m_IsAsset) Lifecycle.MakeAsset(m_GameObject);
+            }
+            else if (!m_GameObject.m_IsAsset) m_GameObject.m_Scene = scene ?? SceneManagement.SceneManager.ActiveSceneData();
+            if (worldPositionStays)
+            {
+                localScale = p == null ? ws : Divide(ws, p.lossyScale);
+                rotation = wr;
+                position = wp;
+            }
+            hasChanged = true;
+            bool nowActive = m_GameObject.activeInHierarchy;
+            if (wasActive != nowActive) Lifecycle.HierarchyActiveChanged(m_GameObject, nowActive);
+        }
+
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (var part in n.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                Transform next = null;
+                foreach (var c in t.m_Children) if (c.m_GameObject.name == part) { next = c; break; }
+                if (next == null) return null;
+                t = next;
+            }
+            return t;
+        }
+        public Transform FindChild(string n) { return Find(n); }
+
+        public bool IsChildOf(Transform p)
+        {
+            for (var t = this; t != null; t = t.m_Parent) if (t == p) return true;
+            return false;
+        }
+
+        List<Transform> Siblings { get { return m_Parent != null ? m_Parent.m_Children : null; } }
+        public int GetSiblingIndex()
+        {
+            if (m_Parent != null) return m_Parent.m_Children.IndexOf(this);
+            return Lifecycle.RootIndex(this);
+        }
+        public void SetSiblingIndex(int index)
+        {
+            var s = Siblings;
+            if (s == null) return;
+            s.Remove(this);
+            s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
+        }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
+        public void DetachChildren()
+        {
+            foreach (var c in m_Children.ToArray()) c.SetParent(null, true);
+        }
+
+        public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
+
+        internal IEnumerable<Transform> SelfAndDescendants()
+        {
+            yield return this;
+            foreach (var c in m_Children.ToArray())
+                foreach (var d in c.SelfAndDescendants()) yield return d;
+        }
+
+        internal void CopyLocalFrom(Transform other)
+        {
+            m_LocalPosition = other.m_LocalPosition;
+            m_LocalRotation = other.m_LocalRotation;
+            m_LocalScale = other.m_LocalScale;
+        }
+
+        // AddComponent of a Transform subclass (RectTransform): a new instance takes this one's place.
+        internal Transform ReplaceWith(Type type)
+        {
+            var go = m_GameObject;
+            var t = (Transform)Activator.CreateInstance(type, true);
+            t.m_GameObject = go;
+            t.CopyLocalFrom(this);
+            t.m_Parent = m_Parent;
+            if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = t;
+            foreach (var c in m_Children) { c.m_Parent = t; t.m_Children.Add(c); }
+            m_Children.Clear();
+            m_Parent = null;
+            go.m_Components[go.m_Components.IndexOf(this)] = t;
+            go.m_Transform = t;
+            m_Destroyed = true;
+            Lifecycle.Register(t);
+            return t;
+        }
+    }
+}
