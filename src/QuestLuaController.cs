@@ -3,8 +3,9 @@ using PixelCrushers.DialogueSystem;
 using UnityEngine;
 
 /// <summary>
-/// Registers the quest functions that conversations call through Lua: taking items from the team
-/// and announcing a quest event to the QuestNPCCustomEvents listening for it.
+/// Registers the quest functions that conversations and quest conditions call through Lua: taking
+/// items from the team, announcing a quest event to the QuestNPCCustomEvents listening for it, and
+/// telling whether all of a quest's entries succeeded.
 /// </summary>
 public class QuestLuaController : MonoBehaviour
 {
@@ -17,12 +18,14 @@ public class QuestLuaController : MonoBehaviour
         // evaluated.
         Lua.RegisterFunction("TakeConversationItems", this, SymbolExtensions.GetMethodInfo(() => TakeConversationItems(string.Empty, string.Empty)));
         Lua.RegisterFunction("TriggerQuestEvent", this, SymbolExtensions.GetMethodInfo(() => TriggerQuestEvent(string.Empty, string.Empty, string.Empty)));
+        Lua.RegisterFunction("AreAllQuestEntriesSuccess", this, SymbolExtensions.GetMethodInfo(() => AreAllQuestEntriesSuccess(string.Empty)));
     }
 
     private void OnDisable()
     {
         Lua.UnregisterFunction("TakeConversationItems");
         Lua.UnregisterFunction("TriggerQuestEvent");
+        Lua.UnregisterFunction("AreAllQuestEntriesSuccess");
     }
 
     /// <summary>
@@ -53,5 +56,14 @@ public class QuestLuaController : MonoBehaviour
     public void TriggerQuestEvent(string questName, string requiredNpc, string currentEvent)
     {
         QuestEventIsTriggered?.Invoke(questName, requiredNpc, currentEvent);
+    }
+
+    /// <summary>
+    /// The quest indicators' condition (QuestNPCController.questLuaStringToUpdateIcon): true once
+    /// every entry of the quest has succeeded.
+    /// </summary>
+    public bool AreAllQuestEntriesSuccess(string questName)
+    {
+        return QuestManager.Instance.ReturnQuestEntriesCompletedStatus(questName);
     }
 }
