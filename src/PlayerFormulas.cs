@@ -881,6 +881,9 @@ public class PlayerFormulas : MonoBehaviour
 
         for (int i = 0; i < currentPlayers.Count; i++)
         {
+            // Each player's trait reduces only that player's share of the damage.
+            int playerHpModifier = hpModifier;
+
             if (!isRestoreHealth)
             {
                 //If fall DMG we need to modify our target only if we are not lightweight and we have a fall DMGs reduction trait
@@ -894,19 +897,19 @@ public class PlayerFormulas : MonoBehaviour
                     }
 
                     int[] values;
-                    if (TraitsManager.instance.ReturnPlayerTrait(currentPlayers[0], out values, Traits.TraitsClass.Lightweight))
+                    if (TraitsManager.instance.ReturnPlayerTrait(currentPlayers[i], out values, Traits.TraitsClass.Lightweight))
                     {
                         // hpModifier is negative, so this moves it toward zero. Integer math: -20
                         // with 50% becomes -10.
-                        hpModifier -= (hpModifier * values[0]) / 100;
+                        playerHpModifier -= (hpModifier * values[0]) / 100;
                     }
                 }
 
                 // Durability loss is driven by the absolute damage after the trait reduction.
-                DurabilityDmg.SetDurabilityLossOnGroupFall(currentPlayers[i], Mathf.Abs(hpModifier));
+                DurabilityDmg.SetDurabilityLossOnGroupFall(currentPlayers[i], Mathf.Abs(playerHpModifier));
             }
 
-            UpdatePlayerHealth(currentPlayers[i], hpModifier, false);
+            UpdatePlayerHealth(currentPlayers[i], playerHpModifier, false);
         }
     }
 

@@ -2,6 +2,8 @@
 // A component's serialized fields (public or [SerializeField], not [NonSerialized]/readonly) are copied:
 // values as they are, [Serializable] classes, arrays and List<T> deep, and Object references remapped to the
 // clone when they point inside the copied hierarchy. Other fields keep what the new instance's constructor gave.
+// FillNulls does what Unity's deserialization does to a new script or asset before Awake: no serialized field
+// stays null but Object references, interfaces and abstract types.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,6 +63,48 @@ namespace UnityEngine
         {
             foreach (var f in SerializedFields(from.GetType()))
                 f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
+            FillNulls(to, 0);
+        }
+
+        // A null string becomes "", a null array or List<T> empty, a null [Serializable] class a new instance,
+        // down to Unity's depth limit of 10. The engine's own types set up their fields themselves.
+        internal static void FillNulls(object target, int depth)
+        {
+            foreach (var f in SerializedFields(target.GetType()))
+            {
+                if (f.DeclaringType.Assembly == s_Engine || Untouched(f.FieldType)) continue;
+                var value = f.GetValue(target);
+                var filled = Filled(value, f.FieldType, depth);
+                if (!ReferenceEquals(filled, value) || f.FieldType.IsValueType) f.SetValue(target, filled);
+            }
+        }
+
+        static bool Untouched(Type t)
+        {
+            return t.IsPrimitive || t.IsEnum || t == typeof(decimal) || typeof(Object).IsAssignableFrom(t) || (t.IsValueType && t.Assembly == s_Engine);
+        }
+
+        static object Filled(object value, Type t, int depth)
+        {
+            if (t == typeof(string)) return value ?? "";
+            bool isList = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+            if (t.IsArray || isList)
+            {
+                var element = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                var list = (IList)(value ?? (t.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(t)));
+                if (!Untouched(element))
+                    for (int i = 0; i < list.Count; i++)
+                    {
+                        var e = list[i];
+                        var filled = Filled(e, element, depth);
+                        if (!ReferenceEquals(filled, e) || element.IsValueType) list[i] = filled;
+                    }
+                return list;
+            }
+            if (depth >= 10 || !IsSerializableType(t)) return value;
+            if (value == null) value = CreateInstance(t);
+            FillNulls(value, depth + 1);
+            return value;
         }
 
         static object CopyValue(object value, Dictionary<Object, Object> map, int depth)

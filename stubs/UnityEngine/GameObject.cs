@@ -116,6 +116,7 @@ namespace UnityEngine
                     if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
+            Cloner.FillNulls(c, 0);
             m_Components.Add(c);
             Lifecycle.Register(c);
             Lifecycle.ComponentAdded(c);

@@ -60,6 +60,8 @@ namespace UnityEngine
                 p.Writable = true;
                 var t = ((FieldInfo)member).FieldType;
                 if (typeof(Object).IsAssignableFrom(t)) p.Converter = s_Ref;
+                if (t == typeof(string) || t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+                    p.ValueProvider = new EmptyForNull(p.ValueProvider, t);
                 var element = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : null;
                 if (element != null && typeof(Object).IsAssignableFrom(element)) p.ItemConverter = s_Ref;
                 return p;
@@ -72,6 +74,25 @@ namespace UnityEngine
                     c.DefaultCreator = () => Cloner.CreateInstance(objectType);
                 return c;
             }
+        }
+
+        // Unity writes a null string as "" and a null array or list as [].
+        sealed class EmptyForNull : IValueProvider
+        {
+            readonly IValueProvider m_Inner;
+            readonly Type m_Type;
+
+            public EmptyForNull(IValueProvider inner, Type type) { m_Inner = inner; m_Type = type; }
+
+            public object GetValue(object target)
+            {
+                var value = m_Inner.GetValue(target);
+                if (value != null) return value;
+                if (m_Type == typeof(string)) return "";
+                return m_Type.IsArray ? Array.CreateInstance(m_Type.GetElementType(), 0) : Activator.CreateInstance(m_Type);
+            }
+
+            public void SetValue(object target, object value) { m_Inner.SetValue(target, value); }
         }
 
         sealed class ObjectRefConverter : JsonConverter

@@ -86,6 +86,7 @@ namespace UnityEngine
                 var so = (ScriptableObject)Cloner.CreateInstance(type);
                 Lifecycle.Register(so);
                 JsonUtility.FromJsonOverwrite(File.ReadAllText(json), so);
+                Cloner.FillNulls(so, 0);
                 so.name = name;
                 Lifecycle.ScriptableObjectCreated(so);
                 return so;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.ScriptableObject: data assets; Awake/OnEnable run when an instance is created.
+// Stand-in for UnityEngine.ScriptableObject: data assets; serialized fields are filled (Cloner.FillNulls), then
+// Awake/OnEnable run when an instance is created.
 using System;
 
 namespace UnityEngine
@@ -11,6 +12,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.FillNulls(so, 0);
             Lifecycle.Register(so);
             Lifecycle.ScriptableObjectCreated(so);
             return so;

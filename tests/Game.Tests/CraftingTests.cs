@@ -1,0 +1,127 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.InventoryTests;
+using Durability = PlayerFormulas.DurabilityDmg;
+using Section = InventoryManager.InventorySection;
+using Tool = ResourcesEnum.CraftingToolRequirement;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Crafting rules: a recipe's ingredients counted and consumed across the team and the bank,
+    /// the building tier and crafting slots, and tool wear.
+    /// </summary>
+    public class CraftingTests
+    {
+        static PlayerManager Workshop()
+        {
+            return World(
+                new Raw { itemName = "Wood", stackable = true, maxStackable = 20 },
+                new Raw { itemName = "Stone", stackable = true, maxStackable = 20 },
+                new Refined { itemName = "Plank", canCraft = true, craftingTier = 1, itemsToCraft = new[] { "Wood", "Stone" }, nbOfItems = new[] { 5, 2 } },
+                new Refined { itemName = "Relic", canCraft = true, isRecipeDisabled = true },
+                new OneHandWeapon { itemName = "Axe", maxDurability = 100, isHarvestingTool = true, harvestingToolType = "Woodworking", harvestingToolTypeEnum = Tool.Woodworking },
+                new OneHandWeapon { itemName = "Sword", maxDurability = 100 });
+        }
+
+        static InventoryManager.Item Carried(string name, int count, PlayerManager.Player player, int slot)
+        {
+            var item = InventoryManager.Instance.ReturnNewItemWithSerializedResource(Get(name));
+            InventoryManager.Instance.AddItemToInventoryAtSpecificSlot(slot, item, count, Section.BackPack, player);
+            return item;
+        }
+
+        [Fact]
+        public void IngredientsAreCountedAcrossTheTeamAndCraftingTakesTheSmallestStacksFirst()
+        {
+            PlayerManager players = Workshop();
+            PlayerManager.Player hero = Join(players, true);
+            PlayerManager.Player mate = Join(players);
+            Carried("Wood", 10, hero, 0);
+            Carried("Wood", 3, hero, 1);
+            Carried("Stone", 1, mate, 0);
+            var recipe = ResourceManager.Instance.ReturnRequirementForCrafting("Plank");
+
+            var status = InventoryManager.Instance.ReturnIfMinRequiredItemsInInventory(recipe);
+            Assert.False(status.isComplete);
+            Assert.Equal(new[] { true, false }, status.itemIsComplete);
+            Assert.Equal(new[] { 5, 1 }, status.currentAmount);
+
+            InventoryManager.Instance.UpdateInventory(Get("Stone"), 1, Section.BackPack, mate);
+            Assert.True(InventoryManager.Instance.ReturnIfMinRequiredItemsInInventory(recipe).isComplete);
+
+            InventoryManager.Instance.RemoveCraftingItemForRecipeCreation("Plank", false, null);
+            Assert.Equal(8, Assert.Single(hero.inventory).resourcesItem.currentStackable);
+            Assert.Empty(mate.inventory);
+        }
+
+        [Fact]
+        public void InTheVillageCraftingTakesFromTheBankBeforeTheTeam()
+        {
+            PlayerManager players = Workshop();
+            PlayerManager.Player hero = Join(players, true);
+            Carried("Wood", 5, hero, 0);
+            Carried("Stone", 2, hero, 1);
+            var bank = TestHost.Make<BankManager>();
+            bank.AddItemToBank(Get("Stone"), 3);
+            PlayerManager.UpdatePlayerLocationEnum(true, PlayerLocation.PlayerLocationEnum.Village);
+
+            InventoryManager.Instance.RemoveCraftingItemForRecipeCreation("Plank", false, null);
+
+            Assert.Equal(1, Assert.Single(bank.bankItems).resourcesItem.currentStackable);
+            Assert.Equal("Stone", Assert.Single(hero.inventory).resourcesItem.itemName);
+            Assert.Equal(2, hero.inventory[0].resourcesItem.currentStackable);
+        }
+
+        [Fact]
+        public void ARecipeNeedsABuildingOfItsTierAndCraftingSlotsGrowWithTheTierAndForAnArtisan()
+        {
+            PlayerManager players = Workshop();
+            PlayerManager.Player hero = Join(players, true);
+            Assert.False(players.ReturnIfRecipeCanBeCrafted("Plank"));
+            Assert.Equal(3, players.ReturnAvailableSlotsForCrafting());
+
+            var building = new GameObject("Building");
+            building.SetActive(false);
+            building.AddComponent<BuildingClass>().buildingLevel = BuildingClass.BuildingLevel.Tier2;
+            var station = TestHost.Make<PlayerCraftingLocation>();
+            TestHost.Set(station, "buildingClass", building.GetComponent<BuildingClass>());
+            TestHost.Set(station, "toolLocationForCrafting", Tool.Woodworking);
+            var body = new GameObject("Body") { tag = TagsList.ReturnPlayerTag() };
+            PlayerLoop.SendMessage(station.gameObject, "OnTriggerEnter", body.AddComponent<BoxCollider>());
+
+            Assert.Equal(Tool.Woodworking, PlayerManager.CraftingToolRequiredForPlayer);
+            Assert.True(players.ReturnIfRecipeCanBeCrafted("Plank"));
+            Assert.False(players.ReturnIfRecipeCanBeCrafted("Relic"));
+            Assert.Equal(5, players.ReturnAvailableSlotsForCrafting());
+            hero.attributes.playerClass = Classes.Class.Artisan;
+            Assert.Equal(6, players.ReturnAvailableSlotsForCrafting());
+        }
+
+        [Fact]
+        public void HarvestingWearsTheRightToolLessThanAnyOtherAndABrokenToolWearsNoMore()
+        {
+            PlayerManager players = Workshop();
+            PlayerManager.Player hero = Join(players, true);
+            InventoryManager.Item axe = Carried("Axe", 1, hero, 0);
+            InventoryManager.Item sword = Carried("Sword", 1, hero, 1);
+
+            foreach (InventoryManager.Item tool in new[] { axe, sword })
+            {
+                // As a swing at a tree does: the tool's fitness for the harvest picks the wear.
+                Durability.SetItemDurabilityLoss(0f, tool.resourcesItem.IsHarvestingTool(Tool.Woodworking) ? Durability.DurabilityType.HarvestingTool : Durability.DurabilityType.NoHarvestingTool, tool);
+            }
+            float axeWear = 100 - axe.resourcesItem.currentDurability;
+            Assert.True(axeWear > 0);
+            Assert.Equal(axeWear * Durability.harvestingDurabilityLossPercentModifier, 100 - sword.resourcesItem.currentDurability, 3);
+
+            axe.resourcesItem.currentDurability = 1;
+            Durability.SetItemDurabilityLoss(0f, Durability.DurabilityType.HarvestingTool, axe);
+            Assert.True(axe.resourcesItem.isWeaponBroken);
+            Assert.Equal(0f, axe.resourcesItem.currentDurability);
+            Durability.SetItemDurabilityLoss(0f, Durability.DurabilityType.NoHarvestingTool, axe);
+            Assert.Equal(0f, axe.resourcesItem.currentDurability);
+        }
+    }
+}

@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ProtoBuf;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The save-slot list of the load and save menus, with its delete popup, and the settings
+    /// sections that revert to default through the settings' confirm buttons.
+    /// </summary>
+    public class SaveSlotTests : IDisposable
+    {
+        string folder;
+        UISaveGamePanel panel;
+        Button confirmDelete;
+        GameObject createNewButton;
+
+        // SaveGameManager keeps the save headers in statics that its Awake only adds to.
+        public void Dispose()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            SaveGameManager.CurrentSaveGameName = string.Empty;
+        }
+
+        // Writes the save headers (name, lastTimePlayed), wakes SaveGameManager on them, and builds
+        // the slot list as the menu scene holds it: the shared delete popup and the slot panel.
+        void BuildSaveMenu(params (string name, int lastTimePlayed)[] saves)
+        {
+            folder = TestHost.Reset() + PathsList.saveGameFolder;
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            SaveGameManager.CurrentSaveGameName = string.Empty;
+            Directory.CreateDirectory(folder);
+            foreach ((string name, int lastTimePlayed) in saves)
+            {
+                // The header is the first record of a save file, written as SaveGameManager.SaveGame does.
+                using FileStream fileStream = new FileStream(folder + name, FileMode.Create, FileAccess.Write);
+                Serializer.SerializeWithLengthPrefix(fileStream, new SaveGameManager.SaveGameStats { saveGameName = name, saveGameDesc = name, lastTimePlayed = lastTimePlayed, spriteCharacterNames = new List<string> { "A" }, levels = new List<int> { 1 } }, PrefixStyle.Fixed32);
+            }
+            TestHost.Make<DebugPrintManager>();
+            TestHost.Make<SaveGameManager>();
+
+            GameObject popup = new GameObject("DeletePopup") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.DeletePopupMsg) };
+            popup.AddComponent<UIPopupSetPosition>();
+            confirmDelete = new GameObject("ConfirmDelete").AddComponent<Button>();
+            confirmDelete.gameObject.AddComponent<UIButtonDeleteSaveFile>();
+            confirmDelete.transform.SetParent(popup.transform);
+
+            GameObject slot = PlayerLoop.CreatePrefab("Slot");
+            UISaveGameInstance slotInstance = slot.AddComponent<UISaveGameInstance>();
+            GameObject deleteSlot = PlayerLoop.CreatePrefab("DeleteSlot");
+            deleteSlot.AddComponent<Button>();
+            TestHost.Set(deleteSlot.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
+            deleteSlot.transform.SetParent(slot.transform);
+
+            panel = TestHost.Make<UISaveGamePanel>();
+            TestHost.Set(panel, "saveGameInstancePrefab", slotInstance);
+            TestHost.Set(panel, "saveGameListParent", panel.transform);
+            createNewButton = new GameObject("CreateNewSave");
+            createNewButton.AddComponent<Button>();
+            createNewButton.AddComponent<UIButtonSaveGameController>().startGameMode = UIButtonSaveGameController.StartGame.CreateNewSave;
+            createNewButton.transform.SetParent(panel.transform);
+        }
+
+        string[] ShownSlots()
+        {
+            return panel.GetComponentsInChildren<UISaveGameInstance>().Select(s => s.SaveGameName).ToArray();
+        }
+
+        // The player clicks the slot's delete button, then confirms in the popup it opened.
+        void DeleteThroughPopup(string saveGameName)
+        {
+            UISaveGameInstance slot = panel.GetComponentsInChildren<UISaveGameInstance>().Single(s => s.SaveGameName == saveGameName);
+            slot.GetComponentInChildren<UIConfirmPopupDeleteSaveGame>().GetComponent<Button>().onClick.Invoke();
+            confirmDelete.onClick.Invoke();
+        }
+
+        [Fact]
+        public void DeletingASlotThroughItsPopupRemovesTheFileTheHeaderAndTheSlot()
+        {
+            BuildSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200));
+            panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.LoadGame, true);
+            Assert.Equal(new[] { "savegame2.sav", "savegame1.sav" }, ShownSlots());
+
+            DeleteThroughPopup("savegame1.sav");
+
+            Assert.False(File.Exists(folder + "savegame1.sav"));
+            Assert.True(File.Exists(folder + "savegame2.sav"));
+            Assert.Equal(new[] { "savegame2.sav" }, SaveGameManager.CurrentSaveGameStats.Select(s => s.saveGameName));
+            Assert.Equal(new[] { "savegame2.sav" }, ShownSlots());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheCreateNewSaveButtonShowsOnlyInSaveMode()
+        {
+            BuildSaveMenu(("savegame1.sav", 100));
+
+            panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.SaveGame);
+            Assert.True(createNewButton.activeSelf);
+
+            panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.LoadGame, true);
+            Assert.False(createNewButton.activeSelf);
+        }
+
+        [Fact]
+        public void DeletionTellsWhetherTheCurrentSaveWasDeleted()
+        {
+            List<bool> raised = new List<bool>();
+            UISaveGamePanel.OnSaveGameFileIsDeleted listener = isCurrent => raised.Add(isCurrent);
+            UISaveGamePanel.SaveGameFileIsDeleted += listener;
+            try
+            {
+                // In game the current save is the one being played, whatever its age.
+                BuildSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200), ("savegame3.sav", 300));
+                SaveGameManager.CurrentSaveGameName = "savegame1.sav";
+                panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.SaveGame);
+                DeleteThroughPopup("savegame3.sav");
+                DeleteThroughPopup("savegame1.sav");
+                Assert.Equal(new[] { false, true }, raised);
+
+                // On the main menu the newest save stands for the current one; once none is left
+                // there is none to go back to.
+                raised.Clear();
+                BuildSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200), ("savegame3.sav", 300));
+                panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.LoadGame, true);
+                DeleteThroughPopup("savegame1.sav");
+                DeleteThroughPopup("savegame3.sav");
+                DeleteThroughPopup("savegame2.sav");
+                Assert.Equal(new[] { false, true, false }, raised);
+                Assert.Empty(ShownSlots());
+            }
+            finally
+            {
+                UISaveGamePanel.SaveGameFileIsDeleted -= listener;
+            }
+        }
+
+        [Fact]
+        public void RevertToDefaultRestoresTheOpenSectionAndWritesTheSettings()
+        {
+            TestHost.Reset();
+            TestHost.Make<SettingsManager>();
+
+            GameObject settings = new GameObject("Settings");
+            settings.SetActive(false);
+            UISettingsConfirm confirm = settings.AddComponent<UISettingsConfirm>();
+            Button apply = new GameObject("Apply").AddComponent<Button>();
+            Button revert = new GameObject("Revert").AddComponent<Button>();
+            TestHost.Set(confirm, "applyButton", apply);
+            TestHost.Set(confirm, "cancelButton", revert);
+
+            GameObject audio = Section(settings, "Audio", SettingsManager.SettingCategory.Audio);
+            audio.AddComponent<UISettingsAudio>();
+            Slider music = new GameObject("Music").AddComponent<Slider>();
+            music.gameObject.AddComponent<UIAudioSliderUpdate>().isMusic = true;
+            music.transform.SetParent(audio.transform);
+
+            // Every graphics control that the graphics revert looks up; the anti-aliasing arrows are the ones used.
+            GameObject graphics = Section(settings, "Graphics", SettingsManager.SettingCategory.Graphics);
+            graphics.SetActive(false);
+            graphics.AddComponent<Toggle>();
+            TextMeshProUGUI label = graphics.AddComponent<TextMeshProUGUI>();
+            graphics.AddComponent<UISettingsVSync>();
+            graphics.AddComponent<UISettingsSSAO>();
+            UISettingsAntiAliasing antiAliasing = graphics.AddComponent<UISettingsAntiAliasing>();
+            graphics.AddComponent<UISettingsDisplayMode>();
+            graphics.AddComponent<UISettingsResolution>();
+            graphics.AddComponent<UISettingsShadowQuality>();
+            graphics.AddComponent<UISettingsShadowDistance>();
+            graphics.AddComponent<UISettingsRenderingDetails>();
+            foreach (UISettingsSelect select in graphics.GetComponents<UISettingsSelect>())
+            {
+                select.text = label;
+            }
+            antiAliasing.next = new GameObject("Next").AddComponent<Button>();
+
+            settings.SetActive(true);
+            PlayerLoop.RunFrame();
+
+            // Audio: the player drags the music volume down and applies, then reverts.
+            music.value = 0.25f;
+            Assert.True(apply.interactable);
+            apply.onClick.Invoke();
+            Assert.Equal(0.25f, SettingsManager.CurrentPlayerGlobalSettings.musicVolume);
+            revert.onClick.Invoke();
+            Assert.Equal(1f, music.value);
+            Assert.Equal(1f, SettingsManager.CurrentPlayerGlobalSettings.musicVolume);
+            using (FileStream fileStream = new FileStream(PathsList.ReturnSettingsFile(), FileMode.Open, FileAccess.Read))
+            {
+                Assert.Equal(1f, Serializer.DeserializeWithLengthPrefix<SettingsManager.GlobalSettings>(fileStream, PrefixStyle.Base128, 0).musicVolume);
+            }
+
+            // Graphics: anti-aliasing goes from Low (2 samples) to Medium (4) and back to default.
+            audio.SetActive(false);
+            graphics.SetActive(true);
+            PlayerLoop.RunFrame();
+            Assert.Equal(1, antiAliasing.currentIndex);
+            antiAliasing.next.onClick.Invoke();
+            apply.onClick.Invoke();
+            Assert.Equal(4, QualitySettings.antiAliasing);
+            revert.onClick.Invoke();
+            Assert.Equal(1, antiAliasing.currentIndex);
+            Assert.Equal(2, QualitySettings.antiAliasing);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AppliedSettingsAreReadBackOnTheNextStart()
+        {
+            TestHost.Reset();
+            SettingsManager first = TestHost.Make<SettingsManager>();
+            SettingsManager.ModifiedPlayerGlobalSettings.antiAliasing = 8;
+            first.SaveSettings(true, false);
+
+            // The next start: fresh statics, and a new manager waking on the settings file.
+            UnityEngine.Object.DestroyImmediate(first.gameObject);
+            SettingsManager.CurrentPlayerGlobalSettings = new SettingsManager.GlobalSettings();
+            SettingsManager.GameDefaultPlayerGlobalSettings = null;
+            TestHost.Make<SettingsManager>();
+
+            Assert.Equal(8, SettingsManager.CurrentPlayerGlobalSettings.antiAliasing);
+            Assert.Equal(2, SettingsManager.GameDefaultPlayerGlobalSettings.antiAliasing);
+            Assert.Equal(8, SettingsManager.ModifiedPlayerGlobalSettings.antiAliasing);
+            Assert.NotSame(SettingsManager.CurrentPlayerGlobalSettings, SettingsManager.ModifiedPlayerGlobalSettings);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        static GameObject Section(GameObject settings, string name, SettingsManager.SettingCategory category)
+        {
+            GameObject section = new GameObject(name);
+            section.AddComponent<UISettingsRefreshSection>().settings = category;
+            section.transform.SetParent(settings.transform);
+            return section;
+        }
+    }
+}
