@@ -1011,6 +1011,11 @@ public class ResourceManager : MonoBehaviour
             {
                 item.dismantleToolRequirementEnum = ResourcesEnum.CraftingToolRequirement.None;
             }
+
+            if (!string.IsNullOrEmpty(item.harvestingToolType))
+            {
+                item.harvestingToolTypeEnum = (ResourcesEnum.CraftingToolRequirement)Enum.Parse(typeof(ResourcesEnum.CraftingToolRequirement), item.harvestingToolType);
+            }
             
             if (string.IsNullOrEmpty(item.itemType))
             {

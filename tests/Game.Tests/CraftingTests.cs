@@ -10,19 +10,23 @@ namespace Game.Tests
 {
     /// <summary>
     /// Crafting rules: a recipe's ingredients counted and consumed across the team and the bank,
-    /// the building tier and crafting slots, and tool wear.
+    /// learning recipes, the building tier and crafting slots, and tool wear.
     /// </summary>
     public class CraftingTests
     {
         static PlayerManager Workshop()
         {
-            return World(
+            PlayerManager players = World(
                 new Raw { itemName = "Wood", stackable = true, maxStackable = 20 },
                 new Raw { itemName = "Stone", stackable = true, maxStackable = 20 },
                 new Refined { itemName = "Plank", canCraft = true, craftingTier = 1, itemsToCraft = new[] { "Wood", "Stone" }, nbOfItems = new[] { 5, 2 } },
                 new Refined { itemName = "Relic", canCraft = true, isRecipeDisabled = true },
-                new OneHandWeapon { itemName = "Axe", maxDurability = 100, isHarvestingTool = true, harvestingToolType = "Woodworking", harvestingToolTypeEnum = Tool.Woodworking },
-                new OneHandWeapon { itemName = "Sword", maxDurability = 100 });
+                new OneHandWeapon { itemName = "Pickaxe", maxDurability = 100, isHarvestingTool = true, harvestingToolType = "Blacksmith" },
+                new OneHandWeapon { itemName = "Sword", maxDurability = 100 },
+                new Recipe { itemName = "PlankRecipe", itemType = "Recipe" },
+                new Recipe { itemName = "RelicRecipe", itemType = "Recipe" });
+            TestHost.Make<RecipesManager>();
+            return players;
         }
 
         static InventoryManager.Item Carried(string name, int count, PlayerManager.Player player, int slot)
@@ -75,6 +79,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ReadingARecipeTeachesItUnlessTheRecipeIsDisabledAndUsesUpTheScroll()
+        {
+            PlayerManager players = Workshop();
+            PlayerManager.Player hero = Join(players, true);
+            InventoryManager.Item plankRecipe = Carried("PlankRecipe", 1, hero, 0);
+            InventoryManager.Item relicRecipe = Carried("RelicRecipe", 1, hero, 1);
+            Assert.False(ResourceManager.Instance.IsRecipeFound("Plank"));
+
+            InventoryManager.Instance.ConsumeItem(plankRecipe, 0, Section.BackPack, hero);
+            InventoryManager.Instance.ConsumeItem(relicRecipe, 1, Section.BackPack, hero);
+
+            Assert.True(ResourceManager.Instance.IsRecipeFound("Plank"));
+            Assert.False(ResourceManager.Instance.IsRecipeFound("Relic"));
+            Assert.Empty(hero.inventory);
+        }
+
+        [Fact]
         public void ARecipeNeedsABuildingOfItsTierAndCraftingSlotsGrowWithTheTierAndForAnArtisan()
         {
             PlayerManager players = Workshop();
@@ -104,24 +125,24 @@ namespace Game.Tests
         {
             PlayerManager players = Workshop();
             PlayerManager.Player hero = Join(players, true);
-            InventoryManager.Item axe = Carried("Axe", 1, hero, 0);
+            InventoryManager.Item pickaxe = Carried("Pickaxe", 1, hero, 0);
             InventoryManager.Item sword = Carried("Sword", 1, hero, 1);
 
-            foreach (InventoryManager.Item tool in new[] { axe, sword })
+            foreach (InventoryManager.Item tool in new[] { pickaxe, sword })
             {
-                // As a swing at a tree does: the tool's fitness for the harvest picks the wear.
-                Durability.SetItemDurabilityLoss(0f, tool.resourcesItem.IsHarvestingTool(Tool.Woodworking) ? Durability.DurabilityType.HarvestingTool : Durability.DurabilityType.NoHarvestingTool, tool);
+                // As a swing at an ore vein does: the tool's fitness for the harvest picks the wear.
+                Durability.SetItemDurabilityLoss(0f, tool.resourcesItem.IsHarvestingTool(Tool.Blacksmith) ? Durability.DurabilityType.HarvestingTool : Durability.DurabilityType.NoHarvestingTool, tool);
             }
-            float axeWear = 100 - axe.resourcesItem.currentDurability;
-            Assert.True(axeWear > 0);
-            Assert.Equal(axeWear * Durability.harvestingDurabilityLossPercentModifier, 100 - sword.resourcesItem.currentDurability, 3);
+            float pickWear = 100 - pickaxe.resourcesItem.currentDurability;
+            Assert.True(pickWear > 0);
+            Assert.Equal(pickWear * Durability.harvestingDurabilityLossPercentModifier, 100 - sword.resourcesItem.currentDurability, 3);
 
-            axe.resourcesItem.currentDurability = 1;
-            Durability.SetItemDurabilityLoss(0f, Durability.DurabilityType.HarvestingTool, axe);
-            Assert.True(axe.resourcesItem.isWeaponBroken);
-            Assert.Equal(0f, axe.resourcesItem.currentDurability);
-            Durability.SetItemDurabilityLoss(0f, Durability.DurabilityType.NoHarvestingTool, axe);
-            Assert.Equal(0f, axe.resourcesItem.currentDurability);
+            pickaxe.resourcesItem.currentDurability = 1;
+            Durability.SetItemDurabilityLoss(0f, Durability.DurabilityType.HarvestingTool, pickaxe);
+            Assert.True(pickaxe.resourcesItem.isWeaponBroken);
+            Assert.Equal(0f, pickaxe.resourcesItem.currentDurability);
+            Durability.SetItemDurabilityLoss(0f, Durability.DurabilityType.NoHarvestingTool, pickaxe);
+            Assert.Equal(0f, pickaxe.resourcesItem.currentDurability);
         }
     }
 }

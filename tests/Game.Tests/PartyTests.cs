@@ -140,6 +140,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 6, 6, 4, 3, 2 }, Abilities.Select(aria.attributes.ReturnStatValue));
             Assert.Equal(2, aria.attributes.availableSkillPoints);
             Assert.Equal(new[] { ("Archery", 2), ("Lore", 0) }, aria.playerSkills.Select(x => (x.skillName, x.currentLevel)));
+            Assert.Equal(0, SkillsManager.instance.ReturnSelectedSkillReference("Archery").currentLevel);
             Assert.True(aria.dictOfLearntSpells["Heal"]);
             Assert.False(aria.dictOfLearntSpells["Fireball"]);
             Assert.Equal("Brave", Assert.Single(aria.playerTraits).traitName);
@@ -195,6 +196,7 @@ namespace Game.Tests
             Assert.True(manager.ReturnIfPlayerLearntRuneSpell("PowerRune0"));
             Assert.Equal(new[] { "Aria", "Bran" }, manager.ReturnListOfCharactersInTeamBySlotOrder().Select(x => x.attributes.name));
         }
+
         [Fact]
         public void Team_FillsFourSlots_GameRefusesFifth_GroupChangesMoveSlotsAndRows()
         {
