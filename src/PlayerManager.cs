@@ -570,7 +570,8 @@ public class PlayerManager : MonoBehaviour
     public void CreateCharacter(bool isCharacterPlayer)
     {
         UICharacterPointsManager.Instance.ReturnStatsForNewlyCreatedCharacter(out int str, out int dex, out int cons, out int luc, out int wis, out string charName, out int skills, out string playerClass);
-        Player player = NewCharacter(new Player { characterCustomization = new Dictionary<PlayerBodyType, Customization>(CharacterCustoTmp) }, charName, ClassesManager.Instance.ReturnCharacterClass(playerClass).characterClass);
+        Classes classInfo = ClassesManager.Instance.ReturnCharacterClass(playerClass);
+        Player player = NewCharacter(new Player { characterCustomization = new Dictionary<PlayerBodyType, Customization>(CharacterCustoTmp) }, charName, classInfo.characterClass);
         player.attributes.isCharacterMale = IsCharacterMale;
         player.attributes.isCharacterPlayer = isCharacterPlayer;
         player.attributes.availableSkillPoints = skills;
@@ -580,7 +581,7 @@ public class PlayerManager : MonoBehaviour
             player.playerTraits.AddRange(UICharacterTraitManager.Instance.CharacterTraits.Where(x => x != null));
         }
         AddItemsToInventory(player, ClassesManager.Instance.ReturnStartingGearForClass(playerClass));
-        AddStartingRunes(ClassesManager.Instance.ReturnCharacterClass(playerClass));
+        AddStartingRunes(classInfo);
         SetVitals(player);
 
         player.attributes.characterInGameSlot = ReturnFirstFreeSlot();
@@ -845,7 +846,7 @@ public class PlayerManager : MonoBehaviour
         {
             return;
         }
-        string path = PathsList.ReturnSaveGameFolder() + player.attributes.spriteName + ".png";
+        string path = PathsList.ReturnSaveGameFolder() + player.attributes.spriteName + PathsList.spriteExtensionName;
         if (player.attributes.isCharacterPlayer && File.Exists(path))
         {
             Texture2D texture = new Texture2D(2, 2);
@@ -1048,8 +1049,8 @@ public class PlayerManager : MonoBehaviour
             int requiredLevel = skill.unlockLevel != null && i < skill.unlockLevel.Length ? skill.unlockLevel[i] : 1;
             isUnlocked = string.IsNullOrEmpty(skill.unlockCondition[i]) || (required != null && required.currentLevel >= requiredLevel);
         }
-        int? cost = player != null ? SkillsManager.instance.ReturnSkillCost(skill, Classes.ReturnPlayerClassString(player.attributes.playerClass)) : null;
-        isUpgradable = isUnlocked && cost.HasValue && cost.Value > 0 && skill.currentLevel + skill.tempLevel < skill.maxLevel && player.attributes.availableSkillPoints >= cost.Value;
+        int cost = isUnlocked ? ReturnSkillCost(skill) : 0;
+        isUpgradable = cost > 0 && skill.currentLevel + skill.tempLevel < skill.maxLevel && player.attributes.availableSkillPoints >= cost;
         return isUnlocked;
     }
 

@@ -13,7 +13,7 @@ public class UISaveGameInstance : UIButtonBase
     /// <summary>
     /// File name of the save shown by this slot, as SaveGameManager names it ("savegame3.sav").
     /// </summary>
-    public string SaveGameName { get; private set; }
+    public string SaveGameName => SaveGameStats != null ? SaveGameStats.saveGameName : null;
 
     private SaveGameManager.SaveGameStats SaveGameStats { get; set; }
     private UIButtonSaveGameController.StartGame GameMode { get; set; }
@@ -42,7 +42,6 @@ public class UISaveGameInstance : UIButtonBase
     public void SetSaveGame(SaveGameManager.SaveGameStats saveGameStats, UIButtonSaveGameController.StartGame gameMode)
     {
         SaveGameStats = saveGameStats;
-        SaveGameName = saveGameStats.saveGameName;
         GameMode = gameMode;
 
         if (saveGameDescText != null)

@@ -27,9 +27,7 @@ public class UISettingsAudio : MonoBehaviour
     {
         foreach (UIAudioSliderUpdate audioSlider in AudioSliders)
         {
-            // Copy for the listener, so each slider writes its own channel.
-            UIAudioSliderUpdate channel = audioSlider;
-            channel.GetComponent<Slider>().onValueChanged.AddListener((float volume) => { SliderValueChanged(channel, volume); });
+            audioSlider.GetComponent<Slider>().onValueChanged.AddListener((float volume) => { SliderValueChanged(audioSlider, volume); });
         }
 
         // Removing first keeps exactly one subscription even if OnEnable runs twice without

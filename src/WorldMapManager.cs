@@ -295,23 +295,16 @@ public class WorldMapManager : MonoBehaviour
 
         foreach (Vector3Int position in positions)
         {
-            if (!visitedTilesAttributes.TryGetValue(position, out VisitedTilesAttributes attributes))
+            if (!visitedTilesAttributes.TryGetValue(position, out VisitedTilesAttributes attributes) || (attributes.hasBeenVisited && !shouldRedrawVisited))
             {
                 continue;
             }
 
-            if (!attributes.hasBeenVisited)
-            {
-                attributes.spriteName = ReturnSpriteTileName(position);
-            }
-            else if (shouldRedrawVisited)
-            {
-                attributes.spriteName = ReturnSpriteTileName(position);
+            attributes.spriteName = ReturnSpriteTileName(position);
 
-                if (MapGenerator.instance != null)
-                {
-                    MapGenerator.instance.UpdateSecretSpriteFromName(attributes);
-                }
+            if (attributes.hasBeenVisited && MapGenerator.instance != null)
+            {
+                MapGenerator.instance.UpdateSecretSpriteFromName(attributes);
             }
         }
     }

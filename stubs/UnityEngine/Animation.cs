@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
 
     public class AnimationClip : Object
     {
@@ -23,7 +23,6 @@ namespace UnityEngine
         internal float m_StartTime, m_StartOffset;
         internal bool m_Playing;
 
-        public string name { get; internal set; }
         public AnimationClip clip { get; internal set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
         public float speed { get; set; } = 1f;
@@ -62,7 +61,7 @@ namespace UnityEngine
                 if (!m_States.TryGetValue(name, out var s))
                 {
                     var c = clip != null && clip.name == name ? clip : null;
-                    m_States[name] = s = new AnimationState { name = name, clip = c, wrapMode = wrapMode };
+                    m_States[name] = s = new AnimationState { clip = c, wrapMode = wrapMode };
                 }
                 return s;
             }
@@ -97,11 +96,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void Stop()
-        {
-            foreach (var s in m_States.Values) { s.m_Playing = false; s.time = 0f; }
-        }
-
         public void Stop(string name)
         {
             if (m_States.TryGetValue(name, out var s)) { s.m_Playing = false; s.time = 0f; }
@@ -114,7 +108,6 @@ namespace UnityEngine
         public float floatParameter { get; set; }
         public int intParameter { get; set; }
         public Object objectReferenceParameter { get; set; }
-        public float time { get; set; }
         public AnimatorClipInfo animatorClipInfo { get; internal set; }
     }
 
@@ -135,9 +128,6 @@ namespace UnityEngine
             m_Keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone();
             Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
         }
-
-        public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } set { m_Keys = new AnimationCurve(value).m_Keys; } }
-        public int length { get { return m_Keys.Length; } }
 
         // Smooth curve through the keys (flat tangents at each key), held flat before the first and after the last.
         public float Evaluate(float time)

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+    public enum AnimatorControllerParameterType { Int = 3, Bool = 4, Trigger = 9 }
 
     public class AnimatorControllerParameter
     {
@@ -36,7 +36,6 @@ namespace UnityEngine
         // Parameters by name, in the order they were first set; each keeps its type and value.
         readonly List<AnimatorControllerParameter> m_Params = new List<AnimatorControllerParameter>();
         readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
-        readonly Dictionary<int, string> m_HashNames = new Dictionary<int, string>();
 
         [NonSerialized] int m_StateHash;
         [NonSerialized] float m_StateStartTime, m_StateStartNormalized;
@@ -50,28 +49,16 @@ namespace UnityEngine
 
         void Set(string name, AnimatorControllerParameterType type, float value)
         {
-            if (!m_Values.ContainsKey(name))
-            {
-                m_Params.Add(new AnimatorControllerParameter { name = name, type = type });
-                m_HashNames[StringToHash(name)] = name;
-            }
+            if (!m_Values.ContainsKey(name)) m_Params.Add(new AnimatorControllerParameter { name = name, type = type });
             m_Values[name] = value;
         }
         float Get(string name) { return m_Values.TryGetValue(name, out float v) ? v : 0f; }
-        string NameOf(int id) { return m_HashNames.TryGetValue(id, out var n) ? n : "#" + id; }
 
         public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value ? 1f : 0f); }
-        public void SetBool(int id, bool value) { SetBool(NameOf(id), value); }
         public bool GetBool(string name) { return Get(name) != 0f; }
-        public bool GetBool(int id) { return GetBool(NameOf(id)); }
         public void SetInteger(string name, int value) { Set(name, AnimatorControllerParameterType.Int, value); }
-        public void SetInteger(int id, int value) { SetInteger(NameOf(id), value); }
-        public void SetFloat(string name, float value) { Set(name, AnimatorControllerParameterType.Float, value); }
-        public void SetFloat(int id, float value) { SetFloat(NameOf(id), value); }
-        public float GetFloat(string name) { return Get(name); }
         // A trigger stays set: no state machine runs to consume it.
         public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, 1f); }
-        public void SetTrigger(int id) { SetTrigger(NameOf(id)); }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
 

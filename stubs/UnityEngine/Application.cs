@@ -10,8 +10,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static string s_PersistentDataPath, s_DataPath;
-        internal static bool s_QuitRequested;
+        internal static string s_PersistentDataPath;
         internal static bool s_IsFocused = true;
 
         public static string persistentDataPath
@@ -36,17 +35,13 @@ namespace UnityEngine
 
         public static string dataPath
         {
-            get { return (s_DataPath ?? AppContext.BaseDirectory).TrimEnd('/', '\\'); }
+            get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
         }
 
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static string companyName { get { return "DefaultCompany"; } }
         public static string productName { get { return "Game"; } }
-        public static string version { get { return "1.0"; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static bool isFocused { get { return s_IsFocused; } }
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 
@@ -54,24 +49,19 @@ namespace UnityEngine
         public static event Func<bool> wantsToQuit;
         public static event Action quitting;
 
-        public static void Quit() { Quit(0); }
-        public static void Quit(int exitCode)
+        public static void Quit()
         {
             var handlers = wantsToQuit;
             if (handlers != null)
                 foreach (Func<bool> h in handlers.GetInvocationList())
                     if (!h()) return;
-            s_QuitRequested = true;
             foreach (var o in Lifecycle.AllObjects())
                 if (o is MonoBehaviour mb && mb.isActiveAndEnabled) Lifecycle.Call(mb, "OnApplicationQuit");
             quitting?.Invoke();
         }
 
-        public static void OpenURL(string url) { }
-
         internal static void Reset()
         {
-            s_QuitRequested = false;
             s_IsFocused = true;
             targetFrameRate = -1;
             backgroundLoadingPriority = ThreadPriority.BelowNormal;

@@ -6,14 +6,9 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int frequency { get; private set; } = 44100;
+        public int samples { get; }
+        public int frequency { get; } = 44100;
         public float length { get { return frequency == 0 ? 0f : (float)samples / frequency; } }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
-        }
     }
 
     public class AudioSource : Behaviour

@@ -28,7 +28,6 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public int cullingMask { get; set; } = -1;
         public int eventMask { get; set; } = -1;
-        public float depth { get; set; }
         public bool useOcclusionCulling { get; set; } = true;
         public RenderTexture targetTexture { get; set; }
 
@@ -43,31 +42,8 @@ namespace UnityEngine
         int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
         public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
 
-        bool m_CustomProjection;
-        Matrix4x4 m_Projection;
-        public Matrix4x4 projectionMatrix
-        {
-            get { return m_CustomProjection ? m_Projection : BuildProjection(); }
-            set { m_Projection = value; m_CustomProjection = true; }
-        }
-
-        Matrix4x4 BuildProjection()
-        {
-            var m = new Matrix4x4();
-            float n = nearClipPlane, f = farClipPlane;
-            if (orthographic)
-            {
-                m.m00 = 1f / (orthographicSize * aspect); m.m11 = 1f / orthographicSize;
-                m.m22 = -2f / (f - n); m.m23 = -(f + n) / (f - n); m.m33 = 1f;
-            }
-            else
-            {
-                float t = 1f / (float)Math.Tan(fieldOfView * Math.PI / 360.0);
-                m.m00 = t / aspect; m.m11 = t;
-                m.m22 = -(f + n) / (f - n); m.m23 = -2f * f * n / (f - n); m.m32 = -1f;
-            }
-            return m;
-        }
+        // Kept as set; nothing is projected with it.
+        public Matrix4x4 projectionMatrix { get; set; }
 
         // Half extents of the view at one unit of depth (perspective) or of the box (orthographic).
         Vector2 HalfExtent()
@@ -109,9 +85,9 @@ namespace UnityEngine
             fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
             orthographic = other.orthographic; orthographicSize = other.orthographicSize;
             clearFlags = other.clearFlags; backgroundColor = other.backgroundColor; cullingMask = other.cullingMask;
-            eventMask = other.eventMask; depth = other.depth; useOcclusionCulling = other.useOcclusionCulling;
+            eventMask = other.eventMask; useOcclusionCulling = other.useOcclusionCulling;
             targetTexture = other.targetTexture; m_LayerCullDistances = (float[])other.m_LayerCullDistances.Clone();
-            m_CustomProjection = other.m_CustomProjection; m_Projection = other.m_Projection;
+            projectionMatrix = other.projectionMatrix;
             transform.position = other.transform.position; transform.rotation = other.transform.rotation;
         }
 

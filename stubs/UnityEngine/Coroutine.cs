@@ -176,27 +176,15 @@ namespace UnityEngine
     {
         internal bool m_IsDone;
         internal float m_Progress;
-        Action<AsyncOperation> m_Completed;
 
         public bool isDone { get { return m_IsDone; } }
         public float progress { get { return m_Progress; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) value(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
 
         internal void Complete()
         {
             if (m_IsDone) return;
             m_IsDone = true;
             m_Progress = 1f;
-            var c = m_Completed;
-            m_Completed = null;
-            c?.Invoke(this);
         }
     }
 }

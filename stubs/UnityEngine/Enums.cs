@@ -6,29 +6,23 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
+        DontSave = 52, HideAndDontSave = 61
     }
 
     public enum Space { World = 0, Self = 1 }
 
     public enum FindObjectsInactive { Exclude = 0, Include = 1 }
 
-    public enum FindObjectsSortMode { None = 0, InstanceID = 1 }
+    public enum FindObjectsSortMode { None = 0 }
 
     public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
 
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3 }
 
     public struct Resolution
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate
-        {
-            get { return (int)Math.Round(refreshRateRatio.value); }
-            set { refreshRateRatio = new RefreshRate { numerator = (uint)Math.Max(0, value), denominator = 1 }; }
-        }
         public RefreshRate refreshRateRatio { get; set; }
         public override string ToString() { return width + " x " + height + " @ " + refreshRateRatio.value + "Hz"; }
     }

@@ -22,17 +22,7 @@ namespace UnityEngine
             foreach (var t in components) AddComponent(t);
         }
 
-        internal GameObject(string name, bool asset)
-        {
-            this.name = name;
-            m_IsAsset = asset;
-            m_Transform = new Transform();
-            m_Transform.m_GameObject = this;
-            m_Components.Add(m_Transform);
-            Lifecycle.Register(this);
-            Lifecycle.Register(m_Transform);
-            if (!asset) m_Scene = SceneManager.ActiveSceneData();
-        }
+        internal GameObject(string name, bool asset) : this(name, new Transform(), asset) { }
 
         internal GameObject(string name, Transform transform, bool asset)
         {
@@ -131,24 +121,12 @@ namespace UnityEngine
             foreach (var c in m_Components) if (Matches(c, type)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components) if (c != null && !c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
             return component != null && !(component is Object o && !o);
         }
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
-            return component != null;
-        }
         public T[] GetComponents<T>() { return m_Components.Where(c => Matches(c, typeof(T))).Cast<T>().ToArray(); }
-        public Component[] GetComponents(Type type) { return m_Components.Where(c => Matches(c, type)).ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         internal IEnumerable<Component> InChildren(Type type, bool includeInactive)
         {
@@ -168,31 +146,12 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)InChildren(typeof(T), includeInactive).FirstOrDefault(); }
-        public Component GetComponentInChildren(Type type) { return InChildren(type, false).FirstOrDefault(); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return InChildren(type, includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return InChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return InChildren(type, includeInactive).ToArray(); }
         public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)InParents(typeof(T), includeInactive).FirstOrDefault(); }
-        public Component GetComponentInParent(Type type) { return InParents(type, false).FirstOrDefault(); }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return InParents(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
         // ---- messages ----
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!Lifecycle.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             bool any = false;
@@ -200,14 +159,6 @@ namespace UnityEngine
                 if (t.m_GameObject.activeInHierarchy) any |= Lifecycle.SendMessage(t.m_GameObject, methodName, parameter);
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (var t = m_Transform; t != null; t = t.m_Parent)
-                if (t.m_GameObject.activeInHierarchy) any |= Lifecycle.SendMessage(t.m_GameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
 
         // A primitive shape: mesh filter and renderer plus the matching collider (nothing is drawn).
@@ -222,7 +173,6 @@ namespace UnityEngine
                 case PrimitiveType.Capsule:
                 case PrimitiveType.Cylinder: go.AddComponent<CapsuleCollider>(); break;
                 case PrimitiveType.Cube: go.AddComponent<BoxCollider>(); break;
-                default: go.AddComponent<MeshCollider>(); break;
             }
             return go;
         }
@@ -255,7 +205,6 @@ namespace UnityEngine
             return Live().FirstOrDefault(go => go.name == name);
         }
         public static GameObject FindGameObjectWithTag(string tag) { return Live().FirstOrDefault(go => go.m_Tag == tag); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Live().Where(go => go.m_Tag == tag).ToArray(); }
     }
 

@@ -2,7 +2,7 @@
 // GUIUtility, Event): values are kept, blits copy pixels between textures, nothing reaches a screen.
 namespace UnityEngine
 {
-    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8 }
+    public enum EventType { KeyDown = 4, KeyUp = 5 }
 
     public static class Graphics
     {
@@ -11,14 +11,12 @@ namespace UnityEngine
         {
             if (dest != null) dest.CopyScaledFrom(source);
         }
-
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { Blit(source, dest); }
     }
 
     // Immediate-mode drawing: nothing is drawn.
     public static class GL
     {
-        public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1, LINE_STRIP = 2;
+        public const int QUADS = 7;
         public static void PushMatrix() { }
         public static void PopMatrix() { }
         public static void LoadOrtho() { }

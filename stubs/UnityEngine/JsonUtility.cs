@@ -29,13 +29,12 @@ namespace UnityEngine
             return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
         }
 
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            if (typeof(Object).IsAssignableFrom(type))
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            return JsonConvert.DeserializeObject(json, type, s_Settings);
+            if (string.IsNullOrEmpty(json)) return default;
+            if (typeof(Object).IsAssignableFrom(typeof(T)))
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
+            return JsonConvert.DeserializeObject<T>(json, s_Settings);
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)

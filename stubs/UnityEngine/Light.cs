@@ -4,7 +4,7 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
+    public enum LightType { Point = 2 }
     public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
     public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
     public enum LightmapsMode { NonDirectional = 0, CombinedDirectional = 1 }
@@ -19,7 +19,6 @@ namespace UnityEngine
         public float range { get; set; } = 10f;
         public LightShadows shadows { get; set; } = LightShadows.None;
         public LightRenderMode renderMode { get; set; } = LightRenderMode.Auto;
-        public int cullingMask { get; set; } = -1;
     }
 
     public sealed class LightmapData

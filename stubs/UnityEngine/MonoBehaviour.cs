@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -11,10 +10,6 @@ namespace UnityEngine
         internal bool m_Awoken, m_Started, m_OnEnableCalled;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
         internal readonly List<InvokeEntry> m_Invokes = new List<InvokeEntry>();
-
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) { Debug.Log(message); }
 
         // ---- coroutines ----
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -47,10 +42,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == this) routine.Stop();
-        }
         public void StopCoroutine(IEnumerator routine)
         {
             if (routine == null) return;
@@ -81,8 +72,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() { m_Invokes.Clear(); }
         public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(e => e.method == methodName); }
-        public bool IsInvoking() { return m_Invokes.Count > 0; }
-        public bool IsInvoking(string methodName) { return m_Invokes.Exists(e => e.method == methodName); }
     }
 
     internal class InvokeEntry

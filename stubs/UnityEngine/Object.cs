@@ -69,8 +69,7 @@ namespace UnityEngine
             if (t > 0f) Lifecycle.ScheduleDestroy(obj, Time.time + t);
             else Lifecycle.MarkForDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        public static void DestroyImmediate(Object obj)
         {
             if (IsAlive(obj)) Lifecycle.DestroyNow(obj);
         }
@@ -110,17 +109,11 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return (T)FindAll(typeof(T), false).FirstOrDefault(); }
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindAll(typeof(T), includeInactive).FirstOrDefault(); }
         public static Object FindObjectOfType(Type type) { return FindAll(type, false).FirstOrDefault(); }
-        public static Object FindObjectOfType(Type type, bool includeInactive) { return FindAll(type, includeInactive).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T), false).Cast<T>().ToArray(); }
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return FindAll(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public static Object[] FindObjectsOfType(Type type) { return FindAll(type, false).ToArray(); }
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) { return FindAll(type, includeInactive).ToArray(); }
         public static T FindAnyObjectByType<T>() where T : Object { return FindObjectOfType<T>(false); }
         public static T FindAnyObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object { return FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include); }
-        public static Object FindAnyObjectByType(Type type) { return FindObjectOfType(type, false); }
-        public static Object FindAnyObjectByType(Type type, FindObjectsInactive findObjectsInactive) { return FindObjectOfType(type, findObjectsInactive == FindObjectsInactive.Include); }
-        public static T FindFirstObjectByType<T>() where T : Object { return FindObjectOfType<T>(false); }
-        public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object { return FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include); }
+        public static Object FindAnyObjectByType(Type type) { return FindObjectOfType(type); }
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object { return FindObjectsOfType<T>(false); }
         public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object { return FindObjectsOfType<T>(findObjectsInactive == FindObjectsInactive.Include); }
     }

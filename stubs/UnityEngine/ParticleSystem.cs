@@ -11,8 +11,8 @@ namespace UnityEngine
 
     public struct GradientColorKey
     {
-        public Color color; public float time;
-        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+        public Color color;
+        public GradientColorKey(Color col, float time) { color = col; }
     }
 
     public class Gradient
@@ -70,12 +70,11 @@ namespace UnityEngine
         {
             readonly ParticleSystem m_System;
             internal ColorOverLifetimeModule(ParticleSystem ps) { m_System = ps; }
-            public bool enabled { get { return m_System.m_ColorOverLifetimeOn; } set { m_System.m_ColorOverLifetimeOn = value; } }
             // The gradient is handed out and taken as a copy, so editing it changes nothing until it is set back.
             public MinMaxGradient color { get { return m_System.m_ColorOverLifetime.Copy(); } set { m_System.m_ColorOverLifetime = value.Copy(); } }
         }
 
-        bool m_Loop = true, m_Emission = true, m_ColorOverLifetimeOn;
+        bool m_Loop = true, m_Emission = true;
         float m_Duration = 5f;
         MinMaxCurve m_StartLifetime = 5f, m_StartSize = 1f;
         MinMaxGradient m_StartColor = Color.white;
@@ -98,8 +97,6 @@ namespace UnityEngine
             }
         }
 
-        public float time { get { return isPlaying ? (Time.time - m_PlayTime) % Math.Max(m_Duration, 1e-6f) : 0f; } }
-
         IEnumerable<ParticleSystem> Systems(bool withChildren)
         {
             return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
@@ -118,11 +115,6 @@ namespace UnityEngine
                 if (ps.isPlaying) { ps.m_Playing = false; ps.m_StopTime = Time.time; }
                 if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) ps.m_Alive = false;
             }
-        }
-
-        public void Clear(bool withChildren = true)
-        {
-            foreach (var ps in Systems(withChildren)) if (!ps.isPlaying) ps.m_Alive = false;
         }
 
         // Alive while playing, then while the last emitted particles live out their lifetime.

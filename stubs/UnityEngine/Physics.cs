@@ -1,7 +1,6 @@
 // Stand-in for Unity's physics queries and bodies (Physics, Ray, RaycastHit, Rigidbody):
 // rays are cast against the enabled colliders of the active objects; bodies keep their values and
 // forces change their velocity, but nothing is simulated.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,6 +1,6 @@
 // HOST SIDE, not Unity API: the one entry through which the host program (the example start, the tests)
-// drives the stand-in engine. It runs frames, sets input, registers prefabs and scene builders, sets the
-// paths, sends messages such as OnMouseDown, and resets the engine between tests.
+// drives the stand-in engine. It runs frames, sets input, creates and registers prefabs, registers scene
+// builders, sets the save path, sends messages such as OnMouseDown, and resets the engine between tests.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -10,20 +10,8 @@ namespace UnityEngine
     public static class PlayerLoop
     {
         // ---- frames and time ----
-        /// <summary>Unscaled seconds one frame lasts (default 1/60).</summary>
-        public static float FrameDelta
-        {
-            get { return Time.s_FrameDelta; }
-            set { Time.s_FrameDelta = Math.Max(0f, value); }
-        }
-
         /// <summary>Runs one frame: input, scene loads, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, destroys.</summary>
         public static void RunFrame() { Lifecycle.RunFrame(); }
-
-        public static void RunFrames(int n)
-        {
-            for (int i = 0; i < n; i++) RunFrame();
-        }
 
         /// <summary>Runs frames until the condition holds (checked before each frame); false if maxFrames ran out first.</summary>
         public static bool RunUntil(Func<bool> condition, int maxFrames)
@@ -36,18 +24,8 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Runs frames until the given simulated seconds (scaled time) passed.</summary>
-        public static void RunSeconds(float seconds)
-        {
-            float end = Time.time + seconds;
-            while (Time.time < end - 1e-6f && FrameDelta > 0f && Time.timeScale > 0f) RunFrame();
-        }
-
         /// <summary>Exceptions thrown by script callbacks since the last Reset (logged, as Unity does, and kept here).</summary>
         public static IReadOnlyList<Exception> Exceptions { get { return Lifecycle.Exceptions; } }
-
-        /// <summary>True once Application.Quit went through (no wantsToQuit handler refused it).</summary>
-        public static bool QuitRequested { get { return Application.s_QuitRequested; } }
 
         /// <summary>Destroys every object and clears scenes, scene builders, prefabs, input, time and settings.</summary>
         public static void Reset()
@@ -60,8 +38,6 @@ namespace UnityEngine
             Application.Reset();
             Screen.Reset();
             Cursor.visible = true;
-            Cursor.lockState = CursorLockMode.None;
-            LayerMask.ResetNames();
         }
 
         // ---- paths ----
@@ -70,20 +46,6 @@ namespace UnityEngine
         {
             get { return Application.persistentDataPath; }
             set { Application.s_PersistentDataPath = value; }
-        }
-
-        /// <summary>Application.dataPath. Null goes back to the folder of the binaries.</summary>
-        public static string DataPath
-        {
-            get { return Application.dataPath; }
-            set { Application.s_DataPath = value; }
-        }
-
-        /// <summary>The folder Resources.Load reads. Null goes back to &lt;base directory&gt;/Resources.</summary>
-        public static string ResourcesRoot
-        {
-            get { return Resources.Root; }
-            set { Resources.s_Root = value; }
         }
 
         // ---- prefabs and scenes ----
@@ -103,7 +65,7 @@ namespace UnityEngine
             Resources.s_Prefabs[Resources.Normalize(path)] = prefab;
         }
 
-        /// <summary>Registers a scene by name (its build index is the registration order). When the scene loads,
+        /// <summary>Registers a scene by name. When the scene loads,
         /// build creates its objects; their Awake/OnEnable run once build returns.</summary>
         public static void RegisterScene(string name, Action<Scene> build)
         {
@@ -120,20 +82,12 @@ namespace UnityEngine
             else Input.s_Host.Remove(key);
         }
 
-        public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
         public static void SetMousePosition(Vector3 position) { Input.s_HostMouse = position; }
         /// <summary>Scroll movement for the next frame only.</summary>
         public static void SetMouseScrollDelta(Vector2 delta) { Input.s_HostScroll = delta; }
-        /// <summary>Sets an axis value (overrides the default key mapping); null removes it.</summary>
-        public static void SetAxis(string axisName, float? value)
-        {
-            if (value.HasValue) Input.s_Axes[axisName] = value.Value;
-            else Input.s_Axes.Remove(axisName);
-        }
         public static void ClearInput()
         {
             Input.s_Host.Clear();
-            Input.s_Axes.Clear();
             Input.s_HostScroll = Vector2.zero;
         }
 
@@ -154,8 +108,5 @@ namespace UnityEngine
             foreach (var o in new List<Object>(Lifecycle.AllObjects()))
                 if (o is MonoBehaviour mb && mb.isActiveAndEnabled) Lifecycle.Call(mb, "OnApplicationFocus", focused, true);
         }
-
-        /// <summary>Names a layer (0..31) for LayerMask.NameToLayer/GetMask/LayerToName.</summary>
-        public static void SetLayerName(int layer, string name) { LayerMask.s_Names[layer] = name; }
     }
 }

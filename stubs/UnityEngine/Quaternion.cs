@@ -40,9 +40,6 @@ namespace UnityEngine
             float m = (float)Math.Sqrt(Dot(this, this));
             return m < 1e-12f ? identity : new Quaternion(x / m, y / m, z / m, w / m);
         }
-        public Quaternion normalized { get { return Normalized(); } }
-        public void Normalize() { this = Normalized(); }
-        public static Quaternion Normalize(Quaternion q) { return q.Normalized(); }
 
         public static Quaternion Inverse(Quaternion q)
         {
@@ -58,15 +55,6 @@ namespace UnityEngine
             float h = angle * Mathf.Deg2Rad * 0.5f;
             float s = (float)Math.Sin(h);
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
-        }
-
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            var q = Normalized();
-            if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            angle = 2f * (float)Math.Acos(Math.Min(1f, q.w)) * Mathf.Rad2Deg;
-            float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-            axis = s < 1e-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
         }
 
         public static Quaternion Euler(float x, float y, float z)
@@ -183,7 +171,6 @@ namespace UnityEngine
             if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
             return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).Normalized();
         }
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
         {
             float angle = Angle(from, to);

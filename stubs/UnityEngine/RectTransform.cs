@@ -9,7 +9,7 @@ namespace UnityEngine
 
         internal RectTransform() { }
 
-        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; hasChanged = true; } }
+        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
 
         public Vector2 anchoredPosition
         {

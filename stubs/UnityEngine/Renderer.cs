@@ -12,13 +12,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
-        // Unity hands out a per-filter copy on first access.
-        public Mesh mesh
-        {
-            get { if (sharedMesh != null && !m_Own) { sharedMesh = new Mesh { name = sharedMesh.name + " Instance", bounds = sharedMesh.bounds }; m_Own = true; } return sharedMesh; }
-            set { sharedMesh = value; m_Own = true; }
-        }
-        [System.NonSerialized] bool m_Own;
     }
 
     public class Renderer : Component
@@ -106,7 +99,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
         public bool flipY { get; set; }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Resources: loads the game data that ships in a Resources folder next to the
-// binaries (PlayerLoop.ResourcesRoot; default <base directory>/Resources). A path names a file without its
+// binaries (<base directory>/Resources). A path names a file without its
 // extension. A TextAsset is any file of that name; a ScriptableObject is a "<path>.json" file populated into a
 // new instance (JsonUtility rules); another Object type (Sprite, AudioClip...) gets a blank placeholder named
 // after the file when the file exists; a GameObject is the prefab the host registered under the path.
@@ -12,11 +12,10 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        internal static string s_Root;
         internal static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
-        internal static string Root { get { return s_Root ?? Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+        static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         internal static string Normalize(string path) { return (path ?? "").Replace('\\', '/').Trim('/'); }
 
@@ -99,9 +98,7 @@ namespace UnityEngine
             return placeholder;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        public static T[] LoadAll<T>(string path) where T : Object
         {
             path = Normalize(path);
             var result = new List<Object>();
@@ -110,17 +107,17 @@ namespace UnityEngine
                 foreach (var name in Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
                              .Select(Path.GetFileNameWithoutExtension).Distinct().OrderBy(n => n, StringComparer.Ordinal))
                 {
-                    var o = Load(path.Length == 0 ? name : path + "/" + name, systemTypeInstance);
+                    var o = Load(path.Length == 0 ? name : path + "/" + name, typeof(T));
                     if (o != null && !result.Contains(o)) result.Add(o);
                 }
             foreach (var kv in s_Prefabs)
             {
                 int slash = kv.Key.LastIndexOf('/');
                 if (!string.Equals(slash < 0 ? "" : kv.Key.Substring(0, slash), path, StringComparison.OrdinalIgnoreCase)) continue;
-                var o = Load(kv.Key, systemTypeInstance);
+                var o = Load(kv.Key, typeof(T));
                 if (o != null && !result.Contains(o)) result.Add(o);
             }
-            return result.ToArray();
+            return result.Cast<T>().ToArray();
         }
 
         public static AsyncOperation UnloadUnusedAssets()
@@ -128,11 +125,6 @@ namespace UnityEngine
             var op = new AsyncOperation();
             op.Complete();
             return op;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (var kv in s_Cache.Where(kv => ReferenceEquals(kv.Value, assetToUnload)).ToList()) s_Cache.Remove(kv.Key);
         }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
@@ -19,8 +18,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
             }
         }
-        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
-        public long dataSize { get { return m_Bytes.Length; } }
         public override string ToString() { return text; }
     }
 }

@@ -9,7 +9,7 @@ namespace UnityEngine
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
     public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum FilterMode { Bilinear = 1 }
 
     public class Texture : Object
     {
@@ -136,8 +136,7 @@ namespace UnityEngine
             catch (Exception e) when (e is InvalidDataException || e is IndexOutOfRangeException || e is ArgumentException) { return false; }
         }
 
-        public void Apply() { Apply(true, false); }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
+        public void Apply() { }
 
         // Compression is a GPU format; the pixels stay as they are.
         public void Compress(bool highQuality) { }

@@ -6,25 +6,20 @@ namespace UnityEngine
     public static class Time
     {
         static float s_Time, s_DeltaTime, s_UnscaledTime, s_UnscaledDeltaTime, s_FixedTime, s_FixedDeltaTime = 0.02f;
-        static float s_TimeScale = 1f, s_LevelLoadTime;
+        static float s_TimeScale = 1f;
         static int s_FrameCount;
         static bool s_InFixedStep;
-        internal static float s_FrameDelta = 1f / 60f;
+        const float k_FrameDelta = 1f / 60f;
 
         public static float time { get { return s_InFixedStep ? s_FixedTime : s_Time; } }
         public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
         public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-        public static double realtimeSinceStartupAsDouble { get { return s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
-        public static float smoothDeltaTime { get { return s_DeltaTime; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float fixedTime { get { return s_FixedTime; } }
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = Math.Max(0.0001f, value); } }
         public static float fixedUnscaledDeltaTime { get { return s_TimeScale > 0f ? s_FixedDeltaTime / s_TimeScale : s_FixedDeltaTime; } }
-        public static bool inFixedTimeStep { get { return s_InFixedStep; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeScale
         {
             get { return s_TimeScale; }
@@ -38,9 +33,9 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             s_FrameCount++;
-            s_UnscaledDeltaTime = s_FrameDelta;
-            s_UnscaledTime += s_FrameDelta;
-            s_DeltaTime = Math.Min(s_FrameDelta, maximumDeltaTime) * s_TimeScale;
+            s_UnscaledDeltaTime = k_FrameDelta;
+            s_UnscaledTime += k_FrameDelta;
+            s_DeltaTime = k_FrameDelta * s_TimeScale;
             s_Time += s_DeltaTime;
         }
 
@@ -54,16 +49,13 @@ namespace UnityEngine
         }
         internal static void EndFixedSteps() { s_InFixedStep = false; }
 
-        internal static void LevelLoaded() { s_LevelLoadTime = s_Time; }
-
         internal static void Reset()
         {
-            s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_FixedTime = s_LevelLoadTime = 0f;
+            s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_FixedTime = 0f;
             s_FixedDeltaTime = 0.02f;
             s_TimeScale = 1f;
             s_FrameCount = 0;
             s_InFixedStep = false;
-            maximumDeltaTime = 0.3333333f;
         }
     }
 }

@@ -135,7 +135,6 @@ namespace I2.Loc
                     translations[i] = i + 2 < cells.Count ? cells[i + 2] : string.Empty;
                 terms[cells[0]] = new TermData
                 {
-                    Term = cells[0],
                     Description = cells.Count > 1 ? cells[1] : string.Empty,
                     Translations = translations
                 };

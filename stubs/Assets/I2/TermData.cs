@@ -3,8 +3,6 @@ namespace I2.Loc
 {
     public class TermData
     {
-        public string Term;
-
         /// <summary>Free note on the term; the game reads markers such as "MaxLength:12" from it.</summary>
         public string Description;
 

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Audio: a mixer keeps its exposed parameters, its snapshots by name and the
-// snapshot it moved to; nothing is mixed.
+// Stand-in for UnityEngine.Audio: a mixer keeps its exposed parameters and its snapshots by name;
+// nothing is mixed.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
@@ -8,8 +8,6 @@ namespace UnityEngine.Audio
     {
         readonly Dictionary<string, float> m_Params = new Dictionary<string, float>();
         readonly List<AudioMixerSnapshot> m_Snapshots = new List<AudioMixerSnapshot>();
-
-        public AudioMixerSnapshot currentSnapshot { get; internal set; }
 
         public bool SetFloat(string name, float value) { m_Params[name] = value; return true; }
 
@@ -20,7 +18,7 @@ namespace UnityEngine.Audio
         public AudioMixerSnapshot FindSnapshot(string name)
         {
             foreach (var s in m_Snapshots) if (s.name == name) return s;
-            var made = new AudioMixerSnapshot { name = name, audioMixer = this };
+            var made = new AudioMixerSnapshot { name = name };
             m_Snapshots.Add(made);
             return made;
         }
@@ -28,7 +26,6 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        public AudioMixer audioMixer { get; internal set; }
-        public void TransitionTo(float timeToReach) { if (audioMixer != null) audioMixer.currentSnapshot = this; }
+        public void TransitionTo(float timeToReach) { }
     }
 }

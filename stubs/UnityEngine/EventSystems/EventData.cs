@@ -4,9 +4,7 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        protected readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData

@@ -4,11 +4,10 @@ namespace UnityEngine.Profiling
 {
     public sealed class Recorder
     {
-        public string name { get; private set; }
         public bool isValid { get { return false; } }
         public bool enabled { get; set; }
         public long elapsedNanoseconds { get { return 0; } }
 
-        public static Recorder Get(string samplerName) { return new Recorder { name = samplerName }; }
+        public static Recorder Get(string samplerName) { return new Recorder(); }
     }
 }

@@ -4,7 +4,7 @@ namespace UnityEngine.Rendering
 {
     public enum AmbientMode { Skybox = 0, Trilight = 1, Flat = 3, Custom = 4 }
     public enum DefaultReflectionMode { Skybox = 0, Custom = 1 }
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+    public enum ShadowCastingMode { Off = 0, On = 1 }
 
     public static class SplashScreen
     {
@@ -23,8 +23,6 @@ namespace UnityEngine.Rendering
     // Commands run as they are recorded: a blit copies the pixels.
     public class CommandBuffer
     {
-        public string name { get; set; }
-
         public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest)
         {
             if (source.texture != null && dest.texture != null) dest.texture.CopyScaledFrom(source.texture);

@@ -12,8 +12,6 @@ namespace UnityEngine.SceneManagement
         static int s_NextHandle;
         public readonly int handle = ++s_NextHandle;
         public string name;
-        public int buildIndex = -1;
-        public bool isLoaded;
     }
 
     public struct Scene
@@ -24,10 +22,6 @@ namespace UnityEngine.SceneManagement
         public int handle { get { return m_Data == null ? 0 : m_Data.handle; } }
         public string name { get { return m_Data == null ? null : m_Data.name; } }
         public string path { get { return m_Data == null ? "" : "Assets/Scenes/" + m_Data.name + ".unity"; } }
-        public int buildIndex { get { return m_Data == null ? -1 : m_Data.buildIndex; } }
-        public bool isLoaded { get { return m_Data != null && m_Data.isLoaded; } }
-        public bool IsValid() { return m_Data != null; }
-        public int rootCount { get { return Roots().Count(); } }
 
         internal IEnumerable<GameObject> Roots()
         {
@@ -38,7 +32,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public GameObject[] GetRootGameObjects() { return Roots().ToArray(); }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(Roots()); }
 
         public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
         public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }

@@ -26,8 +26,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         // The scene new GameObjects join: the scene being built, else the active one (an untitled scene at first).
         internal static SceneData ActiveSceneData()
@@ -35,7 +33,7 @@ namespace UnityEngine.SceneManagement
             if (s_Building != null) return s_Building;
             if (s_Active == null)
             {
-                s_Active = new SceneData { name = "", isLoaded = true };
+                s_Active = new SceneData { name = "" };
                 s_Loaded.Add(s_Active);
             }
             return s_Active;
@@ -43,22 +41,13 @@ namespace UnityEngine.SceneManagement
 
         internal static SceneData DontDestroyOnLoadScene()
         {
-            if (s_DontDestroy == null) s_DontDestroy = new SceneData { name = "DontDestroyOnLoad", isLoaded = true };
+            if (s_DontDestroy == null) s_DontDestroy = new SceneData { name = "DontDestroyOnLoad" };
             return s_DontDestroy;
         }
 
         public static int sceneCount { get { ActiveSceneData(); return s_Loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return s_Builders.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(ActiveSceneData()); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.m_Data == null || !s_Loaded.Contains(scene.m_Data)) return false;
-            var old = GetActiveScene();
-            s_Active = scene.m_Data;
-            if (old != scene) activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
         public static Scene GetSceneAt(int index)
         {
             ActiveSceneData();
@@ -66,14 +55,6 @@ namespace UnityEngine.SceneManagement
             return new Scene(s_Loaded[index]);
         }
         public static Scene GetSceneByName(string name) { return new Scene(s_Loaded.FirstOrDefault(s => s.name == name)); }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { return new Scene(s_Loaded.FirstOrDefault(s => s.buildIndex == buildIndex)); }
-
-        public static Scene CreateScene(string sceneName)
-        {
-            var data = new SceneData { name = sceneName, isLoaded = true };
-            s_Loaded.Add(data);
-            return new Scene(data);
-        }
 
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
@@ -82,20 +63,8 @@ namespace UnityEngine.SceneManagement
             go.MoveToScene(scene.m_Data);
         }
 
-        static string NameOf(int buildIndex)
-        {
-            if (buildIndex < 0 || buildIndex >= s_Builders.Count) throw new ArgumentException("Scene with build index " + buildIndex + " couldn't be loaded because it has not been added to the build settings");
-            return s_Builders[buildIndex].Key;
-        }
+        public static void LoadScene(string sceneName) { Queue(sceneName, LoadSceneMode.Single, 0); }
 
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, mode, 0); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(sceneName, mode, 2); }
 
         static AsyncOperation Queue(string sceneName, LoadSceneMode mode, int frames)
@@ -111,8 +80,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return Unload(s_Loaded.FirstOrDefault(s => s.name == sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return Unload(s_Loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return Unload(scene.m_Data); }
 
         static AsyncOperation Unload(SceneData data)
         {
@@ -133,7 +100,6 @@ namespace UnityEngine.SceneManagement
                     p.op.m_Progress = Math.Min(0.9f, p.op.m_Progress + 0.45f);
                     continue;
                 }
-                if (p.unload == null && !p.op.allowSceneActivation) { p.op.m_Progress = 0.9f; continue; }
                 s_Pending.Remove(p);
                 if (p.unload != null) UnloadNow(p.unload);
                 else LoadNow(p.name, p.mode);
@@ -146,13 +112,7 @@ namespace UnityEngine.SceneManagement
             if (!s_Loaded.Contains(data)) return;
             foreach (var go in new Scene(data).GetRootGameObjects()) Lifecycle.DestroyNow(go);
             s_Loaded.Remove(data);
-            data.isLoaded = false;
-            if (s_Active == data)
-            {
-                s_Active = s_Loaded.FirstOrDefault();
-                if (s_Active != null) activeSceneChanged?.Invoke(new Scene(data), new Scene(s_Active));
-            }
-            sceneUnloaded?.Invoke(new Scene(data));
+            if (s_Active == data) s_Active = s_Loaded.FirstOrDefault();
         }
 
         static void LoadNow(string name, LoadSceneMode mode)
@@ -163,10 +123,8 @@ namespace UnityEngine.SceneManagement
                 {
                     foreach (var go in new Scene(s).GetRootGameObjects()) Lifecycle.DestroyNow(go);
                     s_Loaded.Remove(s);
-                    s.isLoaded = false;
-                    sceneUnloaded?.Invoke(new Scene(s));
                 }
-            var data = new SceneData { name = name, buildIndex = index };
+            var data = new SceneData { name = name };
             s_Loaded.Add(data);
             var scene = new Scene(data);
             // The builder's objects are created first; Awake/OnEnable run once the scene is complete.
@@ -184,16 +142,9 @@ namespace UnityEngine.SceneManagement
             finally
             {
                 s_Building = previousBuilding;
-                data.isLoaded = true;
                 Lifecycle.Resume(scene.Roots());
             }
-            if (mode == LoadSceneMode.Single)
-            {
-                var old = s_Active == null ? default(Scene) : new Scene(s_Active);
-                s_Active = data;
-                Time.LevelLoaded();
-                activeSceneChanged?.Invoke(old, scene);
-            }
+            if (mode == LoadSceneMode.Single) s_Active = data;
             sceneLoaded?.Invoke(scene, mode);
         }
 
@@ -204,8 +155,6 @@ namespace UnityEngine.SceneManagement
             s_Builders.Clear();
             s_Pending.Clear();
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
     }
 }

@@ -1,30 +1,15 @@
-// Stand-in for Unity UI's UnityEngine.UI.InputField: holds the text the host types in and raises
-// onValueChanged when it changes. Nothing is drawn.
-using System;
-using UnityEngine.Events;
-
+// Stand-in for Unity UI's UnityEngine.UI.InputField: holds the text the host types in.
+// Nothing is drawn.
 namespace UnityEngine.UI
 {
     public class InputField : Selectable
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-
         [SerializeField] string m_Text = string.Empty;
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public string text
         {
             get { return m_Text; }
-            set
-            {
-                value = value ?? string.Empty;
-                if (m_Text == value) return;
-                m_Text = value;
-                m_OnValueChanged.Invoke(value);
-            }
+            set { m_Text = value ?? string.Empty; }
         }
 
         // Starts editing: the field takes the selection, so typed input goes to it.

@@ -19,7 +19,7 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public enum FitMode { Unconstrained }
 
         [SerializeField] FitMode m_HorizontalFit = FitMode.Unconstrained;
 

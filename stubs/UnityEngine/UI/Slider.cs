@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's UnityEngine.UI.Slider: a value held between minValue and maxValue that
+// Stand-in for Unity UI's UnityEngine.UI.Slider: a value held between its minimum and maxValue that
 // raises onValueChanged when it changes.
 using System;
 using UnityEngine.Events;
@@ -17,8 +17,7 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-        // A new range clamps the value again, which notifies when that moves it.
-        public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value, true); } }
+        // A new maximum clamps the value again, which notifies when that moves it.
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value, true); } }
 
         public virtual float value { get { return m_Value; } set { Set(value, true); } }

@@ -25,7 +25,6 @@ namespace Unity.Profiling
     public struct ProfilerRecorderSample
     {
         public long Value { get; internal set; }
-        public long Count { get; internal set; }
     }
 
     public struct ProfilerRecorder : IDisposable
@@ -61,7 +60,7 @@ namespace Unity.Profiling
         {
             outSamples.Clear();
             var v = Live;
-            if (v.HasValue) outSamples.Add(new ProfilerRecorderSample { Value = v.Value, Count = 1 });
+            if (v.HasValue) outSamples.Add(new ProfilerRecorderSample { Value = v.Value });
         }
 
         public void Dispose() { m_Valid = false; }

@@ -59,39 +59,11 @@ namespace PixelCrushers.DialogueSystem
         }
     }
 
-    /// <summary>The player's pointer on usable objects: raises the events when the selection changes, and uses it.</summary>
+    /// <summary>The player's pointer on usable objects; its selection events are never raised here, as nothing selects.</summary>
     public class Selector : MonoBehaviour
     {
         public event Action<Usable> SelectedUsableObject;
         public event Action<Usable> DeselectedUsableObject;
-
-        public Usable CurrentUsable { get; private set; }
-
-        public void Select(Usable usable)
-        {
-            if (usable == CurrentUsable) return;
-            Deselect();
-            if (usable == null || !usable.enabled) return;
-            CurrentUsable = usable;
-            SelectedUsableObject?.Invoke(usable);
-        }
-
-        public void Deselect()
-        {
-            if (CurrentUsable == null) return;
-            var previous = CurrentUsable;
-            CurrentUsable = null;
-            DeselectedUsableObject?.Invoke(previous);
-        }
-
-        /// <summary>Sends OnUse, with this (the player's) transform, to the selected object.</summary>
-        public void UseCurrentSelection()
-        {
-            if (CurrentUsable != null && CurrentUsable.enabled)
-            {
-                CurrentUsable.gameObject.SendMessage("OnUse", transform, SendMessageOptions.DontRequireReceiver);
-            }
-        }
     }
 
     /// <summary>Barks a line of its conversation every few seconds while enabled and its condition holds.</summary>

@@ -22,8 +22,6 @@ namespace PixelCrushers.DialogueSystem
         public string value;
         public FieldType type;
 
-        public Field() { }
-
         public Field(string title, string value, FieldType type = FieldType.Text)
         {
             this.title = title;

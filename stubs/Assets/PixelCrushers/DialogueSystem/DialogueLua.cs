@@ -1,5 +1,5 @@
 // Stand-in for PixelCrushers.DialogueSystem.DialogueLua: the Lua tables the dialogue data lives in at run time
-// (Variable, Item/Quest and Actor), read back as Lua.Result; and PersistentDataManager, which saves those tables
+// (Variable, Item (the quests) and Actor), read back as Lua.Result; and PersistentDataManager, which saves those tables
 // as one string of Lua assignments and restores them.
 using System;
 using System.Collections.Generic;
@@ -36,7 +36,6 @@ namespace PixelCrushers.DialogueSystem
         }
 
         public static void SetQuestField(string questName, string fieldName, string value) { Set(Table(items, questName, true), fieldName, value); }
-        public static void SetQuestField(string questName, string fieldName, bool value) { Set(Table(items, questName, true), fieldName, value); }
         public static void SetQuestField(string questName, string fieldName, double value) { Set(Table(items, questName, true), fieldName, value); }
 
         public static Lua.Result GetActorField(string actorName, string fieldName) { return new Lua.Result(Get(Table(actors, actorName, false), fieldName)); }
@@ -124,7 +123,7 @@ namespace PixelCrushers.DialogueSystem
         }
 
         /// <summary>Reverts the tables to the master database, then applies the saved values over them.</summary>
-        public static void ApplySaveData(string saveData, DatabaseResetOptions databaseResetOptions = DatabaseResetOptions.RevertToDefault)
+        public static void ApplySaveData(string saveData, DatabaseResetOptions databaseResetOptions)
         {
             Reset();
             Lua.Run(saveData);

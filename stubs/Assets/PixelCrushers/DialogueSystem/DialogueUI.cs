@@ -30,8 +30,6 @@ namespace PixelCrushers.DialogueSystem
         {
             return new FormattedText(Regex.Replace(rawText ?? string.Empty, @"\[var=([^\]]+)\]", m => DialogueLua.GetVariable(m.Groups[1].Value).asString));
         }
-
-        public override string ToString() { return text; }
     }
 
     public class Subtitle

@@ -1,7 +1,6 @@
 // Stand-in for the Dialogue System's Lua layer (PixelCrushers.DialogueSystem.Lua): a registry of C# functions
-// callable by name, and a small interpreter for the Lua subset that conditions, scripts and save data use
-// (literals, Variable/Item/Quest/Actor tables, calls of registered functions, comparisons, and/or/not,
-// arithmetic, "..", assignments, "return").
+// callable by name, and a small interpreter for the Lua subset that save data and the game's conditions use
+// (literals, Variable/Item/Actor tables, calls of registered functions, "==", negation, assignments, "return").
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -41,8 +40,6 @@ namespace PixelCrushers.DialogueSystem
                     return value is string s && double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var p) ? p : 0;
                 }
             }
-
-            public override string ToString() { return asString; }
         }
 
         private class Function
@@ -143,7 +140,7 @@ namespace PixelCrushers.DialogueSystem
             public string name;
         }
 
-        /// <summary>Parses and evaluates in one pass; while "exec" is false (the untaken side of and/or) nothing runs.</summary>
+        /// <summary>Parses and evaluates in one pass.</summary>
         private sealed class Interpreter
         {
             private readonly List<string> tokens = new List<string>();
@@ -162,12 +159,7 @@ namespace PixelCrushers.DialogueSystem
                 {
                     char c = s[i];
                     if (char.IsWhiteSpace(c)) { i++; continue; }
-                    if (c == '-' && i + 1 < s.Length && s[i + 1] == '-')
-                    {
-                        while (i < s.Length && s[i] != '\n') i++;
-                        continue;
-                    }
-                    if (c == '"' || c == '\'')
+                    if (c == '"')
                     {
                         var sb = new StringBuilder();
                         i++;
@@ -187,7 +179,7 @@ namespace PixelCrushers.DialogueSystem
                         continue;
                     }
                     int start = i;
-                    if (char.IsDigit(c) || (c == '.' && i + 1 < s.Length && char.IsDigit(s[i + 1])))
+                    if (char.IsDigit(c))
                     {
                         while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '.' ||
                             ((s[i] == '-' || s[i] == '+') && (s[i - 1] == 'e' || s[i - 1] == 'E')))) i++;
@@ -196,8 +188,7 @@ namespace PixelCrushers.DialogueSystem
                     {
                         while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '_')) i++;
                     }
-                    else if (i + 1 < s.Length && (s.Substring(i, 2) == "==" || s.Substring(i, 2) == "~=" || s.Substring(i, 2) == "<=" ||
-                        s.Substring(i, 2) == ">=" || s.Substring(i, 2) == ".." || s.Substring(i, 2) == "!="))
+                    else if (i + 1 < s.Length && s.Substring(i, 2) == "==")
                     {
                         i += 2;
                     }
@@ -232,16 +223,13 @@ namespace PixelCrushers.DialogueSystem
                 while (pos < tokens.Count)
                 {
                     if (Accept(";")) continue;
-                    if (Accept("return"))
-                    {
-                        return pos < tokens.Count && Peek != ";" ? Expression(true) : null;
-                    }
+                    if (Accept("return")) return Expression();
                     int start = pos;
-                    last = Suffixed(true, out var table, out var key);
+                    last = Suffixed(out var table, out var key);
                     if (Accept("="))
                     {
                         if (table == null) throw new Exception("cannot assign to '" + tokens[start] + "'");
-                        object value = Expression(true);
+                        object value = Expression();
                         if (value == null) table.Remove(key);
                         else table[key] = value;
                         last = null;
@@ -250,117 +238,31 @@ namespace PixelCrushers.DialogueSystem
                 return last;
             }
 
-            private object Expression(bool exec) { return Or(exec); }
-
-            private object Or(bool exec)
+            /// <summary>A value, or the comparison "value == value".</summary>
+            private object Expression()
             {
-                object left = And(exec);
-                while (Accept("or"))
-                {
-                    bool taken = Truthy(left);
-                    object right = And(exec && !taken);
-                    if (!taken) left = right;
-                }
+                object left = Unary();
+                while (Accept("==")) left = LuaEquals(left, Unary());
                 return left;
             }
 
-            private object And(bool exec)
+            private object Unary()
             {
-                object left = Comparison(exec);
-                while (Accept("and"))
-                {
-                    bool taken = Truthy(left);
-                    object right = Comparison(exec && taken);
-                    if (taken) left = right;
-                }
-                return left;
+                if (Accept("-")) return -Number(Unary());
+                return Suffixed(out _, out _);
             }
 
-            private object Comparison(bool exec)
-            {
-                object left = Concat(exec);
-                while (true)
-                {
-                    string op = Peek;
-                    if (op != "==" && op != "~=" && op != "!=" && op != "<" && op != ">" && op != "<=" && op != ">=") return left;
-                    pos++;
-                    object right = Concat(exec);
-                    if (op == "==") left = LuaEquals(left, right);
-                    else if (op == "~=" || op == "!=") left = !LuaEquals(left, right);
-                    else if (!exec) left = false;
-                    else
-                    {
-                        int cmp = left is double a && right is double b ? a.CompareTo(b)
-                            : left is string sa && right is string sb ? string.CompareOrdinal(sa, sb)
-                            : throw new Exception("attempt to compare " + TypeName(left) + " with " + TypeName(right));
-                        left = op == "<" ? cmp < 0 : op == ">" ? cmp > 0 : op == "<=" ? cmp <= 0 : cmp >= 0;
-                    }
-                }
-            }
-
-            private object Concat(bool exec)
-            {
-                object left = Additive(exec);
-                if (Accept(".."))
-                {
-                    object right = Concat(exec);
-                    return exec ? ToText(left) + ToText(right) : null;
-                }
-                return left;
-            }
-
-            private object Additive(bool exec)
-            {
-                object left = Multiplicative(exec);
-                while (Peek == "+" || Peek == "-")
-                {
-                    string op = tokens[pos++];
-                    object right = Multiplicative(exec);
-                    left = exec ? (op == "+" ? Number(left) + Number(right) : Number(left) - Number(right)) : (object)null;
-                }
-                return left;
-            }
-
-            private object Multiplicative(bool exec)
-            {
-                object left = Unary(exec);
-                while (Peek == "*" || Peek == "/" || Peek == "%")
-                {
-                    string op = tokens[pos++];
-                    object right = Unary(exec);
-                    if (!exec) continue;
-                    double a = Number(left), b = Number(right);
-                    left = op == "*" ? a * b : op == "/" ? a / b : a - Math.Floor(a / b) * b;
-                }
-                return left;
-            }
-
-            private object Unary(bool exec)
-            {
-                if (Accept("-"))
-                {
-                    object v = Unary(exec);
-                    return exec ? -Number(v) : (object)null;
-                }
-                if (Accept("not")) return !Truthy(Unary(exec));
-                return Suffixed(exec, out _, out _);
-            }
-
-            /// <summary>A primary value followed by .name, [key] and (args); reports the last table slot for assignments.</summary>
-            private object Suffixed(bool exec, out Dictionary<string, object> table, out string key)
+            /// <summary>A primary value followed by [key] and (args); reports the last table slot for assignments.</summary>
+            private object Suffixed(out Dictionary<string, object> table, out string key)
             {
                 table = null;
                 key = null;
-                object value = Primary(exec);
+                object value = Primary();
                 while (true)
                 {
-                    if (Accept("."))
+                    if (Accept("["))
                     {
-                        key = tokens[pos++];
-                    }
-                    else if (Accept("["))
-                    {
-                        key = ToText(Expression(exec));
+                        key = ToText(Expression());
                         Expect("]");
                     }
                     else if (Accept("("))
@@ -368,11 +270,10 @@ namespace PixelCrushers.DialogueSystem
                         var args = new List<object>();
                         if (!Accept(")"))
                         {
-                            do { args.Add(Expression(exec)); } while (Accept(","));
+                            do { args.Add(Expression()); } while (Accept(","));
                             Expect(")");
                         }
                         table = null;
-                        if (!exec) { value = null; continue; }
                         if (!(value is FunctionRef f)) throw new Exception("attempt to call a " + TypeName(value) + " value");
                         value = CallFunction(f.name, args);
                         continue;
@@ -380,17 +281,12 @@ namespace PixelCrushers.DialogueSystem
                     else return value;
 
                     table = value as Dictionary<string, object>;
-                    if (table == null)
-                    {
-                        if (exec) throw new Exception("attempt to index a " + TypeName(value) + " value (key '" + key + "')");
-                        value = null;
-                        continue;
-                    }
+                    if (table == null) throw new Exception("attempt to index a " + TypeName(value) + " value (key '" + key + "')");
                     table.TryGetValue(key, out value);
                 }
             }
 
-            private object Primary(bool exec)
+            private object Primary()
             {
                 if (pos >= tokens.Count) throw new Exception("unexpected end of code");
                 string token = tokens[pos];
@@ -401,19 +297,14 @@ namespace PixelCrushers.DialogueSystem
                     case "nil": return null;
                     case "true": return true;
                     case "false": return false;
-                    case "(":
-                        object v = Expression(exec);
-                        Expect(")");
-                        return v;
                     case "{":
                         Expect("}");
                         return new Dictionary<string, object>();
                     case "Variable": return DialogueLua.variables;
-                    case "Item":
-                    case "Quest": return DialogueLua.items;
+                    case "Item": return DialogueLua.items;
                     case "Actor": return DialogueLua.actors;
                 }
-                if (char.IsDigit(token[0]) || token[0] == '.')
+                if (char.IsDigit(token[0]))
                 {
                     if (double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out double d)) return d;
                     throw new Exception("malformed number '" + token + "'");
@@ -429,8 +320,6 @@ namespace PixelCrushers.DialogueSystem
                 if (v is string s && double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return d;
                 throw new Exception("attempt to perform arithmetic on a " + TypeName(v) + " value");
             }
-
-            private static bool Truthy(object v) { return v != null && !(v is bool b && !b); }
 
             private static bool LuaEquals(object a, object b) { return a == null ? b == null : a.Equals(b); }
 

@@ -10,48 +10,18 @@ namespace PixelCrushers.DialogueSystem
 {
     public class QuestInfo
     {
-        public string Group;
-        public string Title;
-        public FormattedText Description;
         public FormattedText[] Entries;
-        public QuestState[] EntryStates;
     }
 
-    /// <summary>The quest journal: when opened it gathers what the quest log holds on the active and finished quests.</summary>
+    /// <summary>The quest journal: what the quest log holds on one quest.</summary>
     public class StandardUIQuestLogWindow : MonoBehaviour
     {
-        public List<QuestInfo> quests = new List<QuestInfo>();
-        public bool isOpen { get; private set; }
-
-        public virtual void Open()
-        {
-            quests = QuestLog.GetAllQuests(QuestState.Active | QuestState.Success | QuestState.Failure)
-                .Select(quest => GetQuestInfo(string.Empty, quest)).ToList();
-            isOpen = true;
-            gameObject.SetActive(true);
-        }
-
-        public virtual void Close()
-        {
-            isOpen = false;
-            gameObject.SetActive(false);
-        }
-
         protected virtual QuestInfo GetQuestInfo(string group, string questName)
         {
-            int count = QuestLog.GetQuestEntryCount(questName);
-            var info = new QuestInfo
-            {
-                Group = group,
-                Title = QuestLog.GetQuestTitle(questName),
-                Description = FormattedText.Parse(QuestLog.GetQuestDescription(questName, QuestLog.GetQuestState(questName))),
-                Entries = new FormattedText[count],
-                EntryStates = new QuestState[count]
-            };
-            for (int i = 0; i < count; i++)
+            var info = new QuestInfo { Entries = new FormattedText[QuestLog.GetQuestEntryCount(questName)] };
+            for (int i = 0; i < info.Entries.Length; i++)
             {
                 info.Entries[i] = FormattedText.Parse(QuestLog.GetQuestEntry(questName, i + 1));
-                info.EntryStates[i] = QuestLog.GetQuestEntryState(questName, i + 1);
             }
             return info;
         }

@@ -14,14 +14,14 @@ namespace PixelCrushers.DialogueSystem
         // Taken when the component is constructed, so the parameters are there before Awake runs.
         private readonly string[] parameters = pendingParameters ?? new string[0];
 
-        public string GetParameter(int i, string defaultValue = null)
+        public string GetParameter(int i)
         {
-            return i >= 0 && i < parameters.Length ? parameters[i] : defaultValue;
+            return i >= 0 && i < parameters.Length ? parameters[i] : null;
         }
 
-        public int GetParameterAsInt(int i, int defaultValue = 0)
+        public int GetParameterAsInt(int i)
         {
-            return int.TryParse(GetParameter(i), out int value) ? value : defaultValue;
+            return int.TryParse(GetParameter(i), out int value) ? value : 0;
         }
 
         protected void Stop()

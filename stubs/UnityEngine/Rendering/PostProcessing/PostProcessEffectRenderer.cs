@@ -9,8 +9,7 @@ namespace UnityEngine.Rendering.PostProcessing
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
     public sealed class PostProcessAttribute : Attribute
     {
-        public readonly Type renderer;
-        public PostProcessAttribute(Type renderer, PostProcessEvent eventType, string menuItem, bool allowInSceneView = true) { this.renderer = renderer; }
+        public PostProcessAttribute(Type renderer, PostProcessEvent eventType, string menuItem, bool allowInSceneView = true) { }
     }
 
     public abstract class PostProcessEffectRenderer
@@ -27,8 +26,6 @@ namespace UnityEngine.Rendering.PostProcessing
     public sealed class PropertySheet
     {
         public MaterialPropertyBlock properties { get; } = new MaterialPropertyBlock();
-        public Material material { get; }
-        internal PropertySheet(Material material) { this.material = material; }
     }
 
     public sealed class PropertySheetFactory
@@ -39,14 +36,13 @@ namespace UnityEngine.Rendering.PostProcessing
         public PropertySheet Get(Shader shader)
         {
             if (!m_Sheets.TryGetValue(shader, out var sheet))
-                m_Sheets[shader] = sheet = new PropertySheet(new Material(shader) { hideFlags = HideFlags.DontSave });
+                m_Sheets[shader] = sheet = new PropertySheet();
             return sheet;
         }
     }
 
     public sealed class PostProcessRenderContext
     {
-        public Camera camera { get; set; }
         public CommandBuffer command { get; set; }
         public RenderTargetIdentifier source { get; set; }
         public RenderTargetIdentifier destination { get; set; }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Rendering.PostProcessing
 {
-    public enum PostProcessEvent { BeforeTransparent = 0, BeforeStack = 1, AfterStack = 2 }
+    public enum PostProcessEvent { AfterStack = 2 }
 
     [Serializable]
     public class ParameterOverride<T>
