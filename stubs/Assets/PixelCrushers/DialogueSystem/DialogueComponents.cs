@@ -60,10 +60,29 @@ namespace PixelCrushers.DialogueSystem
     }
 
     /// <summary>The player's pointer on usable objects; its selection events are never raised here, as nothing selects.</summary>
+    /// <summary>The player's pointer on usable objects: each frame the object under the mouse, if usable, is selected.</summary>
     public class Selector : MonoBehaviour
     {
         public event Action<Usable> SelectedUsableObject;
         public event Action<Usable> DeselectedUsableObject;
+        public float maxSelectionDistance = 30f;
+
+        Usable m_Current;
+
+        void Update()
+        {
+            Usable usable = null;
+            Camera cam = Camera.main;
+            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, maxSelectionDistance))
+            {
+                usable = hit.collider.GetComponentInParent<Usable>();
+                if (usable != null && !usable.enabled) usable = null;
+            }
+            if (usable == m_Current) return;
+            if (m_Current != null) DeselectedUsableObject?.Invoke(m_Current);
+            m_Current = usable;
+            if (usable != null) SelectedUsableObject?.Invoke(usable);
+        }
     }
 
     /// <summary>Barks a line of its conversation every few seconds while enabled and its condition holds.</summary>
