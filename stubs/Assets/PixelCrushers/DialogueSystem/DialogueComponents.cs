@@ -1,5 +1,6 @@
 // Stand-in for the Dialogue System's scene components (DialogueActor, DialogueSystemTrigger, Usable, Selector,
-// BarkOnIdle): who speaks, what starts a conversation or a bark when used, and idle barks.
+// BarkOnIdle): who speaks, what starts a conversation or a bark when used, the player's pointer that uses it, and idle
+// barks.
 using System;
 using UnityEngine;
 
@@ -59,13 +60,14 @@ namespace PixelCrushers.DialogueSystem
         }
     }
 
-    /// <summary>The player's pointer on usable objects; its selection events are never raised here, as nothing selects.</summary>
-    /// <summary>The player's pointer on usable objects: each frame the object under the mouse, if usable, is selected.</summary>
+    /// <summary>The player's pointer on usable objects: each frame the object under the mouse, if usable, is selected;
+    /// the use key sends the selected object OnUse with this transform (the player) as the actor.</summary>
     public class Selector : MonoBehaviour
     {
         public event Action<Usable> SelectedUsableObject;
         public event Action<Usable> DeselectedUsableObject;
         public float maxSelectionDistance = 30f;
+        public KeyCode useKey = KeyCode.Space;
 
         Usable m_Current;
 
@@ -78,10 +80,16 @@ namespace PixelCrushers.DialogueSystem
                 usable = hit.collider.GetComponentInParent<Usable>();
                 if (usable != null && !usable.enabled) usable = null;
             }
-            if (usable == m_Current) return;
-            if (m_Current != null) DeselectedUsableObject?.Invoke(m_Current);
-            m_Current = usable;
-            if (usable != null) SelectedUsableObject?.Invoke(usable);
+            if (usable != m_Current)
+            {
+                if (m_Current != null) DeselectedUsableObject?.Invoke(m_Current);
+                m_Current = usable;
+                if (usable != null) SelectedUsableObject?.Invoke(usable);
+            }
+            if (m_Current != null && Input.GetKeyDown(useKey))
+            {
+                m_Current.gameObject.BroadcastMessage("OnUse", transform, SendMessageOptions.DontRequireReceiver);
+            }
         }
     }
 

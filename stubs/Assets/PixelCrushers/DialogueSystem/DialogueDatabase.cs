@@ -1,6 +1,6 @@
 // Stand-in for the Dialogue System's database asset (PixelCrushers.DialogueSystem.DialogueDatabase and its
-// Asset/Field/Item/Actor/Conversation records): it holds whatever quests (items), actors and conversations the
-// game's data or code put in it; it ships empty.
+// Asset/Field/Item/Actor/Conversation/DialogueEntry records): the quests (items), actors and conversations of the
+// game's database (src/Resources/DialogueDatabase.json) or of what the code puts in it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -71,14 +71,19 @@ namespace PixelCrushers.DialogueSystem
         }
     }
 
-    /// <summary>One line of a conversation: shown when its Lua condition holds, then runs its script and sequence.</summary>
+    /// <summary>One line of a conversation, said by the conversant or, when isPlayer, offered to the player as a
+    /// response; taken only when its Lua condition holds. It runs its script and sequence, then the conversation goes on
+    /// to the entries it links to (their ids). The first entry starts the conversation.</summary>
     [Serializable]
     public class DialogueEntry
     {
+        public int id;
+        public bool isPlayer;
         public string text;
         public string condition;
         public string script;
         public string sequence;
+        public List<int> links = new List<int>();
     }
 
     [Serializable]

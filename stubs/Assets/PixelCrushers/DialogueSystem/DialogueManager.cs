@@ -1,7 +1,9 @@
 // Stand-in for the Dialogue System's manager (PixelCrushers.DialogueSystem.DialogueManager and the component in the
-// scene that it fronts): the master database, the running conversation, barks, alerts and the language. Showing
-// lines is the dialogue UI's part; conversations are started and stopped here and announced to their participants.
+// scene that it fronts): the master database, the running conversation, barks, alerts and the language. A conversation
+// runs its entries here (scripts, sequences, conditions) and is announced to its participants; the dialogue UI shows
+// its lines and offers the player's responses.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace PixelCrushers.DialogueSystem
@@ -51,12 +53,18 @@ namespace PixelCrushers.DialogueSystem
             Lua.Run(line.script);
             speaker.gameObject.BroadcastMessage("OnBarkStart", speaker, SendMessageOptions.DontRequireReceiver);
             var dialogueActor = DialogueActor.GetDialogueActorComponent(speaker);
-            var speakerInfo = new CharacterInfo(dialogueActor != null ? dialogueActor.GetActorName() : speaker.name,
-                dialogueActor != null ? dialogueActor.spritePortrait : null);
             var barkUI = dialogueActor != null && dialogueActor.barkUISettings.barkUI != null ? dialogueActor.barkUISettings.barkUI
                 : speaker.GetComponentInChildren<StandardBarkUI>();
-            if (barkUI != null) barkUI.Bark(new Subtitle(speakerInfo, FormattedText.Parse(line.text)));
+            if (barkUI != null) barkUI.Bark(new Subtitle(SpeakerInfo(speaker), FormattedText.Parse(line.text)));
             PlaySequence(line.sequence);
+        }
+
+        /// <summary>Who says a line: the name and portrait of the speaker's DialogueActor, else the object's name.</summary>
+        internal static CharacterInfo SpeakerInfo(Transform speaker)
+        {
+            var dialogueActor = DialogueActor.GetDialogueActorComponent(speaker);
+            return new CharacterInfo(dialogueActor != null ? dialogueActor.GetActorName() : speaker.name,
+                dialogueActor != null ? dialogueActor.spritePortrait : null);
         }
 
         /// <summary>Runs sequencer commands such as "GiveItem(Apple, 2); Other()" on the manager's object.</summary>
@@ -80,14 +88,27 @@ namespace PixelCrushers.DialogueSystem
             {
                 if (questName == null || listener.questName == questName) listener.UpdateIndicator();
             }
+            foreach (var window in Object.FindObjectsOfType<StandardUIQuestLogWindow>())
+            {
+                if (window.isOpen) window.Repaint();
+            }
         }
     }
 
-    /// <summary>The dialogue manager component of the scene; the first one to wake is DialogueManager.instance.</summary>
+    /// <summary>The dialogue manager component of the scene; the first one to wake is DialogueManager.instance. A
+    /// conversation starts at its first entry; each line of the conversant stays shown for its reading time, then the
+    /// conversation goes on; the player's responses wait for a choice on the dialogue UI; the cancel key cancels.</summary>
     public class DialogueSystemController : MonoBehaviour
     {
         [Tooltip("The database loaded at start.")]
         public DialogueDatabase initialDatabase;
+        [Tooltip("Shows the lines and offers the responses.")]
+        public StandardDialogueUI dialogueUI;
+        [Tooltip("A line stays shown for its characters at this rate, and at least minSubtitleSeconds.")]
+        public float subtitleCharsPerSecond = 30f;
+        public float minSubtitleSeconds = 2f;
+        [Tooltip("Key that cancels the conversation.")]
+        public KeyCode cancelKey = KeyCode.Escape;
 
         public DialogueDatabase masterDatabase { get; private set; }
         public bool isConversationActive { get { return activeConversation != null; } }
@@ -97,6 +118,8 @@ namespace PixelCrushers.DialogueSystem
         private Transform conversationActor;
         private Transform conversationConversant;
         private float alertEndTime;
+        private DialogueEntry currentLine;
+        private float lineEndTime;
 
         private void Awake()
         {
@@ -115,6 +138,18 @@ namespace PixelCrushers.DialogueSystem
         private void Update()
         {
             if (alertMessage != null && Time.time >= alertEndTime) alertMessage = null;
+            if (!isConversationActive) return;
+            if (Input.GetKeyDown(cancelKey))
+            {
+                Announce("OnConversationCancelled");
+                StopAllConversations();
+            }
+            else if (currentLine != null && Time.time >= lineEndTime)
+            {
+                var line = currentLine;
+                currentLine = null;
+                GoOn(line);
+            }
         }
 
         public void StartConversation(string title, Transform actor, Transform conversant)
@@ -129,15 +164,52 @@ namespace PixelCrushers.DialogueSystem
             conversationActor = actor;
             conversationConversant = conversant;
             Announce("OnConversationStart");
+            if (dialogueUI != null) dialogueUI.Open();
+            if (conversation.dialogueEntries.Count > 0) Run(conversation.dialogueEntries[0]);
+            else StopAllConversations();
         }
 
         public void StopAllConversations()
         {
             if (!isConversationActive) return;
-            Announce("OnConversationEnd");
             activeConversation = null;
-            conversationActor = null;
-            conversationConversant = null;
+            currentLine = null;
+            if (dialogueUI != null) dialogueUI.Close();
+            Announce("OnConversationEnd");
+        }
+
+        /// <summary>The player chose a response the dialogue UI offered.</summary>
+        internal void ChooseResponse(Response response)
+        {
+            if (isConversationActive) Run(response.destinationEntry);
+        }
+
+        /// <summary>Runs the entry's script and sequence, then shows a conversant's line or goes straight on.</summary>
+        private void Run(DialogueEntry entry)
+        {
+            Lua.Run(entry.script);
+            DialogueManager.PlaySequence(entry.sequence);
+            if (!isConversationActive) return;
+            if (entry.isPlayer || string.IsNullOrEmpty(entry.text))
+            {
+                GoOn(entry);
+                return;
+            }
+            currentLine = entry;
+            lineEndTime = Time.time + Mathf.Max(minSubtitleSeconds, entry.text.Length / subtitleCharsPerSecond);
+            if (dialogueUI != null) dialogueUI.ShowSubtitle(new Subtitle(DialogueManager.SpeakerInfo(conversationConversant), FormattedText.Parse(entry.text)));
+        }
+
+        /// <summary>Of the linked entries whose condition holds, the player's are offered as responses, else the first
+        /// is taken; with none the conversation ends.</summary>
+        private void GoOn(DialogueEntry entry)
+        {
+            var next = entry.links.Select(id => activeConversation.dialogueEntries.Find(e => e.id == id))
+                .Where(e => e != null && Lua.IsTrue(e.condition)).ToList();
+            var responses = next.Where(e => e.isPlayer).Select(e => new Response(FormattedText.Parse(e.text), e)).ToArray();
+            if (responses.Length > 0 && dialogueUI != null) dialogueUI.ShowResponses(responses);
+            else if (next.Count > 0) Run(next[0]);
+            else StopAllConversations();
         }
 
         public void ShowAlert(string message, float duration)

@@ -1,6 +1,7 @@
 // Stand-in for the Dialogue System's Lua layer (PixelCrushers.DialogueSystem.Lua): a registry of C# functions
-// callable by name, and a small interpreter for the Lua subset that save data and the game's conditions use
-// (literals, Variable/Item/Actor tables, calls of registered functions, "==", negation, assignments, "return").
+// callable by name, and a small interpreter for the Lua subset that save data, the game's conditions and the dialogue
+// database's scripts use (literals, Variable/Item/Actor tables, calls of registered functions and of the built-ins
+// SetQuestState and CurrentQuestState, "==", negation, assignments, "return").
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,7 +49,17 @@ namespace PixelCrushers.DialogueSystem
             public MethodInfo method;
         }
 
-        private static readonly Dictionary<string, Function> functions = new Dictionary<string, Function>();
+        private static readonly Dictionary<string, Function> functions = new Dictionary<string, Function>
+        {
+            { "SetQuestState", new Function { method = typeof(QuestLog).GetMethod(nameof(QuestLog.SetQuestState), new[] { typeof(string), typeof(string) }) } },
+            { "CurrentQuestState", new Function { method = typeof(Lua).GetMethod(nameof(CurrentQuestState), BindingFlags.NonPublic | BindingFlags.Static) } },
+        };
+
+        /// <summary>The quest's state as the database writes it ("unassigned", "active", "success"...).</summary>
+        private static string CurrentQuestState(string questName)
+        {
+            return QuestLog.GetQuestState(questName).ToString().ToLowerInvariant();
+        }
 
         public static void RegisterFunction(string functionName, object target, MethodInfo method)
         {

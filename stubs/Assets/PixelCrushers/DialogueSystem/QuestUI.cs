@@ -1,5 +1,6 @@
 // Stand-in for the Dialogue System's quest displays (QuestInfo, StandardUIQuestLogWindow, StandardUIQuestTracker,
-// StandardUIQuestTrackTemplate, QuestStateListener, QuestStateIndicator): they read the quest log and show it.
+// StandardUIQuestTrackTemplate, QuestStateListener, QuestStateIndicator): they read the quest log and show it; the
+// quest log window keeps its list (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,20 +9,68 @@ using UnityEngine;
 
 namespace PixelCrushers.DialogueSystem
 {
+    /// <summary>One quest as the quest log window lists it.</summary>
     public class QuestInfo
     {
+        public string Title;
+        public FormattedText Heading;
+        public FormattedText Description;
         public FormattedText[] Entries;
+        public QuestState[] EntryStates;
     }
 
-    /// <summary>The quest journal: what the quest log holds on one quest.</summary>
+    /// <summary>The quest journal: while open it lists the active quests, or the completed ones (success or failure),
+    /// each as GetQuestInfo gives it.</summary>
     public class StandardUIQuestLogWindow : MonoBehaviour
     {
+        public bool isOpen { get; private set; }
+        public bool isShowingActiveQuests { get; private set; } = true;
+        public QuestInfo[] quests { get; private set; } = new QuestInfo[0];
+
+        public virtual void Open()
+        {
+            isOpen = true;
+            Repaint();
+        }
+
+        public virtual void Close()
+        {
+            isOpen = false;
+        }
+
+        public void ClickShowActiveQuests()
+        {
+            isShowingActiveQuests = true;
+            Repaint();
+        }
+
+        public void ClickShowCompletedQuests()
+        {
+            isShowingActiveQuests = false;
+            Repaint();
+        }
+
+        public virtual void Repaint()
+        {
+            var states = isShowingActiveQuests ? QuestState.Active : QuestState.Success | QuestState.Failure;
+            quests = QuestLog.GetAllQuests(states).Select(quest => GetQuestInfo(string.Empty, quest)).ToArray();
+        }
+
         protected virtual QuestInfo GetQuestInfo(string group, string questName)
         {
-            var info = new QuestInfo { Entries = new FormattedText[QuestLog.GetQuestEntryCount(questName)] };
-            for (int i = 0; i < info.Entries.Length; i++)
+            int count = QuestLog.GetQuestEntryCount(questName);
+            var info = new QuestInfo
+            {
+                Title = questName,
+                Heading = FormattedText.Parse(QuestLog.GetQuestTitle(questName)),
+                Description = FormattedText.Parse(QuestLog.GetQuestDescription(questName, QuestLog.GetQuestState(questName))),
+                Entries = new FormattedText[count],
+                EntryStates = new QuestState[count]
+            };
+            for (int i = 0; i < count; i++)
             {
                 info.Entries[i] = FormattedText.Parse(QuestLog.GetQuestEntry(questName, i + 1));
+                info.EntryStates[i] = QuestLog.GetQuestEntryState(questName, i + 1);
             }
             return info;
         }
