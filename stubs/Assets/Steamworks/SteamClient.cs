@@ -1,15 +1,13 @@
-// Stand-in for Facepunch.Steamworks' SteamClient. No Steam client runs here, so Init always fails
-// and IsValid stays false; the game then plays offline as it does when Steam is missing.
-using System;
-
+// Stand-in for Facepunch.Steamworks' SteamClient: plays the Steam client, which is always there and logged in, so
+// Init succeeds and IsValid is true until Shutdown. The game is never relaunched through it.
 namespace Steamworks
 {
     public static class SteamClient
     {
-        /// <summary>True only after a successful Init, which cannot happen without a Steam client.</summary>
+        /// <summary>True after Init, until Shutdown.</summary>
         public static bool IsValid { get; private set; }
 
-        /// <summary>No Steam client can relaunch the game, so the game keeps running as started.</summary>
+        /// <summary>The game was started as the client would start it, so it keeps running.</summary>
         public static bool RestartAppIfNecessary(uint appid)
         {
             return false;
@@ -17,7 +15,7 @@ namespace Steamworks
 
         public static void Init(uint appid, bool asyncCallbacks)
         {
-            throw new Exception("Steam client is not running; cannot initialize app " + appid + ".");
+            IsValid = true;
         }
 
         /// <summary>Hands the callbacks queued since the last call to their listeners.</summary>

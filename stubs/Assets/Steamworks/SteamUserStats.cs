@@ -1,5 +1,5 @@
-// Stand-in for Facepunch.Steamworks' SteamUserStats: stats and achievements of this user, kept in
-// memory. They start empty and change only through the game's own calls.
+// Stand-in for Facepunch.Steamworks' SteamUserStats: stats and achievements of this user, held in memory for the
+// run. Every stat starts at zero and no achievement is unlocked; they change only through the game's own calls.
 using System;
 using System.Collections.Generic;
 using Steamworks.Data;
