@@ -70,9 +70,9 @@ public class ConsoleCommandUI : ConsoleCommands
     void Awake()
     {
         debugMethods = FindAnyObjectByType<DebugMethods>();
-        // Only public static methods declared directly on ConsoleCommands are listed, so inherited
-        // or instance methods never show up as suggestions.
-        foreach (MethodInfo method in Type.GetType("ConsoleCommands").GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.Static))
+        // Only the public instance methods declared directly on ConsoleCommands (the commands) are
+        // listed, so inherited methods never show up as suggestions.
+        foreach (MethodInfo method in Type.GetType("ConsoleCommands").GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.Instance))
         {
             words.Add(method.Name);
         }
@@ -312,10 +312,11 @@ public class ConsoleCommandUI : ConsoleCommands
     public void TriggerCommand(string text)
     {
         Type type;
-        var method = ReturnTheCurrentMethodInfo(text, out type);
+        var method = ReturnTheCurrentMethodInfo(text, out type, currentCommandParams.Length);
 
-        //performing the method by our parameters
-        method?.Invoke(FindAnyObjectByType(type), currentCommandParams);
+        //performing the method by our parameters, each converted to its parameter's type; optional parameters left out take their default
+        method?.Invoke(FindAnyObjectByType(type), method.GetParameters().Select((p, i) => i >= currentCommandParams.Length ? p.DefaultValue
+            : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, currentCommandParams[i], true) : Convert.ChangeType(currentCommandParams[i], p.ParameterType)).ToArray());
 
         //reset
         inputField.text = "";
@@ -377,18 +378,21 @@ public class ConsoleCommandUI : ConsoleCommands
     }
 
     /// <summary>
-    /// GetMethod by name alone throws when a class has several public overloads of that name.
+    /// Of a command's public overloads, returns the first that takes argCount words (its optional
+    /// parameters may be left out); with no count, the first of them.
     /// </summary>
-    MethodInfo ReturnTheCurrentMethodInfo(string text, out Type currentType)
+    MethodInfo ReturnTheCurrentMethodInfo(string text, out Type currentType, int argCount = -1)
     {
-        var method = typeof(ConsoleCommands).GetMethod(text);
+        Func<Type, MethodInfo> find = t => t.GetMethods().FirstOrDefault(m => m.Name == text && (argCount < 0
+            || (argCount <= m.GetParameters().Length && argCount >= m.GetParameters().Count(p => !p.IsOptional))));
+        var method = find(typeof(ConsoleCommands));
         currentType = typeof(ConsoleCommands);
 
         if (method == null)
         {
 
             //search other class for methods
-            method = typeof(DebugMethods).GetMethod(text);
+            method = find(typeof(DebugMethods));
             currentType = typeof(DebugMethods);
         }
 
