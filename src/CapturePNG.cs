@@ -48,16 +48,26 @@ public class CapturePNG : MonoBehaviour
         StartCoroutine(TakeScreenShot(PictureMode.Save));
     }
 
+    /// <summary>
+    /// Captures the screen and saves it as forceName.png in the debug sprite folder, or else in
+    /// the sprite pictures folder.
+    /// </summary>
     public void DebugCaptureScreenShot(string forceName, bool isDebugSpriteFolder = false)
     {
+        StartCoroutine(TakeScreenShot(PictureMode.Capture));
+        StartCoroutine(TakeScreenShot(PictureMode.Save, (isDebugSpriteFolder ? PathsList.ReturnDebugSpritePath() : PathsList.ReturnSpritePath()) + forceName));
     }
 
     public void DebugCaptureScreenShot()
     {
+        CaptureScreenShot();
     }
 
 
-    public IEnumerator TakeScreenShot(PictureMode pictureMode)
+    /// <summary>
+    /// Save writes to fileName (no extension), or to the portrait name when none is given.
+    /// </summary>
+    public IEnumerator TakeScreenShot(PictureMode pictureMode, string fileName = null)
     {
         // Screen pixels are read only after the frame has finished rendering.
         yield return new WaitForEndOfFrame();
@@ -89,12 +99,12 @@ public class CapturePNG : MonoBehaviour
 
                 // Encode texture into PNG
                 var bytes = ScreenshotTexture.EncodeToPNG();
-                var name = PathsList.ReturnPortraitName();
+                var name = fileName ?? PathsList.ReturnPortraitName();
 
-                PathsList.CreateFolderPath(PathsList.ReturnSaveGameFolder());
+                PathsList.CreateFolderPath(Path.GetDirectoryName(name));
 
-                // Every save writes to the same portrait name plus ".png", replacing the previous
-                // file.
+                // Every save without a file name writes to the same portrait name plus ".png",
+                // replacing the previous file.
                 File.WriteAllBytes(name + ".png", bytes);
                 break;
 
