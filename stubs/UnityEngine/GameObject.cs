@@ -14,6 +14,7 @@ namespace UnityEngine
         internal bool m_IsAsset;              // a prefab asset: no lifecycle, in no scene, not found by Find*
         internal SceneManagement.SceneData m_Scene; // only meaningful on root objects
         string m_Tag = "Untagged";
+        readonly List<Type> m_Adding = new List<Type>(); // types being added, so a [RequireComponent] cycle adds each once
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -101,9 +102,11 @@ namespace UnityEngine
             }
             if (Attribute.IsDefined(componentType, typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
                 return null;
+            m_Adding.Add(componentType);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
+                    if (rt != null && !rt.IsAbstract && GetComponent(rt) == null && !m_Adding.Contains(rt)) AddComponent(rt);
+            m_Adding.Remove(componentType);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             Cloner.FillNulls(c, 0);
