@@ -15,6 +15,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour m_Owner;
         internal string m_MethodName;
         internal bool m_Done;
+        bool m_Threw;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         readonly List<Coroutine> m_Waiters = new List<Coroutine>();
         Wait m_Wait;
@@ -39,10 +40,12 @@ namespace UnityEngine
             if (m_Owner != null) m_Owner.m_Coroutines.Remove(this);
         }
 
-        void Finish()
+        // Ends the coroutine and resumes its waiters; one that threw stops them instead, as Unity does.
+        void Finish(bool threw = false)
         {
             Stop();
-            foreach (var w in m_Waiters.ToArray()) if (!w.m_Done) w.Step();
+            m_Threw = threw;
+            foreach (var w in m_Waiters.ToArray()) if (!w.m_Done) { if (threw) w.Finish(true); else w.Step(); }
             m_Waiters.Clear();
         }
 
@@ -74,7 +77,7 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     Lifecycle.Report(e);
-                    Finish();
+                    Finish(true);
                     return;
                 }
                 if (m_Done) return;
@@ -101,6 +104,7 @@ namespace UnityEngine
                         m_Wait = Wait.EndOfFrame;
                         return;
                     case Coroutine c:
+                        if (c.m_Threw) { Finish(true); return; }
                         if (c.m_Done) continue;
                         m_Wait = Wait.Other;
                         c.m_Waiters.Add(this);
