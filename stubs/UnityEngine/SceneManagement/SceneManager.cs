@@ -145,7 +145,12 @@ namespace UnityEngine.SceneManagement
                 Lifecycle.Resume(scene.Roots());
             }
             if (mode == LoadSceneMode.Single) s_Active = data;
-            sceneLoaded?.Invoke(scene, mode);
+            // A handler's exception is logged and the other handlers still run, as in Unity.
+            foreach (var handler in sceneLoaded?.GetInvocationList() ?? Array.Empty<Delegate>())
+            {
+                try { ((UnityAction<Scene, LoadSceneMode>)handler)(scene, mode); }
+                catch (Exception e) { Lifecycle.Report(e); }
+            }
         }
 
         internal static void Reset()
