@@ -127,7 +127,8 @@ namespace UnityEngine.SceneManagement
             var data = new SceneData { name = name };
             s_Loaded.Add(data);
             var scene = new Scene(data);
-            // The builder's objects are created first; Awake/OnEnable run once the scene is complete.
+            // The builder's objects are created first; Awake/OnEnable run once the scene is complete,
+            // and what they create joins this scene too.
             var previousBuilding = s_Building;
             s_Building = data;
             Lifecycle.Suspend();
@@ -141,8 +142,8 @@ namespace UnityEngine.SceneManagement
             }
             finally
             {
-                s_Building = previousBuilding;
                 Lifecycle.Resume(scene.Roots());
+                s_Building = previousBuilding;
             }
             if (mode == LoadSceneMode.Single) s_Active = data;
             // A handler's exception is logged and the other handlers still run, as in Unity.
