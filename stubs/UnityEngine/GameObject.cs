@@ -164,12 +164,12 @@ namespace UnityEngine
                 Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
-        // A primitive shape: mesh filter and renderer plus the matching collider (nothing is drawn).
+        // A primitive shape: mesh filter, renderer with the default material and the matching collider (nothing is drawn).
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
             go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
-            go.AddComponent<MeshRenderer>();
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" };
             switch (type)
             {
                 case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
