@@ -46,13 +46,22 @@ namespace UnityEngine
         }
     }
 
-    // Its states: the default clip's and those named so far.
+    // Its clips, each under its name (the default clip and those added), and a state for each name asked for.
     public class Animation : Behaviour, IEnumerable
     {
         readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
+        List<AnimationClip> m_Clips = new List<AnimationClip>();
 
         public AnimationClip clip { get; set; }
         public WrapMode wrapMode { get; set; }
+
+        // Holds the clip under newName (a copy so named when the clip's own name differs).
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            if (clip.name != newName) { clip = Instantiate(clip); clip.name = newName; }
+            m_Clips.Add(clip);
+            m_States.Remove(newName);
+        }
 
         public AnimationState this[string name]
         {
@@ -60,7 +69,7 @@ namespace UnityEngine
             {
                 if (!m_States.TryGetValue(name, out var s))
                 {
-                    var c = clip != null && clip.name == name ? clip : null;
+                    var c = clip != null && clip.name == name ? clip : m_Clips.FindLast(held => held.name == name);
                     m_States[name] = s = new AnimationState { clip = c, wrapMode = wrapMode };
                 }
                 return s;
@@ -80,6 +89,7 @@ namespace UnityEngine
         public IEnumerator GetEnumerator()
         {
             if (clip != null) _ = this[clip.name];
+            foreach (var held in m_Clips) _ = this[held.name];
             return new List<AnimationState>(m_States.Values).GetEnumerator();
         }
 
