@@ -118,7 +118,7 @@ namespace UnityEngine
         public float floatParameter { get; set; }
         public int intParameter { get; set; }
         public Object objectReferenceParameter { get; set; }
-        public AnimatorClipInfo animatorClipInfo { get; internal set; }
+        public AnimatorClipInfo animatorClipInfo { get; set; } // the host builds the event a clip sends
     }
 
     public struct Keyframe

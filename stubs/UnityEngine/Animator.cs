@@ -28,7 +28,7 @@ namespace UnityEngine
 
     public struct AnimatorClipInfo
     {
-        public AnimationClip clip { get; internal set; }
+        public AnimationClip clip { get; set; }
     }
 
     public class Animator : Behaviour
