@@ -1,5 +1,6 @@
 // Stand-in engine internals (not Unity API): the object registry and the script lifecycle that Unity runs
-// (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy), called by reflection.
+// (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnPreRender/OnPostRender, OnDisable, OnDestroy),
+// called by reflection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -326,6 +327,7 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(Coroutine.Wait.Frame);
             CallEach("LateUpdate", true);
+            RenderCameras();
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             FlushDestroy();
         }
@@ -338,6 +340,15 @@ namespace UnityEngine
                 mb.m_Started = true;
                 if (Call(mb, "Start") is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
             }
+        }
+
+        // Each enabled camera renders (nothing is drawn): the scripts on its object hear OnPreRender and OnPostRender.
+        static void RenderCameras()
+        {
+            foreach (var camera in s_All.OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray())
+                foreach (var method in new[] { "OnPreRender", "OnPostRender" })
+                    foreach (var mb in camera.GetComponents<MonoBehaviour>())
+                        if (mb.m_Awoken && mb.isActiveAndEnabled) Call(mb, method);
         }
 
         static void RunInvokes()
