@@ -2,7 +2,7 @@
 // GUIUtility, Event): values are kept, blits copy pixels between textures, nothing reaches a screen.
 namespace UnityEngine
 {
-    public enum EventType { KeyDown = 4, KeyUp = 5 }
+    public enum EventType { KeyDown = 4, KeyUp = 5, Repaint = 7 }
 
     public static class Graphics
     {
@@ -59,7 +59,7 @@ namespace UnityEngine
         public static int hotControl { get; set; }
     }
 
-    // The immediate-mode GUI event being handled; the host sets current before it calls OnGUI.
+    // The immediate-mode GUI event being handled: the frame sets current for each OnGUI call.
     public class Event
     {
         public static Event current { get; set; }

@@ -43,7 +43,8 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(Mouse(button)); }
 
         public static bool anyKey { get { return s_Now.Count > 0; } }
-        public static bool anyKeyDown { get { return s_Now.Any(k => !s_Before.Contains(k)); } }
+        public static bool anyKeyDown { get { return KeysDown().Any(); } }
+        internal static IEnumerable<KeyCode> KeysDown() { return s_Now.Where(k => !s_Before.Contains(k)); }
 
         public static Vector3 mousePosition { get { return s_Mouse; } }
 

@@ -1,5 +1,5 @@
 // Stand-in engine internals (not Unity API): the object registry and the script lifecycle that Unity runs
-// (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnPreRender/OnPostRender, OnDisable, OnDestroy),
+// (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnPreRender/OnPostRender, OnGUI, OnDisable, OnDestroy),
 // called by reflection.
 using System;
 using System.Collections.Generic;
@@ -328,6 +328,7 @@ namespace UnityEngine
             ResumeCoroutines(Coroutine.Wait.Frame);
             CallEach("LateUpdate", true);
             RenderCameras();
+            RunOnGUI();
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             FlushDestroy();
         }
@@ -349,6 +350,21 @@ namespace UnityEngine
                 foreach (var method in new[] { "OnPreRender", "OnPostRender" })
                     foreach (var mb in camera.GetComponents<MonoBehaviour>())
                         if (mb.m_Awoken && mb.isActiveAndEnabled) Call(mb, method);
+        }
+
+        // The IMGUI pass: OnGUI runs for each key that went down this frame (Event.current a KeyDown), then to repaint.
+        static void RunOnGUI()
+        {
+            foreach (var key in Input.KeysDown().Where(k => k < KeyCode.Mouse0).ToArray())
+                OnGUI(new Event { type = EventType.KeyDown, keyCode = key });
+            OnGUI(new Event { type = EventType.Repaint });
+            Event.current = null;
+        }
+
+        static void OnGUI(Event e)
+        {
+            Event.current = e;
+            CallEach("OnGUI", true);
         }
 
         static void RunInvokes()

@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class PlayerLoop
     {
         // ---- frames and time ----
-        /// <summary>Runs one frame: input, scene loads, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, camera renders, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: input, scene loads, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, camera renders, OnGUI, end of frame, destroys.</summary>
         public static void RunFrame() { Lifecycle.RunFrame(); }
 
         /// <summary>Runs frames until the condition holds (checked before each frame); false if maxFrames ran out first.</summary>
