@@ -1,5 +1,5 @@
 // Stand-in for Unity UI's UnityEngine.EventSystems.EventSystem: keeps the selected GameObject, sends
-// the deselect event to it when the selection moves, and answers whether the pointer
+// the deselect and select events when the selection moves, and answers whether the pointer
 // (Input.mousePosition) is over a raycast-target graphic of an enabled GraphicRaycaster's canvas.
 using System;
 using System.Collections.Generic;
@@ -35,6 +35,7 @@ namespace UnityEngine.EventSystems
             {
                 Send<IDeselectHandler>(m_CurrentSelected, h => h.OnDeselect(new BaseEventData(this)));
                 m_CurrentSelected = selected;
+                Send<ISelectHandler>(selected, h => h.OnSelect(new BaseEventData(this)));
             }
             finally
             {

@@ -26,7 +26,7 @@ namespace UnityEngine.UI
         public Color normalColor { get { return m_NormalColor; } set { m_NormalColor = value; } }
     }
 
-    public class Selectable : UIBehaviour, IDeselectHandler
+    public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
     {
         [SerializeField] bool m_Interactable = true;
         [SerializeField] SpriteState m_SpriteState;
@@ -43,7 +43,8 @@ namespace UnityEngine.UI
             eventSystem.SetSelectedGameObject(gameObject);
         }
 
-        // Leaving the selected state changes only how the control is drawn.
+        // Entering or leaving the selected state changes only how the control is drawn.
+        public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
     }
 }
