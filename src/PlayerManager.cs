@@ -574,6 +574,8 @@ public class PlayerManager : MonoBehaviour
         Player player = NewCharacter(new Player { characterCustomization = new Dictionary<PlayerBodyType, Customization>(CharacterCustoTmp) }, charName, classInfo.characterClass);
         player.attributes.isCharacterMale = IsCharacterMale;
         player.attributes.isCharacterPlayer = isCharacterPlayer;
+        // No portrait yet: SaveSpriteForSaveGame names it once the capture is taken.
+        player.attributes.spriteName = string.Empty;
         player.attributes.availableSkillPoints = skills;
         SetAbilities(player.attributes, str, dex, cons, wis, luc);
         if (UICharacterTraitManager.Instance != null)

@@ -1,0 +1,164 @@
+// The host's part: BaseLevel, the persistent scene that stays loaded from the start to the end, built in
+// code as the scene holds it (engine scene files are not part of the project): every manager and UI
+// object the jobs reach, with its serialized fields and data set as the inspector sets them. One method
+// per group of objects, each naming the reader(s) of what it builds; add a group method for a new group.
+// See GameHost.cs.
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.Video;
+
+public static partial class GameHost
+{
+    static void BuildBaseLevel(Scene scene)
+    {
+        BuildStartManagers();
+        BuildCutscenes();
+        BuildLoadingScreen();
+        var party = BuildParty();
+        BuildLevelManager(party);
+        BuildLevelStreamingManagers();
+        BuildSingletonLoader();
+    }
+
+    // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
+    static void BuildStartManagers()
+    {
+        // [LoadingScreen.Start] enableLoadingScreenDebug turns on the loading screen's own log lines.
+        Add<DebugPrintManager>("DebugPrintManager").enableLoadingScreenDebug = true;
+        Add<SaveGameManager>("SaveGameManager");
+        Add<SettingsManager>("SettingsManager");
+        // [PlayerMovement.IsTeamDoingSomething, each frame; LevelManager.InjectNightmareLevel]
+        Add<NightmareManager>("NightmareManager");
+        // [LoadingScreen.Fade at the end of a fade to the game]
+        Add<AreaManager>("AreaManager");
+        // [LoadingScreen.Start at its end; AudioManager.OnEnable/Start use the mixers]
+        var audio = Add<AudioManager>("AudioManager");
+        audio.audioMixerMaster = new AudioMixer { name = "Master" };
+        audio.musicMixerMaster = new AudioMixer { name = "Music" };
+        audio.nightmareMixerMaster = new AudioMixer { name = "Nightmare" };
+        // [LevelManager.DisplaySplashScreen; AcousticsAceFilesUpdater.SetAceFiles reads its data and,
+        // on a level load, its AcousticsManager]
+        var acoustics = Add<AcousticsAceFilesUpdater>("AcousticsAceFilesUpdater");
+        Set(acoustics, "AcousticsSO", Resources.Load<AcousticsSO>("Acoustics"));
+        Set(acoustics, "acousticsManager", acoustics.gameObject.AddComponent<Microsoft.Acoustics.AcousticsManager>());
+    }
+
+    // [LevelManager.WaitForSplashScreen] the intro: a video player with its time label, skip prompt
+    // and subtitle, its black overlay and its camera.
+    static void BuildCutscenes()
+    {
+        var cutscenes = Add<Cutscenes>("Cutscenes");
+        var cinematics = Ui("Cinematics", cutscenes.transform).AddComponent<Cinematics>();
+        Set(cinematics, "videoPlayer", cinematics.gameObject.AddComponent<VideoPlayer>());
+        Set(cinematics, "textMeshProUGUIVideoTime", Ui("VideoTime", cinematics.transform).AddComponent<TextMeshProUGUI>());
+        var skip = Ui("Skip", cinematics.transform);
+        skip.SetActive(false);
+        Set(cinematics, "skipImage", skip);
+        Set(cinematics, "skipImageProgress", skip.AddComponent<Image>());
+        // The intro video is missing art: a blank clip as long as the intro (the last bound of
+        // CinematicVideoController.videoClipSegments), with one blank subtitle label.
+        Set(cinematics, "clipIntro", new VideoClip { name = "Intro", length = 68 });
+        var subtitle = Ui("Subtitle", cinematics.transform);
+        subtitle.SetActive(false);
+        cinematics.cinematicProperties.Add(new Cinematics.CinematicProperty { cinIds = new string[0], displayTextLabel = subtitle });
+        Set(cutscenes, "cinematics", cinematics);
+        Set(cutscenes, "uIFade", Fade("CinematicFade", cutscenes.transform));
+        var cinematicCamera = Add<Camera>("CinematicCamera", cutscenes.transform);
+        Set(cutscenes, "cinematicCamera", cinematicCamera);
+        // The seen-flag file it checks is the intro's (PathsList.ReturnCinematicsFile).
+        Set(cutscenes, "cutsceneType", Cutscenes.CutsceneType.Intro);
+    }
+
+    // [LoadingScreen.Start, FadeToBlack/FadeToGame; LevelManager.UpdateLevel sets the level's title and
+    // description] the black cover over the game.
+    static void BuildLoadingScreen()
+    {
+        var loading = Ui("LoadingScreen", null).AddComponent<LoadingScreen>();
+        Set(loading, "myCanvasGroup", loading.GetComponent<CanvasGroup>());
+        Set(loading, "imageLoadingScreen", loading.GetComponent<Image>());
+        var title = Ui("Title", loading.transform);
+        Set(loading, "loadingScreenTitleCanvasGroup", title.GetComponent<CanvasGroup>());
+        Set(loading, "loadingScreenMainTitleContent", Ui("MainTitle", title.transform));
+        var levelTitle = Ui("LevelTitle", title.transform);
+        Set(loading, "loadingScreenLevelTitleContent", levelTitle);
+        Set(loading, "titleTextMesh", levelTitle.AddComponent<TextMeshProUGUI>());
+        var description = Ui("Description", loading.transform);
+        Set(loading, "levelDescriptionCanvasGroup", description.GetComponent<CanvasGroup>());
+        Set(loading, "levelDescriptionTextMesh", description.AddComponent<TextMeshProUGUI>());
+        Set(loading, "conceptArtsSO", Resources.Load<ConceptArtsSO>("ConceptArts"));
+    }
+
+    // The party: PlayerMovement's object, a root of BaseLevel [LevelManager.UnloadLevelsInGame moves it
+    // to BaseLevel before an unload], with its camera look [PlayerMovement.Update; SimpleSmoothMouseLook
+    // reads projectilePushCollider when the party is placed, CameraShaker and WorldMapDisplay when it looks].
+    static GameObject BuildParty()
+    {
+        var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
+        var movement = player.AddComponent<PlayerMovement>();
+        var holder = new GameObject("CameraHolder");
+        holder.transform.SetParent(player.transform, false);
+        // [PlayerMovement, PlayerFall] the main camera's CameraSetup
+        var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
+        look.transform.SetParent(holder.transform, false);
+        var mouseLook = look.AddComponent<SimpleSmoothMouseLook>();
+        Set(movement, "simpleSmoothMouseLook", mouseLook);
+        look.AddComponent<EZCameraShake.CameraShaker>();
+        var push = Add<ProjectilePushCollider>("ProjectilePushCollider", look.transform);
+        Set(mouseLook, "projectilePushCollider", push);
+        return player;
+    }
+
+    // [LevelManager.OnEnable/UpdateLevel] the level loader, with the splash screen [DisplaySplashScreen],
+    // its loading bar and the canvases it shows; PlayerActivation (required beside it) turns the party
+    // and the game canvas on and off.
+    static void BuildLevelManager(GameObject party)
+    {
+        var levelManager = Add<LevelManager>("LevelManager");
+        Set(levelManager, "canvasSplashScreen", Ui("CanvasSplashScreen", null));
+        Set(levelManager, "splashScreenFadeSequence", Fade("SplashScreenFade", null));
+        Set(levelManager, "levelStreamingSO", LevelStreaming);
+        var bar = Fade("LoadingBar", null);
+        Set(levelManager, "loadingBarUIFade", bar);
+        Set(levelManager, "loadingBarSlider", Ui("Slider", bar.transform).AddComponent<Slider>());
+        var mainCanvas = Ui("MainCanvas", null);
+        Set(levelManager, "mainCanvas", mainCanvas);
+
+        var activation = levelManager.GetComponent<PlayerActivation>();
+        Set(activation, "character", party);
+        Set(activation, "gameCanvas", Ui("GameCanvas", mainCanvas.transform));
+        Set(activation, "deathCanvas", Ui("DeathCanvas", mainCanvas.transform));
+        Set(activation, "gridMap", Ui("GridMap", mainCanvas.transform));
+        Set(activation, "characterInventoryRenderGroup", new GameObject("CharacterInventoryRenderGroup"));
+        Set(activation, "OptionsMenuBackgroundImage", Ui("OptionsMenuBackground", mainCanvas.transform).AddComponent<Image>());
+        var windows = Ui("CanvasWindowsMain", mainCanvas.transform);
+        var windowsMain = windows.AddComponent<UICanvasWindowsMain>();
+        windowsMain.uICharacter3DActivation = windows.AddComponent<UICharacter3DActivation>();
+        Set(activation, "uICanvasWindowsMain", windowsMain);
+    }
+
+    // What a level load reads each time: [LevelManager.FadeIn] BindingStoneManager and PauseGame;
+    // [LevelManager.UpdateLevel] LightmapManager and LightManager; [PlayerActivation] NPCBarksSetup;
+    // [PlayerPositionManager.PlayerHasMoved] WorldMapManager; [SceneContainer, NavigationBase] ScenesManager.
+    static void BuildLevelStreamingManagers()
+    {
+        Add<BindingStoneManager>("BindingStoneManager").bindingStonesSO = Resources.Load<BindingStonesSO>("BindingStones");
+        Add<PauseGame>("PauseGame");
+        Add<LightmapManager>("LightmapManager").lightmapDataManagerSO = Resources.Load<LightmapDataManagerSO>("LightmapDataManager");
+        var lights = Add<LightManager>("LightManager");
+        Set(lights, "myDirectionalLight", Add<Light>("DirectionalLight", lights.transform));
+        Add<NPCBarksSetup>("NPCBarksSetup");
+        Set(Add<WorldMapManager>("WorldMapManager"), "tileManagerSO", FloorTiles);
+        Add<ScenesManager>("ScenesManager");
+    }
+
+    // [SingletonLoader.OnEnable] instantiates both prefabs when their singletons are missing.
+    static void BuildSingletonLoader()
+    {
+        var singletonLoader = Add<SingletonLoader>("SingletonLoader");
+        Set(singletonLoader, "playerManager", PlayerManagerPrefab());
+        Set(singletonLoader, "gameManager", GameManagerPrefab());
+    }
+}

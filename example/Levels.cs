@@ -1,0 +1,51 @@
+// The host's part: the game levels the jobs load. Engine scene files are not part of the project, so each
+// level named in the level data (LevelStreamingSO's groups and spawn points, the nightmare levels) is
+// registered as a scene whose builder makes what the level scene holds: a root tagged InitializeLevel
+// (LevelManager.EnableSceneRootPrefab shows or hides it) with its SceneContainer box around the level's
+// floor tiles (TileManagerSO). See GameHost.cs.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static partial class GameHost
+{
+    /// <summary>The level data the levels are built from (LevelManager.levelStreamingSO reads the same asset).</summary>
+    static LevelStreamingSO LevelStreaming { get { return Resources.Load<LevelStreamingSO>("LevelStreamings"); } }
+
+    static TileManagerSO FloorTiles { get { return Resources.Load<TileManagerSO>("TileManager"); } }
+
+    // [LevelManager.LoadAsync] a level group loads its levels by name; [LevelManager.InjectNightmareLevel]
+    // adds the nightmare level NightmareManager picks.
+    static void RegisterLevels()
+    {
+        var streaming = LevelStreaming;
+        var levels = streaming.levelStreamingReferences.SelectMany(r => r.visibleLevels.Concat(r.hiddenLevels))
+            .Concat(streaming.levelSpawnPointProperties.Select(p => p.myLevel))
+            .Concat(Enum.GetValues(typeof(LevelManager.AllLevels)).Cast<LevelManager.AllLevels>().Where(l => l.ToString().StartsWith("Nightmare_")))
+            .Distinct();
+        foreach (var level in levels)
+        {
+            PlayerLoop.RegisterScene(level.ToString(), scene => BuildLevel(level));
+        }
+    }
+
+    // [LevelManager.EnableSceneRootPrefab] the root tagged InitializeLevel; [SceneContainer.OnEnable]
+    // registers the level's box with ScenesManager, which ScenesManager.ReturnPlayerCurrentLevel
+    // (the save's current level) and NavigationBase.SceneIsLoaded read.
+    static void BuildLevel(LevelManager.AllLevels level)
+    {
+        var root = new GameObject(level.ToString()) { tag = Tag(TagsList.TagsLists.InitializeLevel) };
+        var container = root.AddComponent<SceneContainer>();
+        container.currentLevel = level;
+        var tiles = FloorTiles.listOfTiles.Where(t => t.myTileLevel == level).SelectMany(t => t.myTileProperties).Select(t => (Vector3)t.tilePositionInWorld).ToList();
+        if (tiles.Count == 0) return;
+        var min = tiles.Aggregate(Vector3.Min) - new Vector3(1.5f, 1, 1.5f);
+        var max = tiles.Aggregate(Vector3.Max) + new Vector3(1.5f, 3, 1.5f);
+        var box = Add<BoxCollider>("Container", root.transform);
+        box.gameObject.tag = Tag(TagsList.TagsLists.SceneContainerCollider);
+        box.transform.position = (min + max) / 2;
+        box.size = max - min;
+        container.boxCollider = box;
+    }
+}
