@@ -7,6 +7,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
+using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
@@ -20,6 +21,10 @@ public static partial class GameHost
         var party = BuildParty();
         BuildLevelManager(party);
         BuildLevelStreamingManagers();
+        BuildGameDataManagers();
+        BuildWorldMap();
+        BuildSaveManagers();
+        BuildMessages();
         BuildSingletonLoader();
     }
 
@@ -28,7 +33,8 @@ public static partial class GameHost
     {
         // [LoadingScreen.Start] enableLoadingScreenDebug turns on the loading screen's own log lines.
         Add<DebugPrintManager>("DebugPrintManager").enableLoadingScreenDebug = true;
-        Add<SaveGameManager>("SaveGameManager");
+        // [SaveGameManager: a save's header takes the game's version; a load compares the saved one]
+        Set(Add<SaveGameManager>("SaveGameManager"), "gameVersionSO", Resources.Load<VersionSO>("GameVersion"));
         Add<SettingsManager>("SettingsManager");
         // [PlayerMovement.IsTeamDoingSomething, each frame; LevelManager.InjectNightmareLevel]
         Add<NightmareManager>("NightmareManager");
@@ -94,9 +100,12 @@ public static partial class GameHost
     // The party: PlayerMovement's object, a root of BaseLevel [LevelManager.UnloadLevelsInGame moves it
     // to BaseLevel before an unload], with its camera look [PlayerMovement.Update; SimpleSmoothMouseLook
     // reads projectilePushCollider when the party is placed, CameraShaker and WorldMapDisplay when it looks].
+    // It waits inactive until a level load turns it on [PlayerActivation.Activation: character], so the
+    // menu's camera is the main one there.
     static GameObject BuildParty()
     {
         var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
+        player.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
@@ -105,7 +114,7 @@ public static partial class GameHost
         look.transform.SetParent(holder.transform, false);
         var mouseLook = look.AddComponent<SimpleSmoothMouseLook>();
         Set(movement, "simpleSmoothMouseLook", mouseLook);
-        look.AddComponent<EZCameraShake.CameraShaker>();
+        Set(mouseLook, "CameraShaker", holder.AddComponent<EZCameraShake.CameraShaker>());
         var push = Add<ProjectilePushCollider>("ProjectilePushCollider", look.transform);
         Set(mouseLook, "projectilePushCollider", push);
         return player;
@@ -141,7 +150,7 @@ public static partial class GameHost
 
     // What a level load reads each time: [LevelManager.FadeIn] BindingStoneManager and PauseGame;
     // [LevelManager.UpdateLevel] LightmapManager and LightManager; [PlayerActivation] NPCBarksSetup;
-    // [PlayerPositionManager.PlayerHasMoved] WorldMapManager; [SceneContainer, NavigationBase] ScenesManager.
+    // [SceneContainer, NavigationBase] ScenesManager.
     static void BuildLevelStreamingManagers()
     {
         Add<BindingStoneManager>("BindingStoneManager").bindingStonesSO = Resources.Load<BindingStonesSO>("BindingStones");
@@ -150,8 +159,99 @@ public static partial class GameHost
         var lights = Add<LightManager>("LightManager");
         Set(lights, "myDirectionalLight", Add<Light>("DirectionalLight", lights.transform));
         Add<NPCBarksSetup>("NPCBarksSetup");
-        Set(Add<WorldMapManager>("WorldMapManager"), "tileManagerSO", FloorTiles);
         Add<ScenesManager>("ScenesManager");
+    }
+
+    // The game's catalogues, each built in its Awake from the shipped data: [TraitsManager] the traits
+    // AssetsManager holds (category "Traits"); [ClassesManager, SkillsManager, SpellsManager] the classes
+    // the creator offers [UICharacterPointsManager, UICharacterSelectProfession] and the skills and spells
+    // a new character gets [PlayerManager.CreateCharacter]; [ResourceManager.Start] one item database row
+    // per item class; [PlayerManager.CreateCharacter] InventoryManager takes the starting gear.
+    static void BuildGameDataManagers()
+    {
+        var assets = Add<AssetsManager>("AssetsManager");
+        assets.myTextAssets.Add(new AssetsManager.TextAssets { category = nameof(Traits), textAsset = Resources.Load<TextAsset>("Traits") });
+        Add<TraitsManager>("TraitsManager");
+        Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));
+        Add<SkillsManager>("SkillsManager").mySkillsSO.AddRange(Resources.LoadAll<SkillsSO>("Skills"));
+        Add<SpellsManager>("SpellsManager").mySpellsSO.AddRange(Resources.LoadAll<SpellsSO>("Spells"));
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("ItemDatabase").text, Add<ResourceManager>("ResourceManager"));
+        Add<InventoryManager>("InventoryManager");
+    }
+
+    // The world map: [PlayerPositionManager.PlayerHasMoved] WorldMapManager marks the tiles the party
+    // visits; [TileManager.Awake, TileHeightManager] the floor tiles of every level; [TileMapManager,
+    // reached on every load through UIMapNotesManager.WaitForSave] the map's tilemaps under their grid;
+    // [WorldMapDisplay: SimpleSmoothMouseLook reads whether the map is open] the map panel.
+    static void BuildWorldMap()
+    {
+        var display = Ui("WorldMapDisplay", null).AddComponent<WorldMapDisplay>();
+        display.buttonUp = Add<Button>("Up", display.transform);
+        display.buttonDown = Add<Button>("Down", display.transform);
+        Set(Add<WorldMapManager>("WorldMapManager"), "tileManagerSO", FloorTiles);
+        Set(Add<TileManager>("TileManager"), "myTileManagerSO", FloorTiles);
+        Add<TileHeightManager>("TileHeightManager");
+        var tileMaps = Add<TileMapManager>("TileMapManager");
+        var grid = Add<Grid>("Grid", tileMaps.transform);
+        Set(tileMaps, "GridTransform", grid.transform);
+        foreach (var field in new[] { "environmentTileMap", "gameplayTileMap", "extraWallsTileMap", "notesTileMap" })
+        {
+            var tilemap = new GameObject("Map_" + field, typeof(Tilemap), typeof(TilemapRenderer));
+            tilemap.transform.SetParent(grid.transform, false);
+            Set(tileMaps, field, tilemap);
+        }
+        Set(tileMaps, "playerArrowTileMap", Add<Tilemap>("Map_PlayerArrow", grid.transform));
+        var ortho = Add<Camera>("CameraOrtho", tileMaps.transform);
+        ortho.orthographic = true;
+        Set(tileMaps, "CameraOrtho", ortho);
+    }
+
+    // The managers whose state a save holds [SaveGameManager.SaveGame/LoadSaveData write and read each
+    // one's records without a check; ClearGame resets them]; the others (world map, party, items,
+    // spells, areas, lights, audio, binding stones) are built with their own groups.
+    static void BuildSaveManagers()
+    {
+        Add<SerializationManager>("SerializationManager");
+        // [SerializationManager.ScanSerializedAssets] the creatures' respawn delay
+        Add<DifficultyLevelManager>("DifficultyLevelManager");
+        Add<GamePlayController>("GamePlayController");
+        Add<UIMapNotesManager>("UIMapNotesManager");
+        Add<BankManager>("BankManager");
+        var hideouts = Add<HideoutManager>("HideoutManager");
+        hideouts.hideoutsSO = Resources.Load<HideoutsSO>("Hideouts");
+        var hideoutList = Ui("HideoutList", hideouts.transform);
+        hideoutList.SetActive(false);
+        Set(hideouts, "uIHideoutInstantiate", hideoutList.AddComponent<UIHideoutInstantiate>());
+        Add<UICraftingManualSlots>("UICraftingManualSlots");
+        Add<HarvestingManager>("HarvestingManager");
+        Add<NPCLocationManager>("NPCLocationManager");
+        Add<LockedItemManager>("LockedItemManager");
+        Add<BuildingManager>("BuildingManager");
+        Add<FireCampManager>("FireCampManager");
+        Add<DigManager>("DigManager");
+        Add<TorchWallManager>("TorchWallManager");
+        Add<AudioLevelAmbianceManager>("AudioLevelAmbianceManager");
+        Add<JournalManager>("JournalManager");
+        Add<TooltipManager>("TooltipManager");
+        Add<FracturedManager>("FracturedManager");
+        Add<MovingItemManager>("MovingItemManager");
+        Add<WhisperManager>("WhisperManager");
+        Add<ActionMonitoringManager>("ActionMonitoringManager");
+        Add<CharacterLightManager>("CharacterLightManager");
+        Add<QuestAlertManager>("QuestAlertManager");
+        Add<LootManager>("LootManager");
+        Add<QuestManager>("QuestManager").gameObject.AddComponent<AudioSource>();
+    }
+
+    // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
+    // the message prefab its UIMessageContainer pools.
+    static void BuildMessages()
+    {
+        var messages = Ui("Messages", null);
+        var container = messages.AddComponent<UIMessageContainer>();
+        container.message = MessagePrefab();
+        Set(container, "myAudioSource", messages.AddComponent<AudioSource>());
+        messages.AddComponent<UIMessageManager>();
     }
 
     // [SingletonLoader.OnEnable] instantiates both prefabs when their singletons are missing.
