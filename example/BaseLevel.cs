@@ -19,12 +19,14 @@ public static partial class GameHost
         BuildCutscenes();
         BuildLoadingScreen();
         var party = BuildParty();
-        BuildLevelManager(party);
+        var gameCanvas = BuildLevelManager(party);
         BuildLevelStreamingManagers();
         BuildGameDataManagers();
         BuildWorldMap();
         BuildSaveManagers();
         BuildMessages();
+        BuildPopups();
+        BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
     }
 
@@ -122,8 +124,8 @@ public static partial class GameHost
 
     // [LevelManager.OnEnable/UpdateLevel] the level loader, with the splash screen [DisplaySplashScreen],
     // its loading bar and the canvases it shows; PlayerActivation (required beside it) turns the party
-    // and the game canvas on and off.
-    static void BuildLevelManager(GameObject party)
+    // and the game canvas on and off. Returns the game canvas.
+    static Transform BuildLevelManager(GameObject party)
     {
         var levelManager = Add<LevelManager>("LevelManager");
         Set(levelManager, "canvasSplashScreen", Ui("CanvasSplashScreen", null));
@@ -132,12 +134,13 @@ public static partial class GameHost
         var bar = Fade("LoadingBar", null);
         Set(levelManager, "loadingBarUIFade", bar);
         Set(levelManager, "loadingBarSlider", Ui("Slider", bar.transform).AddComponent<Slider>());
-        var mainCanvas = Ui("MainCanvas", null);
+        var mainCanvas = BuildMainCanvas();
         Set(levelManager, "mainCanvas", mainCanvas);
 
         var activation = levelManager.GetComponent<PlayerActivation>();
         Set(activation, "character", party);
-        Set(activation, "gameCanvas", Ui("GameCanvas", mainCanvas.transform));
+        var gameCanvas = Ui("GameCanvas", mainCanvas.transform);
+        Set(activation, "gameCanvas", gameCanvas);
         Set(activation, "deathCanvas", Ui("DeathCanvas", mainCanvas.transform));
         Set(activation, "gridMap", Ui("GridMap", mainCanvas.transform));
         Set(activation, "characterInventoryRenderGroup", new GameObject("CharacterInventoryRenderGroup"));
@@ -146,6 +149,22 @@ public static partial class GameHost
         var windowsMain = windows.AddComponent<UICanvasWindowsMain>();
         windowsMain.uICharacter3DActivation = windows.AddComponent<UICharacter3DActivation>();
         Set(activation, "uICanvasWindowsMain", windowsMain);
+        return gameCanvas.transform;
+    }
+
+    // The game's main canvas [LevelManager.mainCanvas, shown on a reload], with UICanvasManager
+    // [PlayerActivation.ResetUIComponents on every load: the sign popup, the level-up panel and the fire
+    // camp rest button; InventoryManager.RefreshUIPlayerInventoryOnReload: its Canvas].
+    static GameObject BuildMainCanvas()
+    {
+        var mainCanvas = Ui("MainCanvas", null);
+        var canvasManager = mainCanvas.AddComponent<UICanvasManager>();
+        var sign = Ui("SignPopupMessage", mainCanvas.transform);
+        Set(canvasManager, "signPopupMessage", sign);
+        Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
+        Set(canvasManager, "levelUpMessage", Ui("LevelUpMessage", mainCanvas.transform));
+        Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
+        return mainCanvas;
     }
 
     // What a level load reads each time: [LevelManager.FadeIn] BindingStoneManager and PauseGame;
@@ -177,6 +196,8 @@ public static partial class GameHost
         Add<SpellsManager>("SpellsManager").mySpellsSO.AddRange(Resources.LoadAll<SpellsSO>("Spells"));
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("ItemDatabase").text, Add<ResourceManager>("ResourceManager"));
         Add<InventoryManager>("InventoryManager");
+        // [SaveGameManager.Update: F5 is refused in combat]
+        Add<CombatManager>("CombatManager");
     }
 
     // The world map: [PlayerPositionManager.PlayerHasMoved] WorldMapManager marks the tiles the party
@@ -252,6 +273,66 @@ public static partial class GameHost
         container.message = MessagePrefab();
         Set(container, "myAudioSource", messages.AddComponent<AudioSource>());
         messages.AddComponent<UIMessageManager>();
+    }
+
+    // The confirmation popups, each a tagged holder that stays active (the buttons that open them find
+    // it by tag) around a hidden popup [UIPopupSetPosition shows it]: delete a save
+    // [UIConfirmPopupDeleteSaveGame → UIButtonDeleteSaveFile], overwrite one [UISaveGameInstance →
+    // UIButtonOverwriteSaveFile], return to the menu [UIButtonReturnMainMenu]; and the quit
+    // popup [QuitGame.WantsToQuit shows BaseLevel's in game].
+    static void BuildPopups()
+    {
+        var delete = Popup(TagsList.TagsLists.DeletePopupMsg);
+        Set(ConfirmButton<UIButtonDeleteSaveFile>(delete), "closeUIOnSave", delete.GetComponentInChildren<UICloseMenu>(true));
+        var overwrite = Popup(TagsList.TagsLists.OverwritePopupMsg);
+        Set(ConfirmButton<UIButtonOverwriteSaveFile>(overwrite), "closeUIOnSave", overwrite.GetComponentInChildren<UICloseMenu>(true));
+        var returnToMenu = Popup(TagsList.TagsLists.ConfirmReturnMainMenuMessage);
+        ConfirmButton<UIButtonReturnMainMenu>(returnToMenu).isConfirmQuittingMainMenu = true;
+
+        Add<QuitGame>("QuitGame");
+        BuildQuitPopup();
+    }
+
+    static GameObject Popup(TagsList.TagsLists tag)
+    {
+        var holder = Ui(tag.ToString(), null);
+        holder.tag = Tag(tag);
+        var popup = Ui("Popup", holder.transform);
+        popup.AddComponent<UIPopupSetPosition>();
+        popup.SetActive(false);
+        Add<Button>("No", popup.transform).gameObject.AddComponent<UICloseMenu>().menuToClose = popup;
+        return holder;
+    }
+
+    static T ConfirmButton<T>(GameObject popup) where T : Component
+    {
+        var yes = Add<Button>("Yes", popup.transform.GetChild(0));
+        return yes.gameObject.AddComponent<T>();
+    }
+
+    // The in-game options the jobs use, shown with the game canvas: Save and Load open the save list
+    // [UIButtonSaveGameController SaveGame / LoadGame → UISaveGamePanel], whose new-save popup saves
+    // under the name typed [UIButtonSaveNewFile, enabled by its name field]; Main Menu asks to return
+    // [UIButtonReturnMainMenu].
+    static void BuildOptionsPanel(Transform gameCanvas)
+    {
+        var options = Ui("Options", gameCanvas);
+        var newSave = Popup(TagsList.TagsLists.NewSaveGamePopupMsg);
+        newSave.transform.SetParent(options.transform, false);
+        var saveNew = ConfirmButton<UIButtonSaveNewFile>(newSave);
+        var name = Ui("Name", saveNew.transform.parent).AddComponent<TMP_InputField>();
+        // TODO(i14): name.onValueChanged.AddListener(_ => saveNew.OnValueChanged());
+        Set(saveNew, "inputField", name);
+        Set(saveNew, "closeUIOnSave", newSave.GetComponentInChildren<UICloseMenu>(true));
+        var saveList = BuildSaveGamePanel("SaveGames", options.transform, newSave);
+        saveList.SetActive(false);
+        foreach (var mode in new[] { UIButtonSaveGameController.StartGame.SaveGame, UIButtonSaveGameController.StartGame.LoadGame })
+        {
+            var button = Add<Button>(mode.ToString(), options.transform).gameObject.AddComponent<UIButtonSaveGameController>();
+            button.startGameMode = mode;
+            Set(button, "linkedMenu", saveList);
+        }
+        Add<Button>("MainMenu", options.transform).gameObject.AddComponent<UIButtonReturnMainMenu>();
     }
 
     // [SingletonLoader.OnEnable] instantiates both prefabs when their singletons are missing.

@@ -14,6 +14,7 @@ public static partial class GameHost
         var menu = BuildMenuPanels();
         BuildMenuProps();
         BuildCharacterCreator(menu);
+        BuildQuitPopup();
     }
 
     // [UIMainMenuNewGame.OnEnable] Camera.main's CameraCinematic zooms to the creator;

@@ -46,6 +46,23 @@ public static partial class GameHost
         return prefab;
     }
 
+    // ---- the quit popup, one in BaseLevel and one in MainMenu ----
+
+    // [QuitGame.WantsToQuit] the scene's popup tagged ConfirmQuitMessage: Yes quits [UIQuitGame.Quit
+    // confirming], No closes it.
+    static void BuildQuitPopup()
+    {
+        var quit = Ui("QuitPopup", null);
+        quit.tag = Tag(TagsList.TagsLists.ConfirmQuitMessage);
+        quit.AddComponent<UIPopupSetPosition>();
+        quit.SetActive(false);
+        var yes = Add<Button>("Yes", quit.transform);
+        var quitGame = yes.gameObject.AddComponent<UIQuitGame>();
+        quitGame.isConfirmQuitting = true;
+        yes.onClick.AddListener(quitGame.Quit);
+        Add<Button>("No", quit.transform).gameObject.AddComponent<UICloseMenu>().menuToClose = quit;
+    }
+
     // ---- the save list, held by the menu (load) and the in-game options (save, load) ----
 
     // [UISaveGamePanel.SetMenuForSaveGame] a slot per save, cloned from the slot prefab: the slot
