@@ -19,6 +19,8 @@ public static partial class GameHost
         BuildCutscenes();
         BuildLoadingScreen();
         var party = BuildParty();
+        BuildMusic(party);
+        BuildEndGame();
         var gameCanvas = BuildLevelManager(party);
         BuildLevelStreamingManagers();
         BuildGameDataManagers();
@@ -72,12 +74,35 @@ public static partial class GameHost
         var subtitle = Ui("Subtitle", cinematics.transform);
         subtitle.SetActive(false);
         cinematics.cinematicProperties.Add(new Cinematics.CinematicProperty { cinIds = new string[0], displayTextLabel = subtitle });
+        // [Cinematics.Update during the outro] the outro's blank clip (the last bound of
+        // videoClipSegmentsOutro) and its subtitle label.
+        Set(cinematics, "clipOutro", new VideoClip { name = "Outro", length = 68 });
+        cinematics.cinematicPropertiesOutro.Add(new Cinematics.CinematicProperty { cinIds = new string[0], displayTextLabel = subtitle });
         Set(cutscenes, "cinematics", cinematics);
         Set(cutscenes, "uIFade", Fade("CinematicFade", cutscenes.transform));
         var cinematicCamera = Add<Camera>("CinematicCamera", cutscenes.transform);
         Set(cutscenes, "cinematicCamera", cinematicCamera);
         // The seen-flag file it checks is the intro's (PathsList.ReturnCinematicsFile).
         Set(cutscenes, "cutsceneType", Cutscenes.CutsceneType.Intro);
+    }
+
+    // [MusicManager: LevelManager fades the music and swaps the listeners on each load; Cutscenes shows
+    // the outro only with it] the music and combat music sources, its own listener and the party's.
+    static void BuildMusic(GameObject party)
+    {
+        var music = Add<MusicManager>("MusicManager");
+        Set(music, "myMusicAudioSource", Add<AudioSource>("Music", music.transform));
+        Set(music, "myCombatMusicAudioSource", Add<AudioSource>("CombatMusic", music.transform));
+        music.gameObject.AddComponent<AudioListener>();
+        Set(music, "myPlayerAudioListener", party.GetComponentInChildren<Camera>(true).gameObject.AddComponent<AudioListener>());
+    }
+
+    // The end of the game [PlayerEndGame.StartEndGame, which the console's GameEndCutscene calls]: the
+    // new game plus save, the CompleteGame achievement [SteamworksAchievements] and the outro.
+    static void BuildEndGame()
+    {
+        Add<PlayerEndGame>("PlayerEndGame");
+        Add<SteamworksAchievements>("SteamworksAchievements");
     }
 
     // [LoadingScreen.Start, FadeToBlack/FadeToGame; LevelManager.UpdateLevel sets the level's title and
