@@ -1,5 +1,6 @@
 // Stand-in engine internals (not Unity API): the object registry and the script lifecycle that Unity runs
-// (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy), called by reflection.
+// (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnPreRender/OnPostRender, OnGUI, OnDisable, OnDestroy),
+// called by reflection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -326,6 +327,8 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(Coroutine.Wait.Frame);
             CallEach("LateUpdate", true);
+            RenderCameras();
+            RunOnGUI();
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             FlushDestroy();
         }
@@ -338,6 +341,30 @@ namespace UnityEngine
                 mb.m_Started = true;
                 if (Call(mb, "Start") is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
             }
+        }
+
+        // Each enabled camera renders (nothing is drawn): the scripts on its object hear OnPreRender and OnPostRender.
+        static void RenderCameras()
+        {
+            foreach (var camera in s_All.OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray())
+                foreach (var method in new[] { "OnPreRender", "OnPostRender" })
+                    foreach (var mb in camera.GetComponents<MonoBehaviour>())
+                        if (mb.m_Awoken && mb.isActiveAndEnabled) Call(mb, method);
+        }
+
+        // The IMGUI pass: OnGUI runs for each key that went down this frame (Event.current a KeyDown), then to repaint.
+        static void RunOnGUI()
+        {
+            foreach (var key in Input.KeysDown().Where(k => k < KeyCode.Mouse0).ToArray())
+                OnGUI(new Event { type = EventType.KeyDown, keyCode = key });
+            OnGUI(new Event { type = EventType.Repaint });
+            Event.current = null;
+        }
+
+        static void OnGUI(Event e)
+        {
+            Event.current = e;
+            CallEach("OnGUI", true);
         }
 
         static void RunInvokes()
