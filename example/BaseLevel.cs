@@ -335,18 +335,21 @@ public static partial class GameHost
         return yes.gameObject.AddComponent<T>();
     }
 
-    // The in-game options the jobs use, shown with the game canvas: Save and Load open the save list
-    // [UIButtonSaveGameController SaveGame / LoadGame → UISaveGamePanel], whose new-save popup saves
-    // under the name typed [UIButtonSaveNewFile, enabled by its name field]; Main Menu asks to return
-    // [UIButtonReturnMainMenu].
+    // The in-game options panel, closed until the player opens it [UIMainWindow's option button and
+    // Escape show it; UIPauseGame pauses the game while it is open], with the buttons the jobs use: Save
+    // and Load open the save list [UIButtonSaveGameController SaveGame / LoadGame → UISaveGamePanel],
+    // whose new-save popup saves under the name typed [UIButtonSaveNewFile, enabled by its name field];
+    // Main Menu asks to return [UIButtonReturnMainMenu].
     static void BuildOptionsPanel(Transform gameCanvas)
     {
         var options = Ui("Options", gameCanvas);
+        options.SetActive(false);
+        options.AddComponent<UIPauseGame>();
         var newSave = Popup(TagsList.TagsLists.NewSaveGamePopupMsg);
         newSave.transform.SetParent(options.transform, false);
         var saveNew = ConfirmButton<UIButtonSaveNewFile>(newSave);
         var name = Ui("Name", saveNew.transform.parent).AddComponent<TMP_InputField>();
-        // TODO(i14): name.onValueChanged.AddListener(_ => saveNew.OnValueChanged());
+        name.onValueChanged.AddListener(_ => saveNew.OnValueChanged());
         Set(saveNew, "inputField", name);
         Set(saveNew, "closeUIOnSave", newSave.GetComponentInChildren<UICloseMenu>(true));
         var saveList = BuildSaveGamePanel("SaveGames", options.transform, newSave);

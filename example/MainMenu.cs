@@ -84,7 +84,7 @@ public static partial class GameHost
     // The character creator [UIMainMenuNewGame.custoScreen, shown once the camera has zoomed in]: the
     // steps UIButtonsCustomization walks through with Back / Next / Start Game (appearance; class and
     // abilities [UICharacterSelectProfession, UICharacterPointsManager]; traits [UICharacterTraitManager]),
-    // and the Start Game gate [UICharacterEnableStartGameButton].
+    // the portrait camera, and the Start Game gate [UICharacterEnableStartGameButton].
     static void BuildCharacterCreator(UIMainMenu menu)
     {
         var newGame = menu.gameObject.AddComponent<UIMainMenuNewGame>();
@@ -126,6 +126,15 @@ public static partial class GameHost
         {
             Get<GameObject>(buttons, button).AddComponent<Button>();
         }
+        // [UIButtonsCustomization.SetCaptureCharacterPortrait] the portrait camera, off until Start Game,
+        // renders the character into its texture [CapturePNG.OnPostRender].
+        var portraitCamera = new GameObject("PortraitCamera", typeof(Camera));
+        portraitCamera.transform.SetParent(creator.transform, false);
+        portraitCamera.SetActive(false);
+        var capture = portraitCamera.AddComponent<CapturePNG>();
+        capture.rt = new RenderTexture(256, 256, 24);
+        portraitCamera.GetComponent<Camera>().targetTexture = capture.rt;
+        Set(buttons, "capturePNG", capture);
         var gate = start.AddComponent<UICharacterEnableStartGameButton>();
         Set(gate, "Button", start.GetComponent<Button>());
         Set(gate, "nameField", name);

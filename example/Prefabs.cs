@@ -67,7 +67,7 @@ public static partial class GameHost
 
     // [UISaveGamePanel.SetMenuForSaveGame] a slot per save, cloned from the slot prefab: the slot
     // [UISaveGameInstance: a click loads it or opens the overwrite popup] and its delete button
-    // [UIConfirmPopupDeleteSaveGame: opens the delete popup]; and the button that opens the new-save
+    // [UIConfirmPopupDeleteSaveGame: opens the delete popup]; its close button; and the button that opens the new-save
     // popup [UIButtonSaveGameController CreateNewSave, shown only when saving], where the list saves.
     static GameObject BuildSaveGamePanel(string name, Transform parent, GameObject newSavePopup)
     {
@@ -82,6 +82,8 @@ public static partial class GameHost
         Set(delete.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
         Set(list, "saveGameInstancePrefab", slotInstance);
         Set(list, "saveGameListParent", panel.transform);
+        // [UIMainMenu.OpenSaveGameMenu closes an open list through it]
+        Add<Button>("Close", panel.transform).gameObject.AddComponent<UICloseMenu>().menuToClose = panel;
         if (newSavePopup == null) return panel;
         var createNew = Ui("CreateNewSave", panel.transform);
         createNew.AddComponent<Button>();

@@ -1,0 +1,402 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// From the main menu into the game and back, on the scenes the start builds (GameHost): loading a
+    /// level, the menu, a new game through the creator, loading, saving, pausing, quitting and the
+    /// cinematics, each from the entry the player uses.
+    /// </summary>
+    public class StartSaveTests : IDisposable
+    {
+        readonly string folder;
+        readonly string saves;
+
+        // Each test boots the start afresh (the intro counts as seen) to the main menu.
+        public StartSaveTests()
+        {
+            folder = Reset();
+            saves = folder + PathsList.saveGameFolder;
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+        }
+
+        // SaveGameManager keeps the save headers in statics that its Awake only adds to.
+        static string Reset()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            SaveGameManager.CurrentSaveGameName = string.Empty;
+            return TestHost.Reset();
+        }
+
+        public void Dispose()
+        {
+            Reset();
+            PlayerLoop.Reset();
+        }
+
+        static T Find<T>(Func<T, bool> match = null) where T : Component
+        {
+            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
+        }
+
+        static Button ButtonOf<T>(Func<T, bool> match = null) where T : Component
+        {
+            return Find(match).GetComponent<Button>();
+        }
+
+        static string[] LoadedScenes()
+        {
+            return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
+        }
+
+        static string[] TeamIn(string saveFile)
+        {
+            SaveGameManager.Instance.ReturnSaveGameInfo(saveFile, out List<PlayerManager.Player> players);
+            return players.Where(p => p.attributes.isInTeam).Select(p => p.attributes.name).ToArray();
+        }
+
+        static string[] Messages()
+        {
+            return UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text).ToArray();
+        }
+
+        // The in-game options, opened as UIMainWindow opens them (its option button, Escape).
+        static GameObject Options(bool open)
+        {
+            GameObject options = Find<UIPauseGame>().gameObject;
+            options.SetActive(open);
+            PlayerLoop.RunFrame();
+            return options;
+        }
+
+        [Fact]
+        public void LoadingTheLevelGroupWaitsForAKeyThenPlacesThePartyAtTheSpawnPoint()
+        {
+            List<string> events = new List<string>();
+            LevelManager.StartLoadLevel ready = () => events.Add("ready");
+            LevelManager.OnLevelLoaded loaded = () => events.Add("loaded");
+            LevelManager.OnLevelsWillBeUnloaded unloading = levels => events.Add("unload " + string.Join(",", levels));
+            LevelManager.LevelIsReadyToLoad += ready;
+            LevelManager.LevelIsLoaded += loaded;
+            LevelManager.LevelsWillBeUnloaded += unloading;
+            try
+            {
+                LevelManager.Instance.UpdateLevelsInGame(LevelManager.AllLevels.PrisonCells, LoadSceneMode.Additive, LevelManager.AllLevels.MainMenu, false, true, false);
+                GameHost.RunUntil(() => events.Contains("loaded"));
+                GameHost.RunUntil(() => false, 300);
+                Assert.Equal(0f, Time.timeScale);
+                Assert.False(LevelManager.Instance.IsLevelReady);
+
+                Assert.True(GameHost.WaitForLevel());
+            }
+            finally
+            {
+                LevelManager.LevelIsReadyToLoad -= ready;
+                LevelManager.LevelIsLoaded -= loaded;
+                LevelManager.LevelsWillBeUnloaded -= unloading;
+            }
+
+            Assert.Equal(new[] { "ready", "unload MainMenu", "loaded" }, events);
+            Assert.Equal(new[] { "BaseLevel", "PrisonCells", "GuardWards", "PrisonCave", "Nightmare_Normal" }, LoadedScenes());
+            Assert.True(SceneManager.GetSceneByName("GuardWards").GetRootGameObjects().Single().activeSelf);
+            Assert.False(SceneManager.GetSceneByName("PrisonCave").GetRootGameObjects().Single().activeSelf);
+            Assert.Equal("Prison Cells", Find<LoadingScreen>().GetComponentInChildren<TextMeshProUGUI>(true).text);
+            Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Equal(90f, PlayerMovement.Instance.transform.eulerAngles.y, 3);
+            Assert.Equal(LevelManager.AllLevels.PrisonCells, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ALevelWithNoSpawnPointThrowsNoStartingPointFound()
+        {
+            LevelManager.Instance.UpdateLevelsInGame(LevelManager.AllLevels.GuardWards, LoadSceneMode.Additive, LevelManager.AllLevels.MainMenu, false, true, false);
+            GameHost.RunUntil(() => PlayerLoop.Exceptions.Count > 0);
+
+            Assert.Equal("No starting point found!", Assert.IsType<MissingReferenceException>(Assert.Single(PlayerLoop.Exceptions)).Message);
+            Assert.False(LevelManager.Instance.IsLevelReady);
+        }
+
+        [Fact]
+        public void TheMenuPropsAndEscapeOpenAndCloseTheMenuPanels()
+        {
+            GameObject options = GameHost.Get<GameObject>(UIMainMenu.Instance, "options");
+            GameObject settings = GameHost.Get<GameObject>(UIMainMenu.Instance, "settings");
+            GameObject saveGames = GameHost.Get<GameObject>(UIMainMenu.Instance, "saveGames");
+            GameObject background = GameHost.Get<GameObject>(UIMainMenu.Instance, "background");
+            settings.SetActive(false);
+            options.SetActive(false);
+
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.Options);
+            Assert.True(options.activeSelf && background.activeSelf);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.False(options.activeSelf || background.activeSelf);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.True(options.activeSelf);
+
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.GameSettings);
+            Assert.True(settings.activeSelf);
+            UIMainMenu.Instance.OpenSaveGameMenu();
+            Assert.True(saveGames.activeSelf);
+            UIMainMenu.Instance.OpenSaveGameMenu();
+            Assert.False(saveGames.activeSelf);
+
+            // With no save, Resume loads nothing.
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.ResumeGame);
+            Assert.True(LevelManager.Instance.IsMainMenuAvailable);
+
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
+            GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
+            Assert.True(Find<UIButtonsCustomization>().gameObject.activeInHierarchy);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ANewGameFromTheCreatorLoadsPrisonCellsAndWritesTheStartSave()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+
+            PlayerManager.Player maelis = Assert.Single(PlayerManager.Instance.ReturnAllCharacterInTeam());
+            Assert.Equal(("Maelis", Classes.Class.Ranger, true), (maelis.attributes.name, maelis.attributes.playerClass, maelis.attributes.isCharacterPlayer));
+            Assert.StartsWith("Sc_Maelis_", maelis.attributes.spriteName);
+            Assert.True(File.Exists(saves + maelis.attributes.spriteName + ".png"));
+            Assert.DoesNotContain("MainMenu", LoadedScenes());
+            Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
+
+            SaveGameManager.SaveGameStats start = Assert.Single(SaveGameManager.CurrentSaveGameStats);
+            Assert.Equal(("savegame1.sav", "Prison Cells (Start)", LevelManager.AllLevels.PrisonCells), (start.saveGameName, start.saveGameDesc, start.currentLevel));
+            Assert.Equal(new[] { "Maelis" }, TeamIn("savegame1.sav"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnEmptyNameKeepsStartGameDisabled()
+        {
+            Button startGame = GameHost.OpenCreator("");
+
+            Assert.True(startGame.gameObject.activeInHierarchy);
+            Assert.False(GameHost.Click(startGame));
+            Assert.Empty(PlayerManager.Instance.charactersInfo);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void QuickLoadRestoresThePartyAndItsPosition()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.F5);
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            maelis.attributes.currentHealth = 1;
+            PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
+            PlayerPositionManager.Instance.SetPlayerTransform(new Vector3(6, 0, 3), Quaternion.identity);
+            int reloaded = 0;
+            SaveGameManager.OnSaveGameIsReloaded count = () => reloaded++;
+            SaveGameManager.SaveGameIsReloaded += count;
+            try
+            {
+                GameHost.PressKey(KeyCode.F9);
+                Assert.True(GameHost.WaitForLevel());
+            }
+            finally
+            {
+                SaveGameManager.SaveGameIsReloaded -= count;
+            }
+
+            Assert.Equal(1, reloaded);
+            PlayerManager.Player restored = Assert.Single(PlayerManager.Instance.ReturnAllCharacterInTeam());
+            Assert.Equal("Maelis", restored.attributes.name);
+            Assert.NotEqual(1, restored.attributes.currentHealth);
+            Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ASlotOfTheLoadListAndResumeOnTheMenuReloadASave()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
+
+            Options(true);
+            Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.LoadGame)));
+            Assert.True(GameHost.Click(ButtonOf<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled)));
+            Assert.True(GameHost.WaitForLevel());
+            Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
+
+            PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
+            Options(true);
+            Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => !b.isConfirmQuittingMainMenu)));
+            Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => b.isConfirmQuittingMainMenu)));
+            Assert.True(GameHost.RunUntil(() => LevelManager.Instance.IsMainMenuAvailable, 6000, true));
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.ResumeGame);
+            Assert.True(GameHost.WaitForLevel());
+
+            Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
+            Assert.Contains("PrisonCells", LoadedScenes());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void F9WithNoQuickSaveOnlyTellsThePlayer()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            int loads = 0;
+            LevelManager.StartLoadLevel count = () => loads++;
+            LevelManager.LevelIsReadyToLoad += count;
+            try
+            {
+                GameHost.PressKey(KeyCode.F9);
+                GameHost.RunUntil(() => false, 120);
+            }
+            finally
+            {
+                LevelManager.LevelIsReadyToLoad -= count;
+            }
+
+            Assert.Equal(0, loads);
+            Assert.Contains("No quick save to load.", Messages());
+            Assert.True(LevelManager.Instance.IsGameReady());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void QuickSavingSavingUnderANameOverwritingAndDeletingWriteFilesThatReadBack()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Instance.CreateRandomCharacter("Osric", true, true);
+
+            GameHost.PressKey(KeyCode.F5);
+            Assert.Equal(new[] { "Maelis", "Osric" }, TeamIn("quicksave.sav"));
+            Assert.Contains("Game saved.", Messages());
+
+            Options(true);
+            Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.SaveGame)));
+            Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.CreateNewSave)));
+            GameHost.Get<TMP_InputField>(Find<UIButtonSaveNewFile>(), "inputField").text = "Before the guard";
+            Assert.True(GameHost.Click(ButtonOf<UIButtonSaveNewFile>()));
+            Assert.Equal("Before the guard", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav").saveGameDesc);
+            Assert.Equal(new[] { "Maelis", "Osric" }, TeamIn("savegame2.sav"));
+
+            // Overwrite the start save from its slot; it keeps its name and takes the party now.
+            Assert.True(GameHost.Click(ButtonOf<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled)));
+            Assert.True(GameHost.Click(ButtonOf<UIButtonOverwriteSaveFile>()));
+            Assert.Equal(new[] { "Maelis", "Osric" }, TeamIn("savegame1.sav"));
+            Assert.Equal("Prison Cells (Start)", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame1.sav").saveGameDesc);
+
+            // Delete the named save from its slot's delete button and the popup.
+            UISaveGameInstance named = Find<UISaveGameInstance>(s => s.SaveGameName == "savegame2.sav" && s.isActiveAndEnabled);
+            Assert.True(GameHost.Click(named.GetComponentInChildren<UIConfirmPopupDeleteSaveGame>().GetComponent<Button>()));
+            Assert.True(GameHost.Click(ButtonOf<UIButtonDeleteSaveFile>()));
+            Assert.False(File.Exists(saves + "savegame2.sav"));
+            Assert.DoesNotContain("savegame2.sav", SaveGameManager.CurrentSaveGameStats.Select(s => s.saveGameName));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnEmptyNameDisablesSave()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            Options(true);
+            GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.SaveGame));
+            GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.CreateNewSave));
+            TMP_InputField name = GameHost.Get<TMP_InputField>(Find<UIButtonSaveNewFile>(), "inputField");
+
+            name.text = "Before the guard";
+            name.text = "";
+
+            Assert.False(GameHost.Click(ButtonOf<UIButtonSaveNewFile>()));
+            Assert.Single(SaveGameManager.CurrentSaveGameStats);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void F5InCombatIsRefused()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            CombatManager.Instance.IsTeamInCombat = true;
+
+            GameHost.PressKey(KeyCode.F5);
+
+            Assert.False(File.Exists(saves + "quicksave.sav"));
+            Assert.Contains("You can't save during combat.", Messages());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheOptionsPauseTheGameTheMenuButtonReturnsToTheMenuAndQuittingAsksFirst()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameObject options = Options(true);
+            Assert.True(PauseGame.GameIsPaused);
+            Options(false);
+            Assert.False(PauseGame.GameIsPaused);
+
+            Options(true);
+            Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => !b.isConfirmQuittingMainMenu)));
+            Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => b.isConfirmQuittingMainMenu)));
+            Assert.True(GameHost.RunUntil(() => LevelManager.Instance.IsMainMenuAvailable, 6000, true));
+            Assert.Equal(new[] { "BaseLevel", "MainMenu" }, LoadedScenes());
+            Assert.False(PlayerMovement.Instance.gameObject.activeSelf);
+            Assert.NotNull(PlayerManager.Instance);
+            Assert.False(options.activeInHierarchy);
+
+            // Closing the window asks first; Yes in the menu's popup quits.
+            int quitting = 0;
+            Action quit = () => quitting++;
+            Application.quitting += quit;
+            Application.Quit();
+            PlayerLoop.RunFrame();
+            Assert.Equal(0, quitting);
+            UIQuitGame yes = Find<UIQuitGame>(q => q.isActiveAndEnabled);
+            Assert.Equal("MainMenu", yes.gameObject.scene.name);
+            Assert.True(GameHost.Click(yes.GetComponent<Button>()));
+            Assert.Equal(1, quitting);
+            Assert.True(QuitGame.Instance.IsGameQuitting);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheEndOfTheGamePlaysTheOutroThenReturnsToTheMenuWithANewGamePlusSave()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+
+            PlayerEndGame.Instance.StartEndGame();
+            Assert.True(GameHost.RunUntil(() => LoadedScenes().Contains("MainMenu") && LevelManager.Instance.IsMainMenuAvailable, 20000, true));
+
+            Assert.Equal(new[] { "BaseLevel", "MainMenu" }, LoadedScenes());
+            SaveGameManager.SaveGameStats plus = SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav");
+            Assert.True(plus.isNewGamePlusReadyToStart);
+            Assert.Equal(1, plus.currentNewGamePlusValue);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void HoldingAKeySkipsTheIntro()
+        {
+            // A first start: the intro has never been seen.
+            Reset();
+            GameHost.LoadBaseLevel(folder);
+            Assert.True(GameHost.RunUntil(() => LevelManager.Instance != null && LevelManager.Instance.IsSplashScreenDone, 3000, true));
+            VideoPlayer video = Find<VideoPlayer>();
+            Assert.True(GameHost.RunUntil(() => video.isPlaying));
+            float introStart = Time.unscaledTime;
+
+            GameHost.PressKey(KeyCode.Space, 90);
+            Assert.True(GameHost.RunUntil(() => LevelManager.Instance.IsMainMenuAvailable, 20000));
+
+            Assert.InRange(Time.unscaledTime - introStart, 1f, 20f);
+            Assert.True(File.Exists(Path.Combine(folder, "cinematicIntro.set")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
