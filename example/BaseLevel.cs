@@ -239,17 +239,12 @@ public static partial class GameHost
         Add<TileHeightManager>("TileHeightManager");
         var tileMaps = Add<TileMapManager>("TileMapManager");
         var grid = Add<Grid>("Grid", tileMaps.transform);
-        Set(tileMaps, "GridTransform", grid.transform);
         foreach (var field in new[] { "environmentTileMap", "gameplayTileMap", "extraWallsTileMap", "notesTileMap" })
         {
-            var tilemap = new GameObject("Map_" + field, typeof(Tilemap), typeof(TilemapRenderer));
+            var tilemap = new GameObject("Map_" + field, typeof(Tilemap));
             tilemap.transform.SetParent(grid.transform, false);
             Set(tileMaps, field, tilemap);
         }
-        Set(tileMaps, "playerArrowTileMap", Add<Tilemap>("Map_PlayerArrow", grid.transform));
-        var ortho = Add<Camera>("CameraOrtho", tileMaps.transform);
-        ortho.orthographic = true;
-        Set(tileMaps, "CameraOrtho", ortho);
     }
 
     // The managers whose state a save holds [SaveGameManager.SaveGame/LoadSaveData write and read each
@@ -286,7 +281,7 @@ public static partial class GameHost
         Add<CharacterLightManager>("CharacterLightManager");
         Add<QuestAlertManager>("QuestAlertManager");
         Add<LootManager>("LootManager");
-        Add<QuestManager>("QuestManager").gameObject.AddComponent<AudioSource>();
+        Add<QuestManager>("QuestManager");
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -325,7 +320,7 @@ public static partial class GameHost
         var popup = Ui("Popup", holder.transform);
         popup.AddComponent<UIPopupSetPosition>();
         popup.SetActive(false);
-        Add<Button>("No", popup.transform).gameObject.AddComponent<UICloseMenu>().menuToClose = popup;
+        CloseButton("No", popup);
         return holder;
     }
 

@@ -4,7 +4,6 @@
 // (LevelManager.EnableSceneRootPrefab shows or hides it) with its SceneContainer box around the level's
 // floor tiles (TileManagerSO). See GameHost.cs.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 

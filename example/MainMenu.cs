@@ -22,7 +22,6 @@ public static partial class GameHost
     static void BuildMenuCamera()
     {
         var camera = new GameObject("MenuCamera", typeof(Camera)) { tag = Tag(TagsList.TagsLists.MainCamera) };
-        camera.transform.position = new Vector3(0, 1, -10);
         var cinematic = camera.AddComponent<CameraCinematic>();
         Set(cinematic, "centralPoint", new GameObject("CentralPoint").transform);
     }
@@ -34,7 +33,7 @@ public static partial class GameHost
         var canvas = Ui("MainMenuCanvas", null);
         var menu = canvas.AddComponent<UIMainMenu>();
         var options = Ui("Options", canvas.transform);
-        Add<UICloseMenu>("Close", options.transform).menuToClose = options;
+        CloseButton("Close", options);
         var saveGames = BuildSaveGamePanel("SaveGames", options.transform, null);
         var settings = BuildSettingsPage(options.transform);
         var credits = Ui("Credits", options.transform);
@@ -113,8 +112,6 @@ public static partial class GameHost
         var traitManager = traits.AddComponent<UICharacterTraitManager>();
         Set(traitManager, "addTraitButton", Ui("AddTrait", traits.transform).AddComponent<Button>());
         Set(traitManager, "randomTraitButton", Ui("RandomTraits", traits.transform).AddComponent<Button>());
-        Set(traitManager, "counterTrait", Ui("TraitPoints", traits.transform).AddComponent<TextMeshProUGUI>());
-        Set(traitManager, "insertTraitAboveTr", Ui("InsertTraitAbove", traits.transform).transform);
 
         var buttons = creator.AddComponent<UIButtonsCustomization>();
         Set(buttons, "characterPanels", new[] { appearance, stats, traits });

@@ -60,15 +60,16 @@ public static partial class GameHost
         var quitGame = yes.gameObject.AddComponent<UIQuitGame>();
         quitGame.isConfirmQuitting = true;
         yes.onClick.AddListener(quitGame.Quit);
-        Add<Button>("No", quit.transform).gameObject.AddComponent<UICloseMenu>().menuToClose = quit;
+        CloseButton("No", quit);
     }
 
     // ---- the save list, held by the menu (load) and the in-game options (save, load) ----
 
     // [UISaveGamePanel.SetMenuForSaveGame] a slot per save, cloned from the slot prefab: the slot
     // [UISaveGameInstance: a click loads it or opens the overwrite popup] and its delete button
-    // [UIConfirmPopupDeleteSaveGame: opens the delete popup]; its close button; and the button that opens the new-save
-    // popup [UIButtonSaveGameController CreateNewSave, shown only when saving], where the list saves.
+    // [UIConfirmPopupDeleteSaveGame: opens the delete popup]; its close button; and, where the list
+    // saves, the button that opens the new-save popup [UIButtonSaveGameController CreateNewSave, shown
+    // only when saving].
     static GameObject BuildSaveGamePanel(string name, Transform parent, GameObject newSavePopup)
     {
         var panel = Ui(name, parent);
@@ -76,14 +77,13 @@ public static partial class GameHost
         var slot = PlayerLoop.CreatePrefab("SaveGameSlot");
         slot.AddComponent<Button>();
         var slotInstance = slot.AddComponent<UISaveGameInstance>();
-        Set(slotInstance, "saveGameDescText", slot.AddComponent<TextMeshProUGUI>());
         var delete = new GameObject("Delete", typeof(Button));
         delete.transform.SetParent(slot.transform, false);
         Set(delete.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
         Set(list, "saveGameInstancePrefab", slotInstance);
         Set(list, "saveGameListParent", panel.transform);
         // [UIMainMenu.OpenSaveGameMenu closes an open list through it]
-        Add<Button>("Close", panel.transform).gameObject.AddComponent<UICloseMenu>().menuToClose = panel;
+        CloseButton("Close", panel);
         if (newSavePopup == null) return panel;
         var createNew = Ui("CreateNewSave", panel.transform);
         createNew.AddComponent<Button>();
