@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.CanvasGroup: alpha, interactable and raycast blocking for a UI subtree.
-// The EventSystem's pointer test honours blocksRaycasts; alpha is kept, nothing is drawn.
+// The EventSystem's pointer test honours blocksRaycasts; alpha is kept within 0..1 as Unity keeps it, nothing is drawn.
 namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
@@ -8,7 +8,7 @@ namespace UnityEngine
         [SerializeField] bool m_Interactable = true;
         [SerializeField] bool m_BlocksRaycasts = true;
 
-        public float alpha { get { return m_Alpha; } set { m_Alpha = value; } }
+        public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
     }
