@@ -48,10 +48,12 @@ public static partial class GameHost
     }
 
     // The settings page the player uses (SettingsManager writes settings.set only when settings are
-    // applied): the graphics page, closed, with the VSync toggle and the Apply / Cancel buttons.
+    // applied): the graphics page, closed, with the VSync toggle and the Apply / Cancel buttons; the
+    // page's close button.
     static GameObject BuildSettingsPage(Transform parent)
     {
         var settings = Ui("Settings", parent);
+        CloseButton("Close", settings);
         var graphics = Ui("Graphics", settings.transform);
         graphics.SetActive(false);
         var vsync = Ui("VSync", graphics.transform);

@@ -110,7 +110,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "BaseLevel", "PrisonCells", "GuardWards", "PrisonCave", "Nightmare_Normal" }, LoadedScenes());
             Assert.True(SceneManager.GetSceneByName("GuardWards").GetRootGameObjects().Single().activeSelf);
             Assert.False(SceneManager.GetSceneByName("PrisonCave").GetRootGameObjects().Single().activeSelf);
-            Assert.Equal("Prison Cells", Find<LoadingScreen>().GetComponentInChildren<TextMeshProUGUI>(true).text);
+            LoadingScreen loading = Find<LoadingScreen>();
+            Assert.Equal("Prison Cells", GameHost.Get<TextMeshProUGUI>(loading, "titleTextMesh").text);
+            Assert.Equal("The cells beneath the castle.", GameHost.Get<TextMeshProUGUI>(loading, "levelDescriptionTextMesh").text);
             Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
             Assert.Equal(90f, PlayerMovement.Instance.transform.eulerAngles.y, 3);
             Assert.Equal(LevelManager.AllLevels.PrisonCells, ScenesManager.Instance.ReturnPlayerCurrentLevel());
@@ -135,8 +137,7 @@ namespace Game.Tests
             GameObject settings = GameHost.Get<GameObject>(UIMainMenu.Instance, "settings");
             GameObject saveGames = GameHost.Get<GameObject>(UIMainMenu.Instance, "saveGames");
             GameObject background = GameHost.Get<GameObject>(UIMainMenu.Instance, "background");
-            settings.SetActive(false);
-            options.SetActive(false);
+            Assert.False(options.activeSelf || settings.activeSelf);
 
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.Options);
             Assert.True(options.activeSelf && background.activeSelf);
