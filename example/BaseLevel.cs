@@ -1,0 +1,368 @@
+// The host's part: BaseLevel, the persistent scene that stays loaded from the start to the end, built in
+// code as the scene holds it (engine scene files are not part of the project): every manager and UI
+// object the jobs reach, with its serialized fields and data set as the inspector sets them. One method
+// per group of objects, each naming the reader(s) of what it builds; add a group method for a new group.
+// See GameHost.cs.
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using UnityEngine.Tilemaps;
+using UnityEngine.UI;
+using UnityEngine.Video;
+
+public static partial class GameHost
+{
+    static void BuildBaseLevel(Scene scene)
+    {
+        BuildStartManagers();
+        BuildCutscenes();
+        BuildLoadingScreen();
+        var party = BuildParty();
+        BuildMusic(party);
+        BuildEndGame();
+        var gameCanvas = BuildLevelManager(party);
+        BuildLevelStreamingManagers();
+        BuildGameDataManagers();
+        BuildWorldMap();
+        BuildSaveManagers();
+        BuildMessages();
+        BuildPopups();
+        BuildOptionsPanel(gameCanvas);
+        BuildSingletonLoader();
+    }
+
+    // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
+    static void BuildStartManagers()
+    {
+        // [LoadingScreen.Start] enableLoadingScreenDebug turns on the loading screen's own log lines.
+        Add<DebugPrintManager>("DebugPrintManager").enableLoadingScreenDebug = true;
+        // [SaveGameManager: a save's header takes the game's version; a load compares the saved one]
+        Set(Add<SaveGameManager>("SaveGameManager"), "gameVersionSO", Resources.Load<VersionSO>("GameVersion"));
+        Add<SettingsManager>("SettingsManager");
+        // [PlayerMovement.IsTeamDoingSomething, each frame; LevelManager.InjectNightmareLevel]
+        Add<NightmareManager>("NightmareManager");
+        // [LoadingScreen.Fade at the end of a fade to the game]
+        Add<AreaManager>("AreaManager");
+        // [LoadingScreen.Start at its end; AudioManager.OnEnable/Start use the mixers]
+        var audio = Add<AudioManager>("AudioManager");
+        audio.audioMixerMaster = new AudioMixer { name = "Master" };
+        audio.musicMixerMaster = new AudioMixer { name = "Music" };
+        audio.nightmareMixerMaster = new AudioMixer { name = "Nightmare" };
+        // [LevelManager.DisplaySplashScreen; AcousticsAceFilesUpdater.SetAceFiles reads its data and,
+        // on a level load, its AcousticsManager]
+        var acoustics = Add<AcousticsAceFilesUpdater>("AcousticsAceFilesUpdater");
+        Set(acoustics, "AcousticsSO", Resources.Load<AcousticsSO>("Acoustics"));
+        Set(acoustics, "acousticsManager", acoustics.gameObject.AddComponent<Microsoft.Acoustics.AcousticsManager>());
+    }
+
+    // [LevelManager.WaitForSplashScreen] the intro: a video player with its time label, skip prompt
+    // and subtitle, its black overlay and its camera.
+    static void BuildCutscenes()
+    {
+        var cutscenes = Add<Cutscenes>("Cutscenes");
+        var cinematics = Ui("Cinematics", cutscenes.transform).AddComponent<Cinematics>();
+        Set(cinematics, "videoPlayer", cinematics.gameObject.AddComponent<VideoPlayer>());
+        Set(cinematics, "textMeshProUGUIVideoTime", Ui("VideoTime", cinematics.transform).AddComponent<TextMeshProUGUI>());
+        var skip = Ui("Skip", cinematics.transform);
+        skip.SetActive(false);
+        Set(cinematics, "skipImage", skip);
+        Set(cinematics, "skipImageProgress", skip.AddComponent<Image>());
+        // The intro video is missing art: a blank clip as long as the intro (the last bound of
+        // CinematicVideoController.videoClipSegments), with one blank subtitle label.
+        Set(cinematics, "clipIntro", new VideoClip { name = "Intro", length = 68 });
+        var subtitle = Ui("Subtitle", cinematics.transform);
+        subtitle.SetActive(false);
+        cinematics.cinematicProperties.Add(new Cinematics.CinematicProperty { cinIds = new string[0], displayTextLabel = subtitle });
+        // [Cinematics.Update during the outro] the outro's blank clip (the last bound of
+        // videoClipSegmentsOutro) and its subtitle label.
+        Set(cinematics, "clipOutro", new VideoClip { name = "Outro", length = 68 });
+        cinematics.cinematicPropertiesOutro.Add(new Cinematics.CinematicProperty { cinIds = new string[0], displayTextLabel = subtitle });
+        Set(cutscenes, "cinematics", cinematics);
+        Set(cutscenes, "uIFade", Fade("CinematicFade", cutscenes.transform));
+        var cinematicCamera = Add<Camera>("CinematicCamera", cutscenes.transform);
+        Set(cutscenes, "cinematicCamera", cinematicCamera);
+        // The seen-flag file it checks is the intro's (PathsList.ReturnCinematicsFile).
+        Set(cutscenes, "cutsceneType", Cutscenes.CutsceneType.Intro);
+    }
+
+    // [MusicManager: LevelManager fades the music and swaps the listeners on each load; Cutscenes shows
+    // the outro only with it] the music and combat music sources, its own listener and the party's.
+    static void BuildMusic(GameObject party)
+    {
+        var music = Add<MusicManager>("MusicManager");
+        Set(music, "myMusicAudioSource", Add<AudioSource>("Music", music.transform));
+        Set(music, "myCombatMusicAudioSource", Add<AudioSource>("CombatMusic", music.transform));
+        music.gameObject.AddComponent<AudioListener>();
+        Set(music, "myPlayerAudioListener", party.GetComponentInChildren<Camera>(true).gameObject.AddComponent<AudioListener>());
+    }
+
+    // The end of the game [PlayerEndGame.StartEndGame, which the console's GameEndCutscene calls]: the
+    // new game plus save, the CompleteGame achievement [SteamworksAchievements] and the outro.
+    static void BuildEndGame()
+    {
+        Add<PlayerEndGame>("PlayerEndGame");
+        Add<SteamworksAchievements>("SteamworksAchievements");
+    }
+
+    // [LoadingScreen.Start, FadeToBlack/FadeToGame; LevelManager.UpdateLevel sets the level's title and
+    // description] the black cover over the game.
+    static void BuildLoadingScreen()
+    {
+        var loading = Ui("LoadingScreen", null).AddComponent<LoadingScreen>();
+        Set(loading, "myCanvasGroup", loading.GetComponent<CanvasGroup>());
+        Set(loading, "imageLoadingScreen", loading.GetComponent<Image>());
+        var title = Ui("Title", loading.transform);
+        Set(loading, "loadingScreenTitleCanvasGroup", title.GetComponent<CanvasGroup>());
+        Set(loading, "loadingScreenMainTitleContent", Ui("MainTitle", title.transform));
+        var levelTitle = Ui("LevelTitle", title.transform);
+        Set(loading, "loadingScreenLevelTitleContent", levelTitle);
+        Set(loading, "titleTextMesh", levelTitle.AddComponent<TextMeshProUGUI>());
+        var description = Ui("Description", loading.transform);
+        Set(loading, "levelDescriptionCanvasGroup", description.GetComponent<CanvasGroup>());
+        Set(loading, "levelDescriptionTextMesh", description.AddComponent<TextMeshProUGUI>());
+        Set(loading, "conceptArtsSO", Resources.Load<ConceptArtsSO>("ConceptArts"));
+    }
+
+    // The party: PlayerMovement's object, a root of BaseLevel [LevelManager.UnloadLevelsInGame moves it
+    // to BaseLevel before an unload], with its camera look [PlayerMovement.Update; SimpleSmoothMouseLook
+    // reads projectilePushCollider when the party is placed, CameraShaker and WorldMapDisplay when it looks].
+    // It waits inactive until a level load turns it on [PlayerActivation.Activation: character], so the
+    // menu's camera is the main one there.
+    static GameObject BuildParty()
+    {
+        var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
+        player.SetActive(false);
+        var movement = player.AddComponent<PlayerMovement>();
+        var holder = new GameObject("CameraHolder");
+        holder.transform.SetParent(player.transform, false);
+        // [PlayerMovement, PlayerFall] the main camera's CameraSetup
+        var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
+        look.transform.SetParent(holder.transform, false);
+        var mouseLook = look.AddComponent<SimpleSmoothMouseLook>();
+        Set(movement, "simpleSmoothMouseLook", mouseLook);
+        Set(mouseLook, "CameraShaker", holder.AddComponent<EZCameraShake.CameraShaker>());
+        var push = Add<ProjectilePushCollider>("ProjectilePushCollider", look.transform);
+        Set(mouseLook, "projectilePushCollider", push);
+        return player;
+    }
+
+    // [LevelManager.OnEnable/UpdateLevel] the level loader, with the splash screen [DisplaySplashScreen],
+    // its loading bar and the canvases it shows; PlayerActivation (required beside it) turns the party
+    // and the game canvas on and off. Returns the game canvas.
+    static Transform BuildLevelManager(GameObject party)
+    {
+        var levelManager = Add<LevelManager>("LevelManager");
+        Set(levelManager, "canvasSplashScreen", Ui("CanvasSplashScreen", null));
+        Set(levelManager, "splashScreenFadeSequence", Fade("SplashScreenFade", null));
+        Set(levelManager, "levelStreamingSO", LevelStreaming);
+        var bar = Fade("LoadingBar", null);
+        Set(levelManager, "loadingBarUIFade", bar);
+        Set(levelManager, "loadingBarSlider", Ui("Slider", bar.transform).AddComponent<Slider>());
+        var mainCanvas = BuildMainCanvas();
+        Set(levelManager, "mainCanvas", mainCanvas);
+
+        var activation = levelManager.GetComponent<PlayerActivation>();
+        Set(activation, "character", party);
+        var gameCanvas = Ui("GameCanvas", mainCanvas.transform);
+        Set(activation, "gameCanvas", gameCanvas);
+        Set(activation, "deathCanvas", Ui("DeathCanvas", mainCanvas.transform));
+        Set(activation, "gridMap", Ui("GridMap", mainCanvas.transform));
+        Set(activation, "characterInventoryRenderGroup", new GameObject("CharacterInventoryRenderGroup"));
+        Set(activation, "OptionsMenuBackgroundImage", Ui("OptionsMenuBackground", mainCanvas.transform).AddComponent<Image>());
+        var windows = Ui("CanvasWindowsMain", mainCanvas.transform);
+        var windowsMain = windows.AddComponent<UICanvasWindowsMain>();
+        windowsMain.uICharacter3DActivation = windows.AddComponent<UICharacter3DActivation>();
+        Set(activation, "uICanvasWindowsMain", windowsMain);
+        return gameCanvas.transform;
+    }
+
+    // The game's main canvas [LevelManager.mainCanvas, shown on a reload], with UICanvasManager
+    // [PlayerActivation.ResetUIComponents on every load: the sign popup, the level-up panel and the fire
+    // camp rest button; InventoryManager.RefreshUIPlayerInventoryOnReload: its Canvas].
+    static GameObject BuildMainCanvas()
+    {
+        var mainCanvas = Ui("MainCanvas", null);
+        var canvasManager = mainCanvas.AddComponent<UICanvasManager>();
+        var sign = Ui("SignPopupMessage", mainCanvas.transform);
+        Set(canvasManager, "signPopupMessage", sign);
+        Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
+        Set(canvasManager, "levelUpMessage", Ui("LevelUpMessage", mainCanvas.transform));
+        Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
+        return mainCanvas;
+    }
+
+    // What a level load reads each time: [LevelManager.FadeIn] BindingStoneManager and PauseGame;
+    // [LevelManager.UpdateLevel] LightmapManager and LightManager; [PlayerActivation] NPCBarksSetup;
+    // [SceneContainer, NavigationBase] ScenesManager.
+    static void BuildLevelStreamingManagers()
+    {
+        Add<BindingStoneManager>("BindingStoneManager").bindingStonesSO = Resources.Load<BindingStonesSO>("BindingStones");
+        Add<PauseGame>("PauseGame");
+        Add<LightmapManager>("LightmapManager").lightmapDataManagerSO = Resources.Load<LightmapDataManagerSO>("LightmapDataManager");
+        var lights = Add<LightManager>("LightManager");
+        Set(lights, "myDirectionalLight", Add<Light>("DirectionalLight", lights.transform));
+        Add<NPCBarksSetup>("NPCBarksSetup");
+        Add<ScenesManager>("ScenesManager");
+    }
+
+    // The game's catalogues, each built in its Awake from the shipped data: [TraitsManager] the traits
+    // AssetsManager holds (category "Traits"); [ClassesManager, SkillsManager, SpellsManager] the classes
+    // the creator offers [UICharacterPointsManager, UICharacterSelectProfession] and the skills and spells
+    // a new character gets [PlayerManager.CreateCharacter]; [ResourceManager.Start] one item database row
+    // per item class; [PlayerManager.CreateCharacter] InventoryManager takes the starting gear.
+    static void BuildGameDataManagers()
+    {
+        var assets = Add<AssetsManager>("AssetsManager");
+        assets.myTextAssets.Add(new AssetsManager.TextAssets { category = nameof(Traits), textAsset = Resources.Load<TextAsset>("Traits") });
+        Add<TraitsManager>("TraitsManager");
+        Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));
+        Add<SkillsManager>("SkillsManager").mySkillsSO.AddRange(Resources.LoadAll<SkillsSO>("Skills"));
+        Add<SpellsManager>("SpellsManager").mySpellsSO.AddRange(Resources.LoadAll<SpellsSO>("Spells"));
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("ItemDatabase").text, Add<ResourceManager>("ResourceManager"));
+        Add<InventoryManager>("InventoryManager");
+        // [SaveGameManager.Update: F5 is refused in combat]
+        Add<CombatManager>("CombatManager");
+    }
+
+    // The world map: [PlayerPositionManager.PlayerHasMoved] WorldMapManager marks the tiles the party
+    // visits; [TileManager.Awake, TileHeightManager] the floor tiles of every level; [TileMapManager,
+    // reached on every load through UIMapNotesManager.WaitForSave] the map's tilemaps under their grid;
+    // [WorldMapDisplay: SimpleSmoothMouseLook reads whether the map is open] the map panel.
+    static void BuildWorldMap()
+    {
+        var display = Ui("WorldMapDisplay", null).AddComponent<WorldMapDisplay>();
+        display.buttonUp = Add<Button>("Up", display.transform);
+        display.buttonDown = Add<Button>("Down", display.transform);
+        Set(Add<WorldMapManager>("WorldMapManager"), "tileManagerSO", FloorTiles);
+        Set(Add<TileManager>("TileManager"), "myTileManagerSO", FloorTiles);
+        Add<TileHeightManager>("TileHeightManager");
+        var tileMaps = Add<TileMapManager>("TileMapManager");
+        var grid = Add<Grid>("Grid", tileMaps.transform);
+        foreach (var field in new[] { "environmentTileMap", "gameplayTileMap", "extraWallsTileMap", "notesTileMap" })
+        {
+            var tilemap = new GameObject("Map_" + field, typeof(Tilemap));
+            tilemap.transform.SetParent(grid.transform, false);
+            Set(tileMaps, field, tilemap);
+        }
+    }
+
+    // The managers whose state a save holds [SaveGameManager.SaveGame/LoadSaveData write and read each
+    // one's records without a check; ClearGame resets them]; the others (world map, party, items,
+    // spells, areas, lights, audio, binding stones) are built with their own groups.
+    static void BuildSaveManagers()
+    {
+        Add<SerializationManager>("SerializationManager");
+        // [SerializationManager.ScanSerializedAssets] the creatures' respawn delay
+        Add<DifficultyLevelManager>("DifficultyLevelManager");
+        Add<GamePlayController>("GamePlayController");
+        Add<UIMapNotesManager>("UIMapNotesManager");
+        Add<BankManager>("BankManager");
+        var hideouts = Add<HideoutManager>("HideoutManager");
+        hideouts.hideoutsSO = Resources.Load<HideoutsSO>("Hideouts");
+        var hideoutList = Ui("HideoutList", hideouts.transform);
+        hideoutList.SetActive(false);
+        Set(hideouts, "uIHideoutInstantiate", hideoutList.AddComponent<UIHideoutInstantiate>());
+        Add<UICraftingManualSlots>("UICraftingManualSlots");
+        Add<HarvestingManager>("HarvestingManager");
+        Add<NPCLocationManager>("NPCLocationManager");
+        Add<LockedItemManager>("LockedItemManager");
+        Add<BuildingManager>("BuildingManager");
+        Add<FireCampManager>("FireCampManager");
+        Add<DigManager>("DigManager");
+        Add<TorchWallManager>("TorchWallManager");
+        Add<AudioLevelAmbianceManager>("AudioLevelAmbianceManager");
+        Add<JournalManager>("JournalManager");
+        Add<TooltipManager>("TooltipManager");
+        Add<FracturedManager>("FracturedManager");
+        Add<MovingItemManager>("MovingItemManager");
+        Add<WhisperManager>("WhisperManager");
+        Add<ActionMonitoringManager>("ActionMonitoringManager");
+        Add<CharacterLightManager>("CharacterLightManager");
+        Add<QuestAlertManager>("QuestAlertManager");
+        Add<LootManager>("LootManager");
+        Add<QuestManager>("QuestManager");
+    }
+
+    // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
+    // the message prefab its UIMessageContainer pools.
+    static void BuildMessages()
+    {
+        var messages = Ui("Messages", null);
+        var container = messages.AddComponent<UIMessageContainer>();
+        container.message = MessagePrefab();
+        Set(container, "myAudioSource", messages.AddComponent<AudioSource>());
+        messages.AddComponent<UIMessageManager>();
+    }
+
+    // The confirmation popups, each a tagged holder that stays active (the buttons that open them find
+    // it by tag) around a hidden popup [UIPopupSetPosition shows it]: delete a save
+    // [UIConfirmPopupDeleteSaveGame → UIButtonDeleteSaveFile], overwrite one [UISaveGameInstance →
+    // UIButtonOverwriteSaveFile], return to the menu [UIButtonReturnMainMenu]; and the quit
+    // popup [QuitGame.WantsToQuit shows BaseLevel's in game].
+    static void BuildPopups()
+    {
+        var delete = Popup(TagsList.TagsLists.DeletePopupMsg);
+        Set(ConfirmButton<UIButtonDeleteSaveFile>(delete), "closeUIOnSave", delete.GetComponentInChildren<UICloseMenu>(true));
+        var overwrite = Popup(TagsList.TagsLists.OverwritePopupMsg);
+        Set(ConfirmButton<UIButtonOverwriteSaveFile>(overwrite), "closeUIOnSave", overwrite.GetComponentInChildren<UICloseMenu>(true));
+        var returnToMenu = Popup(TagsList.TagsLists.ConfirmReturnMainMenuMessage);
+        ConfirmButton<UIButtonReturnMainMenu>(returnToMenu).isConfirmQuittingMainMenu = true;
+
+        Add<QuitGame>("QuitGame");
+        BuildQuitPopup();
+    }
+
+    static GameObject Popup(TagsList.TagsLists tag)
+    {
+        var holder = Ui(tag.ToString(), null);
+        holder.tag = Tag(tag);
+        var popup = Ui("Popup", holder.transform);
+        popup.AddComponent<UIPopupSetPosition>();
+        popup.SetActive(false);
+        CloseButton("No", popup);
+        return holder;
+    }
+
+    static T ConfirmButton<T>(GameObject popup) where T : Component
+    {
+        var yes = Add<Button>("Yes", popup.transform.GetChild(0));
+        return yes.gameObject.AddComponent<T>();
+    }
+
+    // The in-game options panel, closed until the player opens it [UIMainWindow's option button and
+    // Escape show it; UIPauseGame pauses the game while it is open], with the buttons the jobs use: Save
+    // and Load open the save list [UIButtonSaveGameController SaveGame / LoadGame → UISaveGamePanel],
+    // whose new-save popup saves under the name typed [UIButtonSaveNewFile, enabled by its name field];
+    // Main Menu asks to return [UIButtonReturnMainMenu].
+    static void BuildOptionsPanel(Transform gameCanvas)
+    {
+        var options = Ui("Options", gameCanvas);
+        options.SetActive(false);
+        options.AddComponent<UIPauseGame>();
+        var newSave = Popup(TagsList.TagsLists.NewSaveGamePopupMsg);
+        newSave.transform.SetParent(options.transform, false);
+        var saveNew = ConfirmButton<UIButtonSaveNewFile>(newSave);
+        var name = Ui("Name", saveNew.transform.parent).AddComponent<TMP_InputField>();
+        name.onValueChanged.AddListener(_ => saveNew.OnValueChanged());
+        Set(saveNew, "inputField", name);
+        Set(saveNew, "closeUIOnSave", newSave.GetComponentInChildren<UICloseMenu>(true));
+        var saveList = BuildSaveGamePanel("SaveGames", options.transform, newSave);
+        saveList.SetActive(false);
+        foreach (var mode in new[] { UIButtonSaveGameController.StartGame.SaveGame, UIButtonSaveGameController.StartGame.LoadGame })
+        {
+            var button = Add<Button>(mode.ToString(), options.transform).gameObject.AddComponent<UIButtonSaveGameController>();
+            button.startGameMode = mode;
+            Set(button, "linkedMenu", saveList);
+        }
+        Add<Button>("MainMenu", options.transform).gameObject.AddComponent<UIButtonReturnMainMenu>();
+    }
+
+    // [SingletonLoader.OnEnable] instantiates both prefabs when their singletons are missing.
+    static void BuildSingletonLoader()
+    {
+        var singletonLoader = Add<SingletonLoader>("SingletonLoader");
+        Set(singletonLoader, "playerManager", PlayerManagerPrefab());
+        Set(singletonLoader, "gameManager", GameManagerPrefab());
+    }
+}
