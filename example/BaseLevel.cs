@@ -3,9 +3,11 @@
 // object the jobs reach, with its serialized fields and data set as the inspector sets them. One method
 // per group of objects, each naming the reader(s) of what it builds; add a group method for a new group.
 // See GameHost.cs.
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
@@ -30,6 +32,8 @@ public static partial class GameHost
         BuildPopups();
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
+        BuildHudAssets();
+        BuildMainWindow(gameCanvas);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -169,7 +173,7 @@ public static partial class GameHost
         Set(activation, "deathCanvas", Ui("DeathCanvas", mainCanvas.transform));
         Set(activation, "gridMap", Ui("GridMap", mainCanvas.transform));
         Set(activation, "characterInventoryRenderGroup", new GameObject("CharacterInventoryRenderGroup"));
-        Set(activation, "OptionsMenuBackgroundImage", Ui("OptionsMenuBackground", mainCanvas.transform).AddComponent<Image>());
+        Set(activation, "OptionsMenuBackgroundImage", Fade("OptionsMenuBackground", mainCanvas.transform).gameObject.AddComponent<Image>());
         var windows = Ui("CanvasWindowsMain", mainCanvas.transform);
         var windowsMain = windows.AddComponent<UICanvasWindowsMain>();
         windowsMain.uICharacter3DActivation = windows.AddComponent<UICharacter3DActivation>();
@@ -364,5 +368,97 @@ public static partial class GameHost
         var singletonLoader = Add<SingletonLoader>("SingletonLoader");
         Set(singletonLoader, "playerManager", PlayerManagerPrefab());
         Set(singletonLoader, "gameManager", GameManagerPrefab());
+    }
+
+    // ---- the shared in-game HUD (the main window, the party portraits, the dialogue UI, their art) ----
+
+    // [UIMainWindow.Update: each panel key and Escape play UIAudioManager.PlayButtonPressed] the UI sound
+    // player: its pooled, default and trait sources [UIAudioManager.OnEnable, MyUIAudioSource], and a blank
+    // clip in each list it indexes without a check (throwItems, UIAudioManager.cs:248; fireArms, farts).
+    // [UIMainWindow.SwitchOptionPanel, UpdateExternalPanel] the scene's EventSystem, whose selection the
+    // window clears.
+    static void BuildHudAssets()
+    {
+        Add<EventSystem>("EventSystem");
+        var uiAudio = Add<UIAudioManager>("UIAudioManager");
+        Set(uiAudio, "myAudioSources", new List<AudioSource> { Add<AudioSource>("UISource", uiAudio.transform) });
+        Set(uiAudio, "defaultAudioSource", uiAudio.gameObject.AddComponent<AudioSource>());
+        Set(uiAudio, "traitSFX", Add<AudioSource>("TraitSFX", uiAudio.transform));
+        foreach (var clips in new[] { uiAudio.throwItems, uiAudio.fireArms, uiAudio.fireArmsLarge, uiAudio.farts })
+        {
+            clips.Add(new AudioClip { name = "Blank" });
+        }
+    }
+
+    /// <summary>The main window's panels the area helpers fill, by the name UIMainWindow matches (UpdatePanel,
+    /// UpdateExternalPanel): Inventory, CharacterDetail, Skills, Spells, Crafting, QuestLog, Journal (under
+    /// the window), Bank, Characters (under the game canvas).</summary>
+    public static Transform MainWindowPanel(string name)
+    {
+        var window = UIMainWindow.instance;
+        foreach (var panel in new[] { window.inventory, window.characterDetail, window.skills, window.spells, window.crafting, window.questLog, window.journal, window.bank, window.characters })
+        {
+            if (panel.name == name) return panel.transform;
+        }
+        return null;
+    }
+
+    // [UIMainWindow: Awake reads every quick button's Image and panel canvas; Start warms up the panels and
+    // needs a UICraftingTabManager under it; Update's keys I/K/P/C/L/J switch the panels in the window,
+    // N/B toggle the characters and bank panels, O and Escape the options] the window on the game canvas,
+    // which the scene holds hidden until a level turns it on [PlayerActivation.Activation]: LoadingScreen
+    // waits for an awake window's panels (ArePanelsCreated), which a level's serialization lets it build.
+    // In it, the canvas PlayerActivation hides on each load (UICanvasWindowsMain, with its
+    // UICharacter3DActivation), one plain panel a key, each with its canvas and quick button; the options of BuildOptionsPanel with
+    // their close button first [UIMainWindow.SwitchOptionPanel closes them through it], their settings,
+    // save list and tutorials; the options background and its fade [UIMainWindow.cs:713].
+    static void BuildMainWindow(Transform gameCanvas)
+    {
+        gameCanvas.gameObject.SetActive(false);
+        var window = Ui("MainWindow", gameCanvas).AddComponent<UIMainWindow>();
+        var windowsMain = gameCanvas.parent.GetComponentInChildren<UICanvasWindowsMain>(true);
+        windowsMain.transform.SetParent(window.transform, false);
+        window.windowPanel = windowsMain.gameObject;
+        window.windowPanelCanvas = windowsMain.GetComponent<Canvas>();
+        var tabs = Ui("Tabs", windowsMain.transform);
+        foreach (var key in new[] { "inventory", "skills", "spells", "journal", "crafting", "questLog" })
+        {
+            var panel = Ui(char.ToUpper(key[0]) + key.Substring(1), windowsMain.transform);
+            panel.SetActive(false);
+            Set(window, key, panel);
+            Set(window, key + "Canvas", panel.AddComponent<Canvas>());
+            var tab = Ui(panel.name, tabs.transform);
+            tab.AddComponent<Image>();
+            Set(window, key + "QuickButton", tab.AddComponent<Toggle>());
+        }
+        window.characterDetail = Ui("CharacterDetail", windowsMain.transform);
+        window.characterDetail.SetActive(false);
+        // [UICraftingTabManager.Awake] the no-recipe messages of the crafting list
+        var craftingList = Ui("CraftingList", window.crafting.transform).AddComponent<UICraftingTabManager>();
+        craftingList.gameObject.SetActive(false);
+        foreach (var field in new[] { "noRecipeFoundGO", "noRepairItemsGO", "noRecipeForThisTierGO" })
+        {
+            var message = Ui(field, craftingList.transform);
+            message.AddComponent<TextMeshProUGUI>();
+            Set(craftingList, field, message);
+        }
+        craftingList.gameObject.SetActive(true);
+
+        window.bank = Ui("Bank", gameCanvas);
+        window.characters = Ui("Characters", gameCanvas);
+        var options = gameCanvas.GetComponentInChildren<UIPauseGame>(true).gameObject;
+        window.option = options;
+        CloseButton("Close", options).transform.SetAsFirstSibling();
+        window.saveGames = options.GetComponentInChildren<UISaveGamePanel>(true).gameObject;
+        window.settings = Ui("Settings", options.transform);
+        window.tutorials = Ui("Tutorials", options.transform);
+        foreach (var panel in new[] { window.bank, window.characters, window.settings, window.tutorials }) panel.SetActive(false);
+        window.optionBackgroundImage = Get<Image>(Object.FindAnyObjectByType<PlayerActivation>(), "OptionsMenuBackgroundImage");
+        foreach (var button in new[] { "bank", "characters", "option" })
+        {
+            var quick = Ui(button + "QuickButton", gameCanvas);
+            quick.AddComponent<Image>();
+            Set(window, button + "QuickButton", quick.AddComponent<Button>());
+        }
     }
 }

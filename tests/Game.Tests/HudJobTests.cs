@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The in-game HUD on the scenes the start builds (GameHost), in a level reached by a new game: the
+    /// main window's panels from their keys, tooltips on hover, messages, and the party portraits.
+    /// </summary>
+    public class HudJobTests : IDisposable
+    {
+        // Each test boots the start afresh (the intro counts as seen) and starts a new game.
+        public HudJobTests()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            string folder = TestHost.Reset();
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+            Assert.True(GameHost.NewGame("Maelis"));
+        }
+
+        public void Dispose()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            TestHost.Reset();
+        }
+
+        [Fact]
+        public void ThePanelKeysOpenAndCloseTheMainWindowsPanels()
+        {
+            UIMainWindow window = UIMainWindow.instance;
+            Assert.True(window.ArePanelsCreated);
+            Assert.False(window.IsMainUIPanelEnabled);
+
+            GameHost.PressKey(KeyCode.I);
+            Assert.True(window.IsMainUIPanelEnabled);
+            Assert.True(window.inventoryCanvas.enabled);
+            foreach ((KeyCode key, Canvas canvas) in new[] { (KeyCode.K, window.skillsCanvas), (KeyCode.P, window.spellsCanvas),
+                (KeyCode.C, window.craftingCanvas), (KeyCode.L, window.questLogCanvas), (KeyCode.J, window.journalCanvas) })
+            {
+                GameHost.PressKey(key);
+                Assert.True(canvas.enabled, key.ToString());
+                Assert.False(window.inventoryCanvas.enabled);
+            }
+            GameHost.PressKey(KeyCode.J);
+            Assert.False(window.IsMainUIPanelEnabled);
+
+            GameHost.PressKey(KeyCode.N);
+            Assert.True(window.characters.activeSelf);
+            GameHost.PressKey(KeyCode.N);
+            Assert.False(window.characters.activeSelf);
+            GameHost.PressKey(KeyCode.B);
+            Assert.True(window.bank.activeSelf);
+            GameHost.PressKey(KeyCode.B);
+            Assert.False(window.bank.activeSelf);
+            GameHost.PressKey(KeyCode.O);
+            Assert.True(window.option.activeSelf);
+            Assert.True(PauseGame.GameIsPaused);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.False(window.option.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
