@@ -34,6 +34,7 @@ public static partial class GameHost
         BuildSingletonLoader();
         BuildHudAssets();
         BuildMainWindow(gameCanvas);
+        BuildPartyPortraits(gameCanvas);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -187,6 +188,8 @@ public static partial class GameHost
     static GameObject BuildMainCanvas()
     {
         var mainCanvas = Ui("MainCanvas", null);
+        // [UICanvasManager.OnEnable: Canvas, which the portraits (UICharacterInGame.Start) and tooltips read]
+        mainCanvas.AddComponent<Canvas>();
         var canvasManager = mainCanvas.AddComponent<UICanvasManager>();
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
         Set(canvasManager, "signPopupMessage", sign);
@@ -374,7 +377,7 @@ public static partial class GameHost
 
     // [UIMainWindow.Update: each panel key and Escape play UIAudioManager.PlayButtonPressed] the UI sound
     // player: its pooled, default and trait sources [UIAudioManager.OnEnable, MyUIAudioSource], and a blank
-    // clip in each list it indexes without a check (throwItems, UIAudioManager.cs:248; fireArms, farts).
+    // clip for each of its sounds (lists are indexed without a check: throwItems, UIAudioManager.cs:248).
     // [UIMainWindow.SwitchOptionPanel, UpdateExternalPanel] the scene's EventSystem, whose selection the
     // window clears.
     static void BuildHudAssets()
@@ -384,10 +387,7 @@ public static partial class GameHost
         Set(uiAudio, "myAudioSources", new List<AudioSource> { Add<AudioSource>("UISource", uiAudio.transform) });
         Set(uiAudio, "defaultAudioSource", uiAudio.gameObject.AddComponent<AudioSource>());
         Set(uiAudio, "traitSFX", Add<AudioSource>("TraitSFX", uiAudio.transform));
-        foreach (var clips in new[] { uiAudio.throwItems, uiAudio.fireArms, uiAudio.fireArmsLarge, uiAudio.farts })
-        {
-            clips.Add(new AudioClip { name = "Blank" });
-        }
+        BlankArt(uiAudio);
     }
 
     /// <summary>The main window's panels the area helpers fill, by the name UIMainWindow matches (UpdatePanel,
@@ -459,6 +459,42 @@ public static partial class GameHost
             var quick = Ui(button + "QuickButton", gameCanvas);
             quick.AddComponent<Image>();
             Set(window, button + "QuickButton", quick.AddComponent<Button>());
+        }
+    }
+
+    // [UICharacterInGamePosition.SceneIsLoaded: on a level load, one slot a team member and an empty slot
+    // for each free one, cloned from the portrait prefab (CharacterInGamePrefab); UICharacterOnClick →
+    // UICharacterInGameUpdate.HandButtonPressed] the party portraits on the game canvas; [PlayerUseWeapon.Start]
+    // the root tagged PlayersSlashes that each portrait's slashes join; [UICharacterDmgFeedback: the
+    // screen-edge damage and hazard effects] its images.
+    static void BuildPartyPortraits(Transform gameCanvas)
+    {
+        var portraits = Ui("PartyPortraits", gameCanvas).AddComponent<UICharacterInGamePosition>();
+        Set(portraits, "characterInGamePrefab", CharacterInGamePrefab());
+        Ui("PlayersSlashes", gameCanvas).tag = Tag(TagsList.TagsLists.PlayersSlashes);
+        var feedback = Ui("DmgFeedback", gameCanvas).AddComponent<UICharacterDmgFeedback>();
+        foreach (var effect in new[] { "iceEffect", "poisonEffect", "fireEffect", "lightEffect", "bloodEffect", "poisonHazardEffect", "underwaterHazardEffect", "lavaHazardEffect", "snowHazardEffect" })
+        {
+            var image = Add<Image>(effect, feedback.transform);
+            image.gameObject.SetActive(false);
+            Set(feedback, effect, image);
+        }
+    }
+
+    /// <summary>Gives each serialized sound and sprite field of the component that the scene leaves empty a
+    /// blank placeholder (the art is missing): a named clip, one clip in a clip array or list, a named sprite.</summary>
+    static void BlankArt(Component component)
+    {
+        for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            {
+                object value = field.GetValue(component);
+                if (field.FieldType == typeof(AudioClip) && value == null) field.SetValue(component, new AudioClip { name = field.Name });
+                else if (field.FieldType == typeof(AudioClip[]) && (value == null || ((AudioClip[])value).Length == 0)) field.SetValue(component, new[] { new AudioClip { name = field.Name } });
+                else if (value is List<AudioClip> clips && clips.Count == 0) clips.Add(new AudioClip { name = field.Name });
+                else if (field.FieldType == typeof(Sprite) && value == null) field.SetValue(component, new Sprite { name = field.Name });
+            }
         }
     }
 }

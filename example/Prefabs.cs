@@ -92,4 +92,91 @@ public static partial class GameHost
         Set(controller, "linkedMenu", newSavePopup);
         return panel;
     }
+
+    // ---- the party portraits ----
+
+    // [UICharacterInGamePosition.CreateCharacter] one slot: the portrait [UICharacterInGame: its button and
+    // image; UICharacterInGameVitals: HP and MP; UICharacterInGameUpdate, with PlayerAttack, PlayerHarvest and
+    // PlayerUseWeapon (its slashes prefab), reads each hand's images, texts and panels, the death overlay, the
+    // feedback texts, the spell and projectile panels], the two hand buttons [UICharacterOnClick: a click
+    // uses or takes the hand's item; UISetImageBackground colours the hand's background], the sibling empty
+    // slot [UICharacterInGameEmpty, UICharacterInGameEmptyLoot] and the chat bubble [UIcharacterChat].
+    static GameObject CharacterInGamePrefab()
+    {
+        var slot = PlayerLoop.CreatePrefab("CharacterInGame");
+        slot.AddComponent<RectTransform>();
+        var empty = Ui("Empty", slot.transform);
+        empty.tag = Tag(TagsList.TagsLists.CharacterUIInGameEmpty);
+        empty.AddComponent<Image>();
+        empty.AddComponent<UICharacterInGameEmpty>();
+        var portrait = Ui("Portrait", slot.transform);
+        portrait.tag = Tag(TagsList.TagsLists.CharacterUIInGame);
+        var character = portrait.AddComponent<UICharacterInGame>();
+        Set(character, "characterButton", portrait.AddComponent<Button>());
+        character.characterImage = Add<Image>("CharacterImage", portrait.transform);
+        var vitals = portrait.AddComponent<UICharacterInGameVitals>();
+        vitals.sliderHP = Add<Slider>("HP", portrait.transform);
+        vitals.sliderMP = Add<Slider>("MP", portrait.transform);
+        vitals.bloodEffect = Add<TextMeshProUGUI>("BloodEffect", portrait.transform).gameObject;
+        vitals.poisonEffect = Add<TextMeshProUGUI>("PoisonEffect", portrait.transform).gameObject;
+        var update = portrait.AddComponent<UICharacterInGameUpdate>();
+        Set(portrait.GetComponent<PlayerUseWeapon>(), "playerSlashes", PlayerSlashesPrefab());
+        foreach (var hand in new[] { "Left", "Right" })
+        {
+            var button = Ui(hand + "Hand", portrait.transform);
+            var onClick = button.AddComponent<UICharacterOnClick>();
+            onClick.isRightHandSlot = hand == "Right";
+            Set(onClick, hand.ToLower() + "HandShortcut", Add<TextMeshProUGUI>("Shortcut", button.transform));
+            Set(update, "default" + hand + "HandSprite", Add<Image>("Default", button.transform));
+            var sprite = Add<Image>("item", button.transform);
+            Add<TextMeshProUGUI>("Count", sprite.transform);
+            Set(update, hand.ToLower() + "HandSprite", sprite);
+            var background = Add<Image>("Background", button.transform);
+            Set(update, hand.ToLower() + "HandBackground", background);
+            var setBackground = button.AddComponent<UISetImageBackground>();
+            Set(setBackground, "backgroundImage", background);
+            BlankArt(setBackground);
+            Set(update, "uISetImageBackground" + hand, setBackground);
+            Set(update, hand.ToLower() + "HandUsePanel", Add<Image>("UsePanel", button.transform));
+            var twoHand = Add<Image>("TwoHand", button.transform);
+            twoHand.gameObject.SetActive(false);
+            Set(update, "twoHand" + hand + "Panel", twoHand.gameObject);
+            Set(update, "twoHand" + hand + "PanelImage", twoHand);
+            Set(update, "feedbackAttackText" + hand, Add<TextMeshProUGUI>("Feedback", button.transform).gameObject);
+        }
+        var bothHands = Add<Image>("BothHandUsePanel", portrait.transform);
+        bothHands.gameObject.SetActive(false);
+        Set(update, "bothHandUsePanel", bothHands);
+        Set(update, "deathPlayerUIOverlay", Add<Image>("DeathOverlay", portrait.transform));
+        Set(update, "feedbackAttackText", Add<TextMeshProUGUI>("Feedback", portrait.transform).gameObject);
+        foreach (var panel in new[] { "spellPanel", "projectilePanel" })
+        {
+            var go = Ui(panel, portrait.transform);
+            go.SetActive(false);
+            Set(update, panel, go);
+        }
+        var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
+        Set(chat, "UICharacterInGame", character);
+        Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));
+        return slot;
+    }
+
+    // [PlayerUseWeapon.Start] cloned under the PlayersSlashes root for each portrait: [PlayerSlashes] the
+    // slash images, the effect prefabs it clones under the party, blank attack sounds.
+    static GameObject PlayerSlashesPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("PlayerSlashes");
+        prefab.AddComponent<RectTransform>();
+        var slashes = prefab.AddComponent<PlayerSlashes>();
+        foreach (var slash in new[] { "slashLeft", "slashRight", "slashUp" })
+        {
+            Set(slashes, slash, Add<Image>(slash, prefab.transform).gameObject);
+        }
+        foreach (var effect in new[] { "shieldEffect", "magicalEffect", "regularEffect", "fireEffect", "iceEffect", "poisonEffect", "lightEffect" })
+        {
+            Set(slashes, effect, PlayerLoop.CreatePrefab(effect));
+        }
+        BlankArt(slashes);
+        return prefab;
+    }
 }

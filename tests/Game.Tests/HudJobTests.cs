@@ -65,5 +65,27 @@ namespace Game.Tests
             Assert.False(window.option.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
-    }
+    
+        [Fact]
+        public void TheNewPartyShowsItsPortraitAndARightClickOnAnEmptyHandOpensTheSpellPanel()
+        {
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            UICharacterInGamePosition.CharacterPosition slot = Assert.Single(UICharacterInGamePosition.Instance.charactersPlayerOrder);
+            Assert.Equal("Maelis", slot.go.name);
+            Assert.Same(maelis, slot.uICharacterInGame.MyPlayer);
+            Assert.NotNull(slot.uICharacterInGame.characterImage.sprite);
+            Assert.Same(maelis.attributes.SpriteImage, slot.uICharacterInGame.characterImage.sprite);
+            Assert.Equal(maelis.attributes.maxHealth, slot.uICharacterInGame.GetComponent<UICharacterInGameVitals>().sliderHP.maxValue);
+            // The three free slots show their empty slot.
+            Assert.Equal(new[] { true, false, false, false }, UICharacterInGamePosition.Instance.transform.Cast<Transform>().Select(t => t.GetComponentInChildren<UICharacterInGame>(true).gameObject.activeSelf));
+
+            UICharacterOnClick rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+            GameObject spellPanel = GameHost.Get<GameObject>(slot.uICharacterInGameUpdate, "spellPanel");
+            Assert.False(spellPanel.activeSelf);
+            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right });
+
+            Assert.True(spellPanel.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+}
 }
