@@ -6,6 +6,7 @@
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using PixelCrushers.DialogueSystem;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -35,6 +36,7 @@ public static partial class GameHost
         BuildHudAssets();
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
+        BuildDialogueManager(party);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -286,7 +288,6 @@ public static partial class GameHost
         Add<WhisperManager>("WhisperManager");
         Add<ActionMonitoringManager>("ActionMonitoringManager");
         Add<CharacterLightManager>("CharacterLightManager");
-        Add<QuestAlertManager>("QuestAlertManager");
         Add<LootManager>("LootManager");
         Add<QuestManager>("QuestManager");
     }
@@ -496,5 +497,36 @@ public static partial class GameHost
                 else if (field.FieldType == typeof(Sprite) && value == null) field.SetValue(component, new Sprite { name = field.Name });
             }
         }
+    }
+
+    // [DialogueManager: DialogueSystemTrigger.OnUse starts a conversation] the Dialogue Manager with the
+    // shipped dialogue database and its dialogue UI: the subtitle panel [StandardUISubtitlePanelOverride:
+    // the line and the speaker's name] and the response buttons, each choosing its response on a click;
+    // [DialogueSystemController.Announce, DialogueManager.RefreshQuestDisplays: OnConversationEnd and
+    // OnQuestStateChange reach the manager's object] QuestAlertManager beside it; [Selector: the use key on
+    // the usable object under the mouse, NPCSelector reads it] the party's selector, used with a left click.
+    static void BuildDialogueManager(GameObject party)
+    {
+        var manager = new GameObject("Dialogue Manager");
+        var controller = manager.AddComponent<DialogueSystemController>();
+        controller.initialDatabase = Resources.Load<DialogueDatabase>("DialogueDatabase");
+        var dialogueUI = Ui("Dialogue UI", manager.transform).AddComponent<StandardDialogueUI>();
+        var subtitle = Ui("Subtitle Panel", dialogueUI.transform).AddComponent<StandardUISubtitlePanelOverride>();
+        subtitle.subtitleText = Add<TextMeshProUGUI>("Subtitle Text", subtitle.transform);
+        subtitle.portraitName = Add<TextMeshProUGUI>("Portrait Name", subtitle.transform);
+        subtitle.portraitImage = Add<Image>("Portrait Image", subtitle.transform);
+        dialogueUI.subtitlePanel = subtitle;
+        dialogueUI.responseButtons = new StandardUIResponseButton[4];
+        for (int i = 0; i < dialogueUI.responseButtons.Length; i++)
+        {
+            var response = Ui("Response Button " + (i + 1), dialogueUI.transform).AddComponent<StandardUIResponseButton>();
+            response.label = Add<TextMeshProUGUI>("Label", response.transform);
+            response.gameObject.AddComponent<Button>().onClick.AddListener(response.OnClick);
+            response.gameObject.SetActive(false);
+            dialogueUI.responseButtons[i] = response;
+        }
+        controller.dialogueUI = dialogueUI;
+        manager.AddComponent<QuestAlertManager>();
+        party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
     }
 }
