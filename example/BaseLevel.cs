@@ -9,6 +9,7 @@ using UnityEngine;
 using PixelCrushers.DialogueSystem;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
@@ -33,7 +34,7 @@ public static partial class GameHost
         BuildPopups();
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
-        BuildHudAssets();
+        BuildHudAssets(party);
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
         BuildDialogueManager(party);
@@ -380,8 +381,12 @@ public static partial class GameHost
     // player: its pooled, default and trait sources [UIAudioManager.OnEnable, MyUIAudioSource], and a blank
     // clip for each of its sounds (lists are indexed without a check: throwItems, UIAudioManager.cs:248).
     // [UIMainWindow.SwitchOptionPanel, UpdateExternalPanel] the scene's EventSystem, whose selection the
-    // window clears.
-    static void BuildHudAssets()
+    // window clears. [ResourceManager.GetSprite/SetSprite] AssetsManager's placeholder icon. The UI templates
+    // the item icons, slots and tooltips read [UIIconSizeTemplate, UIColorItemIconTemplate (UISetImageBackground,
+    // PlayerSlashes), UICraftingTextTemplate (UIToolTip.cs:558)]. On the party: [PlayerAudio: footsteps by
+    // ground (PlayerAudio.cs:390), falls, hits, deaths] its sources and blank clips; [CameraEffects, on each
+    // level load through PlayerActivation] the camera's effects with their own volume's vignette.
+    static void BuildHudAssets(GameObject party)
     {
         Add<EventSystem>("EventSystem");
         var uiAudio = Add<UIAudioManager>("UIAudioManager");
@@ -389,6 +394,24 @@ public static partial class GameHost
         Set(uiAudio, "defaultAudioSource", uiAudio.gameObject.AddComponent<AudioSource>());
         Set(uiAudio, "traitSFX", Add<AudioSource>("TraitSFX", uiAudio.transform));
         BlankArt(uiAudio);
+        BlankArt(Object.FindAnyObjectByType<AssetsManager>());
+        Add<UIIconSizeTemplate>("UIIconSizeTemplate");
+        BlankArt(Add<UIColorItemIconTemplate>("UIColorItemIconTemplate"));
+        Add<UICraftingTextTemplate>("UICraftingTextTemplate");
+
+        var playerAudio = party.AddComponent<PlayerAudio>();
+        foreach (var source in new[] { "myPlayerAudioSource01", "myPlayerAudioSource02", "myPlayerAudioSource03", "myPlayerFootStepsAudioSource01",
+                     "myPlayerFootStepsAudioSource02", "myPlayerFootStepsAudioSource03", "myPlayerSlashAudioSource", "myPlayerDeathAudioSource", "myPlayerNightmareAudioSource" })
+        {
+            Set(playerAudio, source, Add<AudioSource>(source, party.transform));
+        }
+        BlankArt(playerAudio);
+        var effects = new GameObject("CameraEffects");
+        effects.transform.SetParent(party.transform, false);
+        var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        profile.settings.Add(ScriptableObject.CreateInstance<Vignette>());
+        effects.AddComponent<PostProcessVolume>().sharedProfile = profile;
+        effects.AddComponent<CameraEffects>();
     }
 
     /// <summary>The main window's panels the area helpers fill, by the name UIMainWindow matches (UpdatePanel,
@@ -410,9 +433,10 @@ public static partial class GameHost
     // which the scene holds hidden until a level turns it on [PlayerActivation.Activation]: LoadingScreen
     // waits for an awake window's panels (ArePanelsCreated), which a level's serialization lets it build.
     // In it, the canvas PlayerActivation hides on each load (UICanvasWindowsMain, with its
-    // UICharacter3DActivation), one plain panel a key, each with its canvas and quick button; the options of BuildOptionsPanel with
-    // their close button first [UIMainWindow.SwitchOptionPanel closes them through it], their settings,
-    // save list and tutorials; the options background and its fade [UIMainWindow.cs:713].
+    // UICharacter3DActivation), one plain panel a key, each with its canvas and quick button (a tab with its
+    // tooltip); the options of BuildOptionsPanel with their close button first [UIMainWindow.SwitchOptionPanel
+    // closes them through it], their settings, save list and tutorials; the options background and its fade
+    // [UIMainWindow.cs:713].
     static void BuildMainWindow(Transform gameCanvas)
     {
         gameCanvas.gameObject.SetActive(false);
@@ -422,6 +446,7 @@ public static partial class GameHost
         window.windowPanel = windowsMain.gameObject;
         window.windowPanelCanvas = windowsMain.GetComponent<Canvas>();
         var tabs = Ui("Tabs", windowsMain.transform);
+        var tooltip = TooltipPrefab();
         foreach (var key in new[] { "inventory", "skills", "spells", "journal", "crafting", "questLog" })
         {
             var panel = Ui(char.ToUpper(key[0]) + key.Substring(1), windowsMain.transform);
@@ -430,6 +455,7 @@ public static partial class GameHost
             Set(window, key + "Canvas", panel.AddComponent<Canvas>());
             var tab = Ui(panel.name, tabs.transform);
             tab.AddComponent<Image>();
+            HudTooltip(tab, tooltip);
             Set(window, key + "QuickButton", tab.AddComponent<Toggle>());
         }
         window.characterDetail = Ui("CharacterDetail", windowsMain.transform);
@@ -480,6 +506,15 @@ public static partial class GameHost
             image.gameObject.SetActive(false);
             Set(feedback, effect, image);
         }
+    }
+
+    // [UIToolTip: hovering shows the tooltip prefab on the main canvas with the translation of the object's
+    // name] a tooltip that is no item's.
+    static void HudTooltip(GameObject target, GameObject prefab)
+    {
+        var tooltip = target.AddComponent<UIToolTip>();
+        Set(tooltip, "toolTip", prefab);
+        Set(tooltip, "isResourceItem", false);
     }
 
     /// <summary>Gives each serialized sound and sprite field of the component that the scene leaves empty a

@@ -93,6 +93,17 @@ public static partial class GameHost
         return panel;
     }
 
+    // ---- tooltips ----
+
+    // [UIToolTip.DisplayTooltip] the tooltip it clones on hover: its text.
+    static GameObject TooltipPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("Tooltip");
+        prefab.AddComponent<RectTransform>();
+        Add<TextMeshProUGUI>("Text", prefab.transform);
+        return prefab;
+    }
+
     // ---- the party portraits ----
 
     // [UICharacterInGamePosition.CreateCharacter] one slot: the portrait [UICharacterInGame: its button and

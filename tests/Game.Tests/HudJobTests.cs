@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -82,9 +84,71 @@ namespace Game.Tests
             UICharacterOnClick rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
             GameObject spellPanel = GameHost.Get<GameObject>(slot.uICharacterInGameUpdate, "spellPanel");
             Assert.False(spellPanel.activeSelf);
-            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right });
+            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", RightClick);
 
             Assert.True(spellPanel.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        static readonly PointerEventData RightClick = new PointerEventData(null) { button = PointerEventData.InputButton.Right };
+
+        static GameObject Tab(string name)
+        {
+            return UIMainWindow.instance.GetComponentsInChildren<UIToolTip>(true).Single(t => t.name == name).gameObject;
+        }
+
+        static string[] Tooltips()
+        {
+            return UICanvasManager.instance.GetComponentsInChildren<Transform>().Where(t => t.name == "Inventory" && t.parent == UICanvasManager.instance.transform)
+                .Select(t => t.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
+        }
+
+        [Fact]
+        public void HoveringATabShowsItsTooltipUntilThePointerLeaves()
+        {
+            GameObject inventoryTab = Tab("Inventory");
+            PlayerLoop.SendMessage(inventoryTab, "OnPointerEnter", new PointerEventData(null));
+            PlayerLoop.RunFrame();
+            Assert.Equal(new[] { "Inventory" }, Tooltips());
+
+            PlayerLoop.SendMessage(inventoryTab, "OnPointerExit", new PointerEventData(null));
+            PlayerLoop.RunFrame();
+            Assert.Empty(Tooltips());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TooltipsTurnedOffInTheSettingsShowNone()
+        {
+            SettingsManager.CurrentPlayerGlobalSettings.disableTooltips = true;
+            try
+            {
+                PlayerLoop.SendMessage(Tab("Inventory"), "OnPointerEnter", new PointerEventData(null));
+                PlayerLoop.RunFrame();
+            }
+            finally
+            {
+                SettingsManager.CurrentPlayerGlobalSettings.disableTooltips = false;
+            }
+
+            Assert.Empty(Tooltips());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void UsingAHandDuringAConversationOnlyShowsAMessage()
+        {
+            GameObject npc = new GameObject("Joymanda");
+            npc.AddComponent<DialogueActor>().actor = "Joymanda";
+            DialogueManager.StartConversation("Joymanda/Barks", PlayerMovement.Instance.transform, npc.transform);
+            UICharacterInGamePosition.CharacterPosition slot = UICharacterInGamePosition.Instance.charactersPlayerOrder[0];
+            UICharacterOnClick rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+
+            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", RightClick);
+            PlayerLoop.RunFrame();
+
+            Assert.Contains("You can't do that now.", UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text));
+            Assert.False(GameHost.Get<GameObject>(slot.uICharacterInGameUpdate, "spellPanel").activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 }
