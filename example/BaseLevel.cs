@@ -414,12 +414,12 @@ public static partial class GameHost
         effects.AddComponent<CameraEffects>();
     }
 
-    /// <summary>The main window's panels the area helpers fill, by the name UIMainWindow matches (UpdatePanel,
-    /// UpdateExternalPanel): Inventory, CharacterDetail, Skills, Spells, Crafting, QuestLog, Journal (under
-    /// the window), Bank, Characters (under the game canvas).</summary>
+    /// <summary>A panel of the main window, by the name UIMainWindow matches (UpdatePanel, UpdateExternalPanel):
+    /// Inventory, CharacterDetail, Skills, Spells, Crafting, QuestLog, Journal (in the window), Bank, Characters
+    /// (on the game canvas). Builders fill them; the window is found awake or not (it wakes in the first level).</summary>
     public static Transform MainWindowPanel(string name)
     {
-        var window = UIMainWindow.instance;
+        var window = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include);
         foreach (var panel in new[] { window.inventory, window.characterDetail, window.skills, window.spells, window.crafting, window.questLog, window.journal, window.bank, window.characters })
         {
             if (panel.name == name) return panel.transform;
@@ -462,14 +462,12 @@ public static partial class GameHost
         window.characterDetail.SetActive(false);
         // [UICraftingTabManager.Awake] the no-recipe messages of the crafting list
         var craftingList = Ui("CraftingList", window.crafting.transform).AddComponent<UICraftingTabManager>();
-        craftingList.gameObject.SetActive(false);
         foreach (var field in new[] { "noRecipeFoundGO", "noRepairItemsGO", "noRecipeForThisTierGO" })
         {
             var message = Ui(field, craftingList.transform);
             message.AddComponent<TextMeshProUGUI>();
             Set(craftingList, field, message);
         }
-        craftingList.gameObject.SetActive(true);
 
         window.bank = Ui("Bank", gameCanvas);
         window.characters = Ui("Characters", gameCanvas);

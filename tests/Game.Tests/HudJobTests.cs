@@ -52,14 +52,13 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.J);
             Assert.False(window.IsMainUIPanelEnabled);
 
-            GameHost.PressKey(KeyCode.N);
-            Assert.True(window.characters.activeSelf);
-            GameHost.PressKey(KeyCode.N);
-            Assert.False(window.characters.activeSelf);
-            GameHost.PressKey(KeyCode.B);
-            Assert.True(window.bank.activeSelf);
-            GameHost.PressKey(KeyCode.B);
-            Assert.False(window.bank.activeSelf);
+            foreach ((KeyCode key, GameObject panel) in new[] { (KeyCode.N, window.characters), (KeyCode.B, window.bank) })
+            {
+                GameHost.PressKey(key);
+                Assert.True(panel.activeSelf, key.ToString());
+                GameHost.PressKey(key);
+                Assert.False(panel.activeSelf, key.ToString());
+            }
             GameHost.PressKey(KeyCode.O);
             Assert.True(window.option.activeSelf);
             Assert.True(PauseGame.GameIsPaused);
@@ -67,7 +66,7 @@ namespace Game.Tests
             Assert.False(window.option.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
-    
+
         [Fact]
         public void TheNewPartyShowsItsPortraitAndARightClickOnAnEmptyHandOpensTheSpellPanel()
         {
@@ -87,6 +86,24 @@ namespace Game.Tests
             PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", RightClick);
 
             Assert.True(spellPanel.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ShiftBlocksThePanelKeysAndEscapeClosesTheWindowBeforeOpeningTheOptions()
+        {
+            UIMainWindow window = UIMainWindow.instance;
+            PlayerLoop.SetKey(KeyCode.LeftShift, true);
+            GameHost.PressKey(KeyCode.I);
+            PlayerLoop.SetKey(KeyCode.LeftShift, false);
+            Assert.False(window.IsMainUIPanelEnabled);
+
+            GameHost.PressKey(KeyCode.I);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.False(window.IsMainUIPanelEnabled);
+            Assert.False(window.option.activeSelf);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.True(window.option.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
