@@ -1,0 +1,172 @@
+using System;
+using System.IO;
+using System.Linq;
+using PixelCrushers.DialogueSystem;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The in-game HUD on the scenes the start builds (GameHost), in a level reached by a new game: the
+    /// main window's panels from their keys, tooltips on hover, messages, and the party portraits.
+    /// </summary>
+    public class HudJobTests : IDisposable
+    {
+        // Each test boots the start afresh (the intro counts as seen) and starts a new game.
+        public HudJobTests()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            string folder = TestHost.Reset();
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+            Assert.True(GameHost.NewGame("Maelis"));
+        }
+
+        public void Dispose()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            TestHost.Reset();
+        }
+
+        [Fact]
+        public void ThePanelKeysOpenAndCloseTheMainWindowsPanels()
+        {
+            UIMainWindow window = UIMainWindow.instance;
+            Assert.True(window.ArePanelsCreated);
+            Assert.False(window.IsMainUIPanelEnabled);
+
+            GameHost.PressKey(KeyCode.I);
+            Assert.True(window.IsMainUIPanelEnabled);
+            Assert.True(window.inventoryCanvas.enabled);
+            foreach ((KeyCode key, Canvas canvas) in new[] { (KeyCode.K, window.skillsCanvas), (KeyCode.P, window.spellsCanvas),
+                (KeyCode.C, window.craftingCanvas), (KeyCode.L, window.questLogCanvas), (KeyCode.J, window.journalCanvas) })
+            {
+                GameHost.PressKey(key);
+                Assert.True(canvas.enabled, key.ToString());
+                Assert.False(window.inventoryCanvas.enabled);
+            }
+            GameHost.PressKey(KeyCode.J);
+            Assert.False(window.IsMainUIPanelEnabled);
+
+            foreach ((KeyCode key, GameObject panel) in new[] { (KeyCode.N, window.characters), (KeyCode.B, window.bank) })
+            {
+                GameHost.PressKey(key);
+                Assert.True(panel.activeSelf, key.ToString());
+                GameHost.PressKey(key);
+                Assert.False(panel.activeSelf, key.ToString());
+            }
+            GameHost.PressKey(KeyCode.O);
+            Assert.True(window.option.activeSelf);
+            Assert.True(PauseGame.GameIsPaused);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.False(window.option.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheNewPartyShowsItsPortraitAndARightClickOnAnEmptyHandOpensTheSpellPanel()
+        {
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            UICharacterInGamePosition.CharacterPosition slot = Assert.Single(UICharacterInGamePosition.Instance.charactersPlayerOrder);
+            Assert.Equal("Maelis", slot.go.name);
+            Assert.Same(maelis, slot.uICharacterInGame.MyPlayer);
+            Assert.NotNull(slot.uICharacterInGame.characterImage.sprite);
+            Assert.Same(maelis.attributes.SpriteImage, slot.uICharacterInGame.characterImage.sprite);
+            Assert.Equal(maelis.attributes.maxHealth, slot.uICharacterInGame.GetComponent<UICharacterInGameVitals>().sliderHP.maxValue);
+            // The three free slots show their empty slot.
+            Assert.Equal(new[] { true, false, false, false }, UICharacterInGamePosition.Instance.transform.Cast<Transform>().Select(t => t.GetComponentInChildren<UICharacterInGame>(true).gameObject.activeSelf));
+
+            UICharacterOnClick rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+            GameObject spellPanel = GameHost.Get<GameObject>(slot.uICharacterInGameUpdate, "spellPanel");
+            Assert.False(spellPanel.activeSelf);
+            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", RightClick);
+
+            Assert.True(spellPanel.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ShiftBlocksThePanelKeysAndEscapeClosesTheWindowBeforeOpeningTheOptions()
+        {
+            UIMainWindow window = UIMainWindow.instance;
+            PlayerLoop.SetKey(KeyCode.LeftShift, true);
+            GameHost.PressKey(KeyCode.I);
+            PlayerLoop.SetKey(KeyCode.LeftShift, false);
+            Assert.False(window.IsMainUIPanelEnabled);
+
+            GameHost.PressKey(KeyCode.I);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.False(window.IsMainUIPanelEnabled);
+            Assert.False(window.option.activeSelf);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.True(window.option.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        static readonly PointerEventData RightClick = new PointerEventData(null) { button = PointerEventData.InputButton.Right };
+
+        static GameObject Tab(string name)
+        {
+            return UIMainWindow.instance.GetComponentsInChildren<UIToolTip>(true).Single(t => t.name == name).gameObject;
+        }
+
+        static string[] Tooltips()
+        {
+            return UICanvasManager.instance.GetComponentsInChildren<Transform>().Where(t => t.name == "Inventory" && t.parent == UICanvasManager.instance.transform)
+                .Select(t => t.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
+        }
+
+        [Fact]
+        public void HoveringATabShowsItsTooltipUntilThePointerLeaves()
+        {
+            GameObject inventoryTab = Tab("Inventory");
+            PlayerLoop.SendMessage(inventoryTab, "OnPointerEnter", new PointerEventData(null));
+            PlayerLoop.RunFrame();
+            Assert.Equal(new[] { "Inventory" }, Tooltips());
+
+            PlayerLoop.SendMessage(inventoryTab, "OnPointerExit", new PointerEventData(null));
+            PlayerLoop.RunFrame();
+            Assert.Empty(Tooltips());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TooltipsTurnedOffInTheSettingsShowNone()
+        {
+            SettingsManager.CurrentPlayerGlobalSettings.disableTooltips = true;
+            try
+            {
+                PlayerLoop.SendMessage(Tab("Inventory"), "OnPointerEnter", new PointerEventData(null));
+                PlayerLoop.RunFrame();
+            }
+            finally
+            {
+                SettingsManager.CurrentPlayerGlobalSettings.disableTooltips = false;
+            }
+
+            Assert.Empty(Tooltips());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void UsingAHandDuringAConversationOnlyShowsAMessage()
+        {
+            GameObject npc = new GameObject("Joymanda");
+            npc.AddComponent<DialogueActor>().actor = "Joymanda";
+            DialogueManager.StartConversation("Joymanda/Barks", PlayerMovement.Instance.transform, npc.transform);
+            UICharacterInGamePosition.CharacterPosition slot = UICharacterInGamePosition.Instance.charactersPlayerOrder[0];
+            UICharacterOnClick rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+
+            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", RightClick);
+            PlayerLoop.RunFrame();
+
+            Assert.Contains("You can't do that now.", UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text));
+            Assert.False(GameHost.Get<GameObject>(slot.uICharacterInGameUpdate, "spellPanel").activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+}
+}
