@@ -134,6 +134,8 @@ public static partial class GameHost
         var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
         player.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
+        // [PlayerLocation, JournalTrigger... OnTriggerEnter] the party's collider, tagged Player
+        player.AddComponent<BoxCollider>();
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
@@ -187,7 +189,7 @@ public static partial class GameHost
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
         Set(canvasManager, "signPopupMessage", sign);
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
-        Set(canvasManager, "levelUpMessage", Ui("LevelUpMessage", mainCanvas.transform));
+        Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
         Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
         return mainCanvas;
     }

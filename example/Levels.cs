@@ -47,4 +47,83 @@ public static partial class GameHost
         box.size = max - min;
         container.boxCollider = box;
     }
+
+    // ---- level objects the party jobs act on, placed in the loaded level by the tests ----
+
+    /// <summary>A companion waiting to be recruited [AddNewNPC.Start: the NPC of that name, or a new one,
+    /// shown on its PlayerNPC's in-level body; NPCReturnGroup.ReturnToGroup (isNPCPlacedInLevel) finds the
+    /// AddNewNPC above the body's parent tagged NPCPlayer]; the sign above it [AddNewNPC hides the sign's
+    /// holder]. Returns the body's NPCReturnGroup.</summary>
+    public static NPCReturnGroup BuildRecruit(string npcName, Vector3 position)
+    {
+        var root = new GameObject("AddNewNPC_" + npcName);
+        root.SetActive(false);
+        root.transform.position = position;
+        var recruit = root.AddComponent<AddNewNPC>();
+        recruit._guidGenerator = root.AddComponent<GUIDGenerator>();
+        recruit.npcName = npcName;
+        Set(recruit, "linkedGo", new GameObject[0]);
+        Set(recruit, "signNPC", Add<Sign>("Sign", Child("SignHolder", root.transform)));
+        var npc = Add<PlayerNPC>("NPC", root.transform);
+        npc.gameObject.tag = Tag(TagsList.TagsLists.NPCPlayer);
+        var body = VillagerBody(npc.transform);
+        body.isNPCPlacedInLevel = true;
+        body.gameObject.SetActive(false);
+        Set(npc, "playerPrefabNewNPC", body.gameObject);
+        Set(recruit, "characterPrefab", body.gameObject);
+        Set(recruit, "playerNpc", npc);
+        NameLabel(npc);
+        root.SetActive(true);
+        return body;
+    }
+
+    /// <summary>A village where companions can be left [PlayerLocation.OnTriggerEnter with the party's
+    /// collider: the location Village and the object tagged Village; UICharacterRemove and
+    /// UICharacterRemoveInformation drop into it; Village.SpawnCharacterAtPosition clones its PlayerNPC
+    /// prefab, whose villager body NPCReturnGroup.ReturnToGroup brings back]. Returns its location box.</summary>
+    public static PlayerLocation BuildVillage(Vector3 position)
+    {
+        var root = new GameObject("Village") { tag = Tag(TagsList.TagsLists.Village) };
+        root.SetActive(false);
+        root.transform.position = position;
+        var village = root.AddComponent<Village>();
+        village._guidGenerator = root.AddComponent<GUIDGenerator>();
+        var patrols = Child("Patrols", root.transform);
+        Child("Patrol0", patrols).localPosition = new Vector3(3, 0, 0);
+        Set(village, "patrols", patrols.gameObject);
+        var villager = PlayerLoop.CreatePrefab("PlayerNPCVillage").AddComponent<PlayerNPC>();
+        var body = PlayerLoop.CreatePrefab("VillagerBody");
+        VillagerBody(body.transform);
+        Set(villager, "playerPrefabVillage", body);
+        NameLabel(villager);
+        Set(village, "characterPrefab", villager.gameObject);
+        var location = Add<PlayerLocation>("PlayerLocation", root.transform);
+        location.currentPlayerLocation = PlayerLocation.PlayerLocationEnum.Village;
+        location.gameObject.AddComponent<BoxCollider>().size = new Vector3(9, 3, 9);
+        root.SetActive(true);
+        return location;
+    }
+
+    // [NPCReturnGroup.ReturnToGroup] a body with its renderer, found by PlayerNPC.SetCharacter.
+    static NPCReturnGroup VillagerBody(Transform parent)
+    {
+        var body = Add<NPCReturnGroup>("Body", parent);
+        body.gameObject.AddComponent<SkinnedMeshRenderer>();
+        body.gameObject.AddComponent<CapsuleCollider>();
+        return body;
+    }
+
+    static Transform Child(string name, Transform parent)
+    {
+        var child = new GameObject(name).transform;
+        child.SetParent(parent, false);
+        return child;
+    }
+
+    // [PlayerNPC.SetCharacter] the name over the character's head.
+    static void NameLabel(PlayerNPC npc)
+    {
+        npc.characterNameCanvas = Add<Canvas>("NameCanvas", npc.transform);
+        npc.characterName = npc.characterNameCanvas.gameObject.AddComponent<TMPro.TextMeshPro>();
+    }
 }

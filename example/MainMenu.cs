@@ -114,6 +114,7 @@ public static partial class GameHost
         var traitManager = traits.AddComponent<UICharacterTraitManager>();
         Set(traitManager, "addTraitButton", Ui("AddTrait", traits.transform).AddComponent<Button>());
         Set(traitManager, "randomTraitButton", Ui("RandomTraits", traits.transform).AddComponent<Button>());
+        BuildTraitRows(traitManager, menu);
 
         var buttons = creator.AddComponent<UIButtonsCustomization>();
         Set(buttons, "characterPanels", new[] { appearance, stats, traits });
@@ -138,5 +139,41 @@ public static partial class GameHost
         Set(gate, "Button", start.GetComponent<Button>());
         Set(gate, "nameField", name);
         Set(gate, "tooltipInfo", start.AddComponent<UIToolTip>());
+    }
+
+    // The creator's trait step [UICharacterTraitManager.AddTrait, RandomizeTraits, UpdateSelectedTraits]: the
+    // balance counter, the marker rows are inserted above and the row prefab [UICharacterTraitSelection:
+    // "-" removes it, its Start opens the trait popup under the canvas tagged Canvas, which is the menu's];
+    // the popup prefab [UICharacterTraitSelection.SelectTrait: UIPopupSetPosition, one UITraitList for the
+    // traits and one for the afflictions, each cloning its entry: UICharacterTraitUpdate's button, the
+    // name, the "owned" image].
+    static void BuildTraitRows(UICharacterTraitManager traitManager, UIMainMenu menu)
+    {
+        menu.gameObject.AddComponent<Canvas>();
+        menu.gameObject.tag = Tag(TagsList.TagsLists.Canvas);
+        Set(traitManager, "counterTrait", Ui("Counter", traitManager.transform).AddComponent<TextMeshProUGUI>());
+        Set(traitManager, "insertTraitAboveTr", Ui("InsertAbove", traitManager.transform).transform);
+
+        var entry = PlayerLoop.CreatePrefab("TraitEntry");
+        entry.AddComponent<UICharacterTraitUpdate>();
+        Add<TextMeshProUGUI>("Name", entry.transform);
+        Add<Image>("Owned", entry.transform);
+        var popup = PlayerLoop.CreatePrefab("TraitPopup");
+        popup.AddComponent<UIPopupSetPosition>();
+        foreach (bool afflictions in new[] { false, true })
+        {
+            var list = Add<UITraitList>(afflictions ? "Afflictions" : "Traits", popup.transform);
+            Set(list, "traitTemplate", entry);
+            Set(list, "isTraitAffliction", afflictions);
+        }
+
+        var row = PlayerLoop.CreatePrefab("TraitRow");
+        var selection = row.AddComponent<UICharacterTraitSelection>();
+        Set(selection, "minusButton", Add<Button>("Minus", row.transform));
+        Set(selection, "addTraitButton", Add<Button>("Pick", row.transform));
+        Set(selection, "defaultText", Add<TextMeshProUGUI>("Default", row.transform));
+        Set(selection, "traitName", Add<TextMeshProUGUI>("TraitName", row.transform));
+        Set(selection, "traitWindowPopup", popup);
+        Set(traitManager, "traitTemplate", row);
     }
 }

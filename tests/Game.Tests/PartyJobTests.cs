@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The party and its characters, each job from its entry in PrisonCells, reached as the player
+    /// reaches it (a new game through the creator) with a companion recruited as the level offers one.
+    /// </summary>
+    public class PartyJobTests : IDisposable
+    {
+        // Each test boots the start afresh (the intro counts as seen) to the main menu.
+        public PartyJobTests()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            SaveGameManager.CurrentSaveGameName = string.Empty;
+            string folder = TestHost.Reset();
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+        }
+
+        public void Dispose()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            TestHost.Reset();
+        }
+
+        static T Find<T>(Func<T, bool> match = null) where T : Component
+        {
+            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
+        }
+
+        static void Wait(float seconds)
+        {
+            float end = Time.time + seconds;
+            GameHost.RunUntil(() => Time.time >= end);
+        }
+
+        // The creator's "+": a new row opens the trait popup, where the player clicks the trait's entry.
+        static void PickTrait(string traitName)
+        {
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterTraitManager.Instance, "addTraitButton")));
+            GameHost.RunUntil(() => UnityEngine.Object.FindObjectsByType<UICharacterTraitUpdate>(FindObjectsSortMode.None).Any(), 10);
+            Assert.True(GameHost.Click(Find<UICharacterTraitUpdate>(e => e.isActiveAndEnabled && e.Trait.traitName == traitName).GetComponent<Button>()));
+        }
+
+        // A companion waiting in the level, recruited as the level offers it (its NPCReturnGroup).
+        static PlayerManager.Player Recruit(string name)
+        {
+            NPCReturnGroup recruit = GameHost.BuildRecruit(name, new Vector3(6, 0, 3));
+            Wait(2.5f);
+            recruit.ReturnToGroup();
+            PlayerLoop.RunFrame();
+            return recruit.CurrentPlayer;
+        }
+
+        [Fact]
+        public void TraitsArePickedInTheCreatorOnlyBalancedAndLearnerGivesMoreXP()
+        {
+            Button startGame = GameHost.OpenCreator("Maelis");
+            TextMeshProUGUI counter = GameHost.Get<TextMeshProUGUI>(UICharacterTraitManager.Instance, "counterTrait");
+
+            PickTrait("Learner");
+            Assert.Equal("Learner (+2)", GameHost.Get<TextMeshProUGUI>(Find<UICharacterTraitSelection>(), "traitName").text);
+            Assert.Equal("2", counter.text);
+            Assert.False(GameHost.Click(startGame));
+            PickTrait("Cyclops");
+            Assert.Equal("--", counter.text);
+            Assert.Empty(UnityEngine.Object.FindObjectsByType<UITraitList>(FindObjectsSortMode.None));
+            Assert.True(GameHost.Click(startGame) && GameHost.WaitForLevel());
+
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            Assert.Equal(new[] { "Learner", "Cyclops" }, maelis.playerTraits.Select(t => t.traitName));
+            Assert.True(maelis.HasTraitOneEye());
+            int xp = maelis.attributes.currentXp;
+            PlayerFormulas.UpdateAllPlayersXP(40);
+            Assert.Equal(xp + 60, maelis.attributes.currentXp);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RandomTraitsAreBalanced()
+        {
+            Button startGame = GameHost.OpenCreator("Maelis");
+
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterTraitManager.Instance, "randomTraitButton")));
+
+            Assert.Equal(0, UICharacterTraitManager.Instance.NbOfTraitPointAvailable);
+            Assert.Contains("Cyclops", UICharacterTraitManager.Instance.CharacterTraits.Select(t => t.traitName));
+            Assert.Equal(2, UnityEngine.Object.FindObjectsByType<UICharacterTraitSelection>(FindObjectsSortMode.None).Length);
+            Assert.True(GameHost.Click(startGame));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void XPFromAKillOrQuestLevelsThePartyUp()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            PlayerManager.Player bran = Recruit("Bran");
+            Assert.Equal(2, PlayerManager.Instance.ReturnAllCharacterInTeam().Count);
+            int levelUps = 0;
+            PlayerFormulas.OnPlayerLevelup count = () => levelUps++;
+            PlayerFormulas.PlayerLevelup += count;
+            int hp = maelis.attributes.maxHealth, points = maelis.attributes.availableSkillPoints;
+            try
+            {
+                PlayerFormulas.UpdateAllPlayersXP(maelis.attributes.nextXPLevel * 2);
+            }
+            finally
+            {
+                PlayerFormulas.PlayerLevelup -= count;
+            }
+
+            Assert.Equal(2, maelis.attributes.currentLevel);
+            Assert.Equal(hp + 5, maelis.attributes.maxHealth);
+            Assert.Equal(maelis.attributes.maxHealth, maelis.attributes.currentHealth);
+            Assert.True(levelUps >= 2);
+            Assert.True(Find<UICharacterLevelUp>().gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
