@@ -283,7 +283,8 @@ public static partial class GameHost
         Add<CharacterLightManager>("CharacterLightManager");
         Add<QuestAlertManager>("QuestAlertManager");
         Add<LootManager>("LootManager");
-        Add<QuestManager>("QuestManager");
+        // [QuestManager.PlayAudio: the alert sounds, e.g. a new journal entry's]
+        Add<QuestManager>("QuestManager").gameObject.AddComponent<AudioSource>();
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from

@@ -126,4 +126,17 @@ public static partial class GameHost
         npc.characterNameCanvas = Add<Canvas>("NameCanvas", npc.transform);
         npc.characterName = npc.characterNameCanvas.gameObject.AddComponent<TMPro.TextMeshPro>();
     }
+
+    /// <summary>A journal volume [ColliderEvent.OnTriggerEnter → its TriggerEnter, wired to
+    /// JournalTrigger.EnteredTrigger as the scene wires it] that adds its entry when the party enters.</summary>
+    public static ColliderEvent BuildJournalVolume(int chapterIndex, JournalManager.JournalEntry entry, Vector3 position)
+    {
+        var volume = Add<ColliderEvent>("JournalTrigger_" + entry);
+        volume.transform.position = position;
+        volume.gameObject.AddComponent<BoxCollider>();
+        var trigger = volume.gameObject.AddComponent<Dravivan.Environment.JournalTrigger>();
+        trigger.journalEntries = new JournalManager.JournalEntries { chapterIndex = chapterIndex, journalEntry = entry, entryTitleId = entry + "_title", entryContentId = entry + "_content" };
+        volume.TriggerEnter.AddListener(trigger.EnteredTrigger);
+        return volume;
+    }
 }

@@ -124,5 +124,25 @@ namespace Game.Tests
             Assert.True(Find<UICharacterLevelUp>().gameObject.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void EnteringAJournalVolumeAddsItsEntryOnceAndOnlyForTheParty()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            ColliderEvent volume = GameHost.BuildJournalVolume(1, JournalManager.JournalEntry.ch01_journalintro, new Vector3(3, 0, 3));
+            Collider party = PlayerMovement.Instance.GetComponent<Collider>();
+
+            PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", GameHost.BuildRecruit("Osric", Vector3.zero).GetComponent<Collider>());
+            Wait(0.5f);
+            Assert.Empty(JournalManager.Instance.dictOfJournalEntries);
+            PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", party);
+            Wait(0.5f);
+            PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", party);
+            Wait(0.5f);
+
+            JournalManager.JournalEntries entry = Assert.Single(JournalManager.Instance.dictOfJournalEntries[1]);
+            Assert.Equal("ch01_journalintro_title", entry.entryTitleId);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
