@@ -34,6 +34,7 @@ public static partial class GameHost
         BuildSingletonLoader();
         BuildHudAssets();
         BuildMainWindow(gameCanvas);
+        BuildSkillsPanel();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -463,5 +464,31 @@ public static partial class GameHost
             quick.AddComponent<Image>();
             Set(window, button + "QuickButton", quick.AddComponent<Button>());
         }
+    }
+
+    // The main window's skills panel (K): a slot per shipped skill [UISetCurrentSkill, named after its skill:
+    // the upgrade button, the level texts in their holders, the locked icon, the upgrade marker, the arrow,
+    // its CanvasGroup], the Validate and Cancel buttons [UISkillValidation.ValidateSkills / CancelSkills, as
+    // the inspector wires them; its button interactable while points are pending]; [UISetCurrentSkill.
+    // SetSkillLevel writes the level only with UIColorTemplate] the UI colours.
+    static void BuildSkillsPanel()
+    {
+        Add<UIColorTemplate>("UIColorTemplate");
+        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).skills.transform;
+        foreach (var skill in Resources.LoadAll<SkillsSO>("Skills"))
+        {
+            var slot = Ui(skill.myItem.skillName, panel).AddComponent<UISetCurrentSkill>();
+            slot.MySkill = skill.myItem;
+            Set(slot, "UpgradeButton", Ui("Upgrade", slot.transform).AddComponent<Button>());
+            Set(slot, "skillLevel", Ui("Level", Ui("LevelHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+            Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+            Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
+            foreach (var field in new[] { "lockedIcon", "updateSkill", "arrow" }) Set(slot, field, Ui(field, slot.transform));
+        }
+        var validation = Ui("Validate", panel).AddComponent<UISkillValidation>();
+        var validate = validation.gameObject.AddComponent<Button>();
+        Set(validation, "myButton", validate);
+        validate.onClick.AddListener(validation.ValidateSkills);
+        Add<Button>("Cancel", panel).onClick.AddListener(validation.CancelSkills);
     }
 }

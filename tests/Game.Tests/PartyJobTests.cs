@@ -144,5 +144,50 @@ namespace Game.Tests
             Assert.Equal("ch01_journalintro_title", entry.entryTitleId);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void KOpensTheSkillsWhereUpgradesArePendingUntilValidatedOrCancelled()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            Assert.Equal(2, maelis.attributes.availableSkillPoints);
+            GameHost.PressKey(KeyCode.K);
+            Assert.True(UIMainWindow.instance.skillsCanvas.enabled);
+            UISetCurrentSkill archery = Find<UISetCurrentSkill>(s => s.name == "Archery");
+            Button upgrade = GameHost.Get<Button>(archery, "UpgradeButton");
+            Button validate = Find<UISkillValidation>().GetComponent<Button>();
+            int level = maelis.playerSkills.Single(s => s.skillName == "Archery").currentLevel;
+
+            Assert.True(GameHost.Click(upgrade));
+            Assert.Equal((level + 1).ToString(), GameHost.Get<TextMeshProUGUI>(archery, "skillLevel").text);
+            Assert.True(validate.interactable);
+            Assert.True(GameHost.Click(Find<Button>(b => b.name == "Cancel")));
+            Assert.Equal(2, maelis.attributes.availableSkillPoints);
+            Assert.False(validate.interactable);
+
+            GameHost.Click(upgrade);
+            GameHost.Click(upgrade);
+            GameHost.Click(upgrade);
+            Assert.True(GameHost.Click(validate));
+
+            Skills own = maelis.playerSkills.Single(s => s.skillName == "Archery");
+            Assert.Equal((level + 2, 0, 0), (own.currentLevel, own.tempLevel, maelis.attributes.availableSkillPoints));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ALockedSkillIsNotUpgraded()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            GameHost.PressKey(KeyCode.K);
+            UISetCurrentSkill lore = Find<UISetCurrentSkill>(s => s.name == "Lore");
+
+            GameHost.Click(GameHost.Get<Button>(lore, "UpgradeButton"));
+
+            Assert.True(GameHost.Get<GameObject>(lore, "lockedIcon").activeSelf);
+            Assert.Equal((0, 2), (maelis.playerSkills.Single(s => s.skillName == "Lore").tempLevel, maelis.attributes.availableSkillPoints));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
