@@ -38,6 +38,7 @@ public static partial class GameHost
         BuildPartyPortraits(gameCanvas);
         BuildDialogueManager(party);
         BuildSkillsPanel();
+        BuildTutorialManager();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -558,5 +559,13 @@ public static partial class GameHost
         controller.dialogueUI = dialogueUI;
         manager.AddComponent<QuestAlertManager>();
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
+    }
+
+    // [UICharacterInGamePosition.CharacterGroupHasChanged: each team change triggers its tutorial] the
+    // tutorials, with their window [TutorialManager.OnEnable].
+    static void BuildTutorialManager()
+    {
+        var tutorials = Add<TutorialManager>("TutorialManager");
+        Set(tutorials, "tutorialWindowTemplate", Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>());
     }
 }
