@@ -39,6 +39,7 @@ public static partial class GameHost
         BuildDialogueManager(party);
         BuildSkillsPanel();
         BuildTutorialManager();
+        BuildJournalPanel();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -567,5 +568,31 @@ public static partial class GameHost
     {
         var tutorials = Add<TutorialManager>("TutorialManager");
         Set(tutorials, "tutorialWindowTemplate", Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>());
+    }
+
+    // The main window's journal panel (J), which the scene holds active (UIMainWindow.Start's warm-up does
+    // not turn it on): its canvas's UICanvasCallBack, wired as the inspector wires it, lists the chapters
+    // when it shows and clears them when it hides [JournalAddChapter], from the hidden chapter template
+    // [JournalChapterIndex: its title, and the index it hands to JournalAddEntry, which clones the hidden
+    // entry button (JournalEntrySelection, its title) once per entry of the chapter].
+    static void BuildJournalPanel()
+    {
+        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).journal;
+        panel.SetActive(true);
+        var chapters = Ui("Chapters", panel.transform).AddComponent<JournalAddChapter>();
+        var callBack = panel.AddComponent<UICanvasCallBack>();
+        callBack.CanvasIsEnabled.AddListener(chapters.OnCanvasEnabled);
+        callBack.CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
+        var chapter = Ui("ChapterTemplate", panel.transform);
+        chapter.SetActive(false);
+        var index = chapter.AddComponent<JournalChapterIndex>();
+        Set(index, "chapterTitle", Ui("Title", chapter.transform).AddComponent<TextMeshProUGUI>());
+        var entries = Ui("Entries", chapter.transform).AddComponent<JournalAddEntry>();
+        Set(index, "journalAddEntry", entries);
+        var entry = Ui("EntryTemplate", panel.transform);
+        entry.SetActive(false);
+        Set(entry.AddComponent<JournalEntrySelection>(), "eventTitle", entry.AddComponent<TextMeshProUGUI>());
+        Set(entries, "entryButton", entry);
+        Set(chapters, "chapterPrefab", chapter);
     }
 }

@@ -17,7 +17,7 @@ public class JournalAddChapter : MonoBehaviour
         {
             GameObject tempChapterGO = Instantiate(chapterPrefab, transform);
 
-            JournalChapterIndex journalChapterIndex = tempChapterGO.GetComponentInChildren<JournalChapterIndex>();
+            JournalChapterIndex journalChapterIndex = tempChapterGO.GetComponentInChildren<JournalChapterIndex>(true);
             if (journalChapterIndex)
                 journalChapterIndex.chapterIndex = item.Key;
 

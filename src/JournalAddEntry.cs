@@ -25,7 +25,7 @@ public class JournalAddEntry : MonoBehaviour
                 {
                     GameObject tempEntryButtonGO = Instantiate(entryButton, transform);
 
-                    JournalEntrySelection entrySelection = tempEntryButtonGO.GetComponentInChildren<JournalEntrySelection>();
+                    JournalEntrySelection entrySelection = tempEntryButtonGO.GetComponentInChildren<JournalEntrySelection>(true);
                     if (entrySelection)
                         entrySelection.journalEntries = entry;
 

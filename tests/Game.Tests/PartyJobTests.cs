@@ -142,6 +142,12 @@ namespace Game.Tests
 
             JournalManager.JournalEntries entry = Assert.Single(JournalManager.Instance.dictOfJournalEntries[1]);
             Assert.Equal("ch01_journalintro_title", entry.entryTitleId);
+
+            // J lists the chapter and its entry.
+            GameHost.PressKey(KeyCode.J);
+            JournalChapterIndex chapter = Find<JournalChapterIndex>(c => c.isActiveAndEnabled);
+            Assert.Equal("Chapter 1: The Prison", GameHost.Get<TextMeshProUGUI>(chapter, "chapterTitle").text);
+            Assert.Equal(new[] { "Awakening" }, chapter.GetComponentsInChildren<JournalEntrySelection>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "eventTitle").text));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
