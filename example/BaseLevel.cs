@@ -40,6 +40,7 @@ public static partial class GameHost
         BuildSkillsPanel();
         BuildTutorialManager();
         BuildJournalPanel();
+        BuildCharacterSelector();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -594,5 +595,20 @@ public static partial class GameHost
         Set(entry.AddComponent<JournalEntrySelection>(), "eventTitle", entry.AddComponent<TextMeshProUGUI>());
         Set(entries, "entryButton", entry);
         Set(chapters, "chapterPrefab", chapter);
+    }
+
+    // [UICharacterIconCreation.Update: F1-F4 select a team member, opening the inventory when the window is
+    // closed; Start clones its prefab: the selected character's picture (UICharacterPic) and the Back and
+    // Forward arrows (a UIButtonDirection each)] the character selector of the main window.
+    static void BuildCharacterSelector()
+    {
+        var window = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include);
+        var prefab = PlayerLoop.CreatePrefab("CharacterSelection");
+        prefab.AddComponent<UICharacterPic>().characterPic = prefab.AddComponent<Image>();
+        foreach (var direction in new[] { UIButtonDirection.ButtonDirection.Back, UIButtonDirection.ButtonDirection.Forward })
+        {
+            Add<Button>(direction.ToString(), prefab.transform).gameObject.AddComponent<UIButtonDirection>().currentButtonDirection = direction;
+        }
+        Ui("CharacterSelector", window.transform).AddComponent<UICharacterIconCreation>().characterPrefab = prefab;
     }
 }

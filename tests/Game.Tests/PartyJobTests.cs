@@ -195,5 +195,32 @@ namespace Game.Tests
             Assert.Equal((0, 2), (maelis.playerSkills.Single(s => s.skillName == "Lore").tempLevel, maelis.attributes.availableSkillPoints));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void FKeysAndTheArrowsSelectATeamMember()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            PlayerManager.Player companion = Recruit("Bran");
+            PlayerManager.Player Selected() => PlayerManager.Instance.ReturnCurrentSelectedCharacter();
+
+            GameHost.PressKey(KeyCode.F2);
+            GameHost.RunUntil(() => Selected() == companion, 10);
+            Assert.Same(companion, Selected());
+            Assert.True(UIMainWindow.instance.inventoryCanvas.enabled);
+            GameHost.PressKey(KeyCode.F1);
+            GameHost.RunUntil(() => Selected() == maelis, 10);
+            Assert.Same(maelis, Selected());
+
+            // F3 with two members changes nothing; the forward arrow steps to the next.
+            GameHost.PressKey(KeyCode.F3);
+            GameHost.RunUntil(() => false, 5);
+            Assert.Same(maelis, Selected());
+            Button forward = Find<UIButtonDirection>(b => b.isActiveAndEnabled && b.currentButtonDirection == UIButtonDirection.ButtonDirection.Forward).GetComponent<Button>();
+            Assert.True(GameHost.Click(forward));
+            GameHost.RunUntil(() => Selected() == companion, 10);
+            Assert.Same(companion, Selected());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
