@@ -23,6 +23,8 @@ namespace Game.Tests
         public static string Reset()
         {
             PlayerLoop.Reset();
+            // A static the game keeps for the whole run: a fresh start has no characters yet.
+            PlayerManager.AreCharactersCreated = false;
             if (Directory.Exists(s_Folder))
             {
                 Directory.Delete(s_Folder, true);
