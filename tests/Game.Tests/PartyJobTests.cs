@@ -77,6 +77,7 @@ namespace Game.Tests
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             Assert.Equal(new[] { "Learner", "Cyclops" }, maelis.playerTraits.Select(t => t.traitName));
             Assert.True(maelis.HasTraitOneEye());
+            Assert.True(GameHost.Get<UnityEngine.Rendering.PostProcessing.Vignette>(CameraEffects.Instance, "CurrentVignette").active);
             int xp = maelis.attributes.currentXp;
             PlayerFormulas.UpdateAllPlayersXP(40);
             Assert.Equal(xp + 60, maelis.attributes.currentXp);
