@@ -42,6 +42,7 @@ public static partial class GameHost
         BuildTutorialManager();
         BuildJournalPanel();
         BuildCharacterSelector();
+        BuildHintManager();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -643,5 +644,18 @@ public static partial class GameHost
             Add<Button>(direction.ToString(), prefab.transform).gameObject.AddComponent<UIButtonDirection>().currentButtonDirection = direction;
         }
         Ui("CharacterSelector", window.transform).AddComponent<UICharacterIconCreation>().characterPrefab = prefab;
+    }
+
+    // [HintManager.PlayHintBark: the hint conversation barked through its trigger, spoken by the party's
+    // actor, shown on that actor's bark UI] the hints the party says.
+    static void BuildHintManager()
+    {
+        var hints = Add<HintManager>("HintManager");
+        var actor = Add<PixelCrushers.DialogueSystem.DialogueActor>("HintActor", hints.transform);
+        var barkUI = actor.gameObject.AddComponent<PixelCrushers.DialogueSystem.StandardBarkUI>();
+        barkUI.barkText = Ui("BarkText", actor.transform).AddComponent<TextMeshProUGUI>();
+        actor.barkUISettings.barkUI = barkUI;
+        Set(hints, "dialogueActor", actor);
+        Set(hints, "dialogueSystemTriggerExt", actor.gameObject.AddComponent<DialogueSystemTriggerExtension>());
     }
 }

@@ -223,5 +223,22 @@ namespace Game.Tests
             Assert.Same(companion, Selected());
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void AHintBarksItsLineOnceTheGameIsLoaded()
+        {
+            TextMeshProUGUI bark = Find<PixelCrushers.DialogueSystem.StandardBarkUI>().barkText;
+            HintManager.Instance.PlayHintBark(HintManager.HintType.LockPickSuccess);
+            GameHost.RunUntil(() => false, 5);
+            Assert.Equal("", bark.text);
+
+            Assert.True(GameHost.NewGame("Maelis"));
+            HintManager.Instance.PlayHintBark(HintManager.HintType.LockPickSuccess);
+            GameHost.RunUntil(() => bark.text != "", 10);
+
+            Assert.Equal("The lock gave way.", bark.text);
+            Assert.False(PixelCrushers.DialogueSystem.DialogueLua.GetVariable("Hint.LockPickSuccess").asBool);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
