@@ -38,6 +38,11 @@ public static partial class GameHost
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
         BuildDialogueManager(party);
+        BuildSkillsPanel();
+        BuildTutorialManager();
+        BuildJournalPanel();
+        BuildCharacterSelector();
+        BuildHintManager();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -142,6 +147,8 @@ public static partial class GameHost
         var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
         player.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
+        // [PlayerLocation, JournalTrigger... OnTriggerEnter] the party's collider, tagged Player
+        player.AddComponent<BoxCollider>();
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
@@ -197,7 +204,7 @@ public static partial class GameHost
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
         Set(canvasManager, "signPopupMessage", sign);
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
-        Set(canvasManager, "levelUpMessage", Ui("LevelUpMessage", mainCanvas.transform));
+        Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
         Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
         return mainCanvas;
     }
@@ -290,7 +297,8 @@ public static partial class GameHost
         Add<ActionMonitoringManager>("ActionMonitoringManager");
         Add<CharacterLightManager>("CharacterLightManager");
         Add<LootManager>("LootManager");
-        Add<QuestManager>("QuestManager");
+        // [QuestManager.PlayAudio: the alert sounds, e.g. a new journal entry's]
+        Add<QuestManager>("QuestManager").gameObject.AddComponent<AudioSource>();
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -487,6 +495,32 @@ public static partial class GameHost
         }
     }
 
+    // The main window's skills panel (K): a slot per shipped skill [UISetCurrentSkill, named after its skill:
+    // the upgrade button, the level texts in their holders, the locked icon, the upgrade marker, the arrow,
+    // its CanvasGroup], the Validate and Cancel buttons [UISkillValidation.ValidateSkills / CancelSkills, as
+    // the inspector wires them; its button interactable while points are pending]; [UISetCurrentSkill.
+    // SetSkillLevel writes the level only with UIColorTemplate] the UI colours.
+    static void BuildSkillsPanel()
+    {
+        Add<UIColorTemplate>("UIColorTemplate");
+        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).skills.transform;
+        foreach (var skill in Resources.LoadAll<SkillsSO>("Skills"))
+        {
+            var slot = Ui(skill.myItem.skillName, panel).AddComponent<UISetCurrentSkill>();
+            slot.MySkill = skill.myItem;
+            Set(slot, "UpgradeButton", Ui("Upgrade", slot.transform).AddComponent<Button>());
+            Set(slot, "skillLevel", Ui("Level", Ui("LevelHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+            Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+            Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
+            foreach (var field in new[] { "lockedIcon", "updateSkill", "arrow" }) Set(slot, field, Ui(field, slot.transform));
+        }
+        var validation = Ui("Validate", panel).AddComponent<UISkillValidation>();
+        var validate = validation.gameObject.AddComponent<Button>();
+        Set(validation, "myButton", validate);
+        validate.onClick.AddListener(validation.ValidateSkills);
+        Add<Button>("Cancel", panel).onClick.AddListener(validation.CancelSkills);
+    }
+
     // [UICharacterInGamePosition.SceneIsLoaded: on a level load, one slot a team member and an empty slot
     // for each free one, cloned from the portrait prefab (CharacterInGamePrefab); UICharacterOnClick →
     // UICharacterInGameUpdate.HandButtonPressed] the party portraits on the game canvas; [PlayerUseWeapon.Start]
@@ -561,5 +595,67 @@ public static partial class GameHost
         controller.dialogueUI = dialogueUI;
         manager.AddComponent<QuestAlertManager>();
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
+    }
+
+    // [UICharacterInGamePosition.CharacterGroupHasChanged: each team change triggers its tutorial] the
+    // tutorials, with their window [TutorialManager.OnEnable].
+    static void BuildTutorialManager()
+    {
+        var tutorials = Add<TutorialManager>("TutorialManager");
+        Set(tutorials, "tutorialWindowTemplate", Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>());
+    }
+
+    // The main window's journal panel (J), which the scene holds active (UIMainWindow.Start's warm-up does
+    // not turn it on): its canvas's UICanvasCallBack, wired as the inspector wires it, lists the chapters
+    // when it shows and clears them when it hides [JournalAddChapter], from the hidden chapter template
+    // [JournalChapterIndex: its title, and the index it hands to JournalAddEntry, which clones the hidden
+    // entry button (JournalEntrySelection, its title) once per entry of the chapter].
+    static void BuildJournalPanel()
+    {
+        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).journal;
+        panel.SetActive(true);
+        var chapters = Ui("Chapters", panel.transform).AddComponent<JournalAddChapter>();
+        var callBack = panel.AddComponent<UICanvasCallBack>();
+        callBack.CanvasIsEnabled.AddListener(chapters.OnCanvasEnabled);
+        callBack.CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
+        var chapter = Ui("ChapterTemplate", panel.transform);
+        chapter.SetActive(false);
+        var index = chapter.AddComponent<JournalChapterIndex>();
+        Set(index, "chapterTitle", Ui("Title", chapter.transform).AddComponent<TextMeshProUGUI>());
+        var entries = Ui("Entries", chapter.transform).AddComponent<JournalAddEntry>();
+        Set(index, "journalAddEntry", entries);
+        var entry = Ui("EntryTemplate", panel.transform);
+        entry.SetActive(false);
+        Set(entry.AddComponent<JournalEntrySelection>(), "eventTitle", entry.AddComponent<TextMeshProUGUI>());
+        Set(entries, "entryButton", entry);
+        Set(chapters, "chapterPrefab", chapter);
+    }
+
+    // [UICharacterIconCreation.Update: F1-F4 select a team member, opening the inventory when the window is
+    // closed; Start clones its prefab: the selected character's picture (UICharacterPic) and the Back and
+    // Forward arrows (a UIButtonDirection each)] the character selector of the main window.
+    static void BuildCharacterSelector()
+    {
+        var window = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include);
+        var prefab = PlayerLoop.CreatePrefab("CharacterSelection");
+        prefab.AddComponent<UICharacterPic>().characterPic = prefab.AddComponent<Image>();
+        foreach (var direction in new[] { UIButtonDirection.ButtonDirection.Back, UIButtonDirection.ButtonDirection.Forward })
+        {
+            Add<Button>(direction.ToString(), prefab.transform).gameObject.AddComponent<UIButtonDirection>().currentButtonDirection = direction;
+        }
+        Ui("CharacterSelector", window.transform).AddComponent<UICharacterIconCreation>().characterPrefab = prefab;
+    }
+
+    // [HintManager.PlayHintBark: the hint conversation barked through its trigger, spoken by the party's
+    // actor, shown on that actor's bark UI] the hints the party says.
+    static void BuildHintManager()
+    {
+        var hints = Add<HintManager>("HintManager");
+        var actor = Add<PixelCrushers.DialogueSystem.DialogueActor>("HintActor", hints.transform);
+        var barkUI = actor.gameObject.AddComponent<PixelCrushers.DialogueSystem.StandardBarkUI>();
+        barkUI.barkText = Ui("BarkText", actor.transform).AddComponent<TextMeshProUGUI>();
+        actor.barkUISettings.barkUI = barkUI;
+        Set(hints, "dialogueActor", actor);
+        Set(hints, "dialogueSystemTriggerExt", actor.gameObject.AddComponent<DialogueSystemTriggerExtension>());
     }
 }
