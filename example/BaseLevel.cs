@@ -6,6 +6,8 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
@@ -30,6 +32,8 @@ public static partial class GameHost
         BuildPopups();
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
+        BuildSteamworks();
+        BuildUiBasics();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -37,6 +41,7 @@ public static partial class GameHost
     {
         // [LoadingScreen.Start] enableLoadingScreenDebug turns on the loading screen's own log lines.
         Add<DebugPrintManager>("DebugPrintManager").enableLoadingScreenDebug = true;
+        BuildTutorials();
         // [SaveGameManager: a save's header takes the game's version; a load compares the saved one]
         Set(Add<SaveGameManager>("SaveGameManager"), "gameVersionSO", Resources.Load<VersionSO>("GameVersion"));
         Add<SettingsManager>("SettingsManager");
@@ -102,7 +107,7 @@ public static partial class GameHost
     static void BuildEndGame()
     {
         Add<PlayerEndGame>("PlayerEndGame");
-        Add<SteamworksAchievements>("SteamworksAchievements");
+        Set(Add<SteamworksAchievements>("SteamworksAchievements"), "steamworksSO", Resources.Load<SteamworksSO>("Steamworks"));
     }
 
     // [LoadingScreen.Start, FadeToBlack/FadeToGame; LevelManager.UpdateLevel sets the level's title and
@@ -138,6 +143,7 @@ public static partial class GameHost
         holder.transform.SetParent(player.transform, false);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
         var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
+        AddPostProcessVolume(look);
         look.transform.SetParent(holder.transform, false);
         var mouseLook = look.AddComponent<SimpleSmoothMouseLook>();
         Set(movement, "simpleSmoothMouseLook", mouseLook);
@@ -254,7 +260,7 @@ public static partial class GameHost
     {
         Add<SerializationManager>("SerializationManager");
         // [SerializationManager.ScanSerializedAssets] the creatures' respawn delay
-        Add<DifficultyLevelManager>("DifficultyLevelManager");
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("DifficultyLevels").text, Add<DifficultyLevelManager>("DifficultyLevelManager"));
         Add<GamePlayController>("GamePlayController");
         Add<UIMapNotesManager>("UIMapNotesManager");
         Add<BankManager>("BankManager");
@@ -364,5 +370,62 @@ public static partial class GameHost
         var singletonLoader = Add<SingletonLoader>("SingletonLoader");
         Set(singletonLoader, "playerManager", PlayerManagerPrefab());
         Set(singletonLoader, "gameManager", GameManagerPrefab());
+    }
+
+    // [SaveGameManager.Awake reads extra.set into TutorialManager.Instance, so it is built first;
+    // DisplayTutorial and the other tutorial triggers call it] the tutorial window: its title, text and
+    // Next / Close button [TutorialManager.SetText, MoveTutorialSequence], its frame [TutorialFrame] and
+    // the key names put into its text [KeyBindingsOverride]; the two tutorials the first steps show.
+    static void BuildTutorials()
+    {
+        var tutorials = Add<TutorialManager>("TutorialManager");
+        var window = Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>();
+        window.enabled = false;
+        Set(tutorials, "tutorialWindowTemplate", window);
+        var title = Add<TextMeshProUGUI>("Title", window.transform);
+        var description = Ui("Description", window.transform).AddComponent<TextMeshProUGUI>();
+        Set(tutorials, "titleTutorial", title);
+        Set(tutorials, "descTutorial", description);
+        var keys = description.gameObject.AddComponent<KeyBindingsOverride>();
+        keys.forceOverrideUpdate = true;
+        Set(keys, "textDesc", description);
+        Add<TextMeshProUGUI>("Text", Add<Button>("Button", window.transform).transform);
+        var frame = Ui("Frame", window.transform).AddComponent<TutorialFrame>();
+        Set(frame, "frameImage", frame.gameObject.AddComponent<Image>());
+        Set(frame, "frame", frame.GetComponent<RectTransform>());
+        Set(frame, "content", description.GetComponent<RectTransform>());
+        foreach (var field in new[] { "arrowLeft", "arrowRight", "arrowUp" }) Set(frame, field, Ui(field, frame.transform));
+        foreach (var field in new[] { "tutorialWindowAnchorCenter", "tutorialWindowAnchorLeft", "tutorialWindowAnchorRight" })
+        {
+            Set(tutorials, field, Ui(field, window.transform).GetComponent<RectTransform>());
+        }
+        foreach (var section in new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus })
+        {
+            Get<System.Collections.Generic.List<TutorialManager.Tutorials>>(tutorials, "myCurrentTutorials").Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
+        }
+    }
+
+    // [SteamworksManager.Awake] Steam on, as in a released build: the client starts and, each frame,
+    // hands on the achievements unlocked [SteamworksAchievements waits for it before reading the stats].
+    static void BuildSteamworks()
+    {
+        Set(Add<SteamworksManager>("SteamworksManager"), "disableSteamConnection", false);
+    }
+
+    // [UISettingsKeySet.OnValueChanged ends a key capture by clearing the selection] the event system;
+    // [UISettingsKeySet.SetDefaultColor, KeyBindingsOverride and the tutorial texts] the UI colours.
+    static void BuildUiBasics()
+    {
+        Add<EventSystem>("EventSystem");
+        Add<UIColorTemplate>("UIColorTemplate").colorRangeWarning = new[] { Color.white };
+    }
+
+    // [SettingsManager.ApplyQualitySettings: without it, it stops before VSync] the main camera's
+    // post-processing volume, whose ambient occlusion the graphics settings turn on and off.
+    static void AddPostProcessVolume(GameObject camera)
+    {
+        var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        profile.settings.Add(ScriptableObject.CreateInstance<AmbientOcclusion>());
+        camera.AddComponent<PostProcessVolume>().sharedProfile = profile;
     }
 }

@@ -14,6 +14,7 @@ public static partial class GameHost
         var menu = BuildMenuPanels();
         BuildMenuProps();
         BuildCharacterCreator(menu);
+        BuildNewGamePlusProp();
         BuildQuitPopup();
     }
 
@@ -22,6 +23,7 @@ public static partial class GameHost
     static void BuildMenuCamera()
     {
         var camera = new GameObject("MenuCamera", typeof(Camera)) { tag = Tag(TagsList.TagsLists.MainCamera) };
+        AddPostProcessVolume(camera);
         var cinematic = camera.AddComponent<CameraCinematic>();
         Set(cinematic, "centralPoint", new GameObject("CentralPoint").transform);
     }
@@ -48,20 +50,24 @@ public static partial class GameHost
     }
 
     // The settings page the player uses (SettingsManager writes settings.set only when settings are
-    // applied): the graphics page, closed, with the VSync toggle and the Apply / Cancel buttons; the
-    // page's close button.
+    // applied): the graphics page, closed, with the VSync toggle; the Apply / Revert to default buttons
+    // of every page; the page's close button [UISettingsCloseMenu: asks to save or discard pending
+    // changes first]; the other pages (BuildSettingsMenu).
     static GameObject BuildSettingsPage(Transform parent)
     {
         var settings = Ui("Settings", parent);
-        CloseButton("Close", settings);
+        var close = Add<Button>("Close", settings.transform).gameObject.AddComponent<UISettingsCloseMenu>();
+        close.menuToClose = settings;
+        Set(close, "isSettingsMenu", true);
         var graphics = Ui("Graphics", settings.transform);
         graphics.SetActive(false);
         var vsync = Ui("VSync", graphics.transform);
         vsync.AddComponent<Toggle>();
         vsync.AddComponent<UISettingsVSync>();
-        var confirm = Ui("Confirm", graphics.transform).AddComponent<UISettingsConfirm>();
+        var confirm = Ui("Confirm", settings.transform).AddComponent<UISettingsConfirm>();
         Set(confirm, "applyButton", Ui("Apply", confirm.transform).AddComponent<Button>());
         Set(confirm, "cancelButton", Ui("Cancel", confirm.transform).AddComponent<Button>());
+        BuildSettingsMenu(settings, graphics);
         return settings;
     }
 
@@ -138,5 +144,139 @@ public static partial class GameHost
         Set(gate, "Button", start.GetComponent<Button>());
         Set(gate, "nameField", name);
         Set(gate, "tooltipInfo", start.AddComponent<UIToolTip>());
+    }
+
+    // The settings menu [UISettingsMenu.Awake finds the unassigned-key warning and the save-or-discard
+    // popup by tag, and a UISettingsButton per category, whose click shows its section or, with changes
+    // pending, the popup (Save / Ignore: UISettingsWarningWindow); UIMainMenu.OpenSettingsMenu opens the
+    // Game section]. Each section records its category when shown [UISettingsRefreshSection], which Apply
+    // and Revert to default read.
+    static void BuildSettingsMenu(GameObject settings, GameObject graphics)
+    {
+        var keyWarning = Ui("KeyWarning", settings.transform);
+        keyWarning.tag = Tag(TagsList.TagsLists.KeyWarningUnassigned);
+        var confirmChange = Ui("ConfirmSettingsChange", settings.transform);
+        confirmChange.tag = Tag(TagsList.TagsLists.ConfirmSettingsChange);
+        var popup = Ui("Popup", confirmChange.transform);
+        popup.AddComponent<UIPopupSetPosition>();
+        popup.SetActive(false);
+        var window = popup.AddComponent<UISettingsWarningWindow>();
+        Set(window, "saveButton", Add<Button>("Save", popup.transform));
+        Set(window, "ignoreButton", Add<Button>("Ignore", popup.transform));
+
+        BuildGraphicsSettings(graphics.transform);
+        var sections = new[]
+        {
+            (SettingsManager.SettingCategory.Game, BuildGameSettings(settings.transform)),
+            (SettingsManager.SettingCategory.Graphics, graphics),
+            (SettingsManager.SettingCategory.Audio, BuildAudioSettings(settings.transform)),
+            (SettingsManager.SettingCategory.Keys, BuildKeySettings(settings.transform)),
+            (SettingsManager.SettingCategory.Language, BuildLanguageSettings(settings.transform)),
+        };
+        foreach (var (category, section) in sections)
+        {
+            section.SetActive(false);
+            section.AddComponent<UISettingsRefreshSection>().settings = category;
+            var button = Add<Button>(category + "Button", settings.transform).gameObject.AddComponent<UISettingsButton>();
+            button.settings = category;
+            Set(button, "settingsSection", section);
+        }
+        settings.AddComponent<UISettingsMenu>();
+    }
+
+    // An arrow picker [UISettingsSelect: previous / next step through its values, SetText shows one].
+    static T Picker<T>(string name, Transform parent) where T : UISettingsSelect
+    {
+        var picker = Ui(name, parent).AddComponent<T>();
+        picker.previous = Ui("Previous", picker.transform).AddComponent<Button>();
+        picker.next = Ui("Next", picker.transform).AddComponent<Button>();
+        picker.text = Ui("Value", picker.transform).AddComponent<TextMeshProUGUI>();
+        return picker;
+    }
+
+    // [SettingsManager.RevertToDefaultSettings(Graphics) finds each of them] the graphics pickers and the
+    // ambient occlusion toggle, beside VSync.
+    static void BuildGraphicsSettings(Transform graphics)
+    {
+        Picker<UISettingsResolution>("Resolution", graphics);
+        Picker<UISettingsDisplayMode>("DisplayMode", graphics);
+        Picker<UISettingsShadowQuality>("ShadowQuality", graphics);
+        Picker<UISettingsShadowDistance>("ShadowDistance", graphics);
+        Picker<UISettingsRenderingDetails>("RenderingDetails", graphics);
+        Picker<UISettingsAntiAliasing>("AntiAliasing", graphics);
+        var ssao = Ui("SSAO", graphics);
+        ssao.AddComponent<Toggle>();
+        ssao.AddComponent<UISettingsSSAO>();
+    }
+
+    // [UISettingsGame] the difficulty picker (Nightmare only once the game is completed) and the camera,
+    // map and tooltip toggles.
+    static GameObject BuildGameSettings(Transform settings)
+    {
+        var game = Picker<UISettingsGame>("Game", settings);
+        foreach (var toggle in new[] { "cameraHorizontal", "cameraVertical", "disableMap", "disableTooltip" })
+        {
+            Set(game, toggle, Ui(toggle, game.transform).AddComponent<Toggle>());
+        }
+        return game.gameObject;
+    }
+
+    // [UISettingsAudio] a volume slider a channel, each setting its mixer as it moves
+    // [UIAudioSliderUpdate.SliderValueChange, on the slider's change]: master, UI, ambiance, music.
+    static GameObject BuildAudioSettings(Transform settings)
+    {
+        var audio = Ui("Audio", settings);
+        audio.AddComponent<UISettingsAudio>();
+        foreach (var channel in new[] { "Master", "UI", "Ambiance", "Music" })
+        {
+            var slider = Ui(channel, audio.transform).AddComponent<Slider>();
+            var update = slider.gameObject.AddComponent<UIAudioSliderUpdate>();
+            update.isUI = channel == "UI";
+            update.isAmbiant = channel == "Ambiance";
+            update.isMusic = channel == "Music";
+            PlayerLoop.AddPersistentListener(slider.onValueChanged, update, nameof(UIAudioSliderUpdate.SliderValueChange));
+        }
+        return audio;
+    }
+
+    // [UISettingsKeys.Start] a row a shortcut, cloned from the row prefab: the action's name, its key and
+    // the field that takes a new key [UISettingsKeySet: selecting the field starts the capture (OnClick),
+    // the key pressed fills it (OnGUI) and its change records it (OnValueChanged); leaving it restores the
+    // key (OnDeselect)].
+    static GameObject BuildKeySettings(Transform settings)
+    {
+        var keys = Ui("Keys", settings).AddComponent<UISettingsKeys>();
+        var row = PlayerLoop.CreatePrefab("KeyRow");
+        var keySet = row.AddComponent<UISettingsKeySet>();
+        Set(keySet, "keyText", Add<TextMeshProUGUI>("Action", row.transform));
+        Set(keySet, "playerKeyText", Add<TextMeshProUGUI>("Key", row.transform));
+        var field = Add<TMP_InputField>("Field", row.transform);
+        Set(keySet, "inputField", field);
+        PlayerLoop.AddPersistentListener(field.onSelect, keySet, nameof(UISettingsKeySet.OnClick));
+        PlayerLoop.AddPersistentListener(field.onValueChanged, keySet, nameof(UISettingsKeySet.OnValueChanged));
+        PlayerLoop.AddPersistentListener(field.onDeselect, keySet, nameof(UISettingsKeySet.OnDeselect));
+        Set(keys, "keyTemplate", row);
+        return keys.gameObject;
+    }
+
+    // [UILanguageSelection] the language picker, showing each language's own name.
+    static GameObject BuildLanguageSettings(Transform settings)
+    {
+        return Picker<UILanguageSelection>("Language", settings).gameObject;
+    }
+
+    // The New Game+ prop [UISettingsNewGamePlus: shown, with its collider on, only when the last save
+    // played finished the game; its click starts that save's New Game+ (StartNewGamePlus)], with its art
+    // and the resume art it replaces.
+    static void BuildNewGamePlusProp()
+    {
+        var prop = new GameObject("PropNewGamePlus");
+        prop.AddComponent<BoxCollider>();
+        var newGamePlus = prop.AddComponent<UISettingsNewGamePlus>();
+        Set(newGamePlus, "newGamePlusAssets", new System.Collections.Generic.List<GameObject> { new GameObject("NewGamePlusArt") });
+        Set(newGamePlus, "regularResumeGameAssets", new GameObject("ResumeArt"));
+        var mouse = prop.AddComponent<CustomMouseEvents>();
+        Set(mouse, "ignoreMouseClickOnLoad", false);
+        mouse.onMouseDownEvent.AddListener(newGamePlus.StartNewGamePlus);
     }
 }

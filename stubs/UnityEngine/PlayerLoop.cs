@@ -100,6 +100,13 @@ namespace UnityEngine
             return Lifecycle.SendMessage(target, method, arg);
         }
 
+        /// <summary>Adds a persistent listener, as the inspector sets one: the target's method (taking the event's
+        /// argument, or none) by name. Instantiate keeps it, pointing at the copy's target.</summary>
+        public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName)
+        {
+            unityEvent.AddPersistentCall(target, methodName);
+        }
+
         /// <summary>Window focus: sets Application.isFocused and sends OnApplicationFocus to running scripts.</summary>
         public static void SetFocus(bool focused)
         {

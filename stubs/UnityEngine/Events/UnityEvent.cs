@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: events with listeners added from code. There is no
-// inspector here, so no event ever holds a persistent (inspector-set) listener.
+// Stand-in for Unity's UnityEngine.Events: events with listeners added from code, and persistent ones (a
+// target and a method name, as the inspector sets them; the host adds them through PlayerLoop).
 using System;
 using System.Collections.Generic;
 
@@ -15,19 +15,37 @@ namespace UnityEngine.Events
         // Listeners added at run time are not part of the serialized event, so a copy made by
         // Instantiate starts without them, as in Unity.
         [NonSerialized] List<Delegate> m_Calls;
+        // Persistent listeners are serialized: Instantiate keeps them, pointing at the copy's target;
+        // RemoveAllListeners leaves them.
+        [Serializable] class PersistentCall { public Object target; public string methodName; }
+        List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         List<Delegate> Calls { get { return m_Calls ?? (m_Calls = new List<Delegate>()); } }
 
         internal void AddCall(Delegate call) { if (call != null) Calls.Add(call); }
         internal void RemoveCall(Delegate call) { Calls.RemoveAll(c => c.Equals(call)); }
-        // A listener added or removed while the event runs takes effect from the next Invoke.
-        internal Delegate[] Snapshot() { return m_Calls == null ? Array.Empty<Delegate>() : m_Calls.ToArray(); }
+        internal void AddPersistentCall(Object target, string methodName) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
+
+        // The persistent listeners (a method taking the event's argument, or none), then those added from
+        // code; one added or removed while the event runs takes effect from the next Invoke.
+        internal List<Delegate> Snapshot(Type arg0 = null)
+        {
+            var calls = new List<Delegate>();
+            foreach (var p in m_PersistentCalls)
+            {
+                if (p.target == null) continue;
+                var m = (arg0 == null ? null : UnityEngine.Lifecycle.FindMethod(p.target.GetType(), p.methodName, 1)) ?? UnityEngine.Lifecycle.FindMethod(p.target.GetType(), p.methodName, 0);
+                calls.Add(m.CreateDelegate(m.GetParameters().Length == 0 ? typeof(UnityAction) : typeof(UnityAction<>).MakeGenericType(arg0), p.target));
+            }
+            if (m_Calls != null) calls.AddRange(m_Calls);
+            return calls;
+        }
 
         public void RemoveAllListeners() { m_Calls?.Clear(); }
 
-        public int GetPersistentEventCount() { return 0; }
-        public Object GetPersistentTarget(int index) { return null; }
-        public string GetPersistentMethodName(int index) { return string.Empty; }
+        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
+        public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
+        public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
     }
 
     [Serializable]
@@ -48,7 +66,8 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> call in Snapshot()) call(arg0);
+            foreach (var call in Snapshot(typeof(T0)))
+                if (call is UnityAction<T0> withArg) withArg(arg0); else ((UnityAction)call)();
         }
     }
 
