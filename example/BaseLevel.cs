@@ -139,6 +139,8 @@ public static partial class GameHost
         var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
         player.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
+        // [DisplayTutorial, ColliderEvent and the other trigger volumes: what enters them is the party's collider]
+        player.AddComponent<CapsuleCollider>();
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
@@ -362,6 +364,7 @@ public static partial class GameHost
             Set(button, "linkedMenu", saveList);
         }
         Add<Button>("MainMenu", options.transform).gameObject.AddComponent<UIButtonReturnMainMenu>();
+        BuildTutorialMenu(options.transform);
     }
 
     // [SingletonLoader.OnEnable] instantiates both prefabs when their singletons are missing.
@@ -427,5 +430,20 @@ public static partial class GameHost
         var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
         profile.settings.Add(ScriptableObject.CreateInstance<AmbientOcclusion>());
         camera.AddComponent<PostProcessVolume>().sharedProfile = profile;
+    }
+
+    // [UITutorialMenu: an entry a tutorial seen, cloned from the entry prefab when the list opens] the
+    // tutorials list of the options, closed: each entry's title, and its description that its button
+    // shows and hides [UITutorialEntry].
+    static void BuildTutorialMenu(Transform options)
+    {
+        var list = Ui("Tutorials", options);
+        list.SetActive(false);
+        var menu = list.AddComponent<UITutorialMenu>();
+        var entry = PlayerLoop.CreatePrefab("TutorialEntry").AddComponent<UITutorialEntry>();
+        Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", Add<Button>("Expand", entry.transform).transform));
+        Set(entry, "descTextMesh", Add<TextMeshProUGUI>("Description", entry.transform));
+        Set(menu, "tutorialEntry", entry.gameObject);
+        Set(menu, "content", list.transform);
     }
 }

@@ -149,7 +149,11 @@ public class UISettingsKeySet : MonoBehaviour
         if(this.TextFieldBehavior != this) return;
 
         // Escape cancels the capture and restores the previous key.
-        if(Input.GetKeyDown(KeyCode.Escape)) OnDeselect();
+        if(Input.GetKeyDown(KeyCode.Escape))
+        {
+            OnDeselect();
+            return;
+        }
 
         Event e = Event.current;
 

@@ -116,5 +116,244 @@ namespace Game.Tests
             Assert.Equal((4, false, 0.1f), (SettingsManager.CurrentPlayerGlobalSettings.antiAliasing, SettingsManager.CurrentPlayerGlobalSettings.ambiantOcclusion, SettingsManager.CurrentPlayerGlobalSettings.musicVolume));
             Assert.Empty(PlayerLoop.Exceptions);
         }
-    }
+    
+        [Fact]
+        public void LeavingAPageWithAChangePendingAsksAndIgnoreDiscardsTheChange()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Game);
+            Toggle invert = GameHost.Get<Toggle>(Find<UISettingsGame>(), "cameraHorizontal");
+            invert.isOn = true;
+
+            Assert.True(Category(SettingsManager.SettingCategory.Graphics));
+            Assert.True(Popup("Ignore").gameObject.activeInHierarchy);
+            Assert.True(Find<UISettingsGame>().isActiveAndEnabled);
+            Assert.True(GameHost.Click(Popup("Ignore")));
+
+            Assert.False(invert.isOn);
+            Assert.False(SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal || SettingsManager.ModifiedPlayerGlobalSettings.invertCamHorizontal);
+            Assert.True(Find<UISettingsVSync>().isActiveAndEnabled);
+            Assert.False(Find<UISettingsGame>().isActiveAndEnabled);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Selecting a row's field, as a click does, starts the capture; the key pressed then fills it.
+        static UISettingsKeySet Rebind(string action, KeyCode key)
+        {
+            UISettingsKeySet row = Find<UISettingsKeySet>(k => k.name == action);
+            GameHost.Get<TMP_InputField>(row, "inputField").OnPointerClick(new PointerEventData(EventSystem.current));
+            GameHost.PressKey(key);
+            return row;
+        }
+
+        static string KeyShown(UISettingsKeySet row) { return GameHost.Get<TextMeshProUGUI>(row, "playerKeyText").text; }
+
+        [Fact]
+        public void ARebindingIsAppliedSavedAndReadBackAtTheNextStart()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Keys);
+            UISettingsKeySet inventory = Rebind(nameof(InputsList.kbInputInventory), KeyCode.U);
+            Assert.Equal("U", KeyShown(inventory));
+            Assert.True(GameHost.Click(Apply));
+            Assert.Equal(KeyCode.U, InputsList.kbInputInventory);
+
+            Restart();
+            Assert.Equal(KeyCode.U, InputsList.kbInputInventory);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RebindingToAKeyInUseClearsTheOtherActionAndWarns()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Keys);
+            UISettingsKeySet skills = Find<UISettingsKeySet>(k => k.name == nameof(InputsList.kbInputSkills));
+            Rebind(nameof(InputsList.kbInputInventory), KeyCode.K);
+
+            Assert.Equal("", KeyShown(skills));
+            Assert.Equal(1f, Find<CanvasGroup>(c => c.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.KeyWarningUnassigned))).alpha);
+            Assert.True(GameHost.Click(Apply));
+            Assert.Equal((KeyCode.K, KeyCode.None), (InputsList.kbInputInventory, InputsList.kbInputSkills));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void EscapeCancelsAKeyCaptureAndKeepsTheKey()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Keys);
+            UISettingsKeySet inventory = Rebind(nameof(InputsList.kbInputInventory), KeyCode.Escape);
+
+            Assert.Equal("I", KeyShown(inventory));
+            Assert.Equal("I", GameHost.Get<TMP_InputField>(inventory, "inputField").text);
+            Assert.False(SettingsManager.Instance.SettingsHaveBeenChanged);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // The settings' close button, then Escape closes the options, as the player leaves them.
+        static void CloseSettings()
+        {
+            GameHost.Click(Find<UISettingsCloseMenu>().GetComponent<Button>());
+            GameHost.PressKey(KeyCode.Escape);
+        }
+
+        [Fact]
+        public void FrenchChosenInTheMenuTranslatesItAndIsReadBackAtTheNextStart()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Language);
+            Assert.True(Next<UILanguageSelection>());
+            Assert.Equal(("French", "fr"), (LocalizationManager.CurrentLanguage, LocalizationManager.CurrentLanguageCode));
+            Assert.Equal("Français", Find<UILanguageSelection>().text.text);
+            Assert.True(GameHost.Click(Apply));
+
+            Restart();
+            Assert.True(GameHost.RunUntil(() => LocalizationManager.CurrentLanguage == "French", 300));
+            Assert.Equal("French", SettingsManager.CurrentPlayerGlobalSettings.currentLanguage);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ClosingTheSettingsWithALanguagePendingAsksAndSaveWritesIt()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Language);
+            Next<UILanguageSelection>();
+            GameHost.Click(Find<UISettingsCloseMenu>().GetComponent<Button>());
+            Assert.True(Find<UILanguageSelection>().isActiveAndEnabled);
+            Assert.True(GameHost.Click(Popup("Save")));
+
+            Restart();
+            Assert.Equal("French", SettingsManager.CurrentPlayerGlobalSettings.currentLanguage);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void HardChosenInTheMenuIsTheNewGamesDifficulty()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Game);
+            Assert.True(Next<UISettingsGame>());
+            Assert.Equal("Hard", Find<UISettingsGame>().text.text);
+            Assert.True(GameHost.Click(Apply));
+            CloseSettings();
+
+            Assert.True(GameHost.NewGame("Maelis"));
+            Assert.Equal(DifficultyLevelManager.DifficultyLevel.Hard, DifficultyLevelManager.Instance.ReturnDifficultyProperties().difficultyLevel);
+            Assert.Equal(DifficultyLevelManager.DifficultyLevel.Hard, SaveGameManager.CurrentSaveGameStats.Single().difficultyLevel);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // The end of the game (CreatureEndGame calls PlayerEndGame), then the outro back to the menu.
+        static void FinishTheGame()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            // Saves are ordered by the second of the wall clock they were played at: the player plays on.
+            System.Threading.Thread.Sleep(1100);
+            PlayerEndGame.Instance.StartEndGame();
+            Assert.True(GameHost.RunUntil(() => UIMainMenu.Instance != null && LevelManager.Instance.IsMainMenuAvailable, 20000, true));
+            GameHost.RunUntil(() => false, 30);
+        }
+
+        [Fact]
+        public void TheNewGamePlusPropStartsTheFinishedGamesNewGamePlusAtTheStart()
+        {
+            FinishTheGame();
+            UISettingsNewGamePlus prop = Find<UISettingsNewGamePlus>();
+            Assert.True(prop.GetComponent<BoxCollider>().enabled);
+            PlayerLoop.SendMessage(prop.gameObject, "OnMouseDown");
+            Assert.True(GameHost.WaitForLevel());
+
+            SaveGameManager.SaveGameStats playing = SaveGameManager.Instance.ReturnCurrentSaveGameStats();
+            Assert.Equal(("savegame2.sav", 1), (playing.saveGameName, playing.currentNewGamePlusValue));
+            Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithNoFinishedGameTheNewGamePlusPropIsOff()
+        {
+            UISettingsNewGamePlus prop = Find<UISettingsNewGamePlus>();
+            Assert.False(prop.GetComponent<BoxCollider>().enabled);
+            Assert.False(GameHost.Get<List<GameObject>>(prop, "newGamePlusAssets").Single().activeSelf);
+            Assert.True(GameHost.Get<GameObject>(prop, "regularResumeGameAssets").activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // The difficulties the Game page's arrow goes through, from the one shown.
+        static string[] Difficulties()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Game);
+            return Enumerable.Range(0, 5).Select(i => { Next<UISettingsGame>(); return Find<UISettingsGame>().text.text; }).ToArray();
+        }
+
+        [Fact]
+        public void FinishingTheGameUnlocksItsAchievementAndTheNightmareDifficulty()
+        {
+            FinishTheGame();
+
+            Assert.True(new Achievement("ACH_CompleteGame").State);
+            Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteGame"));
+            Assert.Contains("Nightmare", Difficulties());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void BeforeTheGameIsFinishedNightmareCannotBeChosen()
+        {
+            Assert.Equal(new[] { "Hard", "Insane", "Easy", "Normal", "Hard" }, Difficulties());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // A tutorial volume of the level [ColliderEvent → DisplayTutorial.EnteredTrigger].
+        static GameObject TutorialVolume()
+        {
+            GameObject volume = new GameObject("TutorialVolume");
+            volume.AddComponent<BoxCollider>();
+            DisplayTutorial display = volume.AddComponent<DisplayTutorial>();
+            display.tutorialToDisplay = new List<TutorialManager.TutorialSection> { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus };
+            volume.AddComponent<ColliderEvent>().TriggerEnter.AddListener(display.EnteredTrigger);
+            return volume;
+        }
+
+        static string Text(string name) { return Find<TextMeshProUGUI>(t => t.name == name && t.GetComponentInParent<TutorialManager>() != null).text; }
+
+        [Fact]
+        public void ATutorialVolumeShowsItsPanelsInSequenceOnceAndTheReplayMenuListsThem()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameObject volume = TutorialVolume();
+            Canvas window = GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate");
+            Button button = window.GetComponentInChildren<Button>();
+
+            PlayerLoop.SendMessage(volume, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            Assert.True(GameHost.RunUntil(() => window.enabled, 300));
+            GameHost.RunUntil(() => false, 5);
+            Assert.Equal(("Moving", "Next"), (Text("Title"), Text("Text")));
+            Assert.Contains("W,A,S,D", Text("Description"));
+            Assert.True(GameHost.Click(button));
+            GameHost.RunUntil(() => false, 5);
+            Assert.Equal(("Menus", "Close"), (Text("Title"), Text("Text")));
+            Assert.True(GameHost.Click(button));
+            Assert.False(window.enabled);
+            Assert.True(File.Exists(Path.Combine(folder, "extra.set")));
+
+            // The options open, then their tutorials list.
+            GameObject replay = Find<UITutorialMenu>().gameObject;
+            Find<UIPauseGame>().gameObject.SetActive(true);
+            replay.SetActive(true);
+            PlayerLoop.RunFrame();
+            Assert.Equal(new[] { "Tutorials/PlayerMvt", "Tutorials/PlayerMenus" }, replay.GetComponentsInChildren<UITutorialEntry>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
+
+            Restart();
+            Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(TutorialVolume().GetComponent<DisplayTutorial>().tutorialToDisplay));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void SomethingElseThanThePartyEnteringATutorialVolumeShowsNothing()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerLoop.SendMessage(TutorialVolume(), "OnTriggerEnter", new GameObject("Crate").AddComponent<BoxCollider>());
+            GameHost.RunUntil(() => false, 60);
+
+            Assert.False(GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate").enabled);
+            Assert.Empty(TutorialManager.Instance.dictOfCompletedTutorials);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+}
 }
