@@ -148,7 +148,7 @@ namespace Game.Tests
         static string KeyShown(UISettingsKeySet row) { return GameHost.Get<TextMeshProUGUI>(row, "playerKeyText").text; }
 
         [Fact]
-        public void ARebindingIsAppliedSavedAndReadBackAtTheNextStart()
+        public void ARebindingIsSavedReadBackAtTheNextStartAndTheNewKeyOpensTheInventory()
         {
             OpenSettings(SettingsManager.SettingCategory.Keys);
             UISettingsKeySet inventory = Rebind(nameof(InputsList.kbInputInventory), KeyCode.U);
@@ -158,6 +158,11 @@ namespace Game.Tests
 
             Restart();
             Assert.Equal(KeyCode.U, InputsList.kbInputInventory);
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.I);
+            Assert.False(UIMainWindow.instance.IsMainUIPanelEnabled);
+            GameHost.PressKey(KeyCode.U);
+            Assert.True(UIMainWindow.instance.inventoryCanvas.enabled);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
