@@ -41,6 +41,7 @@ public static partial class GameHost
         BuildSteamworks();
         BuildUiBasics();
         BuildTutorialMenu(gameCanvas.GetComponentInChildren<UIMainWindow>(true).tutorials);
+        BuildCameraSliders(gameCanvas.parent);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -604,5 +605,32 @@ public static partial class GameHost
         Set(entry, "descTextMesh", Add<TextMeshProUGUI>("Description", entry.transform));
         Set(menu, "tutorialEntry", entry.gameObject);
         Set(menu, "content", list.transform);
+    }
+
+    // [FOVSlider, CameraSliderPosition: they bind to the party's camera on each level load they hear, so
+    // they stay enabled] the camera's field of view slider and its height and distance offsets, with their
+    // value labels.
+    static void BuildCameraSliders(Transform mainCanvas)
+    {
+        var sliders = Ui("CameraSliders", mainCanvas);
+        var fov = sliders.AddComponent<FOVSlider>();
+        Set(fov, "sliderFOV", CameraSlider("FOV", sliders.transform, 30, 120));
+        Set(fov, "valueFOV", Add<TextMeshProUGUI>("FOVValue", sliders.transform));
+        var position = sliders.AddComponent<CameraSliderPosition>();
+        foreach (var axis in new[] { "Y", "Z" })
+        {
+            Set(position, "slider" + axis + "Pos", CameraSlider(axis, sliders.transform, -1, 1));
+            var label = Add<TextMeshProUGUI>(axis + "Value", sliders.transform);
+            label.text = "0";
+            Set(position, "valueCamera" + axis, label);
+        }
+    }
+
+    static Slider CameraSlider(string name, Transform parent, float min, float max)
+    {
+        var slider = Add<Slider>(name, parent);
+        Set(slider, "m_MinValue", min);
+        Set(slider, "m_MaxValue", max);
+        return slider;
     }
 }

@@ -360,5 +360,20 @@ namespace Game.Tests
             Assert.Empty(TutorialManager.Instance.dictOfCompletedTutorials);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void TheCameraSlidersSetTheFieldOfViewAndHeightOfThePartysCamera()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            Camera camera = PlayerMovement.Instance.GetComponentInChildren<Camera>();
+            float height = camera.transform.localPosition.y;
+
+            GameHost.Get<Slider>(Find<FOVSlider>(), "sliderFOV").value = 70;
+            GameHost.Get<Slider>(Find<CameraSliderPosition>(), "sliderYPos").value = 0.25f;
+
+            Assert.Equal(70f, camera.fieldOfView);
+            Assert.Equal(height + 0.25f, camera.transform.localPosition.y, 3);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
