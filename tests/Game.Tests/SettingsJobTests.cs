@@ -96,11 +96,13 @@ namespace Game.Tests
             Assert.False(Apply.interactable);
             Next<UISettingsResolution>();
             Next<UISettingsAntiAliasing>();
+            Next<UISettingsRenderingDetails>();
             Find<UISettingsSSAO>().GetComponent<Toggle>().isOn = false;
             Assert.True(GameHost.Click(Apply));
 
             Assert.Equal((2560, 1440), (Screen.width, Screen.height));
             Assert.Equal(4, QualitySettings.antiAliasing);
+            Assert.Equal(350f, Camera.main.layerCullDistances[0]);
             PostProcessVolume volume = Camera.main.GetComponent<PostProcessVolume>();
             Assert.True(volume.profile.TryGetSettings(out AmbientOcclusion occlusion));
             Assert.False(occlusion.enabled.value);
