@@ -718,7 +718,8 @@ public class SettingsManager : MonoBehaviour
     public void CancelSettings()
     {
         // Throws away menu edits by copying Current back into Modified. Nothing is written to
-        // disk.
+        // disk. A key captured but not applied is dropped from Current first.
+        UpdateAllKeysInSettings(false, false);
         ModifiedPlayerGlobalSettings = SerializeNewSettings(CurrentPlayerGlobalSettings);   // deep copying settings
 
 		// Restore the key script references in the modified settings

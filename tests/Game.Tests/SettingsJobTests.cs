@@ -183,6 +183,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADiscardedRebindingIsNotAppliedByALaterApply()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Keys);
+            Rebind(nameof(InputsList.kbInputInventory), KeyCode.U);
+            Category(SettingsManager.SettingCategory.Game);
+            Assert.True(GameHost.Click(Popup("Ignore")));
+            GameHost.Get<Toggle>(Find<UISettingsGame>(), "disableMap").isOn = true;
+            Assert.True(GameHost.Click(Apply));
+
+            Assert.Equal(KeyCode.I, InputsList.kbInputInventory);
+            Assert.True(SettingsManager.CurrentPlayerGlobalSettings.disableMap);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void EscapeCancelsAKeyCaptureAndKeepsTheKey()
         {
             OpenSettings(SettingsManager.SettingCategory.Keys);
