@@ -39,10 +39,13 @@ public static partial class GameHost
         BuildPartyPortraits(gameCanvas);
         BuildDialogueManager(party);
         BuildSkillsPanel();
-        BuildTutorialManager();
         BuildJournalPanel();
         BuildCharacterSelector();
         BuildHintManager();
+        BuildSteamworks();
+        BuildUiBasics();
+        BuildTutorialMenu(gameCanvas.GetComponentInChildren<UIMainWindow>(true).tutorials);
+        BuildCameraSliders(gameCanvas.parent);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -50,6 +53,7 @@ public static partial class GameHost
     {
         // [LoadingScreen.Start] enableLoadingScreenDebug turns on the loading screen's own log lines.
         Add<DebugPrintManager>("DebugPrintManager").enableLoadingScreenDebug = true;
+        BuildTutorials();
         // [SaveGameManager: a save's header takes the game's version; a load compares the saved one]
         Set(Add<SaveGameManager>("SaveGameManager"), "gameVersionSO", Resources.Load<VersionSO>("GameVersion"));
         Add<SettingsManager>("SettingsManager");
@@ -115,7 +119,7 @@ public static partial class GameHost
     static void BuildEndGame()
     {
         Add<PlayerEndGame>("PlayerEndGame");
-        Add<SteamworksAchievements>("SteamworksAchievements");
+        Set(Add<SteamworksAchievements>("SteamworksAchievements"), "steamworksSO", Resources.Load<SteamworksSO>("Steamworks"));
     }
 
     // [LoadingScreen.Start, FadeToBlack/FadeToGame; LevelManager.UpdateLevel sets the level's title and
@@ -147,12 +151,14 @@ public static partial class GameHost
         var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
         player.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
-        // [PlayerLocation, JournalTrigger... OnTriggerEnter] the party's collider, tagged Player
-        player.AddComponent<BoxCollider>();
+        // [PlayerLocation, JournalTrigger, DisplayTutorial, ColliderEvent and the other trigger volumes: what
+        // enters them is the party's collider, tagged Player]
+        player.AddComponent<CapsuleCollider>();
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
         var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
+        AddPostProcessVolume(look);
         look.transform.SetParent(holder.transform, false);
         var mouseLook = look.AddComponent<SimpleSmoothMouseLook>();
         Set(movement, "simpleSmoothMouseLook", mouseLook);
@@ -271,7 +277,7 @@ public static partial class GameHost
     {
         Add<SerializationManager>("SerializationManager");
         // [SerializationManager.ScanSerializedAssets] the creatures' respawn delay
-        Add<DifficultyLevelManager>("DifficultyLevelManager");
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("DifficultyLevels").text, Add<DifficultyLevelManager>("DifficultyLevelManager"));
         Add<GamePlayController>("GamePlayController");
         Add<UIMapNotesManager>("UIMapNotesManager");
         Add<BankManager>("BankManager");
@@ -499,10 +505,9 @@ public static partial class GameHost
     // the upgrade button, the level texts in their holders, the locked icon, the upgrade marker, the arrow,
     // its CanvasGroup], the Validate and Cancel buttons [UISkillValidation.ValidateSkills / CancelSkills, as
     // the inspector wires them; its button interactable while points are pending]; [UISetCurrentSkill.
-    // SetSkillLevel writes the level only with UIColorTemplate] the UI colours.
+    // SetSkillLevel writes the level only with UIColorTemplate: BuildUiBasics].
     static void BuildSkillsPanel()
     {
-        Add<UIColorTemplate>("UIColorTemplate");
         var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).skills.transform;
         foreach (var skill in Resources.LoadAll<SkillsSO>("Skills"))
         {
@@ -597,14 +602,6 @@ public static partial class GameHost
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
     }
 
-    // [UICharacterInGamePosition.CharacterGroupHasChanged: each team change triggers its tutorial] the
-    // tutorials, with their window [TutorialManager.OnEnable].
-    static void BuildTutorialManager()
-    {
-        var tutorials = Add<TutorialManager>("TutorialManager");
-        Set(tutorials, "tutorialWindowTemplate", Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>());
-    }
-
     // The main window's journal panel (J), which the scene holds active (UIMainWindow.Start's warm-up does
     // not turn it on): its canvas's UICanvasCallBack, wired as the inspector wires it, lists the chapters
     // when it shows and clears them when it hides [JournalAddChapter], from the hidden chapter template
@@ -657,5 +654,100 @@ public static partial class GameHost
         actor.barkUISettings.barkUI = barkUI;
         Set(hints, "dialogueActor", actor);
         Set(hints, "dialogueSystemTriggerExt", actor.gameObject.AddComponent<DialogueSystemTriggerExtension>());
+    }
+
+    // [SaveGameManager.Awake reads extra.set into TutorialManager.Instance, so it is built first;
+    // DisplayTutorial and the other tutorial triggers call it] the tutorial window: its title, text and
+    // Next / Close button [TutorialManager.SetText, MoveTutorialSequence], its frame [TutorialFrame] and
+    // the key names put into its text [KeyBindingsOverride]; the two tutorials the first steps show.
+    static void BuildTutorials()
+    {
+        var tutorials = Add<TutorialManager>("TutorialManager");
+        var window = Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>();
+        window.enabled = false;
+        Set(tutorials, "tutorialWindowTemplate", window);
+        var title = Add<TextMeshProUGUI>("Title", window.transform);
+        var description = Ui("Description", window.transform).AddComponent<TextMeshProUGUI>();
+        Set(tutorials, "titleTutorial", title);
+        Set(tutorials, "descTutorial", description);
+        var keys = description.gameObject.AddComponent<KeyBindingsOverride>();
+        keys.forceOverrideUpdate = true;
+        Set(keys, "textDesc", description);
+        Add<TextMeshProUGUI>("Text", Add<Button>("Button", window.transform).transform);
+        var frame = Ui("Frame", window.transform).AddComponent<TutorialFrame>();
+        Set(frame, "frameImage", frame.gameObject.AddComponent<Image>());
+        Set(frame, "frame", frame.GetComponent<RectTransform>());
+        Set(frame, "content", description.GetComponent<RectTransform>());
+        foreach (var field in new[] { "arrowLeft", "arrowRight", "arrowUp" }) Set(frame, field, Ui(field, frame.transform));
+        foreach (var field in new[] { "tutorialWindowAnchorCenter", "tutorialWindowAnchorLeft", "tutorialWindowAnchorRight" })
+        {
+            Set(tutorials, field, Ui(field, window.transform).GetComponent<RectTransform>());
+        }
+        foreach (var section in new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus })
+        {
+            Get<System.Collections.Generic.List<TutorialManager.Tutorials>>(tutorials, "myCurrentTutorials").Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
+        }
+    }
+
+    // [SteamworksManager.Awake] Steam on, as in a released build: the client starts and, each frame,
+    // hands on the achievements unlocked [SteamworksAchievements waits for it before reading the stats].
+    static void BuildSteamworks()
+    {
+        Set(Add<SteamworksManager>("SteamworksManager"), "disableSteamConnection", false);
+    }
+
+    // [UISettingsKeySet.SetDefaultColor, KeyBindingsOverride, the tutorial texts, UISetCurrentSkill.SetSkillLevel] the UI colours.
+    static void BuildUiBasics()
+    {
+        Add<UIColorTemplate>("UIColorTemplate").colorRangeWarning = new[] { Color.white };
+    }
+
+    // [SettingsManager.ApplyQualitySettings: without it, it stops before VSync] the main camera's
+    // post-processing volume, whose ambient occlusion the graphics settings turn on and off.
+    static void AddPostProcessVolume(GameObject camera)
+    {
+        var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        profile.settings.Add(ScriptableObject.CreateInstance<AmbientOcclusion>());
+        camera.AddComponent<PostProcessVolume>().sharedProfile = profile;
+    }
+
+    // [UITutorialMenu: an entry a tutorial seen, cloned from the entry prefab when the list opens] the
+    // options' tutorials list (BuildMainWindow): each entry's title, and its description that its button
+    // shows and hides [UITutorialEntry].
+    static void BuildTutorialMenu(GameObject list)
+    {
+        var menu = list.AddComponent<UITutorialMenu>();
+        var entry = PlayerLoop.CreatePrefab("TutorialEntry").AddComponent<UITutorialEntry>();
+        Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", Add<Button>("Expand", entry.transform).transform));
+        Set(entry, "descTextMesh", Add<TextMeshProUGUI>("Description", entry.transform));
+        Set(menu, "tutorialEntry", entry.gameObject);
+        Set(menu, "content", list.transform);
+    }
+
+    // [FOVSlider, CameraSliderPosition: they bind to the party's camera on each level load they hear, so
+    // they stay enabled] the camera's field of view slider and its height and distance offsets, with their
+    // value labels.
+    static void BuildCameraSliders(Transform mainCanvas)
+    {
+        var sliders = Ui("CameraSliders", mainCanvas);
+        var fov = sliders.AddComponent<FOVSlider>();
+        Set(fov, "sliderFOV", CameraSlider("FOV", sliders.transform, 30, 120));
+        Set(fov, "valueFOV", Add<TextMeshProUGUI>("FOVValue", sliders.transform));
+        var position = sliders.AddComponent<CameraSliderPosition>();
+        foreach (var axis in new[] { "Y", "Z" })
+        {
+            Set(position, "slider" + axis + "Pos", CameraSlider(axis, sliders.transform, -1, 1));
+            var label = Add<TextMeshProUGUI>(axis + "Value", sliders.transform);
+            label.text = "0";
+            Set(position, "valueCamera" + axis, label);
+        }
+    }
+
+    static Slider CameraSlider(string name, Transform parent, float min, float max)
+    {
+        var slider = Add<Slider>(name, parent);
+        Set(slider, "m_MinValue", min);
+        Set(slider, "m_MaxValue", max);
+        return slider;
     }
 }
