@@ -281,7 +281,7 @@ public static partial class GameHost
         Add<CharacterLightManager>("CharacterLightManager");
         Add<QuestAlertManager>("QuestAlertManager");
         Add<LootManager>("LootManager");
-        Add<QuestManager>("QuestManager");
+        BuildQuests(Add<QuestManager>("QuestManager"));
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -364,5 +364,12 @@ public static partial class GameHost
         var singletonLoader = Add<SingletonLoader>("SingletonLoader");
         Set(singletonLoader, "playerManager", PlayerManagerPrefab());
         Set(singletonLoader, "gameManager", GameManagerPrefab());
+    }
+
+    // [QuestManager.RefreshItemsRequirementOnInventoryChange, on each item the player picks up, and
+    // TriggerQuestFromLootGrab] the quest tracker's incrementer on the quest manager's object.
+    static void BuildQuests(QuestManager quests)
+    {
+        quests.incrementOnDestroyQuestManager = quests.gameObject.AddComponent<IncrementOnDestroyQuestManager>();
     }
 }

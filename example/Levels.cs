@@ -46,5 +46,96 @@ public static partial class GameHost
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
+        if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
+    }
+
+    // ---- PrisonCells' level objects ----
+
+    // [Gameplay.OnMouseDown → Animate; GameplayTrigger.Start registers each trigger with its door in
+    // GamePlayController.registerGameplay, and Lever, KeyHole and SocketItemGroup their state in
+    // LockedItemManager: what a save holds] the puzzles beside the spawn point, each opening its door: a
+    // lever, a key hole taking an IronKey, a pressure plate [OnTriggerEnter/Exit], and two sockets
+    // [SocketItem.OnMouseDown] taking a SilverKey and a CopperKey. Their GUIDs are fixed, as the scene
+    // holds them, so the level rebuilt on a reload finds its saved state.
+    static void BuildPuzzles(Transform level)
+    {
+        var lever = PuzzleTrigger<Lever>("Lever", level, new Vector3(3, 0, 4), "DoorLever");
+        lever.AudioSource = lever.GetComponent<AudioSource>();
+        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
+        Set(lever, "rod", Child("Rod", lever.transform));
+        lever.gameObject.SetActive(true);
+
+        var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0, 3), "DoorKeyHole");
+        keyHole.isLocked = true;
+        keyHole.keyNeeded = ResourcesEnum.KeyType.IronKey;
+        Set(keyHole, "useKey", new AudioClip { name = "UseKey" });
+        Set(keyHole, "lockedHole", new AudioClip { name = "LockedHole" });
+        keyHole.gameObject.SetActive(true);
+
+        var plate = PuzzleTrigger<PressurePlate>("PressurePlate", level, new Vector3(3, 0, 3), "DoorPlate");
+        plate.gameObject.AddComponent<BoxCollider>();
+        plate.pressurePlate = Child("Plate", plate.transform);
+        plate.gameObject.SetActive(true);
+
+        var sockets = PuzzleTrigger<SocketItemGroup>("Sockets", level, new Vector3(3, 0, 2), "DoorSockets");
+        foreach (var key in new[] { ResourcesEnum.KeyType.SilverKey, ResourcesEnum.KeyType.CopperKey })
+        {
+            var socket = Add<GUIDGenerator>("Socket" + key, sockets.transform);
+            socket._id = socket.name;
+            socket.gameObject.AddComponent<BoxCollider>();
+            var item = socket.gameObject.AddComponent<SocketItem>();
+            item.challengeItem.keyType = key;
+            Set(item, "onCompleteRevealItem", Child("Revealed", socket.transform));
+            Set(item, "onCompleteRevealEffect", Child("Glow", socket.transform));
+        }
+        sockets.gameObject.SetActive(true);
+    }
+
+    // A trigger (off, operating when on) and the door it opens, each inactive with its GUID until the
+    // caller has set its fields and turns the trigger on.
+    static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, string door) where T : GameplayTrigger
+    {
+        var trigger = Inactive<T>(name, level);
+        trigger.transform.position = position;
+        trigger.gameObject.AddComponent<AudioSource>();
+        trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        trigger.objectToTrigger = new Gameplay[] { PuzzleDoor(door, level) };
+        return trigger;
+    }
+
+    // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source.
+    static Door PuzzleDoor(string name, Transform level)
+    {
+        var door = Inactive<Door>(name, level);
+        door.transform.position = new Vector3(6, 0, 3);
+        door.animationItem = Clips(door.gameObject, "Open", "Close");
+        door.gateCollider = Add<BoxCollider>("Gate", door.transform);
+        Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
+        door.gameObject.SetActive(true);
+        return door;
+    }
+
+    static GameObject Child(string name, Transform parent)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static T Inactive<T>(string name, Transform parent) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        go.AddComponent<GUIDGenerator>()._id = name;
+        return go.AddComponent<T>();
+    }
+
+    // An Animation holding a blank clip under each name (the clips are missing art).
+    static Animation Clips(GameObject go, params string[] names)
+    {
+        var animation = go.AddComponent<Animation>();
+        foreach (var name in names) animation.AddClip(new AnimationClip { name = name }, name);
+        return animation;
     }
 }

@@ -264,9 +264,8 @@ public class Gameplay : MonoBehaviour
         }
 
 
-        // True only when an NPC team member (not a player character) has the same name as nPCsSO;
-        // the check looks only at the first team member.
-        if (requireNPCToUnlock && p.Select(x => !x.attributes.isCharacterPlayer && x.attributes.name == nPCsSO.name).FirstOrDefault())
+        // True only when an NPC team member (not a player character) has the same name as nPCsSO.
+        if (requireNPCToUnlock && p.Any(x => !x.attributes.isCharacterPlayer && x.attributes.name == nPCsSO.name))
         {
             return true;
         }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Resources: loads the game data that ships in a Resources folder next to the
 // binaries (<base directory>/Resources). A path names a file without its
 // extension. A TextAsset is any file of that name; a ScriptableObject is a "<path>.json" file populated into a
-// new instance (JsonUtility rules); another Object type (Sprite, AudioClip...) gets a blank placeholder named
+// new instance (JsonUtility rules) of the script its "m_Script" names, else of the type asked for; another Object type (Sprite, AudioClip...) gets a blank placeholder named
 // after the file when the file exists; a GameObject is the prefab the host registered under the path.
 using System;
 using System.Collections.Generic;
@@ -80,11 +80,16 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 string json = files.FirstOrDefault(f => f.EndsWith(".json", StringComparison.OrdinalIgnoreCase));
-                if (json == null || type.IsAbstract) return null;
+                if (json == null) return null;
+                // the asset's own script, named by "m_Script" as Unity's asset file names it
+                string text = File.ReadAllText(json);
+                var script = (string)Newtonsoft.Json.Linq.JObject.Parse(text)["m_Script"];
+                if (script != null) type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == script && type.IsAssignableFrom(t)) ?? type;
+                if (type.IsAbstract) return null;
                 // fields first, then Awake/OnEnable, as for an asset Unity deserializes
                 var so = (ScriptableObject)Cloner.CreateInstance(type);
                 Lifecycle.Register(so);
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(json), so);
+                JsonUtility.FromJsonOverwrite(text, so);
                 Cloner.FillNulls(so, 0);
                 so.name = name;
                 Lifecycle.ScriptableObjectCreated(so);
