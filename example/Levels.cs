@@ -5,7 +5,9 @@
 // floor tiles (TileManagerSO). See GameHost.cs.
 using System;
 using System.Linq;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class GameHost
 {
@@ -47,6 +49,7 @@ public static partial class GameHost
         box.size = max - min;
         container.boxCollider = box;
         if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
+        if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
     }
 
     // ---- PrisonCells' level objects ----
@@ -137,5 +140,59 @@ public static partial class GameHost
         var animation = go.AddComponent<Animation>();
         foreach (var name in names) animation.AddClip(new AnimationClip { name = name }, name);
         return animation;
+    }
+
+    // The mini-puzzles' panels in the level's canvas, closed until the player clicks their terminal (a
+    // prop whose CustomMouseEvents.onMouseDownEvent shows the panel, as the inspector wires it):
+    // [FindWord.OnEnable] builds the word's slots and the shuffled letters from its two prefabs (a
+    // letter moves on a right click [QuickSetLetterPosition.OnPointerDown]); its timer labels, result
+    // label, Exit and Force Hack buttons. [Sudoku.Start] clones its first cell (an input field with its
+    // placeholder and text, children 0 and 1) into the grid of the GridLayoutGroup's constraint count;
+    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku].
+    static void BuildMiniPuzzles(Transform level)
+    {
+        var canvas = Ui("PuzzleCanvas", level);
+        var findWord = Ui("FindWord", canvas.transform);
+        findWord.SetActive(false);
+        var puzzle = findWord.AddComponent<FindWord>();
+        foreach (var field in new[] { "accessCode", "timerTextMinSec", "timerTextMillliSec" })
+        {
+            Set(puzzle, field, Ui(field, findWord.transform).AddComponent<TextMeshProUGUI>());
+        }
+        Set(puzzle, "parentWord", Ui("Word", findWord.transform));
+        Set(puzzle, "parentLetter", Ui("Letters", findWord.transform));
+        var wordSlot = PlayerLoop.CreatePrefab("WordSlot");
+        Ui("Letter", wordSlot.transform).AddComponent<TextMeshProUGUI>();
+        Set(puzzle, "wordInstanceButton", wordSlot);
+        var letterSlot = PlayerLoop.CreatePrefab("LetterSlot");
+        var letter = Ui("Letter", letterSlot.transform);
+        letter.AddComponent<TextMeshProUGUI>();
+        letter.AddComponent<QuickSetLetterPosition>();
+        Set(puzzle, "letterInstanceButton", letterSlot);
+        Set(puzzle, "exitButton", Ui("Exit", findWord.transform).AddComponent<Button>());
+        Set(puzzle, "forceHackButton", Ui("ForceHack", findWord.transform).AddComponent<Button>());
+        Terminal("FindWordTerminal", level, new Vector3(2, 0, 3), findWord);
+
+        var sudokuPanel = Ui("Sudoku", canvas.transform);
+        sudokuPanel.SetActive(false);
+        var grid = Ui("Grid", sudokuPanel.transform);
+        grid.AddComponent<GridLayoutGroup>().constraintCount = 4;
+        var sudoku = grid.AddComponent<Sudoku>();
+        sudoku.lerpTime = 0.05f;
+        var cell = Ui("Cell", grid.transform);
+        Ui("Placeholder", cell.transform).AddComponent<Text>();
+        sudoku.inputField = cell.AddComponent<InputField>();
+        sudoku.inputField.textComponent = Ui("Text", cell.transform).AddComponent<Text>();
+        Ui("Solve", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.Solve);
+        Ui("Clear", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.ClearSudoku);
+        Terminal("SudokuTerminal", level, new Vector3(3, 0, 5), sudokuPanel);
+    }
+
+    static void Terminal(string name, Transform level, Vector3 position, GameObject panel)
+    {
+        var terminal = Child(name, level);
+        terminal.transform.position = position;
+        terminal.AddComponent<BoxCollider>();
+        terminal.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => panel.SetActive(true));
     }
 }

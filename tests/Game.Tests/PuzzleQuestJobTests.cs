@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -135,6 +137,114 @@ namespace Game.Tests
 
             Assert.False(keyHole.isLocked);
             Assert.True(IsOpen("DoorKeyHole"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- mini-puzzles ----
+
+        static FindWord OpenFindWord(List<Puzzles.PuzzleState> states)
+        {
+            Puzzles.PuzzleCompleted += states.Add;
+            ClickObject("FindWordTerminal");
+            return Find<FindWord>();
+        }
+
+        // A right click on a letter, delivered as the event system does in the frame the button goes down.
+        static void RightClick(QuickSetLetterPosition letter)
+        {
+            PlayerLoop.SetKey(KeyCode.Mouse1, true);
+            PlayerLoop.RunFrame();
+            letter.OnPointerDown(new PointerEventData(EventSystem.current));
+            PlayerLoop.SetKey(KeyCode.Mouse1, false);
+            PlayerLoop.RunFrame();
+        }
+
+        static QuickSetLetterPosition[] Pool(FindWord puzzle)
+        {
+            return GameHost.Get<GameObject>(puzzle, "parentLetter").GetComponentsInChildren<QuickSetLetterPosition>();
+        }
+
+        static string Text(Component c) { return c.GetComponent<TextMeshProUGUI>().text; }
+
+        [Fact]
+        public void FindWordFromItsTerminalIsCompletedWithTheRightLettersInOrder()
+        {
+            var states = new List<Puzzles.PuzzleState>();
+            FindWord puzzle = OpenFindWord(states);
+            try
+            {
+                string word = GameHost.Get<string>(puzzle, "selectedWord");
+                foreach (var slot in puzzle.WordToComplete.Where(s => s.Value == 0).Select(s => s.Key).ToList())
+                {
+                    char needed = word[int.Parse(slot.name.Substring("WordSlot(Clone)".Length))];
+                    RightClick(Pool(puzzle).First(l => Text(l) == needed.ToString()));
+                }
+            }
+            finally
+            {
+                Puzzles.PuzzleCompleted -= states.Add;
+            }
+
+            Assert.Equal(new[] { Puzzles.PuzzleState.Completed }, states);
+            Assert.Equal("Access Granted!", Text(GameHost.Get<TextMeshProUGUI>(puzzle, "accessCode")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AWrongLetterIsNotAcceptedAndGoesBackOnAnotherRightClickTheTimerFailsThePuzzleAndExitCancelsIt()
+        {
+            var states = new List<Puzzles.PuzzleState>();
+            FindWord puzzle = OpenFindWord(states);
+            try
+            {
+                string word = GameHost.Get<string>(puzzle, "selectedWord");
+                GameObject slot = puzzle.WordToComplete.First(s => s.Value == 0).Key;
+                char needed = word[int.Parse(slot.name.Substring("WordSlot(Clone)".Length))];
+                QuickSetLetterPosition wrong = Pool(puzzle).First(l => Text(l) != needed.ToString());
+                RightClick(wrong);
+                Assert.Same(slot.transform, wrong.transform.parent);
+                RightClick(wrong);
+                Assert.Contains(wrong, Pool(puzzle));
+                Assert.Empty(states);
+
+                GameHost.RunUntil(() => states.Count > 0, 5000);
+                Assert.Equal("Access Refused!", Text(GameHost.Get<TextMeshProUGUI>(puzzle, "accessCode")));
+                Assert.True(GameHost.Click(GameHost.Get<Button>(puzzle, "exitButton")));
+            }
+            finally
+            {
+                Puzzles.PuzzleCompleted -= states.Add;
+            }
+
+            Assert.Equal(new[] { Puzzles.PuzzleState.Failed, Puzzles.PuzzleState.Cancelled }, states);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void SudokuSolvesTheGridAroundTheTypedCellsAndClearEmptiesIt()
+        {
+            ClickObject("SudokuTerminal");
+            Sudoku sudoku = Find<Sudoku>();
+            InputField[] cells = sudoku.GetComponentsInChildren<InputField>();
+            Assert.Equal(16, cells.Length);
+            cells[0].text = "4";
+            cells[6].text = "1";
+
+            Assert.True(GameHost.Click(Find<Button>("Solve")));
+            GameHost.RunUntil(() => false, 600);
+
+            int[,] grid = new int[4, 4];
+            for (int i = 0; i < 16; i++) grid[i / 4, i % 4] = int.Parse(cells[i].text);
+            Assert.Equal((4, 1), (grid[0, 0], grid[1, 2]));
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.Equal(4, Enumerable.Range(0, 4).Select(j => grid[i, j]).Distinct().Count(n => n >= 1 && n <= 4));
+                Assert.Equal(4, Enumerable.Range(0, 4).Select(j => grid[j, i]).Distinct().Count(n => n >= 1 && n <= 4));
+                Assert.Equal(4, Enumerable.Range(0, 4).Select(j => grid[i / 2 * 2 + j / 2, i % 2 * 2 + j % 2]).Distinct().Count());
+            }
+
+            Assert.True(GameHost.Click(Find<Button>("Clear")));
+            Assert.All(cells, c => Assert.True(string.IsNullOrEmpty(c.text)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }
