@@ -30,6 +30,7 @@ public static partial class GameHost
         BuildPopups();
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
+        BuildDebug();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -371,5 +372,58 @@ public static partial class GameHost
     static void BuildQuests(QuestManager quests)
     {
         quests.incrementOnDestroyQuestManager = quests.gameObject.AddComponent<IncrementOnDestroyQuestManager>();
+    }
+
+    // The debug canvas: [DebugMethods.Start] wires each of its buttons (each an Image with a label, the
+    // list buttons cloning them), [OpenPanel] its panel, which holds them all but the one that opens it; [PlayerMoved] the position label; its
+    // hotkeys K and T. [ConsoleCommandUI.Update] the quote key shows the console: the input field (its
+    // onValueChanged and onEndEdit wired to OnValueChanged and OnEndEdit, as the inspector wires them),
+    // the suggestion list and its label template, the parameters helper and the info text. Awake
+    // lists the commands. [UIDebugActivation] 0, H (the main canvas), F11 (this canvas), F12 (the
+    // free camera, off).
+    static void BuildDebug()
+    {
+        var canvas = Ui("DebugCanvas", null);
+        canvas.SetActive(false);
+        var debug = canvas.AddComponent<DebugMethods>();
+        var panel = Ui("DebugPanel", canvas.transform);
+        panel.SetActive(false);
+        debug.panelsToSwitch = new[] { panel };
+        foreach (var field in typeof(DebugMethods).GetFields())
+        {
+            if (field.FieldType != typeof(Button)) continue;
+            var button = Ui(field.Name, (field.Name == nameof(DebugMethods.openPanel) ? canvas : panel).transform);
+            button.AddComponent<Image>();
+            Ui("Label", button.transform).AddComponent<TextMeshProUGUI>();
+            field.SetValue(debug, button.AddComponent<Button>());
+        }
+        debug.spritePanel = Ui("SpritePanel", panel.transform);
+        debug.message = Ui("Message", panel.transform);
+        debug.spellScrollContent = Ui("Spells", panel.transform);
+        debug.playerPosition = Ui("PlayerPosition", panel.transform).AddComponent<TextMeshProUGUI>();
+
+        var console = canvas.AddComponent<ConsoleCommandUI>();
+        var consolePanel = Ui("Console", canvas.transform);
+        consolePanel.SetActive(false);
+        Set(console, "console", consolePanel);
+        var input = Ui("Input", consolePanel.transform).AddComponent<InputField>();
+        input.textComponent = Ui("Text", input.transform).AddComponent<Text>();
+        input.onValueChanged.AddListener(_ => console.OnValueChanged());
+        input.onEndEdit.AddListener(_ => console.OnEndEdit());
+        Set(console, "inputField", input);
+        Set(console, "contentList", Ui("Commands", consolePanel.transform));
+        var label = Ui("CommandLabel", consolePanel.transform);
+        label.SetActive(false);
+        Set(console, "textMesh", label.AddComponent<TextMeshProUGUI>());
+        Set(console, "textHelper", Ui("Helper", consolePanel.transform).AddComponent<Text>());
+        console.textAutocomplete = Ui("Autocomplete", consolePanel.transform).AddComponent<Text>();
+        console.textMeshInfoList = Ui("Info", consolePanel.transform).AddComponent<TextMeshProUGUI>();
+
+        var activation = Add<UIDebugActivation>("UIDebugActivation");
+        Set(activation, "UIDebugToDisable", canvas);
+        var freeCamera = new GameObject("FreeCamera", typeof(Camera));
+        freeCamera.SetActive(false);
+        Set(activation, "CameraToEnable", freeCamera);
+        canvas.SetActive(true);
     }
 }

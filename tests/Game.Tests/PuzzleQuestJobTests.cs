@@ -247,5 +247,104 @@ namespace Game.Tests
             Assert.All(cells, c => Assert.True(string.IsNullOrEmpty(c.text)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // ---- debug console and panel ----
+
+        // The quote key opens the console; each line is typed into its field and Enter runs it.
+        static ConsoleCommandUI Console(params string[] lines)
+        {
+            ConsoleCommandUI console = Find<ConsoleCommandUI>();
+            if (!GameHost.Get<GameObject>(console, "console").activeSelf) GameHost.PressKey(KeyCode.Quote);
+            foreach (string line in lines)
+            {
+                GameHost.Get<InputField>(console, "inputField").text = line;
+                GameHost.PressKey(KeyCode.Return);
+            }
+            return console;
+        }
+
+        static PlayerManager.Player Hero { get { return PlayerManager.Instance.ReturnCharacterPlayer(); } }
+
+        [Fact]
+        public void TheQuoteKeyOpensTheConsoleTabCompletesAndEnterRunsTheCommand()
+        {
+            ConsoleCommandUI console = Console();
+            Assert.True(ConsoleCommandUI.IsConsoleCommandOpened);
+            InputField field = GameHost.Get<InputField>(console, "inputField");
+            field.text = "XP";
+            GameHost.PressKey(KeyCode.Tab);
+            Assert.Empty(PlayerLoop.Exceptions);
+            Assert.Equal("XPAdd", field.text);
+            int xp = Hero.attributes.currentXp;
+
+            field.text = "XPAdd 50";
+            GameHost.PressKey(KeyCode.Return);
+
+            Assert.Equal(xp + 50, Hero.attributes.currentXp);
+            Assert.Equal("", field.text);
+            Assert.Contains("XPAdd", console.usedWords);
+            GameHost.PressKey(KeyCode.Quote);
+            Assert.False(ConsoleCommandUI.IsConsoleCommandOpened);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnUnknownCommandDoesNothingAndAWrongArgumentIsReported()
+        {
+            int xp = Hero.attributes.currentXp;
+            ConsoleCommandUI console = Console("NoSuchCommand 3", "XPAdd lots");
+
+            Assert.Equal(xp, Hero.attributes.currentXp);
+            Assert.Equal("Invalid XP Format!", console.textMeshInfoList.text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void CommandsTakeTypedIntAndBoolArgumentsOptionalOnesAndTheOverloadOfTheirCount()
+        {
+            Console("InventoryAddItem IronKey", "InventoryRemoveItem IronKey 4", "QuestGiveItem GoldKey", "DebugPrintManagerState enableQuestsDebug true");
+            Assert.Equal(6, Hero.inventory.Single(i => i.resourcesItem.itemName == "IronKey").resourcesItem.currentStackable);
+            Assert.Contains(Hero.inventory, i => i.resourcesItem.itemName == "GoldKey");
+            Assert.True(DebugPrintManager.Instance.enableQuestsDebug);
+
+            var point = new GameObject("Gate") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.TeleportDebug) };
+            point.transform.position = new Vector3(6, 0, 3);
+            DebugMethods debug = Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel));
+            Console("Teleport");
+            Assert.True(GameHost.Click(debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "Gate")));
+            Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ThePanelButtonsAndTheDebugKeysRunTheirMethods()
+        {
+            DebugMethods debug = Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel));
+            Assert.True(debug.panelsToSwitch[0].activeSelf);
+            Hero.attributes.currentHealth = 1;
+            int points = Hero.attributes.availableSkillPoints;
+            Assert.True(GameHost.Click(debug.maxHealth));
+            Assert.True(GameHost.Click(debug.addSkillPoint));
+            Assert.Equal(Hero.attributes.maxHealth, Hero.attributes.currentHealth);
+            Assert.Equal(points + 1, Hero.attributes.availableSkillPoints);
+
+            GameHost.PressKey(KeyCode.T);
+            Assert.True(PlayerMovement.Instance.IgnoreTiles);
+            bool cursor = Cursor.visible;
+            GameHost.PressKey(KeyCode.Alpha0);
+            GameHost.PressKey(KeyCode.H);
+            GameHost.PressKey(KeyCode.F12);
+            Assert.Equal(!cursor, Cursor.visible);
+            Assert.False(UICanvasManager.instance.GetComponent<Canvas>().enabled);
+            Assert.True(Find<Camera>("FreeCamera").gameObject.activeSelf && CombatManager.Instance.IsTeamInvisible);
+            Assert.False(PlayerMovement.Instance.cameraTr.GetComponent<Camera>().enabled);
+            GameHost.PressKey(KeyCode.F12);
+            GameHost.PressKey(KeyCode.F11);
+            Assert.True(PlayerMovement.Instance.cameraTr.GetComponent<Camera>().enabled);
+            Assert.False(debug.gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
