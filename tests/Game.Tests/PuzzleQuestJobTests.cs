@@ -27,11 +27,6 @@ namespace Game.Tests
             File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
             Assert.True(GameHost.Boot(folder, 20000));
             Assert.True(GameHost.NewGame("Maelis"));
-            // TEMP until the hud branch builds it
-            var audio = new GameObject("Audio");
-            audio.SetActive(false);
-            TestHost.Set(audio.AddComponent<UIAudioManager>(), "defaultAudioSource", audio.AddComponent<AudioSource>());
-            audio.SetActive(true);
         }
 
         public void Dispose()
