@@ -226,6 +226,7 @@ public static partial class GameHost
     {
         var assets = Add<AssetsManager>("AssetsManager");
         assets.myTextAssets.Add(new AssetsManager.TextAssets { category = nameof(Traits), textAsset = Resources.Load<TextAsset>("Traits") });
+        BuildMeshItems(assets);
         Add<TraitsManager>("TraitsManager");
         Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));
         Add<SkillsManager>("SkillsManager").mySkillsSO.AddRange(Resources.LoadAll<SkillsSO>("Skills"));
@@ -566,6 +567,9 @@ public static partial class GameHost
         debug.message = Ui("Message", panel.transform);
         debug.spellScrollContent = Ui("Spells", panel.transform);
         debug.playerPosition = Ui("PlayerPosition", panel.transform).AddComponent<TextMeshProUGUI>();
+        // [DebugSaveCharacterCusto.SaveCurrentCharacterInfo, the saveCusto button] the panel's own
+        // customization [UICharacterCustomization.Instance: the body type; isOnDebugPanelTools].
+        Ui("Customization", panel.transform).AddComponent<UICharacterCustomization>().isOnDebugPanelTools = true;
 
         var console = canvas.AddComponent<ConsoleCommandUI>();
         var consolePanel = Ui("Console", canvas.transform);
@@ -602,5 +606,14 @@ public static partial class GameHost
         pool.audioSourceInstance.AddComponent<AudioSource>();
         pool.audioSourceGroup = pool.transform;
         Add<AudioPitchModifier>("AudioPitchModifier");
+    }
+
+    // [GenerateThumbnails.TakeItemsScreenshot] the items placed in levels, by category (a blank torch
+    // with its renderer: the meshes are missing art).
+    static void BuildMeshItems(AssetsManager assets)
+    {
+        var torch = PlayerLoop.CreatePrefab("Torch");
+        torch.AddComponent<MeshRenderer>();
+        assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = "Lights", gameObjects = { torch } });
     }
 }

@@ -101,6 +101,7 @@ public static partial class GameHost
         Set(profession, "text", Ui("ClassName", stats.transform).AddComponent<TextMeshProUGUI>());
         Set(profession, "professionGroupName", Ui("ClassDesc", stats.transform));
         var name = Ui("Name", stats.transform).AddComponent<TMP_InputField>();
+        name.gameObject.tag = Tag(TagsList.TagsLists.PlayerNameCreateGame);
         var points = Ui("Points", stats.transform).AddComponent<UICharacterPointsManager>();
         foreach (var field in new[] { "textPoints", "hpText", "mpText", "weightText" })
         {
@@ -134,9 +135,25 @@ public static partial class GameHost
         capture.rt = new RenderTexture(256, 256, 24);
         portraitCamera.GetComponent<Camera>().targetTexture = capture.rt;
         Set(buttons, "capturePNG", capture);
+        BuildCaptureTools(creator.transform);
         var gate = start.AddComponent<UICharacterEnableStartGameButton>();
         Set(gate, "Button", start.GetComponent<Button>());
         Set(gate, "nameField", name);
         Set(gate, "tooltipInfo", start.AddComponent<UIToolTip>());
+    }
+
+    // The creator's capture buttons for developers, on the menu camera's CapturePNG (not the one used for
+    // portraits), as the inspector wires them: Screenshot [CapturePNG.CaptureScreenShot: the screen into
+    // the save folder's portrait.png] and Capture [CapturePNGTrigger.CapturePNG(the name typed beside it):
+    // the debug sprites folder].
+    static void BuildCaptureTools(Transform creator)
+    {
+        var capture = Object.FindAnyObjectByType<CameraCinematic>().gameObject.AddComponent<CapturePNG>();
+        capture.isUsedForNPCPortrait = false;
+        Ui("Screenshot", creator).AddComponent<Button>().onClick.AddListener(capture.CaptureScreenShot);
+        var trigger = Ui("Capture", creator).AddComponent<CapturePNGTrigger>();
+        Set(trigger, "capturePNG", capture);
+        var spriteName = Ui("SpriteName", trigger.transform).AddComponent<TextMeshProUGUI>();
+        trigger.gameObject.AddComponent<Button>().onClick.AddListener(() => trigger.CapturePNG(spriteName));
     }
 }

@@ -45,7 +45,7 @@ public class DebugSaveCharacterCusto : MonoBehaviour
             // colour row uses the same loop, so its cells line up with the style cells by column.
             foreach (KeyValuePair<PlayerManager.PlayerBodyType, PlayerManager.Customization> tmpCustomization in PlayerManager.Instance.CharacterCustoTmp)
             {
-                string colorStr = tmpCustomization.Value.color.ToString();
+                string colorStr = tmpCustomization.Value.color.ToVector3().ToString();
                 styleResults += tmpCustomization.Value.itemName + "\t";
                 // Parentheses are stripped so each colour reads as plain comma-separated
                 // components inside its tab cell.
@@ -114,7 +114,7 @@ public class DebugSaveCharacterCusto : MonoBehaviour
 
             foreach (KeyValuePair<PlayerManager.PlayerBodyType, PlayerManager.Customization> tmpCustomization in characterCustoTmp)
             {
-                string colorStr = tmpCustomization.Value.color.ToString();
+                string colorStr = tmpCustomization.Value.color.ToVector3().ToString();
                 // Strips that type suffix so only the item name is logged.
                 styleResults += tmpCustomization.Value.itemName.Replace("(UnityEngine.GameObject)", "") + "\t";
                 colorResults += colorStr.Replace("(", "").Replace(")", "") + "\t";

@@ -209,6 +209,8 @@ public class LevelEditorConfig
 
                 myKeyIndex++;
                 list.Clear();
+                // This entry opens the next key: it is the first field of its first tile.
+                typeof(TileProperties).GetField(fields[myTileIndex].Name).SetValue(tileProperties, entry.Value);
             }
 
             ++indexEntries;

@@ -26,6 +26,11 @@ namespace Game.Tests
             folder = TestHost.Reset();
             File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
             Assert.True(GameHost.Boot(folder, 20000));
+        }
+
+        // A new game through the creator, in PrisonCells.
+        static void Play()
+        {
             Assert.True(GameHost.NewGame("Maelis"));
         }
 
@@ -69,6 +74,7 @@ namespace Game.Tests
         [Fact]
         public void PuzzlesOpenTheirDoorsAndAReloadRebuildsTheLevelWithTheSavedState()
         {
+            Play();
             Assert.Empty(PlayerLoop.Exceptions);
             Assert.False(IsOpen("DoorLever") || IsOpen("DoorKeyHole") || IsOpen("DoorPlate") || IsOpen("DoorSockets"));
 
@@ -109,6 +115,7 @@ namespace Game.Tests
         [Fact]
         public void TheWrongKeyLeavesTheKeyHoleLockedAndTheKeyOnTheMouse()
         {
+            Play();
             Carry("GoldKey", 1);
             ClickObject("KeyHole");
 
@@ -121,6 +128,7 @@ namespace Game.Tests
         [Fact]
         public void AKeyHoleThatAnNpcOpensOpensWhenTheNpcFollowsThePlayerCharacter()
         {
+            Play();
             KeyHole keyHole = Find<KeyHole>();
             keyHole.requireNPCToUnlock = true;
             keyHole.nPCsSO = ScriptableObject.CreateInstance<NPCsSO>();
@@ -164,6 +172,7 @@ namespace Game.Tests
         [Fact]
         public void FindWordFromItsTerminalIsCompletedWithTheRightLettersInOrder()
         {
+            Play();
             var states = new List<Puzzles.PuzzleState>();
             FindWord puzzle = OpenFindWord(states);
             try
@@ -188,6 +197,7 @@ namespace Game.Tests
         [Fact]
         public void AWrongLetterIsNotAcceptedAndGoesBackOnAnotherRightClickTheTimerFailsThePuzzleAndExitCancelsIt()
         {
+            Play();
             var states = new List<Puzzles.PuzzleState>();
             FindWord puzzle = OpenFindWord(states);
             try
@@ -218,6 +228,7 @@ namespace Game.Tests
         [Fact]
         public void SudokuSolvesTheGridAroundTheTypedCellsAndClearEmptiesIt()
         {
+            Play();
             ClickObject("SudokuTerminal");
             Sudoku sudoku = Find<Sudoku>();
             InputField[] cells = sudoku.GetComponentsInChildren<InputField>();
@@ -263,6 +274,7 @@ namespace Game.Tests
         [Fact]
         public void TheQuoteKeyOpensTheConsoleTabCompletesAndEnterRunsTheCommand()
         {
+            Play();
             ConsoleCommandUI console = Console();
             Assert.True(ConsoleCommandUI.IsConsoleCommandOpened);
             InputField field = GameHost.Get<InputField>(console, "inputField");
@@ -286,6 +298,7 @@ namespace Game.Tests
         [Fact]
         public void AnUnknownCommandDoesNothingAndAWrongArgumentIsReported()
         {
+            Play();
             int xp = Hero.attributes.currentXp;
             ConsoleCommandUI console = Console("NoSuchCommand 3", "XPAdd lots");
 
@@ -297,6 +310,7 @@ namespace Game.Tests
         [Fact]
         public void CommandsTakeTypedIntAndBoolArgumentsOptionalOnesAndTheOverloadOfTheirCount()
         {
+            Play();
             Console("InventoryAddItem IronKey", "InventoryRemoveItem IronKey 4", "QuestGiveItem GoldKey", "DebugPrintManagerState enableQuestsDebug true");
             Assert.Equal(6, Hero.inventory.Single(i => i.resourcesItem.itemName == "IronKey").resourcesItem.currentStackable);
             Assert.Contains(Hero.inventory, i => i.resourcesItem.itemName == "GoldKey");
@@ -315,6 +329,7 @@ namespace Game.Tests
         [Fact]
         public void ThePanelButtonsAndTheDebugKeysRunTheirMethods()
         {
+            Play();
             DebugMethods debug = Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
             Assert.True(debug.panelsToSwitch[0].activeSelf);
@@ -340,6 +355,98 @@ namespace Game.Tests
             Assert.True(PlayerMovement.Instance.cameraTr.GetComponent<Camera>().enabled);
             Assert.False(debug.gameObject.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- developer tools ----
+
+        [Fact]
+        public void TheCreatorsCaptureButtonsWriteTheScreenshotAndTheNamedDebugSprite()
+        {
+            GameHost.OpenCreator("Maelis");
+            string sprite = Path.Combine("Assets", "Art", "DebugSpritesItems", "Maelis.png");
+            try
+            {
+                Assert.True(GameHost.Click(Find<Button>("Screenshot")));
+                Find<CapturePNGTrigger>().GetComponentInChildren<TextMeshProUGUI>().text = "Maelis";
+                Assert.True(GameHost.Click(Find<CapturePNGTrigger>().GetComponent<Button>()));
+                GameHost.RunUntil(() => false, 5);
+
+                Assert.Empty(PlayerLoop.Exceptions);
+                Assert.True(File.Exists(PathsList.ReturnPortraitName() + ".png"));
+                Assert.True(File.Exists(sprite));
+            }
+            finally
+            {
+                if (Directory.Exists("Assets")) Directory.Delete("Assets", true);
+            }
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void OpeningTheThumbnailsGeneratorWritesAPictureOfEachItem()
+        {
+            string picture = PathsList.ReturnGeneratedItems() + "Lights/Torch.png";
+            if (File.Exists(picture)) File.Delete(picture);
+
+            UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("ThumbnailsGenerator", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<GenerateThumbnails>() != null, 10));
+            GameObject props = Find<Transform>("Props").gameObject;
+            Assert.False(props.activeSelf);
+            Assert.True(GameHost.RunUntil(() => props.activeSelf, 300));
+
+            Assert.True(File.Exists(picture));
+            File.Delete(picture);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheDebugPanelsSaveCustoWritesTheCreatorsCharacterWithItsColours()
+        {
+            GameHost.OpenCreator("Maelis");
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(Find<UIButtonsCustomization>(), "buttonBack").GetComponent<Button>()));
+            DebugMethods debug = Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel));
+            // The appearance the creator's customization leaves (its step is not built here).
+            PlayerManager.Instance.CharacterCustoTmp[PlayerManager.PlayerBodyType.Hair] = new PlayerManager.Customization { itemName = "Chr_Hair_01", color = new SerializableVector3(new Vector3(1, 0.5f, 0)) };
+            File.Delete("Male_Customization.txt");
+            try
+            {
+                Assert.True(GameHost.Click(debug.saveCusto));
+
+                string[] lines = File.ReadAllLines("Male_Customization.txt");
+                Assert.Equal("Character Name: Maelis", lines[1]);
+                Assert.Equal("Chr_Hair_01\t", lines[2]);
+                Assert.Equal("1.00, 0.50, 0.00\t", lines[3]);
+            }
+            finally
+            {
+                File.Delete("Male_Customization.txt");
+            }
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ALevelEditorConfigSavedThenLoadedGivesEveryTileOfEveryKeyBack()
+        {
+            var config = new LevelEditorConfig();
+            config.CreateFolderConfigs();
+            for (int key = 0; key < 2; key++)
+            {
+                config.dictTileProperties[key] = Enumerable.Range(0, 2).Select(i => new LevelEditorConfig.TileProperties
+                    { position = 7 + key * 10 + i, iD = "T" + key + i, tileShape = "Stairs", hasChest = i == 1, posTileX = key }).ToList();
+            }
+
+            config.SaveGame("jobs.xml");
+            config.LoadGame("jobs.xml");
+
+            Assert.Equal(Newtonsoft.Json.JsonConvert.SerializeObject(config.dictTileProperties), Newtonsoft.Json.JsonConvert.SerializeObject(config.restoredDictTileProperties));
+            File.Delete(Application.dataPath + config.saveConfigPath + "/jobs.xml");
+        }
+
+        [Fact]
+        public void LoadingALevelEditorConfigThatWasNeverSavedThrows()
+        {
+            Assert.Throws<FileNotFoundException>(() => new LevelEditorConfig().LoadGame("missing.xml"));
         }
     }
 }
