@@ -39,6 +39,7 @@ public static partial class GameHost
         BuildDialogueManager(party);
         BuildDebug();
         BuildAudioPool();
+        BuildQuestLog();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -142,6 +143,8 @@ public static partial class GameHost
     {
         var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
         player.SetActive(false);
+        // [ColliderEvent, PressurePlate: OnTriggerEnter/Exit with the party's collider]
+        player.AddComponent<CapsuleCollider>();
         var movement = player.AddComponent<PlayerMovement>();
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
@@ -292,7 +295,7 @@ public static partial class GameHost
         Add<ActionMonitoringManager>("ActionMonitoringManager");
         Add<CharacterLightManager>("CharacterLightManager");
         Add<LootManager>("LootManager");
-        BuildQuests(Add<QuestManager>("QuestManager"));
+        BuildQuests();
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -533,11 +536,23 @@ public static partial class GameHost
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
     }
 
-    // [QuestManager.RefreshItemsRequirementOnInventoryChange, on each item the player picks up, and
-    // TriggerQuestFromLootGrab] the quest tracker's incrementer on the quest manager's object.
-    static void BuildQuests(QuestManager quests)
+    // The quest manager with its data, as the inspector sets it: [QuestManager.ReturnNPCQuestSO] the quests
+    // each NPC offers, [QuestAlertManager, GiveRewardItem] each quest's rewards (XP and items);
+    // [QuestManager.OnEnable] the audio source of its alert sounds (blank clips); [RefreshItemsRequirement-
+    // OnInventoryChange, on each item the player picks up] the quest tracker's incrementer; the Lua
+    // functions the conversations call [QuestLuaController: AreAllQuestEntriesSuccess...].
+    static void BuildQuests()
     {
-        quests.incrementOnDestroyQuestManager = quests.gameObject.AddComponent<IncrementOnDestroyQuestManager>();
+        var holder = new GameObject("QuestManager");
+        holder.SetActive(false);
+        holder.AddComponent<AudioSource>();
+        var quests = holder.AddComponent<QuestManager>();
+        quests.allQuestsSO = Resources.Load<QuestManagerSO>("Quests/QuestManager");
+        quests.myNPCQuestsSOManager = Resources.Load<MyNPCQuestsManagerSO>("Quests/NPCQuestsManager");
+        quests.incrementOnDestroyQuestManager = holder.AddComponent<IncrementOnDestroyQuestManager>();
+        holder.AddComponent<QuestLuaController>();
+        BlankArt(quests);
+        holder.SetActive(true);
     }
 
     // The debug canvas: [DebugMethods.Start] wires each of its buttons (each an Image with a label, the
@@ -615,5 +630,17 @@ public static partial class GameHost
         var torch = PlayerLoop.CreatePrefab("Torch");
         torch.AddComponent<MeshRenderer>();
         assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = "Lights", gameObjects = { torch } });
+    }
+
+    // [UIMainWindow: L shows the quest log panel and calls its canvas's UICanvasCallBack] the quest log
+    // window in the main window's quest log panel, opened and closed by the callback as the inspector
+    // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones].
+    static void BuildQuestLog()
+    {
+        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).questLog;
+        var window = panel.AddComponent<StandardUIQuestLogWindowOverride>();
+        var callback = panel.AddComponent<UICanvasCallBack>();
+        callback.CanvasIsEnabled.AddListener(window.Open);
+        callback.CanvasIsDisabled.AddListener(window.Close);
     }
 }

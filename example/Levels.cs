@@ -5,6 +5,7 @@
 // floor tiles (TileManagerSO). See GameHost.cs.
 using System;
 using System.Linq;
+using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,6 +51,7 @@ public static partial class GameHost
         container.boxCollider = box;
         if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
+        if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
     }
 
     // ---- PrisonCells' level objects ----
@@ -75,7 +77,7 @@ public static partial class GameHost
         Set(keyHole, "lockedHole", new AudioClip { name = "LockedHole" });
         keyHole.gameObject.SetActive(true);
 
-        var plate = PuzzleTrigger<PressurePlate>("PressurePlate", level, new Vector3(3, 0, 3), "DoorPlate");
+        var plate = PuzzleTrigger<PressurePlate>("PressurePlate", level, new Vector3(3, 0, 1), "DoorPlate");
         plate.gameObject.AddComponent<BoxCollider>();
         plate.pressurePlate = Child("Plate", plate.transform);
         plate.gameObject.SetActive(true);
@@ -194,5 +196,37 @@ public static partial class GameHost
         terminal.transform.position = position;
         terminal.AddComponent<BoxCollider>();
         terminal.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => panel.SetActive(true));
+    }
+
+    // Joymanda, who offers the quest FindTheKey [QuestNPCController, a controller on a non-team NPC: it
+    // finds her quests by her name, gives her actor and the quest's conversation to her DialogueActor and
+    // DialogueSystemTrigger and turns them and her Usable on; the party's Selector sends OnUse to her
+    // collider], and the quest's two volumes [ColliderEvent.OnTriggerEnter, for the party only, wired to
+    // QuestTriggerCustomEntry.FireQuestEntryOnEvent: an entry of FindTheKey succeeds].
+    static void BuildQuestGiver(Transform level)
+    {
+        var npc = Child("Joymanda", level);
+        npc.SetActive(false);
+        npc.transform.position = new Vector3(5, 0, 3);
+        npc.AddComponent<BoxCollider>();
+        var controller = npc.AddComponent<QuestNPCController>();
+        Set(controller, "NPC", npc);
+        Set(controller, "isQuestControllerOnNonNPC", true);
+        Set(controller, "dialogueActor", npc.AddComponent<DialogueActor>());
+        Set(controller, "dialogueSystemTrigger", npc.AddComponent<DialogueSystemTrigger>());
+        Set(controller, "usable", npc.AddComponent<Usable>());
+        npc.SetActive(true);
+
+        foreach (var (name, entry) in new[] { ("OldCells", 1), ("KeyCell", 2) })
+        {
+            var volume = Child(name, level);
+            volume.transform.position = new Vector3(6, 0, 3);
+            volume.AddComponent<BoxCollider>();
+            var questEntry = volume.AddComponent<QuestTriggerCustomEntry>();
+            questEntry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = "FindTheKey", questEntry = entry, questState = QuestState.Success };
+            var colliderEvent = volume.AddComponent<ColliderEvent>();
+            Set(colliderEvent, "triggerForPlayerOnly", true);
+            colliderEvent.TriggerEnter.AddListener(_ => questEntry.FireQuestEntryOnEvent());
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -23,6 +24,8 @@ namespace Game.Tests
         {
             SaveGameManager.CurrentSaveGameStats.Clear();
             SaveGameManager.CurrentSaveGameName = string.Empty;
+            // Game statics that a fresh start holds.
+            ConsoleCommandUI.IsConsoleCommandOpened = false;
             folder = TestHost.Reset();
             File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
             Assert.True(GameHost.Boot(folder, 20000));
@@ -251,6 +254,78 @@ namespace Game.Tests
 
             Assert.True(GameHost.Click(Find<Button>("Clear")));
             Assert.All(cells, c => Assert.True(string.IsNullOrEmpty(c.text)));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- quests and dialogue ----
+
+        // The player points at Joymanda (in front of the party) and clicks: the Selector uses her.
+        static StandardDialogueUI TalkToJoymanda()
+        {
+            PlayerLoop.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
+            PlayerLoop.RunFrame();
+            GameHost.PressKey(KeyCode.Mouse0);
+            Assert.True(DialogueManager.isConversationActive);
+            return Find<StandardDialogueUI>();
+        }
+
+        // Waits for the responses, then clicks the one with that text.
+        static void Answer(StandardDialogueUI dialogueUI, string text)
+        {
+            Assert.True(GameHost.RunUntil(() => dialogueUI.responses.Length > 0, 600));
+            Assert.True(GameHost.Click(dialogueUI.responseButtons.First(b => b.label.text == text).GetComponent<Button>()));
+        }
+
+        static InventoryManager.Item Carried(string itemName)
+        {
+            return Hero.inventory.FirstOrDefault(i => i.resourcesItem.itemName == itemName);
+        }
+
+        [Fact]
+        public void JoymandaOffersHerQuestTheVolumesCompleteItAndReturningToHerGivesTheRewardsAndTheLogListsIt()
+        {
+            Play();
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            StandardDialogueUI dialogueUI = TalkToJoymanda();
+            Assert.Equal("I lost the key to the old cells. Will you find it for me?", dialogueUI.subtitlePanel.subtitleText.text);
+
+            Answer(dialogueUI, "I will find it.");
+            Assert.Equal(QuestState.Active, QuestLog.GetQuestState("FindTheKey"));
+            Assert.Equal(InventoryManager.InventorySection.Quests, Carried("Torch").inventorySection);
+            Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
+            Assert.StartsWith("New quest", DialogueManager.instance.alertMessage);
+
+            Collider party = PlayerMovement.Instance.GetComponent<Collider>();
+            PlayerLoop.SendMessage(Find<ColliderEvent>("OldCells").gameObject, "OnTriggerEnter", party);
+            PlayerLoop.SendMessage(Find<ColliderEvent>("KeyCell").gameObject, "OnTriggerEnter", party);
+            GameHost.RunUntil(() => false, 5);
+            int xp = Hero.attributes.currentXp;
+            TalkToJoymanda();
+            Assert.True(GameHost.RunUntil(() => Carried("IronKey") != null, 1200));
+
+            Assert.Equal(QuestState.Success, QuestLog.GetQuestState("FindTheKey"));
+            Assert.Equal(xp + 92, Hero.attributes.currentXp);
+            GameHost.PressKey(KeyCode.L);
+            StandardUIQuestLogWindowOverride log = Find<StandardUIQuestLogWindowOverride>();
+            Assert.True(log.isOpen);
+            log.ClickShowCompletedQuests();
+            Assert.Equal("The lost key", log.quests.Single().Heading.text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void NotNowLeavesTheQuestOfferedAndARatInAVolumeChangesNothing()
+        {
+            Play();
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            Answer(TalkToJoymanda(), "Not now.");
+            GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600);
+            PlayerLoop.SendMessage(Find<ColliderEvent>("OldCells").gameObject, "OnTriggerEnter", new GameObject("Rat").AddComponent<BoxCollider>());
+            GameHost.RunUntil(() => false, 5);
+
+            Assert.Equal(QuestState.Offered, QuestLog.GetQuestState("FindTheKey"));
+            Assert.Equal(QuestState.Active, QuestLog.GetQuestEntryState("FindTheKey", 1));
+            Assert.Null(Carried("Torch"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
