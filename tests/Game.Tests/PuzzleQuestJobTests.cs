@@ -146,6 +146,30 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void ALeverOutOfReachDoesNothingAndThePlateHoldsItsDoorWhileAnythingIsOnIt()
+        {
+            Play();
+            PlayerMovement.Instance.transform.position = new Vector3(30, 0, 3);
+            ClickObject("Lever");
+            Assert.False(IsOpen("DoorLever"));
+
+            GameObject plate = Find<PressurePlate>().gameObject;
+            Collider party = PlayerMovement.Instance.GetComponent<Collider>();
+            Collider stone = new GameObject("Stone") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.Projectiles) }.AddComponent<BoxCollider>();
+            PlayerLoop.SendMessage(plate, "OnTriggerEnter", new GameObject("Rat").AddComponent<BoxCollider>());
+            Assert.False(IsOpen("DoorPlate"));
+            PlayerLoop.SendMessage(plate, "OnTriggerEnter", party);
+            PlayerLoop.SendMessage(plate, "OnTriggerEnter", stone);
+            PlayerLoop.SendMessage(plate, "OnTriggerExit", party);
+            GameHost.RunUntil(() => false, 10);
+            Assert.True(IsOpen("DoorPlate"));
+            PlayerLoop.SendMessage(plate, "OnTriggerExit", stone);
+            GameHost.RunUntil(() => false, 10);
+            Assert.False(IsOpen("DoorPlate"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- mini-puzzles ----
 
         static FindWord OpenFindWord(List<Puzzles.PuzzleState> states)
@@ -172,6 +196,12 @@ namespace Game.Tests
 
         static string Text(Component c) { return c.GetComponent<TextMeshProUGUI>().text; }
 
+        // The letter of the word that an empty slot (named with its index) waits for.
+        static string Needed(FindWord puzzle, GameObject slot)
+        {
+            return GameHost.Get<string>(puzzle, "selectedWord")[int.Parse(slot.name.Substring("WordSlot(Clone)".Length))].ToString();
+        }
+
         [Fact]
         public void FindWordFromItsTerminalIsCompletedWithTheRightLettersInOrder()
         {
@@ -180,11 +210,9 @@ namespace Game.Tests
             FindWord puzzle = OpenFindWord(states);
             try
             {
-                string word = GameHost.Get<string>(puzzle, "selectedWord");
                 foreach (var slot in puzzle.WordToComplete.Where(s => s.Value == 0).Select(s => s.Key).ToList())
                 {
-                    char needed = word[int.Parse(slot.name.Substring("WordSlot(Clone)".Length))];
-                    RightClick(Pool(puzzle).First(l => Text(l) == needed.ToString()));
+                    RightClick(Pool(puzzle).First(l => Text(l) == Needed(puzzle, slot)));
                 }
             }
             finally
@@ -205,10 +233,8 @@ namespace Game.Tests
             FindWord puzzle = OpenFindWord(states);
             try
             {
-                string word = GameHost.Get<string>(puzzle, "selectedWord");
                 GameObject slot = puzzle.WordToComplete.First(s => s.Value == 0).Key;
-                char needed = word[int.Parse(slot.name.Substring("WordSlot(Clone)".Length))];
-                QuickSetLetterPosition wrong = Pool(puzzle).First(l => Text(l) != needed.ToString());
+                QuickSetLetterPosition wrong = Pool(puzzle).First(l => Text(l) != Needed(puzzle, slot));
                 RightClick(wrong);
                 Assert.Same(slot.transform, wrong.transform.parent);
                 RightClick(wrong);
