@@ -46,6 +46,9 @@ public static partial class GameHost
         BuildUiBasics();
         BuildTutorialMenu(gameCanvas.GetComponentInChildren<UIMainWindow>(true).tutorials);
         BuildCameraSliders(gameCanvas.parent);
+        BuildDebug();
+        BuildAudioPool();
+        BuildQuestLog();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -151,8 +154,8 @@ public static partial class GameHost
         var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
         player.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
-        // [PlayerLocation, JournalTrigger, DisplayTutorial, ColliderEvent and the other trigger volumes: what
-        // enters them is the party's collider, tagged Player]
+        // [PlayerLocation, JournalTrigger, DisplayTutorial, ColliderEvent, PressurePlate and the other trigger
+        // volumes: what enters them is the party's collider, tagged Player]
         player.AddComponent<CapsuleCollider>();
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
@@ -238,6 +241,7 @@ public static partial class GameHost
     {
         var assets = Add<AssetsManager>("AssetsManager");
         assets.myTextAssets.Add(new AssetsManager.TextAssets { category = nameof(Traits), textAsset = Resources.Load<TextAsset>("Traits") });
+        BuildMeshItems(assets);
         Add<TraitsManager>("TraitsManager");
         Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));
         Add<SkillsManager>("SkillsManager").mySkillsSO.AddRange(Resources.LoadAll<SkillsSO>("Skills"));
@@ -303,8 +307,7 @@ public static partial class GameHost
         Add<ActionMonitoringManager>("ActionMonitoringManager");
         Add<CharacterLightManager>("CharacterLightManager");
         Add<LootManager>("LootManager");
-        // [QuestManager.PlayAudio: the alert sounds, e.g. a new journal entry's]
-        Add<QuestManager>("QuestManager").gameObject.AddComponent<AudioSource>();
+        BuildQuests();
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -749,5 +752,113 @@ public static partial class GameHost
         Set(slider, "m_MinValue", min);
         Set(slider, "m_MaxValue", max);
         return slider;
+    }
+
+    // The quest manager with its data, as the inspector sets it: [QuestManager.ReturnNPCQuestSO] the quests
+    // each NPC offers, [QuestAlertManager, GiveRewardItem] each quest's rewards (XP and items);
+    // [QuestManager.OnEnable] the audio source of its alert sounds (blank clips); [RefreshItemsRequirement-
+    // OnInventoryChange, on each item the player picks up] the quest tracker's incrementer; the Lua
+    // functions the conversations call [QuestLuaController: AreAllQuestEntriesSuccess...].
+    static void BuildQuests()
+    {
+        var holder = new GameObject("QuestManager");
+        holder.SetActive(false);
+        holder.AddComponent<AudioSource>();
+        var quests = holder.AddComponent<QuestManager>();
+        quests.allQuestsSO = Resources.Load<QuestManagerSO>("Quests/QuestManager");
+        quests.myNPCQuestsSOManager = Resources.Load<MyNPCQuestsManagerSO>("Quests/NPCQuestsManager");
+        quests.incrementOnDestroyQuestManager = holder.AddComponent<IncrementOnDestroyQuestManager>();
+        holder.AddComponent<QuestLuaController>();
+        BlankArt(quests);
+        holder.SetActive(true);
+    }
+
+    // The debug canvas: [DebugMethods.Start] wires each of its buttons (each an Image with a label, the
+    // list buttons cloning them), [OpenPanel] its panel, which holds them all but the one that opens it; [PlayerMoved] the position label; its
+    // hotkeys K and T. [ConsoleCommandUI.Update] the quote key shows the console: the input field (its
+    // onValueChanged and onEndEdit wired to OnValueChanged and OnEndEdit, as the inspector wires them),
+    // the suggestion list and its label template, the parameters helper and the info text. Awake
+    // lists the commands. [UIDebugActivation] 0, H (the main canvas), F11 (this canvas), F12 (the
+    // free camera, off).
+    static void BuildDebug()
+    {
+        var canvas = Ui("DebugCanvas", null);
+        canvas.SetActive(false);
+        var debug = canvas.AddComponent<DebugMethods>();
+        var panel = Ui("DebugPanel", canvas.transform);
+        panel.SetActive(false);
+        debug.panelsToSwitch = new[] { panel };
+        foreach (var field in typeof(DebugMethods).GetFields())
+        {
+            if (field.FieldType != typeof(Button)) continue;
+            var button = Ui(field.Name, (field.Name == nameof(DebugMethods.openPanel) ? canvas : panel).transform);
+            button.AddComponent<Image>();
+            Ui("Label", button.transform).AddComponent<TextMeshProUGUI>();
+            field.SetValue(debug, button.AddComponent<Button>());
+        }
+        debug.spritePanel = Ui("SpritePanel", panel.transform);
+        debug.message = Ui("Message", panel.transform);
+        debug.spellScrollContent = Ui("Spells", panel.transform);
+        debug.playerPosition = Ui("PlayerPosition", panel.transform).AddComponent<TextMeshProUGUI>();
+        // [DebugSaveCharacterCusto.SaveCurrentCharacterInfo, the saveCusto button] the panel's own
+        // customization [UICharacterCustomization.Instance: the body type; isOnDebugPanelTools].
+        Ui("Customization", panel.transform).AddComponent<UICharacterCustomization>().isOnDebugPanelTools = true;
+
+        var console = canvas.AddComponent<ConsoleCommandUI>();
+        var consolePanel = Ui("Console", canvas.transform);
+        consolePanel.SetActive(false);
+        Set(console, "console", consolePanel);
+        var input = Ui("Input", consolePanel.transform).AddComponent<InputField>();
+        input.textComponent = Ui("Text", input.transform).AddComponent<Text>();
+        input.onValueChanged.AddListener(_ => console.OnValueChanged());
+        input.onEndEdit.AddListener(_ => console.OnEndEdit());
+        Set(console, "inputField", input);
+        Set(console, "contentList", Ui("Commands", consolePanel.transform));
+        var label = Ui("CommandLabel", consolePanel.transform);
+        label.SetActive(false);
+        Set(console, "textMesh", label.AddComponent<TextMeshProUGUI>());
+        Set(console, "textHelper", Ui("Helper", consolePanel.transform).AddComponent<Text>());
+        console.textAutocomplete = Ui("Autocomplete", consolePanel.transform).AddComponent<Text>();
+        console.textMeshInfoList = Ui("Info", consolePanel.transform).AddComponent<TextMeshProUGUI>();
+
+        var activation = Add<UIDebugActivation>("UIDebugActivation");
+        Set(activation, "UIDebugToDisable", canvas);
+        var freeCamera = new GameObject("FreeCamera", typeof(Camera));
+        freeCamera.SetActive(false);
+        Set(activation, "CameraToEnable", freeCamera);
+        canvas.SetActive(true);
+    }
+
+    // [UIAudioManager.PlayClipAtPoint: an item released from the mouse or dropped into a socket falls
+    // with a sound] the pool of audio sources, cloned from its prefab, and the pitch settings (none: the
+    // default pitch).
+    static void BuildAudioPool()
+    {
+        var pool = Add<PoolManager>("PoolManager");
+        pool.audioSourceInstance = PlayerLoop.CreatePrefab("AudioSource");
+        pool.audioSourceInstance.AddComponent<AudioSource>();
+        pool.audioSourceGroup = pool.transform;
+        Add<AudioPitchModifier>("AudioPitchModifier");
+    }
+
+    // [GenerateThumbnails.TakeItemsScreenshot] the items placed in levels, by category (a blank torch
+    // with its renderer: the meshes are missing art).
+    static void BuildMeshItems(AssetsManager assets)
+    {
+        var torch = PlayerLoop.CreatePrefab("Torch");
+        torch.AddComponent<MeshRenderer>();
+        assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = "Lights", gameObjects = { torch } });
+    }
+
+    // [UIMainWindow: L shows the quest log panel and calls its canvas's UICanvasCallBack] the quest log
+    // window in the main window's quest log panel, opened and closed by the callback as the inspector
+    // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones].
+    static void BuildQuestLog()
+    {
+        var panel = MainWindowPanel("QuestLog").gameObject;
+        var window = panel.AddComponent<StandardUIQuestLogWindowOverride>();
+        var callback = panel.AddComponent<UICanvasCallBack>();
+        callback.CanvasIsEnabled.AddListener(window.Open);
+        callback.CanvasIsDisabled.AddListener(window.Close);
     }
 }

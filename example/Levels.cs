@@ -5,7 +5,10 @@
 // floor tiles (TileManagerSO). See GameHost.cs.
 using System;
 using System.Linq;
+using PixelCrushers.DialogueSystem;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class GameHost
 {
@@ -46,6 +49,185 @@ public static partial class GameHost
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
+        if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
+        if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
+        if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
+    }
+
+    // ---- PrisonCells' level objects ----
+
+    // [Gameplay.OnMouseDown → Animate; GameplayTrigger.Start registers each trigger with its door in
+    // GamePlayController.registerGameplay, and Lever, KeyHole and SocketItemGroup their state in
+    // LockedItemManager: what a save holds] the puzzles beside the spawn point, each opening its door: a
+    // lever, a key hole taking an IronKey, a pressure plate [OnTriggerEnter/Exit], and two sockets
+    // [SocketItem.OnMouseDown] taking a SilverKey and a CopperKey. Their GUIDs are fixed, as the scene
+    // holds them, so the level rebuilt on a reload finds its saved state.
+    static void BuildPuzzles(Transform level)
+    {
+        var lever = PuzzleTrigger<Lever>("Lever", level, new Vector3(3, 0, 4), "DoorLever");
+        lever.AudioSource = lever.GetComponent<AudioSource>();
+        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
+        Set(lever, "rod", Child("Rod", lever.transform));
+        lever.gameObject.SetActive(true);
+
+        var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0, 3), "DoorKeyHole");
+        keyHole.isLocked = true;
+        keyHole.keyNeeded = ResourcesEnum.KeyType.IronKey;
+        Set(keyHole, "useKey", new AudioClip { name = "UseKey" });
+        Set(keyHole, "lockedHole", new AudioClip { name = "LockedHole" });
+        keyHole.gameObject.SetActive(true);
+
+        var plate = PuzzleTrigger<PressurePlate>("PressurePlate", level, new Vector3(3, 0, 1), "DoorPlate");
+        plate.gameObject.AddComponent<BoxCollider>();
+        plate.pressurePlate = Child("Plate", plate.transform);
+        plate.gameObject.SetActive(true);
+
+        var sockets = PuzzleTrigger<SocketItemGroup>("Sockets", level, new Vector3(3, 0, 2), "DoorSockets");
+        foreach (var key in new[] { ResourcesEnum.KeyType.SilverKey, ResourcesEnum.KeyType.CopperKey })
+        {
+            var socket = Add<GUIDGenerator>("Socket" + key, sockets.transform);
+            socket._id = socket.name;
+            socket.gameObject.AddComponent<BoxCollider>();
+            var item = socket.gameObject.AddComponent<SocketItem>();
+            item.challengeItem.keyType = key;
+            Set(item, "onCompleteRevealItem", Child("Revealed", socket.transform));
+            Set(item, "onCompleteRevealEffect", Child("Glow", socket.transform));
+        }
+        sockets.gameObject.SetActive(true);
+    }
+
+    // A trigger (off, operating when on) and the door it opens, each inactive with its GUID until the
+    // caller has set its fields and turns the trigger on.
+    static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, string door) where T : GameplayTrigger
+    {
+        var trigger = Inactive<T>(name, level);
+        trigger.transform.position = position;
+        trigger.gameObject.AddComponent<AudioSource>();
+        trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        trigger.objectToTrigger = new Gameplay[] { PuzzleDoor(door, level) };
+        return trigger;
+    }
+
+    // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source.
+    static Door PuzzleDoor(string name, Transform level)
+    {
+        var door = Inactive<Door>(name, level);
+        door.transform.position = new Vector3(6, 0, 3);
+        door.animationItem = Clips(door.gameObject, "Open", "Close");
+        door.gateCollider = Add<BoxCollider>("Gate", door.transform);
+        Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
+        door.gameObject.SetActive(true);
+        return door;
+    }
+
+    static GameObject Child(string name, Transform parent)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static T Inactive<T>(string name, Transform parent) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        go.AddComponent<GUIDGenerator>()._id = name;
+        return go.AddComponent<T>();
+    }
+
+    // An Animation holding a blank clip under each name (the clips are missing art).
+    static Animation Clips(GameObject go, params string[] names)
+    {
+        var animation = go.AddComponent<Animation>();
+        foreach (var name in names) animation.AddClip(new AnimationClip { name = name }, name);
+        return animation;
+    }
+
+    // The mini-puzzles' panels in the level's canvas, closed until the player clicks their terminal (a
+    // prop whose CustomMouseEvents.onMouseDownEvent shows the panel, as the inspector wires it):
+    // [FindWord.OnEnable] builds the word's slots and the shuffled letters from its two prefabs (a
+    // letter moves on a right click [QuickSetLetterPosition.OnPointerDown]); its timer labels, result
+    // label, Exit and Force Hack buttons. [Sudoku.Start] clones its first cell (an input field with its
+    // placeholder and text, children 0 and 1) into the grid of the GridLayoutGroup's constraint count;
+    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku].
+    static void BuildMiniPuzzles(Transform level)
+    {
+        var canvas = Ui("PuzzleCanvas", level);
+        var findWord = Ui("FindWord", canvas.transform);
+        findWord.SetActive(false);
+        var puzzle = findWord.AddComponent<FindWord>();
+        foreach (var field in new[] { "accessCode", "timerTextMinSec", "timerTextMillliSec" })
+        {
+            Set(puzzle, field, Ui(field, findWord.transform).AddComponent<TextMeshProUGUI>());
+        }
+        Set(puzzle, "parentWord", Ui("Word", findWord.transform));
+        Set(puzzle, "parentLetter", Ui("Letters", findWord.transform));
+        var wordSlot = PlayerLoop.CreatePrefab("WordSlot");
+        Ui("Letter", wordSlot.transform).AddComponent<TextMeshProUGUI>();
+        Set(puzzle, "wordInstanceButton", wordSlot);
+        var letterSlot = PlayerLoop.CreatePrefab("LetterSlot");
+        var letter = Ui("Letter", letterSlot.transform);
+        letter.AddComponent<TextMeshProUGUI>();
+        letter.AddComponent<QuickSetLetterPosition>();
+        Set(puzzle, "letterInstanceButton", letterSlot);
+        Set(puzzle, "exitButton", Ui("Exit", findWord.transform).AddComponent<Button>());
+        Set(puzzle, "forceHackButton", Ui("ForceHack", findWord.transform).AddComponent<Button>());
+        Terminal("FindWordTerminal", level, new Vector3(2, 0, 3), findWord);
+
+        var sudokuPanel = Ui("Sudoku", canvas.transform);
+        sudokuPanel.SetActive(false);
+        var grid = Ui("Grid", sudokuPanel.transform);
+        grid.AddComponent<GridLayoutGroup>().constraintCount = 4;
+        var sudoku = grid.AddComponent<Sudoku>();
+        sudoku.lerpTime = 0.05f;
+        var cell = Ui("Cell", grid.transform);
+        Ui("Placeholder", cell.transform).AddComponent<Text>();
+        sudoku.inputField = cell.AddComponent<InputField>();
+        sudoku.inputField.textComponent = Ui("Text", cell.transform).AddComponent<Text>();
+        Ui("Solve", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.Solve);
+        Ui("Clear", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.ClearSudoku);
+        Terminal("SudokuTerminal", level, new Vector3(3, 0, 5), sudokuPanel);
+    }
+
+    static void Terminal(string name, Transform level, Vector3 position, GameObject panel)
+    {
+        var terminal = Child(name, level);
+        terminal.transform.position = position;
+        terminal.AddComponent<BoxCollider>();
+        terminal.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => panel.SetActive(true));
+    }
+
+    // Joymanda, who offers the quest FindTheKey [QuestNPCController, a controller on a non-team NPC: it
+    // finds her quests by her name, gives her actor and the quest's conversation to her DialogueActor and
+    // DialogueSystemTrigger and turns them and her Usable on; the party's Selector sends OnUse to her
+    // collider], and the quest's two volumes [ColliderEvent.OnTriggerEnter, for the party only, wired to
+    // QuestTriggerCustomEntry.FireQuestEntryOnEvent: an entry of FindTheKey succeeds].
+    static void BuildQuestGiver(Transform level)
+    {
+        var npc = Child("Joymanda", level);
+        npc.SetActive(false);
+        npc.transform.position = new Vector3(5, 0, 3);
+        npc.AddComponent<BoxCollider>();
+        var controller = npc.AddComponent<QuestNPCController>();
+        Set(controller, "NPC", npc);
+        Set(controller, "isQuestControllerOnNonNPC", true);
+        Set(controller, "dialogueActor", npc.AddComponent<DialogueActor>());
+        Set(controller, "dialogueSystemTrigger", npc.AddComponent<DialogueSystemTrigger>());
+        Set(controller, "usable", npc.AddComponent<Usable>());
+        npc.SetActive(true);
+
+        foreach (var (name, entry) in new[] { ("OldCells", 1), ("KeyCell", 2) })
+        {
+            var volume = Child(name, level);
+            volume.transform.position = new Vector3(6, 0, 3);
+            volume.AddComponent<BoxCollider>();
+            var questEntry = volume.AddComponent<QuestTriggerCustomEntry>();
+            questEntry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = "FindTheKey", questEntry = entry, questState = QuestState.Success };
+            var colliderEvent = volume.AddComponent<ColliderEvent>();
+            Set(colliderEvent, "triggerForPlayerOnly", true);
+            colliderEvent.TriggerEnter.AddListener(_ => questEntry.FireQuestEntryOnEvent());
+        }
     }
 
     // ---- level objects the party jobs act on, placed in the loaded level by the tests ----
@@ -63,7 +245,7 @@ public static partial class GameHost
         recruit._guidGenerator = root.AddComponent<GUIDGenerator>();
         recruit.npcName = npcName;
         Set(recruit, "linkedGo", new GameObject[0]);
-        Set(recruit, "signNPC", Add<Sign>("Sign", Child("SignHolder", root.transform)));
+        Set(recruit, "signNPC", Add<Sign>("Sign", Child("SignHolder", root.transform).transform));
         var npc = Add<PlayerNPC>("NPC", root.transform);
         npc.gameObject.tag = Tag(TagsList.TagsLists.NPCPlayer);
         var body = VillagerBody(npc.transform);
@@ -88,8 +270,8 @@ public static partial class GameHost
         root.transform.position = position;
         var village = root.AddComponent<Village>();
         village._guidGenerator = root.AddComponent<GUIDGenerator>();
-        var patrols = Child("Patrols", root.transform);
-        Child("Patrol0", patrols).localPosition = new Vector3(3, 0, 0);
+        var patrols = Child("Patrols", root.transform).transform;
+        Child("Patrol0", patrols).transform.localPosition = new Vector3(3, 0, 0);
         Set(village, "patrols", patrols.gameObject);
         var villager = PlayerLoop.CreatePrefab("PlayerNPCVillage").AddComponent<PlayerNPC>();
         var body = PlayerLoop.CreatePrefab("VillagerBody");
@@ -111,13 +293,6 @@ public static partial class GameHost
         body.gameObject.AddComponent<SkinnedMeshRenderer>();
         body.gameObject.AddComponent<CapsuleCollider>();
         return body;
-    }
-
-    static Transform Child(string name, Transform parent)
-    {
-        var child = new GameObject(name).transform;
-        child.SetParent(parent, false);
-        return child;
     }
 
     // [PlayerNPC.SetCharacter] the name over the character's head.

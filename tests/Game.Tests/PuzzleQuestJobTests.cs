@@ -1,0 +1,553 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using PixelCrushers.DialogueSystem;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Puzzles, mini-puzzles, quests and dialogue, the debug console and panel and the developer tools,
+    /// each from the entry the player (or the developer) uses, on the game the start builds: a new game
+    /// through the creator lands in PrisonCells, whose level objects GameHost builds.
+    /// </summary>
+    public class PuzzleQuestJobTests : IDisposable
+    {
+        readonly string folder;
+
+        public PuzzleQuestJobTests()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            SaveGameManager.CurrentSaveGameName = string.Empty;
+            // Game statics that a fresh start holds.
+            ConsoleCommandUI.IsConsoleCommandOpened = false;
+            folder = TestHost.Reset();
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+        }
+
+        // A new game through the creator, in PrisonCells.
+        static void Play()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+        }
+
+        public void Dispose()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            TestHost.Reset();
+        }
+
+        static T Find<T>(string name = null) where T : Component
+        {
+            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => name == null || x.name == name);
+        }
+
+        static bool IsOpen(string door)
+        {
+            return !Find<Door>(door).gateCollider.gameObject.activeSelf;
+        }
+
+        // The player clicks a level object (Unity sends OnMouseDown to the collider under the mouse).
+        static void ClickObject(string name)
+        {
+            PlayerLoop.SendMessage(Find<Transform>(name).gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 10);
+        }
+
+        // The item on the mouse, as the inventory leaves it when the player picks it from a slot: its
+        // icon, named like the item, with its DragHandler holding it and its count label.
+        static GameObject Carry(string itemName, int count)
+        {
+            ResourcesItem item = ResourceManager.Instance.ReturnResourcesItemNewSerialized(ResourceManager.Instance.ReturnItemInstance(itemName));
+            item.currentStackable = count;
+            var icon = new GameObject(itemName, typeof(RectTransform));
+            new GameObject("Count", typeof(TextMeshProUGUI)).transform.SetParent(icon.transform, false);
+            icon.AddComponent<DragHandler>().Item = new InventoryManager.Item { resourcesItem = item };
+            DragHandler.ItemBeingDragged = icon;
+            PlayerLoop.RunFrame();
+            return icon;
+        }
+
+        [Fact]
+        public void PuzzlesOpenTheirDoorsAndAReloadRebuildsTheLevelWithTheSavedState()
+        {
+            Play();
+            Assert.Empty(PlayerLoop.Exceptions);
+            Assert.False(IsOpen("DoorLever") || IsOpen("DoorKeyHole") || IsOpen("DoorPlate") || IsOpen("DoorSockets"));
+
+            ClickObject("Lever");
+            Assert.True(IsOpen("DoorLever"));
+
+            Carry("IronKey", 2);
+            ClickObject("KeyHole");
+            Assert.True(IsOpen("DoorKeyHole"));
+            Assert.Equal(1, DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem.currentStackable);
+            DragHandler.ItemBeingDragged = null;
+
+            GameObject stone = new GameObject("Stone") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.Projectiles) };
+            PlayerLoop.SendMessage(Find<PressurePlate>().gameObject, "OnTriggerEnter", stone.AddComponent<BoxCollider>());
+            GameHost.RunUntil(() => false, 10);
+            Assert.True(IsOpen("DoorPlate"));
+
+            Carry("SilverKey", 1);
+            ClickObject("SocketSilverKey");
+            Assert.False(IsOpen("DoorSockets"));
+            Carry("CopperKey", 1);
+            ClickObject("SocketCopperKey");
+            Assert.True(IsOpen("DoorSockets"));
+
+            GameHost.PressKey(KeyCode.F5);
+            ClickObject("Lever");
+            Assert.False(IsOpen("DoorLever"));
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            GameHost.RunUntil(() => false, 10);
+
+            Assert.True(IsOpen("DoorLever") && IsOpen("DoorKeyHole") && IsOpen("DoorSockets"));
+            Assert.False(Find<KeyHole>().isLocked);
+            Assert.False(Find<Lever>().isLeverUp);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheWrongKeyLeavesTheKeyHoleLockedAndTheKeyOnTheMouse()
+        {
+            Play();
+            Carry("GoldKey", 1);
+            ClickObject("KeyHole");
+
+            Assert.True(Find<KeyHole>().isLocked);
+            Assert.False(IsOpen("DoorKeyHole"));
+            Assert.Equal("GoldKey", DragHandler.ItemBeingDragged.name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AKeyHoleThatAnNpcOpensOpensWhenTheNpcFollowsThePlayerCharacter()
+        {
+            Play();
+            KeyHole keyHole = Find<KeyHole>();
+            keyHole.requireNPCToUnlock = true;
+            keyHole.nPCsSO = ScriptableObject.CreateInstance<NPCsSO>();
+            keyHole.nPCsSO.name = "Joymanda";
+            PlayerManager.Instance.CreateRandomCharacter("Joymanda", true, true);
+
+            Carry("GoldKey", 1);
+            ClickObject("KeyHole");
+
+            Assert.False(keyHole.isLocked);
+            Assert.True(IsOpen("DoorKeyHole"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ALeverOutOfReachDoesNothingAndThePlateHoldsItsDoorWhileAnythingIsOnIt()
+        {
+            Play();
+            PlayerMovement.Instance.transform.position = new Vector3(30, 0, 3);
+            ClickObject("Lever");
+            Assert.False(IsOpen("DoorLever"));
+
+            GameObject plate = Find<PressurePlate>().gameObject;
+            Collider party = PlayerMovement.Instance.GetComponent<Collider>();
+            Collider stone = new GameObject("Stone") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.Projectiles) }.AddComponent<BoxCollider>();
+            PlayerLoop.SendMessage(plate, "OnTriggerEnter", new GameObject("Rat").AddComponent<BoxCollider>());
+            Assert.False(IsOpen("DoorPlate"));
+            PlayerLoop.SendMessage(plate, "OnTriggerEnter", party);
+            PlayerLoop.SendMessage(plate, "OnTriggerEnter", stone);
+            PlayerLoop.SendMessage(plate, "OnTriggerExit", party);
+            GameHost.RunUntil(() => false, 10);
+            Assert.True(IsOpen("DoorPlate"));
+            PlayerLoop.SendMessage(plate, "OnTriggerExit", stone);
+            GameHost.RunUntil(() => false, 10);
+            Assert.False(IsOpen("DoorPlate"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- mini-puzzles ----
+
+        static FindWord OpenFindWord(List<Puzzles.PuzzleState> states)
+        {
+            Puzzles.PuzzleCompleted += states.Add;
+            ClickObject("FindWordTerminal");
+            return Find<FindWord>();
+        }
+
+        // A right click on a letter, delivered as the event system does in the frame the button goes down.
+        static void RightClick(QuickSetLetterPosition letter)
+        {
+            PlayerLoop.SetKey(KeyCode.Mouse1, true);
+            PlayerLoop.RunFrame();
+            letter.OnPointerDown(new PointerEventData(EventSystem.current));
+            PlayerLoop.SetKey(KeyCode.Mouse1, false);
+            PlayerLoop.RunFrame();
+        }
+
+        static QuickSetLetterPosition[] Pool(FindWord puzzle)
+        {
+            return GameHost.Get<GameObject>(puzzle, "parentLetter").GetComponentsInChildren<QuickSetLetterPosition>();
+        }
+
+        static string Text(Component c) { return c.GetComponent<TextMeshProUGUI>().text; }
+
+        // The letter of the word that an empty slot (named with its index) waits for.
+        static string Needed(FindWord puzzle, GameObject slot)
+        {
+            return GameHost.Get<string>(puzzle, "selectedWord")[int.Parse(slot.name.Substring("WordSlot(Clone)".Length))].ToString();
+        }
+
+        [Fact]
+        public void FindWordFromItsTerminalIsCompletedWithTheRightLettersInOrder()
+        {
+            Play();
+            var states = new List<Puzzles.PuzzleState>();
+            FindWord puzzle = OpenFindWord(states);
+            try
+            {
+                foreach (var slot in puzzle.WordToComplete.Where(s => s.Value == 0).Select(s => s.Key).ToList())
+                {
+                    RightClick(Pool(puzzle).First(l => Text(l) == Needed(puzzle, slot)));
+                }
+            }
+            finally
+            {
+                Puzzles.PuzzleCompleted -= states.Add;
+            }
+
+            Assert.Equal(new[] { Puzzles.PuzzleState.Completed }, states);
+            Assert.Equal("Access Granted!", Text(GameHost.Get<TextMeshProUGUI>(puzzle, "accessCode")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AWrongLetterIsNotAcceptedAndGoesBackOnAnotherRightClickTheTimerFailsThePuzzleAndExitCancelsIt()
+        {
+            Play();
+            var states = new List<Puzzles.PuzzleState>();
+            FindWord puzzle = OpenFindWord(states);
+            try
+            {
+                GameObject slot = puzzle.WordToComplete.First(s => s.Value == 0).Key;
+                QuickSetLetterPosition wrong = Pool(puzzle).First(l => Text(l) != Needed(puzzle, slot));
+                RightClick(wrong);
+                Assert.Same(slot.transform, wrong.transform.parent);
+                RightClick(wrong);
+                Assert.Contains(wrong, Pool(puzzle));
+                Assert.Empty(states);
+
+                GameHost.RunUntil(() => states.Count > 0, 5000);
+                Assert.Equal("Access Refused!", Text(GameHost.Get<TextMeshProUGUI>(puzzle, "accessCode")));
+                Assert.True(GameHost.Click(GameHost.Get<Button>(puzzle, "exitButton")));
+            }
+            finally
+            {
+                Puzzles.PuzzleCompleted -= states.Add;
+            }
+
+            Assert.Equal(new[] { Puzzles.PuzzleState.Failed, Puzzles.PuzzleState.Cancelled }, states);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void SudokuSolvesTheGridAroundTheTypedCellsAndClearEmptiesIt()
+        {
+            Play();
+            ClickObject("SudokuTerminal");
+            Sudoku sudoku = Find<Sudoku>();
+            InputField[] cells = sudoku.GetComponentsInChildren<InputField>();
+            Assert.Equal(16, cells.Length);
+            cells[0].text = "4";
+            cells[6].text = "1";
+
+            Assert.True(GameHost.Click(Find<Button>("Solve")));
+            GameHost.RunUntil(() => false, 600);
+
+            int[,] grid = new int[4, 4];
+            for (int i = 0; i < 16; i++) grid[i / 4, i % 4] = int.Parse(cells[i].text);
+            Assert.Equal((4, 1), (grid[0, 0], grid[1, 2]));
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.Equal(4, Enumerable.Range(0, 4).Select(j => grid[i, j]).Distinct().Count(n => n >= 1 && n <= 4));
+                Assert.Equal(4, Enumerable.Range(0, 4).Select(j => grid[j, i]).Distinct().Count(n => n >= 1 && n <= 4));
+                Assert.Equal(4, Enumerable.Range(0, 4).Select(j => grid[i / 2 * 2 + j / 2, i % 2 * 2 + j % 2]).Distinct().Count());
+            }
+
+            Assert.True(GameHost.Click(Find<Button>("Clear")));
+            Assert.All(cells, c => Assert.True(string.IsNullOrEmpty(c.text)));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- quests and dialogue ----
+
+        // The player points at Joymanda (in front of the party) and clicks: the Selector uses her.
+        static StandardDialogueUI TalkToJoymanda()
+        {
+            PlayerLoop.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
+            PlayerLoop.RunFrame();
+            GameHost.PressKey(KeyCode.Mouse0);
+            Assert.True(DialogueManager.isConversationActive);
+            return Find<StandardDialogueUI>();
+        }
+
+        // Waits for the responses, then clicks the one with that text.
+        static void Answer(StandardDialogueUI dialogueUI, string text)
+        {
+            Assert.True(GameHost.RunUntil(() => dialogueUI.responses.Length > 0, 600));
+            Assert.True(GameHost.Click(dialogueUI.responseButtons.First(b => b.label.text == text).GetComponent<Button>()));
+        }
+
+        static InventoryManager.Item Carried(string itemName)
+        {
+            return Hero.inventory.FirstOrDefault(i => i.resourcesItem.itemName == itemName);
+        }
+
+        [Fact]
+        public void JoymandaOffersHerQuestTheVolumesCompleteItAndReturningToHerGivesTheRewardsAndTheLogListsIt()
+        {
+            Play();
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            StandardDialogueUI dialogueUI = TalkToJoymanda();
+            Assert.Equal("I lost the key to the old cells. Will you find it for me?", dialogueUI.subtitlePanel.subtitleText.text);
+
+            Answer(dialogueUI, "I will find it.");
+            Assert.Equal(QuestState.Active, QuestLog.GetQuestState("FindTheKey"));
+            Assert.Equal(InventoryManager.InventorySection.Quests, Carried("Torch").inventorySection);
+            Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
+            Assert.StartsWith("New quest", DialogueManager.instance.alertMessage);
+
+            Collider party = PlayerMovement.Instance.GetComponent<Collider>();
+            PlayerLoop.SendMessage(Find<ColliderEvent>("OldCells").gameObject, "OnTriggerEnter", party);
+            PlayerLoop.SendMessage(Find<ColliderEvent>("KeyCell").gameObject, "OnTriggerEnter", party);
+            GameHost.RunUntil(() => false, 5);
+            int xp = Hero.attributes.currentXp;
+            TalkToJoymanda();
+            Assert.True(GameHost.RunUntil(() => Carried("IronKey") != null, 1200));
+
+            Assert.Equal(QuestState.Success, QuestLog.GetQuestState("FindTheKey"));
+            Assert.Equal(xp + 92, Hero.attributes.currentXp);
+            GameHost.PressKey(KeyCode.L);
+            StandardUIQuestLogWindowOverride log = Find<StandardUIQuestLogWindowOverride>();
+            Assert.True(log.isOpen);
+            log.ClickShowCompletedQuests();
+            Assert.Equal("The lost key", log.quests.Single().Heading.text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void NotNowLeavesTheQuestOfferedAndARatInAVolumeChangesNothing()
+        {
+            Play();
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            Answer(TalkToJoymanda(), "Not now.");
+            GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600);
+            PlayerLoop.SendMessage(Find<ColliderEvent>("OldCells").gameObject, "OnTriggerEnter", new GameObject("Rat").AddComponent<BoxCollider>());
+            GameHost.RunUntil(() => false, 5);
+
+            Assert.Equal(QuestState.Offered, QuestLog.GetQuestState("FindTheKey"));
+            Assert.Equal(QuestState.Active, QuestLog.GetQuestEntryState("FindTheKey", 1));
+            Assert.Null(Carried("Torch"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- debug console and panel ----
+
+        // The quote key opens the console; each line is typed into its field and Enter runs it.
+        static ConsoleCommandUI Console(params string[] lines)
+        {
+            ConsoleCommandUI console = Find<ConsoleCommandUI>();
+            if (!GameHost.Get<GameObject>(console, "console").activeSelf) GameHost.PressKey(KeyCode.Quote);
+            foreach (string line in lines)
+            {
+                GameHost.Get<InputField>(console, "inputField").text = line;
+                GameHost.PressKey(KeyCode.Return);
+            }
+            return console;
+        }
+
+        static PlayerManager.Player Hero { get { return PlayerManager.Instance.ReturnCharacterPlayer(); } }
+
+        [Fact]
+        public void TheQuoteKeyOpensTheConsoleTabCompletesAndEnterRunsTheCommand()
+        {
+            Play();
+            ConsoleCommandUI console = Console();
+            Assert.True(ConsoleCommandUI.IsConsoleCommandOpened);
+            InputField field = GameHost.Get<InputField>(console, "inputField");
+            field.text = "XP";
+            GameHost.PressKey(KeyCode.Tab);
+            Assert.Empty(PlayerLoop.Exceptions);
+            Assert.Equal("XPAdd", field.text);
+            int xp = Hero.attributes.currentXp;
+
+            field.text = "XPAdd 50";
+            GameHost.PressKey(KeyCode.Return);
+
+            Assert.Equal(xp + 50, Hero.attributes.currentXp);
+            Assert.Equal("", field.text);
+            Assert.Contains("XPAdd", console.usedWords);
+            GameHost.PressKey(KeyCode.Quote);
+            Assert.False(ConsoleCommandUI.IsConsoleCommandOpened);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnUnknownCommandDoesNothingAndAWrongArgumentIsReported()
+        {
+            Play();
+            int xp = Hero.attributes.currentXp;
+            ConsoleCommandUI console = Console("NoSuchCommand 3", "XPAdd lots");
+
+            Assert.Equal(xp, Hero.attributes.currentXp);
+            Assert.Equal("Invalid XP Format!", console.textMeshInfoList.text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void CommandsTakeTypedIntAndBoolArgumentsOptionalOnesAndTheOverloadOfTheirCount()
+        {
+            Play();
+            Console("InventoryAddItem IronKey", "InventoryRemoveItem IronKey 4", "QuestGiveItem GoldKey", "DebugPrintManagerState enableQuestsDebug true");
+            Assert.Equal(6, Hero.inventory.Single(i => i.resourcesItem.itemName == "IronKey").resourcesItem.currentStackable);
+            Assert.Contains(Hero.inventory, i => i.resourcesItem.itemName == "GoldKey");
+            Assert.True(DebugPrintManager.Instance.enableQuestsDebug);
+
+            var point = new GameObject("Gate") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.TeleportDebug) };
+            point.transform.position = new Vector3(6, 0, 3);
+            DebugMethods debug = Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel));
+            Console("Teleport");
+            Assert.True(GameHost.Click(debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "Gate")));
+            Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ThePanelButtonsAndTheDebugKeysRunTheirMethods()
+        {
+            Play();
+            DebugMethods debug = Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel));
+            Assert.True(debug.panelsToSwitch[0].activeSelf);
+            Hero.attributes.currentHealth = 1;
+            int points = Hero.attributes.availableSkillPoints;
+            Assert.True(GameHost.Click(debug.maxHealth));
+            Assert.True(GameHost.Click(debug.addSkillPoint));
+            Assert.Equal(Hero.attributes.maxHealth, Hero.attributes.currentHealth);
+            Assert.Equal(points + 1, Hero.attributes.availableSkillPoints);
+
+            GameHost.PressKey(KeyCode.T);
+            Assert.True(PlayerMovement.Instance.IgnoreTiles);
+            bool cursor = Cursor.visible;
+            GameHost.PressKey(KeyCode.Alpha0);
+            GameHost.PressKey(KeyCode.H);
+            GameHost.PressKey(KeyCode.F12);
+            Assert.Equal(!cursor, Cursor.visible);
+            Assert.False(UICanvasManager.instance.GetComponent<Canvas>().enabled);
+            Assert.True(Find<Camera>("FreeCamera").gameObject.activeSelf && CombatManager.Instance.IsTeamInvisible);
+            Assert.False(PlayerMovement.Instance.cameraTr.GetComponent<Camera>().enabled);
+            GameHost.PressKey(KeyCode.F12);
+            GameHost.PressKey(KeyCode.F11);
+            Assert.True(PlayerMovement.Instance.cameraTr.GetComponent<Camera>().enabled);
+            Assert.False(debug.gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- developer tools ----
+
+        [Fact]
+        public void TheCreatorsCaptureButtonsWriteTheScreenshotAndTheNamedDebugSprite()
+        {
+            GameHost.OpenCreator("Maelis");
+            string sprite = Path.Combine("Assets", "Art", "DebugSpritesItems", "Maelis.png");
+            try
+            {
+                Assert.True(GameHost.Click(Find<Button>("Screenshot")));
+                Find<CapturePNGTrigger>().GetComponentInChildren<TextMeshProUGUI>().text = "Maelis";
+                Assert.True(GameHost.Click(Find<CapturePNGTrigger>().GetComponent<Button>()));
+                GameHost.RunUntil(() => false, 5);
+
+                Assert.Empty(PlayerLoop.Exceptions);
+                Assert.True(File.Exists(PathsList.ReturnPortraitName() + ".png"));
+                Assert.True(File.Exists(sprite));
+            }
+            finally
+            {
+                if (Directory.Exists("Assets")) Directory.Delete("Assets", true);
+            }
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void OpeningTheThumbnailsGeneratorWritesAPictureOfEachItem()
+        {
+            string picture = PathsList.ReturnGeneratedItems() + "Lights/Torch.png";
+            if (File.Exists(picture)) File.Delete(picture);
+
+            UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("ThumbnailsGenerator", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<GenerateThumbnails>() != null, 10));
+            GameObject props = Find<Transform>("Props").gameObject;
+            Assert.False(props.activeSelf);
+            Assert.True(GameHost.RunUntil(() => props.activeSelf, 300));
+
+            Assert.True(File.Exists(picture));
+            File.Delete(picture);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheDebugPanelsSaveCustoWritesTheCreatorsCharacterWithItsColours()
+        {
+            GameHost.OpenCreator("Maelis");
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(Find<UIButtonsCustomization>(), "buttonBack").GetComponent<Button>()));
+            DebugMethods debug = Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel));
+            // The appearance the creator's customization leaves (its step is not built here).
+            PlayerManager.Instance.CharacterCustoTmp[PlayerManager.PlayerBodyType.Hair] = new PlayerManager.Customization { itemName = "Chr_Hair_01", color = new SerializableVector3(new Vector3(1, 0.5f, 0)) };
+            File.Delete("Male_Customization.txt");
+            try
+            {
+                Assert.True(GameHost.Click(debug.saveCusto));
+
+                string[] lines = File.ReadAllLines("Male_Customization.txt");
+                Assert.Equal("Character Name: Maelis", lines[1]);
+                Assert.Equal("Chr_Hair_01\t", lines[2]);
+                Assert.Equal("1.00, 0.50, 0.00\t", lines[3]);
+            }
+            finally
+            {
+                File.Delete("Male_Customization.txt");
+            }
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ALevelEditorConfigSavedThenLoadedGivesEveryTileOfEveryKeyBack()
+        {
+            var config = new LevelEditorConfig();
+            config.CreateFolderConfigs();
+            for (int key = 0; key < 2; key++)
+            {
+                config.dictTileProperties[key] = Enumerable.Range(0, 2).Select(i => new LevelEditorConfig.TileProperties
+                    { position = 7 + key * 10 + i, iD = "T" + key + i, tileShape = "Stairs", hasChest = i == 1, posTileX = key }).ToList();
+            }
+
+            config.SaveGame("jobs.xml");
+            config.LoadGame("jobs.xml");
+
+            Assert.Equal(Newtonsoft.Json.JsonConvert.SerializeObject(config.dictTileProperties), Newtonsoft.Json.JsonConvert.SerializeObject(config.restoredDictTileProperties));
+            File.Delete(Application.dataPath + config.saveConfigPath + "/jobs.xml");
+        }
+
+        [Fact]
+        public void LoadingALevelEditorConfigThatWasNeverSavedThrows()
+        {
+            Assert.Throws<FileNotFoundException>(() => new LevelEditorConfig().LoadGame("missing.xml"));
+        }
+    }
+}
