@@ -30,6 +30,7 @@ public static partial class GameHost
         BuildPopups();
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
+        BuildCombatManagers();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -131,8 +132,12 @@ public static partial class GameHost
     // menu's camera is the main one there.
     static GameObject BuildParty()
     {
-        var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
+        var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player), layer = LayerMask.NameToLayer("Player") };
         player.SetActive(false);
+        // [CreatureAttack.CreatureAttackPhysical: a creature's ray hits the party on the Player layer]
+        var body = player.AddComponent<BoxCollider>();
+        body.center = new Vector3(0, 1.5f, 0);
+        body.size = new Vector3(2, 3, 2);
         var movement = player.AddComponent<PlayerMovement>();
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
@@ -253,8 +258,9 @@ public static partial class GameHost
     static void BuildSaveManagers()
     {
         Add<SerializationManager>("SerializationManager");
-        // [SerializationManager.ScanSerializedAssets] the creatures' respawn delay
-        Add<DifficultyLevelManager>("DifficultyLevelManager");
+        // [SerializationManager.ScanSerializedAssets] the creatures' respawn delay; [CreatureFormulas,
+        // loot] the per-difficulty table
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("DifficultyLevelManager").text, Add<DifficultyLevelManager>("DifficultyLevelManager"));
         Add<GamePlayController>("GamePlayController");
         Add<UIMapNotesManager>("UIMapNotesManager");
         Add<BankManager>("BankManager");
@@ -364,5 +370,14 @@ public static partial class GameHost
         var singletonLoader = Add<SingletonLoader>("SingletonLoader");
         Set(singletonLoader, "playerManager", PlayerManagerPrefab());
         Set(singletonLoader, "gameManager", GameManagerPrefab());
+    }
+    // Combat: [CreatureAbility.Start → CreatureFormulas.UpdateCreatureStats] the per-size creature
+    // properties; [AStar.BuildPath] AStarManager's weighted tiles;
+    // [CreatureDisplayDamage.Start] the text colours.
+    static void BuildCombatManagers()
+    {
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("CreatureFormulas").text, Add<CreatureFormulas>("CreatureFormulas"));
+        Add<AStarManager>("AStarManager");
+        Add<UIColorTemplate>("UIColorTemplate");
     }
 }

@@ -6,6 +6,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static partial class GameHost
 {
@@ -46,5 +47,25 @@ public static partial class GameHost
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
+    }
+    // ---- level objects of the combat jobs ----
+
+    // [CreatureGenerator: Gameplay.Start → GameplayAfterStart → StartSpawn] a creature generator in the
+    // loaded level: its GUIDGenerator [Gameplay.Awake], the creatures it spawns, its spawn point, count
+    // and delay, started with the level [autoStartGenerator]. Returns it once its scripts have woken.
+    public static CreatureGenerator AddCreatureGenerator(LevelManager.AllLevels level, Vector3 spawnPoint, int count, float delay, params GameObject[] creatures)
+    {
+        var go = new GameObject("CreatureGenerator");
+        go.AddComponent<GUIDGenerator>();
+        var generator = go.AddComponent<CreatureGenerator>();
+        generator.creatureToSpawn = creatures;
+        generator.spawnPoint = new GameObject("SpawnPoint").transform;
+        generator.spawnPoint.SetParent(go.transform, false);
+        generator.spawnPoint.position = spawnPoint;
+        generator.nbOfCreatureToSpawn = count;
+        generator.delayBetweenSpawn = delay;
+        generator.autoStartGenerator = true;
+        SceneManager.MoveGameObjectToScene(go, SceneManager.GetSceneByName(level.ToString()));
+        return generator;
     }
 }

@@ -92,4 +92,130 @@ public static partial class GameHost
         Set(controller, "linkedMenu", newSavePopup);
         return panel;
     }
+    // ---- creatures ----
+
+    // [CreatureGenerator.StartSpawn instantiates it] a creature as its prefab holds it, on the Enemy tag
+    // and layer [CreatureAttack's and the party's rays]: GUIDGenerator first [Gameplay.Awake,
+    // CreatureGenerator.AddCreatureToSpawnList]; its collider [CreatureHP.Start, CreatureAnimController.Awake];
+    // the creature scripts with every reference the prefab sets [CreatureHP.Start throws without them;
+    // CreatureComponents, CreatureBase's fields]; its data [CreatureAbility.MyCreatureSO]; CreaturePatrol
+    // [BehaviorTree.StartMovement]; the audio [CreatureTriggerGameplay.SetCreatureState: AudioRandom,
+    // AudioFadeMultiple, HideChildrenOnAwake]; the damage text [CreatureHP.creatureDmgInfo]; the model
+    // under its Animator, whose clips [CreatureAnimController.Awake] send the attack events to
+    // CreatureAttackEvent; its Fade [CreatureDeath.OnDeath].
+    public static GameObject CreaturePrefab(string creature)
+    {
+        var prefab = PlayerLoop.CreatePrefab(creature);
+        prefab.tag = Tag(TagsList.TagsLists.Enemy);
+        prefab.layer = LayerMask.NameToLayer("Enemy");
+        prefab.AddComponent<GUIDGenerator>();
+        var box = prefab.AddComponent<BoxCollider>();
+        box.center = new Vector3(0, 1.5f, 0);
+        box.size = new Vector3(2, 3, 2);
+        var parts = prefab.AddComponent<CreatureComponents>();
+        parts.creatureAbility = prefab.AddComponent<CreatureAbility>();
+        parts.creatureAbility.MyCreatureSO = Resources.Load<CreaturesSO>("Creatures/" + creature);
+        parts.behaviorTree = prefab.GetComponent<BehaviorTree>();
+        parts.astar = parts.behaviorTree;
+        // [CreatureRotate.ShouldCreatureRotate: a creature facing the party attacks instead of turning]
+        parts.behaviorTree.navigationLayerMask = LayerMask.GetMask("Default", "Player", "Enemy");
+        parts.creatureSpecialAbility = prefab.GetComponent<CreatureSpecialAbility>();
+        parts.creatureAttack = prefab.GetComponent<CreatureAttack>();
+        parts.creatureMove = prefab.AddComponent<CreatureMove>();
+        parts.creatureRotate = prefab.AddComponent<CreatureRotate>();
+        parts.creatureHP = prefab.AddComponent<CreatureHP>();
+        parts.creatureTriggerGameplay = prefab.AddComponent<CreatureTriggerGameplay>();
+        parts.creatureSecondaryEffects = prefab.AddComponent<CreatureSecondaryEffects>();
+        parts.creatureSecondaryEffects.parentCreature = prefab;
+        parts.creatureBloodEffect = prefab.AddComponent<CreatureBloodEffect>();
+        Set(parts.creatureBloodEffect, "CreatureSecondaryEffects", parts.creatureSecondaryEffects);
+        parts.creatureAnimController = prefab.AddComponent<CreatureAnimController>();
+        parts.creatureAnimController.creatureComponents = parts;
+        var death = prefab.AddComponent<CreatureDeath>();
+        prefab.AddComponent<CreaturePatrol>();
+        prefab.AddComponent<HideChildrenOnAwake>().hideAll = false;
+        Set(parts.creatureHP, "creatureDmgInfo", DamageTextPrefab());
+
+        var model = new GameObject("Model");
+        model.transform.SetParent(prefab.transform, false);
+        parts.animator = model.AddComponent<Animator>();
+        var clips = CreatureClips();
+        parts.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips,
+            parameters = System.Array.ConvertAll(clips, c => new AnimatorControllerParameter { name = c.name, type = AnimatorControllerParameterType.Bool }) };
+        model.AddComponent<CreatureAttackEvent>();
+        model.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+        model.AddComponent<Fade>();
+        var root = new GameObject("Root") { tag = Tag(TagsList.TagsLists.RootJoint) };
+        root.transform.SetParent(model.transform, false);
+        parts.rootJointTr = root.transform;
+        var audio = root.AddComponent<AudioSource>();
+        var sounds = root.AddComponent<AudioRandom>();
+        sounds.idlesList.Add(new AudioClip { name = creature + "Idle" });
+        Set(sounds, "AudioSource", new[] { audio });
+        prefab.AddComponent<AudioFadeMultiple>();
+        parts.creatureAudioEvent = root.AddComponent<CreatureAudioEvent>();
+        Set(parts.creatureAudioEvent, "AudioSource", audio);
+
+        foreach (var creatureBase in prefab.GetComponents<CreatureBase>())
+        {
+            creatureBase.RootJointTr = parts.rootJointTr;
+            creatureBase.AnimController = parts.creatureAnimController;
+            creatureBase.Animator = parts.animator;
+            creatureBase.CreatureAbility = parts.creatureAbility;
+            creatureBase.BehaviorTree = parts.behaviorTree;
+            creatureBase.CreatureMove = parts.creatureMove;
+            creatureBase.CreatureRotate = parts.creatureRotate;
+            creatureBase.CreatureSpecialAbility = parts.creatureSpecialAbility;
+            creatureBase.CreatureHP = parts.creatureHP;
+            creatureBase.MyCreatureTriggerGameplay = parts.creatureTriggerGameplay;
+            creatureBase.CreatureSecondaryEffects = parts.creatureSecondaryEffects;
+            creatureBase.CreatureBloodEffect = parts.creatureBloodEffect;
+            creatureBase.CreatureAudioEvent = parts.creatureAudioEvent;
+            creatureBase.CreatureAttack = parts.creatureAttack;
+            creatureBase.AStar = parts.astar;
+        }
+        foreach (var field in new[] { "creatureComponents" })
+        {
+            Set(parts.creatureMove, field, parts);
+            Set(parts.creatureRotate, field, parts);
+            Set(parts.creatureSpecialAbility, field, parts);
+            Set(parts.creatureAttack, field, parts);
+        }
+        return prefab;
+    }
+
+    // The creature's animation clips, named as CreatureAnimController.AnimationType names them (art is
+    // missing: blank clips of a second), each played through the controller's bool of its name.
+    static AnimationClip[] CreatureClips()
+    {
+        var names = new[] { CreatureAnimController.AnimationType.Idle, CreatureAnimController.AnimationType.Walk,
+            CreatureAnimController.AnimationType.AttackPhysicalShort, CreatureAnimController.AnimationType.TurnLeft,
+            CreatureAnimController.AnimationType.TurnRight, CreatureAnimController.AnimationType.Hit, CreatureAnimController.AnimationType.Death };
+        return System.Array.ConvertAll(names, n => new AnimationClip { name = n.ToString(), length = 1 });
+    }
+
+    /// <summary>Sends an animation event as the engine does when a playing clip reaches it: only while
+    /// the animator plays the state (its bool on), to the scripts beside the animator, with the clip's
+    /// info. Returns whether the state was playing and a script took the event.</summary>
+    public static bool SendAnimationEvent(Animator animator, CreatureAnimController.AnimationType state, string method, string parameter = "")
+    {
+        if (!animator.GetBool(state.ToString())) return false;
+        var clip = System.Array.Find(animator.runtimeAnimatorController.animationClips, c => c.name == state.ToString());
+        var animationEvent = new AnimationEvent { stringParameter = parameter, animatorClipInfo = new AnimatorClipInfo { clip = clip } };
+        return PlayerLoop.SendMessage(animator.gameObject, method, animationEvent);
+    }
+
+    // [CreatureHP.DisplayDamage...: instantiated over the creature hit] the floating damage text:
+    // [CreatureDisplayDamage] its texts.
+    static GameObject DamageTextPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("DamageText");
+        var display = prefab.AddComponent<CreatureDisplayDamage>();
+        var damage = Add<TextMeshPro>("Damage", prefab.transform);
+        var special = Add<TextMeshPro>("Special", prefab.transform);
+        Set(display, "dmgText", damage);
+        Set(display, "specialTextMsg", special);
+        Set(display, "texts", new[] { damage, special });
+        return prefab;
+    }
 }

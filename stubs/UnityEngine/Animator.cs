@@ -2,6 +2,7 @@
 // that was played (with its clip from the controller, timed in game time); no state machine runs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -17,6 +18,8 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+        // The host's part: the parameters the controller asset defines (Animator.parameters lists them).
+        public AnimatorControllerParameter[] parameters { get; set; } = new AnimatorControllerParameter[0];
     }
 
     public struct AnimatorStateInfo
@@ -45,11 +48,16 @@ namespace UnityEngine
 
         public static int StringToHash(string name) { var b = Encoding.UTF8.GetBytes(name ?? ""); return (int)Crc32.Compute(b, 0, b.Length); }
 
-        public AnimatorControllerParameter[] parameters { get { return m_Params.ToArray(); } }
+        // The controller's parameters, then those only set from scripts.
+        public AnimatorControllerParameter[] parameters
+        {
+            get { return (runtimeAnimatorController != null ? runtimeAnimatorController.parameters : new AnimatorControllerParameter[0]).Concat(m_Params).ToArray(); }
+        }
 
         void Set(string name, AnimatorControllerParameterType type, float value)
         {
-            if (!m_Values.ContainsKey(name)) m_Params.Add(new AnimatorControllerParameter { name = name, type = type });
+            if (!m_Values.ContainsKey(name) && (runtimeAnimatorController == null || !runtimeAnimatorController.parameters.Any(p => p.name == name)))
+                m_Params.Add(new AnimatorControllerParameter { name = name, type = type });
             m_Values[name] = value;
         }
         float Get(string name) { return m_Values.TryGetValue(name, out float v) ? v : 0f; }
