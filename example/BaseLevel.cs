@@ -3,9 +3,12 @@
 // object the jobs reach, with its serialized fields and data set as the inspector sets them. One method
 // per group of objects, each naming the reader(s) of what it builds; add a group method for a new group.
 // See GameHost.cs.
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using PixelCrushers.DialogueSystem;
 using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
@@ -31,6 +34,10 @@ public static partial class GameHost
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
         BuildCombatManagers();
+        BuildHudAssets();
+        BuildMainWindow(gameCanvas);
+        BuildPartyPortraits(gameCanvas);
+        BuildDialogueManager(party);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -174,7 +181,7 @@ public static partial class GameHost
         Set(activation, "deathCanvas", Ui("DeathCanvas", mainCanvas.transform));
         Set(activation, "gridMap", Ui("GridMap", mainCanvas.transform));
         Set(activation, "characterInventoryRenderGroup", new GameObject("CharacterInventoryRenderGroup"));
-        Set(activation, "OptionsMenuBackgroundImage", Ui("OptionsMenuBackground", mainCanvas.transform).AddComponent<Image>());
+        Set(activation, "OptionsMenuBackgroundImage", Fade("OptionsMenuBackground", mainCanvas.transform).gameObject.AddComponent<Image>());
         var windows = Ui("CanvasWindowsMain", mainCanvas.transform);
         var windowsMain = windows.AddComponent<UICanvasWindowsMain>();
         windowsMain.uICharacter3DActivation = windows.AddComponent<UICharacter3DActivation>();
@@ -188,6 +195,8 @@ public static partial class GameHost
     static GameObject BuildMainCanvas()
     {
         var mainCanvas = Ui("MainCanvas", null);
+        // [UICanvasManager.OnEnable: Canvas, which the portraits (UICharacterInGame.Start) and tooltips read]
+        mainCanvas.AddComponent<Canvas>();
         var canvasManager = mainCanvas.AddComponent<UICanvasManager>();
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
         Set(canvasManager, "signPopupMessage", sign);
@@ -285,7 +294,6 @@ public static partial class GameHost
         Add<WhisperManager>("WhisperManager");
         Add<ActionMonitoringManager>("ActionMonitoringManager");
         Add<CharacterLightManager>("CharacterLightManager");
-        Add<QuestAlertManager>("QuestAlertManager");
         Add<LootManager>("LootManager");
         Add<QuestManager>("QuestManager");
     }
@@ -371,6 +379,7 @@ public static partial class GameHost
         Set(singletonLoader, "playerManager", PlayerManagerPrefab());
         Set(singletonLoader, "gameManager", GameManagerPrefab());
     }
+
     // Combat: [CreatureAbility.Start → CreatureFormulas.UpdateCreatureStats] the per-size creature
     // properties; [AStar.BuildPath] AStarManager's weighted tiles;
     // [CreatureDisplayDamage.Start] the text colours.
@@ -379,5 +388,161 @@ public static partial class GameHost
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("CreatureFormulas").text, Add<CreatureFormulas>("CreatureFormulas"));
         Add<AStarManager>("AStarManager");
         Add<UIColorTemplate>("UIColorTemplate");
+    }
+
+    // ---- the shared in-game HUD (the main window, the party portraits, the dialogue UI, their art) ----
+
+    // [UIMainWindow.Update: each panel key and Escape play UIAudioManager.PlayButtonPressed] the UI sound
+    // player: its pooled, default and trait sources [UIAudioManager.OnEnable, MyUIAudioSource], and a blank
+    // clip for each of its sounds (lists are indexed without a check: throwItems, UIAudioManager.cs:248).
+    // [UIMainWindow.SwitchOptionPanel, UpdateExternalPanel] the scene's EventSystem, whose selection the
+    // window clears.
+    static void BuildHudAssets()
+    {
+        Add<EventSystem>("EventSystem");
+        var uiAudio = Add<UIAudioManager>("UIAudioManager");
+        Set(uiAudio, "myAudioSources", new List<AudioSource> { Add<AudioSource>("UISource", uiAudio.transform) });
+        Set(uiAudio, "defaultAudioSource", uiAudio.gameObject.AddComponent<AudioSource>());
+        Set(uiAudio, "traitSFX", Add<AudioSource>("TraitSFX", uiAudio.transform));
+        BlankArt(uiAudio);
+    }
+
+    /// <summary>The main window's panels the area helpers fill, by the name UIMainWindow matches (UpdatePanel,
+    /// UpdateExternalPanel): Inventory, CharacterDetail, Skills, Spells, Crafting, QuestLog, Journal (under
+    /// the window), Bank, Characters (under the game canvas).</summary>
+    public static Transform MainWindowPanel(string name)
+    {
+        var window = UIMainWindow.instance;
+        foreach (var panel in new[] { window.inventory, window.characterDetail, window.skills, window.spells, window.crafting, window.questLog, window.journal, window.bank, window.characters })
+        {
+            if (panel.name == name) return panel.transform;
+        }
+        return null;
+    }
+
+    // [UIMainWindow: Awake reads every quick button's Image and panel canvas; Start warms up the panels and
+    // needs a UICraftingTabManager under it; Update's keys I/K/P/C/L/J switch the panels in the window,
+    // N/B toggle the characters and bank panels, O and Escape the options] the window on the game canvas,
+    // which the scene holds hidden until a level turns it on [PlayerActivation.Activation]: LoadingScreen
+    // waits for an awake window's panels (ArePanelsCreated), which a level's serialization lets it build.
+    // In it, the canvas PlayerActivation hides on each load (UICanvasWindowsMain, with its
+    // UICharacter3DActivation), one plain panel a key, each with its canvas and quick button; the options of BuildOptionsPanel with
+    // their close button first [UIMainWindow.SwitchOptionPanel closes them through it], their settings,
+    // save list and tutorials; the options background and its fade [UIMainWindow.cs:713].
+    static void BuildMainWindow(Transform gameCanvas)
+    {
+        gameCanvas.gameObject.SetActive(false);
+        var window = Ui("MainWindow", gameCanvas).AddComponent<UIMainWindow>();
+        var windowsMain = gameCanvas.parent.GetComponentInChildren<UICanvasWindowsMain>(true);
+        windowsMain.transform.SetParent(window.transform, false);
+        window.windowPanel = windowsMain.gameObject;
+        window.windowPanelCanvas = windowsMain.GetComponent<Canvas>();
+        var tabs = Ui("Tabs", windowsMain.transform);
+        foreach (var key in new[] { "inventory", "skills", "spells", "journal", "crafting", "questLog" })
+        {
+            var panel = Ui(char.ToUpper(key[0]) + key.Substring(1), windowsMain.transform);
+            panel.SetActive(false);
+            Set(window, key, panel);
+            Set(window, key + "Canvas", panel.AddComponent<Canvas>());
+            var tab = Ui(panel.name, tabs.transform);
+            tab.AddComponent<Image>();
+            Set(window, key + "QuickButton", tab.AddComponent<Toggle>());
+        }
+        window.characterDetail = Ui("CharacterDetail", windowsMain.transform);
+        window.characterDetail.SetActive(false);
+        // [UICraftingTabManager.Awake] the no-recipe messages of the crafting list
+        var craftingList = Ui("CraftingList", window.crafting.transform).AddComponent<UICraftingTabManager>();
+        craftingList.gameObject.SetActive(false);
+        foreach (var field in new[] { "noRecipeFoundGO", "noRepairItemsGO", "noRecipeForThisTierGO" })
+        {
+            var message = Ui(field, craftingList.transform);
+            message.AddComponent<TextMeshProUGUI>();
+            Set(craftingList, field, message);
+        }
+        craftingList.gameObject.SetActive(true);
+
+        window.bank = Ui("Bank", gameCanvas);
+        window.characters = Ui("Characters", gameCanvas);
+        var options = gameCanvas.GetComponentInChildren<UIPauseGame>(true).gameObject;
+        window.option = options;
+        CloseButton("Close", options).transform.SetAsFirstSibling();
+        window.saveGames = options.GetComponentInChildren<UISaveGamePanel>(true).gameObject;
+        window.settings = Ui("Settings", options.transform);
+        window.tutorials = Ui("Tutorials", options.transform);
+        foreach (var panel in new[] { window.bank, window.characters, window.settings, window.tutorials }) panel.SetActive(false);
+        window.optionBackgroundImage = Get<Image>(Object.FindAnyObjectByType<PlayerActivation>(), "OptionsMenuBackgroundImage");
+        foreach (var button in new[] { "bank", "characters", "option" })
+        {
+            var quick = Ui(button + "QuickButton", gameCanvas);
+            quick.AddComponent<Image>();
+            Set(window, button + "QuickButton", quick.AddComponent<Button>());
+        }
+    }
+
+    // [UICharacterInGamePosition.SceneIsLoaded: on a level load, one slot a team member and an empty slot
+    // for each free one, cloned from the portrait prefab (CharacterInGamePrefab); UICharacterOnClick →
+    // UICharacterInGameUpdate.HandButtonPressed] the party portraits on the game canvas; [PlayerUseWeapon.Start]
+    // the root tagged PlayersSlashes that each portrait's slashes join; [UICharacterDmgFeedback: the
+    // screen-edge damage and hazard effects] its images.
+    static void BuildPartyPortraits(Transform gameCanvas)
+    {
+        var portraits = Ui("PartyPortraits", gameCanvas).AddComponent<UICharacterInGamePosition>();
+        Set(portraits, "characterInGamePrefab", CharacterInGamePrefab());
+        Ui("PlayersSlashes", gameCanvas).tag = Tag(TagsList.TagsLists.PlayersSlashes);
+        var feedback = Ui("DmgFeedback", gameCanvas).AddComponent<UICharacterDmgFeedback>();
+        foreach (var effect in new[] { "iceEffect", "poisonEffect", "fireEffect", "lightEffect", "bloodEffect", "poisonHazardEffect", "underwaterHazardEffect", "lavaHazardEffect", "snowHazardEffect" })
+        {
+            var image = Add<Image>(effect, feedback.transform);
+            image.gameObject.SetActive(false);
+            Set(feedback, effect, image);
+        }
+    }
+
+    /// <summary>Gives each serialized sound and sprite field of the component that the scene leaves empty a
+    /// blank placeholder (the art is missing): a named clip, one clip in a clip array or list, a named sprite.</summary>
+    static void BlankArt(Component component)
+    {
+        for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            {
+                object value = field.GetValue(component);
+                if (field.FieldType == typeof(AudioClip) && value == null) field.SetValue(component, new AudioClip { name = field.Name });
+                else if (field.FieldType == typeof(AudioClip[]) && (value == null || ((AudioClip[])value).Length == 0)) field.SetValue(component, new[] { new AudioClip { name = field.Name } });
+                else if (value is List<AudioClip> clips && clips.Count == 0) clips.Add(new AudioClip { name = field.Name });
+                else if (field.FieldType == typeof(Sprite) && value == null) field.SetValue(component, new Sprite { name = field.Name });
+            }
+        }
+    }
+
+    // [DialogueManager: DialogueSystemTrigger.OnUse starts a conversation] the Dialogue Manager with the
+    // shipped dialogue database and its dialogue UI: the subtitle panel [StandardUISubtitlePanelOverride:
+    // the line and the speaker's name] and the response buttons, each choosing its response on a click;
+    // [DialogueSystemController.Announce, DialogueManager.RefreshQuestDisplays: OnConversationEnd and
+    // OnQuestStateChange reach the manager's object] QuestAlertManager beside it; [Selector: the use key on
+    // the usable object under the mouse, NPCSelector reads it] the party's selector, used with a left click.
+    static void BuildDialogueManager(GameObject party)
+    {
+        var manager = new GameObject("Dialogue Manager");
+        var controller = manager.AddComponent<DialogueSystemController>();
+        controller.initialDatabase = Resources.Load<DialogueDatabase>("DialogueDatabase");
+        var dialogueUI = Ui("Dialogue UI", manager.transform).AddComponent<StandardDialogueUI>();
+        var subtitle = Ui("Subtitle Panel", dialogueUI.transform).AddComponent<StandardUISubtitlePanelOverride>();
+        subtitle.subtitleText = Add<TextMeshProUGUI>("Subtitle Text", subtitle.transform);
+        subtitle.portraitName = Add<TextMeshProUGUI>("Portrait Name", subtitle.transform);
+        subtitle.portraitImage = Add<Image>("Portrait Image", subtitle.transform);
+        dialogueUI.subtitlePanel = subtitle;
+        dialogueUI.responseButtons = new StandardUIResponseButton[4];
+        for (int i = 0; i < dialogueUI.responseButtons.Length; i++)
+        {
+            var response = Ui("Response Button " + (i + 1), dialogueUI.transform).AddComponent<StandardUIResponseButton>();
+            response.label = Add<TextMeshProUGUI>("Label", response.transform);
+            response.gameObject.AddComponent<Button>().onClick.AddListener(response.OnClick);
+            response.gameObject.SetActive(false);
+            dialogueUI.responseButtons[i] = response;
+        }
+        controller.dialogueUI = dialogueUI;
+        manager.AddComponent<QuestAlertManager>();
+        party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
     }
 }
