@@ -68,4 +68,61 @@ public static partial class GameHost
         SceneManager.MoveGameObjectToScene(go, SceneManager.GetSceneByName(level.ToString()));
         return generator;
     }
+    // [BossFightManager: the boss's pounce event raises columns around the party; BossFightBehavior:
+    // the stages; CreatureDeath → CreatureEndGame → PlayerEndGame] the boss arena in the loaded level:
+    // the boss (the BossFight creature, with its stage list and its Pounce clip), its floor tiles
+    // [BossFightManager.OnEnable], the pool of columns, each breakable [FractureMesh.MeshIsFractured →
+    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], and CreatureEndGame. Returns the boss.
+    public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
+    {
+        var scene = SceneManager.GetSceneByName(level.ToString());
+        var boss = CreaturePrefab("BossFight", CreatureAnimController.AnimationType.Pounce);
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("BossFightStages").text, boss.AddComponent<BossFightBehavior>());
+        boss.GetComponent<BehaviorTree>().minRoadMapDistanceAttack = 2;
+
+        var arena = new GameObject("BossArena");
+        arena.SetActive(false);
+        var manager = arena.AddComponent<BossFightManager>();
+        var tiles = new GameObject("ArenaTiles");
+        tiles.transform.SetParent(arena.transform, false);
+        foreach (var tile in FloorTiles.listOfTiles.Where(t => t.myTileLevel == level).SelectMany(t => t.myTileProperties))
+        {
+            var group = new GameObject("TileGroup");
+            group.transform.SetParent(tiles.transform, false);
+            var floor = Add<TileVisibility>("Tile", group.transform);
+            floor.transform.position = tile.tilePositionInWorld;
+            floor.parentTransform = floor.transform;
+        }
+        Set(manager, "arenaGroupTiles", tiles);
+        var pool = Get<System.Collections.Generic.List<GameObject>>(manager, "raisingColumnsPool");
+        for (int i = 0; i < columns; i++)
+        {
+            var raise = Add<RaiseColumn>("Column" + i, arena.transform);
+            Set(raise, "audioSource", raise.gameObject.AddComponent<AudioSource>());
+            Set(raise, "clipColumnShake", new AudioClip { name = "ColumnShake" });
+            var column = new GameObject("Column");
+            column.transform.SetParent(raise.transform, false);
+            column.SetActive(false);
+            Set(raise, "column", column);
+            var vfx = new GameObject("Vfx");
+            vfx.transform.SetParent(raise.transform, false);
+            vfx.SetActive(false);
+            Set(raise, "vfxsGroup", vfx);
+            var vfxCollider = vfx.AddComponent<BoxCollider>();
+            vfxCollider.enabled = false;
+            Set(raise, "vfxCollider", vfxCollider);
+            column.AddComponent<GUIDGenerator>();
+            column.AddComponent<BoxCollider>();
+            var fracture = column.AddComponent<FractureMesh>();
+            fracture.ignoreGuidRegistration = true;
+            fracture.myParticles = new GameObject("Particles");
+            fracture.myParticles.transform.SetParent(column.transform, false);
+            fracture.MeshIsFractured.AddListener(raise.ColumnIsDestroyed);
+            pool.Add(raise.gameObject);
+        }
+        arena.AddComponent<CreatureEndGame>();
+        SceneManager.MoveGameObjectToScene(arena, scene);
+        arena.SetActive(true);
+        return UnityEngine.Object.Instantiate(boss, bossPosition, Quaternion.Euler(0, 270, 0), scene.GetRootGameObjects()[0].transform);
+    }
 }

@@ -1,5 +1,6 @@
 // The host's part: the prefabs the game instantiates or the scenes hold as prefab instances (engine prefab
 // files are not part of the project), built in code as the prefab holds them. See GameHost.cs.
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -103,7 +104,7 @@ public static partial class GameHost
     // AudioFadeMultiple, HideChildrenOnAwake]; the damage text [CreatureHP.creatureDmgInfo]; the model
     // under its Animator, whose clips [CreatureAnimController.Awake] send the attack events to
     // CreatureAttackEvent; its Fade [CreatureDeath.OnDeath].
-    public static GameObject CreaturePrefab(string creature)
+    public static GameObject CreaturePrefab(string creature, params CreatureAnimController.AnimationType[] moves)
     {
         var prefab = PlayerLoop.CreatePrefab(creature);
         prefab.tag = Tag(TagsList.TagsLists.Enemy);
@@ -139,7 +140,7 @@ public static partial class GameHost
         var model = new GameObject("Model");
         model.transform.SetParent(prefab.transform, false);
         parts.animator = model.AddComponent<Animator>();
-        var clips = CreatureClips();
+        var clips = CreatureClips(moves);
         parts.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips,
             parameters = System.Array.ConvertAll(clips, c => new AnimatorControllerParameter { name = c.name, type = AnimatorControllerParameterType.Bool }) };
         model.AddComponent<CreatureAttackEvent>();
@@ -186,12 +187,12 @@ public static partial class GameHost
 
     // The creature's animation clips, named as CreatureAnimController.AnimationType names them (art is
     // missing: blank clips of a second), each played through the controller's bool of its name.
-    static AnimationClip[] CreatureClips()
+    static AnimationClip[] CreatureClips(CreatureAnimController.AnimationType[] moves)
     {
         var names = new[] { CreatureAnimController.AnimationType.Idle, CreatureAnimController.AnimationType.Walk,
             CreatureAnimController.AnimationType.AttackPhysicalShort, CreatureAnimController.AnimationType.TurnLeft,
             CreatureAnimController.AnimationType.TurnRight, CreatureAnimController.AnimationType.Hit, CreatureAnimController.AnimationType.Death };
-        return System.Array.ConvertAll(names, n => new AnimationClip { name = n.ToString(), length = 1 });
+        return System.Array.ConvertAll(names.Concat(moves).ToArray(), n => new AnimationClip { name = n.ToString(), length = 1 });
     }
 
     /// <summary>Sends an animation event as the engine does when a playing clip reaches it: only while

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Resources: loads the game data that ships in a Resources folder next to the
 // binaries (<base directory>/Resources). A path names a file without its
 // extension. A TextAsset is any file of that name; a ScriptableObject is a "<path>.json" file populated into a
-// new instance (JsonUtility rules) of its own class where the file names it ("m_Script", as Unity's asset does); another Object type (Sprite, AudioClip...) gets a blank placeholder named
+// new instance (JsonUtility rules); another Object type (Sprite, AudioClip...) gets a blank placeholder named
 // after the file when the file exists; a GameObject is the prefab the host registered under the path.
 using System;
 using System.Collections.Generic;
@@ -81,17 +81,7 @@ namespace UnityEngine
             {
                 string json = files.FirstOrDefault(f => f.EndsWith(".json", StringComparison.OrdinalIgnoreCase));
                 if (json == null || type.IsAbstract) return null;
-                string text = File.ReadAllText(json);
-                string script = (string)Newtonsoft.Json.Linq.JObject.Parse(text)["m_Script"];
-                var own = script == null ? null : AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == script && type.IsAssignableFrom(t));
-                // fields first, then Awake/OnEnable, as for an asset Unity deserializes
-                var so = (ScriptableObject)Cloner.CreateInstance(own ?? type);
-                Lifecycle.Register(so);
-                JsonUtility.FromJsonOverwrite(text, so);
-                Cloner.FillNulls(so, 0);
-                so.name = name;
-                Lifecycle.ScriptableObjectCreated(so);
-                return so;
+                return CreateAsset(type, File.ReadAllText(json), name);
             }
             if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
             // art, sound and other engine assets: a blank placeholder of the asked type
@@ -99,6 +89,18 @@ namespace UnityEngine
             placeholder.name = name;
             Lifecycle.Register(placeholder);
             return placeholder;
+        }
+
+        // A ScriptableObject asset from its JSON: fields first, then Awake/OnEnable, as for an asset Unity deserializes.
+        internal static ScriptableObject CreateAsset(Type type, string json, string name)
+        {
+            var so = (ScriptableObject)Cloner.CreateInstance(type);
+            Lifecycle.Register(so);
+            JsonUtility.FromJsonOverwrite(json, so);
+            Cloner.FillNulls(so, 0);
+            so.name = name;
+            Lifecycle.ScriptableObjectCreated(so);
+            return so;
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
