@@ -383,9 +383,10 @@ public static partial class GameHost
 
     // Combat: [CreatureAbility.Start → CreatureFormulas.UpdateCreatureStats] the per-size creature
     // properties; [AStar.BuildPath] AStarManager's weighted tiles;
-    // [CreatureDisplayDamage.Start] the text colours.
+    // [CreatureDisplayDamage.Start] the text colours; [PlayerSlashes.PlayAudio] WaterManager's hazard.
     static void BuildCombatManagers()
     {
+        Add<WaterManager>("WaterManager");
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("CreatureFormulas").text, Add<CreatureFormulas>("CreatureFormulas"));
         Add<AStarManager>("AStarManager");
         Add<UIColorTemplate>("UIColorTemplate");
@@ -415,7 +416,7 @@ public static partial class GameHost
         BlankArt(Add<UIColorItemIconTemplate>("UIColorItemIconTemplate"));
         Add<UICraftingTextTemplate>("UICraftingTextTemplate");
 
-        var playerAudio = party.AddComponent<PlayerAudio>();
+        var playerAudio = party.GetComponent<PlayerAudio>();
         foreach (var source in new[] { "myPlayerAudioSource01", "myPlayerAudioSource02", "myPlayerAudioSource03", "myPlayerFootStepsAudioSource01",
                      "myPlayerFootStepsAudioSource02", "myPlayerFootStepsAudioSource03", "myPlayerSlashAudioSource", "myPlayerDeathAudioSource", "myPlayerNightmareAudioSource" })
         {

@@ -259,6 +259,8 @@ public static partial class GameHost
         vitals.poisonEffect = Add<TextMeshProUGUI>("PoisonEffect", portrait.transform).gameObject;
         var update = portrait.AddComponent<UICharacterInGameUpdate>();
         Set(portrait.GetComponent<PlayerUseWeapon>(), "playerSlashes", PlayerSlashesPrefab());
+        // [PlayerUseWeapon.IsPlayerAttacking: a swing hits what its ray meets on these layers]
+        Set(portrait.GetComponent<PlayerUseWeapon>(), "myLayerMaskMelee", (LayerMask)LayerMask.GetMask("Default", "Enemy"));
         foreach (var hand in new[] { "Left", "Right" })
         {
             var button = Ui(hand + "Hand", portrait.transform);
