@@ -383,13 +383,19 @@ public static partial class GameHost
 
     // Combat: [CreatureAbility.Start → CreatureFormulas.UpdateCreatureStats] the per-size creature
     // properties; [AStar.BuildPath] AStarManager's weighted tiles;
-    // [CreatureDisplayDamage.Start] the text colours; [PlayerSlashes.PlayAudio] WaterManager's hazard.
+    // [CreatureDisplayDamage.Start] the text colours; [PlayerSlashes.PlayAudio] WaterManager's hazard;
+    // the spells' prefabs and rune sprites (BuildSpellAssets).
     static void BuildCombatManagers()
     {
         Add<WaterManager>("WaterManager");
+        // [UISpellRuneBehavior.SetSpellSprite: a known spell's sprite triggers its tutorial] the tutorials
+        // with their window
+        var tutorials = Add<TutorialManager>("TutorialManager");
+        Set(tutorials, "tutorialWindowTemplate", Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>());
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("CreatureFormulas").text, Add<CreatureFormulas>("CreatureFormulas"));
         Add<AStarManager>("AStarManager");
         Add<UIColorTemplate>("UIColorTemplate");
+        BuildSpellAssets(Object.FindAnyObjectByType<AssetsManager>());
     }
 
     // ---- the shared in-game HUD (the main window, the party portraits, the dialogue UI, their art) ----

@@ -295,6 +295,7 @@ public static partial class GameHost
             go.SetActive(false);
             Set(update, panel, go);
         }
+        BuildSpellPanel(Get<GameObject>(update, "spellPanel"), character);
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
         Set(chat, "UICharacterInGame", character);
         Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));
@@ -318,5 +319,72 @@ public static partial class GameHost
         }
         BlankArt(slashes);
         return prefab;
+    }
+    // ---- the spell panel and the spells ----
+
+    // [UICharacterInGameUpdate.HandButtonPressed opens it on an empty hand] the portrait's spell panel:
+    // [UISpellRuneBehavior.Awake] a rune button a rune of each category, cloned from the rune prefab
+    // [UISpellRuneID: its button and image] under the rune group, the categories as the panel lists
+    // them (ClassRune among them: RevertLastRune resets it), the revert button and the Cast button (its
+    // image and tooltip [OnEnable]) wired to CastSpell as the scene wires it, the feedback and no-rune
+    // messages with their texts, the buff effects [InstantiateSpell: UISpellEffectOnCharacter] and its
+    // close button [PlayerIsDead]. The rune sprites are blank (AssetsManager, category SpellRune).
+    static void BuildSpellPanel(GameObject panel, UICharacterInGame character)
+    {
+        var runes = panel.AddComponent<UISpellRuneBehavior>();
+        var runePrefab = PlayerLoop.CreatePrefab("Rune");
+        runePrefab.AddComponent<RectTransform>();
+        runePrefab.AddComponent<Button>();
+        Set(runePrefab.AddComponent<UISpellRuneID>(), "runeImage", runePrefab.AddComponent<Image>());
+        Set(runes, "runePrefab", runePrefab);
+        Set(runes, "runeGroup", Ui("Runes", panel.transform).transform);
+        Set(runes, "runeGroupCategory", new System.Collections.Generic.List<UISpellRuneBehavior.RuneCategory> {
+            new UISpellRuneBehavior.RuneCategory { runeType = ResourcesEnum.RuneType.PowerRune, nbOfRunes = 1 },
+            new UISpellRuneBehavior.RuneCategory { runeType = ResourcesEnum.RuneType.ElementRune, nbOfRunes = 2 },
+            new UISpellRuneBehavior.RuneCategory { runeType = ResourcesEnum.RuneType.ClassRune, nbOfRunes = 1 } });
+        Set(runes, "revertRuneButton", Ui("Revert", panel.transform).AddComponent<Button>());
+        var cast = Ui("Cast", panel.transform);
+        cast.AddComponent<Image>();
+        Add<UIToolTip>("Tooltip", cast.transform);
+        var castButton = cast.AddComponent<Button>();
+        PlayerLoop.AddPersistentListener(castButton.onClick, runes.CastSpell);
+        Set(runes, "castSpell", castButton);
+        Set(runes, "defaultCastSpellButtonSprite", new Sprite { name = "CastSpell" });
+        Set(runes, "uICharacterInGame", character);
+        var effects = Ui("SpellEffects", panel.transform).AddComponent<UISpellEffectOnCharacter>();
+        Set(effects, "UICharacterInGame", character);
+        Set(runes, "uISpellEffectOnCharacter", effects);
+        var feedback = Ui("Feedback", panel.transform);
+        feedback.SetActive(false);
+        Set(runes, "spellFeedbackGO", feedback);
+        Set(runes, "spellFeedbackText", Add<TextMeshProUGUI>("Text", feedback.transform));
+        var noRune = Ui("NoRune", panel.transform);
+        Add<TextMeshProUGUI>("Text", noRune.transform);
+        Set(runes, "noRuneFoundMessage", noRune);
+        Set(runes, "memorizedPanel", Ui("Memorized", panel.transform));
+        CloseButton("Close", panel);
+    }
+
+    // [AssetsManager: UISpellRuneID.SetRuneInfo reads the rune sprites (SpellRune); UISpellRuneBehavior
+    // .InstantiateSpell clones the spell's prefab from mySpellsAssets] the blank rune sprites and, for
+    // each spell the catalogue holds, its prefab: a Spell-tagged trigger carrying its ProjectileOwner
+    // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature].
+    static void BuildSpellAssets(AssetsManager assets)
+    {
+        var sprites = new AssetsManager.SpriteAssets { category = "SpellRune" };
+        foreach (var rune in System.Enum.GetNames(typeof(ResourcesEnum.SpellRuneType)))
+        {
+            sprites.sprites.Add(new Sprite { name = rune });
+            sprites.sprites.Add(new Sprite { name = rune + "sel" });
+        }
+        assets.mySpriteAssets.Add(sprites);
+        foreach (var spell in Resources.LoadAll<SpellsSO>("Spells"))
+        {
+            var prefab = PlayerLoop.CreatePrefab(spell.myItem.spellName);
+            prefab.tag = Tag(TagsList.TagsLists.Spell);
+            prefab.AddComponent<SphereCollider>();
+            prefab.AddComponent<ProjectileOwner>();
+            assets.mySpellsAssets.Add(prefab);
+        }
     }
 }

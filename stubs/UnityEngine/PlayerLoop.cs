@@ -91,6 +91,14 @@ namespace UnityEngine
             Input.s_HostScroll = Vector2.zero;
         }
 
+        /// <summary>Adds a persistent call to the event, as the inspector does in a scene or prefab: the
+        /// method of a scene or prefab object (a method group), which a copy made by Instantiate calls on
+        /// the copy's own object.</summary>
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
+        {
+            unityEvent.AddPersistentCall((Object)call.Target, call.Method.Name);
+        }
+
         // ---- messages and platform events ----
         /// <summary>Calls the named method (private ones too) on every script of the object, as the engine does
         /// for OnMouseDown, OnTriggerEnter, etc. Returns whether any script had it.</summary>

@@ -1,7 +1,8 @@
-// Stand-in for Unity's UnityEngine.Events: events with listeners added from code. There is no
-// inspector here, so no event ever holds a persistent (inspector-set) listener.
+// Stand-in for Unity's UnityEngine.Events: events with listeners added from code, and the persistent
+// (inspector-set) calls the host adds as a scene or prefab holds them (PlayerLoop.AddPersistentListener).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -25,9 +26,21 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() { m_Calls?.Clear(); }
 
-        public int GetPersistentEventCount() { return 0; }
-        public Object GetPersistentTarget(int index) { return null; }
-        public string GetPersistentMethodName(int index) { return string.Empty; }
+        // Persistent calls are serialized with the event, so a copy made by Instantiate calls the
+        // copy's own target; they run before the runtime listeners, as in Unity.
+        [Serializable] internal class PersistentCall { public Object target; public string methodName; }
+        List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Object target, string methodName) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
+        internal void InvokePersistent(params object[] args)
+        {
+            foreach (var call in m_PersistentCalls.ToArray())
+                if (call.target) call.target.GetType().GetMethod(call.methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(call.target, args);
+        }
+
+        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
+        public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
+        public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
     }
 
     [Serializable]
@@ -37,6 +50,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke()
         {
+            InvokePersistent();
             foreach (UnityAction call in Snapshot()) call();
         }
     }
