@@ -70,7 +70,8 @@ public static partial class GameHost
     }
     // [BossFightManager: the boss's pounce event raises columns around the party; BossFightBehavior:
     // the stages; CreatureDeath → CreatureEndGame → PlayerEndGame] the boss arena in the loaded level:
-    // the boss (the BossFight creature, with its stage list and its Pounce clip), its floor tiles
+    // the boss (the BossFight creature, with its stage list, its Pounce clip and the collider that breaks
+    // columns), its floor tiles
     // [BossFightManager.OnEnable], the pool of columns, each breakable [FractureMesh.MeshIsFractured →
     // RaiseColumn.ColumnIsDestroyed, as the scene wires it], and CreatureEndGame. Returns the boss.
     public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
@@ -79,6 +80,10 @@ public static partial class GameHost
         var boss = CreaturePrefab("BossFight", CreatureAnimController.AnimationType.Pounce);
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("BossFightStages").text, boss.AddComponent<BossFightBehavior>());
         boss.GetComponent<BehaviorTree>().minRoadMapDistanceAttack = 2;
+        // [FractureMesh.OnTriggerEnter] what breaks a column: the boss's body
+        var breaker = Add<BoxCollider>("ColumnBreaker", boss.transform).gameObject;
+        breaker.tag = Tag(TagsList.TagsLists.FracturedColliderDetector);
+        breaker.layer = LayerMask.NameToLayer("Ignore Raycast");
 
         var arena = new GameObject("BossArena");
         arena.SetActive(false);

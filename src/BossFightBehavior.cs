@@ -118,7 +118,7 @@ public class BossFightBehavior : MonoBehaviour
     }
 
     /// <summary>
-    /// Forces the boss into a stage by setting health just below that stage's threshold; negative
+    /// Forces the boss into a stage by setting health just above that stage's threshold; negative
     /// indices are not rejected here.
     /// </summary>
     public void ChangeBossFightStage(int stage)
@@ -128,14 +128,9 @@ public class BossFightBehavior : MonoBehaviour
             Utils.DebugCustomDisplay(true, gameObject, Utils.DebugCode.Error, "The stage requested is higher than the number of stages available! Returning!");
             return;
         }
-        // Example: maxHP 1000 and threshold 0.5 gives hp 490, which falls into the next stage
-        // whose threshold is below 0.49.
-        CreatureAbility.MyCreature.hp = CreatureAbility.MyCreature.maxHP * bossFightStage[stage].minHealthPercentForCurrentStage - 10;
-        // A threshold of 0 gives -10, so health is clamped to 10 to keep the boss alive.
-        if(CreatureAbility.MyCreature.hp < 0)
-        {
-            CreatureAbility.MyCreature.hp = 10;
-        }
+        // Example: maxHP 1000 and threshold 0.5 gives hp 510, which is in that stage; a threshold
+        // of 0 gives 10, which keeps the boss alive.
+        CreatureAbility.MyCreature.hp = CreatureAbility.MyCreature.maxHP * bossFightStage[stage].minHealthPercentForCurrentStage + 10;
     }
 
 }

@@ -143,7 +143,11 @@ namespace UnityEngine
             if (axis.sqrMagnitude < 1e-12f)
             {
                 if (angle < 90f) return identity;
-                axis = Vector3.Cross(fromDirection, Math.Abs(fromDirection.x) < 0.9f ? Vector3.right : Vector3.up);
+                // opposite directions: half a turn about the axis Unity picks, square to the direction
+                // and to a side vector (across the x axis, else the y axis)
+                var side = Vector3.Cross(fromDirection, Vector3.right);
+                if (side.sqrMagnitude < 1e-6f) side = Vector3.Cross(fromDirection, Vector3.up);
+                axis = Vector3.Cross(side, fromDirection);
             }
             return AngleAxis(angle, axis);
         }

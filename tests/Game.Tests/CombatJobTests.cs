@@ -1,71 +1,299 @@
 using System;
 using System.IO;
 using System.Linq;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// Combat on the scenes the start builds (GameHost), in PrisonCells reached by a new game: the
+    /// party's attacks from the hand hotkeys, creatures spawned by a generator that walk to the party
+    /// and strike when their attack clip reaches its event, the boss fight, and spells cast from the
+    /// portrait's spell panel. The host sends what Unity's physics and animation would: a clip's event,
+    /// a spell or body reaching a collider.
+    /// </summary>
     public class CombatJobTests : IDisposable
     {
-        readonly ITestOutputHelper output;
+        static readonly Vector3 NextToTheParty = new Vector3(6, 0, 3);
+        static readonly Vector3 ThreeTilesAway = new Vector3(12, 0, 3);
 
-        public CombatJobTests(ITestOutputHelper output)
+        // Each test boots the start afresh (the intro counts as seen).
+        public CombatJobTests()
         {
-            this.output = output;
-            string folder = TestHost.Reset();
             SaveGameManager.CurrentSaveGameStats.Clear();
-            SaveGameManager.CurrentSaveGameName = string.Empty;
+            string folder = TestHost.Reset();
             File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
             Assert.True(GameHost.Boot(folder, 20000));
-            Assert.True(GameHost.NewGame("Maelis"));
         }
 
         public void Dispose()
         {
+            SaveGameManager.CurrentSaveGameStats.Clear();
             TestHost.Reset();
         }
 
-        [Fact]
-        public void ExploreBoss()
+        // A new game through the creator; Maelis (a Ranger) starts with the item named in her right
+        // hand, and PrisonCells is ready.
+        static PlayerManager.Player NewGame(string rightHand = null)
         {
-            DebugPrintManager.Instance.enableAIDebug = true; DebugPrintManager.Instance.enableCombatDebug = true;
-            var boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, new Vector3(12, 0, 3), 4);
-            var animator = boss.GetComponentInChildren<Animator>();
-            for (int i = 0; i < 1200; i++)
+            Assert.True(GameHost.Click(GameHost.OpenCreator("Maelis")));
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            if (rightHand != null)
             {
-                PlayerLoop.RunFrame();
-                if (GameHost.SendAnimationEvent(animator, CreatureAnimController.AnimationType.Pounce, "CreatureAttackPounce"))
-                {
-                    output.WriteLine($"{i} pounce; columns " + string.Join(",", BossFightManager.Instance.ReturnAllSpawnedColumns()) + " stage " + BossFightBehavior.Instance.ReturnCurrentBossFightStage()?.name);
-                    break;
-                }
-                if (i % 60 == 0)
-                    output.WriteLine($"{i} {boss.transform.position} {boss.transform.eulerAngles} hp {boss.GetComponent<CreatureHP>().MyCreature?.hp} anim " + string.Join(",", animator.parameters.Where(p => animator.GetBool(p.name)).Select(p => p.name)));
+                maelis.inventory.Add(new InventoryManager.Item { resourcesItem = ResourceManager.Instance.ReturnItemInstance(rightHand), slotIndex = 7, inventorySection = InventoryManager.InventorySection.RightHand });
             }
-            foreach (var e in PlayerLoop.Exceptions) output.WriteLine(e.ToString());
+            Assert.True(GameHost.WaitForLevel());
+            // PlayerManager.Start looks for the portraits while the game canvas is hidden (see the report).
+            PlayerManager.Instance.uICharacterInGamePosition = UICharacterInGamePosition.Instance;
+            return maelis;
+        }
+
+        // A generator in PrisonCells spawns one spider at the point; returns it once its data is set.
+        static CreatureHP Spider(Vector3 at)
+        {
+            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, at, 1, 3, GameHost.CreaturePrefab("Spider"));
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<CreatureHP>()?.CreatureAbility?.MyCreatureIsAssigned == true, 600));
+            return UnityEngine.Object.FindAnyObjectByType<CreatureHP>();
+        }
+
+        static ResourcesItem InRightHand(PlayerManager.Player player)
+        {
+            return InventoryManager.Instance.ReturnItemFromHandPosition(player, InventoryManager.InventorySection.RightHand);
+        }
+
+        static UICharacterInGameUpdate Portrait()
+        {
+            return UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGame.GetComponent<UICharacterInGameUpdate>();
+        }
+
+        // The right-hand hotkey, then the hand's cooldown.
+        static void Swing()
+        {
+            GameHost.PressKey(KeyCode.Alpha2);
+            GameHost.RunUntil(() => false, 120);
+        }
+
+        // ---- the party's attacks ----
+
+        [Fact]
+        public void TheSwordHotkeyHitsTheSpiderWearsTheSwordAndItsDeathGivesXP()
+        {
+            PlayerManager.Player maelis = NewGame("Sword");
+            CreatureHP spider = Spider(NextToTheParty);
+            float fullHP = spider.MyCreature.hp;
+
+            for (int i = 0; i < 30 && spider.MyCreature.hp == fullHP; i++) Swing();
+            Assert.InRange(spider.MyCreature.hp, fullHP - 40, fullHP - 1);
+            Assert.True(InRightHand(maelis).currentDurability < InRightHand(maelis).maxDurability);
+
+            for (int i = 0; i < 60 && !spider.IsDead; i++) Swing();
+            Assert.True(spider.IsDead);
+            Assert.True(maelis.attributes.currentXp > 0);
+            Assert.False(CombatManager.Instance.IsTeamInCombat);
+            Assert.True(GameHost.RunUntil(() => !spider, 600));
+            Assert.Empty(PlayerLoop.Exceptions);
         }
 
         [Fact]
-        public void Explore()
+        public void ASwingAtNothingShowsMissed()
         {
-            DebugPrintManager.Instance.enableAIDebug = true; DebugPrintManager.Instance.enableCombatDebug = true;
-            var spider = GameHost.CreaturePrefab("Spider");
-            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, new Vector3(12, 0, 3), 1, 3, spider);
-            for (int i = 0; i < 1200; i++)
+            PlayerManager.Player maelis = NewGame("Sword");
+
+            GameHost.PressKey(KeyCode.Alpha2);
+
+            Assert.Equal("Missed", GameHost.Get<GameObject>(Portrait(), "feedbackAttackText").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(0, maelis.attributes.currentXp);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnEmptyHandBesideATwoHandedWeaponDoesNothing()
+        {
+            NewGame("Greatsword");
+            CreatureHP spider = Spider(NextToTheParty);
+            float fullHP = spider.MyCreature.hp;
+
+            GameHost.PressKey(KeyCode.Alpha1);
+
+            Assert.False(GameHost.Get<GameObject>(Portrait(), "spellPanel").activeSelf);
+            Assert.Equal(fullHP, spider.MyCreature.hp);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- creatures ----
+
+        [Fact]
+        public void AGeneratorsSpiderWalksToThePartyAndItsAttackEventHurtsAPartyMember()
+        {
+            PlayerManager.Player maelis = NewGame();
+            CreatureHP spider = Spider(ThreeTilesAway);
+            Assert.Equal(ThreeTilesAway, spider.transform.position);
+
+            Assert.True(GameHost.RunUntil(() => spider.transform.position == NextToTheParty, 1200));
+            Assert.True(CombatManager.Instance.IsTeamInCombat);
+            Animator animator = spider.GetComponentInChildren<Animator>();
+            Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 1200));
+            int health = maelis.attributes.currentHealth;
+            for (int i = 0; i < 5 && maelis.attributes.currentHealth == health; i++)
             {
-                PlayerLoop.RunFrame();
-                foreach (var a in UnityEngine.Object.FindObjectsByType<CreatureAttackEvent>(FindObjectsSortMode.None))
-                    if (GameHost.SendAnimationEvent(a.GetComponent<Animator>(), CreatureAnimController.AnimationType.AttackPhysicalShort, "CreatureAttackCloseRange"))
-                        output.WriteLine($"{i} attack sent; hp {PlayerManager.Instance.ReturnCharacterPlayer().attributes.currentHealth} {PlayerLoop.Exceptions.Count}");
-                if (i % 60 == 0)
-                {
-                    foreach (var c in UnityEngine.Object.FindObjectsByType<CreatureHP>(FindObjectsSortMode.None))
-                        output.WriteLine($"{i} {c.name} {c.transform.position} {c.transform.eulerAngles} hp {c.MyCreature?.hp} t={Time.time} anim " + string.Join(",", c.GetComponentInChildren<Animator>().parameters.Where(p => c.GetComponentInChildren<Animator>().GetBool(p.name)).Select(p => p.name)));
-                }
+                Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 1200));
+                Assert.True(GameHost.SendAnimationEvent(animator, CreatureAnimController.AnimationType.AttackPhysicalShort, "CreatureAttackCloseRange"));
+                GameHost.RunUntil(() => !animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 600);
             }
-            foreach (var e in PlayerLoop.Exceptions) output.WriteLine(e.ToString());
+
+            Assert.InRange(maelis.attributes.currentHealth, health - 40, health - 1);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AGeneratorWithNoCreaturesToSpawnThrows()
+        {
+            NewGame();
+
+            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 1, 3);
+            GameHost.RunUntil(() => PlayerLoop.Exceptions.Count > 0, 300);
+
+            Assert.IsType<IndexOutOfRangeException>(Assert.Single(PlayerLoop.Exceptions));
+            Assert.Null(UnityEngine.Object.FindAnyObjectByType<CreatureHP>());
+        }
+
+        // ---- the boss fight ----
+
+        [Fact]
+        public void TheBossPounceRaisesColumnsOnThePartyABrokenColumnReturnsToThePoolAndTheBossDeathEndsTheGame()
+        {
+            NewGame("Sword");
+            GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
+            Animator animator = boss.GetComponentInChildren<Animator>();
+            Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.Pounce)), 1200));
+            Assert.Equal("Stage1", BossFightBehavior.Instance.ReturnCurrentBossFightStage().name);
+
+            Assert.True(GameHost.SendAnimationEvent(animator, CreatureAnimController.AnimationType.Pounce, "CreatureAttackPounce"));
+            Vector3 party = PlayerPositionManager.Instance.MyPlayer.PlayerLastKnownPosition;
+            Assert.Equal(2, BossFightManager.Instance.ReturnAllSpawnedColumns().Count);
+            Assert.Equal(party, BossFightManager.Instance.ReturnAllSpawnedColumns()[0]);
+            Assert.False(TileManager.instance.ReturnIfTileIsAvailable(party));
+
+            RaiseColumn column = UnityEngine.Object.FindObjectsByType<RaiseColumn>(FindObjectsSortMode.None).First(c => c.transform.position == party);
+            GameHost.RunUntil(() => false, 60);
+            PlayerLoop.SendMessage(column.GetComponentInChildren<FractureMesh>().gameObject, "OnTriggerEnter", boss.GetComponentsInChildren<Collider>().First(c => c.name == "ColumnBreaker"));
+            Assert.Single(BossFightManager.Instance.ReturnAllSpawnedColumns());
+            Assert.True(TileManager.instance.ReturnIfTileIsAvailable(party));
+            Assert.True(GameHost.RunUntil(() => column.transform.localPosition == Vector3.zero, 600));
+
+            // The boss falls in the rift's arena: its death starts the end of the game.
+            AreaManager.Instance.AddVisitedAreaToDict(AreaLocation.AreaLocationName.DungeonRiftBossFight);
+            BossFightBehavior.Instance.ChangeBossFightStage(1);
+            BossFightBehavior.Instance.CreatureAbility.CreatureHP.UpdateHP(1000, false, false, false, false);
+            Assert.True(GameHost.RunUntil(() => SaveGameManager.CurrentSaveGameStats.Any(s => s.isNewGamePlusReadyToStart), 600));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ChangingTheBossStagePutsTheBossInTheStageAsked()
+        {
+            NewGame();
+            GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
+            Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
+
+            BossFightBehavior.Instance.ChangeBossFightStage(1);
+            Assert.Equal("Stage2", BossFightBehavior.Instance.ReturnCurrentBossFightStage().name);
+            BossFightBehavior.Instance.ChangeBossFightStage(0);
+            Assert.Equal("Stage1", BossFightBehavior.Instance.ReturnCurrentBossFightStage().name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- spells and runes ----
+
+        // The left-hand hotkey on an empty hand opens the portrait's spell panel.
+        static UISpellRuneBehavior OpenSpellPanel()
+        {
+            GameHost.PressKey(KeyCode.Alpha1);
+            UISpellRuneBehavior panel = Portrait().GetComponentInChildren<UISpellRuneBehavior>();
+            Assert.NotNull(panel);
+            return panel;
+        }
+
+        static void Cast(UISpellRuneBehavior panel, params string[] runes)
+        {
+            foreach (string rune in runes)
+            {
+                Assert.True(GameHost.Click(panel.GetComponentsInChildren<UISpellRuneID>().First(r => r.name == rune).GetComponent<Button>()));
+            }
+            Assert.True(GameHost.Click(GameHost.Get<Button>(panel, "castSpell")));
+        }
+
+        static string Feedback(UISpellRuneBehavior panel)
+        {
+            return GameHost.Get<TextMeshProUGUI>(panel, "spellFeedbackText").text;
+        }
+
+        [Fact]
+        public void TheRunesOfAFireboltCastItFromTheSpellPanelAndItBurnsTheSpider()
+        {
+            PlayerManager.Player maelis = NewGame();
+            CreatureHP spider = Spider(NextToTheParty);
+            float fullHP = spider.MyCreature.hp;
+            UISpellRuneBehavior panel = OpenSpellPanel();
+            Assert.Equal(new[] { "PowerRune0" }, panel.GetComponentsInChildren<UISpellRuneID>().Select(r => r.name));
+            int mana = maelis.attributes.currentMana;
+
+            Cast(panel, "PowerRune0", "ElementRune0");
+
+            Assert.Equal(mana - 6, maelis.attributes.currentMana);
+            Assert.True(maelis.dictOfLearntSpells["Firebolt"]);
+            ProjectileOwner firebolt = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>();
+            Assert.Equal("Firebolt", firebolt.MySpell.spellName);
+            PlayerLoop.SendMessage(spider.gameObject, "OnTriggerEnter", firebolt.GetComponent<Collider>());
+            Assert.Equal(fullHP - firebolt.MySpell.spellDmg, spider.MyCreature.hp);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheRunesOfAHealHealTheCaster()
+        {
+            PlayerManager.Player maelis = NewGame();
+            PlayerFormulas.UpdatePlayerHealth(maelis, -25);
+            int health = maelis.attributes.currentHealth;
+            UISpellRuneBehavior panel = OpenSpellPanel();
+
+            Cast(panel, "PowerRune0", "ElementRune1");
+
+            Assert.Equal(Math.Min(health + 20, maelis.attributes.maxHealth), maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RunesThatMakeNoSpellFizzleAndCostMana()
+        {
+            PlayerManager.Player maelis = NewGame();
+            UISpellRuneBehavior panel = OpenSpellPanel();
+            int mana = maelis.attributes.currentMana;
+
+            Cast(panel, "PowerRune0");
+
+            Assert.True(maelis.attributes.currentMana < mana);
+            Assert.Equal("The spell fizzles.", Feedback(panel));
+            Assert.Null(UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ASpellWithoutEnoughManaIsRefused()
+        {
+            PlayerManager.Player maelis = NewGame();
+            UISpellRuneBehavior panel = OpenSpellPanel();
+            maelis.attributes.currentMana = 5;
+
+            Cast(panel, "PowerRune0", "ElementRune0");
+
+            Assert.Equal(5, maelis.attributes.currentMana);
+            Assert.Equal("Not enough mana.", Feedback(panel));
+            Assert.Null(UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>());
+            Assert.Empty(PlayerLoop.Exceptions);
         }
     }
 }
