@@ -35,6 +35,7 @@ public static partial class GameHost
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
         BuildCombatManagers();
+        BuildPartyShield(party);
         BuildHudAssets(party);
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
@@ -586,5 +587,13 @@ public static partial class GameHost
         controller.dialogueUI = dialogueUI;
         manager.AddComponent<QuestAlertManager>();
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
+    }
+
+    // [UICharacterInGameUpdate.OnEnable finds it under the party; a parrying item's hand turns it on for
+    // the item's use delay: PlayerUseShield.TriggerShield] the party's shield and its collider.
+    static void BuildPartyShield(GameObject party)
+    {
+        var shield = Add<BoxCollider>("Shield", party.transform);
+        Set(shield.gameObject.AddComponent<PlayerUseShield>(), "shieldCollider", shield);
     }
 }

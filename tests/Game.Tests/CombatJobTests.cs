@@ -123,6 +123,22 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void ABucklersHotkeyRaisesTheShieldForItsUseDelay()
+        {
+            NewGame("Buckler");
+            Collider shield = GameHost.Get<BoxCollider>(PlayerMovement.Instance.GetComponentInChildren<PlayerUseShield>(), "shieldCollider");
+            Assert.False(shield.enabled);
+
+            GameHost.PressKey(KeyCode.Alpha2);
+            Assert.True(shield.enabled);
+            float raised = Time.time;
+
+            Assert.True(GameHost.RunUntil(() => !shield.enabled, 600));
+            Assert.InRange(Time.time - raised, 1.9f, 2.2f);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- creatures ----
 
         [Fact]
