@@ -40,6 +40,14 @@ public static partial class GameHost
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
         BuildDialogueManager(party);
+        BuildSkillsPanel();
+        BuildJournalPanel();
+        BuildCharacterSelector();
+        BuildHintManager();
+        BuildSteamworks();
+        BuildUiBasics();
+        BuildTutorialMenu(gameCanvas.GetComponentInChildren<UIMainWindow>(true).tutorials);
+        BuildCameraSliders(gameCanvas.parent);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -47,6 +55,7 @@ public static partial class GameHost
     {
         // [LoadingScreen.Start] enableLoadingScreenDebug turns on the loading screen's own log lines.
         Add<DebugPrintManager>("DebugPrintManager").enableLoadingScreenDebug = true;
+        BuildTutorials();
         // [SaveGameManager: a save's header takes the game's version; a load compares the saved one]
         Set(Add<SaveGameManager>("SaveGameManager"), "gameVersionSO", Resources.Load<VersionSO>("GameVersion"));
         Add<SettingsManager>("SettingsManager");
@@ -112,7 +121,7 @@ public static partial class GameHost
     static void BuildEndGame()
     {
         Add<PlayerEndGame>("PlayerEndGame");
-        Add<SteamworksAchievements>("SteamworksAchievements");
+        Set(Add<SteamworksAchievements>("SteamworksAchievements"), "steamworksSO", Resources.Load<SteamworksSO>("Steamworks"));
     }
 
     // [LoadingScreen.Start, FadeToBlack/FadeToGame; LevelManager.UpdateLevel sets the level's title and
@@ -143,15 +152,18 @@ public static partial class GameHost
     {
         var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player), layer = LayerMask.NameToLayer("Player") };
         player.SetActive(false);
-        // [CreatureAttack.CreatureAttackPhysical: a creature's ray hits the party on the Player layer]
-        var body = player.AddComponent<BoxCollider>();
-        body.center = new Vector3(0, 1.5f, 0);
-        body.size = new Vector3(2, 3, 2);
         var movement = player.AddComponent<PlayerMovement>();
+        // [PlayerLocation, JournalTrigger, DisplayTutorial, ColliderEvent and the other trigger volumes: what
+        // enters them is the party's collider, tagged Player; CreatureAttack.CreatureAttackPhysical: a
+        // creature's ray at its height meets it on the Player layer]
+        var body = player.AddComponent<CapsuleCollider>();
+        body.center = new Vector3(0, 1.5f, 0);
+        body.height = 3;
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
         var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
+        AddPostProcessVolume(look);
         look.transform.SetParent(holder.transform, false);
         var mouseLook = look.AddComponent<SimpleSmoothMouseLook>();
         Set(movement, "simpleSmoothMouseLook", mouseLook);
@@ -203,7 +215,7 @@ public static partial class GameHost
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
         Set(canvasManager, "signPopupMessage", sign);
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
-        Set(canvasManager, "levelUpMessage", Ui("LevelUpMessage", mainCanvas.transform));
+        Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
         Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
         return mainCanvas;
     }
@@ -269,9 +281,8 @@ public static partial class GameHost
     static void BuildSaveManagers()
     {
         Add<SerializationManager>("SerializationManager");
-        // [SerializationManager.ScanSerializedAssets] the creatures' respawn delay; [CreatureFormulas,
-        // loot] the per-difficulty table
-        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("DifficultyLevelManager").text, Add<DifficultyLevelManager>("DifficultyLevelManager"));
+        // [SerializationManager.ScanSerializedAssets] the creatures' respawn delay
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("DifficultyLevels").text, Add<DifficultyLevelManager>("DifficultyLevelManager"));
         Add<GamePlayController>("GamePlayController");
         Add<UIMapNotesManager>("UIMapNotesManager");
         Add<BankManager>("BankManager");
@@ -297,7 +308,8 @@ public static partial class GameHost
         Add<ActionMonitoringManager>("ActionMonitoringManager");
         Add<CharacterLightManager>("CharacterLightManager");
         Add<LootManager>("LootManager");
-        Add<QuestManager>("QuestManager");
+        // [QuestManager.PlayAudio: the alert sounds, e.g. a new journal entry's]
+        Add<QuestManager>("QuestManager").gameObject.AddComponent<AudioSource>();
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -383,19 +395,13 @@ public static partial class GameHost
     }
 
     // Combat: [CreatureAbility.Start → CreatureFormulas.UpdateCreatureStats] the per-size creature
-    // properties; [AStar.BuildPath] AStarManager's weighted tiles;
-    // [CreatureDisplayDamage.Start] the text colours; [PlayerSlashes.PlayAudio] WaterManager's hazard;
-    // the spells' prefabs and rune sprites (BuildSpellAssets).
+    // properties; [AStar.BuildPath] AStarManager's weighted tiles; [PlayerSlashes.PlayAudio] WaterManager's
+    // hazard; the spells' prefabs and rune sprites (BuildSpellAssets).
     static void BuildCombatManagers()
     {
         Add<WaterManager>("WaterManager");
-        // [UISpellRuneBehavior.SetSpellSprite: a known spell's sprite triggers its tutorial] the tutorials
-        // with their window
-        var tutorials = Add<TutorialManager>("TutorialManager");
-        Set(tutorials, "tutorialWindowTemplate", Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>());
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("CreatureFormulas").text, Add<CreatureFormulas>("CreatureFormulas"));
         Add<AStarManager>("AStarManager");
-        Add<UIColorTemplate>("UIColorTemplate");
         BuildSpellAssets(Object.FindAnyObjectByType<AssetsManager>());
     }
 
@@ -511,6 +517,31 @@ public static partial class GameHost
         }
     }
 
+    // The main window's skills panel (K): a slot per shipped skill [UISetCurrentSkill, named after its skill:
+    // the upgrade button, the level texts in their holders, the locked icon, the upgrade marker, the arrow,
+    // its CanvasGroup], the Validate and Cancel buttons [UISkillValidation.ValidateSkills / CancelSkills, as
+    // the inspector wires them; its button interactable while points are pending]; [UISetCurrentSkill.
+    // SetSkillLevel writes the level only with UIColorTemplate: BuildUiBasics].
+    static void BuildSkillsPanel()
+    {
+        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).skills.transform;
+        foreach (var skill in Resources.LoadAll<SkillsSO>("Skills"))
+        {
+            var slot = Ui(skill.myItem.skillName, panel).AddComponent<UISetCurrentSkill>();
+            slot.MySkill = skill.myItem;
+            Set(slot, "UpgradeButton", Ui("Upgrade", slot.transform).AddComponent<Button>());
+            Set(slot, "skillLevel", Ui("Level", Ui("LevelHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+            Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+            Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
+            foreach (var field in new[] { "lockedIcon", "updateSkill", "arrow" }) Set(slot, field, Ui(field, slot.transform));
+        }
+        var validation = Ui("Validate", panel).AddComponent<UISkillValidation>();
+        var validate = validation.gameObject.AddComponent<Button>();
+        Set(validation, "myButton", validate);
+        validate.onClick.AddListener(validation.ValidateSkills);
+        Add<Button>("Cancel", panel).onClick.AddListener(validation.CancelSkills);
+    }
+
     // [UICharacterInGamePosition.SceneIsLoaded: on a level load, one slot a team member and an empty slot
     // for each free one, cloned from the portrait prefab (CharacterInGamePrefab); UICharacterOnClick →
     // UICharacterInGameUpdate.HandButtonPressed] the party portraits on the game canvas; [PlayerUseWeapon.Start]
@@ -593,5 +624,154 @@ public static partial class GameHost
     {
         var shield = Add<BoxCollider>("Shield", party.transform);
         Set(shield.gameObject.AddComponent<PlayerUseShield>(), "shieldCollider", shield);
+    }
+
+    // The main window's journal panel (J), which the scene holds active (UIMainWindow.Start's warm-up does
+    // not turn it on): its canvas's UICanvasCallBack, wired as the inspector wires it, lists the chapters
+    // when it shows and clears them when it hides [JournalAddChapter], from the hidden chapter template
+    // [JournalChapterIndex: its title, and the index it hands to JournalAddEntry, which clones the hidden
+    // entry button (JournalEntrySelection, its title) once per entry of the chapter].
+    static void BuildJournalPanel()
+    {
+        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).journal;
+        panel.SetActive(true);
+        var chapters = Ui("Chapters", panel.transform).AddComponent<JournalAddChapter>();
+        var callBack = panel.AddComponent<UICanvasCallBack>();
+        callBack.CanvasIsEnabled.AddListener(chapters.OnCanvasEnabled);
+        callBack.CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
+        var chapter = Ui("ChapterTemplate", panel.transform);
+        chapter.SetActive(false);
+        var index = chapter.AddComponent<JournalChapterIndex>();
+        Set(index, "chapterTitle", Ui("Title", chapter.transform).AddComponent<TextMeshProUGUI>());
+        var entries = Ui("Entries", chapter.transform).AddComponent<JournalAddEntry>();
+        Set(index, "journalAddEntry", entries);
+        var entry = Ui("EntryTemplate", panel.transform);
+        entry.SetActive(false);
+        Set(entry.AddComponent<JournalEntrySelection>(), "eventTitle", entry.AddComponent<TextMeshProUGUI>());
+        Set(entries, "entryButton", entry);
+        Set(chapters, "chapterPrefab", chapter);
+    }
+
+    // [UICharacterIconCreation.Update: F1-F4 select a team member, opening the inventory when the window is
+    // closed; Start clones its prefab: the selected character's picture (UICharacterPic) and the Back and
+    // Forward arrows (a UIButtonDirection each)] the character selector of the main window.
+    static void BuildCharacterSelector()
+    {
+        var window = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include);
+        var prefab = PlayerLoop.CreatePrefab("CharacterSelection");
+        prefab.AddComponent<UICharacterPic>().characterPic = prefab.AddComponent<Image>();
+        foreach (var direction in new[] { UIButtonDirection.ButtonDirection.Back, UIButtonDirection.ButtonDirection.Forward })
+        {
+            Add<Button>(direction.ToString(), prefab.transform).gameObject.AddComponent<UIButtonDirection>().currentButtonDirection = direction;
+        }
+        Ui("CharacterSelector", window.transform).AddComponent<UICharacterIconCreation>().characterPrefab = prefab;
+    }
+
+    // [HintManager.PlayHintBark: the hint conversation barked through its trigger, spoken by the party's
+    // actor, shown on that actor's bark UI] the hints the party says.
+    static void BuildHintManager()
+    {
+        var hints = Add<HintManager>("HintManager");
+        var actor = Add<PixelCrushers.DialogueSystem.DialogueActor>("HintActor", hints.transform);
+        var barkUI = actor.gameObject.AddComponent<PixelCrushers.DialogueSystem.StandardBarkUI>();
+        barkUI.barkText = Ui("BarkText", actor.transform).AddComponent<TextMeshProUGUI>();
+        actor.barkUISettings.barkUI = barkUI;
+        Set(hints, "dialogueActor", actor);
+        Set(hints, "dialogueSystemTriggerExt", actor.gameObject.AddComponent<DialogueSystemTriggerExtension>());
+    }
+
+    // [SaveGameManager.Awake reads extra.set into TutorialManager.Instance, so it is built first;
+    // DisplayTutorial and the other tutorial triggers call it] the tutorial window: its title, text and
+    // Next / Close button [TutorialManager.SetText, MoveTutorialSequence], its frame [TutorialFrame] and
+    // the key names put into its text [KeyBindingsOverride]; the two tutorials the first steps show.
+    static void BuildTutorials()
+    {
+        var tutorials = Add<TutorialManager>("TutorialManager");
+        var window = Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>();
+        window.enabled = false;
+        Set(tutorials, "tutorialWindowTemplate", window);
+        var title = Add<TextMeshProUGUI>("Title", window.transform);
+        var description = Ui("Description", window.transform).AddComponent<TextMeshProUGUI>();
+        Set(tutorials, "titleTutorial", title);
+        Set(tutorials, "descTutorial", description);
+        var keys = description.gameObject.AddComponent<KeyBindingsOverride>();
+        keys.forceOverrideUpdate = true;
+        Set(keys, "textDesc", description);
+        Add<TextMeshProUGUI>("Text", Add<Button>("Button", window.transform).transform);
+        var frame = Ui("Frame", window.transform).AddComponent<TutorialFrame>();
+        Set(frame, "frameImage", frame.gameObject.AddComponent<Image>());
+        Set(frame, "frame", frame.GetComponent<RectTransform>());
+        Set(frame, "content", description.GetComponent<RectTransform>());
+        foreach (var field in new[] { "arrowLeft", "arrowRight", "arrowUp" }) Set(frame, field, Ui(field, frame.transform));
+        foreach (var field in new[] { "tutorialWindowAnchorCenter", "tutorialWindowAnchorLeft", "tutorialWindowAnchorRight" })
+        {
+            Set(tutorials, field, Ui(field, window.transform).GetComponent<RectTransform>());
+        }
+        foreach (var section in new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus })
+        {
+            Get<System.Collections.Generic.List<TutorialManager.Tutorials>>(tutorials, "myCurrentTutorials").Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
+        }
+    }
+
+    // [SteamworksManager.Awake] Steam on, as in a released build: the client starts and, each frame,
+    // hands on the achievements unlocked [SteamworksAchievements waits for it before reading the stats].
+    static void BuildSteamworks()
+    {
+        Set(Add<SteamworksManager>("SteamworksManager"), "disableSteamConnection", false);
+    }
+
+    // [UISettingsKeySet.SetDefaultColor, KeyBindingsOverride, the tutorial texts, UISetCurrentSkill.SetSkillLevel] the UI colours.
+    static void BuildUiBasics()
+    {
+        Add<UIColorTemplate>("UIColorTemplate").colorRangeWarning = new[] { Color.white };
+    }
+
+    // [SettingsManager.ApplyQualitySettings: without it, it stops before VSync] the main camera's
+    // post-processing volume, whose ambient occlusion the graphics settings turn on and off.
+    static void AddPostProcessVolume(GameObject camera)
+    {
+        var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        profile.settings.Add(ScriptableObject.CreateInstance<AmbientOcclusion>());
+        camera.AddComponent<PostProcessVolume>().sharedProfile = profile;
+    }
+
+    // [UITutorialMenu: an entry a tutorial seen, cloned from the entry prefab when the list opens] the
+    // options' tutorials list (BuildMainWindow): each entry's title, and its description that its button
+    // shows and hides [UITutorialEntry].
+    static void BuildTutorialMenu(GameObject list)
+    {
+        var menu = list.AddComponent<UITutorialMenu>();
+        var entry = PlayerLoop.CreatePrefab("TutorialEntry").AddComponent<UITutorialEntry>();
+        Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", Add<Button>("Expand", entry.transform).transform));
+        Set(entry, "descTextMesh", Add<TextMeshProUGUI>("Description", entry.transform));
+        Set(menu, "tutorialEntry", entry.gameObject);
+        Set(menu, "content", list.transform);
+    }
+
+    // [FOVSlider, CameraSliderPosition: they bind to the party's camera on each level load they hear, so
+    // they stay enabled] the camera's field of view slider and its height and distance offsets, with their
+    // value labels.
+    static void BuildCameraSliders(Transform mainCanvas)
+    {
+        var sliders = Ui("CameraSliders", mainCanvas);
+        var fov = sliders.AddComponent<FOVSlider>();
+        Set(fov, "sliderFOV", CameraSlider("FOV", sliders.transform, 30, 120));
+        Set(fov, "valueFOV", Add<TextMeshProUGUI>("FOVValue", sliders.transform));
+        var position = sliders.AddComponent<CameraSliderPosition>();
+        foreach (var axis in new[] { "Y", "Z" })
+        {
+            Set(position, "slider" + axis + "Pos", CameraSlider(axis, sliders.transform, -1, 1));
+            var label = Add<TextMeshProUGUI>(axis + "Value", sliders.transform);
+            label.text = "0";
+            Set(position, "valueCamera" + axis, label);
+        }
+    }
+
+    static Slider CameraSlider(string name, Transform parent, float min, float max)
+    {
+        var slider = Add<Slider>(name, parent);
+        Set(slider, "m_MinValue", min);
+        Set(slider, "m_MaxValue", max);
+        return slider;
     }
 }

@@ -347,7 +347,7 @@ public static partial class GameHost
         cast.AddComponent<Image>();
         Add<UIToolTip>("Tooltip", cast.transform);
         var castButton = cast.AddComponent<Button>();
-        PlayerLoop.AddPersistentListener(castButton.onClick, runes.CastSpell);
+        PlayerLoop.AddPersistentListener(castButton.onClick, runes, nameof(UISpellRuneBehavior.CastSpell));
         Set(runes, "castSpell", castButton);
         Set(runes, "defaultCastSpellButtonSprite", new Sprite { name = "CastSpell" });
         Set(runes, "uICharacterInGame", character);
