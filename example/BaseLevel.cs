@@ -34,6 +34,8 @@ public static partial class GameHost
         BuildPopups();
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
+        BuildCombatManagers();
+        BuildPartyShield(party);
         BuildHudAssets(party);
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
@@ -151,12 +153,15 @@ public static partial class GameHost
     // menu's camera is the main one there.
     static GameObject BuildParty()
     {
-        var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
+        var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player), layer = LayerMask.NameToLayer("Player") };
         player.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
-        // [PlayerLocation, JournalTrigger, DisplayTutorial, ColliderEvent, PressurePlate and the other trigger
-        // volumes: what enters them is the party's collider, tagged Player]
-        player.AddComponent<CapsuleCollider>();
+        // [PlayerLocation, JournalTrigger, DisplayTutorial, ColliderEvent, PressurePlate and the other trigger volumes: what
+        // enters them is the party's collider, tagged Player; CreatureAttack.CreatureAttackPhysical: a
+        // creature's ray at its height meets it on the Player layer]
+        var body = player.AddComponent<CapsuleCollider>();
+        body.center = new Vector3(0, 1.5f, 0);
+        body.height = 3;
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
@@ -392,6 +397,17 @@ public static partial class GameHost
         Set(singletonLoader, "gameManager", GameManagerPrefab());
     }
 
+    // Combat: [CreatureAbility.Start → CreatureFormulas.UpdateCreatureStats] the per-size creature
+    // properties; [AStar.BuildPath] AStarManager's weighted tiles; [PlayerSlashes.PlayAudio] WaterManager's
+    // hazard; the spells' prefabs and rune sprites (BuildSpellAssets).
+    static void BuildCombatManagers()
+    {
+        Add<WaterManager>("WaterManager");
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("CreatureFormulas").text, Add<CreatureFormulas>("CreatureFormulas"));
+        Add<AStarManager>("AStarManager");
+        BuildSpellAssets(Object.FindAnyObjectByType<AssetsManager>());
+    }
+
     // ---- the shared in-game HUD (the main window, the party portraits, the dialogue UI, their art) ----
 
     // [UIMainWindow.Update: each panel key and Escape play UIAudioManager.PlayButtonPressed] the UI sound
@@ -416,7 +432,7 @@ public static partial class GameHost
         BlankArt(Add<UIColorItemIconTemplate>("UIColorItemIconTemplate"));
         Add<UICraftingTextTemplate>("UICraftingTextTemplate");
 
-        var playerAudio = party.AddComponent<PlayerAudio>();
+        var playerAudio = party.GetComponent<PlayerAudio>();
         foreach (var source in new[] { "myPlayerAudioSource01", "myPlayerAudioSource02", "myPlayerAudioSource03", "myPlayerFootStepsAudioSource01",
                      "myPlayerFootStepsAudioSource02", "myPlayerFootStepsAudioSource03", "myPlayerSlashAudioSource", "myPlayerDeathAudioSource", "myPlayerNightmareAudioSource" })
         {
@@ -603,6 +619,14 @@ public static partial class GameHost
         controller.dialogueUI = dialogueUI;
         manager.AddComponent<QuestAlertManager>();
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
+    }
+
+    // [UICharacterInGameUpdate.OnEnable finds it under the party; a parrying item's hand turns it on for
+    // the item's use delay: PlayerUseShield.TriggerShield] the party's shield and its collider.
+    static void BuildPartyShield(GameObject party)
+    {
+        var shield = Add<BoxCollider>("Shield", party.transform);
+        Set(shield.gameObject.AddComponent<PlayerUseShield>(), "shieldCollider", shield);
     }
 
     // The main window's journal panel (J), which the scene holds active (UIMainWindow.Start's warm-up does

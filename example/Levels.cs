@@ -9,6 +9,7 @@ using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 
 public static partial class GameHost
 {
@@ -228,6 +229,89 @@ public static partial class GameHost
             Set(colliderEvent, "triggerForPlayerOnly", true);
             colliderEvent.TriggerEnter.AddListener(_ => questEntry.FireQuestEntryOnEvent());
         }
+    }
+
+    // ---- level objects of the combat jobs ----
+
+    // [CreatureGenerator: Gameplay.Start → GameplayAfterStart → StartSpawn] a creature generator in the
+    // loaded level: its GUIDGenerator [Gameplay.Awake], the creatures it spawns, its spawn point, count
+    // and delay, started with the level [autoStartGenerator]. Returns it once its scripts have woken.
+    public static CreatureGenerator AddCreatureGenerator(LevelManager.AllLevels level, Vector3 spawnPoint, int count, float delay, params GameObject[] creatures)
+    {
+        var go = new GameObject("CreatureGenerator");
+        go.AddComponent<GUIDGenerator>();
+        var generator = go.AddComponent<CreatureGenerator>();
+        generator.creatureToSpawn = creatures;
+        generator.spawnPoint = new GameObject("SpawnPoint").transform;
+        generator.spawnPoint.SetParent(go.transform, false);
+        generator.spawnPoint.position = spawnPoint;
+        generator.nbOfCreatureToSpawn = count;
+        generator.delayBetweenSpawn = delay;
+        generator.autoStartGenerator = true;
+        SceneManager.MoveGameObjectToScene(go, SceneManager.GetSceneByName(level.ToString()));
+        return generator;
+    }
+    // [BossFightManager: the boss's pounce event raises columns around the party; BossFightBehavior:
+    // the stages; CreatureDeath → CreatureEndGame → PlayerEndGame] the boss arena in the loaded level:
+    // the boss (the BossFight creature, with its stage list, its Pounce clip and the collider that breaks
+    // columns), its floor tiles
+    // [BossFightManager.OnEnable], the pool of columns, each breakable [FractureMesh.MeshIsFractured →
+    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], and CreatureEndGame. Returns the boss.
+    public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
+    {
+        var scene = SceneManager.GetSceneByName(level.ToString());
+        var boss = CreaturePrefab("BossFight", CreatureAnimController.AnimationType.Pounce);
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("BossFightStages").text, boss.AddComponent<BossFightBehavior>());
+        boss.GetComponent<BehaviorTree>().minRoadMapDistanceAttack = 2;
+        // [FractureMesh.OnTriggerEnter] what breaks a column: the boss's body
+        var breaker = Add<BoxCollider>("ColumnBreaker", boss.transform).gameObject;
+        breaker.tag = Tag(TagsList.TagsLists.FracturedColliderDetector);
+        breaker.layer = LayerMask.NameToLayer("Ignore Raycast");
+
+        var arena = new GameObject("BossArena");
+        arena.SetActive(false);
+        var manager = arena.AddComponent<BossFightManager>();
+        var tiles = new GameObject("ArenaTiles");
+        tiles.transform.SetParent(arena.transform, false);
+        foreach (var tile in FloorTiles.listOfTiles.Where(t => t.myTileLevel == level).SelectMany(t => t.myTileProperties))
+        {
+            var group = new GameObject("TileGroup");
+            group.transform.SetParent(tiles.transform, false);
+            var floor = Add<TileVisibility>("Tile", group.transform);
+            floor.transform.position = tile.tilePositionInWorld;
+            floor.parentTransform = floor.transform;
+        }
+        Set(manager, "arenaGroupTiles", tiles);
+        var pool = Get<System.Collections.Generic.List<GameObject>>(manager, "raisingColumnsPool");
+        for (int i = 0; i < columns; i++)
+        {
+            var raise = Add<RaiseColumn>("Column" + i, arena.transform);
+            Set(raise, "audioSource", raise.gameObject.AddComponent<AudioSource>());
+            Set(raise, "clipColumnShake", new AudioClip { name = "ColumnShake" });
+            var column = new GameObject("Column");
+            column.transform.SetParent(raise.transform, false);
+            column.SetActive(false);
+            Set(raise, "column", column);
+            var vfx = new GameObject("Vfx");
+            vfx.transform.SetParent(raise.transform, false);
+            vfx.SetActive(false);
+            Set(raise, "vfxsGroup", vfx);
+            var vfxCollider = vfx.AddComponent<BoxCollider>();
+            vfxCollider.enabled = false;
+            Set(raise, "vfxCollider", vfxCollider);
+            column.AddComponent<GUIDGenerator>();
+            column.AddComponent<BoxCollider>();
+            var fracture = column.AddComponent<FractureMesh>();
+            fracture.ignoreGuidRegistration = true;
+            fracture.myParticles = new GameObject("Particles");
+            fracture.myParticles.transform.SetParent(column.transform, false);
+            fracture.MeshIsFractured.AddListener(raise.ColumnIsDestroyed);
+            pool.Add(raise.gameObject);
+        }
+        arena.AddComponent<CreatureEndGame>();
+        SceneManager.MoveGameObjectToScene(arena, scene);
+        arena.SetActive(true);
+        return UnityEngine.Object.Instantiate(boss, bossPosition, Quaternion.Euler(0, 270, 0), scene.GetRootGameObjects()[0].transform);
     }
 
     // ---- level objects the party jobs act on, placed in the loaded level by the tests ----

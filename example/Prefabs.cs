@@ -1,5 +1,6 @@
 // The host's part: the prefabs the game instantiates or the scenes hold as prefab instances (engine prefab
 // files are not part of the project), built in code as the prefab holds them. See GameHost.cs.
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -92,6 +93,132 @@ public static partial class GameHost
         Set(controller, "linkedMenu", newSavePopup);
         return panel;
     }
+    // ---- creatures ----
+
+    // [CreatureGenerator.StartSpawn instantiates it] a creature as its prefab holds it, on the Enemy tag
+    // and layer [CreatureAttack's and the party's rays]: GUIDGenerator first [Gameplay.Awake,
+    // CreatureGenerator.AddCreatureToSpawnList]; its collider [CreatureHP.Start, CreatureAnimController.Awake];
+    // the creature scripts with every reference the prefab sets [CreatureHP.Start throws without them;
+    // CreatureComponents, CreatureBase's fields]; its data [CreatureAbility.MyCreatureSO]; CreaturePatrol
+    // [BehaviorTree.StartMovement]; the audio [CreatureTriggerGameplay.SetCreatureState: AudioRandom,
+    // AudioFadeMultiple, HideChildrenOnAwake]; the damage text [CreatureHP.creatureDmgInfo]; the model
+    // under its Animator, whose clips [CreatureAnimController.Awake] send the attack events to
+    // CreatureAttackEvent; its Fade [CreatureDeath.OnDeath].
+    public static GameObject CreaturePrefab(string creature, params CreatureAnimController.AnimationType[] moves)
+    {
+        var prefab = PlayerLoop.CreatePrefab(creature);
+        prefab.tag = Tag(TagsList.TagsLists.Enemy);
+        prefab.layer = LayerMask.NameToLayer("Enemy");
+        prefab.AddComponent<GUIDGenerator>();
+        var box = prefab.AddComponent<BoxCollider>();
+        box.center = new Vector3(0, 1.5f, 0);
+        box.size = new Vector3(2, 3, 2);
+        var parts = prefab.AddComponent<CreatureComponents>();
+        parts.creatureAbility = prefab.AddComponent<CreatureAbility>();
+        parts.creatureAbility.MyCreatureSO = Resources.Load<CreaturesSO>("Creatures/" + creature);
+        parts.behaviorTree = prefab.GetComponent<BehaviorTree>();
+        parts.astar = parts.behaviorTree;
+        // [CreatureRotate.ShouldCreatureRotate: a creature facing the party attacks instead of turning]
+        parts.behaviorTree.navigationLayerMask = LayerMask.GetMask("Default", "Player", "Enemy");
+        parts.creatureSpecialAbility = prefab.GetComponent<CreatureSpecialAbility>();
+        parts.creatureAttack = prefab.GetComponent<CreatureAttack>();
+        parts.creatureMove = prefab.AddComponent<CreatureMove>();
+        parts.creatureRotate = prefab.AddComponent<CreatureRotate>();
+        parts.creatureHP = prefab.AddComponent<CreatureHP>();
+        parts.creatureTriggerGameplay = prefab.AddComponent<CreatureTriggerGameplay>();
+        parts.creatureSecondaryEffects = prefab.AddComponent<CreatureSecondaryEffects>();
+        parts.creatureSecondaryEffects.parentCreature = prefab;
+        parts.creatureBloodEffect = prefab.AddComponent<CreatureBloodEffect>();
+        Set(parts.creatureBloodEffect, "CreatureSecondaryEffects", parts.creatureSecondaryEffects);
+        parts.creatureAnimController = prefab.AddComponent<CreatureAnimController>();
+        parts.creatureAnimController.creatureComponents = parts;
+        var death = prefab.AddComponent<CreatureDeath>();
+        prefab.AddComponent<CreaturePatrol>();
+        prefab.AddComponent<HideChildrenOnAwake>().hideAll = false;
+        Set(parts.creatureHP, "creatureDmgInfo", DamageTextPrefab());
+
+        var model = new GameObject("Model");
+        model.transform.SetParent(prefab.transform, false);
+        parts.animator = model.AddComponent<Animator>();
+        var clips = CreatureClips(moves);
+        parts.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips,
+            parameters = System.Array.ConvertAll(clips, c => new AnimatorControllerParameter { name = c.name, type = AnimatorControllerParameterType.Bool }) };
+        model.AddComponent<CreatureAttackEvent>();
+        model.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+        model.AddComponent<Fade>();
+        var root = new GameObject("Root") { tag = Tag(TagsList.TagsLists.RootJoint) };
+        root.transform.SetParent(model.transform, false);
+        parts.rootJointTr = root.transform;
+        var audio = root.AddComponent<AudioSource>();
+        var sounds = root.AddComponent<AudioRandom>();
+        sounds.idlesList.Add(new AudioClip { name = creature + "Idle" });
+        Set(sounds, "AudioSource", new[] { audio });
+        prefab.AddComponent<AudioFadeMultiple>();
+        parts.creatureAudioEvent = root.AddComponent<CreatureAudioEvent>();
+        Set(parts.creatureAudioEvent, "AudioSource", audio);
+
+        foreach (var creatureBase in prefab.GetComponents<CreatureBase>())
+        {
+            creatureBase.RootJointTr = parts.rootJointTr;
+            creatureBase.AnimController = parts.creatureAnimController;
+            creatureBase.Animator = parts.animator;
+            creatureBase.CreatureAbility = parts.creatureAbility;
+            creatureBase.BehaviorTree = parts.behaviorTree;
+            creatureBase.CreatureMove = parts.creatureMove;
+            creatureBase.CreatureRotate = parts.creatureRotate;
+            creatureBase.CreatureSpecialAbility = parts.creatureSpecialAbility;
+            creatureBase.CreatureHP = parts.creatureHP;
+            creatureBase.MyCreatureTriggerGameplay = parts.creatureTriggerGameplay;
+            creatureBase.CreatureSecondaryEffects = parts.creatureSecondaryEffects;
+            creatureBase.CreatureBloodEffect = parts.creatureBloodEffect;
+            creatureBase.CreatureAudioEvent = parts.creatureAudioEvent;
+            creatureBase.CreatureAttack = parts.creatureAttack;
+            creatureBase.AStar = parts.astar;
+        }
+        foreach (var field in new[] { "creatureComponents" })
+        {
+            Set(parts.creatureMove, field, parts);
+            Set(parts.creatureRotate, field, parts);
+            Set(parts.creatureSpecialAbility, field, parts);
+            Set(parts.creatureAttack, field, parts);
+        }
+        return prefab;
+    }
+
+    // The creature's animation clips, named as CreatureAnimController.AnimationType names them (art is
+    // missing: blank clips of a second), each played through the controller's bool of its name.
+    static AnimationClip[] CreatureClips(CreatureAnimController.AnimationType[] moves)
+    {
+        var names = new[] { CreatureAnimController.AnimationType.Idle, CreatureAnimController.AnimationType.Walk,
+            CreatureAnimController.AnimationType.AttackPhysicalShort, CreatureAnimController.AnimationType.TurnLeft,
+            CreatureAnimController.AnimationType.TurnRight, CreatureAnimController.AnimationType.Hit, CreatureAnimController.AnimationType.Death };
+        return System.Array.ConvertAll(names.Concat(moves).ToArray(), n => new AnimationClip { name = n.ToString(), length = 1 });
+    }
+
+    /// <summary>Sends an animation event as the engine does when a playing clip reaches it: only while
+    /// the animator plays the state (its bool on), to the scripts beside the animator, with the clip's
+    /// info. Returns whether the state was playing and a script took the event.</summary>
+    public static bool SendAnimationEvent(Animator animator, CreatureAnimController.AnimationType state, string method, string parameter = "")
+    {
+        if (!animator.GetBool(state.ToString())) return false;
+        var clip = System.Array.Find(animator.runtimeAnimatorController.animationClips, c => c.name == state.ToString());
+        var animationEvent = new AnimationEvent { stringParameter = parameter, animatorClipInfo = new AnimatorClipInfo { clip = clip } };
+        return PlayerLoop.SendMessage(animator.gameObject, method, animationEvent);
+    }
+
+    // [CreatureHP.DisplayDamage...: instantiated over the creature hit] the floating damage text:
+    // [CreatureDisplayDamage] its texts.
+    static GameObject DamageTextPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("DamageText");
+        var display = prefab.AddComponent<CreatureDisplayDamage>();
+        var damage = Add<TextMeshPro>("Damage", prefab.transform);
+        var special = Add<TextMeshPro>("Special", prefab.transform);
+        Set(display, "dmgText", damage);
+        Set(display, "specialTextMsg", special);
+        Set(display, "texts", new[] { damage, special });
+        return prefab;
+    }
 
     // ---- tooltips ----
 
@@ -132,6 +259,8 @@ public static partial class GameHost
         vitals.poisonEffect = Add<TextMeshProUGUI>("PoisonEffect", portrait.transform).gameObject;
         var update = portrait.AddComponent<UICharacterInGameUpdate>();
         Set(portrait.GetComponent<PlayerUseWeapon>(), "playerSlashes", PlayerSlashesPrefab());
+        // [PlayerUseWeapon.IsPlayerAttacking: a swing hits what its ray meets on these layers]
+        Set(portrait.GetComponent<PlayerUseWeapon>(), "myLayerMaskMelee", (LayerMask)LayerMask.GetMask("Default", "Enemy"));
         foreach (var hand in new[] { "Left", "Right" })
         {
             var button = Ui(hand + "Hand", portrait.transform);
@@ -166,6 +295,7 @@ public static partial class GameHost
             go.SetActive(false);
             Set(update, panel, go);
         }
+        BuildSpellPanel(Get<GameObject>(update, "spellPanel"), character);
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
         Set(chat, "UICharacterInGame", character);
         Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));
@@ -189,5 +319,72 @@ public static partial class GameHost
         }
         BlankArt(slashes);
         return prefab;
+    }
+    // ---- the spell panel and the spells ----
+
+    // [UICharacterInGameUpdate.HandButtonPressed opens it on an empty hand] the portrait's spell panel:
+    // [UISpellRuneBehavior.Awake] a rune button a rune of each category, cloned from the rune prefab
+    // [UISpellRuneID: its button and image] under the rune group, the categories as the panel lists
+    // them (ClassRune among them: RevertLastRune resets it), the revert button and the Cast button (its
+    // image and tooltip [OnEnable]) wired to CastSpell as the scene wires it, the feedback and no-rune
+    // messages with their texts, the buff effects [InstantiateSpell: UISpellEffectOnCharacter] and its
+    // close button [PlayerIsDead]. The rune sprites are blank (AssetsManager, category SpellRune).
+    static void BuildSpellPanel(GameObject panel, UICharacterInGame character)
+    {
+        var runes = panel.AddComponent<UISpellRuneBehavior>();
+        var runePrefab = PlayerLoop.CreatePrefab("Rune");
+        runePrefab.AddComponent<RectTransform>();
+        runePrefab.AddComponent<Button>();
+        Set(runePrefab.AddComponent<UISpellRuneID>(), "runeImage", runePrefab.AddComponent<Image>());
+        Set(runes, "runePrefab", runePrefab);
+        Set(runes, "runeGroup", Ui("Runes", panel.transform).transform);
+        Set(runes, "runeGroupCategory", new System.Collections.Generic.List<UISpellRuneBehavior.RuneCategory> {
+            new UISpellRuneBehavior.RuneCategory { runeType = ResourcesEnum.RuneType.PowerRune, nbOfRunes = 1 },
+            new UISpellRuneBehavior.RuneCategory { runeType = ResourcesEnum.RuneType.ElementRune, nbOfRunes = 2 },
+            new UISpellRuneBehavior.RuneCategory { runeType = ResourcesEnum.RuneType.ClassRune, nbOfRunes = 1 } });
+        Set(runes, "revertRuneButton", Ui("Revert", panel.transform).AddComponent<Button>());
+        var cast = Ui("Cast", panel.transform);
+        cast.AddComponent<Image>();
+        Add<UIToolTip>("Tooltip", cast.transform);
+        var castButton = cast.AddComponent<Button>();
+        PlayerLoop.AddPersistentListener(castButton.onClick, runes, nameof(UISpellRuneBehavior.CastSpell));
+        Set(runes, "castSpell", castButton);
+        Set(runes, "defaultCastSpellButtonSprite", new Sprite { name = "CastSpell" });
+        Set(runes, "uICharacterInGame", character);
+        var effects = Ui("SpellEffects", panel.transform).AddComponent<UISpellEffectOnCharacter>();
+        Set(effects, "UICharacterInGame", character);
+        Set(runes, "uISpellEffectOnCharacter", effects);
+        var feedback = Ui("Feedback", panel.transform);
+        feedback.SetActive(false);
+        Set(runes, "spellFeedbackGO", feedback);
+        Set(runes, "spellFeedbackText", Add<TextMeshProUGUI>("Text", feedback.transform));
+        var noRune = Ui("NoRune", panel.transform);
+        Add<TextMeshProUGUI>("Text", noRune.transform);
+        Set(runes, "noRuneFoundMessage", noRune);
+        Set(runes, "memorizedPanel", Ui("Memorized", panel.transform));
+        CloseButton("Close", panel);
+    }
+
+    // [AssetsManager: UISpellRuneID.SetRuneInfo reads the rune sprites (SpellRune); UISpellRuneBehavior
+    // .InstantiateSpell clones the spell's prefab from mySpellsAssets] the blank rune sprites and, for
+    // each spell the catalogue holds, its prefab: a Spell-tagged trigger carrying its ProjectileOwner
+    // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature].
+    static void BuildSpellAssets(AssetsManager assets)
+    {
+        var sprites = new AssetsManager.SpriteAssets { category = "SpellRune" };
+        foreach (var rune in System.Enum.GetNames(typeof(ResourcesEnum.SpellRuneType)))
+        {
+            sprites.sprites.Add(new Sprite { name = rune });
+            sprites.sprites.Add(new Sprite { name = rune + "sel" });
+        }
+        assets.mySpriteAssets.Add(sprites);
+        foreach (var spell in Resources.LoadAll<SpellsSO>("Spells"))
+        {
+            var prefab = PlayerLoop.CreatePrefab(spell.myItem.spellName);
+            prefab.tag = Tag(TagsList.TagsLists.Spell);
+            prefab.AddComponent<SphereCollider>();
+            prefab.AddComponent<ProjectileOwner>();
+            assets.mySpellsAssets.Add(prefab);
+        }
     }
 }
