@@ -295,7 +295,7 @@ public class PlayerManager : MonoBehaviour
     {
         if (uICharacterInGamePosition == null)
         {
-            uICharacterInGamePosition = FindObjectOfType<UICharacterInGamePosition>();
+            uICharacterInGamePosition = FindObjectOfType<UICharacterInGamePosition>(true);
         }
         if (!shouldGenerateCharacters || charactersInfo.Count > 0)
         {

@@ -46,8 +46,6 @@ namespace Game.Tests
                 maelis.inventory.Add(new InventoryManager.Item { resourcesItem = ResourceManager.Instance.ReturnItemInstance(rightHand), slotIndex = 7, inventorySection = InventoryManager.InventorySection.RightHand });
             }
             Assert.True(GameHost.WaitForLevel());
-            // PlayerManager.Start looks for the portraits while the game canvas is hidden (see the report).
-            PlayerManager.Instance.uICharacterInGamePosition = UICharacterInGamePosition.Instance;
             return maelis;
         }
 
