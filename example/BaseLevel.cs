@@ -30,6 +30,7 @@ public static partial class GameHost
         BuildPopups();
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
+        BuildCraftingBuilding(gameCanvas);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -144,6 +145,10 @@ public static partial class GameHost
         Set(mouseLook, "CameraShaker", holder.AddComponent<EZCameraShake.CameraShaker>());
         var push = Add<ProjectilePushCollider>("ProjectilePushCollider", look.transform);
         Set(mouseLook, "projectilePushCollider", push);
+        // [FireCampPlayerRest.StartSequence] the camera's volumetric lighting; the party's body, which
+        // touches the trigger volumes [PlayerCraftingLocation, PlayerLocation, ColliderEvent]
+        look.AddComponent<Aura2API.AuraCamera>();
+        player.AddComponent<BoxCollider>();
         return player;
     }
 
@@ -219,7 +224,10 @@ public static partial class GameHost
         Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));
         Add<SkillsManager>("SkillsManager").mySkillsSO.AddRange(Resources.LoadAll<SkillsSO>("Skills"));
         Add<SpellsManager>("SpellsManager").mySpellsSO.AddRange(Resources.LoadAll<SpellsSO>("Spells"));
-        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("ItemDatabase").text, Add<ResourceManager>("ResourceManager"));
+        var resources = Add<ResourceManager>("ResourceManager");
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("ItemDatabase").text, resources);
+        // [UICraftingItemConfirmation.Start] the crafts in progress
+        resources.gameObject.AddComponent<ResourceInProgress>();
         Add<InventoryManager>("InventoryManager");
         // [SaveGameManager.Update: F5 is refused in combat]
         Add<CombatManager>("CombatManager");
@@ -268,7 +276,7 @@ public static partial class GameHost
         Add<NPCLocationManager>("NPCLocationManager");
         Add<LockedItemManager>("LockedItemManager");
         Add<BuildingManager>("BuildingManager");
-        Add<FireCampManager>("FireCampManager");
+        Set(Add<FireCampManager>("FireCampManager"), "fireCamp", FireCampPrefab());
         Add<DigManager>("DigManager");
         Add<TorchWallManager>("TorchWallManager");
         Add<AudioLevelAmbianceManager>("AudioLevelAmbianceManager");
@@ -281,7 +289,8 @@ public static partial class GameHost
         Add<CharacterLightManager>("CharacterLightManager");
         Add<QuestAlertManager>("QuestAlertManager");
         Add<LootManager>("LootManager");
-        Add<QuestManager>("QuestManager");
+        // [QuestManager.ResourceCraftingIsCompleted, at each craft] the quest tracker it updates
+        Add<QuestManager>("QuestManager").incrementOnDestroyQuestManager = Add<IncrementOnDestroyQuestManager>("IncrementOnDestroyQuestManager");
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -364,5 +373,58 @@ public static partial class GameHost
         var singletonLoader = Add<SingletonLoader>("SingletonLoader");
         Set(singletonLoader, "playerManager", PlayerManagerPrefab());
         Set(singletonLoader, "gameManager", GameManagerPrefab());
+    }
+
+    // The building menu [UICraftingBuilding: BuildingClass.OnMouseDown opens it at the building's next
+    // tier; a row per material (UICraftingBuildingUpdate, coloured by UICraftingVisualReference); its
+    // Craft button upgrades the building (UICraftingItemConfirmation from the menu); at the top tier the
+    // camp's rest and remove buttons (UIFireCampButtons); its crafting button opens the station's recipes
+    // (UIButtonOpenCraftStation, UIPanelButtonSwitch); UICraftingItemConfirmation.StartItem reads its GUID
+    // at a station, UIFireCampButtons and NightmareManager its selected camp]; WaterManager
+    // [FireCampManager.SpawnFireCamp, FireCampPlayerRest: the party at the camp].
+    static void BuildCraftingBuilding(Transform gameCanvas)
+    {
+        var menu = Ui("CraftingBuilding", gameCanvas).AddComponent<UICraftingBuilding>();
+        var panel = Ui("CraftingUpgradePanel", menu.transform);
+        panel.SetActive(false);
+        Set(menu, "craftingUpgradePanel", panel);
+        Set(menu, "titleText", Ui("Title", panel.transform).AddComponent<TextMeshProUGUI>());
+        Set(menu, "currentLevel", Ui("Level", panel.transform).AddComponent<TextMeshProUGUI>());
+        var recipe = Ui("Recipe", panel.transform);
+        Set(menu, "craftingPanelOnReached", recipe);
+        for (int i = 0; i < 2; i++)
+        {
+            var row = Ui("Row" + i, recipe.transform);
+            var material = Ui("Material", row.transform).AddComponent<UICraftingBuildingUpdate>();
+            material.gameObject.AddComponent<Image>();
+            material.textGroup = Ui("Texts", material.transform);
+            material.textAvailable = Ui("Available", material.textGroup.transform).AddComponent<TextMeshProUGUI>();
+            material.textRequired = Ui("Required", material.textGroup.transform).AddComponent<TextMeshProUGUI>();
+        }
+        var result = Ui("Result", recipe.transform);
+        Set(menu, "result", result);
+        menu.craftButton = Ui("Craft", recipe.transform).AddComponent<Button>();
+        var confirm = menu.craftButton.gameObject.AddComponent<UICraftingItemConfirmation>();
+        Set(confirm, "isCraftingFromBuildingUIMenu", true);
+        Set(confirm, "progressBar", Ui("Progress", recipe.transform).AddComponent<Image>());
+        Set(confirm, "craftResult", result);
+        Set(confirm, "bCraftInstance", menu.craftButton);
+        var maxReached = Ui("MaxReached", panel.transform);
+        Set(menu, "maxReachedMessage", maxReached);
+        Set(menu, "maxTierReachedMessage", maxReached.AddComponent<TextMeshProUGUI>());
+        var campButtons = Ui("FireCampButtons", panel.transform);
+        Set(menu, "fireCampButtonsOnMaxTier", campButtons);
+        Set(Add<Button>("Rest", campButtons.transform).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
+        var remove = Add<Button>("Remove", panel.transform).gameObject.AddComponent<UIFireCampButtons>();
+        Set(remove, "isButtonDestroy", true);
+        Set(menu, "fireCampDestroyButton", remove.gameObject);
+        menu.craftMenuButton = Ui("CraftMenu", panel.transform).AddComponent<Button>();
+        menu.craftMenuButton.gameObject.AddComponent<UIButtonOpenCraftStation>();
+        Set(menu.craftMenuButton.gameObject.AddComponent<UIPanelButtonSwitch>(), "panelType", UIPanelButtonSwitch.PanelType.Crafting);
+        menu.exitButton = CloseButton("Exit", panel).GetComponent<Button>();
+        var colours = menu.gameObject.AddComponent<UICraftingVisualReference>();
+        colours.enoughIngredientColor = new Color32(255, 255, 255, 255);
+        colours.notEnoughIngredientColor = new Color32(255, 0, 0, 255);
+        Add<WaterManager>("WaterManager");
     }
 }

@@ -92,4 +92,84 @@ public static partial class GameHost
         Set(controller, "linkedMenu", newSavePopup);
         return panel;
     }
+
+    // ---- the fire camp ----
+
+    // [FireCampManager.InstanciateFireCamp] the camp the fire-camp item places, tagged CampFire
+    // [BuildingClass.EnablePanel finds it from its building]: [FireCamp] its GUID, seat points, effects
+    // [FireCampEffects] and rest [FireCampPlayerRest]; its Campfire building at Tier1, its top tier
+    // [BuildingClass: the tier visuals, footprints and busy tiles; UICraftingBuilding.MaxReached shows the
+    // rest and remove buttons]; the area the party stands in [PlayerLocation CampFire: a click on the
+    // building then selects the camp, BuildingClass.EnablePanel; PlayerCraftingLocation: the camp's
+    // station, which the open menu watches]; for the rest
+    // [FireCampPlayerRest.StartSequence] the exit button it puts on the canvas, the seats of the resting
+    // party [PlayerCustomizationFireCamp, FireCampNPCPosition; Player3DCustomization: the character's
+    // parts; UICharacterColorCustomization.Start: its renderer] and the tier footprint it hides.
+    static GameObject FireCampPrefab()
+    {
+        var camp = PlayerLoop.CreatePrefab("FireCamp");
+        camp.tag = Tag(TagsList.TagsLists.CampFire);
+        var fireCamp = camp.AddComponent<FireCamp>();
+        fireCamp._guidGenerator = camp.AddComponent<GUIDGenerator>();
+        var points = new GameObject("RefPoint");
+        points.transform.SetParent(camp.transform, false);
+        for (int i = 0; i < 4; i++) new GameObject("Point" + i).transform.SetParent(points.transform, false);
+        Set(fireCamp, "refPoint", points);
+        var effects = Add<FireCampEffects>("Effects", camp.transform);
+        var flames = new GameObject("Flames");
+        flames.transform.SetParent(effects.transform, false);
+        flames.SetActive(false);
+        Set(effects, "fireEffects", flames);
+        Set(effects, "audioFade", Add<AudioSource>("Audio", effects.transform).gameObject.AddComponent<AudioFade>());
+        fireCamp.fireCampEffects = effects;
+
+        var building = Add<BuildingClass>("Building", camp.transform);
+        building.buildingType = BuildingClass.BuildingType.Campfire;
+        building.buildingLevel = building.buildingLevelMaxCapacity = BuildingClass.BuildingLevel.Tier1;
+        Transform footprints = null;
+        foreach (var group in new[] { "StateGroup", "BuidingSizeGroup", "MapBusyTileGroup" })
+        {
+            var holder = new GameObject(group);
+            holder.transform.SetParent(building.transform, false);
+            new GameObject("Tier1").transform.SetParent(holder.transform, false);
+            Set(building, group, holder);
+            if (group == "BuidingSizeGroup") footprints = holder.transform;
+        }
+
+        var rest = Add<FireCampPlayerRest>("Rest", camp.transform);
+        Set(fireCamp, "fireCampPlayerRest", rest);
+        Set(rest, "fireCamp", fireCamp);
+        Set(rest, "buildingClass", building);
+        Set(rest, "TierFootPrintSection", footprints);
+        var exit = PlayerLoop.CreatePrefab("FireCampExit");
+        exit.AddComponent<RectTransform>();
+        exit.AddComponent<Button>();
+        Set(rest, "fireCampButton", exit);
+        var seats = new GameObject("Seats");
+        seats.transform.SetParent(rest.transform, false);
+        seats.SetActive(false);
+        for (int i = 0; i < 4; i++)
+        {
+            var seat = Add<PlayerCustomizationFireCamp>("Seat" + i, seats.transform);
+            var character = Add<MeshRenderer>("Character", seat.transform).gameObject;
+            Set(seat, "character", character);
+            Set(seat.GetComponent<UICharacterColorCustomization>(), "character", character);
+            var look = seat.GetComponent<Player3DCustomization>();
+            Set(look, "maleCharacterParts", new GameObject("Male"));
+            Set(look, "femaleCharacterParts", new GameObject("Female"));
+            var position = Add<FireCampNPCPosition>("Position", seat.transform);
+            position.npcPosition = points.transform.GetChild(i);
+            position.npcIndexPosition = i + 1;
+            Set(position, "fireCampTr", camp.transform);
+        }
+        Set(rest, "defaultCharactersSetup", seats);
+
+        var area = Add<BoxCollider>("CampArea", camp.transform);
+        area.size = new Vector3(9, 3, 9);
+        area.gameObject.AddComponent<PlayerLocation>().currentPlayerLocation = PlayerLocation.PlayerLocationEnum.CampFire;
+        var station = area.gameObject.AddComponent<PlayerCraftingLocation>();
+        Set(station, "buildingClass", building);
+        Set(station, "toolLocationForCrafting", ResourcesEnum.CraftingToolRequirement.CampFire);
+        return camp;
+    }
 }
