@@ -28,11 +28,6 @@ namespace Game.Tests
         // TEMP until the hud branch lands
         static void Stopgap()
         {
-            var go = new GameObject("UIAudioManager");
-            go.SetActive(false);
-            var audio = go.AddComponent<UIAudioManager>();
-            TestHost.Set(audio, "defaultAudioSource", go.AddComponent<AudioSource>());
-            go.SetActive(true);
             new GameObject("T").AddComponent<UICraftingTextTemplate>();
         }
 
