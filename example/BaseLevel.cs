@@ -49,7 +49,7 @@ public static partial class GameHost
         Set(Add<SaveGameManager>("SaveGameManager"), "gameVersionSO", Resources.Load<VersionSO>("GameVersion"));
         Add<SettingsManager>("SettingsManager");
         // [PlayerMovement.IsTeamDoingSomething, each frame; LevelManager.InjectNightmareLevel]
-        Add<NightmareManager>("NightmareManager");
+        BuildNightmareRules(Add<NightmareManager>("NightmareManager"));
         // [LoadingScreen.Fade at the end of a fade to the game]
         Add<AreaManager>("AreaManager");
         // [LoadingScreen.Start at its end; AudioManager.OnEnable/Start use the mixers]
@@ -603,5 +603,19 @@ public static partial class GameHost
         pool.audioSourceInstance.AddComponent<AudioSource>();
         pool.audioSourceGroup = pool.transform;
         pool.gameObject.AddComponent<AudioPitchModifier>();
+    }
+
+    // [NightmareManager.ReturnPlayerNightmareDestination, ReturnNightmareLevelToLoad: a rest at a camp with
+    // enough bone shards in hand leads to the nightmare its rules pick] two rules, from the easiest; [its
+    // StartNightmareSequence plays the intro] the cinematic's object and its blank timeline.
+    static void BuildNightmareRules(NightmareManager nightmare)
+    {
+        nightmare.nightmareLevelRules.Add(new NightmareManager.NightmareRules { nbOfItems = 1, rawType = ResourcesEnum.RawType.BoneShard, minLevelReq = 1, nightmareDifficultyLevel = NightmareManager.NightmareDifficultyLevel.Easy });
+        nightmare.nightmareLevelRules.Add(new NightmareManager.NightmareRules { nbOfItems = 2, rawType = ResourcesEnum.RawType.BoneShard, minLevelReq = 5, nightmareDifficultyLevel = NightmareManager.NightmareDifficultyLevel.Normal });
+        var cinematic = new GameObject("NightmareCinematic");
+        cinematic.transform.SetParent(nightmare.transform, false);
+        cinematic.SetActive(false);
+        Set(nightmare, "nightmareCinematicSequence", cinematic);
+        Set(nightmare, "timelineAsset", new UnityEngine.Timeline.TimelineAsset { fixedDuration = 2 });
     }
 }

@@ -37,6 +37,7 @@ public static partial class GameHost
         var root = new GameObject(level.ToString()) { tag = Tag(TagsList.TagsLists.InitializeLevel) };
         var container = root.AddComponent<SceneContainer>();
         container.currentLevel = level;
+        if (level.ToString().StartsWith("Nightmare_")) BuildNightmareLevel(level);
         var tiles = FloorTiles.listOfTiles.Where(t => t.myTileLevel == level).SelectMany(t => t.myTileProperties).Select(t => (Vector3)t.tilePositionInWorld).ToList();
         if (tiles.Count == 0) return;
         var min = tiles.Aggregate(Vector3.Min) - new Vector3(1.5f, 1, 1.5f);
@@ -46,5 +47,35 @@ public static partial class GameHost
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
+    }
+
+    // [NightmareManager.SetupNightmare, EnableRandomNightmareLevel: the NightmareLevels of the loaded
+    // nightmare scene] a root beside the level's, which a load leaves as it is: [NightmareSettings] the
+    // spawn point, [NightmareEffectTransition] its fog volume, one setup whose Level0 the sequence turns
+    // on, holding the exit [ColliderEvent → NightmareEndLevel.TriggerEnter: a success exit brings the party
+    // back to its camp].
+    static void BuildNightmareLevel(LevelManager.AllLevels level)
+    {
+        var levels = new GameObject("NightmareLevels").AddComponent<NightmareLevels>();
+        levels.nightmareLevel = level;
+        levels.nightmareSettings = Add<NightmareSettings>("Settings", levels.transform);
+        levels.nightmareSettings.nightmareSpawnpoint = new GameObject("SpawnPoint").transform;
+        levels.nightmareSettings.nightmareSpawnpoint.SetParent(levels.transform, false);
+        levels.nightmareSettings.nightmareSpawnpoint.position = new Vector3(30, 0, 30);
+        levels.nightmareEffectTransition = Add<NightmareEffectTransition>("Effect", levels.transform);
+        Set(levels.nightmareEffectTransition, "auraVolume", levels.nightmareEffectTransition.gameObject.AddComponent<Aura2API.AuraVolume>());
+        var setup = new GameObject("Setup0");
+        setup.transform.SetParent(levels.transform, false);
+        setup.SetActive(false);
+        var level0 = new GameObject("Level0");
+        level0.transform.SetParent(setup.transform, false);
+        level0.SetActive(false);
+        var exit = Add<BoxCollider>("Exit", level0.transform);
+        var end = exit.gameObject.AddComponent<NightmareEndLevel>();
+        Set(end, "isSuccessExit", true);
+        var trigger = exit.gameObject.AddComponent<ColliderEvent>();
+        trigger.TriggerEnter = new MyColliderEvent();
+        trigger.TriggerEnter.AddListener(end.TriggerEnter);
+        levels.initializeGroup.Add(setup);
     }
 }

@@ -28,7 +28,20 @@ namespace Game.Tests
         // TEMP until the hud branch lands
         static void Stopgap()
         {
-            new GameObject("T").AddComponent<UICraftingTextTemplate>();
+            if (UICraftingTextTemplate.instance == null) new GameObject("T").AddComponent<UICraftingTextTemplate>();
+            if (UIColorItemIconTemplate.Instance == null) new GameObject("C").AddComponent<UIColorItemIconTemplate>();
+        }
+
+        static InventoryManager.Item Give(PlayerManager.Player player, string name, int count, InventoryManager.InventorySection section = InventoryManager.InventorySection.BackPack, int? slot = null)
+        {
+            var item = InventoryManager.Instance.ReturnNewItemWithSerializedResource(ResourceManager.Instance.ReturnItemInstance(name));
+            InventoryManager.Instance.AddItemToInventoryAtSpecificSlot(slot, item, count, section, player);
+            return item;
+        }
+
+        static T Find<T>(Func<T, bool> match = null) where T : Component
+        {
+            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
         }
 
         [Fact]
@@ -36,20 +49,63 @@ namespace Game.Tests
         {
             Stopgap();
             var hero = PlayerManager.Instance.ReturnCharacterPlayer();
+            Give(hero, "FireCamp", 1, InventoryManager.InventorySection.RightHand, 7);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            hero = PlayerManager.Instance.ReturnCharacterPlayer();
             hero.attributes.currentHealth = 1; hero.attributes.currentMana = 0;
-            Assert.True(FireCampManager.Instance.SpawnFireCamp(out var msg), msg.ToString());
+            var slot = UICharacterInGamePosition.Instance.charactersPlayerOrder.Single();
+            var rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right });
             GameHost.RunUntil(() => false, 10);
+            Dump();
             var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
             Assert.NotNull(camp);
             PlayerLoop.SendMessage(camp.GetComponentInChildren<PlayerLocation>().gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
             PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 10);
-            var rest = UnityEngine.Object.FindObjectsByType<UIFireCampButtons>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(b => b.name == "Rest");
+            var rest = Find<UIFireCampButtons>(b => b.name == "Rest");
             Assert.True(GameHost.Click(rest.GetComponent<UnityEngine.UI.Button>()));
             GameHost.RunUntil(() => false, 600);
             Dump();
             Assert.Equal(hero.attributes.maxHealth, hero.attributes.currentHealth);
             Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ScratchNightmare()
+        {
+            Stopgap();
+            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
+            Give(hero, "FireCamp", 1, InventoryManager.InventorySection.RightHand, 7);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            hero = PlayerManager.Instance.ReturnCharacterPlayer();
+            var slot = UICharacterInGamePosition.Instance.charactersPlayerOrder.Single();
+            var rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right });
+            GameHost.RunUntil(() => false, 10);
+            Give(hero, "BoneShard", 1, InventoryManager.InventorySection.LeftHand, 2);
+            var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
+            PlayerLoop.SendMessage(camp.GetComponentInChildren<PlayerLocation>().gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 10);
+            var rest = Find<UIFireCampButtons>(b => b.name == "Rest");
+            var at = PlayerMovement.Instance.transform.position;
+            Assert.True(GameHost.Click(rest.GetComponent<UnityEngine.UI.Button>()));
+            GameHost.RunUntil(() => !PlayerMovement.Instance.IsLoadingScreen, 3000);
+            Dump();
+            Assert.True(PlayerMovement.Instance.IsTeamNightMare);
+            Assert.Equal(new Vector3(30, 0, 30), PlayerMovement.Instance.transform.position);
+            var exit = Find<NightmareEndLevel>();
+            Assert.True(exit.gameObject.activeInHierarchy);
+            PlayerLoop.SendMessage(exit.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            GameHost.RunUntil(() => !PlayerMovement.Instance.IsLoadingScreen, 3000);
+            Dump();
+            Assert.False(PlayerMovement.Instance.IsTeamNightMare);
+            Assert.Equal(at, PlayerMovement.Instance.transform.position);
         }
 
         [Fact]
