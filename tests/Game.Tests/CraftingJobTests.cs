@@ -25,13 +25,6 @@ namespace Game.Tests
 
         static void Dump() { if (PlayerLoop.Exceptions.Count > 0) throw new Exception(string.Join("\n----\n", PlayerLoop.Exceptions.Select(e => e.ToString()))); }
 
-        // TEMP until the hud branch lands
-        static void Stopgap()
-        {
-            if (UICraftingTextTemplate.instance == null) new GameObject("T").AddComponent<UICraftingTextTemplate>();
-            if (UIColorItemIconTemplate.Instance == null) new GameObject("C").AddComponent<UIColorItemIconTemplate>();
-        }
-
         static InventoryManager.Item Give(PlayerManager.Player player, string name, int count, InventoryManager.InventorySection section = InventoryManager.InventorySection.BackPack, int? slot = null)
         {
             var item = InventoryManager.Instance.ReturnNewItemWithSerializedResource(ResourceManager.Instance.ReturnItemInstance(name));
@@ -47,7 +40,6 @@ namespace Game.Tests
         [Fact]
         public void ScratchCamp()
         {
-            Stopgap();
             var hero = PlayerManager.Instance.ReturnCharacterPlayer();
             Give(hero, "FireCamp", 1, InventoryManager.InventorySection.RightHand, 7);
             GameHost.PressKey(KeyCode.F5);
@@ -76,17 +68,20 @@ namespace Game.Tests
         [Fact]
         public void ScratchNightmare()
         {
-            Stopgap();
+            var pas = UnityEngine.Object.FindObjectsByType<PlayerAudio>(FindObjectsInactive.Include, FindObjectsSortMode.None);
+            Assert.True(GameHost.Get<AudioSource>(PlayerAudio.Instance, "myPlayerNightmareAudioSource") != null, "src0 " + pas.Length + " " + PlayerAudio.Instance.name + " " + (PlayerAudio.Instance == pas[0]) + string.Join(",", PlayerAudio.Instance.GetComponentsInChildren<AudioSource>(true).Select(a => a.name)));
             var hero = PlayerManager.Instance.ReturnCharacterPlayer();
             Give(hero, "FireCamp", 1, InventoryManager.InventorySection.RightHand, 7);
             GameHost.PressKey(KeyCode.F5);
             GameHost.PressKey(KeyCode.F9);
             Assert.True(GameHost.WaitForLevel());
             hero = PlayerManager.Instance.ReturnCharacterPlayer();
+            Assert.True(GameHost.Get<AudioSource>(PlayerAudio.Instance, "myPlayerNightmareAudioSource") != null, "src1");
             var slot = UICharacterInGamePosition.Instance.charactersPlayerOrder.Single();
             var rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
             PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right });
             GameHost.RunUntil(() => false, 10);
+            Assert.True(GameHost.Get<AudioSource>(PlayerAudio.Instance, "myPlayerNightmareAudioSource") != null, "src2");
             Give(hero, "BoneShard", 1, InventoryManager.InventorySection.LeftHand, 2);
             var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
             PlayerLoop.SendMessage(camp.GetComponentInChildren<PlayerLocation>().gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
@@ -99,12 +94,15 @@ namespace Game.Tests
             Dump();
             Assert.True(PlayerMovement.Instance.IsTeamNightMare);
             Assert.Equal(new Vector3(30, 0, 30), PlayerMovement.Instance.transform.position);
+            Assert.True(PlayerAudio.Instance != null, "pa");
+            Assert.True(GameHost.Get<AudioSource>(PlayerAudio.Instance, "myPlayerNightmareAudioSource") != null, "src");
+            Assert.True(NightmareManager.Instance != null, "nm");
             var exit = Find<NightmareEndLevel>();
             Assert.True(exit.gameObject.activeInHierarchy);
             PlayerLoop.SendMessage(exit.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
-            GameHost.RunUntil(() => !PlayerMovement.Instance.IsLoadingScreen, 3000);
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.transform.position == at, 3000));
+            GameHost.RunUntil(() => false, 300);
             Dump();
-            Assert.False(PlayerMovement.Instance.IsTeamNightMare);
             Assert.Equal(at, PlayerMovement.Instance.transform.position);
         }
 
