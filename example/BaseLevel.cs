@@ -38,7 +38,7 @@ public static partial class GameHost
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
         BuildDialogueManager(party);
-        BuildCraftingBuilding(gameCanvas);
+        BuildCrafting(gameCanvas);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -281,7 +281,6 @@ public static partial class GameHost
         var hideoutList = Ui("HideoutList", hideouts.transform);
         hideoutList.SetActive(false);
         Set(hideouts, "uIHideoutInstantiate", hideoutList.AddComponent<UIHideoutInstantiate>());
-        Add<UICraftingManualSlots>("UICraftingManualSlots");
         Add<HarvestingManager>("HarvestingManager");
         Add<NPCLocationManager>("NPCLocationManager");
         Add<LockedItemManager>("LockedItemManager");
@@ -581,6 +580,9 @@ public static partial class GameHost
     // [FireCampManager.SpawnFireCamp, FireCampPlayerRest: the party at the camp].
     static void BuildCraftingBuilding(Transform gameCanvas)
     {
+        // [UICraftingSlotUpdate, UICraftingEnchanting, UICraftingCategory: faded values and text colours]
+        Add<UIFadedValuesTemplate>("UIFadedValuesTemplate");
+        Add<UIColorTemplate>("UIColorTemplate");
         var menu = Ui("CraftingBuilding", gameCanvas).AddComponent<UICraftingBuilding>();
         var panel = Ui("CraftingUpgradePanel", menu.transform);
         panel.SetActive(false);
@@ -623,7 +625,6 @@ public static partial class GameHost
         colours.enoughIngredientColor = new Color32(255, 255, 255, 255);
         colours.notEnoughIngredientColor = new Color32(255, 0, 0, 255);
         Add<WaterManager>("WaterManager");
-        BuildSoundPool();
     }
 
     // [UIAudioManager.PlayClipAtPoint: the sounds played in the world, such as a camp placed] the pooled
@@ -650,5 +651,158 @@ public static partial class GameHost
         cinematic.SetActive(false);
         Set(nightmare, "nightmareCinematicSequence", cinematic);
         Set(nightmare, "timelineAsset", new UnityEngine.Timeline.TimelineAsset { fixedDuration = 2 });
+    }
+
+    // The crafting family: the building menu and the camps' rest, the crafting panel, the world sounds.
+    static void BuildCrafting(Transform gameCanvas)
+    {
+        BuildCraftingBuilding(gameCanvas);
+        BuildCraftingPanel(MainWindowPanel("Crafting"));
+        BuildSoundPool();
+    }
+
+    // The crafting panel in the main window's [UIMainWindow: C, a station's crafting button]: [UICraftingManager] the crafting modes; [UICraftingRecipeTabs, UICraftingCategory] the
+    // station tabs (UIButtonOpenCraftStation picks its station's), the repair tab [UIRepairCrafting with
+    // its Repair category], the enchanting tab [UIEnchantCrafting, UICraftingEnchanting: its item and rune
+    // slots, skill feedback and no-enchanter messages] and the manual tab [UIManualCrafting];
+    // [UICraftingTierTabs, UICraftingTierCategory] the tier tabs (UIButtonOpenCraftStation opens the
+    // station's tiers); [UICraftingTabManager] the recipe list's entry prefab and scroll bar; the slot row
+    // [UICraftingSlots: the recipe's ingredients, one CanvasGroup and an icon a slot; UICraftingManualSlots:
+    // the items dropped for a manual, enchanting or repair craft, tagged IngredientSlot placeholders found
+    // in Awake; UICraftingSlotUpdate: the counts]; the result [UICraftingSlots: its icon, background and
+    // count; UICraftingResultSlot and its UICraftingResultSlotInstance: a manual craft's results]; the
+    // Craft button [UICraftingItemCreation enables it, UICraftingItemConfirmation.StartItem crafts,
+    // UICraftingButtonSwitchText labels it and sets the manual state] and the clear button.
+    static void BuildCraftingPanel(Transform crafting)
+    {
+        // The panel stays active, hidden by its canvas: the recipe list is built under it before the
+        // window's warm-up (UICraftingTabManager.cs:430 finds active children only) and a save reads its
+        // manual slots (SaveGameManager.cs:775).
+        crafting.gameObject.SetActive(true);
+        var manager = Ui("CraftingPanel", crafting).AddComponent<UICraftingManager>();
+        var root = manager.transform;
+
+        var slotRow = new GameObject("Slots", typeof(RectTransform));
+        slotRow.transform.SetParent(root, false);
+        var slots = slotRow.AddComponent<UICraftingSlots>();
+        slotRow.AddComponent<UICraftingManualSlots>();
+        var slotGroups = new List<CanvasGroup>();
+        for (int i = 0; i < 6; i++)
+        {
+            var slot = Ui("Slot" + i, slotRow.transform);
+            slot.AddComponent<Image>();
+            slotGroups.Add(slot.GetComponent<CanvasGroup>());
+            var ingredient = Add<Image>("Ingredient", slot.transform).gameObject.AddComponent<UICraftingSlotUpdate>();
+            ingredient.textGroup = new GameObject("Texts");
+            ingredient.textGroup.transform.SetParent(ingredient.transform, false);
+            ingredient.textAvailable = Add<TextMeshProUGUI>("Available", ingredient.textGroup.transform);
+            ingredient.textRequired = Add<TextMeshProUGUI>("Required", ingredient.textGroup.transform);
+            ingredient.craftingLocation = Add<Image>("CraftingLocation", ingredient.transform);
+            Set(ingredient, "locationImage", Add<Image>("Location", ingredient.transform));
+            var vfx = Add<ParticleSystem>("Vfx", ingredient.transform).gameObject;
+            vfx.SetActive(false);
+            Set(ingredient, "vfxSlotEffect", vfx);
+            new GameObject("Placeholder") { tag = Tag(TagsList.TagsLists.IngredientSlot) }.transform.SetParent(slot.transform, false);
+            new GameObject("LockClosed").transform.SetParent(slot.transform, false);
+        }
+
+        var result = new GameObject("Result", typeof(RectTransform));
+        result.transform.SetParent(root, false);
+        var spriteResult = Add<Image>("Result", result.transform);
+        Set(slots, "spriteResult", spriteResult);
+        Set(slots, "itemBackgroundImage", Add<Image>("Background", result.transform));
+        Set(slots, "defaultResultSprite", Add<Image>("Default", result.transform));
+        Set(slots, "textResult", Add<TextMeshProUGUI>("Count", result.transform));
+        var resultSlots = Add<UICraftingResultSlot>("ResultSlots", root);
+        var resultSlot = Add<UICraftingResultSlotInstance>("ResultSlot", resultSlots.transform);
+        foreach (var field in new[] { "itemBackgroundImage", "defaultResultSprite" }) Set(resultSlot, field, Add<Image>(field, resultSlot.transform));
+        resultSlot.progressBar = Add<Image>("Progress", resultSlot.transform);
+        resultSlot.spriteResult = Add<Image>("Result", resultSlot.transform);
+        Set(resultSlot, "text", Add<TextMeshProUGUI>("Count", resultSlot.transform));
+        Set(resultSlot, "defaultQuestionMarkSprite", new Sprite { name = "QuestionMark" });
+        Set(resultSlots, "resultSlot", resultSlot.gameObject);
+        Set(resultSlots, "parentForSlots", resultSlots.transform);
+
+        var craft = Ui("Craft", root).AddComponent<Button>();
+        Add<TextMeshProUGUI>("Label", craft.transform);
+        var clear = Ui("Clear", root).AddComponent<Button>();
+        var creation = root.gameObject.AddComponent<UICraftingItemCreation>();
+        Set(creation, "myCraftingButton", craft);
+        Set(creation, "myClearButton", clear);
+        var confirm = craft.gameObject.AddComponent<UICraftingItemConfirmation>();
+        Set(confirm, "progressBar", Ui("Progress", root).AddComponent<Image>());
+        Set(confirm, "craftResult", spriteResult.gameObject);
+        Set(confirm, "bCraftInstance", craft);
+        Set(confirm, "bResetInstance", clear);
+        Set(root.gameObject.AddComponent<UICraftingButtonSwitchText>(), "buttonCraft", craft);
+
+        var tabs = Ui("RecipeTabs", root).AddComponent<UICraftingRecipeTabs>();
+        foreach (var (field, station) in new[] { ("none", ResourcesEnum.CraftingToolRequirement.None), ("fireCamp", ResourcesEnum.CraftingToolRequirement.CampFire),
+                     ("blacksmith", ResourcesEnum.CraftingToolRequirement.Blacksmith), ("tailoring", ResourcesEnum.CraftingToolRequirement.Tailoring),
+                     ("jeweller", ResourcesEnum.CraftingToolRequirement.Jeweller), ("woodworking", ResourcesEnum.CraftingToolRequirement.Woodworking),
+                     ("alchemist", ResourcesEnum.CraftingToolRequirement.Alchemist), ("enchanting", ResourcesEnum.CraftingToolRequirement.Enchanting),
+                     ("reset", ResourcesEnum.CraftingToolRequirement.Any), ("repair", ResourcesEnum.CraftingToolRequirement.Repair), ("customCrafting", ResourcesEnum.CraftingToolRequirement.None) })
+        {
+            var toggle = Ui(field, tabs.transform).AddComponent<Toggle>();
+            toggle.graphic = Add<Image>("Checkmark", toggle.transform);
+            Set(tabs, field, toggle);
+            if (field == "customCrafting")
+            {
+                Set(toggle.gameObject.AddComponent<UIManualCrafting>(), "uICraftingResultSlot", resultSlots);
+                continue;
+            }
+            var category = toggle.gameObject.AddComponent<UICraftingCategory>();
+            category.craftingToolRequirement = station;
+            Set(category, "isRepair", station == ResourcesEnum.CraftingToolRequirement.Repair);
+            if (station == ResourcesEnum.CraftingToolRequirement.Repair) Set(toggle.gameObject.AddComponent<UIRepairCrafting>(), "uICraftingResultSlot", resultSlots);
+            if (station != ResourcesEnum.CraftingToolRequirement.Enchanting) continue;
+            Set(toggle.gameObject.AddComponent<UIEnchantCrafting>(), "uICraftingResultSlot", resultSlots);
+            var enchanting = toggle.gameObject.AddComponent<UICraftingEnchanting>();
+            Set(enchanting, "itemEnchantSlot", slotGroups[0]);
+            Set(enchanting, "runesEnchantSlot", slotGroups.GetRange(1, slotGroups.Count - 1));
+            foreach (var message in new[] { "noClassEnchantmentMessage", "noEnchanterCanvasInventory", "noEnchanterCanvasCraftingSlots" })
+            {
+                Set(enchanting, message, Ui(message, toggle.transform).GetComponent<CanvasGroup>());
+            }
+            var skill = Ui("Skill", toggle.transform);
+            skill.SetActive(false);
+            var texts = new GameObject("Texts");
+            texts.transform.SetParent(skill.transform, false);
+            Get<List<UICraftingEnchanting.enchantingSkillRequirements>>(enchanting, "enchantingSkillGroupRequirement").Add(new UICraftingEnchanting.enchantingSkillRequirements
+            {
+                myGameObject = skill, isSkillIcon = true, myImage = skill.AddComponent<Image>(), textGroup = texts,
+                currentTextSkillPoint = Add<TextMeshProUGUI>("Current", texts.transform), maxTextSkillPoint = Add<TextMeshProUGUI>("Max", texts.transform),
+            });
+        }
+
+        var tiers = Ui("TierTabs", root).AddComponent<UICraftingTierTabs>();
+        foreach (var (field, tier) in new[] { ("toggleNone", ResourcesEnum.CraftingTier.None), ("toggleI", ResourcesEnum.CraftingTier.I), ("toggleII", ResourcesEnum.CraftingTier.II),
+                     ("toggleIII", ResourcesEnum.CraftingTier.III), ("toggleIV", ResourcesEnum.CraftingTier.IV), ("toggleV", ResourcesEnum.CraftingTier.V), ("toggleAll", ResourcesEnum.CraftingTier.All) })
+        {
+            var toggle = Ui(field, tiers.transform).AddComponent<Toggle>();
+            toggle.graphic = Add<Image>("Checkmark", toggle.transform);
+            Set(tiers, field, toggle);
+            toggle.gameObject.AddComponent<UICraftingTierCategory>().resourceTier = tier;
+        }
+
+        var list = crafting.GetComponentInChildren<UICraftingTabManager>(true);
+        Set(list, "myScrollbar", Ui("Scrollbar", crafting).AddComponent<Scrollbar>());
+        var entry = PlayerLoop.CreatePrefab("RecipeEntry");
+        entry.AddComponent<RectTransform>();
+        entry.AddComponent<Button>();
+        entry.AddComponent<Outline>();
+        entry.AddComponent<UICraftingButtonUpdateIngredients>();
+        entry.AddComponent<UISetItemClass>();
+        var info = entry.AddComponent<UICraftingAssignInfo>();
+        var description = Add<TextMeshProUGUI>("Description", entry.transform);
+        description.gameObject.AddComponent<UIDisableTMPOutsideOfRect>();
+        Set(info, "description", description);
+        Set(info, "icon", Add<Image>("Icon", entry.transform));
+        Set(info, "iconGroupTransform", new GameObject("IconGroup").transform);
+        Get<Transform>(info, "iconGroupTransform").SetParent(entry.transform, false);
+        var locked = Add<Image>("Locked", entry.transform);
+        Set(info, "lockedRecipe", locked.gameObject);
+        Set(info, "lockedRecipeTooltip", locked.gameObject.AddComponent<UIToolTip>());
+        Set(list, "craftingInstanceGO", entry);
     }
 }

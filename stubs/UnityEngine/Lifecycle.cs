@@ -404,6 +404,27 @@ namespace UnityEngine
             Invokers.Clear();
             Exceptions.Clear();
             s_Suspended = 0;
+            DropDestroyedListeners();
+        }
+
+        // A fresh start of the player begins with empty static events: the handlers that the destroyed
+        // objects left on them (scripts that subscribe in Awake and never unsubscribe) are dropped.
+        static void DropDestroyedListeners()
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (asm.IsDynamic || !asm.GetReferencedAssemblies().Any(a => a.Name == typeof(Object).Assembly.GetName().Name)) continue;
+                foreach (var type in asm.GetTypes())
+                    foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!typeof(Delegate).IsAssignableFrom(field.FieldType) || type.ContainsGenericParameters || field.IsInitOnly) continue;
+                        var handlers = (Delegate)field.GetValue(null);
+                        if (handlers == null) continue;
+                        foreach (var call in handlers.GetInvocationList())
+                            if (call.Target is Object o && o.m_Destroyed) handlers = Delegate.Remove(handlers, call);
+                        field.SetValue(null, handlers);
+                    }
+            }
         }
     }
 }

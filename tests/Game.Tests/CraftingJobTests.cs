@@ -15,7 +15,9 @@ namespace Game.Tests
             string folder = TestHost.Reset();
             File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
             Assert.True(GameHost.Boot(folder, 20000));
-            Assert.True(GameHost.NewGame("Maelis"));
+            bool ok = GameHost.NewGame("Maelis");
+            Dump();
+            Assert.True(ok);
         }
 
         public void Dispose()
