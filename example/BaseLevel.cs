@@ -795,7 +795,7 @@ public static partial class GameHost
         entry.AddComponent<UISetItemClass>();
         var info = entry.AddComponent<UICraftingAssignInfo>();
         var description = Add<TextMeshProUGUI>("Description", entry.transform);
-        description.gameObject.AddComponent<UIDisableTMPOutsideOfRect>();
+        description.gameObject.AddComponent<UIDisableTMPOutsideOfRect>().goToDisable = description.gameObject;
         Set(info, "description", description);
         Set(info, "icon", Add<Image>("Icon", entry.transform));
         Set(info, "iconGroupTransform", new GameObject("IconGroup").transform);

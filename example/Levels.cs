@@ -78,4 +78,19 @@ public static partial class GameHost
         trigger.TriggerEnter.AddListener(end.TriggerEnter);
         levels.initializeGroup.Add(setup);
     }
+
+    /// <summary>A crafting station of the type (Blacksmith, Woodworking, Enchanting...) at the tier, as a
+    /// level holds one: its building [BuildingClass: a click opens the building menu] and the crafting area
+    /// around it [PlayerCraftingLocation], placed at the position in the level that is loaded there.
+    /// Returns the crafting area.</summary>
+    public static PlayerCraftingLocation AddStation(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Vector3 position)
+    {
+        var scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position).ToString());
+        var root = System.Array.Find(scene.GetRootGameObjects(), r => r.CompareTag(Tag(TagsList.TagsLists.InitializeLevel)));
+        var building = Building(type, level, max, root.transform);
+        building.transform.position = position;
+        var area = Add<BoxCollider>(type + "Area", building.transform);
+        area.size = new Vector3(3, 3, 3);
+        return CraftingArea(area, building, (ResourcesEnum.CraftingToolRequirement)System.Enum.Parse(typeof(ResourcesEnum.CraftingToolRequirement), type.ToString()));
+    }
 }

@@ -221,24 +221,13 @@ public static partial class GameHost
         Set(effects, "audioFade", Add<AudioSource>("Audio", effects.transform).gameObject.AddComponent<AudioFade>());
         fireCamp.fireCampEffects = effects;
 
-        var building = Add<BuildingClass>("Building", camp.transform);
-        building.buildingType = BuildingClass.BuildingType.Campfire;
-        building.buildingLevel = building.buildingLevelMaxCapacity = BuildingClass.BuildingLevel.Tier1;
-        Transform footprints = null;
-        foreach (var group in new[] { "StateGroup", "BuidingSizeGroup", "MapBusyTileGroup" })
-        {
-            var holder = new GameObject(group);
-            holder.transform.SetParent(building.transform, false);
-            new GameObject("Tier1").transform.SetParent(holder.transform, false);
-            Set(building, group, holder);
-            if (group == "BuidingSizeGroup") footprints = holder.transform;
-        }
+        var building = Building(BuildingClass.BuildingType.Campfire, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, camp.transform);
 
         var rest = Add<FireCampPlayerRest>("Rest", camp.transform);
         Set(fireCamp, "fireCampPlayerRest", rest);
         Set(rest, "fireCamp", fireCamp);
         Set(rest, "buildingClass", building);
-        Set(rest, "TierFootPrintSection", footprints);
+        Set(rest, "TierFootPrintSection", Get<GameObject>(building, "BuidingSizeGroup").transform);
         var exit = PlayerLoop.CreatePrefab("FireCampExit");
         exit.AddComponent<RectTransform>();
         exit.AddComponent<Button>();
@@ -265,9 +254,48 @@ public static partial class GameHost
         var area = Add<BoxCollider>("CampArea", camp.transform);
         area.size = new Vector3(9, 3, 9);
         area.gameObject.AddComponent<PlayerLocation>().currentPlayerLocation = PlayerLocation.PlayerLocationEnum.CampFire;
+        CraftingArea(area, building, ResourcesEnum.CraftingToolRequirement.CampFire);
+        return camp;
+    }
+
+    // ---- buildings and stations ----
+
+    // [BuildingClass: Awake sorts its tier visuals, footprints and busy tiles by their children named
+    // after the tiers (SetStateGroup throws when the first two differ), FadeInNewState shows the reached
+    // ones; GUIDGenerator (required) keys it in BuildingManager] a building of the type, at the tier, with
+    // children Tier1 up to its top tier.
+    static BuildingClass Building(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Transform parent = null)
+    {
+        var go = new GameObject(type + "Building");
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        var building = go.AddComponent<BuildingClass>();
+        building.buildingType = type;
+        building.buildingLevel = level;
+        building.buildingLevelMaxCapacity = max;
+        foreach (var group in new[] { "StateGroup", "BuidingSizeGroup", "MapBusyTileGroup" })
+        {
+            var holder = new GameObject(group);
+            holder.transform.SetParent(building.transform, false);
+            for (var tier = BuildingClass.BuildingLevel.Tier1; tier <= max; tier++)
+            {
+                var state = new GameObject(tier.ToString());
+                state.transform.SetParent(holder.transform, false);
+                state.SetActive(false);
+            }
+            Set(building, group, holder);
+        }
+        go.SetActive(true);
+        return building;
+    }
+
+    // [PlayerCraftingLocation.OnTriggerEnter: the party standing in it crafts at the building's station
+    // and tier] the building's crafting area, on a trigger volume.
+    static PlayerCraftingLocation CraftingArea(Collider area, BuildingClass building, ResourcesEnum.CraftingToolRequirement tool)
+    {
         var station = area.gameObject.AddComponent<PlayerCraftingLocation>();
         Set(station, "buildingClass", building);
-        Set(station, "toolLocationForCrafting", ResourcesEnum.CraftingToolRequirement.CampFire);
-        return camp;
+        Set(station, "toolLocationForCrafting", tool);
+        return station;
     }
 }

@@ -108,6 +108,79 @@ namespace Game.Tests
             Assert.Equal(at, PlayerMovement.Instance.transform.position);
         }
 
+        static int Count(PlayerManager.Player player, string name)
+        {
+            return player.inventory.Where(i => i.resourcesItem.itemName == name).Sum(i => i.resourcesItem.currentStackable);
+        }
+
+        static PlayerCraftingLocation EnterStation(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level = BuildingClass.BuildingLevel.Tier1)
+        {
+            var station = GameHost.AddStation(type, level, BuildingClass.BuildingLevel.Tier2, new Vector3(6, 0, 3));
+            GameHost.RunUntil(() => false, 2);
+            PlayerLoop.SendMessage(station.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            return station;
+        }
+
+        // A click on the station's building opens its menu; its crafting button opens the station's recipes.
+        static void OpenRecipes(PlayerCraftingLocation station)
+        {
+            PlayerLoop.SendMessage(station.GetComponentInParent<BuildingClass>().gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftMenuButton));
+            GameHost.RunUntil(() => false, 2);
+        }
+
+        static UnityEngine.UI.Button CraftButton { get { return GameHost.Get<UnityEngine.UI.Button>(UICraftingItemCreation.Instance, "myCraftingButton"); } }
+
+        [Fact]
+        public void ScratchCraft()
+        {
+            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
+            var mate = PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
+            Give(hero, "Wood", 6);
+            Give(hero, "Stone", 1);
+            Give(mate, "Stone", 1);
+            var station = EnterStation(BuildingClass.BuildingType.Woodworking);
+            OpenRecipes(station);
+            Dump();
+            var entry = Find<UICraftingButtonUpdateIngredients>(b => b.name == "Plank");
+            Assert.True(entry.gameObject.activeInHierarchy);
+            Assert.True(GameHost.Click(entry.GetComponent<UnityEngine.UI.Button>()));
+            GameHost.RunUntil(() => false, 3);
+            Dump();
+            Assert.True(GameHost.Click(CraftButton));
+            Assert.Equal(1, Count(hero, "Wood"));
+            Assert.Equal(0, Count(mate, "Stone"));
+            int frames = Time.frameCount;
+            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 5000));
+            Dump();
+            Assert.Equal(1, Count(hero, "Plank"));
+            Assert.True(false, "frames " + (Time.frameCount - frames));
+        }
+
+        [Fact]
+        public void ScratchBuilding()
+        {
+            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
+            Give(hero, "Wood", 4);
+            var station = EnterStation(BuildingClass.BuildingType.Woodworking);
+            var building = station.GetComponentInParent<BuildingClass>();
+            PlayerLoop.SendMessage(building.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 2);
+            Dump();
+            Assert.False(UICraftingBuilding.Instance.craftButton.interactable);
+            Give(hero, "Stone", 2);
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftButton));
+            Time.timeScale = 60;
+            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 500));
+            Time.timeScale = 1;
+            GameHost.RunUntil(() => false, 3);
+            Dump();
+            Assert.Equal(BuildingClass.BuildingLevel.Tier2, building.buildingLevel);
+            Assert.Equal(1, Count(hero, "Wood"));
+        }
+
         [Fact]
         public void Scratch()
         {
