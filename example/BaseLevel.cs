@@ -804,5 +804,28 @@ public static partial class GameHost
         Set(info, "lockedRecipe", locked.gameObject);
         Set(info, "lockedRecipeTooltip", locked.gameObject.AddComponent<UIToolTip>());
         Set(list, "craftingInstanceGO", entry);
+
+        // [UICraftingPlayersInventory, with the UIDisableNPCItem it requires: while the crafting panel is
+        // open, the selected character's items in slots cloned from its slot prefab, each a Slot of the
+        // Crafting section under a tagged InventoryIconParent, holding an icon cloned from its icon prefab
+        // (CraftingIconPrefab); the damaged items' copies become the repair tab's entries
+        // (UICraftingTabManager.AddRepairItems)]
+        var inventory = Ui("CraftingInventory", root).AddComponent<UICraftingPlayersInventory>();
+        inventory.inventorySection = InventoryManager.InventorySection.Crafting;
+        Set(inventory, "uICraftingTabManager", list);
+        Set(inventory, "iconSlotInstance", CraftingIconPrefab());
+        var cell = PlayerLoop.CreatePrefab("CraftingSlot");
+        cell.AddComponent<RectTransform>();
+        var frame = new GameObject("Frame", typeof(RectTransform));
+        frame.transform.SetParent(cell.transform, false);
+        var icons = new GameObject("Icons", typeof(RectTransform)) { tag = Tag(TagsList.TagsLists.InventoryIconParent) };
+        icons.transform.SetParent(frame.transform, false);
+        icons.AddComponent<Slot>();
+        Set(inventory, "slotInstance", cell);
+        // [UIMainWindow.UpdatePanel: the panel's canvas callback when C or a station shows it] the
+        // inventory redraws its items and repair entries [UICraftingPlayersInventory.EnableCraftingInventory].
+        var shown = crafting.gameObject.AddComponent<UICanvasCallBack>();
+        shown.CanvasIsEnabled = new UnityEngine.Events.UnityEvent();
+        shown.CanvasIsEnabled.AddListener(inventory.EnableCraftingInventory);
     }
 }

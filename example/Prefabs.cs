@@ -298,4 +298,23 @@ public static partial class GameHost
         Set(station, "toolLocationForCrafting", tool);
         return station;
     }
+
+    // [UICraftingPlayersInventory.DisplayItems] an item's icon in the crafting panel: its image
+    // [UISetImageIcon], tint [UISetImageBackground] and count; [DragHandler] the click that picks it up;
+    // [UICraftingManualSlots.AttachDragHandlerSetup, once dropped in a manual slot] its CanvasGroup,
+    // tooltip, throw [Dravivan.Player.Throw, off until carried] and slot index [UICraftingManualSlotIndex].
+    static GameObject CraftingIconPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("CraftingIcon");
+        prefab.AddComponent<RectTransform>();
+        prefab.AddComponent<CanvasGroup>();
+        Set(prefab.AddComponent<UISetImageIcon>(), "imageSprite", prefab.AddComponent<Image>());
+        prefab.AddComponent<DragHandler>();
+        Set(prefab.AddComponent<UISetImageBackground>(), "backgroundImage", Add<Image>("Background", prefab.transform));
+        Add<TextMeshProUGUI>("Count", prefab.transform);
+        prefab.AddComponent<UIToolTip>();
+        prefab.AddComponent<Dravivan.Player.Throw>().enabled = false;
+        Add<UICraftingManualSlotIndex>("SlotIndex", prefab.transform);
+        return prefab;
+    }
 }

@@ -113,9 +113,9 @@ namespace Game.Tests
             return player.inventory.Where(i => i.resourcesItem.itemName == name).Sum(i => i.resourcesItem.currentStackable);
         }
 
-        static PlayerCraftingLocation EnterStation(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level = BuildingClass.BuildingLevel.Tier1)
+        static PlayerCraftingLocation EnterStation(BuildingClass.BuildingType type, BuildingClass.BuildingLevel max = BuildingClass.BuildingLevel.Tier1)
         {
-            var station = GameHost.AddStation(type, level, BuildingClass.BuildingLevel.Tier2, new Vector3(6, 0, 3));
+            var station = GameHost.AddStation(type, BuildingClass.BuildingLevel.Tier1, max, new Vector3(6, 0, 3));
             GameHost.RunUntil(() => false, 2);
             PlayerLoop.SendMessage(station.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
             return station;
@@ -140,7 +140,7 @@ namespace Game.Tests
             Give(hero, "Wood", 6);
             Give(hero, "Stone", 1);
             Give(mate, "Stone", 1);
-            var station = EnterStation(BuildingClass.BuildingType.Woodworking);
+            var station = EnterStation(BuildingClass.BuildingType.Woodworking, BuildingClass.BuildingLevel.Tier2);
             OpenRecipes(station);
             Dump();
             var entry = Find<UICraftingButtonUpdateIngredients>(b => b.name == "Plank");
@@ -163,7 +163,7 @@ namespace Game.Tests
         {
             var hero = PlayerManager.Instance.ReturnCharacterPlayer();
             Give(hero, "Wood", 4);
-            var station = EnterStation(BuildingClass.BuildingType.Woodworking);
+            var station = EnterStation(BuildingClass.BuildingType.Woodworking, BuildingClass.BuildingLevel.Tier2);
             var building = station.GetComponentInParent<BuildingClass>();
             PlayerLoop.SendMessage(building.gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 2);
@@ -179,6 +179,35 @@ namespace Game.Tests
             Dump();
             Assert.Equal(BuildingClass.BuildingLevel.Tier2, building.buildingLevel);
             Assert.Equal(1, Count(hero, "Wood"));
+        }
+
+        [Fact]
+        public void ScratchRepair()
+        {
+            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
+            var sword = Give(hero, "IronSword", 1);
+            sword.resourcesItem.currentDurability = 40;
+            sword.resourcesItem.isWeaponDamaged = true;
+            Give(hero, "Wood", 3);
+            var station = EnterStation(BuildingClass.BuildingType.Blacksmith);
+            OpenRecipes(station);
+            Dump();
+            var tabs = UICraftingRecipeTabs.Instance;
+            tabs.repair.isOn = true;
+            GameHost.RunUntil(() => false, 3);
+            Dump();
+            var entry = Find<UICraftingButtonUpdateIngredients>(b => b.name == "IronSword");
+            Assert.True(entry.gameObject.activeInHierarchy);
+            Assert.True(GameHost.Click(entry.GetComponent<UnityEngine.UI.Button>()));
+            GameHost.RunUntil(() => false, 3);
+            Dump();
+            Assert.True(GameHost.Click(CraftButton));
+            Assert.Equal(1, Count(hero, "Wood"));
+            Time.timeScale = 60;
+            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 500));
+            Time.timeScale = 1;
+            Dump();
+            Assert.Equal(100, sword.resourcesItem.currentDurability);
         }
 
         [Fact]
