@@ -653,9 +653,12 @@ public static partial class GameHost
         Set(nightmare, "timelineAsset", new UnityEngine.Timeline.TimelineAsset { fixedDuration = 2 });
     }
 
-    // The crafting family: the building menu and the camps' rest, the crafting panel, the world sounds.
+    // The crafting family: the enum tables, the building menu and the camps' rest, the crafting panel,
+    // the world sounds.
     static void BuildCrafting(Transform gameCanvas)
     {
+        // [UICraftingEnchanting.RefreshSkillPoints: EnumToString's bonus names] the enum string tables
+        Add<EnumStringManager>("EnumStringManager");
         BuildCraftingBuilding(gameCanvas);
         BuildCraftingPanel(MainWindowPanel("Crafting"));
         BuildSoundPool();
@@ -815,6 +818,8 @@ public static partial class GameHost
         Set(inventory, "uICraftingTabManager", list);
         Set(inventory, "iconSlotInstance", CraftingIconPrefab());
         var cell = PlayerLoop.CreatePrefab("CraftingSlot");
+        // [DragHandler.SetCurrentSlotIndex: an icon's slot is the sibling index of its tagged slot]
+        cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
         cell.AddComponent<RectTransform>();
         var frame = new GameObject("Frame", typeof(RectTransform));
         frame.transform.SetParent(cell.transform, false);

@@ -210,6 +210,47 @@ namespace Game.Tests
             Assert.Equal(100, sword.resourcesItem.currentDurability);
         }
 
+        static void Click(Component target)
+        {
+            PlayerLoop.SendMessage(target.gameObject, "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+            GameHost.RunUntil(() => false, 2);
+        }
+
+        static GameObject ManualSlot(int index) { return UICraftingManualSlots.Instance.transform.GetChild(index).gameObject; }
+
+        [Fact]
+        public void ScratchEnchant()
+        {
+            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
+            hero.attributes.playerClass = Classes.Class.Enchanter;
+            var embedding = JsonUtility.FromJson<Skills>(JsonUtility.ToJson(SkillsManager.instance.ReturnSelectedSkillReference("RuneEmbedding")));
+            embedding.currentLevel = 2;
+            hero.playerSkills.Add(embedding);
+            Give(hero, "IronSword", 1);
+            Give(hero, "RuneOfFire", 2);
+            var station = EnterStation(BuildingClass.BuildingType.Enchanting);
+            OpenRecipes(station);
+            Dump();
+            Assert.True(UIEnchantCrafting.IsRecipeEnchanting);
+            Click(Find<DragHandler>(d => d.name == "IronSword" && d.GetComponentInParent<UICraftingPlayersInventory>() != null));
+            PlayerLoop.SendMessage(ManualSlot(0), "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+            GameHost.RunUntil(() => false, 2);
+            Dump();
+            Click(Find<DragHandler>(d => d.name == "RuneOfFire" && d.GetComponentInParent<UICraftingPlayersInventory>() != null));
+            PlayerLoop.SendMessage(ManualSlot(1), "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+            GameHost.RunUntil(() => false, 3);
+            Dump();
+            Assert.Equal(2, UICraftingManualSlots.Instance.itemsInManualSlots.Count);
+            Assert.True(GameHost.Click(CraftButton));
+            Time.timeScale = 60;
+            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 500));
+            Time.timeScale = 1;
+            Dump();
+            var sword = hero.inventory.Single(i => i.resourcesItem.itemName == "IronSword").resourcesItem;
+            Assert.Equal(EnchantingTables.RuneSuffixQuality.RuneOfFire, sword.suffixItemName);
+            Assert.Equal(0, Count(hero, "RuneOfFire"));
+        }
+
         [Fact]
         public void Scratch()
         {
