@@ -640,12 +640,16 @@ public static partial class GameHost
     }
 
     // [NightmareManager.ReturnPlayerNightmareDestination, ReturnNightmareLevelToLoad: a rest at a camp with
-    // enough bone shards in hand leads to the nightmare its rules pick] two rules, from the easiest; [its
+    // enough bone shards in hand leads to the nightmare its rules pick] a rule a difficulty; [its
     // StartNightmareSequence plays the intro] the cinematic's object and its blank timeline.
     static void BuildNightmareRules(NightmareManager nightmare)
     {
-        nightmare.nightmareLevelRules.Add(new NightmareManager.NightmareRules { nbOfItems = 1, rawType = ResourcesEnum.RawType.BoneShard, minLevelReq = 1, nightmareDifficultyLevel = NightmareManager.NightmareDifficultyLevel.Easy });
-        nightmare.nightmareLevelRules.Add(new NightmareManager.NightmareRules { nbOfItems = 2, rawType = ResourcesEnum.RawType.BoneShard, minLevelReq = 5, nightmareDifficultyLevel = NightmareManager.NightmareDifficultyLevel.Normal });
+        // One rule a difficulty, from the easiest: past the last rule's level the hardest nightmare loads.
+        var difficulty = NightmareManager.NightmareDifficultyLevel.Easy;
+        foreach (int minLevel in new[] { 1, 5, 10, 15, 20, 25 })
+        {
+            nightmare.nightmareLevelRules.Add(new NightmareManager.NightmareRules { nbOfItems = (int)difficulty + 1, rawType = ResourcesEnum.RawType.BoneShard, minLevelReq = minLevel, nightmareDifficultyLevel = difficulty++ });
+        }
         var cinematic = new GameObject("NightmareCinematic");
         cinematic.transform.SetParent(nightmare.transform, false);
         cinematic.SetActive(false);

@@ -567,7 +567,7 @@ public class NightmareManager : MonoBehaviour
             // Nightmare Easy min player is 4: Check
             // Nightmare Normal min player is 7: Nope - we return -1 = Nightmare Easy
 
-            if (myPlayerData.attributes.currentLevel <= nightmareLevelRules[i].minLevelReq && i - 1 >= 0)
+            if (myPlayerData.attributes.currentLevel < nightmareLevelRules[i].minLevelReq && i - 1 >= 0)
             {
                 bool result = Enum.TryParse(nightmarePrefix + nightmareLevelRules[i - 1].nightmareDifficultyLevel.ToString(), out LevelManager.AllLevels levelResult);
 

@@ -2,12 +2,24 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
+using Level = BuildingClass.BuildingLevel;
+using Section = InventoryManager.InventorySection;
+using Station = BuildingClass.BuildingType;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// The crafting family from its entries, in PrisonCells reached through New Game: crafting at a
+    /// station, enchanting, repair, building upgrades, fire camps and nightmares.
+    /// </summary>
     public class CraftingJobTests : IDisposable
     {
+        readonly PlayerManager.Player hero;
+
         public CraftingJobTests()
         {
             SaveGameManager.CurrentSaveGameStats.Clear();
@@ -15,97 +27,21 @@ namespace Game.Tests
             string folder = TestHost.Reset();
             File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
             Assert.True(GameHost.Boot(folder, 20000));
-            bool ok = GameHost.NewGame("Maelis");
-            Dump();
-            Assert.True(ok);
+            Assert.True(GameHost.NewGame("Maelis"));
+            hero = PlayerManager.Instance.ReturnCharacterPlayer();
         }
 
         public void Dispose()
         {
+            Time.timeScale = 1;
             PlayerLoop.Reset();
         }
 
-        static void Dump() { if (PlayerLoop.Exceptions.Count > 0) throw new Exception(string.Join("\n----\n", PlayerLoop.Exceptions.Select(e => e.ToString()))); }
-
-        static InventoryManager.Item Give(PlayerManager.Player player, string name, int count, InventoryManager.InventorySection section = InventoryManager.InventorySection.BackPack, int? slot = null)
+        static InventoryManager.Item Give(PlayerManager.Player player, string name, int count, Section section = Section.BackPack, int? slot = null)
         {
             var item = InventoryManager.Instance.ReturnNewItemWithSerializedResource(ResourceManager.Instance.ReturnItemInstance(name));
             InventoryManager.Instance.AddItemToInventoryAtSpecificSlot(slot, item, count, section, player);
             return item;
-        }
-
-        static T Find<T>(Func<T, bool> match = null) where T : Component
-        {
-            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
-        }
-
-        [Fact]
-        public void ScratchCamp()
-        {
-            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
-            Give(hero, "FireCamp", 1, InventoryManager.InventorySection.RightHand, 7);
-            GameHost.PressKey(KeyCode.F5);
-            GameHost.PressKey(KeyCode.F9);
-            Assert.True(GameHost.WaitForLevel());
-            hero = PlayerManager.Instance.ReturnCharacterPlayer();
-            hero.attributes.currentHealth = 1; hero.attributes.currentMana = 0;
-            var slot = UICharacterInGamePosition.Instance.charactersPlayerOrder.Single();
-            var rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
-            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right });
-            GameHost.RunUntil(() => false, 10);
-            Dump();
-            var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
-            Assert.NotNull(camp);
-            PlayerLoop.SendMessage(camp.GetComponentInChildren<PlayerLocation>().gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
-            PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
-            GameHost.RunUntil(() => false, 10);
-            var rest = Find<UIFireCampButtons>(b => b.name == "Rest");
-            Assert.True(GameHost.Click(rest.GetComponent<UnityEngine.UI.Button>()));
-            GameHost.RunUntil(() => false, 600);
-            Dump();
-            Assert.Equal(hero.attributes.maxHealth, hero.attributes.currentHealth);
-            Assert.Empty(PlayerLoop.Exceptions);
-        }
-
-        [Fact]
-        public void ScratchNightmare()
-        {
-            var pas = UnityEngine.Object.FindObjectsByType<PlayerAudio>(FindObjectsInactive.Include, FindObjectsSortMode.None);
-            Assert.True(GameHost.Get<AudioSource>(PlayerAudio.Instance, "myPlayerNightmareAudioSource") != null, "src0 " + pas.Length + " " + PlayerAudio.Instance.name + " " + (PlayerAudio.Instance == pas[0]) + string.Join(",", PlayerAudio.Instance.GetComponentsInChildren<AudioSource>(true).Select(a => a.name)));
-            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
-            Give(hero, "FireCamp", 1, InventoryManager.InventorySection.RightHand, 7);
-            GameHost.PressKey(KeyCode.F5);
-            GameHost.PressKey(KeyCode.F9);
-            Assert.True(GameHost.WaitForLevel());
-            hero = PlayerManager.Instance.ReturnCharacterPlayer();
-            Assert.True(GameHost.Get<AudioSource>(PlayerAudio.Instance, "myPlayerNightmareAudioSource") != null, "src1");
-            var slot = UICharacterInGamePosition.Instance.charactersPlayerOrder.Single();
-            var rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
-            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right });
-            GameHost.RunUntil(() => false, 10);
-            Assert.True(GameHost.Get<AudioSource>(PlayerAudio.Instance, "myPlayerNightmareAudioSource") != null, "src2");
-            Give(hero, "BoneShard", 1, InventoryManager.InventorySection.LeftHand, 2);
-            var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
-            PlayerLoop.SendMessage(camp.GetComponentInChildren<PlayerLocation>().gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
-            PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
-            GameHost.RunUntil(() => false, 10);
-            var rest = Find<UIFireCampButtons>(b => b.name == "Rest");
-            var at = PlayerMovement.Instance.transform.position;
-            Assert.True(GameHost.Click(rest.GetComponent<UnityEngine.UI.Button>()));
-            GameHost.RunUntil(() => !PlayerMovement.Instance.IsLoadingScreen, 3000);
-            Dump();
-            Assert.True(PlayerMovement.Instance.IsTeamNightMare);
-            Assert.Equal(new Vector3(30, 0, 30), PlayerMovement.Instance.transform.position);
-            Assert.True(PlayerAudio.Instance != null, "pa");
-            Assert.True(GameHost.Get<AudioSource>(PlayerAudio.Instance, "myPlayerNightmareAudioSource") != null, "src");
-            Assert.True(NightmareManager.Instance != null, "nm");
-            var exit = Find<NightmareEndLevel>();
-            Assert.True(exit.gameObject.activeInHierarchy);
-            PlayerLoop.SendMessage(exit.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
-            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.transform.position == at, 3000));
-            GameHost.RunUntil(() => false, 300);
-            Dump();
-            Assert.Equal(at, PlayerMovement.Instance.transform.position);
         }
 
         static int Count(PlayerManager.Player player, string name)
@@ -113,150 +49,281 @@ namespace Game.Tests
             return player.inventory.Where(i => i.resourcesItem.itemName == name).Sum(i => i.resourcesItem.currentStackable);
         }
 
-        static PlayerCraftingLocation EnterStation(BuildingClass.BuildingType type, BuildingClass.BuildingLevel max = BuildingClass.BuildingLevel.Tier1)
+        static T Find<T>(Func<T, bool> match) where T : Component
         {
-            var station = GameHost.AddStation(type, BuildingClass.BuildingLevel.Tier1, max, new Vector3(6, 0, 3));
-            GameHost.RunUntil(() => false, 2);
-            PlayerLoop.SendMessage(station.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
-            return station;
+            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(match);
         }
 
-        // A click on the station's building opens its menu; its crafting button opens the station's recipes.
-        static void OpenRecipes(PlayerCraftingLocation station)
+        static void Touch(Component trigger)
         {
-            PlayerLoop.SendMessage(station.GetComponentInParent<BuildingClass>().gameObject, "OnMouseDown");
+            PlayerLoop.SendMessage(trigger.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
             GameHost.RunUntil(() => false, 2);
+        }
+
+        static void LeftClick(GameObject target)
+        {
+            PlayerLoop.SendMessage(target, "OnPointerClick", new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+            GameHost.RunUntil(() => false, 2);
+        }
+
+        // A craft takes a minute of game time: the clock runs fast while it progresses.
+        static void WaitForTheCraft()
+        {
+            Time.timeScale = 60;
+            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 200));
+            Time.timeScale = 1;
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        // The party walks into a station of the level, then clicks its building.
+        static BuildingClass EnterStation(Station type, Level max = Level.Tier1)
+        {
+            var station = GameHost.AddStation(type, Level.Tier1, max, new Vector3(6, 0, 3));
+            GameHost.RunUntil(() => false, 2);
+            Touch(station);
+            var building = station.GetComponentInParent<BuildingClass>();
+            PlayerLoop.SendMessage(building.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 2);
+            return building;
+        }
+
+        // The building menu's crafting button opens the station's recipes in the crafting panel.
+        static void OpenRecipes()
+        {
             Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftMenuButton));
             GameHost.RunUntil(() => false, 2);
         }
 
-        static UnityEngine.UI.Button CraftButton { get { return GameHost.Get<UnityEngine.UI.Button>(UICraftingItemCreation.Instance, "myCraftingButton"); } }
+        static Button Entry(string name)
+        {
+            return Find<UICraftingButtonUpdateIngredients>(b => b.name == name && b.gameObject.activeInHierarchy).GetComponent<Button>();
+        }
+
+        static Button CraftButton { get { return GameHost.Get<Button>(UICraftingItemCreation.Instance, "myCraftingButton"); } }
+
+        // Picks up the item's icon in the crafting panel's inventory and drops it in a manual slot.
+        static void DropInSlot(string item, int slot)
+        {
+            LeftClick(Find<DragHandler>(d => d.name == item && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
+            LeftClick(UICraftingManualSlots.Instance.transform.GetChild(slot).gameObject);
+        }
+
+        static void UseFireCampFromTheHand(PlayerManager.Player player)
+        {
+            // The camp kit in the right hand, as a save holds it: saved and loaded back.
+            Give(player, "FireCamp", 1, Section.RightHand, 7);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            var portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Single();
+            var rightHand = portrait.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new PointerEventData(null) { button = PointerEventData.InputButton.Right });
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        // The party stands by the camp, clicks it and rests from its menu.
+        static FireCamp RestAtTheCamp()
+        {
+            var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
+            Touch(camp.GetComponentInChildren<PlayerLocation>());
+            PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(GameHost.Click(Find<UIFireCampButtons>(b => b.name == "Rest").GetComponent<Button>()));
+            return camp;
+        }
+
+        static string[] LoadedScenes()
+        {
+            return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
+        }
 
         [Fact]
-        public void ScratchCraft()
+        public void CraftingAPlankAtTheWoodworkingStationTakesTheIngredientsAcrossTheTeamAndGivesThePlank()
         {
-            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
             var mate = PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
             Give(hero, "Wood", 6);
             Give(hero, "Stone", 1);
             Give(mate, "Stone", 1);
-            var station = EnterStation(BuildingClass.BuildingType.Woodworking, BuildingClass.BuildingLevel.Tier2);
-            OpenRecipes(station);
-            Dump();
-            var entry = Find<UICraftingButtonUpdateIngredients>(b => b.name == "Plank");
-            Assert.True(entry.gameObject.activeInHierarchy);
-            Assert.True(GameHost.Click(entry.GetComponent<UnityEngine.UI.Button>()));
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+
+            Assert.True(GameHost.Click(Entry("Plank")));
             GameHost.RunUntil(() => false, 3);
-            Dump();
             Assert.True(GameHost.Click(CraftButton));
-            Assert.Equal(1, Count(hero, "Wood"));
-            Assert.Equal(0, Count(mate, "Stone"));
-            int frames = Time.frameCount;
-            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 5000));
-            Dump();
+            Assert.True(ResourceInProgress.IsResourceInProgress);
+            Assert.Equal((1, 0, 0), (Count(hero, "Wood"), Count(hero, "Stone"), Count(mate, "Stone")));
+            WaitForTheCraft();
+
             Assert.Equal(1, Count(hero, "Plank"));
-            Assert.True(false, "frames " + (Time.frameCount - frames));
+            Assert.Empty(PlayerLoop.Exceptions);
         }
 
         [Fact]
-        public void ScratchBuilding()
+        public void TooFewIngredientsKeepCraftDisabled()
         {
-            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
             Give(hero, "Wood", 4);
-            var station = EnterStation(BuildingClass.BuildingType.Woodworking, BuildingClass.BuildingLevel.Tier2);
-            var building = station.GetComponentInParent<BuildingClass>();
-            PlayerLoop.SendMessage(building.gameObject, "OnMouseDown");
-            GameHost.RunUntil(() => false, 2);
-            Dump();
-            Assert.False(UICraftingBuilding.Instance.craftButton.interactable);
             Give(hero, "Stone", 2);
-            GameHost.RunUntil(() => false, 2);
-            Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftButton));
-            Time.timeScale = 60;
-            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 500));
-            Time.timeScale = 1;
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+
+            Assert.True(GameHost.Click(Entry("Plank")));
             GameHost.RunUntil(() => false, 3);
-            Dump();
-            Assert.Equal(BuildingClass.BuildingLevel.Tier2, building.buildingLevel);
-            Assert.Equal(1, Count(hero, "Wood"));
+
+            Assert.False(GameHost.Click(CraftButton));
+            Assert.Equal((4, 0), (Count(hero, "Wood"), Count(hero, "Plank")));
+            Assert.Empty(PlayerLoop.Exceptions);
         }
 
         [Fact]
-        public void ScratchRepair()
+        public void EnchantingASwordWithTwoRunesOfFireGivesItTheirPrefixSuffixAndBonus()
         {
-            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
-            var sword = Give(hero, "IronSword", 1);
-            sword.resourcesItem.currentDurability = 40;
-            sword.resourcesItem.isWeaponDamaged = true;
-            Give(hero, "Wood", 3);
-            var station = EnterStation(BuildingClass.BuildingType.Blacksmith);
-            OpenRecipes(station);
-            Dump();
-            var tabs = UICraftingRecipeTabs.Instance;
-            tabs.repair.isOn = true;
-            GameHost.RunUntil(() => false, 3);
-            Dump();
-            var entry = Find<UICraftingButtonUpdateIngredients>(b => b.name == "IronSword");
-            Assert.True(entry.gameObject.activeInHierarchy);
-            Assert.True(GameHost.Click(entry.GetComponent<UnityEngine.UI.Button>()));
-            GameHost.RunUntil(() => false, 3);
-            Dump();
-            Assert.True(GameHost.Click(CraftButton));
-            Assert.Equal(1, Count(hero, "Wood"));
-            Time.timeScale = 60;
-            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 500));
-            Time.timeScale = 1;
-            Dump();
-            Assert.Equal(100, sword.resourcesItem.currentDurability);
-        }
-
-        static void Click(Component target)
-        {
-            PlayerLoop.SendMessage(target.gameObject, "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
-            GameHost.RunUntil(() => false, 2);
-        }
-
-        static GameObject ManualSlot(int index) { return UICraftingManualSlots.Instance.transform.GetChild(index).gameObject; }
-
-        [Fact]
-        public void ScratchEnchant()
-        {
-            var hero = PlayerManager.Instance.ReturnCharacterPlayer();
+            // An enchanter with two points of rune embedding.
             hero.attributes.playerClass = Classes.Class.Enchanter;
             var embedding = JsonUtility.FromJson<Skills>(JsonUtility.ToJson(SkillsManager.instance.ReturnSelectedSkillReference("RuneEmbedding")));
             embedding.currentLevel = 2;
             hero.playerSkills.Add(embedding);
             Give(hero, "IronSword", 1);
             Give(hero, "RuneOfFire", 2);
-            var station = EnterStation(BuildingClass.BuildingType.Enchanting);
-            OpenRecipes(station);
-            Dump();
+            EnterStation(Station.Enchanting);
+            OpenRecipes();
             Assert.True(UIEnchantCrafting.IsRecipeEnchanting);
-            Click(Find<DragHandler>(d => d.name == "IronSword" && d.GetComponentInParent<UICraftingPlayersInventory>() != null));
-            PlayerLoop.SendMessage(ManualSlot(0), "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+
+            DropInSlot("IronSword", 0);
+            DropInSlot("RuneOfFire", 1);
             GameHost.RunUntil(() => false, 2);
-            Dump();
-            Click(Find<DragHandler>(d => d.name == "RuneOfFire" && d.GetComponentInParent<UICraftingPlayersInventory>() != null));
-            PlayerLoop.SendMessage(ManualSlot(1), "OnPointerClick", new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
-            GameHost.RunUntil(() => false, 3);
-            Dump();
-            Assert.Equal(2, UICraftingManualSlots.Instance.itemsInManualSlots.Count);
             Assert.True(GameHost.Click(CraftButton));
-            Time.timeScale = 60;
-            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 500));
-            Time.timeScale = 1;
-            Dump();
+            WaitForTheCraft();
+
             var sword = hero.inventory.Single(i => i.resourcesItem.itemName == "IronSword").resourcesItem;
-            Assert.Equal(EnchantingTables.RuneSuffixQuality.RuneOfFire, sword.suffixItemName);
+            Assert.Equal((EnchantingTables.RunePrefixQuality.RuneALvl2, EnchantingTables.RuneSuffixQuality.RuneOfFire), (sword.prefixItemName, sword.suffixItemName));
+            Assert.Equal(("FireDamage", 6f), (sword.bonusTypes.Single(), sword.bonuses.Single()));
+            Assert.Equal("Maelis", sword.playerName);
             Assert.Equal(0, Count(hero, "RuneOfFire"));
+            Assert.Empty(PlayerLoop.Exceptions);
         }
 
         [Fact]
-        public void Scratch()
+        public void RepairingAWornSwordAtTheForgeRestoresItsDurabilityForItsIngredients()
         {
-            var plank = ResourceManager.Instance.ReturnItemInstance("Plank");
-            Assert.NotNull(plank);
-            Assert.Equal(ResourcesEnum.CraftingToolRequirement.Woodworking, plank.craftingToolEnum);
+            var sword = Give(hero, "IronSword", 1).resourcesItem;
+            sword.currentDurability = 40;
+            Give(hero, "Wood", 3);
+            EnterStation(Station.Blacksmith);
+            OpenRecipes();
+
+            UICraftingRecipeTabs.Instance.repair.isOn = true;
+            GameHost.RunUntil(() => false, 3);
+            Assert.True(GameHost.Click(Entry("IronSword")));
+            GameHost.RunUntil(() => false, 3);
+            Assert.True(GameHost.Click(CraftButton));
+            Assert.Equal(1, Count(hero, "Wood"));
+            WaitForTheCraft();
+
+            Assert.Equal(100f, sword.currentDurability);
+            Assert.False(sword.isWeaponDamaged);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AwayFromAForgeTheWornSwordCannotBeRepaired()
+        {
+            Give(hero, "IronSword", 1).resourcesItem.currentDurability = 40;
+            Give(hero, "Wood", 3);
+
+            GameHost.PressKey(KeyCode.C);
+            UICraftingRecipeTabs.Instance.repair.isOn = true;
+            GameHost.RunUntil(() => false, 3);
+            Assert.True(GameHost.Click(Entry("IronSword")));
+            GameHost.RunUntil(() => false, 3);
+
+            Assert.False(GameHost.Click(CraftButton));
+            Assert.Equal(3, Count(hero, "Wood"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void UpgradingTheWoodworkingStationRaisesItToTier2WhenTheMaterialsAreThere()
+        {
+            Give(hero, "Wood", 4);
+            var building = EnterStation(Station.Woodworking, Level.Tier2);
+            // One stone short: Craft stays disabled.
+            Assert.False(GameHost.Click(UICraftingBuilding.Instance.craftButton));
+
+            Give(hero, "Stone", 2);
+            Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftButton));
+            WaitForTheCraft();
+
+            Assert.Equal(Level.Tier2, building.buildingLevel);
+            Assert.Equal(Level.Tier2, BuildingManager.Instance.ReturnBuildingStatus(building.GetComponent<GUIDGenerator>()._id, out _));
+            Assert.Equal(Level.Tier2, PlayerCraftingLocation.instance.CurrentBuildingTier);
+            Assert.Equal((1, 1), (Count(hero, "Wood"), Count(hero, "Stone")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AFireCampFromTheHandLetsThePartyRestBackToFullHealthAndMana()
+        {
+            UseFireCampFromTheHand(hero);
+            var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
+            var party = PlayerManager.Instance.ReturnCharacterPlayer();
+            Assert.True(Vector3.Distance(new Vector3(6, 0, 3), camp.transform.position) < 0.01f);
+            Assert.Equal(0, Count(party, "FireCamp"));
+            party.attributes.currentHealth = 1;
+            party.attributes.currentMana = 0;
+
+            RestAtTheCamp();
+            Assert.True(GameHost.RunUntil(() => party.attributes.currentHealth == party.attributes.maxHealth && party.attributes.currentMana == party.attributes.maxMana, 900));
+
+            Assert.True(PlayerMovement.Instance.IsTeamResting);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RestingWithABoneShardInHandLeadsToTheNightmareWhoseExitBringsThePartyBackToItsCamp()
+        {
+            UseFireCampFromTheHand(hero);
+            var party = PlayerManager.Instance.ReturnCharacterPlayer();
+            Give(party, "BoneShard", 1, Section.LeftHand, 2);
+            var campSide = PlayerMovement.Instance.transform.position;
+
+            RestAtTheCamp();
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamNightMare && !PlayerMovement.Instance.IsLoadingScreen, 3000));
+            Assert.Equal(new Vector3(30, 0, 30), PlayerMovement.Instance.transform.position);
+            Assert.Equal(0, Count(party, "BoneShard"));
+
+            var exit = UnityEngine.Object.FindAnyObjectByType<NightmareEndLevel>();
+            Assert.Equal("Nightmare_Easy", exit.gameObject.scene.name);
+            Touch(exit);
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.transform.position == campSide, 3000));
+
+            Assert.False(PlayerMovement.Instance.IsTeamNightMare);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithNoNightmareItemsARestIsOnlyARest()
+        {
+            UseFireCampFromTheHand(hero);
+
+            RestAtTheCamp();
+            GameHost.RunUntil(() => false, 300);
+
+            Assert.True(PlayerMovement.Instance.IsTeamResting);
+            Assert.False(PlayerMovement.Instance.IsTeamNightMare);
+            Assert.False(NightmareManager.Instance.ReturnPlayerNightmareDestination(false));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ALevelLoadBringsTheNightmareOfTheHardestRuleWhoseMinimumLevelThePlayerHas()
+        {
+            hero.attributes.currentLevel = 5;
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+
+            Assert.Contains("Nightmare_Normal", LoadedScenes());
+            Assert.DoesNotContain("Nightmare_Easy", LoadedScenes());
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }
