@@ -242,6 +242,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SalvagingAPlankInTheManualTabGivesBackHalfItsIngredients()
+        {
+            Give(hero, "Plank", 1);
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+
+            UICraftingRecipeTabs.Instance.customCrafting.isOn = true;
+            GameHost.RunUntil(() => false, 3);
+            DropInSlot("Plank", 0);
+            GameHost.RunUntil(() => false, 2);
+            Assert.Equal(UIManualCrafting.ManualCraftingEnumState.Uncrafting, UIManualCrafting.ManualCraftingState);
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+
+            Assert.Equal((0, 2, 1), (Count(hero, "Plank"), Count(hero, "Wood"), Count(hero, "Stone")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void UpgradingTheWoodworkingStationRaisesItToTier2WhenTheMaterialsAreThere()
         {
             Give(hero, "Wood", 4);
