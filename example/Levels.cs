@@ -93,4 +93,26 @@ public static partial class GameHost
         area.size = new Vector3(3, 3, 3);
         return CraftingArea(area, building, (ResourcesEnum.CraftingToolRequirement)System.Enum.Parse(typeof(ResourcesEnum.CraftingToolRequirement), type.ToString()));
     }
+
+    /// <summary>A broken object of the level at the position [BrokenItem, a GameplayTrigger with its
+    /// GUIDGenerator and BoxCollider: a click with the raw material it needs on the cursor mends it
+    /// (Animate), hiding its broken part, showing its repaired one and playing its sound].</summary>
+    public static BrokenItem AddBrokenItem(ResourcesEnum.RawType part, Vector3 position)
+    {
+        var scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position).ToString());
+        var go = new GameObject("Broken" + part);
+        go.SetActive(false);
+        go.transform.SetParent(System.Array.Find(scene.GetRootGameObjects(), r => r.CompareTag(Tag(TagsList.TagsLists.InitializeLevel))).transform, false);
+        go.transform.position = position;
+        go.AddComponent<GUIDGenerator>();
+        var broken = go.AddComponent<BrokenItem>();
+        broken.isBroken = true;
+        Add<AudioSource>("Sound", go.transform);
+        Set(broken, "brokenItemProperties", new System.Collections.Generic.List<BrokenItem.BrokenItemProperty>
+        {
+            new BrokenItem.BrokenItemProperty { isRawItem = true, brokenItemRaw = part, isKeyItem = false, brokenParts = { new GameObject("BrokenPart") }, repairedParts = { new GameObject("RepairedPart") } },
+        });
+        go.SetActive(true);
+        return broken;
+    }
 }

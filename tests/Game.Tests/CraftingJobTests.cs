@@ -261,6 +261,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABoneShardOnTheCursorMendsTheBrokenObjectThatNeedsIt()
+        {
+            Give(hero, "BoneShard", 2);
+            var broken = GameHost.AddBrokenItem(ResourcesEnum.RawType.BoneShard, new Vector3(5, 0, 3));
+            GameHost.PressKey(KeyCode.C);
+            LeftClick(Find<DragHandler>(d => d.name == "BoneShard" && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
+
+            PlayerLoop.SendMessage(broken.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 3);
+
+            Assert.False(broken.isBroken);
+            Assert.False(broken.GetComponent<BoxCollider>().enabled);
+            Assert.Equal(1, DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem.currentStackable);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void UpgradingTheWoodworkingStationRaisesItToTier2WhenTheMaterialsAreThere()
         {
             Give(hero, "Wood", 4);
