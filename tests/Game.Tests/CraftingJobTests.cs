@@ -94,9 +94,11 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 2);
         }
 
-        static Button Entry(string name)
+        // A click on the recipe list's entry shows its ingredients and enables Craft when they are there.
+        static void Select(string entry)
         {
-            return Find<UICraftingButtonUpdateIngredients>(b => b.name == name && b.gameObject.activeInHierarchy).GetComponent<Button>();
+            Assert.True(GameHost.Click(Find<UICraftingButtonUpdateIngredients>(b => b.name == entry && b.gameObject.activeInHierarchy).GetComponent<Button>()));
+            GameHost.RunUntil(() => false, 3);
         }
 
         static Button CraftButton { get { return GameHost.Get<Button>(UICraftingItemCreation.Instance, "myCraftingButton"); } }
@@ -147,8 +149,7 @@ namespace Game.Tests
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
 
-            Assert.True(GameHost.Click(Entry("Plank")));
-            GameHost.RunUntil(() => false, 3);
+            Select("Plank");
             Assert.True(GameHost.Click(CraftButton));
             Assert.True(ResourceInProgress.IsResourceInProgress);
             Assert.Equal((1, 0, 0), (Count(hero, "Wood"), Count(hero, "Stone"), Count(mate, "Stone")));
@@ -166,8 +167,7 @@ namespace Game.Tests
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
 
-            Assert.True(GameHost.Click(Entry("Plank")));
-            GameHost.RunUntil(() => false, 3);
+            Select("Plank");
 
             Assert.False(GameHost.Click(CraftButton));
             Assert.Equal((4, 0), (Count(hero, "Wood"), Count(hero, "Plank")));
@@ -213,8 +213,7 @@ namespace Game.Tests
 
             UICraftingRecipeTabs.Instance.repair.isOn = true;
             GameHost.RunUntil(() => false, 3);
-            Assert.True(GameHost.Click(Entry("IronSword")));
-            GameHost.RunUntil(() => false, 3);
+            Select("IronSword");
             Assert.True(GameHost.Click(CraftButton));
             Assert.Equal(1, Count(hero, "Wood"));
             WaitForTheCraft();
@@ -233,8 +232,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.C);
             UICraftingRecipeTabs.Instance.repair.isOn = true;
             GameHost.RunUntil(() => false, 3);
-            Assert.True(GameHost.Click(Entry("IronSword")));
-            GameHost.RunUntil(() => false, 3);
+            Select("IronSword");
 
             Assert.False(GameHost.Click(CraftButton));
             Assert.Equal(3, Count(hero, "Wood"));
