@@ -360,5 +360,17 @@ namespace Game.Tests
             Assert.DoesNotContain("Nightmare_Easy", LoadedScenes());
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void TheNightmareOfALevelIsTheLastRuleWhoseMinimumIsReachedAndTheHardestPastTheLastRule()
+        {
+            var picked = new[] { 1, 4, 5, 9, 10, 24, 25, 40 }.Select(level =>
+            {
+                hero.attributes.currentLevel = level;
+                return NightmareManager.Instance.ReturnNightmareLevelToLoad().ToString().Substring("Nightmare_".Length);
+            });
+
+            Assert.Equal(new[] { "Easy", "Easy", "Normal", "Normal", "Hard", "Insane", "Nightmare", "Nightmare" }, picked);
+        }
     }
 }
