@@ -51,6 +51,7 @@ public static partial class GameHost
         BuildDebug();
         BuildAudioPool();
         BuildQuestLog();
+        BuildCrafting(gameCanvas);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -63,7 +64,7 @@ public static partial class GameHost
         Set(Add<SaveGameManager>("SaveGameManager"), "gameVersionSO", Resources.Load<VersionSO>("GameVersion"));
         Add<SettingsManager>("SettingsManager");
         // [PlayerMovement.IsTeamDoingSomething, each frame; LevelManager.InjectNightmareLevel]
-        Add<NightmareManager>("NightmareManager");
+        BuildNightmareRules(Add<NightmareManager>("NightmareManager"));
         // [LoadingScreen.Fade at the end of a fade to the game]
         Add<AreaManager>("AreaManager");
         // [LoadingScreen.Start at its end; AudioManager.OnEnable/Start use the mixers]
@@ -156,9 +157,9 @@ public static partial class GameHost
         var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player), layer = LayerMask.NameToLayer("Player") };
         player.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
-        // [PlayerLocation, JournalTrigger, DisplayTutorial, ColliderEvent, PressurePlate and the other trigger volumes: what
-        // enters them is the party's collider, tagged Player; CreatureAttack.CreatureAttackPhysical: a
-        // creature's ray at its height meets it on the Player layer]
+        // [PlayerLocation, JournalTrigger, PlayerCraftingLocation, DisplayTutorial, ColliderEvent, PressurePlate
+        // and the other trigger volumes: what enters them is the party's collider, tagged Player;
+        // CreatureAttack.CreatureAttackPhysical: a creature's ray at its height meets it on the Player layer]
         var body = player.AddComponent<CapsuleCollider>();
         body.center = new Vector3(0, 1.5f, 0);
         body.height = 3;
@@ -173,6 +174,8 @@ public static partial class GameHost
         Set(mouseLook, "CameraShaker", holder.AddComponent<EZCameraShake.CameraShaker>());
         var push = Add<ProjectilePushCollider>("ProjectilePushCollider", look.transform);
         Set(mouseLook, "projectilePushCollider", push);
+        // [FireCampPlayerRest.StartSequence] the camera's volumetric lighting
+        look.AddComponent<Aura2API.AuraCamera>();
         return player;
     }
 
@@ -251,7 +254,10 @@ public static partial class GameHost
         Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));
         Add<SkillsManager>("SkillsManager").mySkillsSO.AddRange(Resources.LoadAll<SkillsSO>("Skills"));
         Add<SpellsManager>("SpellsManager").mySpellsSO.AddRange(Resources.LoadAll<SpellsSO>("Spells"));
-        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("ItemDatabase").text, Add<ResourceManager>("ResourceManager"));
+        var resources = Add<ResourceManager>("ResourceManager");
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("ItemDatabase").text, resources);
+        // [UICraftingItemConfirmation.Start] the crafts in progress
+        resources.gameObject.AddComponent<ResourceInProgress>();
         Add<InventoryManager>("InventoryManager");
         // [SaveGameManager.Update: F5 is refused in combat]
         Add<CombatManager>("CombatManager");
@@ -295,12 +301,11 @@ public static partial class GameHost
         var hideoutList = Ui("HideoutList", hideouts.transform);
         hideoutList.SetActive(false);
         Set(hideouts, "uIHideoutInstantiate", hideoutList.AddComponent<UIHideoutInstantiate>());
-        Add<UICraftingManualSlots>("UICraftingManualSlots");
         Add<HarvestingManager>("HarvestingManager");
         Add<NPCLocationManager>("NPCLocationManager");
         Add<LockedItemManager>("LockedItemManager");
         Add<BuildingManager>("BuildingManager");
-        Add<FireCampManager>("FireCampManager");
+        Set(Add<FireCampManager>("FireCampManager"), "fireCamp", FireCampPrefab());
         Add<DigManager>("DigManager");
         Add<TorchWallManager>("TorchWallManager");
         Add<AudioLevelAmbianceManager>("AudioLevelAmbianceManager");
@@ -884,5 +889,257 @@ public static partial class GameHost
         var callback = panel.AddComponent<UICanvasCallBack>();
         callback.CanvasIsEnabled.AddListener(window.Open);
         callback.CanvasIsDisabled.AddListener(window.Close);
+    }
+
+    // The building menu [UICraftingBuilding: BuildingClass.OnMouseDown opens it at the building's next
+    // tier; a row per material (UICraftingBuildingUpdate, coloured by UICraftingVisualReference); its
+    // Craft button upgrades the building (UICraftingItemConfirmation from the menu); at the top tier the
+    // camp's rest and remove buttons (UIFireCampButtons); its crafting button opens the station's recipes
+    // (UIButtonOpenCraftStation, UIPanelButtonSwitch); UICraftingItemConfirmation.StartItem reads its GUID
+    // at a station, UIFireCampButtons and NightmareManager its selected camp]; WaterManager
+    // [FireCampManager.SpawnFireCamp, FireCampPlayerRest: the party at the camp].
+    static void BuildCraftingBuilding(Transform gameCanvas)
+    {
+        // [UICraftingSlotUpdate, UICraftingEnchanting, UICraftingCategory: faded values and text colours]
+        Add<UIFadedValuesTemplate>("UIFadedValuesTemplate");
+        var menu = Ui("CraftingBuilding", gameCanvas).AddComponent<UICraftingBuilding>();
+        var panel = Ui("CraftingUpgradePanel", menu.transform);
+        panel.SetActive(false);
+        Set(menu, "craftingUpgradePanel", panel);
+        Set(menu, "titleText", Ui("Title", panel.transform).AddComponent<TextMeshProUGUI>());
+        Set(menu, "currentLevel", Ui("Level", panel.transform).AddComponent<TextMeshProUGUI>());
+        var recipe = Ui("Recipe", panel.transform);
+        Set(menu, "craftingPanelOnReached", recipe);
+        for (int i = 0; i < 2; i++)
+        {
+            var row = Ui("Row" + i, recipe.transform);
+            var material = Ui("Material", row.transform).AddComponent<UICraftingBuildingUpdate>();
+            material.gameObject.AddComponent<Image>();
+            material.textGroup = Ui("Texts", material.transform);
+            material.textAvailable = Ui("Available", material.textGroup.transform).AddComponent<TextMeshProUGUI>();
+            material.textRequired = Ui("Required", material.textGroup.transform).AddComponent<TextMeshProUGUI>();
+        }
+        var result = Ui("Result", recipe.transform);
+        Set(menu, "result", result);
+        menu.craftButton = Ui("Craft", recipe.transform).AddComponent<Button>();
+        var confirm = menu.craftButton.gameObject.AddComponent<UICraftingItemConfirmation>();
+        Set(confirm, "isCraftingFromBuildingUIMenu", true);
+        Set(confirm, "progressBar", Ui("Progress", recipe.transform).AddComponent<Image>());
+        Set(confirm, "craftResult", result);
+        Set(confirm, "bCraftInstance", menu.craftButton);
+        var maxReached = Ui("MaxReached", panel.transform);
+        Set(menu, "maxReachedMessage", maxReached);
+        Set(menu, "maxTierReachedMessage", maxReached.AddComponent<TextMeshProUGUI>());
+        var campButtons = Ui("FireCampButtons", panel.transform);
+        Set(menu, "fireCampButtonsOnMaxTier", campButtons);
+        Set(Add<Button>("Rest", campButtons.transform).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
+        var remove = Add<Button>("Remove", panel.transform).gameObject.AddComponent<UIFireCampButtons>();
+        Set(remove, "isButtonDestroy", true);
+        Set(menu, "fireCampDestroyButton", remove.gameObject);
+        menu.craftMenuButton = Ui("CraftMenu", panel.transform).AddComponent<Button>();
+        menu.craftMenuButton.gameObject.AddComponent<UIButtonOpenCraftStation>();
+        Set(menu.craftMenuButton.gameObject.AddComponent<UIPanelButtonSwitch>(), "panelType", UIPanelButtonSwitch.PanelType.Crafting);
+        menu.exitButton = CloseButton("Exit", panel).GetComponent<Button>();
+        var colours = menu.gameObject.AddComponent<UICraftingVisualReference>();
+        colours.enoughIngredientColor = new Color32(255, 255, 255, 255);
+        colours.notEnoughIngredientColor = new Color32(255, 0, 0, 255);
+    }
+
+    // [NightmareManager.ReturnPlayerNightmareDestination, ReturnNightmareLevelToLoad: a rest at a camp with
+    // enough bone shards in hand leads to the nightmare its rules pick] a rule a difficulty; [its
+    // StartNightmareSequence plays the intro] the cinematic's object and its blank timeline.
+    static void BuildNightmareRules(NightmareManager nightmare)
+    {
+        // One rule a difficulty, from the easiest: past the last rule's level the hardest nightmare loads.
+        var difficulty = NightmareManager.NightmareDifficultyLevel.Easy;
+        foreach (int minLevel in new[] { 1, 5, 10, 15, 20, 25 })
+        {
+            nightmare.nightmareLevelRules.Add(new NightmareManager.NightmareRules { nbOfItems = (int)difficulty + 1, rawType = ResourcesEnum.RawType.BoneShard, minLevelReq = minLevel, nightmareDifficultyLevel = difficulty++ });
+        }
+        var cinematic = new GameObject("NightmareCinematic");
+        cinematic.transform.SetParent(nightmare.transform, false);
+        cinematic.SetActive(false);
+        Set(nightmare, "nightmareCinematicSequence", cinematic);
+        Set(nightmare, "timelineAsset", new UnityEngine.Timeline.TimelineAsset { fixedDuration = 2 });
+    }
+
+    // The crafting family: the enum tables, the building menu and the camps' rest, the crafting panel,
+    // the world sounds.
+    static void BuildCrafting(Transform gameCanvas)
+    {
+        // [UICraftingEnchanting.RefreshSkillPoints: EnumToString's bonus names] the enum string tables
+        Add<EnumStringManager>("EnumStringManager");
+        BuildCraftingBuilding(gameCanvas);
+        BuildCraftingPanel(MainWindowPanel("Crafting"));
+    }
+
+    // The crafting panel in the main window's [UIMainWindow: C, a station's crafting button]: [UICraftingManager] the crafting modes; [UICraftingRecipeTabs, UICraftingCategory] the
+    // station tabs (UIButtonOpenCraftStation picks its station's), the repair tab [UIRepairCrafting with
+    // its Repair category], the enchanting tab [UIEnchantCrafting, UICraftingEnchanting: its item and rune
+    // slots, skill feedback and no-enchanter messages] and the manual tab [UIManualCrafting];
+    // [UICraftingTierTabs, UICraftingTierCategory] the tier tabs (UIButtonOpenCraftStation opens the
+    // station's tiers); [UICraftingTabManager] the recipe list's entry prefab and scroll bar; the slot row
+    // [UICraftingSlots: the recipe's ingredients, one CanvasGroup and an icon a slot; UICraftingManualSlots:
+    // the items dropped for a manual, enchanting or repair craft, tagged IngredientSlot placeholders found
+    // in Awake; UICraftingSlotUpdate: the counts]; the result [UICraftingSlots: its icon, background and
+    // count; UICraftingResultSlot and its UICraftingResultSlotInstance: a manual craft's results]; the
+    // Craft button [UICraftingItemCreation enables it, UICraftingItemConfirmation.StartItem crafts,
+    // UICraftingButtonSwitchText labels it and sets the manual state] and the clear button.
+    static void BuildCraftingPanel(Transform crafting)
+    {
+        // The panel stays active, hidden by its canvas: the recipe list is built under it before the
+        // window's warm-up (UICraftingTabManager.cs:430 finds active children only) and a save reads its
+        // manual slots (SaveGameManager.cs:775).
+        crafting.gameObject.SetActive(true);
+        var manager = Ui("CraftingPanel", crafting).AddComponent<UICraftingManager>();
+        var root = manager.transform;
+
+        var slotRow = new GameObject("Slots", typeof(RectTransform));
+        slotRow.transform.SetParent(root, false);
+        var slots = slotRow.AddComponent<UICraftingSlots>();
+        slotRow.AddComponent<UICraftingManualSlots>();
+        var slotGroups = new List<CanvasGroup>();
+        for (int i = 0; i < 6; i++)
+        {
+            var slot = Ui("Slot" + i, slotRow.transform);
+            slot.AddComponent<Image>();
+            slotGroups.Add(slot.GetComponent<CanvasGroup>());
+            var ingredient = Add<Image>("Ingredient", slot.transform).gameObject.AddComponent<UICraftingSlotUpdate>();
+            ingredient.textGroup = new GameObject("Texts");
+            ingredient.textGroup.transform.SetParent(ingredient.transform, false);
+            ingredient.textAvailable = Add<TextMeshProUGUI>("Available", ingredient.textGroup.transform);
+            ingredient.textRequired = Add<TextMeshProUGUI>("Required", ingredient.textGroup.transform);
+            ingredient.craftingLocation = Add<Image>("CraftingLocation", ingredient.transform);
+            Set(ingredient, "locationImage", Add<Image>("Location", ingredient.transform));
+            var vfx = Add<ParticleSystem>("Vfx", ingredient.transform).gameObject;
+            vfx.SetActive(false);
+            Set(ingredient, "vfxSlotEffect", vfx);
+            new GameObject("Placeholder") { tag = Tag(TagsList.TagsLists.IngredientSlot) }.transform.SetParent(slot.transform, false);
+            new GameObject("LockClosed").transform.SetParent(slot.transform, false);
+        }
+
+        var result = new GameObject("Result", typeof(RectTransform));
+        result.transform.SetParent(root, false);
+        var spriteResult = Add<Image>("Result", result.transform);
+        Set(slots, "spriteResult", spriteResult);
+        Set(slots, "itemBackgroundImage", Add<Image>("Background", result.transform));
+        Set(slots, "defaultResultSprite", Add<Image>("Default", result.transform));
+        Set(slots, "textResult", Add<TextMeshProUGUI>("Count", result.transform));
+        var resultSlots = Add<UICraftingResultSlot>("ResultSlots", root);
+        var resultSlot = Add<UICraftingResultSlotInstance>("ResultSlot", resultSlots.transform);
+        foreach (var field in new[] { "itemBackgroundImage", "defaultResultSprite" }) Set(resultSlot, field, Add<Image>(field, resultSlot.transform));
+        resultSlot.progressBar = Add<Image>("Progress", resultSlot.transform);
+        resultSlot.spriteResult = Add<Image>("Result", resultSlot.transform);
+        Set(resultSlot, "text", Add<TextMeshProUGUI>("Count", resultSlot.transform));
+        Set(resultSlot, "defaultQuestionMarkSprite", new Sprite { name = "QuestionMark" });
+        Set(resultSlots, "resultSlot", resultSlot.gameObject);
+        Set(resultSlots, "parentForSlots", resultSlots.transform);
+
+        var craft = Ui("Craft", root).AddComponent<Button>();
+        Add<TextMeshProUGUI>("Label", craft.transform);
+        var clear = Ui("Clear", root).AddComponent<Button>();
+        var creation = root.gameObject.AddComponent<UICraftingItemCreation>();
+        Set(creation, "myCraftingButton", craft);
+        Set(creation, "myClearButton", clear);
+        var confirm = craft.gameObject.AddComponent<UICraftingItemConfirmation>();
+        Set(confirm, "progressBar", Ui("Progress", root).AddComponent<Image>());
+        Set(confirm, "craftResult", spriteResult.gameObject);
+        Set(confirm, "bCraftInstance", craft);
+        Set(confirm, "bResetInstance", clear);
+        Set(root.gameObject.AddComponent<UICraftingButtonSwitchText>(), "buttonCraft", craft);
+
+        var tabs = Ui("RecipeTabs", root).AddComponent<UICraftingRecipeTabs>();
+        foreach (var (field, station) in new[] { ("none", ResourcesEnum.CraftingToolRequirement.None), ("fireCamp", ResourcesEnum.CraftingToolRequirement.CampFire),
+                     ("blacksmith", ResourcesEnum.CraftingToolRequirement.Blacksmith), ("tailoring", ResourcesEnum.CraftingToolRequirement.Tailoring),
+                     ("jeweller", ResourcesEnum.CraftingToolRequirement.Jeweller), ("woodworking", ResourcesEnum.CraftingToolRequirement.Woodworking),
+                     ("alchemist", ResourcesEnum.CraftingToolRequirement.Alchemist), ("enchanting", ResourcesEnum.CraftingToolRequirement.Enchanting),
+                     ("reset", ResourcesEnum.CraftingToolRequirement.Any), ("repair", ResourcesEnum.CraftingToolRequirement.Repair), ("customCrafting", ResourcesEnum.CraftingToolRequirement.None) })
+        {
+            var toggle = Ui(field, tabs.transform).AddComponent<Toggle>();
+            toggle.graphic = Add<Image>("Checkmark", toggle.transform);
+            Set(tabs, field, toggle);
+            if (field == "customCrafting")
+            {
+                Set(toggle.gameObject.AddComponent<UIManualCrafting>(), "uICraftingResultSlot", resultSlots);
+                continue;
+            }
+            var category = toggle.gameObject.AddComponent<UICraftingCategory>();
+            category.craftingToolRequirement = station;
+            Set(category, "isRepair", station == ResourcesEnum.CraftingToolRequirement.Repair);
+            if (station == ResourcesEnum.CraftingToolRequirement.Repair) Set(toggle.gameObject.AddComponent<UIRepairCrafting>(), "uICraftingResultSlot", resultSlots);
+            if (station != ResourcesEnum.CraftingToolRequirement.Enchanting) continue;
+            Set(toggle.gameObject.AddComponent<UIEnchantCrafting>(), "uICraftingResultSlot", resultSlots);
+            var enchanting = toggle.gameObject.AddComponent<UICraftingEnchanting>();
+            Set(enchanting, "itemEnchantSlot", slotGroups[0]);
+            Set(enchanting, "runesEnchantSlot", slotGroups.GetRange(1, slotGroups.Count - 1));
+            foreach (var message in new[] { "noClassEnchantmentMessage", "noEnchanterCanvasInventory", "noEnchanterCanvasCraftingSlots" })
+            {
+                Set(enchanting, message, Ui(message, toggle.transform).GetComponent<CanvasGroup>());
+            }
+            var skill = Ui("Skill", toggle.transform);
+            skill.SetActive(false);
+            var texts = new GameObject("Texts");
+            texts.transform.SetParent(skill.transform, false);
+            Get<List<UICraftingEnchanting.enchantingSkillRequirements>>(enchanting, "enchantingSkillGroupRequirement").Add(new UICraftingEnchanting.enchantingSkillRequirements
+            {
+                myGameObject = skill, isSkillIcon = true, myImage = skill.AddComponent<Image>(), textGroup = texts,
+                currentTextSkillPoint = Add<TextMeshProUGUI>("Current", texts.transform), maxTextSkillPoint = Add<TextMeshProUGUI>("Max", texts.transform),
+            });
+        }
+
+        var tiers = Ui("TierTabs", root).AddComponent<UICraftingTierTabs>();
+        foreach (var (field, tier) in new[] { ("toggleNone", ResourcesEnum.CraftingTier.None), ("toggleI", ResourcesEnum.CraftingTier.I), ("toggleII", ResourcesEnum.CraftingTier.II),
+                     ("toggleIII", ResourcesEnum.CraftingTier.III), ("toggleIV", ResourcesEnum.CraftingTier.IV), ("toggleV", ResourcesEnum.CraftingTier.V), ("toggleAll", ResourcesEnum.CraftingTier.All) })
+        {
+            var toggle = Ui(field, tiers.transform).AddComponent<Toggle>();
+            toggle.graphic = Add<Image>("Checkmark", toggle.transform);
+            Set(tiers, field, toggle);
+            toggle.gameObject.AddComponent<UICraftingTierCategory>().resourceTier = tier;
+        }
+
+        var list = crafting.GetComponentInChildren<UICraftingTabManager>(true);
+        Set(list, "myScrollbar", Ui("Scrollbar", crafting).AddComponent<Scrollbar>());
+        var entry = PlayerLoop.CreatePrefab("RecipeEntry");
+        entry.AddComponent<RectTransform>();
+        entry.AddComponent<Button>();
+        entry.AddComponent<Outline>();
+        entry.AddComponent<UICraftingButtonUpdateIngredients>();
+        entry.AddComponent<UISetItemClass>();
+        var info = entry.AddComponent<UICraftingAssignInfo>();
+        var description = Add<TextMeshProUGUI>("Description", entry.transform);
+        description.gameObject.AddComponent<UIDisableTMPOutsideOfRect>().goToDisable = description.gameObject;
+        Set(info, "description", description);
+        Set(info, "icon", Add<Image>("Icon", entry.transform));
+        Set(info, "iconGroupTransform", new GameObject("IconGroup").transform);
+        Get<Transform>(info, "iconGroupTransform").SetParent(entry.transform, false);
+        var locked = Add<Image>("Locked", entry.transform);
+        Set(info, "lockedRecipe", locked.gameObject);
+        Set(info, "lockedRecipeTooltip", locked.gameObject.AddComponent<UIToolTip>());
+        Set(list, "craftingInstanceGO", entry);
+
+        // [UICraftingPlayersInventory, with the UIDisableNPCItem it requires: while the crafting panel is
+        // open, the selected character's items in slots cloned from its slot prefab, each a Slot of the
+        // Crafting section under a tagged InventoryIconParent, holding an icon cloned from its icon prefab
+        // (CraftingIconPrefab); the damaged items' copies become the repair tab's entries
+        // (UICraftingTabManager.AddRepairItems)]
+        var inventory = Ui("CraftingInventory", root).AddComponent<UICraftingPlayersInventory>();
+        inventory.inventorySection = InventoryManager.InventorySection.Crafting;
+        Set(inventory, "uICraftingTabManager", list);
+        Set(inventory, "iconSlotInstance", CraftingIconPrefab());
+        var cell = PlayerLoop.CreatePrefab("CraftingSlot");
+        // [DragHandler.SetCurrentSlotIndex: an icon's slot is the sibling index of its tagged slot]
+        cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
+        cell.AddComponent<RectTransform>();
+        var frame = new GameObject("Frame", typeof(RectTransform));
+        frame.transform.SetParent(cell.transform, false);
+        var icons = new GameObject("Icons", typeof(RectTransform)) { tag = Tag(TagsList.TagsLists.InventoryIconParent) };
+        icons.transform.SetParent(frame.transform, false);
+        icons.AddComponent<Slot>();
+        Set(inventory, "slotInstance", cell);
+        // [UIMainWindow.UpdatePanel: the panel's canvas callback when C or a station shows it] the
+        // inventory redraws its items and repair entries [UICraftingPlayersInventory.EnableCraftingInventory].
+        var shown = crafting.gameObject.AddComponent<UICanvasCallBack>();
+        shown.CanvasIsEnabled = new UnityEngine.Events.UnityEvent();
+        shown.CanvasIsEnabled.AddListener(inventory.EnableCraftingInventory);
     }
 }

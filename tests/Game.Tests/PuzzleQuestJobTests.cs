@@ -265,7 +265,8 @@ namespace Game.Tests
             cells[0].text = "4";
             cells[6].text = "1";
 
-            Assert.True(GameHost.Click(Find<Button>("Solve")));
+            Button[] buttons = sudoku.transform.parent.GetComponentsInChildren<Button>();
+            Assert.True(GameHost.Click(buttons.First(b => b.name == "Solve")));
             GameHost.RunUntil(() => false, 600);
 
             int[,] grid = new int[4, 4];
@@ -278,7 +279,7 @@ namespace Game.Tests
                 Assert.Equal(4, Enumerable.Range(0, 4).Select(j => grid[i / 2 * 2 + j / 2, i % 2 * 2 + j % 2]).Distinct().Count());
             }
 
-            Assert.True(GameHost.Click(Find<Button>("Clear")));
+            Assert.True(GameHost.Click(buttons.First(b => b.name == "Clear")));
             Assert.All(cells, c => Assert.True(string.IsNullOrEmpty(c.text)));
             Assert.Empty(PlayerLoop.Exceptions);
         }

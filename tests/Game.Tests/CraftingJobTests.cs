@@ -1,0 +1,376 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Level = BuildingClass.BuildingLevel;
+using Section = InventoryManager.InventorySection;
+using Station = BuildingClass.BuildingType;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The crafting family from its entries, in PrisonCells reached through New Game: crafting at a
+    /// station, enchanting, repair, building upgrades, fire camps and nightmares.
+    /// </summary>
+    public class CraftingJobTests : IDisposable
+    {
+        readonly PlayerManager.Player hero;
+
+        public CraftingJobTests()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            SaveGameManager.CurrentSaveGameName = string.Empty;
+            string folder = TestHost.Reset();
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+            Assert.True(GameHost.NewGame("Maelis"));
+            hero = PlayerManager.Instance.ReturnCharacterPlayer();
+        }
+
+        public void Dispose()
+        {
+            Time.timeScale = 1;
+            PlayerLoop.Reset();
+        }
+
+        static InventoryManager.Item Give(PlayerManager.Player player, string name, int count, Section section = Section.BackPack, int? slot = null)
+        {
+            var item = InventoryManager.Instance.ReturnNewItemWithSerializedResource(ResourceManager.Instance.ReturnItemInstance(name));
+            InventoryManager.Instance.AddItemToInventoryAtSpecificSlot(slot, item, count, section, player);
+            return item;
+        }
+
+        static int Count(PlayerManager.Player player, string name)
+        {
+            return player.inventory.Where(i => i.resourcesItem.itemName == name).Sum(i => i.resourcesItem.currentStackable);
+        }
+
+        static T Find<T>(Func<T, bool> match) where T : Component
+        {
+            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(match);
+        }
+
+        static void Touch(Component trigger)
+        {
+            PlayerLoop.SendMessage(trigger.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            GameHost.RunUntil(() => false, 2);
+        }
+
+        static void LeftClick(GameObject target)
+        {
+            PlayerLoop.SendMessage(target, "OnPointerClick", new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+            GameHost.RunUntil(() => false, 2);
+        }
+
+        // A craft takes a minute of game time: the clock runs fast while it progresses.
+        static void WaitForTheCraft()
+        {
+            Time.timeScale = 60;
+            Assert.True(GameHost.RunUntil(() => !ResourceInProgress.IsResourceInProgress, 200));
+            Time.timeScale = 1;
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        // The party walks into a station of the level, then clicks its building.
+        static BuildingClass EnterStation(Station type, Level max = Level.Tier1)
+        {
+            var station = GameHost.AddStation(type, Level.Tier1, max, new Vector3(6, 0, 3));
+            GameHost.RunUntil(() => false, 2);
+            Touch(station);
+            var building = station.GetComponentInParent<BuildingClass>();
+            PlayerLoop.SendMessage(building.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 2);
+            return building;
+        }
+
+        // The building menu's crafting button opens the station's recipes in the crafting panel.
+        static void OpenRecipes()
+        {
+            Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftMenuButton));
+            GameHost.RunUntil(() => false, 2);
+        }
+
+        // A click on the recipe list's entry shows its ingredients and enables Craft when they are there.
+        static void Select(string entry)
+        {
+            Assert.True(GameHost.Click(Find<UICraftingButtonUpdateIngredients>(b => b.name == entry && b.gameObject.activeInHierarchy).GetComponent<Button>()));
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        static Button CraftButton { get { return GameHost.Get<Button>(UICraftingItemCreation.Instance, "myCraftingButton"); } }
+
+        // Picks up the item's icon in the crafting panel's inventory and drops it in a manual slot.
+        static void DropInSlot(string item, int slot)
+        {
+            LeftClick(Find<DragHandler>(d => d.name == item && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
+            LeftClick(UICraftingManualSlots.Instance.transform.GetChild(slot).gameObject);
+        }
+
+        static void UseFireCampFromTheHand(PlayerManager.Player player)
+        {
+            // The camp kit in the right hand, as a save holds it: saved and loaded back.
+            Give(player, "FireCamp", 1, Section.RightHand, 7);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            var portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Single();
+            var rightHand = portrait.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new PointerEventData(null) { button = PointerEventData.InputButton.Right });
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        // The party stands by the camp, clicks it and rests from its menu.
+        static FireCamp RestAtTheCamp()
+        {
+            var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
+            Touch(camp.GetComponentInChildren<PlayerLocation>());
+            PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(GameHost.Click(Find<UIFireCampButtons>(b => b.name == "Rest").GetComponent<Button>()));
+            return camp;
+        }
+
+        static string[] LoadedScenes()
+        {
+            return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
+        }
+
+        [Fact]
+        public void CraftingAPlankAtTheWoodworkingStationTakesTheIngredientsAcrossTheTeamAndGivesThePlank()
+        {
+            var mate = PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
+            Give(hero, "Wood", 6);
+            Give(hero, "Stone", 1);
+            Give(mate, "Stone", 1);
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+
+            Select("Plank");
+            Assert.True(GameHost.Click(CraftButton));
+            Assert.True(ResourceInProgress.IsResourceInProgress);
+            Assert.Equal((1, 0, 0), (Count(hero, "Wood"), Count(hero, "Stone"), Count(mate, "Stone")));
+            WaitForTheCraft();
+
+            Assert.Equal(1, Count(hero, "Plank"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TooFewIngredientsKeepCraftDisabled()
+        {
+            Give(hero, "Wood", 4);
+            Give(hero, "Stone", 2);
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+
+            Select("Plank");
+
+            Assert.False(GameHost.Click(CraftButton));
+            Assert.Equal((4, 0), (Count(hero, "Wood"), Count(hero, "Plank")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void EnchantingASwordWithTwoRunesOfFireGivesItTheirPrefixSuffixAndBonus()
+        {
+            // An enchanter with two points of rune embedding.
+            hero.attributes.playerClass = Classes.Class.Enchanter;
+            var embedding = JsonUtility.FromJson<Skills>(JsonUtility.ToJson(SkillsManager.instance.ReturnSelectedSkillReference("RuneEmbedding")));
+            embedding.currentLevel = 2;
+            hero.playerSkills.Add(embedding);
+            Give(hero, "IronSword", 1);
+            Give(hero, "RuneOfFire", 2);
+            EnterStation(Station.Enchanting);
+            OpenRecipes();
+            Assert.True(UIEnchantCrafting.IsRecipeEnchanting);
+
+            DropInSlot("IronSword", 0);
+            DropInSlot("RuneOfFire", 1);
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+
+            var sword = hero.inventory.Single(i => i.resourcesItem.itemName == "IronSword").resourcesItem;
+            Assert.Equal((EnchantingTables.RunePrefixQuality.RuneALvl2, EnchantingTables.RuneSuffixQuality.RuneOfFire), (sword.prefixItemName, sword.suffixItemName));
+            Assert.Equal(("FireDamage", 6f), (sword.bonusTypes.Single(), sword.bonuses.Single()));
+            Assert.Equal("Maelis", sword.playerName);
+            Assert.Equal(0, Count(hero, "RuneOfFire"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RepairingAWornSwordAtTheForgeRestoresItsDurabilityForItsIngredients()
+        {
+            var sword = Give(hero, "IronSword", 1).resourcesItem;
+            sword.currentDurability = 40;
+            Give(hero, "Wood", 3);
+            EnterStation(Station.Blacksmith);
+            OpenRecipes();
+
+            UICraftingRecipeTabs.Instance.repair.isOn = true;
+            GameHost.RunUntil(() => false, 3);
+            Select("IronSword");
+            Assert.True(GameHost.Click(CraftButton));
+            Assert.Equal(1, Count(hero, "Wood"));
+            WaitForTheCraft();
+
+            Assert.Equal(100f, sword.currentDurability);
+            Assert.False(sword.isWeaponDamaged);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AwayFromAForgeTheWornSwordCannotBeRepaired()
+        {
+            Give(hero, "IronSword", 1).resourcesItem.currentDurability = 40;
+            Give(hero, "Wood", 3);
+
+            GameHost.PressKey(KeyCode.C);
+            UICraftingRecipeTabs.Instance.repair.isOn = true;
+            GameHost.RunUntil(() => false, 3);
+            Select("IronSword");
+
+            Assert.False(GameHost.Click(CraftButton));
+            Assert.Equal(3, Count(hero, "Wood"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void SalvagingAPlankInTheManualTabGivesBackHalfItsIngredients()
+        {
+            Give(hero, "Plank", 1);
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+
+            UICraftingRecipeTabs.Instance.customCrafting.isOn = true;
+            GameHost.RunUntil(() => false, 3);
+            DropInSlot("Plank", 0);
+            GameHost.RunUntil(() => false, 2);
+            Assert.Equal(UIManualCrafting.ManualCraftingEnumState.Uncrafting, UIManualCrafting.ManualCraftingState);
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+
+            Assert.Equal((0, 2, 1), (Count(hero, "Plank"), Count(hero, "Wood"), Count(hero, "Stone")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ABoneShardOnTheCursorMendsTheBrokenObjectThatNeedsIt()
+        {
+            Give(hero, "BoneShard", 2);
+            var broken = GameHost.AddBrokenItem(ResourcesEnum.RawType.BoneShard, new Vector3(5, 0, 3));
+            GameHost.PressKey(KeyCode.C);
+            LeftClick(Find<DragHandler>(d => d.name == "BoneShard" && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
+
+            PlayerLoop.SendMessage(broken.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 3);
+
+            Assert.False(broken.isBroken);
+            Assert.False(broken.GetComponent<BoxCollider>().enabled);
+            Assert.Equal(1, DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem.currentStackable);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void UpgradingTheWoodworkingStationRaisesItToTier2WhenTheMaterialsAreThere()
+        {
+            Give(hero, "Wood", 4);
+            var building = EnterStation(Station.Woodworking, Level.Tier2);
+            // One stone short: Craft stays disabled.
+            Assert.False(GameHost.Click(UICraftingBuilding.Instance.craftButton));
+
+            Give(hero, "Stone", 2);
+            Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftButton));
+            WaitForTheCraft();
+
+            Assert.Equal(Level.Tier2, building.buildingLevel);
+            Assert.Equal(Level.Tier2, BuildingManager.Instance.ReturnBuildingStatus(building.GetComponent<GUIDGenerator>()._id, out _));
+            Assert.Equal(Level.Tier2, PlayerCraftingLocation.instance.CurrentBuildingTier);
+            Assert.Equal((1, 1), (Count(hero, "Wood"), Count(hero, "Stone")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AFireCampFromTheHandLetsThePartyRestBackToFullHealthAndMana()
+        {
+            UseFireCampFromTheHand(hero);
+            var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
+            var party = PlayerManager.Instance.ReturnCharacterPlayer();
+            Assert.True(Vector3.Distance(new Vector3(6, 0, 3), camp.transform.position) < 0.01f);
+            Assert.Equal(0, Count(party, "FireCamp"));
+            party.attributes.currentHealth = 1;
+            party.attributes.currentMana = 0;
+
+            RestAtTheCamp();
+            Assert.True(GameHost.RunUntil(() => party.attributes.currentHealth == party.attributes.maxHealth && party.attributes.currentMana == party.attributes.maxMana, 900));
+
+            Assert.True(PlayerMovement.Instance.IsTeamResting);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RestingWithABoneShardInHandLeadsToTheNightmareWhoseExitBringsThePartyBackToItsCamp()
+        {
+            UseFireCampFromTheHand(hero);
+            var party = PlayerManager.Instance.ReturnCharacterPlayer();
+            Give(party, "BoneShard", 1, Section.LeftHand, 2);
+            var campSide = PlayerMovement.Instance.transform.position;
+
+            RestAtTheCamp();
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamNightMare && !PlayerMovement.Instance.IsLoadingScreen, 3000));
+            Assert.Equal(new Vector3(30, 0, 30), PlayerMovement.Instance.transform.position);
+            Assert.Equal(0, Count(party, "BoneShard"));
+
+            var exit = UnityEngine.Object.FindAnyObjectByType<NightmareEndLevel>();
+            Assert.Equal("Nightmare_Easy", exit.gameObject.scene.name);
+            Touch(exit);
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.transform.position == campSide, 3000));
+
+            Assert.False(PlayerMovement.Instance.IsTeamNightMare);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithNoNightmareItemsARestIsOnlyARest()
+        {
+            UseFireCampFromTheHand(hero);
+
+            RestAtTheCamp();
+            GameHost.RunUntil(() => false, 300);
+
+            Assert.True(PlayerMovement.Instance.IsTeamResting);
+            Assert.False(PlayerMovement.Instance.IsTeamNightMare);
+            Assert.False(NightmareManager.Instance.ReturnPlayerNightmareDestination(false));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ALevelLoadBringsTheNightmareOfTheHardestRuleWhoseMinimumLevelThePlayerHas()
+        {
+            hero.attributes.currentLevel = 5;
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+
+            Assert.Contains("Nightmare_Normal", LoadedScenes());
+            Assert.DoesNotContain("Nightmare_Easy", LoadedScenes());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheNightmareOfALevelIsTheLastRuleWhoseMinimumIsReachedAndTheHardestPastTheLastRule()
+        {
+            var picked = new[] { 1, 4, 5, 9, 10, 24, 25, 40 }.Select(level =>
+            {
+                hero.attributes.currentLevel = level;
+                return NightmareManager.Instance.ReturnNightmareLevelToLoad().ToString().Substring("Nightmare_".Length);
+            });
+
+            Assert.Equal(new[] { "Easy", "Easy", "Normal", "Normal", "Hard", "Insane", "Nightmare", "Nightmare" }, picked);
+        }
+    }
+}
