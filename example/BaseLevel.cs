@@ -37,6 +37,7 @@ public static partial class GameHost
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
         BuildDialogueManager(party);
+        BuildItems();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -143,6 +144,8 @@ public static partial class GameHost
         var movement = player.AddComponent<PlayerMovement>();
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
+        // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
+        holder.transform.localPosition = new Vector3(0, 1.5f, 0);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
         var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
         look.transform.SetParent(holder.transform, false);
@@ -289,7 +292,9 @@ public static partial class GameHost
         Add<ActionMonitoringManager>("ActionMonitoringManager");
         Add<CharacterLightManager>("CharacterLightManager");
         Add<LootManager>("LootManager");
-        Add<QuestManager>("QuestManager");
+        var quests = Add<QuestManager>("QuestManager");
+        // [QuestManager.TriggerQuestFromLootGrab: an item taken on or off the cursor updates the quest tracker]
+        quests.incrementOnDestroyQuestManager = quests.gameObject.AddComponent<IncrementOnDestroyQuestManager>();
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -528,5 +533,30 @@ public static partial class GameHost
         controller.dialogueUI = dialogueUI;
         manager.AddComponent<QuestAlertManager>();
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
+    }
+
+    // The items in the world and on the cursor: the world item [AssetsManager.itemProjectileContainer,
+    // InventoryManager.playerDropLootPrefab] and the icon picked up from the ground [UIUtils.CreateIconFromLoot:
+    // Resources "InventorySlotIconFromGround"]; the throw offsets [ThrowManager: Throw, ProjectileThrow] and the
+    // hazard under the party a flight reads [WaterManager: ProjectileThrow.ProjectileBehaviour]; the managers of the
+    // effects of items (below).
+    static void BuildItems()
+    {
+        var worldItem = WorldItemPrefab();
+        Object.FindAnyObjectByType<AssetsManager>().itemProjectileContainer = worldItem;
+        Set(Object.FindAnyObjectByType<InventoryManager>(), "playerDropLootPrefab", worldItem);
+        PlayerLoop.RegisterPrefab("InventorySlotIconFromGround", ItemIconPrefab(worldItem));
+        Add<ThrowManager>("ThrowManager");
+        Add<WaterManager>("WaterManager");
+        // [ExchangeItems.StartFlash: an altar's exchange flashes the screen white, through the loading screen]
+        Add<ResurrectionManager>("ResurrectionManager");
+        Add<FadeManager>("FadeManager");
+        // [UIAudioManager.PlayClipAtPoint: an item falling on the ground plays at its place through the pool of
+        // audio sources, with a pitch from AudioPitchModifier]
+        var pool = Add<PoolManager>("PoolManager");
+        pool.audioSourceInstance = PlayerLoop.CreatePrefab("PooledAudioSource");
+        pool.audioSourceInstance.AddComponent<AudioSource>();
+        pool.audioSourceGroup = pool.transform;
+        pool.gameObject.AddComponent<AudioPitchModifier>();
     }
 }

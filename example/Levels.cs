@@ -6,6 +6,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static partial class GameHost
 {
@@ -46,5 +47,100 @@ public static partial class GameHost
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
+        BuildFloor(root.transform, tiles);
+    }
+
+    // [Throw: a click on the floor drops the item there; ProjectilePhysical.RayCastProjectile and
+    // LootManager.RaycastLootPosition put items on the ground below them] the level's floor, a Ground-tagged
+    // collider on layer 8 (the ground) under each tile, its top at the tile's height.
+    static void BuildFloor(Transform level, System.Collections.Generic.List<Vector3> tiles)
+    {
+        foreach (var tile in tiles)
+        {
+            var floor = Add<BoxCollider>("Floor", level);
+            floor.gameObject.tag = Tag(TagsList.TagsLists.Ground);
+            floor.gameObject.layer = 8;
+            floor.transform.position = tile + new Vector3(0, -0.05f, 0);
+            floor.size = new Vector3(3, 0.1f, 3);
+        }
+    }
+
+    // ---- level objects the item jobs act on: a test adds them to the loaded level ----
+
+    /// <summary>The root of a loaded level, where its objects live (BuildLevel).</summary>
+    public static Transform LevelRoot(LevelManager.AllLevels level)
+    {
+        return SceneManager.GetSceneByName(level.ToString()).GetRootGameObjects()[0].transform;
+    }
+
+    // An object of a level's prefab: built inactive under the level, its fields set, then woken as Unity
+    // instantiates a prefab.
+    static GameObject LevelObject(string name, Transform level, Vector3 position)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(level, false);
+        go.transform.position = position;
+        go.AddComponent<GUIDGenerator>();
+        return go;
+    }
+
+    /// <summary>
+    /// A chest [ChestBox: Gameplay.OnMouseDown → Animate] with its loot table [lootItems, a LootItemsSO in
+    /// Resources/Loot], locked with a key unless None; the player stands at standPosition to use it [playerPosition],
+    /// the loot spawns around its inside [chestLootPosition] and its lid turns [chestTop]; its collider
+    /// [chestBoxesColliders], its audio source and blank clips [PlayAudio, the waits on useKey and breakLock].
+    /// </summary>
+    public static ChestBox BuildChest(Transform level, Vector3 position, Vector3 standPosition, string lootTable, ResourcesEnum.KeyType key)
+    {
+        var go = LevelObject("Chest", level, position);
+        var chest = go.AddComponent<ChestBox>();
+        Set(chest, "chestBoxesColliders", new System.Collections.Generic.List<BoxCollider> { go.AddComponent<BoxCollider>() });
+        Add<AudioSource>("Audio", go.transform);
+        Set(chest, "playerPosition", new GameObject("PlayerPosition").transform);
+        Set(chest, "chestLootPosition", new GameObject("LootPosition").transform);
+        Set(chest, "chestTop", new GameObject("Lid").transform);
+        foreach (var field in new[] { "playerPosition", "chestLootPosition", "chestTop" }) Get<Transform>(chest, field).SetParent(go.transform, false);
+        Get<Transform>(chest, "playerPosition").position = standPosition;
+        Get<Transform>(chest, "chestLootPosition").localPosition = new Vector3(0, 0.5f, 0);
+        foreach (var clip in new[] { "openChest", "closeChest", "lockChest", "useKey", "breakLock" }) Set(chest, clip, new AudioClip { name = clip });
+        chest.lootItems = Resources.Load<LootItemsSO>("Loot/" + lootTable);
+        chest.isLocked = key != ResourcesEnum.KeyType.None;
+        chest.keyNeeded = key;
+        go.SetActive(true);
+        return chest;
+    }
+
+    /// <summary>
+    /// An offering altar [Altar: its trigger counts the world items that enter it, OnTriggerEnter] whose surface
+    /// takes dropped items [Throw: a Ground-tagged collider on layer 8]. With a recipe it exchanges [itemsToExchange,
+    /// ExchangeItems on the altar: the items on it, the reward spawned at exchangedItemPosition; it compares
+    /// every offering, isUnlimitedOffering]; else it fires once
+    /// the offering lies on it [itemsOnAltar, GameplayTrigger.UpdateBehaviour, no object to trigger].
+    /// </summary>
+    public static Altar BuildAltar(Transform level, Vector3 position, ResourcesEnum.LootableItems[] offering, string recipe = null, ResourcesEnum.LootableItems reward = null)
+    {
+        var go = LevelObject("Altar", level, position);
+        var surface = go.AddComponent<BoxCollider>();
+        surface.size = new Vector3(1, 1, 1);
+        go.tag = Tag(TagsList.TagsLists.Ground);
+        go.layer = 8;
+        var altar = go.AddComponent<Altar>();
+        altar.objectToTrigger = new Gameplay[0];
+        if (recipe == null)
+        {
+            altar.itemsOnAltar.AddRange(offering);
+        }
+        else
+        {
+            // an exchange station compares every new offering [isUnlimitedOffering]
+            Set(altar, "isUnlimitedOffering", true);
+            var exchange = go.AddComponent<ExchangeItems>();
+            Set(altar, "exchangeItems", exchange);
+            altar.itemsToExchange.Add(new Altar.ItemsToExchange { name = recipe, exchangedItem = reward, exchangeItemScript = exchange, exchangedItemPosition = go.transform });
+            altar.itemsToExchange[0].itemsOnAltar.AddRange(offering);
+        }
+        go.SetActive(true);
+        return altar;
     }
 }

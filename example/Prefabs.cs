@@ -179,4 +179,46 @@ public static partial class GameHost
         BlankArt(slashes);
         return prefab;
     }
+
+    // ---- items in the world and on the cursor ----
+
+    // [AssetsManager.itemProjectileContainer: ChestBox.SpawnItem, LootSpawn.SpawnItem; InventoryManager.playerDropLootPrefab:
+    // DropItemOnGround; Throw.projectileTemplate] an item lying in the world: its id [GUIDGenerator], the item it holds
+    // [LootRandomInstantiate, InventoryManager.SetItemOnGround], its flight or drop [ProjectileThrow with ProjectilePush],
+    // its pickup [LootGrab], and the child collider the player clicks [TriggerCallParent.OnMouseDown] that altars and
+    // exchanges feel enter [Altar/ExchangeItems.OnTriggerEnter: GetComponentInParent<LootRandomInstantiate>].
+    static GameObject WorldItemPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("ItemProjectileContainer");
+        prefab.tag = Tag(TagsList.TagsLists.Projectiles);
+        var guid = prefab.AddComponent<GUIDGenerator>();
+        var loot = prefab.AddComponent<LootRandomInstantiate>();
+        Set(loot, "myGUIDGenerator", guid);
+        loot.projectileThrow = prefab.AddComponent<Dravivan.Items.ProjectileThrow>();
+        loot.projectileThrow.hitDetectionLayerMask = 256;
+        prefab.AddComponent<LootGrab>();
+        var click = Add<BoxCollider>("Collider", prefab.transform);
+        click.gameObject.tag = Tag(TagsList.TagsLists.Projectiles);
+        click.gameObject.AddComponent<TriggerCallParent>();
+        return prefab;
+    }
+
+    // [UIUtils.CreateIconFromLoot: Resources "InventorySlotIconFromGround"; UIPlayerInventory.iconSlotInstance] an
+    // item's icon: the click that picks it up or puts it down [DragHandler], the item it shows [UIGrabLoot,
+    // UISetImageIcon and its Image, the stack count's text] and, while it is on the cursor, the throw or drop of a
+    // click in the world [Throw on the icon's root: the world item takes its name].
+    static GameObject ItemIconPrefab(GameObject worldItem)
+    {
+        var prefab = PlayerLoop.CreatePrefab("InventorySlotIconFromGround");
+        prefab.AddComponent<RectTransform>();
+        prefab.AddComponent<CanvasGroup>();
+        Set(prefab.AddComponent<UISetImageIcon>(), "imageSprite", prefab.AddComponent<Image>());
+        prefab.AddComponent<DragHandler>();
+        prefab.AddComponent<UIGrabLoot>();
+        var toss = prefab.AddComponent<Dravivan.Player.Throw>();
+        toss.projectileTemplate = worldItem;
+        toss.enabled = false;
+        Add<TextMeshProUGUI>("Count", prefab.transform);
+        return prefab;
+    }
 }

@@ -194,16 +194,13 @@ public class Altar : GameplayTrigger
                         continue;
                     }
                     
-                    if (!currentDroppedItemsOnAltars.ContainsKey(item.Key))
+                    // A recipe is exchanged only when every one of its required items lies on the
+                    // altar in the required quantity.
+                    if (!currentDroppedItemsOnAltars.ContainsKey(item.Key) || currentDroppedItemsOnAltars[item.Key] < item.Value)
                     {
                         exchangeItemName = String.Empty;
-                        continue;
-                    }
-
-                    if (currentDroppedItemsOnAltars[item.Key] < item.Value)
-                    {
-                        exchangeItemName = String.Empty;
-                        continue;
+                        valuesToExchange.Clear();
+                        break;
                     }
 
                     if (valuesToExchange.ContainsKey(item.Key))
@@ -212,10 +209,6 @@ public class Altar : GameplayTrigger
                         valuesToExchange.Add(item.Key, item.Value);
 
                     exchangeItemName = itemToExchange;
-                    // Only the first item of a recipe that has enough quantity counts, and the
-                    // scan exits right after it, so the other required items of that recipe are
-                    // never checked.
-                    break;
                 }
 
                 if (!string.IsNullOrEmpty(exchangeItemName))
