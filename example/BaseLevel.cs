@@ -4,6 +4,7 @@
 // per group of objects, each naming the reader(s) of what it builds; add a group method for a new group.
 // See GameHost.cs.
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using PixelCrushers.DialogueSystem;
@@ -39,6 +40,7 @@ public static partial class GameHost
         BuildPartyPortraits(gameCanvas);
         BuildDialogueManager(party);
         BuildItems();
+        BuildInventoryPanel();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -500,6 +502,8 @@ public static partial class GameHost
     static void BuildPartyPortraits(Transform gameCanvas)
     {
         var portraits = Ui("PartyPortraits", gameCanvas).AddComponent<UICharacterInGamePosition>();
+        // [UICharacterWeaponUpdate finds the portraits by their tag]
+        portraits.tag = Tag(TagsList.TagsLists.CharactersTeamGroup);
         Set(portraits, "characterInGamePrefab", CharacterInGamePrefab());
         Ui("PlayersSlashes", gameCanvas).tag = Tag(TagsList.TagsLists.PlayersSlashes);
         var feedback = Ui("DmgFeedback", gameCanvas).AddComponent<UICharacterDmgFeedback>();
@@ -584,6 +588,14 @@ public static partial class GameHost
         // [ExchangeItems.StartFlash: an altar's exchange flashes the screen white, through the loading screen]
         Add<ResurrectionManager>("ResurrectionManager");
         Add<FadeManager>("FadeManager");
+        // [DigManager.DigHole → Dig.SpawnHole: the hole left by digging (its tile on the world map,
+        // TileVisibilityDigHole), one for a secret found and one for none; the blank sounds of the digging]
+        var dig = Object.FindAnyObjectByType<DigManager>();
+        foreach (var holes in new[] { "dirtHolesSuccess", "dirtHolesFailure" }) Get<List<GameObject>>(dig, holes).Add(DugHolePrefab());
+        BlankArt(dig);
+        // [UICharacterWeaponUpdate: a hand's damage in the colour of the weapon's durability, one a step of
+        // PlayerFormulas.ItemDurability.warningPercent]
+        Add<UIColorTemplate>("UIColorTemplate").colorRangeDurabilityWarning = new[] { Color.red, Color.yellow, Color.white };
         // [UIAudioManager.PlayClipAtPoint: an item falling on the ground plays at its place through the pool of
         // audio sources, with a pitch from AudioPitchModifier]
         var pool = Add<PoolManager>("PoolManager");
@@ -591,5 +603,67 @@ public static partial class GameHost
         pool.audioSourceInstance.AddComponent<AudioSource>();
         pool.audioSourceGroup = pool.transform;
         pool.gameObject.AddComponent<AudioPitchModifier>();
+    }
+
+    // The inventory panel's contents [UIPlayerInventory: draws the selected character's items into its tagged
+    // slots, icons from iconSlotInstance]: the backpack and the pockets (their section set on their slots) and the
+    // equipment (shouldSetInventorySection off: each slot has its own section, and InventoryManager.Start lists
+    // them by UISetSlotIndex as characterEquipmentItemSlots, the hands at 2 and 7, ReturnIndexSlotForHands).
+    static void BuildInventoryPanel()
+    {
+        var inventory = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).inventory.transform;
+        var icon = Resources.Load<GameObject>("InventorySlotIconFromGround");
+        ItemSlots("BackPack", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.BackPack, 12).ToArray());
+        ItemSlots("Pockets", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Pockets, 4).ToArray());
+        ItemSlots("Equipment", inventory, icon, false, InventoryManager.InventorySection.Helmet, InventoryManager.InventorySection.Necklace,
+            InventoryManager.InventorySection.LeftHand, InventoryManager.InventorySection.Chest, InventoryManager.InventorySection.Bracers,
+            InventoryManager.InventorySection.Gloves, InventoryManager.InventorySection.Ring, InventoryManager.InventorySection.RightHand,
+            InventoryManager.InventorySection.Trousers, InventoryManager.InventorySection.Boots);
+    }
+
+    // A grid of item slots, one a section given: each cell tagged InventorySlotIcon (its sibling index is the slot's
+    // index, Slot.AddItemToInventory) holds the slot tagged InventoryIconParent that takes the icon [Slot: a click
+    // drops the item on the cursor there; its Button's click sound, UIButtonPlayAudio].
+    static UIPlayerInventory ItemSlots(string name, Transform parent, GameObject icon, bool oneSection, params InventoryManager.InventorySection[] sections)
+    {
+        var grid = Ui(name, parent);
+        grid.SetActive(false);
+        var panel = grid.AddComponent<UIPlayerInventory>();
+        panel.shouldSetInventorySection = oneSection;
+        panel.inventorySection = oneSection ? sections[0] : InventoryManager.InventorySection.None;
+        Set(panel, "iconSlotInstance", icon);
+        for (int i = 0; i < sections.Length; i++)
+        {
+            var cell = Ui("Cell" + i, grid.transform);
+            cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
+            var slot = Ui("Slot", cell.transform);
+            slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
+            slot.AddComponent<Button>();
+            slot.AddComponent<UIButtonPlayAudio>();
+            var itemSlot = slot.AddComponent<Slot>();
+            itemSlot.inventorySection = itemSlot.inventorySectionPickedUp = sections[i];
+            if (!oneSection) slot.AddComponent<UISetSlotIndex>().SlotIndex = i;
+            if (sections[i] == InventoryManager.InventorySection.LeftHand || sections[i] == InventoryManager.InventorySection.RightHand) HandSlot(slot);
+            if (i == 0) Set(panel, "inventoryParentTag", slot);
+        }
+        grid.SetActive(true);
+        return panel;
+    }
+
+    // [UICharacterWeaponUpdate] an equipment hand slot keeps the portrait's hand in step with it (the item placed on
+    // the portrait's hand moves into the slot, CharacterAddItem; an icon put in the slot shows on the hand,
+    // OnTransformChildrenChanged) and shows the weapon's damage, with its blank sprites, two-hand marker and tooltip
+    // holder.
+    static void HandSlot(GameObject slot)
+    {
+        var weapon = slot.AddComponent<UICharacterWeaponUpdate>();
+        Set(weapon, "itemImage", Add<Image>("WeaponStat", slot.transform.parent));
+        Set(weapon, "weaponDmgText", Add<TextMeshProUGUI>("Damage", slot.transform.parent));
+        Set(weapon, "iconWeaponParent", Ui("DmgRange", slot.transform.parent));
+        var twoHands = Ui("TwoHands", slot.transform.parent);
+        twoHands.SetActive(false);
+        Set(weapon, "disableTwoHandSlot", twoHands);
+        Set(weapon, "disabledTwoHandSlotSprite", twoHands.AddComponent<Image>());
+        BlankArt(weapon);
     }
 }

@@ -143,4 +143,19 @@ public static partial class GameHost
         go.SetActive(true);
         return altar;
     }
+
+    /// <summary>A spot of ground a shovel digs [DigManager: the collider tagged DigLocation one tile ahead of the party,
+    /// Dig with canDigHole], with or without a secret.</summary>
+    public static Dig BuildDigSpot(Transform level, Vector3 position, Dig.DigType type, bool isSecret)
+    {
+        var go = LevelObject("DigSpot", level, position);
+        go.tag = Tag(TagsList.TagsLists.DigLocation);
+        go.AddComponent<BoxCollider>().size = new Vector3(3, 0.2f, 3);
+        var dig = go.AddComponent<Dig>();
+        Set(dig, "digType", type);
+        dig.canDigHole = true;
+        dig.isHoleSecret = isSecret;
+        go.SetActive(true);
+        return dig;
+    }
 }

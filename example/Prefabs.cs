@@ -215,21 +215,36 @@ public static partial class GameHost
     }
 
     // [UIUtils.CreateIconFromLoot: Resources "InventorySlotIconFromGround"; UIPlayerInventory.iconSlotInstance] an
-    // item's icon: the click that picks it up or puts it down [DragHandler], the item it shows [UIGrabLoot,
-    // UISetImageIcon and its Image, the stack count's text] and, while it is on the cursor, the throw or drop of a
+    // item's icon: the click that picks it up or puts it down [DragHandler; its slot's index, UISetSlotIndex], the
+    // item it shows [UIGrabLoot, UISetImageIcon and its Image, the tint of UISetImageBackground, the stack count's
+    // text] and, while it is on the cursor, the throw or drop of a
     // click in the world [Throw on the icon's root: the world item takes its name].
     static GameObject ItemIconPrefab(GameObject worldItem)
     {
         var prefab = PlayerLoop.CreatePrefab("InventorySlotIconFromGround");
+        // [UICharacterWeaponUpdate.DelayOnChildChange: a hand slot shows the sprite of its ItemIcon-tagged image]
+        prefab.tag = Tag(TagsList.TagsLists.ItemIcon);
         prefab.AddComponent<RectTransform>();
         prefab.AddComponent<CanvasGroup>();
         Set(prefab.AddComponent<UISetImageIcon>(), "imageSprite", prefab.AddComponent<Image>());
         prefab.AddComponent<DragHandler>();
+        prefab.AddComponent<UISetSlotIndex>();
+        Set(prefab.AddComponent<UISetImageBackground>(), "backgroundImage", Add<Image>("Background", prefab.transform));
         prefab.AddComponent<UIGrabLoot>();
         var toss = prefab.AddComponent<Dravivan.Player.Throw>();
         toss.projectileTemplate = worldItem;
         toss.enabled = false;
         Add<TextMeshProUGUI>("Count", prefab.transform);
+        return prefab;
+    }
+
+    // [Dig.InstantiateHole] a dug hole, put on its tile of the world map [TileVisibilityDigHole at its own place].
+    static GameObject DugHolePrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("DugHole");
+        var tile = prefab.AddComponent<TileVisibilityDigHole>();
+        tile.tileType = TileVisibility.TileType.DugHole;
+        tile.parentTransform = prefab.transform;
         return prefab;
     }
 }

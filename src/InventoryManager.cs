@@ -357,7 +357,12 @@ public class InventoryManager : MonoBehaviour
                     resourcesItem = (ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized(ResourcesEnum.RefinedType.PotionEmpty.ToString())
                 };
 
-                AddItemToInventoryAtSpecificSlot(slotIndex, newItem, 1, section, currentPlayer);
+                // The flask takes the slot of the last potion of a stack; while potions remain there it
+                // goes where a new item goes.
+                if (ReturnInventoryItemPositionFromInventorySlot(slotIndex, section, currentPlayer) == null)
+                    AddItemToInventoryAtSpecificSlot(slotIndex, newItem, 1, section, currentPlayer);
+                else
+                    UpdateInventory(newItem.resourcesItem, 1, InventorySection.BackPack, currentPlayer);
             }
         }
 

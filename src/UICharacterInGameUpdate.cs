@@ -742,7 +742,14 @@ public class UICharacterInGameUpdate : MonoBehaviour
                 {
                     return;
                 }
-                ResetHand(inventorySection);
+                // The hand keeps the units left of its stack and empties with the last one.
+                InventoryManager.Item unitsLeft = InventoryManager.Instance.ReturnItemInInventorySection(UICharacterInGame.MyPlayer, inventorySection);
+                if (unitsLeft == null || unitsLeft.resourcesItem.itemName != itemToUse.resourcesItem.itemName)
+                    ResetHand(inventorySection);
+                else if (inventorySection == InventoryManager.InventorySection.RightHand)
+                    UpdateRightHandItem(RightHandItem = unitsLeft);
+                else
+                    UpdateLeftHandItem(LeftHandItem = unitsLeft);
                 return;
             }
             // We need to break the teams camping, we can't herb stuff without actually picking up something on the ground

@@ -193,6 +193,7 @@ namespace UnityEngine
             }
             wantedClone = wanted == null ? null : (Component)map[wanted];
             if (clone.activeInHierarchy) Lifecycle.HierarchyActiveChanged(clone, true);
+            Lifecycle.ChildrenChanged(parent);
             return clone;
         }
 

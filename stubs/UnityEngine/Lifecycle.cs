@@ -85,6 +85,12 @@ namespace UnityEngine
             Debug.LogException(e);
         }
 
+        // A child joined or left: the parent's scripts hear OnTransformChildrenChanged, as in Unity.
+        internal static void ChildrenChanged(Transform parent)
+        {
+            if (parent != null && !parent.m_GameObject.m_IsAsset && parent.m_GameObject.activeInHierarchy) SendMessage(parent.m_GameObject, "OnTransformChildrenChanged", null);
+        }
+
         internal static bool SendMessage(GameObject go, string method, object value)
         {
             bool any = false;
@@ -273,6 +279,7 @@ namespace UnityEngine
                 foreach (var c in g.m_Components) c.m_Destroyed = true;
                 g.m_Destroyed = true;
             }
+            ChildrenChanged(parent);
         }
 
         static void FlushDestroy()

@@ -101,6 +101,7 @@ namespace UnityEngine
             Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
             bool wasActive = m_GameObject.activeInHierarchy;
             var scene = root.m_GameObject.m_Scene; // a child detached to the root stays in its scene
+            var old = m_Parent;
             if (m_Parent != null) m_Parent.m_Children.Remove(this);
             m_Parent = p;
             if (p != null)
@@ -118,6 +119,8 @@ namespace UnityEngine
             }
             bool nowActive = m_GameObject.activeInHierarchy;
             if (wasActive != nowActive) Lifecycle.HierarchyActiveChanged(m_GameObject, nowActive);
+            Lifecycle.ChildrenChanged(old);
+            Lifecycle.ChildrenChanged(p);
         }
 
         List<Transform> Siblings { get { return m_Parent != null ? m_Parent.m_Children : null; } }
