@@ -406,7 +406,7 @@ public static partial class GameHost
         BlankArt(Add<UIColorItemIconTemplate>("UIColorItemIconTemplate"));
         Add<UICraftingTextTemplate>("UICraftingTextTemplate");
 
-        var playerAudio = party.AddComponent<PlayerAudio>();
+        var playerAudio = party.GetComponent<PlayerAudio>();
         foreach (var source in new[] { "myPlayerAudioSource01", "myPlayerAudioSource02", "myPlayerAudioSource03", "myPlayerFootStepsAudioSource01",
                      "myPlayerFootStepsAudioSource02", "myPlayerFootStepsAudioSource03", "myPlayerSlashAudioSource", "myPlayerDeathAudioSource", "myPlayerNightmareAudioSource" })
         {
@@ -593,6 +593,14 @@ public static partial class GameHost
         var dig = Object.FindAnyObjectByType<DigManager>();
         foreach (var holes in new[] { "dirtHolesSuccess", "dirtHolesFailure" }) Get<List<GameObject>>(dig, holes).Add(DugHolePrefab());
         BlankArt(dig);
+        // [PlayerUseWeapon.PlayerAttackChoice: a harvest shows its tutorial; DragHandler, LootGrab] the tutorials,
+        // with their window
+        var tutorials = new GameObject("TutorialManager");
+        tutorials.SetActive(false);
+        Set(tutorials.AddComponent<TutorialManager>(), "tutorialWindowTemplate", Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>());
+        tutorials.SetActive(true);
+        // [HarvestingProgress.IncrementCounter: the message of the resources a harvest gives]
+        Add<ResourceInProgress>("ResourceInProgress");
         // [UICharacterWeaponUpdate: a hand's damage in the colour of the weapon's durability, one a step of
         // PlayerFormulas.ItemDurability.warningPercent]
         Add<UIColorTemplate>("UIColorTemplate").colorRangeDurabilityWarning = new[] { Color.red, Color.yellow, Color.white };
@@ -613,6 +621,8 @@ public static partial class GameHost
     {
         var inventory = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).inventory.transform;
         var icon = Resources.Load<GameObject>("InventorySlotIconFromGround");
+        // [DragHandler.OnPointerClick: an icon in a hand slot is refused while that hand is busy]
+        Add<UICharacterBusyHandManager>("UICharacterBusyHandManager");
         ItemSlots("BackPack", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.BackPack, 12).ToArray());
         ItemSlots("Pockets", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Pockets, 4).ToArray());
         ItemSlots("Equipment", inventory, icon, false, InventoryManager.InventorySection.Helmet, InventoryManager.InventorySection.Necklace,

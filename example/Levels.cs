@@ -158,4 +158,29 @@ public static partial class GameHost
         go.SetActive(true);
         return dig;
     }
+
+    /// <summary>
+    /// A node to harvest [HarvestingProgress on the ground layer, tagged Harvesting, with its HarvestingType: the tool it
+    /// asks (Alchemist: a click picks it, OnMouseDown; else a weapon's swing, PlayerUseWeapon.IsPlayerHarvesting), its
+    /// size (the hits it takes) and the raw item it gives]: one mesh a step of its wear [allSteps] and blank sounds.
+    /// </summary>
+    public static HarvestingProgress BuildHarvestNode(Transform level, Vector3 position, ResourcesEnum.CraftingToolRequirement tool, ResourcesEnum.RawType gives, int steps)
+    {
+        var go = LevelObject("HarvestNode", level, position);
+        go.tag = Tag(TagsList.TagsLists.Harvesting);
+        go.layer = 8;
+        go.AddComponent<BoxCollider>();
+        var type = go.AddComponent<HarvestingType>();
+        type.harvestingClass = tool;
+        type.HarvestingCustomSize = HarvestingType.HarvestingSize.Small;
+        type.HarvestingCustomItemTypeRaw = gives;
+        var node = go.AddComponent<HarvestingProgress>();
+        node.allSteps = new GameObject[steps];
+        for (int i = 0; i < steps; i++) node.allSteps[i] = new GameObject("Step" + i);
+        foreach (var step in node.allSteps) step.transform.SetParent(go.transform, false);
+        Set(node, "allVfxStages", new Transform[0]);
+        BlankArt(node);
+        go.SetActive(true);
+        return node;
+    }
 }

@@ -132,6 +132,8 @@ public static partial class GameHost
         vitals.poisonEffect = Add<TextMeshProUGUI>("PoisonEffect", portrait.transform).gameObject;
         var update = portrait.AddComponent<UICharacterInGameUpdate>();
         Set(portrait.GetComponent<PlayerUseWeapon>(), "playerSlashes", PlayerSlashesPrefab());
+        // [PlayerUseWeapon.IsPlayerHarvesting] a swing harvests the node ahead, on the ground layer (BuildHarvestNode)
+        Set(portrait.GetComponent<PlayerUseWeapon>(), "myLayerMaskHarvesting", (LayerMask)256);
         foreach (var hand in new[] { "Left", "Right" })
         {
             var button = Ui(hand + "Hand", portrait.transform);
