@@ -41,6 +41,7 @@ public static partial class GameHost
         BuildDialogueManager(party);
         BuildItems();
         BuildInventoryPanel();
+        BuildBankPanel();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -599,6 +600,8 @@ public static partial class GameHost
         tutorials.SetActive(false);
         Set(tutorials.AddComponent<TutorialManager>(), "tutorialWindowTemplate", Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>());
         tutorials.SetActive(true);
+        // [BankHideout.TeleportPlayer: the door of a hideout takes the party inside]
+        Add<TeleportManager>("TeleportManager");
         // [HarvestingProgress.IncrementCounter: the message of the resources a harvest gives]
         Add<ResourceInProgress>("ResourceInProgress");
         // [UICharacterWeaponUpdate: a hand's damage in the colour of the weapon's durability, one a step of
@@ -675,5 +678,33 @@ public static partial class GameHost
         Set(weapon, "disableTwoHandSlot", twoHands);
         Set(weapon, "disabledTwoHandSlotSprite", twoHands.AddComponent<Image>());
         BlankArt(weapon);
+    }
+
+    // The bank panel's contents [UIBankInventory: once a hideout is found, one slot a bank slot (BankManager.MaxBankSlots)
+    // cloned from its slot prefab, the bank's items drawn in them, usable only in a level with a discovered hideout
+    // (its canvas group faded as UIFadedValuesTemplate says, the slots' buttons); before, the text of an empty list].
+    static void BuildBankPanel()
+    {
+        var grid = Ui("BankSlots", Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).bank.transform);
+        grid.SetActive(false);
+        var bank = grid.AddComponent<UIBankInventory>();
+        bank.inventorySection = InventoryManager.InventorySection.Bank;
+        Set(bank, "inventoryParentTag", Tag(TagsList.TagsLists.InventoryIconParent));
+        Set(bank, "canvasGroup", grid.GetComponent<CanvasGroup>());
+        var empty = Ui("NoHideoutFound", grid.transform.parent);
+        empty.AddComponent<TextMeshProUGUI>();
+        Set(bank, "defaultTextEmptyList", empty);
+        Set(bank, "iconSlotInstance", Resources.Load<GameObject>("InventorySlotIconFromGround"));
+        var cell = PlayerLoop.CreatePrefab("BankSlot");
+        cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
+        cell.AddComponent<RectTransform>();
+        var slot = Ui("Slot", cell.transform);
+        slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
+        slot.AddComponent<Button>();
+        slot.AddComponent<UIButtonPlayAudio>();
+        slot.AddComponent<Slot>().inventorySection = InventoryManager.InventorySection.Bank;
+        Set(bank, "slotInstance", cell);
+        Add<UIFadedValuesTemplate>("UIFadedValuesTemplate");
+        grid.SetActive(true);
     }
 }

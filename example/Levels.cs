@@ -183,4 +183,44 @@ public static partial class GameHost
         go.SetActive(true);
         return node;
     }
+
+    /// <summary>
+    /// The door of a hideout [BankHideout: the first click inside discovers it, HideoutManager.AddHideoutToDict under
+    /// its id, the hideout of Resources/Hideouts]: its click [CustomMouseEvents.onMouseDownEvent wired to
+    /// CallbackOnMouseDown(true), as the scene wires it], the places inside and outside and the hideout's bank
+    /// building [myBuildingBankClass: BuildingClass with its tier states].
+    /// </summary>
+    public static BankHideout BuildHideoutDoor(Transform level, Vector3 position, string id, Vector3 inside, Vector3 outside)
+    {
+        var go = LevelObject("HideoutDoor", level, position);
+        go.GetComponent<GUIDGenerator>()._id = id;
+        go.AddComponent<BoxCollider>();
+        var door = go.AddComponent<BankHideout>();
+        door.guidGenerator = go.GetComponent<GUIDGenerator>();
+        door.myCurrentNetworkGroup = HideoutNetworkGroup.HideoutNetwork.TheCastleNetwork;
+        // None: its level is found from its place when it starts
+        door.myHideoutName = LevelManager.AllLevels.None;
+        foreach (var (field, at) in new[] { ("positionInside", inside), ("positionOutside", outside), ("positionFromNavigation", outside) })
+        {
+            var point = new GameObject(field).transform;
+            point.SetParent(go.transform, false);
+            point.position = at;
+            Set(door, field, point);
+        }
+        var building = Add<BuildingClass>("Bank", go.transform);
+        building.buildingType = BuildingClass.BuildingType.Bank;
+        building.buildingLevel = building.buildingLevelMaxCapacity = BuildingClass.BuildingLevel.Tier1;
+        foreach (var group in new[] { "StateGroup", "BuidingSizeGroup", "MapBusyTileGroup" })
+        {
+            var tiers = new GameObject(group);
+            tiers.transform.SetParent(building.transform, false);
+            new GameObject(BuildingClass.BuildingLevel.Tier1.ToString()).transform.SetParent(tiers.transform, false);
+            Set(building, group, tiers);
+        }
+        Set(door, "myBuildingBankClass", building);
+        var click = go.AddComponent<CustomMouseEvents>();
+        click.onMouseDownEvent.AddListener(() => door.CallbackOnMouseDown(true));
+        go.SetActive(true);
+        return door;
+    }
 }
