@@ -600,6 +600,14 @@ public static partial class GameHost
         tutorials.SetActive(false);
         Set(tutorials.AddComponent<TutorialManager>(), "tutorialWindowTemplate", Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>());
         tutorials.SetActive(true);
+        // [ChestBox.Animate: a thief's lock-pick barks its success, failure or wait, HintManager.PlayHintBark] the hints,
+        // barked by the party's character through the dialogue's hint conversation
+        var hints = new GameObject("HintManager");
+        hints.SetActive(false);
+        var hintManager = hints.AddComponent<HintManager>();
+        Set(hintManager, "dialogueSystemTriggerExt", hints.AddComponent<DialogueSystemTriggerExtension>());
+        Set(hintManager, "dialogueActor", Add<DialogueActor>("HintActor", hints.transform));
+        hints.SetActive(true);
         // [BankHideout.TeleportPlayer: the door of a hideout takes the party inside]
         Add<TeleportManager>("TeleportManager");
         // [HarvestingProgress.IncrementCounter: the message of the resources a harvest gives]

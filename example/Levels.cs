@@ -223,4 +223,24 @@ public static partial class GameHost
         go.SetActive(true);
         return door;
     }
+
+    /// <summary>
+    /// A loot generator [LootGenerator: once the level is ready, spawns its table's items (lootGeneratorItems, a
+    /// LootGeneratorSO in Resources/Loot) on free floor tiles inside its spawn bounds, registered with LootManager],
+    /// with its bounds, no chest places and its id.
+    /// </summary>
+    public static LootGenerator BuildLootGenerator(Transform level, Vector3 center, Vector3 size, string table)
+    {
+        var go = LevelObject("LootGenerator", level, center);
+        var generator = go.AddComponent<LootGenerator>();
+        generator.lootGeneratorItems = Resources.Load<LootGeneratorSO>("Loot/" + table);
+        var bounds = Add<BoxCollider>("SpawnBounds", go.transform);
+        bounds.size = size;
+        Set(generator, "spawnBounds", bounds.gameObject);
+        Set(generator, "chestLocations", new GameObject("ChestLocations"));
+        Get<GameObject>(generator, "chestLocations").transform.SetParent(go.transform, false);
+        Set(generator, "gUIDGenerator", go.GetComponent<GUIDGenerator>());
+        go.SetActive(true);
+        return generator;
+    }
 }

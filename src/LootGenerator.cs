@@ -290,9 +290,10 @@ public class LootGenerator : MonoBehaviour
         {
             var itemToAdd = (ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized(itemsFromSpawnList[i].name);
                 
-            //We make sure that we don't add quest object, object that are not already unlocked
+            //We make sure that we don't add quest object, object that are not already unlocked, or an item whose roll
+            //misses its probability to spawn
             if (itemToAdd.isQuestItem || itemToAdd.isRecipeDisabled ||
-                itemsFromSpawnList[i].probabilityPercent > UnityEngine.Random.Range(0f, 1f))
+                itemsFromSpawnList[i].probabilityPercent < UnityEngine.Random.Range(0f, 1f))
                 continue;
             
             if (!itemToAdd.stackable)
