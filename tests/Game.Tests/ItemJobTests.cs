@@ -1,0 +1,517 @@
+using System;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Button = UnityEngine.EventSystems.PointerEventData.InputButton;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The item jobs on the scenes the start builds (GameHost), in PrisonCells reached by a new game: the inventory
+    /// and equipment, items used from the portrait's hands, throwing, dropping and picking up, the bank and its
+    /// hideout, chests and loot, harvesting and digging, altars; each from the entry the player uses.
+    /// </summary>
+    public class ItemJobTests : IDisposable
+    {
+        static readonly Vector3 Stand = new Vector3(3, 0, 3);
+
+        // Each test boots the start afresh (the intro counts as seen) and starts a new game.
+        public ItemJobTests()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            string folder = TestHost.Reset();
+            // The equipment's hand slots hear the portraits through a static event they join in Awake and never
+            // leave (the scene that holds them stays loaded): the slots of an earlier boot are gone.
+            typeof(UICharacterInGameUpdate).GetField("CharacterAddItem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+            Assert.True(GameHost.NewGame("Maelis"));
+        }
+
+        public void Dispose()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            TestHost.Reset();
+        }
+
+        static PlayerManager.Player Hero => PlayerManager.Instance.ReturnCharacterPlayer();
+        static Transform Level => GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells);
+        static UICharacterInGameUpdate Portrait => UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGameUpdate;
+
+        // The hero carries these, as a save or a pickup would leave them.
+        static void Carry(string item, int nb = 1)
+        {
+            InventoryManager.Instance.UpdateInventory(ResourceManager.Instance.ReturnItemInstance(item), nb);
+        }
+
+        static string[] Inventory() => Hero.inventory.Select(x => $"{x.resourcesItem.itemName}x{x.resourcesItem.currentStackable}@{x.inventorySection}[{x.slotIndex}]").OrderBy(x => x).ToArray();
+
+        static Transform Slots(string panel) => GameHost.MainWindowPanel("Inventory").Cast<Transform>().First(t => t.name == panel);
+
+        static string[] Icons(string panel) => Slots(panel).GetComponentsInChildren<DragHandler>()
+            .Select(d => $"{d.name}({d.GetComponentInChildren<TextMeshProUGUI>().text})@{d.transform.parent.parent.GetSiblingIndex()}").ToArray();
+
+        // A click on a slot of a panel, as the event system sends it: on its icon when it holds one, else on the slot.
+        static void ClickSlot(Transform cell, Button button = Button.Left)
+        {
+            var slot = cell.GetChild(0);
+            var target = slot.childCount > 0 ? slot.GetChild(0).gameObject : slot.gameObject;
+            PlayerLoop.SendMessage(target, "OnPointerClick", new PointerEventData(EventSystem.current) { button = button, pointerPress = target });
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        static void Click(string panel, int cell, Button button = Button.Left) => ClickSlot(Slots(panel).GetChild(cell), button);
+
+        // From the backpack onto the cursor, the inventory opened and closed with its key.
+        static void TakeFromBackpack(string item)
+        {
+            GameHost.PressKey(KeyCode.I);
+            Click("BackPack", Hero.inventory.First(x => x.resourcesItem.itemName == item).slotIndex);
+            GameHost.PressKey(KeyCode.I);
+        }
+
+        // From the open backpack onto the portrait's hand, then the inventory closed.
+        static void IntoHand(string item, bool right)
+        {
+            GameHost.PressKey(KeyCode.I);
+            Click("BackPack", Hero.inventory.First(x => x.resourcesItem.itemName == item).slotIndex);
+            ClickHand(right, Button.Left);
+            GameHost.PressKey(KeyCode.I);
+        }
+
+        static void ClickHand(bool right, Button button)
+        {
+            var hand = Portrait.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot == right);
+            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", new PointerEventData(EventSystem.current) { button = button });
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        // A click with the mouse on a point of the world.
+        static void ClickAt(Vector3 world)
+        {
+            PlayerLoop.SetMousePosition(Camera.main.WorldToScreenPoint(world));
+            GameHost.PressKey(KeyCode.Mouse0);
+        }
+
+        static LootRandomInstantiate WorldItem(string name) => UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).FirstOrDefault(d => d.name == name);
+
+        static string[] Dropped() => SerializationManager.Instance.itemsDroppedList.Select(d => $"{d.ResourceItemDropped.itemName}x{d.ResourceItemDropped.currentStackable}").OrderBy(x => x).ToArray();
+
+        // The player clicks an item lying in the world (its collider), after it can be taken.
+        static void PickUp(LootRandomInstantiate item)
+        {
+            GameHost.RunUntil(() => item.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
+            PlayerLoop.SendMessage(item.GetComponentInChildren<TriggerCallParent>().gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        static string[] Messages() => UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text).ToArray();
+
+        static ResourcesEnum.LootableItems Raw(ResourcesEnum.RawType type, int nb = 1) => new ResourcesEnum.LootableItems { RawType = type, nbOfItem = nb };
+
+        // ---- 1. inventory and equipment ----
+
+        [Fact]
+        public void TheInventoryKeyShowsTheBackpackWhoseIconsArePlacedSplitEquippedAndUnequipped()
+        {
+            Carry("WoodLog", 5);
+            Carry("ShortSword");
+            Carry("LeatherAdventurerCap");
+
+            GameHost.PressKey(KeyCode.I);
+            Assert.True(UIMainWindow.instance.inventoryCanvas.enabled);
+            Assert.Equal(new[] { "WoodLog(5)@0", "ShortSword()@1", "LeatherAdventurerCap()@2" }, Icons("BackPack"));
+
+            Click("BackPack", 1);
+            Assert.Equal("ShortSword", DragHandler.ItemBeingDragged.name);
+            Click("BackPack", 7);
+            Assert.Null(DragHandler.ItemBeingDragged);
+
+            PlayerLoop.SetKey(KeyCode.LeftShift, true);
+            PlayerLoop.RunFrame();
+            Click("BackPack", 0);
+            PlayerLoop.SetKey(KeyCode.LeftShift, false);
+            Assert.Equal("1", DragHandler.ItemBeingDragged.GetComponentInChildren<TextMeshProUGUI>().text);
+            Click("BackPack", 9);
+            Assert.Equal(new[] { "LeatherAdventurerCapx1@BackPack[2]", "ShortSwordx1@BackPack[7]", "WoodLogx1@BackPack[9]", "WoodLogx4@BackPack[0]" }, Inventory());
+
+            Click("BackPack", 2, Button.Right);
+            Click("BackPack", 7, Button.Right);
+            Assert.Equal(new[] { "LeatherAdventurerCap()@0", "ShortSword()@7" }, Icons("Equipment"));
+            Assert.Contains("ShortSwordx1@RightHand[7]", Inventory());
+            // The equipped sword shows in the portrait's right hand.
+            Assert.Equal("ShortSword", Portrait.RightHandItem.resourcesItem.itemName);
+
+            Click("Equipment", 0, Button.Right);
+            Assert.Contains("LeatherAdventurerCapx1@BackPack[1]", Inventory());
+            Assert.Equal(new[] { "ShortSword()@7" }, Icons("Equipment"));
+            GameHost.PressKey(KeyCode.I);
+            Assert.False(UIMainWindow.instance.IsMainUIPanelEnabled);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ASwordClickedOnTheHelmetSlotStaysOnTheCursor()
+        {
+            Carry("ShortSword");
+            GameHost.PressKey(KeyCode.I);
+            Click("BackPack", 0);
+
+            Click("Equipment", 0);
+
+            Assert.Equal("ShortSword", DragHandler.ItemBeingDragged.name);
+            Assert.Empty(Icons("Equipment"));
+            Assert.Empty(Hero.inventory);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 2. items used from the hands ----
+
+        [Fact]
+        public void APotionDrunkFromTheHandHealsAndTheRestOfItsStackStaysInTheHand()
+        {
+            Hero.attributes.maxHealth = 100;
+            Hero.attributes.currentHealth = 40;
+            Carry("MinorPotionHealing", 2);
+            IntoHand("MinorPotionHealing", true);
+            Assert.Equal(new[] { "MinorPotionHealingx2@RightHand[7]" }, Inventory());
+
+            ClickHand(true, Button.Right);
+            Assert.Equal(70, Hero.attributes.currentHealth);
+            // The empty flask goes to the backpack while a potion is left in the hand.
+            Assert.Equal(new[] { "MinorPotionHealingx1@RightHand[7]", "PotionEmptyx1@BackPack[0]" }, Inventory());
+            Assert.Equal(("MinorPotionHealing", 1), (Portrait.RightHandItem.resourcesItem.itemName, Portrait.RightHandItem.resourcesItem.currentStackable));
+
+            GameHost.PressKey(KeyCode.Alpha2);
+            Assert.Equal(100, Hero.attributes.currentHealth);
+            // The last potion's flask takes its slot, and the hand is empty.
+            Assert.Equal(new[] { "PotionEmptyx1@BackPack[0]", "PotionEmptyx1@RightHand[7]" }, Inventory());
+            Assert.Null(Portrait.RightHandItem);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheShovelDigsAHoleInTheSpotAheadThatIsRecordedAndDrawnOnTheWorldMap()
+        {
+            Carry("Shovel");
+            IntoHand("Shovel", false);
+
+            // Nothing to dig ahead: the player is told so.
+            GameHost.PressKey(KeyCode.Alpha1);
+            Assert.Contains("You can't dig here.", Messages());
+            Assert.Empty(DigManager.Instance.DictOfSpawnedDugHoles);
+
+            Dig spot = GameHost.BuildDigSpot(Level, new Vector3(6, 0, 3), Dig.DigType.Dirt, false);
+            GameHost.RunUntil(() => false, 3);
+            GameHost.PressKey(KeyCode.Alpha1);
+            Assert.True(PlayerMovement.Instance.IsTeamDigging);
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDigging, 1000));
+            GameHost.RunUntil(() => false, 10);
+
+            DigManager.SpawnedDugHoles hole = Assert.Single(DigManager.Instance.DictOfSpawnedDugHoles.Values);
+            Assert.Equal((Dig.DigType.Dirt, new Vector3(6, 0, 3)), (hole.digType, hole.dugHolePosition));
+            Assert.NotNull(spot.GetComponentInChildren<TileVisibilityDigHole>());
+            Assert.Equal(TileVisibility.TileType.DugHole, WorldMapManager.Instance.visitedTilesAttributes[new Vector3Int(6, 0, 3)].tileType);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ASwordSwungFromTheHandKeepsTheHandsBusyForItsUseDelay()
+        {
+            Carry("ShortSword");
+            GameHost.PressKey(KeyCode.I);
+            Click("BackPack", 0, Button.Right);
+            GameHost.PressKey(KeyCode.I);
+            GameObject busy = GameHost.Get<UnityEngine.UI.Image>(Portrait, "bothHandUsePanel").gameObject;
+
+            ClickHand(true, Button.Right);
+
+            Assert.True(busy.activeSelf);
+            float swung = Time.time;
+            Assert.True(GameHost.RunUntil(() => !busy.activeSelf, 300));
+            Assert.InRange(Time.time - swung, 0.9f, 1.2f);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 3. throw, drop, pick up ----
+
+        [Fact]
+        public void AnIconClickedIntoTheWorldIsThrownOrDroppedOnTheFloorRecordedAndPickedUpAgain()
+        {
+            Carry("Stone");
+            Carry("WoodLog", 3);
+
+            TakeFromBackpack("Stone");
+            ClickAt(new Vector3(3, 3, 20));
+            LootRandomInstantiate stone = WorldItem("Stone");
+            Assert.NotNull(stone);
+            GameHost.RunUntil(() => false, 10);
+            Assert.True(stone.transform.position.x > 4, "the stone flies ahead");
+
+            TakeFromBackpack("WoodLog");
+            ClickAt(new Vector3(4.5f, 0, 3));
+            LootRandomInstantiate wood = WorldItem("WoodLog");
+            Assert.Equal(0, Vector3.Distance(new Vector3(4.5f, 0, 3), wood.transform.position), 3);
+            Assert.Null(DragHandler.ItemBeingDragged);
+            Assert.Empty(Hero.inventory);
+            Assert.Equal(new[] { "Stonex1", "WoodLogx3" }, Dropped());
+
+            PickUp(wood);
+            Assert.Equal("WoodLog", DragHandler.ItemBeingDragged.name);
+            Assert.Null(WorldItem("WoodLog"));
+            Assert.Equal(new[] { "Stonex1" }, Dropped());
+            GameHost.PressKey(KeyCode.I);
+            Click("BackPack", 5);
+            Assert.Equal(new[] { "WoodLogx3@BackPack[5]" }, Inventory());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AQuestItemOnTheCursorCannotBeThrown()
+        {
+            LootSpawn.SpawnItem(new ResourcesEnum.LootableItems { questType = ResourcesEnum.QuestType.ChaliceBronze }, new Vector3(4.5f, 0.5f, 3), out _);
+            LootRandomInstantiate chalice = WorldItem("ChaliceBronze");
+            PlayerLoop.SendMessage(chalice.GetComponentInChildren<TriggerCallParent>().gameObject, "OnTriggerEnter", Level.GetComponentsInChildren<BoxCollider>().First(b => b.name == "Floor"));
+            PickUp(chalice);
+            Assert.Equal("ChaliceBronze", DragHandler.ItemBeingDragged.name);
+
+            ClickAt(new Vector3(3, 3, 20));
+
+            Assert.Equal("ChaliceBronze", DragHandler.ItemBeingDragged.name);
+            Assert.Null(WorldItem("ChaliceBronze"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 4. bank and hideouts ----
+
+        [Fact]
+        public void AHideoutDoorTakesThePartyInAndItsBankKeepsAndGivesBackAnItem()
+        {
+            Carry("ShortSword");
+            BankHideout door = GameHost.BuildHideoutDoor(Level, new Vector3(4.5f, 0, 3), "HideoutPrisonCells01", new Vector3(6, 0, 3), Stand);
+            GameHost.RunUntil(() => false, 3);
+
+            PlayerLoop.SendMessage(door.gameObject, "OnMouseDown");
+            Assert.True(GameHost.RunUntil(() => HideoutManager.Instance.ReturnIfHideoutAlreadyActivated("HideoutPrisonCells01"), 2000));
+            Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
+
+            TakeFromBackpack("ShortSword");
+            GameHost.PressKey(KeyCode.B);
+            Transform bank = UIMainWindow.instance.bank.transform.Cast<Transform>().First(t => t.name == "BankSlots");
+            Assert.Equal(BankManager.instance.MaxBankSlots, bank.childCount);
+            ClickSlot(bank.GetChild(2));
+            Assert.Equal(("ShortSword", 2), (BankManager.instance.bankItems.Single().resourcesItem.itemName, BankManager.instance.bankItems.Single().slotIndex));
+            Assert.Equal("ShortSword", bank.GetChild(2).GetComponentInChildren<DragHandler>().name);
+
+            ClickSlot(bank.GetChild(2));
+            Assert.Empty(BankManager.instance.bankItems);
+            GameHost.PressKey(KeyCode.B);
+            GameHost.PressKey(KeyCode.I);
+            Click("BackPack", 6);
+            Assert.Equal(new[] { "ShortSwordx1@BackPack[6]" }, Inventory());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void BeforeAnyHideoutIsFoundTheBankShowsNoSlot()
+        {
+            GameHost.PressKey(KeyCode.B);
+
+            Assert.True(UIMainWindow.instance.bank.activeSelf);
+            Assert.Equal(0, UIMainWindow.instance.bank.transform.Cast<Transform>().First(t => t.name == "BankSlots").childCount);
+            Assert.True(UIMainWindow.instance.bank.transform.Cast<Transform>().First(t => t.name == "NoHideoutFound").gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 5. loot, chests, lock-picking ----
+
+        [Fact]
+        public void ALockedChestOpensWithTheKeyOnTheCursorAndItsLootIsSpawnedRecordedAndTaken()
+        {
+            ChestBox chest = GameHost.BuildChest(Level, new Vector3(5, 0, 3), Stand, "PrisonChest", ResourcesEnum.KeyType.IronKey);
+            Carry("IronKey");
+            GameHost.RunUntil(() => false, 3);
+            TakeFromBackpack("IronKey");
+
+            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 60);
+
+            Assert.False(chest.isLocked);
+            Assert.Null(DragHandler.ItemBeingDragged);
+            string id = chest.GetComponent<GUIDGenerator>()._id;
+            Assert.True(LockedItemManager.Instance.ReturnLockedItemStatus(id, out bool locked, out bool lootSpawned));
+            Assert.Equal((false, true), (locked, lootSpawned));
+            Assert.Equal(new[] { "BoneShardx2", "MinorPotionHealingx1" }, Dropped());
+
+            PickUp(WorldItem("BoneShard"));
+            Assert.Equal("BoneShard", DragHandler.ItemBeingDragged.name);
+            Assert.Equal(new[] { "MinorPotionHealingx1" }, Dropped());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ALockedChestWithoutKeyOrThiefShakesAndStaysLocked()
+        {
+            ChestBox chest = GameHost.BuildChest(Level, new Vector3(5, 0, 3), Stand, "PrisonChest", ResourcesEnum.KeyType.IronKey);
+            GameHost.RunUntil(() => false, 3);
+
+            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 60);
+
+            Assert.True(chest.isLocked);
+            Assert.Empty(Dropped());
+            Assert.Null(WorldItem("BoneShard"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AThiefWhoFailsTheLockWaitsForHisNextLevelBeforeTryingAgain()
+        {
+            ChestBox chest = GameHost.BuildChest(Level, new Vector3(5, 0, 3), Stand, "PrisonChest", ResourcesEnum.KeyType.IronKey);
+            PlayerManager.Instance.CreateRandomCharacter("Vesk", true, true);
+            PlayerManager.Player thief = PlayerManager.Instance.ReturnAllCharacterInTeam().First(p => p.attributes.name == "Vesk");
+            thief.attributes.playerClass = Classes.Class.Thief;
+            thief.attributes.currentLevel = 1;
+            GameHost.RunUntil(() => false, 3);
+            string id = chest.GetComponent<GUIDGenerator>()._id;
+
+            // The roll of 8 + level % fails (seeded: a roll above 10).
+            UnityEngine.Random.InitState(1);
+            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 60);
+            Assert.True(chest.isLocked);
+            Assert.Equal(1, LockedItemManager.Instance.DictOfLockedItems[id].playersIdLevelFailure[thief._Id]);
+
+            // At the same level he must wait, whatever the roll.
+            UnityEngine.Random.InitState(14);
+            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 60);
+            Assert.True(chest.isLocked);
+
+            thief.attributes.currentLevel = 2;
+            UnityEngine.Random.InitState(14);
+            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 60);
+            Assert.False(chest.isLocked);
+            Assert.Equal(new[] { "BoneShardx2", "MinorPotionHealingx1" }, Dropped());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ADyingCreatureDropsItsSureLootAndALootGeneratorSpawnsItsTableOnAFreeTile()
+        {
+            var creature = new GameObject("Rat");
+            creature.transform.SetParent(Level, false);
+            creature.transform.position = new Vector3(6, 0.5f, 3);
+            creature.AddComponent<GUIDGenerator>();
+            var loot = creature.AddComponent<CreatureLoot>();
+            loot.creatureSpawnItems.Add(new CreatureLoot.CreatureSpawnItem { itemToSpawn = Raw(ResourcesEnum.RawType.BoneShard, 3), percentDropSuccess = 1 });
+
+            // As CreatureDeath.SpawnLoot calls it when the creature dies.
+            loot.SpawnLootOnDeath(new Creatures(), creature.transform);
+            GameHost.RunUntil(() => false, 3);
+            Assert.NotNull(WorldItem("BoneShard"));
+            Assert.Equal(new[] { "BoneShardx3" }, Dropped());
+
+            // The table's flower (probability 1) on the only tile not next to the party.
+            LootGenerator generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
+            GameHost.RunUntil(() => false, 30);
+            LootGenerator.GeneratedLootProperties flower = Assert.Single(generator.generatedLootProperties);
+            Assert.Equal(("FlowerRed", new Vector3(9, 0, 3)), (flower.itemName, flower.itemPosition));
+            Assert.InRange(flower.itemStackValue, 1, 2);
+            Assert.NotNull(WorldItem("FlowerRed"));
+            Assert.Same(generator.generatedLootProperties, LootManager.Instance.dictOfGeneratedLoot[generator.GetComponent<GUIDGenerator>()._id]);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 6. harvesting and digging (digging: the shovel above) ----
+
+        [Fact]
+        public void AFlowerIsPickedWithAClickAndARockBreaksIntoIronUnderThePickAxe()
+        {
+            HarvestingProgress flower = GameHost.BuildHarvestNode(Level, new Vector3(4, 0.5f, 4), ResourcesEnum.CraftingToolRequirement.Alchemist, ResourcesEnum.RawType.FlowerRed, 3);
+            GameHost.RunUntil(() => false, 3);
+            PlayerLoop.SendMessage(flower.gameObject, "OnMouseDown");
+            Assert.Equal("FlowerRed", DragHandler.ItemBeingDragged.name);
+            Assert.Equal(1, HarvestingManager.Instance.ReturnEntryInDict(flower.harvestingStatus.Id).CurrentStepForVisualAsset);
+            GameHost.PressKey(KeyCode.I);
+            Click("BackPack", 5);
+
+            Carry("PickAxe");
+            GameHost.RunUntil(() => false, 3);
+            Click("BackPack", 0, Button.Right);
+            GameHost.PressKey(KeyCode.I);
+            HarvestingProgress rock = GameHost.BuildHarvestNode(Level, new Vector3(5, 0.5f, 3), ResourcesEnum.CraftingToolRequirement.Blacksmith, ResourcesEnum.RawType.FragmentIronSmall, 3);
+            GameHost.RunUntil(() => false, 3);
+            float durability = Hero.inventory.Single(x => x.resourcesItem.itemName == "PickAxe").resourcesItem.currentDurability;
+            GameObject busy = GameHost.Get<UnityEngine.UI.Image>(Portrait, "bothHandUsePanel").gameObject;
+            for (int hit = 0; hit < 3; hit++)
+            {
+                GameHost.PressKey(KeyCode.Alpha2);
+                GameHost.RunUntil(() => !busy.activeSelf, 300);
+            }
+
+            Assert.True(rock.harvestingStatus.IsDestroyed);
+            Assert.False(rock.GetComponent<BoxCollider>().enabled);
+            Assert.Contains("FragmentIronSmallx2@BackPack[0]", Inventory());
+            Assert.True(Hero.inventory.Single(x => x.resourcesItem.itemName == "PickAxe").resourcesItem.currentDurability < durability);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 7. altars and item exchange ----
+
+        // The item dropped from the cursor on the altar's top, which then feels it enter its trigger.
+        static void Offer(Altar altar, string item, float z)
+        {
+            TakeFromBackpack(item);
+            ClickAt(new Vector3(altar.transform.position.x, 1, z));
+            PlayerLoop.SendMessage(altar.gameObject, "OnTriggerEnter", WorldItem(item).GetComponentInChildren<Collider>());
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        [Fact]
+        public void AnAltarFiresForItsOfferingButNotForAnotherItem()
+        {
+            Altar altar = GameHost.BuildAltar(Level, new Vector3(5, 0.5f, 3), new[] { Raw(ResourcesEnum.RawType.Feather) });
+            Carry("BoneShard");
+            Carry("Feather");
+            GameHost.RunUntil(() => false, 3);
+
+            Offer(altar, "BoneShard", 2.8f);
+            Assert.False(altar.IsSetCompleted);
+
+            Offer(altar, "Feather", 3.2f);
+            Assert.True(altar.IsSetCompleted);
+            Assert.Equal(GameplayTrigger.TriggerStateCurrent.Off, altar.currentTriggerState);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnExchangeAltarTradesOnlyOnceEveryItemOfItsRecipeLiesOnIt()
+        {
+            Altar altar = GameHost.BuildAltar(Level, new Vector3(5, 0.5f, 3), new[] { Raw(ResourcesEnum.RawType.BoneShard, 2), Raw(ResourcesEnum.RawType.Feather) },
+                "Trade", new ResourcesEnum.LootableItems { PotionType = ResourcesEnum.PotionType.MinorPotionHealing });
+            Carry("BoneShard", 2);
+            Carry("Feather");
+            GameHost.RunUntil(() => false, 3);
+
+            Offer(altar, "BoneShard", 2.8f);
+            GameHost.RunUntil(() => false, 120);
+            Assert.NotNull(WorldItem("BoneShard"));
+            Assert.Null(WorldItem("MinorPotionHealing"));
+
+            Offer(altar, "Feather", 3.2f);
+            Assert.True(altar.GetComponent<ExchangeItems>().IsExchangingItems);
+            Assert.True(GameHost.RunUntil(() => !altar.GetComponent<ExchangeItems>().IsExchangingItems, 600));
+            GameHost.RunUntil(() => false, 60);
+            Assert.Null(WorldItem("BoneShard"));
+            Assert.Null(WorldItem("Feather"));
+            Assert.NotNull(WorldItem("MinorPotionHealing"));
+            Assert.Equal(new[] { "MinorPotionHealingx1" }, Dropped());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
