@@ -103,7 +103,7 @@ public static partial class GameHost
         foreach (var field in new[] { "playerPosition", "chestLootPosition", "chestTop" }) Get<Transform>(chest, field).SetParent(go.transform, false);
         Get<Transform>(chest, "playerPosition").position = standPosition;
         Get<Transform>(chest, "chestLootPosition").localPosition = new Vector3(0, 0.5f, 0);
-        foreach (var clip in new[] { "openChest", "closeChest", "lockChest", "useKey", "breakLock" }) Set(chest, clip, new AudioClip { name = clip });
+        BlankArt(chest);
         chest.lootItems = Resources.Load<LootItemsSO>("Loot/" + lootTable);
         chest.isLocked = key != ResourcesEnum.KeyType.None;
         chest.keyNeeded = key;

@@ -239,7 +239,7 @@ namespace Game.Tests
         // ---- 3. throw, drop, pick up ----
 
         [Fact]
-        public void AnIconClickedIntoTheWorldIsThrownOrDroppedOnTheFloorRecordedAndPickedUpAgain()
+        public void AnIconClickedIntoTheWorldIsThrownOrDroppedOnTheFloorSavedAndPickedUpAgain()
         {
             Carry("Stone");
             Carry("WoodLog", 3);
@@ -258,6 +258,13 @@ namespace Game.Tests
             Assert.Null(DragHandler.ItemBeingDragged);
             Assert.Empty(Hero.inventory);
             Assert.Equal(new[] { "Stonex1", "WoodLogx3" }, Dropped());
+
+            // Saved with the game, the wood lies there again when the save is loaded.
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            wood = WorldItem("WoodLog");
+            Assert.Equal(0, Vector3.Distance(new Vector3(4.5f, 0, 3), wood.transform.position), 3);
 
             PickUp(wood);
             Assert.Equal("WoodLog", DragHandler.ItemBeingDragged.name);
@@ -513,5 +520,5 @@ namespace Game.Tests
             Assert.Equal(new[] { "MinorPotionHealingx1" }, Dropped());
             Assert.Empty(PlayerLoop.Exceptions);
         }
-    }
+}
 }
