@@ -4,6 +4,7 @@
 // per group of objects, each naming the reader(s) of what it builds; add a group method for a new group.
 // See GameHost.cs.
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using PixelCrushers.DialogueSystem;
@@ -52,6 +53,9 @@ public static partial class GameHost
         BuildAudioPool();
         BuildQuestLog();
         BuildCrafting(gameCanvas);
+        BuildItems();
+        BuildInventoryPanel();
+        BuildBankPanel();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -165,6 +169,8 @@ public static partial class GameHost
         body.height = 3;
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
+        // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
+        holder.transform.localPosition = new Vector3(0, 1.5f, 0);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
         var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
         AddPostProcessVolume(look);
@@ -558,6 +564,8 @@ public static partial class GameHost
     static void BuildPartyPortraits(Transform gameCanvas)
     {
         var portraits = Ui("PartyPortraits", gameCanvas).AddComponent<UICharacterInGamePosition>();
+        // [UICharacterWeaponUpdate finds the portraits by their tag]
+        portraits.tag = Tag(TagsList.TagsLists.CharactersTeamGroup);
         Set(portraits, "characterInGamePrefab", CharacterInGamePrefab());
         Ui("PlayersSlashes", gameCanvas).tag = Tag(TagsList.TagsLists.PlayersSlashes);
         var feedback = Ui("DmgFeedback", gameCanvas).AddComponent<UICharacterDmgFeedback>();
@@ -731,7 +739,11 @@ public static partial class GameHost
     // [UISettingsKeySet.SetDefaultColor, KeyBindingsOverride, the tutorial texts, UISetCurrentSkill.SetSkillLevel] the UI colours.
     static void BuildUiBasics()
     {
-        Add<UIColorTemplate>("UIColorTemplate").colorRangeWarning = new[] { Color.white };
+        var colours = Add<UIColorTemplate>("UIColorTemplate");
+        colours.colorRangeWarning = new[] { Color.white };
+        // [UICharacterWeaponUpdate: a hand's damage in the colour of the weapon's durability, one a step of
+        // PlayerFormulas.ItemDurability.warningPercent]
+        colours.colorRangeDurabilityWarning = new[] { Color.red, Color.yellow, Color.white };
     }
 
     // [SettingsManager.ApplyQualitySettings: without it, it stops before VSync] the main camera's
@@ -1141,5 +1153,120 @@ public static partial class GameHost
         var shown = crafting.gameObject.AddComponent<UICanvasCallBack>();
         shown.CanvasIsEnabled = new UnityEngine.Events.UnityEvent();
         shown.CanvasIsEnabled.AddListener(inventory.EnableCraftingInventory);
+    }
+
+    // The items in the world and on the cursor: the world item [AssetsManager.itemProjectileContainer,
+    // InventoryManager.playerDropLootPrefab] and the icon picked up from the ground [UIUtils.CreateIconFromLoot:
+    // Resources "InventorySlotIconFromGround"]; the throw offsets [ThrowManager: Throw, ProjectileThrow] and the
+    // hazard under the party a flight reads [WaterManager: ProjectileThrow.ProjectileBehaviour, BuildCombatManagers]; the managers of the
+    // effects of items (below).
+    static void BuildItems()
+    {
+        var worldItem = WorldItemPrefab();
+        Object.FindAnyObjectByType<AssetsManager>().itemProjectileContainer = worldItem;
+        Set(Object.FindAnyObjectByType<InventoryManager>(), "playerDropLootPrefab", worldItem);
+        PlayerLoop.RegisterPrefab("InventorySlotIconFromGround", ItemIconPrefab(worldItem));
+        Add<ThrowManager>("ThrowManager");
+        // [ExchangeItems.StartFlash: an altar's exchange flashes the screen white, through the loading screen]
+        Add<ResurrectionManager>("ResurrectionManager");
+        Add<FadeManager>("FadeManager");
+        // [DigManager.DigHole → Dig.SpawnHole: the hole left by digging (its tile on the world map,
+        // TileVisibilityDigHole), one for a secret found and one for none; the blank sounds of the digging]
+        var dig = Object.FindAnyObjectByType<DigManager>();
+        foreach (var holes in new[] { "dirtHolesSuccess", "dirtHolesFailure" }) Get<List<GameObject>>(dig, holes).Add(DugHolePrefab());
+        BlankArt(dig);
+        // [BankHideout.TeleportPlayer: the door of a hideout takes the party inside]
+        Add<TeleportManager>("TeleportManager");
+    }
+
+    // The inventory panel's contents [UIPlayerInventory: draws the selected character's items into its tagged
+    // slots, icons from iconSlotInstance]: the backpack and the pockets (their section set on their slots) and the
+    // equipment (shouldSetInventorySection off: each slot has its own section, and InventoryManager.Start lists
+    // them by UISetSlotIndex as characterEquipmentItemSlots, the hands at 2 and 7, ReturnIndexSlotForHands).
+    static void BuildInventoryPanel()
+    {
+        var inventory = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).inventory.transform;
+        var icon = Resources.Load<GameObject>("InventorySlotIconFromGround");
+        // [DragHandler.OnPointerClick: an icon in a hand slot is refused while that hand is busy]
+        Add<UICharacterBusyHandManager>("UICharacterBusyHandManager");
+        ItemSlots("BackPack", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.BackPack, 12).ToArray());
+        ItemSlots("Pockets", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Pockets, 4).ToArray());
+        ItemSlots("Equipment", inventory, icon, false, InventoryManager.InventorySection.Helmet, InventoryManager.InventorySection.Necklace,
+            InventoryManager.InventorySection.LeftHand, InventoryManager.InventorySection.Chest, InventoryManager.InventorySection.Bracers,
+            InventoryManager.InventorySection.Gloves, InventoryManager.InventorySection.Ring, InventoryManager.InventorySection.RightHand,
+            InventoryManager.InventorySection.Trousers, InventoryManager.InventorySection.Boots);
+    }
+
+    // A grid of item slots, one a section given: each cell tagged InventorySlotIcon (its sibling index is the slot's
+    // index, Slot.AddItemToInventory) holds the slot tagged InventoryIconParent that takes the icon [Slot: a click
+    // drops the item on the cursor there; its Button's click sound, UIButtonPlayAudio].
+    static UIPlayerInventory ItemSlots(string name, Transform parent, GameObject icon, bool oneSection, params InventoryManager.InventorySection[] sections)
+    {
+        var grid = Ui(name, parent);
+        grid.SetActive(false);
+        var panel = grid.AddComponent<UIPlayerInventory>();
+        panel.shouldSetInventorySection = oneSection;
+        panel.inventorySection = oneSection ? sections[0] : InventoryManager.InventorySection.None;
+        Set(panel, "iconSlotInstance", icon);
+        for (int i = 0; i < sections.Length; i++)
+        {
+            var cell = Ui("Cell" + i, grid.transform);
+            cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
+            var slot = Ui("Slot", cell.transform);
+            slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
+            slot.AddComponent<Button>();
+            slot.AddComponent<UIButtonPlayAudio>();
+            var itemSlot = slot.AddComponent<Slot>();
+            itemSlot.inventorySection = itemSlot.inventorySectionPickedUp = sections[i];
+            if (!oneSection) slot.AddComponent<UISetSlotIndex>().SlotIndex = i;
+            if (sections[i] == InventoryManager.InventorySection.LeftHand || sections[i] == InventoryManager.InventorySection.RightHand) HandSlot(slot);
+            if (i == 0) Set(panel, "inventoryParentTag", slot);
+        }
+        grid.SetActive(true);
+        return panel;
+    }
+
+    // [UICharacterWeaponUpdate] an equipment hand slot keeps the portrait's hand in step with it (the item placed on
+    // the portrait's hand moves into the slot, CharacterAddItem; an icon put in the slot shows on the hand,
+    // OnTransformChildrenChanged) and shows the weapon's damage, with its blank sprites, two-hand marker and tooltip
+    // holder.
+    static void HandSlot(GameObject slot)
+    {
+        var weapon = slot.AddComponent<UICharacterWeaponUpdate>();
+        Set(weapon, "itemImage", Add<Image>("WeaponStat", slot.transform.parent));
+        Set(weapon, "weaponDmgText", Add<TextMeshProUGUI>("Damage", slot.transform.parent));
+        Set(weapon, "iconWeaponParent", Ui("DmgRange", slot.transform.parent));
+        var twoHands = Ui("TwoHands", slot.transform.parent);
+        twoHands.SetActive(false);
+        Set(weapon, "disableTwoHandSlot", twoHands);
+        Set(weapon, "disabledTwoHandSlotSprite", twoHands.AddComponent<Image>());
+        BlankArt(weapon);
+    }
+
+    // The bank panel's contents [UIBankInventory: once a hideout is found, one slot a bank slot (BankManager.MaxBankSlots)
+    // cloned from its slot prefab, the bank's items drawn in them, usable only in a level with a discovered hideout
+    // (its canvas group faded as UIFadedValuesTemplate says, the slots' buttons); before, the text of an empty list].
+    static void BuildBankPanel()
+    {
+        var grid = Ui("BankSlots", Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).bank.transform);
+        grid.SetActive(false);
+        var bank = grid.AddComponent<UIBankInventory>();
+        bank.inventorySection = InventoryManager.InventorySection.Bank;
+        Set(bank, "inventoryParentTag", Tag(TagsList.TagsLists.InventoryIconParent));
+        Set(bank, "canvasGroup", grid.GetComponent<CanvasGroup>());
+        var empty = Ui("NoHideoutFound", grid.transform.parent);
+        empty.AddComponent<TextMeshProUGUI>();
+        Set(bank, "defaultTextEmptyList", empty);
+        Set(bank, "iconSlotInstance", Resources.Load<GameObject>("InventorySlotIconFromGround"));
+        var cell = PlayerLoop.CreatePrefab("BankSlot");
+        cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
+        cell.AddComponent<RectTransform>();
+        var slot = Ui("Slot", cell.transform);
+        slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
+        slot.AddComponent<Button>();
+        slot.AddComponent<UIButtonPlayAudio>();
+        slot.AddComponent<Slot>().inventorySection = InventoryManager.InventorySection.Bank;
+        Set(bank, "slotInstance", cell);
+        grid.SetActive(true);
     }
 }

@@ -117,6 +117,9 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.F5);
             GameHost.PressKey(KeyCode.F9);
             Assert.True(GameHost.WaitForLevel());
+            // The player looks at the inventory, where the kit is in the right hand, then closes it.
+            GameHost.PressKey(KeyCode.I);
+            GameHost.PressKey(KeyCode.I);
             var portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Single();
             var rightHand = portrait.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
             PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new PointerEventData(null) { button = PointerEventData.InputButton.Right });
