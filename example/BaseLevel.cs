@@ -30,6 +30,8 @@ public static partial class GameHost
         BuildPopups();
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
+        BuildWorldManagers();
+        BuildNewAreaBanner(gameCanvas);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -144,6 +146,7 @@ public static partial class GameHost
         Set(mouseLook, "CameraShaker", holder.AddComponent<EZCameraShake.CameraShaker>());
         var push = Add<ProjectilePushCollider>("ProjectilePushCollider", look.transform);
         Set(mouseLook, "projectilePushCollider", push);
+        BuildPartyNavigation(player, movement);
         return player;
     }
 
@@ -281,7 +284,8 @@ public static partial class GameHost
         Add<CharacterLightManager>("CharacterLightManager");
         Add<QuestAlertManager>("QuestAlertManager");
         Add<LootManager>("LootManager");
-        Add<QuestManager>("QuestManager");
+        // [QuestManager.LocationHasChanged, on each area entry] the quests waiting for a location
+        Add<QuestManager>("QuestManager").myNPCQuestsSOManager = Resources.Load<MyNPCQuestsManagerSO>("NPCQuestsManager");
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -364,5 +368,52 @@ public static partial class GameHost
         var singletonLoader = Add<SingletonLoader>("SingletonLoader");
         Set(singletonLoader, "playerManager", PlayerManagerPrefab());
         Set(singletonLoader, "gameManager", GameManagerPrefab());
+    }
+
+    // The managers a step, a fall and a hazard read: [PlayerMovement.ValidatePath/SetMove, NavigationSet,
+    // Hole] NavigationManager; [PlayerMovement.Move, PlayerFall.Fall, PlayerAudio, hazards] WaterManager;
+    // [PlayerMovement.Move/SetStreamingLevelStatus, StreamingVolume, NavigationGameplay.StreamLevel]
+    // StreamingManager; [PoolManager.PlayClipAtPointSpawn: BindingStone, WaterAudio] the pooled audio
+    // source; [TrapDamage.DmgPlayers, UICharacterDmgFeedback.SetHazardEffect] the damage vignettes.
+    static void BuildWorldManagers()
+    {
+        Add<NavigationManager>("NavigationManager");
+        Add<WaterManager>("WaterManager");
+        Add<StreamingManager>("StreamingManager");
+        var pool = Add<PoolManager>("PoolManager");
+        pool.audioSourceInstance = PlayerLoop.CreatePrefab("PooledAudioSource");
+        pool.audioSourceInstance.AddComponent<AudioSource>();
+        pool.audioSourceGroup = pool.transform;
+        var feedback = Ui("DamageFeedback", null).AddComponent<UICharacterDmgFeedback>();
+        foreach (var effect in new[] { "iceEffect", "poisonEffect", "fireEffect", "lightEffect", "bloodEffect", "poisonHazardEffect", "underwaterHazardEffect", "lavaHazardEffect", "snowHazardEffect" })
+        {
+            Set(feedback, effect, Ui(effect, feedback.transform).AddComponent<Image>());
+        }
+    }
+
+    // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors
+    // and navigation objects in; [NavigationSet, AreaLocation, TeleportTrigger, Hole...] the party's
+    // collider, tagged Player, whose bounds the triggers test.
+    static void BuildPartyNavigation(GameObject player, PlayerMovement movement)
+    {
+        movement.groundLayerMask = 1 << GroundLayer;
+        Set(movement, "navigationLayerMask", (LayerMask)(1 << NavigationLayer));
+        var body = player.AddComponent<BoxCollider>();
+        body.center = Vector3.up;
+        body.size = new Vector3(1, 2, 1);
+    }
+
+    // [AreaLocation.WaitForLevelReady → NewAreaDiscovered.ShowAreaMessage] the new-area banner, hidden
+    // until an area is entered: its text, fade, sound and tutorial placement.
+    static void BuildNewAreaBanner(Transform gameCanvas)
+    {
+        var banner = Ui("NewAreaDiscovered", gameCanvas);
+        banner.SetActive(false);
+        var newArea = banner.AddComponent<NewAreaDiscovered>();
+        Set(newArea, "rectTransformNewArea", banner.GetComponent<RectTransform>());
+        Set(newArea, "audioSource", banner.AddComponent<AudioSource>());
+        Set(newArea, "uISetPosition", banner.AddComponent<UISetPosition>());
+        Fade("Fade", banner.transform);
+        Ui("AreaName", banner.transform).AddComponent<TextMeshProUGUI>();
     }
 }

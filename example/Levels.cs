@@ -6,6 +6,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static partial class GameHost
 {
@@ -46,5 +47,69 @@ public static partial class GameHost
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
+    }
+
+    // ---- the level objects of the world jobs (walls, floors, triggers, stairs, traps...): a level
+    // scene holds them; a test adds the few it needs to the loaded level through these builders ----
+
+    /// <summary>User layers of the level's floors and navigation objects [PlayerMovement.groundLayerMask,
+    /// navigationLayerMask].</summary>
+    public const int GroundLayer = 10, NavigationLayer = 11;
+
+    /// <summary>The root of a loaded level, where its objects live.</summary>
+    public static Transform LevelRoot(LevelManager.AllLevels level)
+    {
+        return SceneManager.GetSceneByName(level.ToString()).GetRootGameObjects().First(r => r.GetComponent<SceneContainer>()).transform;
+    }
+
+    static GameObject LevelObject(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level)
+    {
+        var box = Add<BoxCollider>(name, LevelRoot(level));
+        box.transform.position = position;
+        box.size = size;
+        return box.gameObject;
+    }
+
+    /// <summary>A wall [PlayerMovement.ValidatePath, IsCharacterInFrontOfWall: an Environment collider
+    /// ahead refuses the step].</summary>
+    public static GameObject BuildWall(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var wall = LevelObject("Wall", position, new Vector3(3, 3, 0.2f), level);
+        wall.tag = Tag(TagsList.TagsLists.Environment);
+        return wall;
+    }
+
+    /// <summary>A floor slab on the ground layer [PlayerMovement.ReturnIsPlayerCanFallFromLedge: a floor
+    /// found more than a tile below the next cell makes a ledge].</summary>
+    public static GameObject BuildGround(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var ground = LevelObject("Ground", position + Vector3.down * 0.1f, new Vector3(3, 0.2f, 3), level);
+        ground.layer = GroundLayer;
+        return ground;
+    }
+
+    /// <summary>An area's trigger [AreaLocation.OnTriggerEnter: the banner, the visited list and the
+    /// party's location].</summary>
+    public static AreaLocation BuildAreaLocation(Vector3 position, AreaLocation.AreaLocationName area, AreaLocation.AreaType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var location = LevelObject("Area" + area, position, new Vector3(3, 3, 3), level).AddComponent<AreaLocation>();
+        location.currentAreaLocationName = area;
+        location.currentAreaTypeName = type;
+        Set(location, "shouldDisplayAreaBanner", true);
+        return location;
+    }
+
+    /// <summary>A streaming volume with the relay its scene wires [ColliderEvent.TriggerEnter →
+    /// StreamingVolume.TriggerEnterCalled]: the levels it loads (shown or hidden) and unloads.</summary>
+    public static StreamingVolume BuildStreamingVolume(Vector3 position, LevelManager.AllLevels[] toStream, LevelManager.AllLevels[] toUnstream, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("StreamingVolume", position, new Vector3(3, 3, 3), level);
+        var volume = go.AddComponent<StreamingVolume>();
+        volume.levelToStream.AddRange(toStream);
+        volume.levelToUnstream.AddRange(toUnstream);
+        var relay = go.AddComponent<ColliderEvent>();
+        relay.TriggerEnter = new MyColliderEvent();
+        relay.TriggerEnter.AddListener(volume.TriggerEnterCalled);
+        return volume;
     }
 }

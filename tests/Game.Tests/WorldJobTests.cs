@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Moving through the world, each job from its entry in the level the player reaches through New
+    /// Game (PrisonCells, the party at (3,0,3) facing +x): the level objects a job acts on are added
+    /// to the loaded level through GameHost's level builders, and the engine messages (OnTriggerEnter,
+    /// OnMouseDown) are sent when the scenario makes them happen.
+    /// </summary>
+    public class WorldJobTests : IDisposable
+    {
+        public WorldJobTests()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            SaveGameManager.CurrentSaveGameName = string.Empty;
+            string folder = TestHost.Reset();
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+            Assert.True(GameHost.NewGame("Maelis"));
+        }
+
+        public void Dispose()
+        {
+            PlayerLoop.Reset();
+        }
+
+        static Transform Party { get { return PlayerMovement.Instance.transform; } }
+
+        // The engine's message when the party's collider enters (or leaves) a trigger.
+        static void Touch(Component trigger, string message = "OnTriggerEnter")
+        {
+            PlayerLoop.SendMessage(trigger.gameObject, message, Party.GetComponent<Collider>());
+        }
+
+        static void Wait(float seconds)
+        {
+            float end = Time.time + seconds;
+            GameHost.RunUntil(() => Time.time >= end, 100000);
+        }
+
+        static bool Loaded(LevelManager.AllLevels level)
+        {
+            return Enumerable.Range(0, SceneManager.sceneCount).Any(i => SceneManager.GetSceneAt(i).name == level.ToString());
+        }
+
+        // ---- 3. Areas and streaming ----
+
+        [Fact]
+        public void EnteringAnAreaShowsItsBannerAndStreamingVolumesLoadThenUnloadALevel()
+        {
+            AreaLocation area = GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
+            int changes = 0;
+            PlayerManager.OnLocationChange count = (tool, isLevelChange) => changes++;
+            PlayerManager.LocationHasChanged += count;
+            try
+            {
+                Touch(area);
+                Wait(1);
+                Touch(area);
+                Wait(1);
+            }
+            finally
+            {
+                PlayerManager.LocationHasChanged -= count;
+            }
+
+            Assert.Equal(1, changes);
+            Assert.Equal((AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior), (PlayerManager.AreaLocationName, PlayerManager.AreaTypeName));
+            Assert.True(AreaManager.Instance.ReturnIfAreaAlreadyVisited(AreaLocation.AreaLocationName.GuardWards));
+            Assert.True(NewAreaDiscovered.Instance.gameObject.activeSelf);
+            Assert.Equal("Guard Wards", NewAreaDiscovered.Instance.GetComponentInChildren<TextMeshProUGUI>().text);
+
+            StreamingVolume preload = GameHost.BuildStreamingVolume(new Vector3(6, 0, 3), new[] { LevelManager.AllLevels.CastleCourtyard }, new LevelManager.AllLevels[0]);
+            Touch(preload);
+            Assert.True(GameHost.RunUntil(() => Loaded(LevelManager.AllLevels.CastleCourtyard)));
+            Wait(0.5f);
+            Assert.False(GameHost.LevelRoot(LevelManager.AllLevels.CastleCourtyard).gameObject.activeSelf);
+            StreamingVolume unload = GameHost.BuildStreamingVolume(new Vector3(9, 0, 3), new LevelManager.AllLevels[0], new[] { LevelManager.AllLevels.CastleCourtyard });
+            Touch(unload);
+            Assert.True(GameHost.RunUntil(() => !Loaded(LevelManager.AllLevels.CastleCourtyard)));
+            Assert.Equal(unload, StreamingManager.Instance.CurrentStreamingVolume);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    
+        [Fact]
+        public void SomethingElseThanThePartyEnteringAnAreaChangesNothing()
+        {
+            AreaLocation area = GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
+            GameObject crate = GameHost.BuildWall(new Vector3(6, 0, 3));
+
+            PlayerLoop.SendMessage(area.gameObject, "OnTriggerEnter", crate.GetComponent<Collider>());
+            Wait(1);
+
+            Assert.NotEqual(AreaLocation.AreaLocationName.GuardWards, PlayerManager.AreaLocationName);
+            Assert.False(AreaManager.Instance.ReturnIfAreaAlreadyVisited(AreaLocation.AreaLocationName.GuardWards));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+}
+}
