@@ -34,6 +34,7 @@ public static partial class GameHost
         BuildSingletonLoader();
         BuildWorldManagers();
         BuildNewAreaBanner(gameCanvas);
+        BuildBindingStoneWindow(gameCanvas);
         BuildHudAssets();
         BuildMainWindow(gameCanvas);
     }
@@ -419,6 +420,28 @@ public static partial class GameHost
         Set(newArea, "uISetPosition", banner.AddComponent<UISetPosition>());
         Fade("Fade", banner.transform);
         Ui("AreaName", banner.transform).AddComponent<TextMeshProUGUI>();
+    }
+
+    // [BindingStone.BindingStoneActivatedOpenMenu → UIBindingStoneWindow] the travel window, its panel
+    // hidden until a stone is clicked: the list of discovered stones [UIBindingStoneInWorld, one entry
+    // cloned a stone: UIBindingStoneAssign.SetDefaultBindingStoneOnClick on its click], the exit button
+    // and the teleport button [UIBindingStoneValidation.StartBindingStoneTravel on its click].
+    static void BuildBindingStoneWindow(Transform gameCanvas)
+    {
+        var window = Ui("BindingStoneWindow", gameCanvas).AddComponent<UIBindingStoneWindow>();
+        var panel = Ui("Panel", window.transform);
+        panel.SetActive(false);
+        Set(window, "bindingStonePanel", panel);
+        Set(window, "exitButton", Add<Button>("Exit", panel.transform));
+        var teleport = Add<Button>("Teleport", panel.transform);
+        teleport.onClick.AddListener(teleport.gameObject.AddComponent<UIBindingStoneValidation>().StartBindingStoneTravel);
+        Set(window, "teleportButton", teleport);
+        var entry = PlayerLoop.CreatePrefab("BindingStoneEntry");
+        var assign = entry.AddComponent<Button>().gameObject.AddComponent<UIBindingStoneAssign>();
+        UnityEditor.Events.UnityEventTools.AddPersistentListener(entry.GetComponent<Button>().onClick, assign.SetDefaultBindingStoneOnClick);
+        Set(assign, "bindingStoneLevelName", Add<TextMeshProUGUI>("LevelName", entry.transform));
+        Set(assign, "bindingStoneLocationText", Ui("CurrentLocation", entry.transform));
+        Set(Ui("List", panel.transform).AddComponent<UIBindingStoneInWorld>(), "bindingStonePrefab", entry);
     }
 
     // ---- the shared in-game HUD (the main window, the party portraits, the dialogue UI, their art) ----

@@ -112,4 +112,29 @@ public static partial class GameHost
         relay.TriggerEnter.AddListener(volume.TriggerEnterCalled);
         return volume;
     }
+
+    /// <summary>A binding stone [BindingStone: its id in BindingStonesSO, its effects, floating stone and blank clips;
+    /// the click its scene relays, CustomMouseEvents.onMouseDownEvent → BindingStone.OnMouseDownEvent].</summary>
+    public static BindingStone BuildBindingStone(Vector3 position, string id, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("BindingStone", position, new Vector3(1, 2, 1), level);
+        go.SetActive(false);
+        go.AddComponent<GUIDGenerator>()._id = id;
+        var stone = go.AddComponent<BindingStone>();
+        Set(stone, "guidGenerator", go.GetComponent<GUIDGenerator>());
+        Set(stone, "bounceEffect", go.AddComponent<FloatingBounceEffect>());
+        Set(stone, "randomRotation", go.AddComponent<RandomRotation>());
+        var floating = Add<MeshRenderer>("FloatingStone", go.transform);
+        floating.material = new Material(Shader.Find("Standard"));
+        Set(stone, "floatingStone", floating.gameObject);
+        Set(stone, "myAudioSource", go.AddComponent<AudioSource>());
+        foreach (var clip in new[] { "bindingStoneActivation", "bindingStoneTeleport", "bindingStoneLoopEnabled" })
+        {
+            Set(stone, clip, new AudioClip { name = clip });
+        }
+        var mouse = go.AddComponent<CustomMouseEvents>();
+        mouse.onMouseDownEvent.AddListener(stone.OnMouseDownEvent);
+        go.SetActive(true);
+        return stone;
+    }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -100,6 +101,57 @@ namespace Game.Tests
 
             Assert.NotEqual(AreaLocation.AreaLocationName.GuardWards, PlayerManager.AreaLocationName);
             Assert.False(AreaManager.Instance.ReturnIfAreaAlreadyVisited(AreaLocation.AreaLocationName.GuardWards));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 5. Teleport and travel ----
+
+        static Button StoneEntry(LevelManager.AllLevels level)
+        {
+            return UnityEngine.Object.FindObjectsByType<UIBindingStoneAssign>(FindObjectsSortMode.None).Single(a => a.BindingStoneProperties.levelLocationName == level).GetComponent<Button>();
+        }
+
+        static Button TeleportButton()
+        {
+            return GameHost.Get<Button>(UIBindingStoneWindow.Instance, "teleportButton");
+        }
+
+        // The courtyard's stone was found before (a save holds it discovered); the player clicks the
+        // prison's stone, picks the courtyard in the list and teleports.
+        [Fact]
+        public void ABindingStoneTakesThePartyToAnotherDiscoveredStonesLevel()
+        {
+            BindingStoneManager.Instance.UpdateBindingStoneInDict("BindingStoneCastleCourtyard", true);
+            BindingStone stone = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
+
+            PlayerLoop.SendMessage(stone.gameObject, "OnMouseDown");
+            Wait(0.3f);
+            Assert.True(UIBindingStoneWindow.Instance.ReturnIfBindingStoneMenuIsOpened());
+            Assert.True(BindingStoneManager.Instance.ReturnIfBindingStoneAlreadyActivated("BindingStonePrisonCells"));
+            Assert.False(TeleportButton().interactable);
+            Assert.True(GameHost.Click(StoneEntry(LevelManager.AllLevels.CastleCourtyard)));
+            Wait(0.3f);
+            Assert.True(GameHost.Click(TeleportButton()));
+            Assert.True(GameHost.WaitForLevel());
+
+            Assert.True(Loaded(LevelManager.AllLevels.CastleCourtyard));
+            Assert.False(Loaded(LevelManager.AllLevels.PrisonCells) || Loaded(LevelManager.AllLevels.GuardWards) || Loaded(LevelManager.AllLevels.MainMenu));
+            Assert.Equal(new Vector3(30, 0, 33), Party.position);
+            Assert.Equal(180f, Party.eulerAngles.y, 3);
+            Assert.Equal(LevelManager.AllLevels.CastleCourtyard, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheStoneThePartyStandsAtCannotBeChosen()
+        {
+            BindingStone stone = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
+
+            PlayerLoop.SendMessage(stone.gameObject, "OnMouseDown");
+            Wait(0.3f);
+
+            Assert.False(GameHost.Click(StoneEntry(LevelManager.AllLevels.PrisonCells)));
+            Assert.False(TeleportButton().interactable);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 }

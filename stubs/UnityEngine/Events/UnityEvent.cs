@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: events with listeners added from code. There is no
-// inspector here, so no event ever holds a persistent (inspector-set) listener.
+// Stand-in for Unity's UnityEngine.Events: events with listeners added from code, and the persistent
+// (inspector-set) listeners the host sets as the inspector does (UnityEditor.Events.UnityEventTools).
 using System;
 using System.Collections.Generic;
 
@@ -25,9 +25,21 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() { m_Calls?.Clear(); }
 
-        public int GetPersistentEventCount() { return 0; }
-        public Object GetPersistentTarget(int index) { return null; }
-        public string GetPersistentMethodName(int index) { return string.Empty; }
+        // Persistent listeners are part of the serialized event: a copy made by Instantiate calls the
+        // copy's own target when the target was inside the copied hierarchy, as in Unity.
+        [Serializable] class PersistentCall { public Object target; public string methodName; }
+        List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Delegate call) { m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name }); }
+        internal void InvokePersistent(params object[] args)
+        {
+            foreach (var call in m_PersistentCalls.ToArray())
+                if (call.target) call.target.GetType().GetMethod(call.methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(call.target, args);
+        }
+
+        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
+        public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
+        public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
     }
 
     [Serializable]
@@ -37,6 +49,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke()
         {
+            InvokePersistent();
             foreach (UnityAction call in Snapshot()) call();
         }
     }
@@ -48,6 +61,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(arg0);
             foreach (UnityAction<T0> call in Snapshot()) call(arg0);
         }
     }
@@ -57,6 +71,7 @@ namespace UnityEngine.Events
     {
         public void Invoke(T0 arg0, T1 arg1)
         {
+            InvokePersistent(arg0, arg1);
             foreach (UnityAction<T0, T1> call in Snapshot()) call(arg0, arg1);
         }
     }
