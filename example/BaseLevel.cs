@@ -383,7 +383,7 @@ public static partial class GameHost
     // Hole] NavigationManager; [PlayerMovement.Move, PlayerFall.Fall, PlayerAudio, hazards] WaterManager;
     // [PlayerMovement.Move/SetStreamingLevelStatus, StreamingVolume, NavigationGameplay.StreamLevel]
     // StreamingManager; [PoolManager.PlayClipAtPointSpawn: BindingStone, WaterAudio] the pooled audio
-    // source; [TrapDamage.DmgPlayers, UICharacterDmgFeedback.SetHazardEffect] the damage vignettes.
+    // source.
     static void BuildWorldManagers()
     {
         Add<NavigationManager>("NavigationManager");
@@ -393,11 +393,6 @@ public static partial class GameHost
         pool.audioSourceInstance = PlayerLoop.CreatePrefab("PooledAudioSource");
         pool.audioSourceInstance.AddComponent<AudioSource>();
         pool.audioSourceGroup = pool.transform;
-        var feedback = Ui("DamageFeedback", null).AddComponent<UICharacterDmgFeedback>();
-        foreach (var effect in new[] { "iceEffect", "poisonEffect", "fireEffect", "lightEffect", "bloodEffect", "poisonHazardEffect", "underwaterHazardEffect", "lavaHazardEffect", "snowHazardEffect" })
-        {
-            Set(feedback, effect, Ui(effect, feedback.transform).AddComponent<Image>());
-        }
     }
 
     // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors

@@ -128,10 +128,7 @@ public static partial class GameHost
         floating.material = new Material(Shader.Find("Standard"));
         Set(stone, "floatingStone", floating.gameObject);
         Set(stone, "myAudioSource", go.AddComponent<AudioSource>());
-        foreach (var clip in new[] { "bindingStoneActivation", "bindingStoneTeleport", "bindingStoneLoopEnabled" })
-        {
-            Set(stone, clip, new AudioClip { name = clip });
-        }
+        BlankArt(stone);
         var mouse = go.AddComponent<CustomMouseEvents>();
         mouse.onMouseDownEvent.AddListener(stone.OnMouseDownEvent);
         go.SetActive(true);
