@@ -393,6 +393,8 @@ public static partial class GameHost
         pool.audioSourceInstance = PlayerLoop.CreatePrefab("PooledAudioSource");
         pool.audioSourceInstance.AddComponent<AudioSource>();
         pool.audioSourceGroup = pool.transform;
+        // [WaterBreathingLevel.StartEffect: the gauge's hazard colour; WorldMapDisplay's button labels]
+        Add<UIColorTemplate>("UIColorTemplate");
     }
 
     // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors

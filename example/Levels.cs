@@ -107,9 +107,7 @@ public static partial class GameHost
         var volume = go.AddComponent<StreamingVolume>();
         volume.levelToStream.AddRange(toStream);
         volume.levelToUnstream.AddRange(toUnstream);
-        var relay = go.AddComponent<ColliderEvent>();
-        relay.TriggerEnter = new MyColliderEvent();
-        relay.TriggerEnter.AddListener(volume.TriggerEnterCalled);
+        Relay(go, volume.TriggerEnterCalled, null);
         return volume;
     }
 
@@ -133,5 +131,26 @@ public static partial class GameHost
         mouse.onMouseDownEvent.AddListener(stone.OnMouseDownEvent);
         go.SetActive(true);
         return stone;
+    }
+
+    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events.
+    static void Relay(GameObject go, UnityEngine.Events.UnityAction<Collider> enter, UnityEngine.Events.UnityAction<Collider> exit)
+    {
+        var relay = go.AddComponent<ColliderEvent>();
+        relay.TriggerEnter = new MyColliderEvent();
+        relay.TriggerEnter.AddListener(enter);
+        relay.TriggerExit = new MyColliderEvent();
+        if (exit != null) relay.TriggerExit.AddListener(exit);
+    }
+
+    /// <summary>A hazard cloud (poison, lava, snow) with its relay [ColliderEvent → PlayerHazardDetection
+    /// EnteredTrigger / ExitedTrigger: WaterManager's hazard, the portraits' gauges].</summary>
+    public static PlayerHazardDetection BuildHazard(Vector3 position, WaterManager.HazardEnumType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("Hazard" + type, position, new Vector3(3, 3, 3), level);
+        var hazard = go.AddComponent<PlayerHazardDetection>();
+        Set(hazard, "hazardType", type);
+        Relay(go, hazard.EnteredTrigger, hazard.ExitedTrigger);
+        return hazard;
     }
 }

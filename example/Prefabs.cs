@@ -155,6 +155,8 @@ public static partial class GameHost
             go.SetActive(false);
             Set(update, panel, go);
         }
+        // [WaterBreathingLevel: PlayerHazardDetection, WaterDetection and BreathingArea fill and empty its gauge]
+        Set(portrait.AddComponent<WaterBreathingLevel>(), "waterLevel", Add<Image>("HazardGauge", portrait.transform));
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
         Set(chat, "UICharacterInGame", character);
         Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));

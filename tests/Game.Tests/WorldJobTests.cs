@@ -154,5 +154,32 @@ namespace Game.Tests
             Assert.False(TeleportButton().interactable);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // ---- 7. Light, torches, water and hazards ----
+
+        static Image Gauge()
+        {
+            return GameHost.Get<Image>(UnityEngine.Object.FindAnyObjectByType<WaterBreathingLevel>(), "waterLevel");
+        }
+
+        [Fact]
+        public void APoisonCloudFillsTheGaugeThenHurtsUntilThePartyLeaves()
+        {
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+            PlayerHazardDetection cloud = GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
+
+            Touch(cloud);
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount >= 1, 5000));
+            Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
+            Assert.Equal(health, maelis.attributes.currentHealth);
+            Wait(2);
+            Assert.Equal(health - WaterManager.Instance.dmgOverTime, maelis.attributes.currentHealth);
+
+            Touch(cloud, "OnTriggerExit");
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
+            Assert.Equal((WaterManager.HazardEnumType.None, false), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
