@@ -174,7 +174,7 @@ namespace Game.Tests
             Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Equal(health, maelis.attributes.currentHealth);
             Wait(2);
-            Assert.Equal(health - WaterManager.Instance.dmgOverTime, maelis.attributes.currentHealth);
+            Assert.Equal(Math.Max(0, health - WaterManager.Instance.dmgOverTime), maelis.attributes.currentHealth);
 
             Touch(cloud, "OnTriggerExit");
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
