@@ -470,7 +470,7 @@ public static partial class GameHost
         BlankArt(Add<UIColorItemIconTemplate>("UIColorItemIconTemplate"));
         Add<UICraftingTextTemplate>("UICraftingTextTemplate");
 
-        var playerAudio = party.AddComponent<PlayerAudio>();
+        var playerAudio = party.GetComponent<PlayerAudio>();
         foreach (var source in new[] { "myPlayerAudioSource01", "myPlayerAudioSource02", "myPlayerAudioSource03", "myPlayerFootStepsAudioSource01",
                      "myPlayerFootStepsAudioSource02", "myPlayerFootStepsAudioSource03", "myPlayerSlashAudioSource", "myPlayerDeathAudioSource", "myPlayerNightmareAudioSource" })
         {

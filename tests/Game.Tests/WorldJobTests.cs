@@ -51,6 +51,76 @@ namespace Game.Tests
             return Enumerable.Range(0, SceneManager.sceneCount).Any(i => SceneManager.GetSceneAt(i).name == level.ToString());
         }
 
+        // The player taps a key and the party finishes its step or turn.
+        static void Step(KeyCode key)
+        {
+            GameHost.PressKey(key);
+            GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
+        }
+
+        static bool Visited(int x, int y, int z)
+        {
+            return WorldMapManager.Instance.visitedTilesAttributes[new Vector3Int(x, y, z)].hasBeenVisited;
+        }
+
+        // ---- 1. Grid movement and camera ----
+
+        [Fact]
+        public void TheKeysMoveThePartyATileAStepAndTurnItAQuarterAndTheMouseLooksAround()
+        {
+            int moves = 0;
+            PlayerMovement.OnPlayerMoved count = () => moves++;
+            PlayerMovement.PlayerMoved += count;
+            try
+            {
+                Step(KeyCode.W);
+                Assert.Equal(new Vector3(6, 0, 3), Party.position);
+                Step(KeyCode.S);
+                Step(KeyCode.A);
+                Assert.Equal(new Vector3(3, 0, 6), Party.position);
+                Step(KeyCode.D);
+                Assert.Equal(new Vector3(3, 0, 3), Party.position);
+                Step(KeyCode.E);
+                Assert.Equal(180f, Party.eulerAngles.y, 3);
+                Step(KeyCode.Q);
+            }
+            finally
+            {
+                PlayerMovement.PlayerMoved -= count;
+            }
+
+            Assert.Equal(6, moves);
+            Assert.Equal((new Vector3(3, 0, 3), 90f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
+            Assert.True(Visited(6, 0, 3) && Visited(3, 0, 6));
+            Assert.False(Visited(9, 0, 3));
+
+            // Holding the right button and moving the mouse turns the camera; letting go brings it back.
+            SimpleSmoothMouseLook look = Party.GetComponentInChildren<SimpleSmoothMouseLook>();
+            PlayerLoop.SetKey(KeyCode.Mouse1, true);
+            for (int i = 1; i <= 10; i++)
+            {
+                PlayerLoop.SetMousePosition(new Vector3(20 * i, 0, 0));
+                PlayerLoop.RunFrame();
+            }
+            Assert.InRange(look.transform.localEulerAngles.y, 30f, 180f);
+            PlayerLoop.SetKey(KeyCode.Mouse1, false);
+            Assert.True(GameHost.RunUntil(() => !look.isCameraMovingBack && Quaternion.Angle(look.transform.localRotation, Quaternion.identity) < 0.5f));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AWallOrAMissingFloorTileRefusesTheStep()
+        {
+            GameHost.BuildWall(new Vector3(1.5f, 1.5f, 3)).transform.rotation = Quaternion.Euler(0, 90, 0);
+
+            Step(KeyCode.S);
+            Step(KeyCode.D);
+
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+            Assert.False(PlayerMovement.Instance.IsMoving);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 3. Areas and streaming ----
 
         [Fact]
