@@ -153,4 +153,64 @@ public static partial class GameHost
         Relay(go, hazard.EnteredTrigger, hazard.ExitedTrigger);
         return hazard;
     }
+
+    /// <summary>A navigation volume [NavigationSet.OnTriggerEnter/Exit: NavigationManager's current
+    /// navigation while the party is inside].</summary>
+    public static NavigationSet BuildNavigationSet(Vector3 position, NavigationManager.NavigationType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var set = LevelObject("NavigationSet" + type, position + Vector3.up * 1.5f, new Vector3(3, 3, 3), level).AddComponent<NavigationSet>();
+        set.navigationType = type;
+        return set;
+    }
+
+    /// <summary>Stairs or a ladder on a tile, on the navigation layer, facing the party that climbs it
+    /// [PlayerMovement.ValidatePath finds it ahead, SetMove climbs it: NavigationGameplay.ClimbLevel, a
+    /// tile forward and offsetVertical up or down].</summary>
+    public static T BuildNavigation<T>(Vector3 position, float yaw, NavigationGameplay.DirectionNav direction, float offsetVertical, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells) where T : NavigationGameplay
+    {
+        var go = LevelObject(typeof(T).Name, position + Vector3.up * 1.5f, new Vector3(3, 3, 3), level);
+        go.layer = NavigationLayer;
+        go.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        var navigation = go.AddComponent<T>();
+        navigation.direction = direction;
+        navigation.offsetVertical = offsetVertical;
+        return navigation;
+    }
+
+    /// <summary>An elevator: its parent with the id a save keys it by, the lever with its Up and Down clips
+    /// that the player clicks [Elevator.OnMouseDown, within maxInteractionDistance], the platform and its
+    /// roof, the start and end stops with their colliders, its sound and blank clips; the platform rides
+    /// offsetVertical up.</summary>
+    public static Elevator BuildElevator(Vector3 position, float offsetVertical, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var parent = new GameObject("Elevator");
+        parent.SetActive(false);
+        parent.transform.SetParent(LevelRoot(level), false);
+        parent.transform.position = position;
+        parent.AddComponent<GUIDGenerator>();
+        var lever = Add<BoxCollider>("Lever", parent.transform).gameObject.AddComponent<Animation>();
+        foreach (var clip in new[] { "Up", "Down" })
+        {
+            lever.AddClip(new AnimationClip { name = clip }, clip);
+        }
+        var elevator = lever.gameObject.AddComponent<Elevator>();
+        elevator.direction = NavigationGameplay.DirectionNav.UpDown;
+        elevator.offsetHorizontal = 0;
+        elevator.offsetVertical = offsetVertical;
+        elevator.elevatorParent = parent.transform;
+        elevator.lever = lever;
+        elevator.elevatorPlatform = new GameObject("Platform").transform;
+        elevator.elevatorPlatform.SetParent(parent.transform, false);
+        elevator.elevatorPlatformRoof = new GameObject("Roof").transform;
+        elevator.elevatorPlatformRoof.SetParent(parent.transform, false);
+        elevator.elevatorPlatformRoof.localPosition = Vector3.up * offsetVertical;
+        Set(elevator, "startPosElevator", Add<BoxCollider>("Start", parent.transform).transform);
+        var end = Add<BoxCollider>("End", parent.transform);
+        end.transform.localPosition = Vector3.up * offsetVertical;
+        Set(elevator, "endPosElevator", end.transform);
+        Set(elevator, "myAudioSource", parent.AddComponent<AudioSource>());
+        BlankArt(elevator);
+        parent.SetActive(true);
+        return elevator;
+    }
 }

@@ -1050,7 +1050,8 @@ public class PlayerMovement : NavigationBase
                 navGameplay.HasPlayerReachedDestination = true;
 
                 //Going upstairs or downstairs
-                if ((navGameplay.direction == NavigationGameplay.DirectionNav.Down && NavigationManager.instance.CurrentNavigation != NavigationManager.NavigationType.Ladders) ||
+                if (navGameplay.direction == NavigationGameplay.DirectionNav.Up ||
+                    (navGameplay.direction == NavigationGameplay.DirectionNav.Down && NavigationManager.instance.CurrentNavigation != NavigationManager.NavigationType.Ladders) ||
                     navGameplay.direction == NavigationGameplay.DirectionNav.UpDown ||
                     (navGameplay.direction == NavigationGameplay.DirectionNav.Front || navGameplay.direction == NavigationGameplay.DirectionNav.Back))
                 {

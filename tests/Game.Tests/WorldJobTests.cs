@@ -121,6 +121,62 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // ---- 2. Special navigation ----
+
+        // Stairs and ladders going up (direction Up) end on the tile above and give the keys back: the
+        // climb used to leave the party off the grid, between the two tiles, with every key locked.
+        [Theory]
+        [InlineData(NavigationManager.NavigationType.Stairs)]
+        [InlineData(NavigationManager.NavigationType.Ladders)]
+        public void StairsAndLaddersUpTakeThePartyATileForwardAndALevelUp(NavigationManager.NavigationType type)
+        {
+            NavigationSet stairsArea = GameHost.BuildNavigationSet(new Vector3(6, 0, 3), type);
+            if (type == NavigationManager.NavigationType.Stairs)
+                GameHost.BuildNavigation<Stairs>(new Vector3(9, 0, 3), 270, NavigationGameplay.DirectionNav.Up, 3);
+            else
+                GameHost.BuildNavigation<Ladder>(new Vector3(9, 0, 3), 270, NavigationGameplay.DirectionNav.Up, 3);
+            Step(KeyCode.W);
+            Touch(stairsArea);
+
+            Step(KeyCode.W);
+            GameHost.RunUntil(() => false, 300);
+
+            Assert.Equal(new Vector3(12, 3, 3), Party.position);
+            Assert.False(PlayerMovement.Instance.IsTeamDoingSomething());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AStepOffADeepLedgeDropsThePartyToTheFloorBelowAndHurtsIt()
+        {
+            GameHost.BuildGround(new Vector3(3, 0, 3));
+            GameHost.BuildGround(new Vector3(6, -9, 3));
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+
+            Step(KeyCode.W);
+
+            Assert.Equal(new Vector3(6, -9, 3), Party.position);
+            // Of the three tiles of the drop the first two are free: one tile's damage.
+            Assert.Equal(Math.Max(0, health - (int)PlayerFormulas.ReturnFallDmgPerTile()), maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnElevatorLeverClickedFromAfarDoesNothing()
+        {
+            Elevator elevator = GameHost.BuildElevator(new Vector3(12, 3, 3), 3);
+            GameHost.RunUntil(() => false, 10);
+
+            PlayerLoop.SendMessage(elevator.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 120);
+
+            Assert.Equal(new Vector3(12, 3, 3), elevator.elevatorPlatform.position);
+            Assert.False(elevator.IsLeverOn);
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 3. Areas and streaming ----
 
         [Fact]
