@@ -213,4 +213,32 @@ public static partial class GameHost
         parent.SetActive(true);
         return elevator;
     }
+
+    /// <summary>A spike trap on a tile, starting by itself and looping [TrapSpikes: the spikes rise
+    /// (the tile turns unwalkable, TrapDamage hurts) for secondsUp, then sink for secondsDown]; the
+    /// spikes' collider relays its trigger as the scene wires it [ColliderEvent → TrapDamage.StartDamages].
+    /// A Gameplay, keyed by its id.</summary>
+    public static TrapSpikes BuildSpikeTrap(Vector3 tile, float secondsUp, float secondsDown, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = new GameObject("TrapSpikes");
+        go.SetActive(false);
+        go.transform.SetParent(LevelRoot(level), false);
+        go.transform.position = tile;
+        go.AddComponent<GUIDGenerator>();
+        var trap = go.AddComponent<TrapSpikes>();
+        trap.autoStart = true;
+        trap.trapMovementOrientation = TrapSpikes.TrapMovementOrientation.YAxis;
+        trap.delayBetweenMovement = secondsUp;
+        trap.delayBetweenAttack = secondsDown;
+        var spikes = Add<BoxCollider>("Spikes", go.transform);
+        spikes.size = new Vector3(3, 2.5f, 3);
+        trap.movableTrap = spikes.transform;
+        Add<AudioSource>("Audio", go.transform);
+        var damage = go.AddComponent<TrapDamage>();
+        Set(damage, "trapSpikesRef", trap);
+        Set(damage, "trapSpikesDamagesList", new System.Collections.Generic.List<TrapDamage.SpikeDifficultyDamages>());
+        Relay(spikes.gameObject, damage.StartDamages, null);
+        go.SetActive(true);
+        return trap;
+    }
 }

@@ -281,6 +281,35 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // ---- 6. Traps ----
+
+        [Fact]
+        public void RaisedSpikesRefuseTheStepAndHurtThePartyOnThemButSunkSpikesDoNot()
+        {
+            TrapSpikes trap = GameHost.BuildSpikeTrap(new Vector3(6, 0, 3), 1, 1);
+            Collider spikes = trap.movableTrap.GetComponent<Collider>();
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+            Func<bool> walkable = () => TileManager.instance.ReturnIfTileIsAvailable(new Vector3(6, 0, 3));
+
+            Assert.True(GameHost.RunUntil(() => !walkable()));
+            Step(KeyCode.W);
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+
+            Assert.True(GameHost.RunUntil(walkable));
+            Step(KeyCode.W);
+            Assert.Equal(new Vector3(6, 0, 3), Party.position);
+            Touch(spikes);
+            GameHost.RunUntil(() => false, 10);
+            Assert.Equal(health, maelis.attributes.currentHealth);
+
+            Assert.True(GameHost.RunUntil(() => !walkable()));
+            Touch(spikes);
+            GameHost.RunUntil(() => false, 10);
+            Assert.Equal(Math.Max(0, health - 25), maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 7. Light, torches, water and hazards ----
 
         static Image Gauge()
