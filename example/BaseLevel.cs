@@ -37,6 +37,7 @@ public static partial class GameHost
         BuildWorldManagers();
         BuildNewAreaBanner(gameCanvas);
         BuildBindingStoneWindow(gameCanvas);
+        BuildWorldMapUi();
         BuildHudAssets(party);
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
@@ -197,6 +198,8 @@ public static partial class GameHost
         var mainCanvas = Ui("MainCanvas", null);
         // [UICanvasManager.OnEnable: Canvas, which the portraits (UICharacterInGame.Start) and tooltips read]
         mainCanvas.AddComponent<Canvas>();
+        // [UICanvasManager.OnEnable: CanvasScaler, whose reference resolution the map's note tooltip reads]
+        mainCanvas.AddComponent<CanvasScaler>();
         var canvasManager = mainCanvas.AddComponent<UICanvasManager>();
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
         Set(canvasManager, "signPopupMessage", sign);
@@ -444,6 +447,79 @@ public static partial class GameHost
         Set(assign, "bindingStoneLevelName", Add<TextMeshProUGUI>("LevelName", entry.transform));
         Set(assign, "bindingStoneLocationText", Ui("CurrentLocation", entry.transform));
         Set(Ui("List", panel.transform).AddComponent<UIBindingStoneInWorld>(), "bindingStonePrefab", entry);
+    }
+
+    // The world map's UI and its blank art (src/Resources/Map: the cells' "W"+open sides, the party's
+    // arrows, the note icon): [MapGenerator, on the map panel, and TileMapManager.Start] AssetsManager's
+    // map sprites and tiles, each tile showing its sprite; [WorldMapDisplay.SetMapDisplay] the map menu shown with it, the level
+    // buttons' labels; [TileMapManager.SetCurrentTileMapLevel] each layer's renderer; [TileMapManager.Update,
+    // over the open map] its orthographic camera, the player's
+    // arrow tilemap, the layer materials, the zoom [TileMapScale] and the note tooltip [UIMapNoteToolTip,
+    // cloned onto the canvas: UINoteToolTipUpdate fits and shows it]; [UIMapNotesManager] the create-note popup (its text,
+    // a legend toggle whose icon is tagged NoteLegend, confirm and cancel) and the remove-note popup.
+    static void BuildWorldMapUi()
+    {
+        var assets = Object.FindAnyObjectByType<AssetsManager>();
+        assets.myMapSpritesAssets.AddRange(Resources.LoadAll<Sprite>("Map"));
+        foreach (var tile in Resources.LoadAll<Tile>("Map"))
+        {
+            tile.sprite = Resources.Load<Sprite>("Map/" + tile.name);
+            assets.myTilesAssets.Add(tile);
+        }
+        var display = Object.FindAnyObjectByType<WorldMapDisplay>();
+        display.gameObject.AddComponent<MapGenerator>();
+        var menu = Ui("MapMenu", display.transform);
+        menu.SetActive(false);
+        display.UIMapMenus = new[] { menu };
+        Add<TextMeshProUGUI>("Label", display.buttonUp.transform);
+        Add<TextMeshProUGUI>("Label", display.buttonDown.transform);
+
+        var tileMaps = Object.FindAnyObjectByType<TileMapManager>();
+        var grid = tileMaps.GetComponentInChildren<Grid>();
+        Set(tileMaps, "GridTransform", grid.transform);
+        foreach (var layer in new[] { "environmentTileMap", "gameplayTileMap", "extraWallsTileMap", "notesTileMap" })
+        {
+            Get<GameObject>(tileMaps, layer).AddComponent<TilemapRenderer>();
+        }
+        var arrow = new GameObject("Map_PlayerArrow", typeof(Tilemap));
+        arrow.transform.SetParent(grid.transform, false);
+        Set(tileMaps, "playerArrowTileMap", arrow.GetComponent<Tilemap>());
+        var camera = Add<Camera>("MapCamera", tileMaps.transform);
+        camera.orthographic = true;
+        camera.transform.position = new Vector3(0, 0, -10);
+        Set(tileMaps, "CameraOrtho", camera);
+        for (int i = 0; i < 3; i++) tileMaps.tileMapMaterials.Add(new Material(Shader.Find("Standard")));
+        Set(Add<TileMapScale>("Zoom", tileMaps.transform), "scaleTransform", grid.transform);
+        var toolTip = PlayerLoop.CreatePrefab("NoteToolTip");
+        toolTip.AddComponent<RectTransform>();
+        toolTip.AddComponent<CanvasGroup>();
+        toolTip.AddComponent<ContentSizeFitter>();
+        toolTip.AddComponent<UINoteToolTipUpdate>();
+        Add<TextMeshProUGUI>("Text", toolTip.transform);
+        Set(Add<UIMapNoteToolTip>("NoteToolTip", tileMaps.transform), "toolTip", toolTip);
+
+        var notes = Object.FindAnyObjectByType<UIMapNotesManager>();
+        var createNote = PlayerLoop.CreatePrefab("PopupCreateNote");
+        createNote.AddComponent<RectTransform>();
+        var create = createNote.AddComponent<UIPopupCreateNote>();
+        create.inputFieldDesc = Add<TMP_InputField>("Text", createNote.transform);
+        create.inputFieldLegendIndex = Add<TMP_InputField>("LegendIndex", createNote.transform);
+        create.toggleGroup = Add<ToggleGroup>("Legend", createNote.transform);
+        var legend = Add<Toggle>("NoteSkull", create.toggleGroup.transform);
+        legend.group = create.toggleGroup;
+        legend.isOn = true;
+        var icon = Add<Image>("Icon", legend.transform);
+        icon.tag = Tag(TagsList.TagsLists.NoteLegend);
+        icon.sprite = Resources.Load<Sprite>("Map/NoteSkull");
+        notes.popupCreateNote = createNote;
+        notes.popupConfirmation = PlayerLoop.CreatePrefab("PopupRemoveNote");
+        notes.popupConfirmation.AddComponent<RectTransform>();
+        var remove = notes.popupConfirmation.AddComponent<UIPopup>();
+        foreach (var popup in new[] { create, remove })
+        {
+            popup.buttonConfirmation = Add<Button>("Confirm", popup.transform);
+            popup.buttonCancel = Add<Button>("Cancel", popup.transform);
+        }
     }
 
     // ---- the shared in-game HUD (the main window, the party portraits, the dialogue UI, their art) ----

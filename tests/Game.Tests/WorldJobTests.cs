@@ -230,6 +230,68 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // ---- 4. World map and notes ----
+
+        // The player clicks a cell of the open map: the mouse over it (through the map's camera), then
+        // the left button.
+        static void ClickMapCell(Vector3Int cell)
+        {
+            Camera camera = GameHost.Get<Camera>(TileMapManager.Instance, "CameraOrtho");
+            Grid grid = TileMapManager.Instance.GetComponentInChildren<Grid>();
+            PlayerLoop.SetMousePosition(camera.WorldToScreenPoint(grid.GetCellCenterWorld(cell)));
+            GameHost.PressKey(KeyCode.Mouse0);
+        }
+
+        static UIMapNotesManager.Notes NoteAt(Vector3Int cell)
+        {
+            return UIMapNotesManager.Instance.ReturnIfNoteExists(MapGenerator.instance.CurrentMapGroupInt, cell);
+        }
+
+        [Fact]
+        public void TabOpensTheMapAClickOnACellWritesANoteASecondClickRemovesIt()
+        {
+            Vector3Int cell = new Vector3Int(2, 1, 0);
+            Step(KeyCode.W);
+
+            GameHost.PressKey(KeyCode.Tab);
+            Assert.True(WorldMapDisplay.instance.IsMapOpened);
+            ClickMapCell(cell);
+            UIPopupCreateNote popup = UnityEngine.Object.FindAnyObjectByType<UIPopupCreateNote>();
+            Assert.True(PlayerMovement.Instance.IsInNoteCreation);
+            popup.inputFieldDesc.text = "Lever behind the wall";
+            Assert.True(GameHost.Click(popup.buttonConfirmation));
+
+            Assert.Equal(("Lever behind the wall", "NoteSkull"), (NoteAt(cell).noteMessage, NoteAt(cell).spriteName));
+            Assert.False(PlayerMovement.Instance.IsInNoteCreation);
+
+            // The note is saved with the game and read back.
+            GameHost.PressKey(KeyCode.Tab);
+            GameHost.PressKey(KeyCode.F5);
+            UIMapNotesManager.Instance.notesDictPerMapSection.Clear();
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            Assert.Equal("Lever behind the wall", NoteAt(cell).noteMessage);
+
+            GameHost.PressKey(KeyCode.Tab);
+            ClickMapCell(cell);
+            Assert.True(GameHost.Click(UnityEngine.Object.FindAnyObjectByType<UIPopup>().buttonConfirmation));
+            Assert.Null(NoteAt(cell));
+            GameHost.PressKey(KeyCode.Tab);
+            Assert.False(WorldMapDisplay.instance.IsMapOpened);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithTheMapDisabledInTheSettingsTabLeavesItClosed()
+        {
+            SettingsManager.CurrentPlayerGlobalSettings.disableMap = true;
+
+            GameHost.PressKey(KeyCode.Tab);
+
+            Assert.False(WorldMapDisplay.instance.IsMapOpened);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 5. Teleport and travel ----
 
         static Button StoneEntry(LevelManager.AllLevels level)
