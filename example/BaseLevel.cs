@@ -403,7 +403,7 @@ public static partial class GameHost
 
     // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors
     // and navigation objects in; [NavigationSet, AreaLocation, TeleportTrigger, Hole...] the party's
-    // collider, tagged Player, whose bounds the triggers test.
+    // collider, tagged Player, whose bounds the triggers test; the party's light.
     static void BuildPartyNavigation(GameObject player, PlayerMovement movement)
     {
         movement.groundLayerMask = 1 << GroundLayer;
@@ -411,6 +411,9 @@ public static partial class GameHost
         var body = player.AddComponent<BoxCollider>();
         body.center = Vector3.up;
         body.size = new Vector3(1, 2, 1);
+        // [CharacterLight: DarkArea dims and restores the party's light]
+        var light = Add<Light>("CharacterLight", player.transform);
+        Set(light.gameObject.AddComponent<CharacterLight>(), "characterLight", light);
     }
 
     // [AreaLocation.WaitForLevelReady → NewAreaDiscovered.ShowAreaMessage] the new-area banner, hidden

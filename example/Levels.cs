@@ -241,4 +241,16 @@ public static partial class GameHost
         go.SetActive(true);
         return trap;
     }
+
+    /// <summary>A dark area [DarkArea.OnTriggerEnter/Exit: the party's light dims to half inside, keyed
+    /// by the area's id].</summary>
+    public static DarkArea BuildDarkArea(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("DarkArea", position, new Vector3(3, 3, 3), level);
+        go.SetActive(false);
+        go.AddComponent<GUIDGenerator>();
+        var dark = go.AddComponent<DarkArea>();
+        go.SetActive(true);
+        return dark;
+    }
 }

@@ -398,5 +398,40 @@ namespace Game.Tests
             Assert.Equal((WaterManager.HazardEnumType.None, false), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void LeavingTheCloudBeforeTheGaugeIsFullDoesNoHarm()
+        {
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+            PlayerHazardDetection cloud = GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
+
+            Touch(cloud);
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
+            Touch(cloud, "OnTriggerExit");
+            Wait(3);
+
+            Assert.Equal(0f, Gauge().fillAmount);
+            Assert.Equal(health, maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ADarkAreaDimsThePartysLightUntilThePartyLeaves()
+        {
+            DarkArea dark = GameHost.BuildDarkArea(new Vector3(6, 0, 3));
+            Light light = Party.GetComponentInChildren<CharacterLight>().GetComponent<Light>();
+
+            Touch(dark);
+            Wait(1.5f);
+            Assert.Equal(0.5f, light.intensity, 2);
+            Assert.True(CharacterLight.Instance.IsTeamInDarkArea);
+
+            Touch(dark, "OnTriggerExit");
+            Wait(1.5f);
+            Assert.Equal(1f, light.intensity, 2);
+            Assert.False(CharacterLight.Instance.IsTeamInDarkArea);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
