@@ -393,6 +393,8 @@ public static partial class GameHost
         Add<NavigationManager>("NavigationManager");
         Add<WaterManager>("WaterManager");
         Add<StreamingManager>("StreamingManager");
+        // [TeleportStreaming, DungeonEntrance, RiftTransition: the fade, the move and the levels shown]
+        Add<TeleportManager>("TeleportManager");
         var pool = Add<PoolManager>("PoolManager");
         pool.audioSourceInstance = PlayerLoop.CreatePrefab("PooledAudioSource");
         pool.audioSourceInstance.AddComponent<AudioSource>();

@@ -253,4 +253,49 @@ public static partial class GameHost
         go.SetActive(true);
         return dark;
     }
+
+    /// <summary>A teleport pad on a tile, on from the start [TeleportPlayer, a Gameplay keyed by its id:
+    /// its trigger child, TeleportTrigger.OnTriggerEnter, sends the party that stops on it to the
+    /// destination, facing its way], with its sounds.</summary>
+    public static TeleportPlayer BuildTeleportPad(Vector3 tile, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = new GameObject("TeleportPad");
+        go.SetActive(false);
+        go.transform.SetParent(LevelRoot(level), false);
+        go.transform.position = tile;
+        go.AddComponent<GUIDGenerator>();
+        var pad = go.AddComponent<TeleportPlayer>();
+        pad.isTeleportEnabled = true;
+        pad.teleportEffects = new GameObject[0];
+        var trigger = Add<BoxCollider>("Trigger", go.transform);
+        trigger.size = new Vector3(3, 3, 3);
+        var teleportTrigger = trigger.gameObject.AddComponent<TeleportTrigger>();
+        teleportTrigger.teleportPlayer = pad;
+        Set(teleportTrigger, "teleportEnter", trigger.gameObject.AddComponent<AudioSource>());
+        Set(teleportTrigger, "defaultTeleportIdleSound", Add<AudioSource>("Idle", trigger.transform));
+        pad.teleportTrigger = trigger.gameObject;
+        pad.teleportDestination = new GameObject("Destination").transform;
+        pad.teleportDestination.SetParent(go.transform, false);
+        pad.teleportDestination.position = destination;
+        pad.teleportDestination.rotation = Quaternion.Euler(0, yaw, 0);
+        go.SetActive(true);
+        return pad;
+    }
+
+    /// <summary>A hatch that takes the party to a destination where some levels are shown [the scene
+    /// wires its click, CustomMouseEvents.onMouseDownEvent, to TeleportStreaming.TeleportPlayerToNewArea
+    /// with its first destination].</summary>
+    public static TeleportStreaming BuildTeleportHatch(Vector3 position, Vector3 destination, float yaw, LevelManager.AllLevels[] levelsToShow, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("Hatch", position, new Vector3(1, 1, 1), level);
+        var hatch = go.AddComponent<TeleportStreaming>();
+        var point = new GameObject("Destination").transform;
+        point.SetParent(go.transform, false);
+        point.position = destination;
+        point.rotation = Quaternion.Euler(0, yaw, 0);
+        Set(hatch, "destinationPoint01", point);
+        Get<TeleportStreaming.TeleportDestination>(hatch, "teleportDestination01").levelsToUnhide.AddRange(levelsToShow);
+        go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => hatch.TeleportPlayerToNewArea(true));
+        return hatch;
+    }
 }

@@ -217,6 +217,22 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void AHatchTakesThePartyThroughAFadeToADestinationWhereItsLevelIsShown()
+        {
+            TeleportStreaming hatch = GameHost.BuildTeleportHatch(new Vector3(6, 0, 3), new Vector3(3, 0, 6), 0, new[] { LevelManager.AllLevels.PrisonCave });
+            Assert.False(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCave).gameObject.activeSelf);
+
+            PlayerLoop.SendMessage(hatch.gameObject, "OnMouseDown");
+            Assert.True(GameHost.RunUntil(() => TeleportManager.Instance.IsPlayerTeleporting));
+            Assert.True(GameHost.RunUntil(() => !TeleportManager.Instance.IsPlayerTeleporting));
+
+            Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
+            Assert.True(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCave).gameObject.activeSelf);
+            Assert.False(PlayerMovement.Instance.IsTeamDoingSomething());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void SomethingElseThanThePartyEnteringAnAreaChangesNothing()
         {
             AreaLocation area = GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
@@ -327,6 +343,21 @@ namespace Game.Tests
             Assert.Equal(new Vector3(30, 0, 33), Party.position);
             Assert.Equal(180f, Party.eulerAngles.y, 3);
             Assert.Equal(LevelManager.AllLevels.CastleCourtyard, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ATeleportPadSendsThePartyThatStopsOnItToItsDestination()
+        {
+            TeleportPlayer pad = GameHost.BuildTeleportPad(new Vector3(6, 0, 3), new Vector3(3, 0, 6), 0);
+            Wait(1.5f);
+
+            Step(KeyCode.W);
+            Touch(pad.teleportTrigger.GetComponent<Collider>());
+            GameHost.RunUntil(() => false, 10);
+
+            Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
+            Assert.True(Visited(3, 0, 6));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
