@@ -298,4 +298,31 @@ public static partial class GameHost
         go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => hatch.TeleportPlayerToNewArea(true));
         return hatch;
     }
+
+    /// <summary>An open trap hole on a tile, dropping to depth below: one object holding the navigation
+    /// volume of type Hole [NavigationSet] and its box [Hole.navigationSetBoxCollider: the party must stand
+    /// inside it], the hole [Hole.OnTriggerEnter: the fall once the party stops] and the trap [TrapHoleSingle,
+    /// a Gameplay keyed by its id, with its Open and Close clips and its sound].</summary>
+    public static TrapHoleSingle BuildTrapHole(Vector3 tile, float depth, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("TrapHole", tile + Vector3.up * 1.5f, new Vector3(3, 3, 3), level);
+        go.SetActive(false);
+        go.AddComponent<GUIDGenerator>();
+        go.AddComponent<NavigationSet>().navigationType = NavigationManager.NavigationType.Hole;
+        var hole = go.AddComponent<Hole>();
+        hole.direction = NavigationGameplay.DirectionNav.Down;
+        hole.offsetHorizontal = 0;
+        hole.offsetVertical = -depth;
+        Set(hole, "navigationSetBoxCollider", go.GetComponent<BoxCollider>());
+        var trap = go.AddComponent<TrapHoleSingle>();
+        trap.animationItem = go.AddComponent<Animation>();
+        foreach (var clip in new[] { "Open", "Close" })
+        {
+            trap.animationItem.AddClip(new AnimationClip { name = clip }, clip);
+        }
+        Add<AudioSource>("Audio", go.transform);
+        BlankArt(trap);
+        go.SetActive(true);
+        return trap;
+    }
 }

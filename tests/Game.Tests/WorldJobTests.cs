@@ -403,6 +403,22 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void AnOpenTrapHoleDropsThePartyThatStopsOnItToTheFloorBelow()
+        {
+            TrapHoleSingle trap = GameHost.BuildTrapHole(new Vector3(6, 0, 3), 3);
+            Wait(0.5f);
+
+            Step(KeyCode.W);
+            Touch(trap);
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsFalling));
+            GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
+
+            Assert.True(trap.IsTrapOpened);
+            Assert.Equal(new Vector3(6, -3, 3), Party.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 7. Light, torches, water and hazards ----
 
         static Image Gauge()
