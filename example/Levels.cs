@@ -70,6 +70,18 @@ public static partial class GameHost
         return box.gameObject;
     }
 
+    // A gameplay object of the level, keyed by its id [Gameplay.Awake, Elevator.AfterOnEnable: its
+    // GUIDGenerator], inactive until its builder has set it up.
+    static GameObject GameplayObject(string name, Vector3 position, LevelManager.AllLevels level)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(LevelRoot(level), false);
+        go.transform.position = position;
+        go.AddComponent<GUIDGenerator>();
+        return go;
+    }
+
     /// <summary>A wall [PlayerMovement.ValidatePath, IsCharacterInFrontOfWall: an Environment collider
     /// ahead refuses the step].</summary>
     public static GameObject BuildWall(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
@@ -183,11 +195,7 @@ public static partial class GameHost
     /// offsetVertical up.</summary>
     public static Elevator BuildElevator(Vector3 position, float offsetVertical, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var parent = new GameObject("Elevator");
-        parent.SetActive(false);
-        parent.transform.SetParent(LevelRoot(level), false);
-        parent.transform.position = position;
-        parent.AddComponent<GUIDGenerator>();
+        var parent = GameplayObject("Elevator", position, level);
         var lever = Add<BoxCollider>("Lever", parent.transform).gameObject.AddComponent<Animation>();
         foreach (var clip in new[] { "Up", "Down" })
         {
@@ -220,11 +228,7 @@ public static partial class GameHost
     /// A Gameplay, keyed by its id.</summary>
     public static TrapSpikes BuildSpikeTrap(Vector3 tile, float secondsUp, float secondsDown, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = new GameObject("TrapSpikes");
-        go.SetActive(false);
-        go.transform.SetParent(LevelRoot(level), false);
-        go.transform.position = tile;
-        go.AddComponent<GUIDGenerator>();
+        var go = GameplayObject("TrapSpikes", tile, level);
         var trap = go.AddComponent<TrapSpikes>();
         trap.autoStart = true;
         trap.trapMovementOrientation = TrapSpikes.TrapMovementOrientation.YAxis;
@@ -259,11 +263,7 @@ public static partial class GameHost
     /// destination, facing its way], with its sounds.</summary>
     public static TeleportPlayer BuildTeleportPad(Vector3 tile, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = new GameObject("TeleportPad");
-        go.SetActive(false);
-        go.transform.SetParent(LevelRoot(level), false);
-        go.transform.position = tile;
-        go.AddComponent<GUIDGenerator>();
+        var go = GameplayObject("TeleportPad", tile, level);
         var pad = go.AddComponent<TeleportPlayer>();
         pad.isTeleportEnabled = true;
         pad.teleportEffects = new GameObject[0];
