@@ -37,6 +37,7 @@ public static partial class GameHost
         BuildWorldManagers();
         BuildNewAreaBanner(gameCanvas);
         BuildBindingStoneWindow(gameCanvas);
+        BuildTravelMenu(gameCanvas);
         BuildWorldMapUi();
         BuildHudAssets(party);
         BuildMainWindow(gameCanvas);
@@ -452,6 +453,28 @@ public static partial class GameHost
         Set(assign, "bindingStoneLevelName", Add<TextMeshProUGUI>("LevelName", entry.transform));
         Set(assign, "bindingStoneLocationText", Ui("CurrentLocation", entry.transform));
         Set(Ui("List", panel.transform).AddComponent<UIBindingStoneInWorld>(), "bindingStonePrefab", entry);
+    }
+
+    // [TravelMenuActivation.EnableTravelMenuEvent → UITravelMenu] the travel menu, hidden until a travel
+    // point opens it: the list of available destinations [UITravelButtonList, one button cloned a
+    // destination: UITravelButtonInstance.SetDefaultDestinationOnClick on its click] and the travel button
+    // [UITravelButtonValidation.StartTravel on its click].
+    static void BuildTravelMenu(Transform gameCanvas)
+    {
+        var menu = Ui("TravelMenu", gameCanvas).AddComponent<UITravelMenu>();
+        var panel = Fade("Panel", menu.transform);
+        panel.gameObject.SetActive(false);
+        Set(menu, "travelMenuUIFade", panel);
+        var entry = PlayerLoop.CreatePrefab("TravelDestination");
+        var destination = entry.AddComponent<Button>().gameObject.AddComponent<UITravelButtonInstance>();
+        Set(destination, "text", Add<TextMeshProUGUI>("Name", entry.transform));
+        UnityEditor.Events.UnityEventTools.AddPersistentListener(entry.GetComponent<Button>().onClick, destination.SetDefaultDestinationOnClick);
+        var list = Ui("List", panel.transform).AddComponent<UITravelButtonList>();
+        Set(list, "buttonListTemplate", entry);
+        Set(menu, "uITravelButtonList", list);
+        var travel = Add<Button>("Travel", panel.transform);
+        travel.onClick.AddListener(travel.gameObject.AddComponent<UITravelButtonValidation>().StartTravel);
+        Set(menu, "travelButton", travel);
     }
 
     // The world map's UI and its blank art (src/Resources/Map: the cells' "W"+open sides, the party's

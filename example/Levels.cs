@@ -325,4 +325,19 @@ public static partial class GameHost
         go.SetActive(true);
         return trap;
     }
+
+    /// <summary>A travel point whose destinations the travel menu lists [the scene wires its click,
+    /// CustomMouseEvents.onMouseDownEvent, to TravelMenuActivation.EnableTravelMenuEvent]: one loading a
+    /// level at its spawn point per level given, available or not.</summary>
+    public static TravelMenuActivation BuildTravelPoint(Vector3 position, (LevelManager.AllLevels level, bool isAvailable)[] destinations, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("TravelPoint", position, new Vector3(1, 2, 1), level);
+        var travel = go.AddComponent<TravelMenuActivation>();
+        foreach (var destination in destinations)
+        {
+            travel.travelProperties.Add(new TravelMenuActivation.TravelProperties { destinationName = destination.level.ToString(), isAvailable = destination.isAvailable, isLoadingLevel = true, levelToLoad = destination.level });
+        }
+        go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => travel.EnableTravelMenuEvent(true));
+        return travel;
+    }
 }

@@ -362,6 +362,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTravelMenuListsTheAvailableDestinationsAndTravelsToTheOneChosen()
+        {
+            TravelMenuActivation point = GameHost.BuildTravelPoint(new Vector3(3, 0, 6), new[] { (LevelManager.AllLevels.CastleCourtyard, true), (LevelManager.AllLevels.GuardWards, false) });
+
+            PlayerLoop.SendMessage(point.gameObject, "OnMouseDown");
+            UITravelButtonInstance destination = Assert.Single(UnityEngine.Object.FindObjectsByType<UITravelButtonInstance>(FindObjectsSortMode.None));
+            Assert.Equal("Castle Courtyard", GameHost.Get<TextMeshProUGUI>(destination, "text").text);
+            Assert.True(GameHost.Click(destination.GetComponent<Button>()));
+            Wait(0.3f);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UITravelMenu.Instance, "travelButton")));
+            Assert.True(GameHost.WaitForLevel());
+
+            Assert.True(Loaded(LevelManager.AllLevels.CastleCourtyard));
+            Assert.Equal(new Vector3(30, 0, 30), Party.position);
+            Assert.Equal(LevelManager.AllLevels.CastleCourtyard, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void TheStoneThePartyStandsAtCannotBeChosen()
         {
             BindingStone stone = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
