@@ -406,7 +406,7 @@ public static partial class GameHost
 
     // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors
     // and navigation objects in; [NavigationSet, AreaLocation, TeleportTrigger, Hole...] the party's
-    // collider, tagged Player, whose bounds the triggers test; the party's light.
+    // collider, tagged Player, whose bounds the triggers test; its water collider, listener filter and light.
     static void BuildPartyNavigation(GameObject player, PlayerMovement movement)
     {
         movement.groundLayerMask = 1 << GroundLayer;
@@ -414,6 +414,10 @@ public static partial class GameHost
         var body = player.AddComponent<BoxCollider>();
         body.center = Vector3.up;
         body.size = new Vector3(1, 2, 1);
+        // [WaterDetection.OnTriggerEnter/Exit: only this collider counts as the party in the water;
+        // WaterAudio: the listener's underwater filter]
+        Add<BoxCollider>("WaterTrigger", player.transform).tag = Tag(TagsList.TagsLists.PlayerWaterTrigger);
+        player.GetComponentInChildren<Camera>(true).gameObject.AddComponent<AudioListenerController>();
         // [CharacterLight: DarkArea dims and restores the party's light]
         var light = Add<Light>("CharacterLight", player.transform);
         Set(light.gameObject.AddComponent<CharacterLight>(), "characterLight", light);

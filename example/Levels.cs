@@ -340,4 +340,32 @@ public static partial class GameHost
         go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => travel.EnableTravelMenuEvent(true));
         return travel;
     }
+
+    /// <summary>A body of water [WaterDetection.OnTriggerEnter/Exit, with the party's water collider:
+    /// WaterManager's hazard, the portraits' gauges; its caustics projector; WaterAudio's source and blank
+    /// clips].</summary>
+    public static WaterDetection BuildWater(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("Water", position, new Vector3(3, 3, 3), level);
+        go.SetActive(false);
+        var water = go.AddComponent<WaterDetection>();
+        Set(water, "projector", new GameObject("Projector"));
+        Get<GameObject>(water, "projector").transform.SetParent(go.transform, false);
+        go.AddComponent<AudioSource>();
+        var audio = go.AddComponent<WaterAudio>();
+        BlankArt(audio);
+        Set(water, "waterAudio", audio);
+        go.SetActive(true);
+        return water;
+    }
+
+    /// <summary>An air pocket in the water with its relay [ColliderEvent → BreathingArea.EnteredTrigger /
+    /// ExitedTrigger: the gauges empty inside].</summary>
+    public static BreathingArea BuildAirPocket(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("AirPocket", position, new Vector3(3, 3, 3), level);
+        var air = go.AddComponent<BreathingArea>();
+        Relay(go, air.EnteredTrigger, air.ExitedTrigger);
+        return air;
+    }
 }

@@ -499,5 +499,24 @@ namespace Game.Tests
             Assert.False(CharacterLight.Instance.IsTeamInDarkArea);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void UnderWaterTheGaugeFillsAndAnAirPocketEmptiesIt()
+        {
+            WaterDetection water = GameHost.BuildWater(new Vector3(6, 0, 3));
+            BreathingArea air = GameHost.BuildAirPocket(new Vector3(6, 0, 3));
+            Collider waterTrigger = Party.GetComponentsInChildren<Collider>().Single(c => c.name == "WaterTrigger");
+
+            PlayerLoop.SendMessage(water.gameObject, "OnTriggerEnter", waterTrigger);
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
+            Assert.True(WaterManager.Instance.IsPlayerInWater);
+            Touch(air);
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
+
+            PlayerLoop.SendMessage(water.gameObject, "OnTriggerExit", waterTrigger);
+            GameHost.RunUntil(() => false, 30);
+            Assert.Equal(WaterManager.HazardEnumType.None, WaterManager.Instance.HazardType);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
