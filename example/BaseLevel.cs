@@ -39,10 +39,23 @@ public static partial class GameHost
         BuildBindingStoneWindow(gameCanvas);
         BuildTravelMenu(gameCanvas);
         BuildWorldMapUi();
+        BuildCombatManagers();
+        BuildPartyShield(party);
         BuildHudAssets(party);
         BuildMainWindow(gameCanvas);
         BuildPartyPortraits(gameCanvas);
         BuildDialogueManager(party);
+        BuildSkillsPanel();
+        BuildJournalPanel();
+        BuildCharacterSelector();
+        BuildHintManager();
+        BuildSteamworks();
+        BuildUiBasics();
+        BuildTutorialMenu(gameCanvas.GetComponentInChildren<UIMainWindow>(true).tutorials);
+        BuildCameraSliders(gameCanvas.parent);
+        BuildDebug();
+        BuildAudioPool();
+        BuildQuestLog();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -50,6 +63,7 @@ public static partial class GameHost
     {
         // [LoadingScreen.Start] enableLoadingScreenDebug turns on the loading screen's own log lines.
         Add<DebugPrintManager>("DebugPrintManager").enableLoadingScreenDebug = true;
+        BuildTutorials();
         // [SaveGameManager: a save's header takes the game's version; a load compares the saved one]
         Set(Add<SaveGameManager>("SaveGameManager"), "gameVersionSO", Resources.Load<VersionSO>("GameVersion"));
         Add<SettingsManager>("SettingsManager");
@@ -115,7 +129,7 @@ public static partial class GameHost
     static void BuildEndGame()
     {
         Add<PlayerEndGame>("PlayerEndGame");
-        Add<SteamworksAchievements>("SteamworksAchievements");
+        Set(Add<SteamworksAchievements>("SteamworksAchievements"), "steamworksSO", Resources.Load<SteamworksSO>("Steamworks"));
     }
 
     // [LoadingScreen.Start, FadeToBlack/FadeToGame; LevelManager.UpdateLevel sets the level's title and
@@ -144,13 +158,20 @@ public static partial class GameHost
     // menu's camera is the main one there.
     static GameObject BuildParty()
     {
-        var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player) };
+        var player = new GameObject("Player") { tag = Tag(TagsList.TagsLists.Player), layer = LayerMask.NameToLayer("Player") };
         player.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
+        // [PlayerLocation, JournalTrigger, DisplayTutorial, ColliderEvent, PressurePlate and the other trigger volumes: what
+        // enters them is the party's collider, tagged Player; CreatureAttack.CreatureAttackPhysical: a
+        // creature's ray at its height meets it on the Player layer]
+        var body = player.AddComponent<CapsuleCollider>();
+        body.center = new Vector3(0, 1.5f, 0);
+        body.height = 3;
         var holder = new GameObject("CameraHolder");
         holder.transform.SetParent(player.transform, false);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
         var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
+        AddPostProcessVolume(look);
         look.transform.SetParent(holder.transform, false);
         var mouseLook = look.AddComponent<SimpleSmoothMouseLook>();
         Set(movement, "simpleSmoothMouseLook", mouseLook);
@@ -205,7 +226,7 @@ public static partial class GameHost
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
         Set(canvasManager, "signPopupMessage", sign);
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
-        Set(canvasManager, "levelUpMessage", Ui("LevelUpMessage", mainCanvas.transform));
+        Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
         Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
         return mainCanvas;
     }
@@ -233,6 +254,7 @@ public static partial class GameHost
     {
         var assets = Add<AssetsManager>("AssetsManager");
         assets.myTextAssets.Add(new AssetsManager.TextAssets { category = nameof(Traits), textAsset = Resources.Load<TextAsset>("Traits") });
+        BuildMeshItems(assets);
         Add<TraitsManager>("TraitsManager");
         Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));
         Add<SkillsManager>("SkillsManager").mySkillsSO.AddRange(Resources.LoadAll<SkillsSO>("Skills"));
@@ -272,7 +294,7 @@ public static partial class GameHost
     {
         Add<SerializationManager>("SerializationManager");
         // [SerializationManager.ScanSerializedAssets] the creatures' respawn delay
-        Add<DifficultyLevelManager>("DifficultyLevelManager");
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("DifficultyLevels").text, Add<DifficultyLevelManager>("DifficultyLevelManager"));
         Add<GamePlayController>("GamePlayController");
         Add<UIMapNotesManager>("UIMapNotesManager");
         Add<BankManager>("BankManager");
@@ -298,8 +320,7 @@ public static partial class GameHost
         Add<ActionMonitoringManager>("ActionMonitoringManager");
         Add<CharacterLightManager>("CharacterLightManager");
         Add<LootManager>("LootManager");
-        // [QuestManager.LocationHasChanged, on each area entry] the quests waiting for a location
-        Add<QuestManager>("QuestManager").myNPCQuestsSOManager = Resources.Load<MyNPCQuestsManagerSO>("NPCQuestsManager");
+        BuildQuests();
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
@@ -384,36 +405,23 @@ public static partial class GameHost
         Set(singletonLoader, "gameManager", GameManagerPrefab());
     }
 
-    // The managers a step, a fall and a hazard read: [PlayerMovement.ValidatePath/SetMove, NavigationSet,
-    // Hole] NavigationManager; [PlayerMovement.Move, PlayerFall.Fall, PlayerAudio, hazards] WaterManager;
-    // [PlayerMovement.Move/SetStreamingLevelStatus, StreamingVolume, NavigationGameplay.StreamLevel]
-    // StreamingManager; [PoolManager.PlayClipAtPointSpawn: BindingStone, WaterAudio] the pooled audio
-    // source.
+    // The managers a step and a climb read: [PlayerMovement.ValidatePath/SetMove, NavigationSet, Hole]
+    // NavigationManager; [PlayerMovement.Move/SetStreamingLevelStatus, StreamingVolume,
+    // NavigationGameplay.StreamLevel] StreamingManager.
     static void BuildWorldManagers()
     {
         Add<NavigationManager>("NavigationManager");
-        Add<WaterManager>("WaterManager");
         Add<StreamingManager>("StreamingManager");
         // [TeleportStreaming, DungeonEntrance, RiftTransition: the fade, the move and the levels shown]
         Add<TeleportManager>("TeleportManager");
-        var pool = Add<PoolManager>("PoolManager");
-        pool.audioSourceInstance = PlayerLoop.CreatePrefab("PooledAudioSource");
-        pool.audioSourceInstance.AddComponent<AudioSource>();
-        pool.audioSourceGroup = pool.transform;
-        // [WaterBreathingLevel.StartEffect: the gauge's hazard colour; WorldMapDisplay's button labels]
-        Add<UIColorTemplate>("UIColorTemplate");
     }
 
     // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors
-    // and navigation objects in; [NavigationSet, AreaLocation, TeleportTrigger, Hole...] the party's
-    // collider, tagged Player, whose bounds the triggers test; its water collider, listener filter and light.
+    // and navigation objects in; its water collider, listener filter and light.
     static void BuildPartyNavigation(GameObject player, PlayerMovement movement)
     {
         movement.groundLayerMask = 1 << GroundLayer;
         Set(movement, "navigationLayerMask", (LayerMask)(1 << NavigationLayer));
-        var body = player.AddComponent<BoxCollider>();
-        body.center = Vector3.up;
-        body.size = new Vector3(1, 2, 1);
         // [WaterDetection.OnTriggerEnter/Exit: only this collider counts as the party in the water;
         // WaterAudio: the listener's underwater filter]
         Add<BoxCollider>("WaterTrigger", player.transform).tag = Tag(TagsList.TagsLists.PlayerWaterTrigger);
@@ -453,7 +461,7 @@ public static partial class GameHost
         Set(window, "teleportButton", teleport);
         var entry = PlayerLoop.CreatePrefab("BindingStoneEntry");
         var assign = entry.AddComponent<Button>().gameObject.AddComponent<UIBindingStoneAssign>();
-        UnityEditor.Events.UnityEventTools.AddPersistentListener(entry.GetComponent<Button>().onClick, assign.SetDefaultBindingStoneOnClick);
+        PlayerLoop.AddPersistentListener(entry.GetComponent<Button>().onClick, assign, nameof(UIBindingStoneAssign.SetDefaultBindingStoneOnClick));
         Set(assign, "bindingStoneLevelName", Add<TextMeshProUGUI>("LevelName", entry.transform));
         Set(assign, "bindingStoneLocationText", Ui("CurrentLocation", entry.transform));
         Set(Ui("List", panel.transform).AddComponent<UIBindingStoneInWorld>(), "bindingStonePrefab", entry);
@@ -472,7 +480,7 @@ public static partial class GameHost
         var entry = PlayerLoop.CreatePrefab("TravelDestination");
         var destination = entry.AddComponent<Button>().gameObject.AddComponent<UITravelButtonInstance>();
         Set(destination, "text", Add<TextMeshProUGUI>("Name", entry.transform));
-        UnityEditor.Events.UnityEventTools.AddPersistentListener(entry.GetComponent<Button>().onClick, destination.SetDefaultDestinationOnClick);
+        PlayerLoop.AddPersistentListener(entry.GetComponent<Button>().onClick, destination, nameof(UITravelButtonInstance.SetDefaultDestinationOnClick));
         var list = Ui("List", panel.transform).AddComponent<UITravelButtonList>();
         Set(list, "buttonListTemplate", entry);
         Set(menu, "uITravelButtonList", list);
@@ -552,6 +560,17 @@ public static partial class GameHost
             popup.buttonConfirmation = Add<Button>("Confirm", popup.transform);
             popup.buttonCancel = Add<Button>("Cancel", popup.transform);
         }
+    }
+
+    // Combat: [CreatureAbility.Start → CreatureFormulas.UpdateCreatureStats] the per-size creature
+    // properties; [AStar.BuildPath] AStarManager's weighted tiles; [PlayerSlashes.PlayAudio] WaterManager's
+    // hazard; the spells' prefabs and rune sprites (BuildSpellAssets).
+    static void BuildCombatManagers()
+    {
+        Add<WaterManager>("WaterManager");
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("CreatureFormulas").text, Add<CreatureFormulas>("CreatureFormulas"));
+        Add<AStarManager>("AStarManager");
+        BuildSpellAssets(Object.FindAnyObjectByType<AssetsManager>());
     }
 
     // ---- the shared in-game HUD (the main window, the party portraits, the dialogue UI, their art) ----
@@ -666,6 +685,31 @@ public static partial class GameHost
         }
     }
 
+    // The main window's skills panel (K): a slot per shipped skill [UISetCurrentSkill, named after its skill:
+    // the upgrade button, the level texts in their holders, the locked icon, the upgrade marker, the arrow,
+    // its CanvasGroup], the Validate and Cancel buttons [UISkillValidation.ValidateSkills / CancelSkills, as
+    // the inspector wires them; its button interactable while points are pending]; [UISetCurrentSkill.
+    // SetSkillLevel writes the level only with UIColorTemplate: BuildUiBasics].
+    static void BuildSkillsPanel()
+    {
+        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).skills.transform;
+        foreach (var skill in Resources.LoadAll<SkillsSO>("Skills"))
+        {
+            var slot = Ui(skill.myItem.skillName, panel).AddComponent<UISetCurrentSkill>();
+            slot.MySkill = skill.myItem;
+            Set(slot, "UpgradeButton", Ui("Upgrade", slot.transform).AddComponent<Button>());
+            Set(slot, "skillLevel", Ui("Level", Ui("LevelHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+            Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+            Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
+            foreach (var field in new[] { "lockedIcon", "updateSkill", "arrow" }) Set(slot, field, Ui(field, slot.transform));
+        }
+        var validation = Ui("Validate", panel).AddComponent<UISkillValidation>();
+        var validate = validation.gameObject.AddComponent<Button>();
+        Set(validation, "myButton", validate);
+        validate.onClick.AddListener(validation.ValidateSkills);
+        Add<Button>("Cancel", panel).onClick.AddListener(validation.CancelSkills);
+    }
+
     // [UICharacterInGamePosition.SceneIsLoaded: on a level load, one slot a team member and an empty slot
     // for each free one, cloned from the portrait prefab (CharacterInGamePrefab); UICharacterOnClick →
     // UICharacterInGameUpdate.HandButtonPressed] the party portraits on the game canvas; [PlayerUseWeapon.Start]
@@ -740,5 +784,270 @@ public static partial class GameHost
         controller.dialogueUI = dialogueUI;
         manager.AddComponent<QuestAlertManager>();
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
+    }
+
+    // [UICharacterInGameUpdate.OnEnable finds it under the party; a parrying item's hand turns it on for
+    // the item's use delay: PlayerUseShield.TriggerShield] the party's shield and its collider.
+    static void BuildPartyShield(GameObject party)
+    {
+        var shield = Add<BoxCollider>("Shield", party.transform);
+        Set(shield.gameObject.AddComponent<PlayerUseShield>(), "shieldCollider", shield);
+    }
+
+    // The main window's journal panel (J), which the scene holds active (UIMainWindow.Start's warm-up does
+    // not turn it on): its canvas's UICanvasCallBack, wired as the inspector wires it, lists the chapters
+    // when it shows and clears them when it hides [JournalAddChapter], from the hidden chapter template
+    // [JournalChapterIndex: its title, and the index it hands to JournalAddEntry, which clones the hidden
+    // entry button (JournalEntrySelection, its title) once per entry of the chapter].
+    static void BuildJournalPanel()
+    {
+        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).journal;
+        panel.SetActive(true);
+        var chapters = Ui("Chapters", panel.transform).AddComponent<JournalAddChapter>();
+        var callBack = panel.AddComponent<UICanvasCallBack>();
+        callBack.CanvasIsEnabled.AddListener(chapters.OnCanvasEnabled);
+        callBack.CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
+        var chapter = Ui("ChapterTemplate", panel.transform);
+        chapter.SetActive(false);
+        var index = chapter.AddComponent<JournalChapterIndex>();
+        Set(index, "chapterTitle", Ui("Title", chapter.transform).AddComponent<TextMeshProUGUI>());
+        var entries = Ui("Entries", chapter.transform).AddComponent<JournalAddEntry>();
+        Set(index, "journalAddEntry", entries);
+        var entry = Ui("EntryTemplate", panel.transform);
+        entry.SetActive(false);
+        Set(entry.AddComponent<JournalEntrySelection>(), "eventTitle", entry.AddComponent<TextMeshProUGUI>());
+        Set(entries, "entryButton", entry);
+        Set(chapters, "chapterPrefab", chapter);
+    }
+
+    // [UICharacterIconCreation.Update: F1-F4 select a team member, opening the inventory when the window is
+    // closed; Start clones its prefab: the selected character's picture (UICharacterPic) and the Back and
+    // Forward arrows (a UIButtonDirection each)] the character selector of the main window.
+    static void BuildCharacterSelector()
+    {
+        var window = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include);
+        var prefab = PlayerLoop.CreatePrefab("CharacterSelection");
+        prefab.AddComponent<UICharacterPic>().characterPic = prefab.AddComponent<Image>();
+        foreach (var direction in new[] { UIButtonDirection.ButtonDirection.Back, UIButtonDirection.ButtonDirection.Forward })
+        {
+            Add<Button>(direction.ToString(), prefab.transform).gameObject.AddComponent<UIButtonDirection>().currentButtonDirection = direction;
+        }
+        Ui("CharacterSelector", window.transform).AddComponent<UICharacterIconCreation>().characterPrefab = prefab;
+    }
+
+    // [HintManager.PlayHintBark: the hint conversation barked through its trigger, spoken by the party's
+    // actor, shown on that actor's bark UI] the hints the party says.
+    static void BuildHintManager()
+    {
+        var hints = Add<HintManager>("HintManager");
+        var actor = Add<PixelCrushers.DialogueSystem.DialogueActor>("HintActor", hints.transform);
+        var barkUI = actor.gameObject.AddComponent<PixelCrushers.DialogueSystem.StandardBarkUI>();
+        barkUI.barkText = Ui("BarkText", actor.transform).AddComponent<TextMeshProUGUI>();
+        actor.barkUISettings.barkUI = barkUI;
+        Set(hints, "dialogueActor", actor);
+        Set(hints, "dialogueSystemTriggerExt", actor.gameObject.AddComponent<DialogueSystemTriggerExtension>());
+    }
+
+    // [SaveGameManager.Awake reads extra.set into TutorialManager.Instance, so it is built first;
+    // DisplayTutorial and the other tutorial triggers call it] the tutorial window: its title, text and
+    // Next / Close button [TutorialManager.SetText, MoveTutorialSequence], its frame [TutorialFrame] and
+    // the key names put into its text [KeyBindingsOverride]; the two tutorials the first steps show.
+    static void BuildTutorials()
+    {
+        var tutorials = Add<TutorialManager>("TutorialManager");
+        var window = Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>();
+        window.enabled = false;
+        Set(tutorials, "tutorialWindowTemplate", window);
+        var title = Add<TextMeshProUGUI>("Title", window.transform);
+        var description = Ui("Description", window.transform).AddComponent<TextMeshProUGUI>();
+        Set(tutorials, "titleTutorial", title);
+        Set(tutorials, "descTutorial", description);
+        var keys = description.gameObject.AddComponent<KeyBindingsOverride>();
+        keys.forceOverrideUpdate = true;
+        Set(keys, "textDesc", description);
+        Add<TextMeshProUGUI>("Text", Add<Button>("Button", window.transform).transform);
+        var frame = Ui("Frame", window.transform).AddComponent<TutorialFrame>();
+        Set(frame, "frameImage", frame.gameObject.AddComponent<Image>());
+        Set(frame, "frame", frame.GetComponent<RectTransform>());
+        Set(frame, "content", description.GetComponent<RectTransform>());
+        foreach (var field in new[] { "arrowLeft", "arrowRight", "arrowUp" }) Set(frame, field, Ui(field, frame.transform));
+        foreach (var field in new[] { "tutorialWindowAnchorCenter", "tutorialWindowAnchorLeft", "tutorialWindowAnchorRight" })
+        {
+            Set(tutorials, field, Ui(field, window.transform).GetComponent<RectTransform>());
+        }
+        foreach (var section in new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus })
+        {
+            Get<System.Collections.Generic.List<TutorialManager.Tutorials>>(tutorials, "myCurrentTutorials").Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
+        }
+    }
+
+    // [SteamworksManager.Awake] Steam on, as in a released build: the client starts and, each frame,
+    // hands on the achievements unlocked [SteamworksAchievements waits for it before reading the stats].
+    static void BuildSteamworks()
+    {
+        Set(Add<SteamworksManager>("SteamworksManager"), "disableSteamConnection", false);
+    }
+
+    // [UISettingsKeySet.SetDefaultColor, KeyBindingsOverride, the tutorial texts, UISetCurrentSkill.SetSkillLevel] the UI colours.
+    static void BuildUiBasics()
+    {
+        Add<UIColorTemplate>("UIColorTemplate").colorRangeWarning = new[] { Color.white };
+    }
+
+    // [SettingsManager.ApplyQualitySettings: without it, it stops before VSync] the main camera's
+    // post-processing volume, whose ambient occlusion the graphics settings turn on and off.
+    static void AddPostProcessVolume(GameObject camera)
+    {
+        var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        profile.settings.Add(ScriptableObject.CreateInstance<AmbientOcclusion>());
+        camera.AddComponent<PostProcessVolume>().sharedProfile = profile;
+    }
+
+    // [UITutorialMenu: an entry a tutorial seen, cloned from the entry prefab when the list opens] the
+    // options' tutorials list (BuildMainWindow): each entry's title, and its description that its button
+    // shows and hides [UITutorialEntry].
+    static void BuildTutorialMenu(GameObject list)
+    {
+        var menu = list.AddComponent<UITutorialMenu>();
+        var entry = PlayerLoop.CreatePrefab("TutorialEntry").AddComponent<UITutorialEntry>();
+        Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", Add<Button>("Expand", entry.transform).transform));
+        Set(entry, "descTextMesh", Add<TextMeshProUGUI>("Description", entry.transform));
+        Set(menu, "tutorialEntry", entry.gameObject);
+        Set(menu, "content", list.transform);
+    }
+
+    // [FOVSlider, CameraSliderPosition: they bind to the party's camera on each level load they hear, so
+    // they stay enabled] the camera's field of view slider and its height and distance offsets, with their
+    // value labels.
+    static void BuildCameraSliders(Transform mainCanvas)
+    {
+        var sliders = Ui("CameraSliders", mainCanvas);
+        var fov = sliders.AddComponent<FOVSlider>();
+        Set(fov, "sliderFOV", CameraSlider("FOV", sliders.transform, 30, 120));
+        Set(fov, "valueFOV", Add<TextMeshProUGUI>("FOVValue", sliders.transform));
+        var position = sliders.AddComponent<CameraSliderPosition>();
+        foreach (var axis in new[] { "Y", "Z" })
+        {
+            Set(position, "slider" + axis + "Pos", CameraSlider(axis, sliders.transform, -1, 1));
+            var label = Add<TextMeshProUGUI>(axis + "Value", sliders.transform);
+            label.text = "0";
+            Set(position, "valueCamera" + axis, label);
+        }
+    }
+
+    static Slider CameraSlider(string name, Transform parent, float min, float max)
+    {
+        var slider = Add<Slider>(name, parent);
+        Set(slider, "m_MinValue", min);
+        Set(slider, "m_MaxValue", max);
+        return slider;
+    }
+
+    // The quest manager with its data, as the inspector sets it: [QuestManager.ReturnNPCQuestSO] the quests
+    // each NPC offers, [QuestAlertManager, GiveRewardItem] each quest's rewards (XP and items);
+    // [QuestManager.OnEnable] the audio source of its alert sounds (blank clips); [RefreshItemsRequirement-
+    // OnInventoryChange, on each item the player picks up] the quest tracker's incrementer; the Lua
+    // functions the conversations call [QuestLuaController: AreAllQuestEntriesSuccess...].
+    static void BuildQuests()
+    {
+        var holder = new GameObject("QuestManager");
+        holder.SetActive(false);
+        holder.AddComponent<AudioSource>();
+        var quests = holder.AddComponent<QuestManager>();
+        quests.allQuestsSO = Resources.Load<QuestManagerSO>("Quests/QuestManager");
+        quests.myNPCQuestsSOManager = Resources.Load<MyNPCQuestsManagerSO>("Quests/NPCQuestsManager");
+        quests.incrementOnDestroyQuestManager = holder.AddComponent<IncrementOnDestroyQuestManager>();
+        holder.AddComponent<QuestLuaController>();
+        BlankArt(quests);
+        holder.SetActive(true);
+    }
+
+    // The debug canvas: [DebugMethods.Start] wires each of its buttons (each an Image with a label, the
+    // list buttons cloning them), [OpenPanel] its panel, which holds them all but the one that opens it; [PlayerMoved] the position label; its
+    // hotkeys K and T. [ConsoleCommandUI.Update] the quote key shows the console: the input field (its
+    // onValueChanged and onEndEdit wired to OnValueChanged and OnEndEdit, as the inspector wires them),
+    // the suggestion list and its label template, the parameters helper and the info text. Awake
+    // lists the commands. [UIDebugActivation] 0, H (the main canvas), F11 (this canvas), F12 (the
+    // free camera, off).
+    static void BuildDebug()
+    {
+        var canvas = Ui("DebugCanvas", null);
+        canvas.SetActive(false);
+        var debug = canvas.AddComponent<DebugMethods>();
+        var panel = Ui("DebugPanel", canvas.transform);
+        panel.SetActive(false);
+        debug.panelsToSwitch = new[] { panel };
+        foreach (var field in typeof(DebugMethods).GetFields())
+        {
+            if (field.FieldType != typeof(Button)) continue;
+            var button = Ui(field.Name, (field.Name == nameof(DebugMethods.openPanel) ? canvas : panel).transform);
+            button.AddComponent<Image>();
+            Ui("Label", button.transform).AddComponent<TextMeshProUGUI>();
+            field.SetValue(debug, button.AddComponent<Button>());
+        }
+        debug.spritePanel = Ui("SpritePanel", panel.transform);
+        debug.message = Ui("Message", panel.transform);
+        debug.spellScrollContent = Ui("Spells", panel.transform);
+        debug.playerPosition = Ui("PlayerPosition", panel.transform).AddComponent<TextMeshProUGUI>();
+        // [DebugSaveCharacterCusto.SaveCurrentCharacterInfo, the saveCusto button] the panel's own
+        // customization [UICharacterCustomization.Instance: the body type; isOnDebugPanelTools].
+        Ui("Customization", panel.transform).AddComponent<UICharacterCustomization>().isOnDebugPanelTools = true;
+
+        var console = canvas.AddComponent<ConsoleCommandUI>();
+        var consolePanel = Ui("Console", canvas.transform);
+        consolePanel.SetActive(false);
+        Set(console, "console", consolePanel);
+        var input = Ui("Input", consolePanel.transform).AddComponent<InputField>();
+        input.textComponent = Ui("Text", input.transform).AddComponent<Text>();
+        input.onValueChanged.AddListener(_ => console.OnValueChanged());
+        input.onEndEdit.AddListener(_ => console.OnEndEdit());
+        Set(console, "inputField", input);
+        Set(console, "contentList", Ui("Commands", consolePanel.transform));
+        var label = Ui("CommandLabel", consolePanel.transform);
+        label.SetActive(false);
+        Set(console, "textMesh", label.AddComponent<TextMeshProUGUI>());
+        Set(console, "textHelper", Ui("Helper", consolePanel.transform).AddComponent<Text>());
+        console.textAutocomplete = Ui("Autocomplete", consolePanel.transform).AddComponent<Text>();
+        console.textMeshInfoList = Ui("Info", consolePanel.transform).AddComponent<TextMeshProUGUI>();
+
+        var activation = Add<UIDebugActivation>("UIDebugActivation");
+        Set(activation, "UIDebugToDisable", canvas);
+        var freeCamera = new GameObject("FreeCamera", typeof(Camera));
+        freeCamera.SetActive(false);
+        Set(activation, "CameraToEnable", freeCamera);
+        canvas.SetActive(true);
+    }
+
+    // [UIAudioManager.PlayClipAtPoint: an item released from the mouse or dropped into a socket falls
+    // with a sound] the pool of audio sources, cloned from its prefab, and the pitch settings (none: the
+    // default pitch).
+    static void BuildAudioPool()
+    {
+        var pool = Add<PoolManager>("PoolManager");
+        pool.audioSourceInstance = PlayerLoop.CreatePrefab("AudioSource");
+        pool.audioSourceInstance.AddComponent<AudioSource>();
+        pool.audioSourceGroup = pool.transform;
+        Add<AudioPitchModifier>("AudioPitchModifier");
+    }
+
+    // [GenerateThumbnails.TakeItemsScreenshot] the items placed in levels, by category (a blank torch
+    // with its renderer: the meshes are missing art).
+    static void BuildMeshItems(AssetsManager assets)
+    {
+        var torch = PlayerLoop.CreatePrefab("Torch");
+        torch.AddComponent<MeshRenderer>();
+        assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = "Lights", gameObjects = { torch } });
+    }
+
+    // [UIMainWindow: L shows the quest log panel and calls its canvas's UICanvasCallBack] the quest log
+    // window in the main window's quest log panel, opened and closed by the callback as the inspector
+    // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones].
+    static void BuildQuestLog()
+    {
+        var panel = MainWindowPanel("QuestLog").gameObject;
+        var window = panel.AddComponent<StandardUIQuestLogWindowOverride>();
+        var callback = panel.AddComponent<UICanvasCallBack>();
+        callback.CanvasIsEnabled.AddListener(window.Open);
+        callback.CanvasIsDisabled.AddListener(window.Close);
     }
 }

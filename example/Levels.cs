@@ -5,7 +5,10 @@
 // floor tiles (TileManagerSO). See GameHost.cs.
 using System;
 using System.Linq;
+using PixelCrushers.DialogueSystem;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 public static partial class GameHost
@@ -47,6 +50,353 @@ public static partial class GameHost
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
+        if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
+        if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
+        if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
+    }
+
+    // ---- PrisonCells' level objects ----
+
+    // [Gameplay.OnMouseDown → Animate; GameplayTrigger.Start registers each trigger with its door in
+    // GamePlayController.registerGameplay, and Lever, KeyHole and SocketItemGroup their state in
+    // LockedItemManager: what a save holds] the puzzles beside the spawn point, each opening its door: a
+    // lever, a key hole taking an IronKey, a pressure plate [OnTriggerEnter/Exit], and two sockets
+    // [SocketItem.OnMouseDown] taking a SilverKey and a CopperKey. Their GUIDs are fixed, as the scene
+    // holds them, so the level rebuilt on a reload finds its saved state.
+    static void BuildPuzzles(Transform level)
+    {
+        var lever = PuzzleTrigger<Lever>("Lever", level, new Vector3(3, 0, 4), "DoorLever");
+        lever.AudioSource = lever.GetComponent<AudioSource>();
+        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
+        Set(lever, "rod", Child("Rod", lever.transform));
+        lever.gameObject.SetActive(true);
+
+        var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0, 3), "DoorKeyHole");
+        keyHole.isLocked = true;
+        keyHole.keyNeeded = ResourcesEnum.KeyType.IronKey;
+        Set(keyHole, "useKey", new AudioClip { name = "UseKey" });
+        Set(keyHole, "lockedHole", new AudioClip { name = "LockedHole" });
+        keyHole.gameObject.SetActive(true);
+
+        var plate = PuzzleTrigger<PressurePlate>("PressurePlate", level, new Vector3(3, 0, 1), "DoorPlate");
+        plate.gameObject.AddComponent<BoxCollider>();
+        plate.pressurePlate = Child("Plate", plate.transform);
+        plate.gameObject.SetActive(true);
+
+        var sockets = PuzzleTrigger<SocketItemGroup>("Sockets", level, new Vector3(3, 0, 2), "DoorSockets");
+        foreach (var key in new[] { ResourcesEnum.KeyType.SilverKey, ResourcesEnum.KeyType.CopperKey })
+        {
+            var socket = Add<GUIDGenerator>("Socket" + key, sockets.transform);
+            socket._id = socket.name;
+            socket.gameObject.AddComponent<BoxCollider>();
+            var item = socket.gameObject.AddComponent<SocketItem>();
+            item.challengeItem.keyType = key;
+            Set(item, "onCompleteRevealItem", Child("Revealed", socket.transform));
+            Set(item, "onCompleteRevealEffect", Child("Glow", socket.transform));
+        }
+        sockets.gameObject.SetActive(true);
+    }
+
+    // A trigger (off, operating when on) and the door it opens, each inactive with its GUID until the
+    // caller has set its fields and turns the trigger on.
+    static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, string door) where T : GameplayTrigger
+    {
+        var trigger = Inactive<T>(name, level);
+        trigger.transform.position = position;
+        trigger.gameObject.AddComponent<AudioSource>();
+        trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        trigger.objectToTrigger = new Gameplay[] { PuzzleDoor(door, level) };
+        return trigger;
+    }
+
+    // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source.
+    static Door PuzzleDoor(string name, Transform level)
+    {
+        var door = Inactive<Door>(name, level);
+        door.transform.position = new Vector3(6, 0, 3);
+        door.animationItem = Clips(door.gameObject, "Open", "Close");
+        door.gateCollider = Add<BoxCollider>("Gate", door.transform);
+        Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
+        door.gameObject.SetActive(true);
+        return door;
+    }
+
+    static GameObject Child(string name, Transform parent)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static T Inactive<T>(string name, Transform parent) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        go.AddComponent<GUIDGenerator>()._id = name;
+        return go.AddComponent<T>();
+    }
+
+    // An Animation holding a blank clip under each name (the clips are missing art).
+    static Animation Clips(GameObject go, params string[] names)
+    {
+        var animation = go.AddComponent<Animation>();
+        foreach (var name in names) animation.AddClip(new AnimationClip { name = name }, name);
+        return animation;
+    }
+
+    // The mini-puzzles' panels in the level's canvas, closed until the player clicks their terminal (a
+    // prop whose CustomMouseEvents.onMouseDownEvent shows the panel, as the inspector wires it):
+    // [FindWord.OnEnable] builds the word's slots and the shuffled letters from its two prefabs (a
+    // letter moves on a right click [QuickSetLetterPosition.OnPointerDown]); its timer labels, result
+    // label, Exit and Force Hack buttons. [Sudoku.Start] clones its first cell (an input field with its
+    // placeholder and text, children 0 and 1) into the grid of the GridLayoutGroup's constraint count;
+    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku].
+    static void BuildMiniPuzzles(Transform level)
+    {
+        var canvas = Ui("PuzzleCanvas", level);
+        var findWord = Ui("FindWord", canvas.transform);
+        findWord.SetActive(false);
+        var puzzle = findWord.AddComponent<FindWord>();
+        foreach (var field in new[] { "accessCode", "timerTextMinSec", "timerTextMillliSec" })
+        {
+            Set(puzzle, field, Ui(field, findWord.transform).AddComponent<TextMeshProUGUI>());
+        }
+        Set(puzzle, "parentWord", Ui("Word", findWord.transform));
+        Set(puzzle, "parentLetter", Ui("Letters", findWord.transform));
+        var wordSlot = PlayerLoop.CreatePrefab("WordSlot");
+        Ui("Letter", wordSlot.transform).AddComponent<TextMeshProUGUI>();
+        Set(puzzle, "wordInstanceButton", wordSlot);
+        var letterSlot = PlayerLoop.CreatePrefab("LetterSlot");
+        var letter = Ui("Letter", letterSlot.transform);
+        letter.AddComponent<TextMeshProUGUI>();
+        letter.AddComponent<QuickSetLetterPosition>();
+        Set(puzzle, "letterInstanceButton", letterSlot);
+        Set(puzzle, "exitButton", Ui("Exit", findWord.transform).AddComponent<Button>());
+        Set(puzzle, "forceHackButton", Ui("ForceHack", findWord.transform).AddComponent<Button>());
+        Terminal("FindWordTerminal", level, new Vector3(2, 0, 3), findWord);
+
+        var sudokuPanel = Ui("Sudoku", canvas.transform);
+        sudokuPanel.SetActive(false);
+        var grid = Ui("Grid", sudokuPanel.transform);
+        grid.AddComponent<GridLayoutGroup>().constraintCount = 4;
+        var sudoku = grid.AddComponent<Sudoku>();
+        sudoku.lerpTime = 0.05f;
+        var cell = Ui("Cell", grid.transform);
+        Ui("Placeholder", cell.transform).AddComponent<Text>();
+        sudoku.inputField = cell.AddComponent<InputField>();
+        sudoku.inputField.textComponent = Ui("Text", cell.transform).AddComponent<Text>();
+        Ui("Solve", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.Solve);
+        Ui("Clear", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.ClearSudoku);
+        Terminal("SudokuTerminal", level, new Vector3(3, 0, 5), sudokuPanel);
+    }
+
+    static void Terminal(string name, Transform level, Vector3 position, GameObject panel)
+    {
+        var terminal = Child(name, level);
+        terminal.transform.position = position;
+        terminal.AddComponent<BoxCollider>();
+        terminal.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => panel.SetActive(true));
+    }
+
+    // Joymanda, who offers the quest FindTheKey [QuestNPCController, a controller on a non-team NPC: it
+    // finds her quests by her name, gives her actor and the quest's conversation to her DialogueActor and
+    // DialogueSystemTrigger and turns them and her Usable on; the party's Selector sends OnUse to her
+    // collider], and the quest's two volumes [ColliderEvent.OnTriggerEnter, for the party only, wired to
+    // QuestTriggerCustomEntry.FireQuestEntryOnEvent: an entry of FindTheKey succeeds].
+    static void BuildQuestGiver(Transform level)
+    {
+        var npc = Child("Joymanda", level);
+        npc.SetActive(false);
+        npc.transform.position = new Vector3(5, 0, 3);
+        npc.AddComponent<BoxCollider>();
+        var controller = npc.AddComponent<QuestNPCController>();
+        Set(controller, "NPC", npc);
+        Set(controller, "isQuestControllerOnNonNPC", true);
+        Set(controller, "dialogueActor", npc.AddComponent<DialogueActor>());
+        Set(controller, "dialogueSystemTrigger", npc.AddComponent<DialogueSystemTrigger>());
+        Set(controller, "usable", npc.AddComponent<Usable>());
+        npc.SetActive(true);
+
+        foreach (var (name, entry) in new[] { ("OldCells", 1), ("KeyCell", 2) })
+        {
+            var volume = Child(name, level);
+            volume.transform.position = new Vector3(6, 0, 3);
+            volume.AddComponent<BoxCollider>();
+            var questEntry = volume.AddComponent<QuestTriggerCustomEntry>();
+            questEntry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = "FindTheKey", questEntry = entry, questState = QuestState.Success };
+            var colliderEvent = volume.AddComponent<ColliderEvent>();
+            Set(colliderEvent, "triggerForPlayerOnly", true);
+            colliderEvent.TriggerEnter.AddListener(_ => questEntry.FireQuestEntryOnEvent());
+        }
+    }
+
+    // ---- level objects of the combat jobs ----
+
+    // [CreatureGenerator: Gameplay.Start → GameplayAfterStart → StartSpawn] a creature generator in the
+    // loaded level: its GUIDGenerator [Gameplay.Awake], the creatures it spawns, its spawn point, count
+    // and delay, started with the level [autoStartGenerator]. Returns it once its scripts have woken.
+    public static CreatureGenerator AddCreatureGenerator(LevelManager.AllLevels level, Vector3 spawnPoint, int count, float delay, params GameObject[] creatures)
+    {
+        var go = new GameObject("CreatureGenerator");
+        go.AddComponent<GUIDGenerator>();
+        var generator = go.AddComponent<CreatureGenerator>();
+        generator.creatureToSpawn = creatures;
+        generator.spawnPoint = new GameObject("SpawnPoint").transform;
+        generator.spawnPoint.SetParent(go.transform, false);
+        generator.spawnPoint.position = spawnPoint;
+        generator.nbOfCreatureToSpawn = count;
+        generator.delayBetweenSpawn = delay;
+        generator.autoStartGenerator = true;
+        SceneManager.MoveGameObjectToScene(go, SceneManager.GetSceneByName(level.ToString()));
+        return generator;
+    }
+    // [BossFightManager: the boss's pounce event raises columns around the party; BossFightBehavior:
+    // the stages; CreatureDeath → CreatureEndGame → PlayerEndGame] the boss arena in the loaded level:
+    // the boss (the BossFight creature, with its stage list, its Pounce clip and the collider that breaks
+    // columns), its floor tiles
+    // [BossFightManager.OnEnable], the pool of columns, each breakable [FractureMesh.MeshIsFractured →
+    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], and CreatureEndGame. Returns the boss.
+    public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
+    {
+        var scene = SceneManager.GetSceneByName(level.ToString());
+        var boss = CreaturePrefab("BossFight", CreatureAnimController.AnimationType.Pounce);
+        JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("BossFightStages").text, boss.AddComponent<BossFightBehavior>());
+        boss.GetComponent<BehaviorTree>().minRoadMapDistanceAttack = 2;
+        // [FractureMesh.OnTriggerEnter] what breaks a column: the boss's body
+        var breaker = Add<BoxCollider>("ColumnBreaker", boss.transform).gameObject;
+        breaker.tag = Tag(TagsList.TagsLists.FracturedColliderDetector);
+        breaker.layer = LayerMask.NameToLayer("Ignore Raycast");
+
+        var arena = new GameObject("BossArena");
+        arena.SetActive(false);
+        var manager = arena.AddComponent<BossFightManager>();
+        var tiles = new GameObject("ArenaTiles");
+        tiles.transform.SetParent(arena.transform, false);
+        foreach (var tile in FloorTiles.listOfTiles.Where(t => t.myTileLevel == level).SelectMany(t => t.myTileProperties))
+        {
+            var group = new GameObject("TileGroup");
+            group.transform.SetParent(tiles.transform, false);
+            var floor = Add<TileVisibility>("Tile", group.transform);
+            floor.transform.position = tile.tilePositionInWorld;
+            floor.parentTransform = floor.transform;
+        }
+        Set(manager, "arenaGroupTiles", tiles);
+        var pool = Get<System.Collections.Generic.List<GameObject>>(manager, "raisingColumnsPool");
+        for (int i = 0; i < columns; i++)
+        {
+            var raise = Add<RaiseColumn>("Column" + i, arena.transform);
+            Set(raise, "audioSource", raise.gameObject.AddComponent<AudioSource>());
+            Set(raise, "clipColumnShake", new AudioClip { name = "ColumnShake" });
+            var column = new GameObject("Column");
+            column.transform.SetParent(raise.transform, false);
+            column.SetActive(false);
+            Set(raise, "column", column);
+            var vfx = new GameObject("Vfx");
+            vfx.transform.SetParent(raise.transform, false);
+            vfx.SetActive(false);
+            Set(raise, "vfxsGroup", vfx);
+            var vfxCollider = vfx.AddComponent<BoxCollider>();
+            vfxCollider.enabled = false;
+            Set(raise, "vfxCollider", vfxCollider);
+            column.AddComponent<GUIDGenerator>();
+            column.AddComponent<BoxCollider>();
+            var fracture = column.AddComponent<FractureMesh>();
+            fracture.ignoreGuidRegistration = true;
+            fracture.myParticles = new GameObject("Particles");
+            fracture.myParticles.transform.SetParent(column.transform, false);
+            fracture.MeshIsFractured.AddListener(raise.ColumnIsDestroyed);
+            pool.Add(raise.gameObject);
+        }
+        arena.AddComponent<CreatureEndGame>();
+        SceneManager.MoveGameObjectToScene(arena, scene);
+        arena.SetActive(true);
+        return UnityEngine.Object.Instantiate(boss, bossPosition, Quaternion.Euler(0, 270, 0), scene.GetRootGameObjects()[0].transform);
+    }
+
+    // ---- level objects the party jobs act on, placed in the loaded level by the tests ----
+
+    /// <summary>A companion waiting to be recruited [AddNewNPC.Start: the NPC of that name, or a new one,
+    /// shown on its PlayerNPC's in-level body; NPCReturnGroup.ReturnToGroup (isNPCPlacedInLevel) finds the
+    /// AddNewNPC above the body's parent tagged NPCPlayer]; the sign above it [AddNewNPC hides the sign's
+    /// holder]. Returns the body's NPCReturnGroup.</summary>
+    public static NPCReturnGroup BuildRecruit(string npcName, Vector3 position)
+    {
+        var root = new GameObject("AddNewNPC_" + npcName);
+        root.SetActive(false);
+        root.transform.position = position;
+        var recruit = root.AddComponent<AddNewNPC>();
+        recruit._guidGenerator = root.AddComponent<GUIDGenerator>();
+        recruit.npcName = npcName;
+        Set(recruit, "linkedGo", new GameObject[0]);
+        Set(recruit, "signNPC", Add<Sign>("Sign", Child("SignHolder", root.transform).transform));
+        var npc = Add<PlayerNPC>("NPC", root.transform);
+        npc.gameObject.tag = Tag(TagsList.TagsLists.NPCPlayer);
+        var body = VillagerBody(npc.transform);
+        body.isNPCPlacedInLevel = true;
+        body.gameObject.SetActive(false);
+        Set(npc, "playerPrefabNewNPC", body.gameObject);
+        Set(recruit, "characterPrefab", body.gameObject);
+        Set(recruit, "playerNpc", npc);
+        NameLabel(npc);
+        root.SetActive(true);
+        return body;
+    }
+
+    /// <summary>A village where companions can be left [PlayerLocation.OnTriggerEnter with the party's
+    /// collider: the location Village and the object tagged Village; UICharacterRemove and
+    /// UICharacterRemoveInformation drop into it; Village.SpawnCharacterAtPosition clones its PlayerNPC
+    /// prefab, whose villager body NPCReturnGroup.ReturnToGroup brings back]. Returns its location box.</summary>
+    public static PlayerLocation BuildVillage(Vector3 position)
+    {
+        var root = new GameObject("Village") { tag = Tag(TagsList.TagsLists.Village) };
+        root.SetActive(false);
+        root.transform.position = position;
+        var village = root.AddComponent<Village>();
+        village._guidGenerator = root.AddComponent<GUIDGenerator>();
+        var patrols = Child("Patrols", root.transform).transform;
+        Child("Patrol0", patrols).transform.localPosition = new Vector3(3, 0, 0);
+        Set(village, "patrols", patrols.gameObject);
+        var villager = PlayerLoop.CreatePrefab("PlayerNPCVillage").AddComponent<PlayerNPC>();
+        var body = PlayerLoop.CreatePrefab("VillagerBody");
+        VillagerBody(body.transform);
+        Set(villager, "playerPrefabVillage", body);
+        NameLabel(villager);
+        Set(village, "characterPrefab", villager.gameObject);
+        var location = Add<PlayerLocation>("PlayerLocation", root.transform);
+        location.currentPlayerLocation = PlayerLocation.PlayerLocationEnum.Village;
+        location.gameObject.AddComponent<BoxCollider>().size = new Vector3(9, 3, 9);
+        root.SetActive(true);
+        return location;
+    }
+
+    // [NPCReturnGroup.ReturnToGroup] a body with its renderer, found by PlayerNPC.SetCharacter.
+    static NPCReturnGroup VillagerBody(Transform parent)
+    {
+        var body = Add<NPCReturnGroup>("Body", parent);
+        body.gameObject.AddComponent<SkinnedMeshRenderer>();
+        body.gameObject.AddComponent<CapsuleCollider>();
+        return body;
+    }
+
+    // [PlayerNPC.SetCharacter] the name over the character's head.
+    static void NameLabel(PlayerNPC npc)
+    {
+        npc.characterNameCanvas = Add<Canvas>("NameCanvas", npc.transform);
+        npc.characterName = npc.characterNameCanvas.gameObject.AddComponent<TMPro.TextMeshPro>();
+    }
+
+    /// <summary>A journal volume [ColliderEvent.OnTriggerEnter → its TriggerEnter, wired to
+    /// JournalTrigger.EnteredTrigger as the scene wires it] that adds its entry when the party enters.</summary>
+    public static ColliderEvent BuildJournalVolume(int chapterIndex, JournalManager.JournalEntry entry, Vector3 position)
+    {
+        var volume = Add<ColliderEvent>("JournalTrigger_" + entry);
+        volume.transform.position = position;
+        volume.gameObject.AddComponent<BoxCollider>();
+        var trigger = volume.gameObject.AddComponent<Dravivan.Environment.JournalTrigger>();
+        trigger.journalEntries = new JournalManager.JournalEntries { chapterIndex = chapterIndex, journalEntry = entry, entryTitleId = entry + "_title", entryContentId = entry + "_content" };
+        volume.TriggerEnter.AddListener(trigger.EnteredTrigger);
+        return volume;
     }
 
     // ---- the level objects of the world jobs (walls, floors, triggers, stairs, traps...): a level
