@@ -414,6 +414,8 @@ public static partial class GameHost
         Add<StreamingManager>("StreamingManager");
         // [TeleportStreaming, DungeonEntrance, RiftTransition: the fade, the move and the levels shown]
         Add<TeleportManager>("TeleportManager");
+        // [UICharacterInGameUpdate.HandButtonPressed: a rope used from a hand] the rope's fade down a hole
+        BlankArt(Add<RopeManager>("RopeManager"));
     }
 
     // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors

@@ -177,6 +177,37 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A new game again, Maelis holding the item in her right hand (as a save would hold it).
+        static void NewGameHolding(string rightHand)
+        {
+            TestHost.Reset();
+            Assert.True(GameHost.Boot(PlayerLoop.PersistentDataPath, 20000));
+            Assert.True(GameHost.Click(GameHost.OpenCreator("Maelis")));
+            PlayerManager.Instance.ReturnCharacterPlayer().inventory.Add(new InventoryManager.Item { resourcesItem = ResourceManager.Instance.ReturnItemInstance(rightHand), slotIndex = 7, inventorySection = InventoryManager.InventorySection.RightHand });
+            Assert.True(GameHost.WaitForLevel());
+        }
+
+        [Fact]
+        public void ARopeUsedFromTheHandLowersThePartyDownTheHoleAheadButNotOnFlatGround()
+        {
+            NewGameHolding("Rope");
+            GameHost.BuildGround(new Vector3(3, 0, 3));
+            GameHost.BuildGround(new Vector3(6, 0, 3));
+
+            GameHost.PressKey(KeyCode.Alpha2);
+            GameHost.RunUntil(() => false, 60);
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+            Assert.Contains("You can't use a rope here.", UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text));
+
+            GameHost.BuildGround(new Vector3(9, -9, 3));
+            Step(KeyCode.W);
+            GameHost.PressKey(KeyCode.Alpha2);
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsUsingRope));
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsUsingRope));
+            Assert.InRange(Vector3.Distance(new Vector3(9, -9, 3), Party.position), 0f, 0.001f);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 3. Areas and streaming ----
 
         [Fact]
