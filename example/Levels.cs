@@ -546,11 +546,7 @@ public static partial class GameHost
     public static Elevator BuildElevator(Vector3 position, float offsetVertical, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var parent = GameplayObject("Elevator", position, level);
-        var lever = Add<BoxCollider>("Lever", parent.transform).gameObject.AddComponent<Animation>();
-        foreach (var clip in new[] { "Up", "Down" })
-        {
-            lever.AddClip(new AnimationClip { name = clip }, clip);
-        }
+        var lever = Clips(Add<BoxCollider>("Lever", parent.transform).gameObject, "Up", "Down");
         var elevator = lever.gameObject.AddComponent<Elevator>();
         elevator.direction = NavigationGameplay.DirectionNav.UpDown;
         elevator.offsetHorizontal = 0;
@@ -665,11 +661,7 @@ public static partial class GameHost
         hole.offsetVertical = -depth;
         Set(hole, "navigationSetBoxCollider", go.GetComponent<BoxCollider>());
         var trap = go.AddComponent<TrapHoleSingle>();
-        trap.animationItem = go.AddComponent<Animation>();
-        foreach (var clip in new[] { "Open", "Close" })
-        {
-            trap.animationItem.AddClip(new AnimationClip { name = clip }, clip);
-        }
+        trap.animationItem = Clips(go, "Open", "Close");
         Add<AudioSource>("Audio", go.transform);
         BlankArt(trap);
         go.SetActive(true);
