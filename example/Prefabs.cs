@@ -389,4 +389,131 @@ public static partial class GameHost
             assets.mySpellsAssets.Add(prefab);
         }
     }
+
+    // ---- the fire camp ----
+
+    // [FireCampManager.InstanciateFireCamp] the camp the fire-camp item places, tagged CampFire
+    // [BuildingClass.EnablePanel finds it from its building]: [FireCamp] its GUID, seat points, effects
+    // [FireCampEffects] and rest [FireCampPlayerRest]; its Campfire building at Tier1, its top tier
+    // [BuildingClass: the tier visuals, footprints and busy tiles; UICraftingBuilding.MaxReached shows the
+    // rest and remove buttons]; the area the party stands in [PlayerLocation CampFire: a click on the
+    // building then selects the camp, BuildingClass.EnablePanel; PlayerCraftingLocation: the camp's
+    // station, which the open menu watches]; for the rest
+    // [FireCampPlayerRest.StartSequence] the exit button it puts on the canvas, the seats of the resting
+    // party [PlayerCustomizationFireCamp, FireCampNPCPosition; Player3DCustomization: the character's
+    // parts; UICharacterColorCustomization.Start: its renderer] and the tier footprint it hides.
+    static GameObject FireCampPrefab()
+    {
+        var camp = PlayerLoop.CreatePrefab("FireCamp");
+        camp.tag = Tag(TagsList.TagsLists.CampFire);
+        var fireCamp = camp.AddComponent<FireCamp>();
+        fireCamp._guidGenerator = camp.AddComponent<GUIDGenerator>();
+        var points = new GameObject("RefPoint");
+        points.transform.SetParent(camp.transform, false);
+        for (int i = 0; i < 4; i++) new GameObject("Point" + i).transform.SetParent(points.transform, false);
+        Set(fireCamp, "refPoint", points);
+        var effects = Add<FireCampEffects>("Effects", camp.transform);
+        var flames = new GameObject("Flames");
+        flames.transform.SetParent(effects.transform, false);
+        flames.SetActive(false);
+        Set(effects, "fireEffects", flames);
+        Set(effects, "audioFade", Add<AudioSource>("Audio", effects.transform).gameObject.AddComponent<AudioFade>());
+        fireCamp.fireCampEffects = effects;
+
+        var building = Building(BuildingClass.BuildingType.Campfire, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, camp.transform);
+
+        var rest = Add<FireCampPlayerRest>("Rest", camp.transform);
+        Set(fireCamp, "fireCampPlayerRest", rest);
+        Set(rest, "fireCamp", fireCamp);
+        Set(rest, "buildingClass", building);
+        Set(rest, "TierFootPrintSection", Get<GameObject>(building, "BuidingSizeGroup").transform);
+        var exit = PlayerLoop.CreatePrefab("FireCampExit");
+        exit.AddComponent<RectTransform>();
+        exit.AddComponent<Button>();
+        Set(rest, "fireCampButton", exit);
+        var seats = new GameObject("Seats");
+        seats.transform.SetParent(rest.transform, false);
+        seats.SetActive(false);
+        for (int i = 0; i < 4; i++)
+        {
+            var seat = Add<PlayerCustomizationFireCamp>("Seat" + i, seats.transform);
+            var character = Add<MeshRenderer>("Character", seat.transform).gameObject;
+            Set(seat, "character", character);
+            Set(seat.GetComponent<UICharacterColorCustomization>(), "character", character);
+            var look = seat.GetComponent<Player3DCustomization>();
+            Set(look, "maleCharacterParts", new GameObject("Male"));
+            Set(look, "femaleCharacterParts", new GameObject("Female"));
+            var position = Add<FireCampNPCPosition>("Position", seat.transform);
+            position.npcPosition = points.transform.GetChild(i);
+            position.npcIndexPosition = i + 1;
+            Set(position, "fireCampTr", camp.transform);
+        }
+        Set(rest, "defaultCharactersSetup", seats);
+
+        var area = Add<BoxCollider>("CampArea", camp.transform);
+        area.size = new Vector3(9, 3, 9);
+        area.gameObject.AddComponent<PlayerLocation>().currentPlayerLocation = PlayerLocation.PlayerLocationEnum.CampFire;
+        CraftingArea(area, building, ResourcesEnum.CraftingToolRequirement.CampFire);
+        return camp;
+    }
+
+    // ---- buildings and stations ----
+
+    // [BuildingClass: Awake sorts its tier visuals, footprints and busy tiles by their children named
+    // after the tiers (SetStateGroup throws when the first two differ), FadeInNewState shows the reached
+    // ones; GUIDGenerator (required) keys it in BuildingManager] a building of the type, at the tier, with
+    // children Tier1 up to its top tier.
+    static BuildingClass Building(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Transform parent = null)
+    {
+        var go = new GameObject(type + "Building");
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        var building = go.AddComponent<BuildingClass>();
+        building.buildingType = type;
+        building.buildingLevel = level;
+        building.buildingLevelMaxCapacity = max;
+        foreach (var group in new[] { "StateGroup", "BuidingSizeGroup", "MapBusyTileGroup" })
+        {
+            var holder = new GameObject(group);
+            holder.transform.SetParent(building.transform, false);
+            for (var tier = BuildingClass.BuildingLevel.Tier1; tier <= max; tier++)
+            {
+                var state = new GameObject(tier.ToString());
+                state.transform.SetParent(holder.transform, false);
+                state.SetActive(false);
+            }
+            Set(building, group, holder);
+        }
+        go.SetActive(true);
+        return building;
+    }
+
+    // [PlayerCraftingLocation.OnTriggerEnter: the party standing in it crafts at the building's station
+    // and tier] the building's crafting area, on a trigger volume.
+    static PlayerCraftingLocation CraftingArea(Collider area, BuildingClass building, ResourcesEnum.CraftingToolRequirement tool)
+    {
+        var station = area.gameObject.AddComponent<PlayerCraftingLocation>();
+        Set(station, "buildingClass", building);
+        Set(station, "toolLocationForCrafting", tool);
+        return station;
+    }
+
+    // [UICraftingPlayersInventory.DisplayItems] an item's icon in the crafting panel: its image
+    // [UISetImageIcon], tint [UISetImageBackground] and count; [DragHandler] the click that picks it up;
+    // [UICraftingManualSlots.AttachDragHandlerSetup, once dropped in a manual slot] its CanvasGroup,
+    // tooltip, throw [Dravivan.Player.Throw, off until carried] and slot index [UICraftingManualSlotIndex].
+    static GameObject CraftingIconPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("CraftingIcon");
+        prefab.AddComponent<RectTransform>();
+        prefab.AddComponent<CanvasGroup>();
+        Set(prefab.AddComponent<UISetImageIcon>(), "imageSprite", prefab.AddComponent<Image>());
+        prefab.AddComponent<DragHandler>();
+        Set(prefab.AddComponent<UISetImageBackground>(), "backgroundImage", Add<Image>("Background", prefab.transform));
+        Add<TextMeshProUGUI>("Count", prefab.transform);
+        prefab.AddComponent<UIToolTip>();
+        prefab.AddComponent<Dravivan.Player.Throw>().enabled = false;
+        Add<UICraftingManualSlotIndex>("SlotIndex", prefab.transform);
+        return prefab;
+    }
 }
