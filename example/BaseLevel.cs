@@ -35,6 +35,11 @@ public static partial class GameHost
         BuildPopups();
         BuildOptionsPanel(gameCanvas);
         BuildSingletonLoader();
+        BuildWorldManagers();
+        BuildNewAreaBanner(gameCanvas);
+        BuildBindingStoneWindow(gameCanvas);
+        BuildTravelMenu(gameCanvas);
+        BuildWorldMapUi();
         BuildCombatManagers();
         BuildPartyShield(party);
         BuildHudAssets(party);
@@ -182,6 +187,7 @@ public static partial class GameHost
         Set(mouseLook, "projectilePushCollider", push);
         // [FireCampPlayerRest.StartSequence] the camera's volumetric lighting
         look.AddComponent<Aura2API.AuraCamera>();
+        BuildPartyNavigation(player, movement);
         return player;
     }
 
@@ -223,6 +229,8 @@ public static partial class GameHost
         var mainCanvas = Ui("MainCanvas", null);
         // [UICanvasManager.OnEnable: Canvas, which the portraits (UICharacterInGame.Start) and tooltips read]
         mainCanvas.AddComponent<Canvas>();
+        // [UICanvasManager.OnEnable: CanvasScaler, whose reference resolution the map's note tooltip reads]
+        mainCanvas.AddComponent<CanvasScaler>();
         var canvasManager = mainCanvas.AddComponent<UICanvasManager>();
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
         Set(canvasManager, "signPopupMessage", sign);
@@ -406,6 +414,166 @@ public static partial class GameHost
         var singletonLoader = Add<SingletonLoader>("SingletonLoader");
         Set(singletonLoader, "playerManager", PlayerManagerPrefab());
         Set(singletonLoader, "gameManager", GameManagerPrefab());
+    }
+
+    // The managers a step and a climb read: [PlayerMovement.ValidatePath/SetMove, NavigationSet, Hole]
+    // NavigationManager; [PlayerMovement.Move/SetStreamingLevelStatus, StreamingVolume,
+    // NavigationGameplay.StreamLevel] StreamingManager.
+    static void BuildWorldManagers()
+    {
+        Add<NavigationManager>("NavigationManager");
+        Add<StreamingManager>("StreamingManager");
+        // [TeleportStreaming, DungeonEntrance, RiftTransition, BankHideout.TeleportPlayer: the fade, the move
+        // and the levels shown]
+        Add<TeleportManager>("TeleportManager");
+        // [UICharacterInGameUpdate.HandButtonPressed: a rope used from a hand] the rope's fade down a hole
+        BlankArt(Add<RopeManager>("RopeManager"));
+    }
+
+    // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors
+    // and navigation objects in; its water collider, listener filter and light.
+    static void BuildPartyNavigation(GameObject player, PlayerMovement movement)
+    {
+        movement.groundLayerMask = 1 << GroundLayer;
+        Set(movement, "navigationLayerMask", (LayerMask)(1 << NavigationLayer));
+        // [WaterDetection.OnTriggerEnter/Exit: only this collider counts as the party in the water;
+        // WaterAudio: the listener's underwater filter]
+        Add<BoxCollider>("WaterTrigger", player.transform).tag = Tag(TagsList.TagsLists.PlayerWaterTrigger);
+        player.GetComponentInChildren<Camera>(true).gameObject.AddComponent<AudioListenerController>();
+        // [CharacterLight: DarkArea dims and restores the party's light]
+        var light = Add<Light>("CharacterLight", player.transform);
+        Set(light.gameObject.AddComponent<CharacterLight>(), "characterLight", light);
+    }
+
+    // [AreaLocation.WaitForLevelReady → NewAreaDiscovered.ShowAreaMessage] the new-area banner, hidden
+    // until an area is entered: its text, fade, sound and tutorial placement.
+    static void BuildNewAreaBanner(Transform gameCanvas)
+    {
+        var banner = Ui("NewAreaDiscovered", gameCanvas);
+        banner.SetActive(false);
+        var newArea = banner.AddComponent<NewAreaDiscovered>();
+        Set(newArea, "rectTransformNewArea", banner.GetComponent<RectTransform>());
+        Set(newArea, "audioSource", banner.AddComponent<AudioSource>());
+        Set(newArea, "uISetPosition", banner.AddComponent<UISetPosition>());
+        Fade("Fade", banner.transform);
+        Ui("AreaName", banner.transform).AddComponent<TextMeshProUGUI>();
+    }
+
+    // [BindingStone.BindingStoneActivatedOpenMenu → UIBindingStoneWindow] the travel window, its panel
+    // hidden until a stone is clicked: the list of discovered stones [UIBindingStoneInWorld, one entry
+    // cloned a stone: UIBindingStoneAssign.SetDefaultBindingStoneOnClick on its click], the exit button
+    // and the teleport button [UIBindingStoneValidation.StartBindingStoneTravel on its click].
+    static void BuildBindingStoneWindow(Transform gameCanvas)
+    {
+        var window = Ui("BindingStoneWindow", gameCanvas).AddComponent<UIBindingStoneWindow>();
+        var panel = Ui("Panel", window.transform);
+        panel.SetActive(false);
+        Set(window, "bindingStonePanel", panel);
+        Set(window, "exitButton", Add<Button>("Exit", panel.transform));
+        var teleport = Add<Button>("Teleport", panel.transform);
+        teleport.onClick.AddListener(teleport.gameObject.AddComponent<UIBindingStoneValidation>().StartBindingStoneTravel);
+        Set(window, "teleportButton", teleport);
+        var entry = PlayerLoop.CreatePrefab("BindingStoneEntry");
+        var assign = entry.AddComponent<Button>().gameObject.AddComponent<UIBindingStoneAssign>();
+        PlayerLoop.AddPersistentListener(entry.GetComponent<Button>().onClick, assign, nameof(UIBindingStoneAssign.SetDefaultBindingStoneOnClick));
+        Set(assign, "bindingStoneLevelName", Add<TextMeshProUGUI>("LevelName", entry.transform));
+        Set(assign, "bindingStoneLocationText", Ui("CurrentLocation", entry.transform));
+        Set(Ui("List", panel.transform).AddComponent<UIBindingStoneInWorld>(), "bindingStonePrefab", entry);
+    }
+
+    // [TravelMenuActivation.EnableTravelMenuEvent → UITravelMenu] the travel menu, hidden until a travel
+    // point opens it: the list of available destinations [UITravelButtonList, one button cloned a
+    // destination: UITravelButtonInstance.SetDefaultDestinationOnClick on its click] and the travel button
+    // [UITravelButtonValidation.StartTravel on its click].
+    static void BuildTravelMenu(Transform gameCanvas)
+    {
+        var menu = Ui("TravelMenu", gameCanvas).AddComponent<UITravelMenu>();
+        var panel = Fade("Panel", menu.transform);
+        panel.gameObject.SetActive(false);
+        Set(menu, "travelMenuUIFade", panel);
+        var entry = PlayerLoop.CreatePrefab("TravelDestination");
+        var destination = entry.AddComponent<Button>().gameObject.AddComponent<UITravelButtonInstance>();
+        Set(destination, "text", Add<TextMeshProUGUI>("Name", entry.transform));
+        PlayerLoop.AddPersistentListener(entry.GetComponent<Button>().onClick, destination, nameof(UITravelButtonInstance.SetDefaultDestinationOnClick));
+        var list = Ui("List", panel.transform).AddComponent<UITravelButtonList>();
+        Set(list, "buttonListTemplate", entry);
+        Set(menu, "uITravelButtonList", list);
+        var travel = Add<Button>("Travel", panel.transform);
+        travel.onClick.AddListener(travel.gameObject.AddComponent<UITravelButtonValidation>().StartTravel);
+        Set(menu, "travelButton", travel);
+    }
+
+    // The world map's UI and its blank art (src/Resources/Map: the cells' "W"+open sides, the party's
+    // arrows, the note icon): [MapGenerator, on the map panel, and TileMapManager.Start] AssetsManager's
+    // map sprites and tiles, each tile showing its sprite; [WorldMapDisplay.SetMapDisplay] the map menu shown with it, the level
+    // buttons' labels; [TileMapManager.SetCurrentTileMapLevel] each layer's renderer; [TileMapManager.Update,
+    // over the open map] its orthographic camera, the player's
+    // arrow tilemap, the layer materials, the zoom [TileMapScale] and the note tooltip [UIMapNoteToolTip,
+    // cloned onto the canvas: UINoteToolTipUpdate fits and shows it]; [UIMapNotesManager] the create-note popup (its text,
+    // a legend toggle whose icon is tagged NoteLegend, confirm and cancel) and the remove-note popup.
+    static void BuildWorldMapUi()
+    {
+        var assets = Object.FindAnyObjectByType<AssetsManager>();
+        assets.myMapSpritesAssets.AddRange(Resources.LoadAll<Sprite>("Map"));
+        foreach (var tile in Resources.LoadAll<Tile>("Map"))
+        {
+            tile.sprite = Resources.Load<Sprite>("Map/" + tile.name);
+            assets.myTilesAssets.Add(tile);
+        }
+        var display = Object.FindAnyObjectByType<WorldMapDisplay>();
+        display.gameObject.AddComponent<MapGenerator>();
+        var menu = Ui("MapMenu", display.transform);
+        menu.SetActive(false);
+        display.UIMapMenus = new[] { menu };
+        Add<TextMeshProUGUI>("Label", display.buttonUp.transform);
+        Add<TextMeshProUGUI>("Label", display.buttonDown.transform);
+
+        var tileMaps = Object.FindAnyObjectByType<TileMapManager>();
+        var grid = tileMaps.GetComponentInChildren<Grid>();
+        Set(tileMaps, "GridTransform", grid.transform);
+        foreach (var layer in new[] { "environmentTileMap", "gameplayTileMap", "extraWallsTileMap", "notesTileMap" })
+        {
+            Get<GameObject>(tileMaps, layer).AddComponent<TilemapRenderer>();
+        }
+        var arrow = new GameObject("Map_PlayerArrow", typeof(Tilemap));
+        arrow.transform.SetParent(grid.transform, false);
+        Set(tileMaps, "playerArrowTileMap", arrow.GetComponent<Tilemap>());
+        var camera = Add<Camera>("MapCamera", tileMaps.transform);
+        camera.orthographic = true;
+        camera.transform.position = new Vector3(0, 0, -10);
+        Set(tileMaps, "CameraOrtho", camera);
+        for (int i = 0; i < 3; i++) tileMaps.tileMapMaterials.Add(new Material(Shader.Find("Standard")));
+        Set(Add<TileMapScale>("Zoom", tileMaps.transform), "scaleTransform", grid.transform);
+        var toolTip = PlayerLoop.CreatePrefab("NoteToolTip");
+        toolTip.AddComponent<RectTransform>();
+        toolTip.AddComponent<CanvasGroup>();
+        toolTip.AddComponent<ContentSizeFitter>();
+        toolTip.AddComponent<UINoteToolTipUpdate>();
+        Add<TextMeshProUGUI>("Text", toolTip.transform);
+        Set(Add<UIMapNoteToolTip>("NoteToolTip", tileMaps.transform), "toolTip", toolTip);
+
+        var notes = Object.FindAnyObjectByType<UIMapNotesManager>();
+        var createNote = PlayerLoop.CreatePrefab("PopupCreateNote");
+        createNote.AddComponent<RectTransform>();
+        var create = createNote.AddComponent<UIPopupCreateNote>();
+        create.inputFieldDesc = Add<TMP_InputField>("Text", createNote.transform);
+        create.inputFieldLegendIndex = Add<TMP_InputField>("LegendIndex", createNote.transform);
+        create.toggleGroup = Add<ToggleGroup>("Legend", createNote.transform);
+        var legend = Add<Toggle>("NoteSkull", create.toggleGroup.transform);
+        legend.group = create.toggleGroup;
+        legend.isOn = true;
+        var icon = Add<Image>("Icon", legend.transform);
+        icon.tag = Tag(TagsList.TagsLists.NoteLegend);
+        icon.sprite = Resources.Load<Sprite>("Map/NoteSkull");
+        notes.popupCreateNote = createNote;
+        notes.popupConfirmation = PlayerLoop.CreatePrefab("PopupRemoveNote");
+        notes.popupConfirmation.AddComponent<RectTransform>();
+        var remove = notes.popupConfirmation.AddComponent<UIPopup>();
+        foreach (var popup in new[] { create, remove })
+        {
+            popup.buttonConfirmation = Add<Button>("Confirm", popup.transform);
+            popup.buttonCancel = Add<Button>("Cancel", popup.transform);
+        }
     }
 
     // Combat: [CreatureAbility.Start → CreatureFormulas.UpdateCreatureStats] the per-size creature
@@ -1175,8 +1343,6 @@ public static partial class GameHost
         var dig = Object.FindAnyObjectByType<DigManager>();
         foreach (var holes in new[] { "dirtHolesSuccess", "dirtHolesFailure" }) Get<List<GameObject>>(dig, holes).Add(DugHolePrefab());
         BlankArt(dig);
-        // [BankHideout.TeleportPlayer: the door of a hideout takes the party inside]
-        Add<TeleportManager>("TeleportManager");
     }
 
     // The inventory panel's contents [UIPlayerInventory: draws the selected character's items into its tagged

@@ -298,6 +298,8 @@ public static partial class GameHost
             Set(update, panel, go);
         }
         BuildSpellPanel(Get<GameObject>(update, "spellPanel"), character);
+        // [WaterBreathingLevel: PlayerHazardDetection, WaterDetection and BreathingArea fill and empty its gauge]
+        Set(portrait.AddComponent<WaterBreathingLevel>(), "waterLevel", Add<Image>("HazardGauge", portrait.transform));
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
         Set(chat, "UICharacterInGame", character);
         Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));

@@ -1,0 +1,553 @@
+using System;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Moving through the world, each job from its entry in the level the player reaches through New
+    /// Game (PrisonCells, the party at (3,0,3) facing +x): the level objects a job acts on are added
+    /// to the loaded level through GameHost's level builders, and the engine messages (OnTriggerEnter,
+    /// OnMouseDown) are sent when the scenario makes them happen.
+    /// </summary>
+    public class WorldJobTests : IDisposable
+    {
+        public WorldJobTests()
+        {
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            SaveGameManager.CurrentSaveGameName = string.Empty;
+            string folder = TestHost.Reset();
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+            Assert.True(GameHost.NewGame("Maelis"));
+        }
+
+        public void Dispose()
+        {
+            PlayerLoop.Reset();
+        }
+
+        static Transform Party { get { return PlayerMovement.Instance.transform; } }
+
+        // The engine's message when the party's collider enters (or leaves) a trigger.
+        static void Touch(Component trigger, string message = "OnTriggerEnter")
+        {
+            PlayerLoop.SendMessage(trigger.gameObject, message, Party.GetComponent<Collider>());
+        }
+
+        static void Wait(float seconds)
+        {
+            float end = Time.time + seconds;
+            GameHost.RunUntil(() => Time.time >= end, 100000);
+        }
+
+        static bool Loaded(LevelManager.AllLevels level)
+        {
+            return Enumerable.Range(0, SceneManager.sceneCount).Any(i => SceneManager.GetSceneAt(i).name == level.ToString());
+        }
+
+        // The player taps a key and the party finishes its step or turn.
+        static void Step(KeyCode key)
+        {
+            GameHost.PressKey(key);
+            GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
+        }
+
+        static bool Visited(int x, int y, int z)
+        {
+            return WorldMapManager.Instance.visitedTilesAttributes[new Vector3Int(x, y, z)].hasBeenVisited;
+        }
+
+        // ---- 1. Grid movement and camera ----
+
+        [Fact]
+        public void TheKeysMoveThePartyATileAStepAndTurnItAQuarterAndTheMouseLooksAround()
+        {
+            int moves = 0;
+            PlayerMovement.OnPlayerMoved count = () => moves++;
+            PlayerMovement.PlayerMoved += count;
+            try
+            {
+                Step(KeyCode.W);
+                Assert.Equal(new Vector3(6, 0, 3), Party.position);
+                Step(KeyCode.S);
+                Step(KeyCode.A);
+                Assert.Equal(new Vector3(3, 0, 6), Party.position);
+                Step(KeyCode.D);
+                Assert.Equal(new Vector3(3, 0, 3), Party.position);
+                Step(KeyCode.E);
+                Assert.Equal(180f, Party.eulerAngles.y, 3);
+                Step(KeyCode.Q);
+            }
+            finally
+            {
+                PlayerMovement.PlayerMoved -= count;
+            }
+
+            Assert.Equal(6, moves);
+            Assert.Equal((new Vector3(3, 0, 3), 90f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
+            Assert.True(Visited(6, 0, 3) && Visited(3, 0, 6));
+            Assert.False(Visited(9, 0, 3));
+
+            // Holding the right button and moving the mouse turns the camera; letting go brings it back.
+            SimpleSmoothMouseLook look = Party.GetComponentInChildren<SimpleSmoothMouseLook>();
+            PlayerLoop.SetKey(KeyCode.Mouse1, true);
+            for (int i = 1; i <= 10; i++)
+            {
+                PlayerLoop.SetMousePosition(new Vector3(20 * i, 0, 0));
+                PlayerLoop.RunFrame();
+            }
+            Assert.InRange(look.transform.localEulerAngles.y, 30f, 180f);
+            PlayerLoop.SetKey(KeyCode.Mouse1, false);
+            Assert.True(GameHost.RunUntil(() => !look.isCameraMovingBack && Quaternion.Angle(look.transform.localRotation, Quaternion.identity) < 0.5f));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AWallOrAMissingFloorTileRefusesTheStep()
+        {
+            GameHost.BuildWall(new Vector3(1.5f, 1.5f, 3)).transform.rotation = Quaternion.Euler(0, 90, 0);
+
+            Step(KeyCode.S);
+            Step(KeyCode.D);
+
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+            Assert.False(PlayerMovement.Instance.IsMoving);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 2. Special navigation ----
+
+        // Stairs and ladders going up (direction Up) end on the tile above and give the keys back: the
+        // climb used to leave the party off the grid, between the two tiles, with every key locked.
+        [Theory]
+        [InlineData(NavigationManager.NavigationType.Stairs)]
+        [InlineData(NavigationManager.NavigationType.Ladders)]
+        public void StairsAndLaddersUpTakeThePartyATileForwardAndALevelUp(NavigationManager.NavigationType type)
+        {
+            NavigationSet stairsArea = GameHost.BuildNavigationSet(new Vector3(6, 0, 3), type);
+            if (type == NavigationManager.NavigationType.Stairs)
+                GameHost.BuildNavigation<Stairs>(new Vector3(9, 0, 3), 270, NavigationGameplay.DirectionNav.Up, 3);
+            else
+                GameHost.BuildNavigation<Ladder>(new Vector3(9, 0, 3), 270, NavigationGameplay.DirectionNav.Up, 3);
+            Step(KeyCode.W);
+            Touch(stairsArea);
+
+            Step(KeyCode.W);
+            GameHost.RunUntil(() => false, 300);
+
+            Assert.Equal(new Vector3(12, 3, 3), Party.position);
+            Assert.False(PlayerMovement.Instance.IsTeamDoingSomething());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AStepOffADeepLedgeDropsThePartyToTheFloorBelowAndHurtsIt()
+        {
+            GameHost.BuildGround(new Vector3(3, 0, 3));
+            GameHost.BuildGround(new Vector3(6, -9, 3));
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+
+            Step(KeyCode.W);
+
+            Assert.Equal(new Vector3(6, -9, 3), Party.position);
+            // Of the three tiles of the drop the first two are free: one tile's damage.
+            Assert.Equal(Math.Max(0, health - (int)PlayerFormulas.ReturnFallDmgPerTile()), maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnElevatorLeverClickedFromAfarDoesNothing()
+        {
+            Elevator elevator = GameHost.BuildElevator(new Vector3(12, 3, 3), 3);
+            GameHost.RunUntil(() => false, 10);
+
+            PlayerLoop.SendMessage(elevator.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 120);
+
+            Assert.Equal(new Vector3(12, 3, 3), elevator.elevatorPlatform.position);
+            Assert.False(elevator.IsLeverOn);
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // A new game again, Maelis holding the item in her right hand (as a save would hold it).
+        static void NewGameHolding(string rightHand)
+        {
+            TestHost.Reset();
+            Assert.True(GameHost.Boot(PlayerLoop.PersistentDataPath, 20000));
+            Assert.True(GameHost.Click(GameHost.OpenCreator("Maelis")));
+            PlayerManager.Instance.ReturnCharacterPlayer().inventory.Add(new InventoryManager.Item { resourcesItem = ResourceManager.Instance.ReturnItemInstance(rightHand), slotIndex = 7, inventorySection = InventoryManager.InventorySection.RightHand });
+            Assert.True(GameHost.WaitForLevel());
+        }
+
+        [Fact]
+        public void ARopeUsedFromTheHandLowersThePartyDownTheHoleAheadButNotOnFlatGround()
+        {
+            NewGameHolding("Rope");
+            GameHost.BuildGround(new Vector3(3, 0, 3));
+            GameHost.BuildGround(new Vector3(6, 0, 3));
+
+            GameHost.PressKey(KeyCode.Alpha2);
+            GameHost.RunUntil(() => false, 60);
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+            Assert.Contains("You can't use a rope here.", UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text));
+
+            GameHost.BuildGround(new Vector3(9, -9, 3));
+            Step(KeyCode.W);
+            GameHost.PressKey(KeyCode.Alpha2);
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsUsingRope));
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsUsingRope));
+            Assert.InRange(Vector3.Distance(new Vector3(9, -9, 3), Party.position), 0f, 0.001f);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 3. Areas and streaming ----
+
+        [Fact]
+        public void EnteringAnAreaShowsItsBannerAndStreamingVolumesLoadThenUnloadALevel()
+        {
+            AreaLocation area = GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
+            int changes = 0;
+            PlayerManager.OnLocationChange count = (tool, isLevelChange) => changes++;
+            PlayerManager.LocationHasChanged += count;
+            try
+            {
+                Touch(area);
+                Wait(1);
+                Touch(area);
+                Wait(1);
+            }
+            finally
+            {
+                PlayerManager.LocationHasChanged -= count;
+            }
+
+            Assert.Equal(1, changes);
+            Assert.Equal((AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior), (PlayerManager.AreaLocationName, PlayerManager.AreaTypeName));
+            Assert.True(AreaManager.Instance.ReturnIfAreaAlreadyVisited(AreaLocation.AreaLocationName.GuardWards));
+            Assert.True(NewAreaDiscovered.Instance.gameObject.activeSelf);
+            Assert.Equal("Guard Wards", NewAreaDiscovered.Instance.GetComponentInChildren<TextMeshProUGUI>().text);
+
+            StreamingVolume preload = GameHost.BuildStreamingVolume(new Vector3(6, 0, 3), new[] { LevelManager.AllLevels.CastleCourtyard }, new LevelManager.AllLevels[0]);
+            Touch(preload);
+            Assert.True(GameHost.RunUntil(() => Loaded(LevelManager.AllLevels.CastleCourtyard)));
+            Wait(0.5f);
+            Assert.False(GameHost.LevelRoot(LevelManager.AllLevels.CastleCourtyard).gameObject.activeSelf);
+            StreamingVolume unload = GameHost.BuildStreamingVolume(new Vector3(9, 0, 3), new LevelManager.AllLevels[0], new[] { LevelManager.AllLevels.CastleCourtyard });
+            Touch(unload);
+            Assert.True(GameHost.RunUntil(() => !Loaded(LevelManager.AllLevels.CastleCourtyard)));
+            Assert.Equal(unload, StreamingManager.Instance.CurrentStreamingVolume);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    
+        [Fact]
+        public void AHatchTakesThePartyThroughAFadeToADestinationWhereItsLevelIsShown()
+        {
+            TeleportStreaming hatch = GameHost.BuildTeleportHatch(new Vector3(6, 0, 3), new Vector3(3, 0, 6), 0, new[] { LevelManager.AllLevels.PrisonCave });
+            Assert.False(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCave).gameObject.activeSelf);
+
+            PlayerLoop.SendMessage(hatch.gameObject, "OnMouseDown");
+            Assert.True(GameHost.RunUntil(() => TeleportManager.Instance.IsPlayerTeleporting));
+            Assert.True(GameHost.RunUntil(() => !TeleportManager.Instance.IsPlayerTeleporting));
+
+            Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
+            Assert.True(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCave).gameObject.activeSelf);
+            Assert.False(PlayerMovement.Instance.IsTeamDoingSomething());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void SomethingElseThanThePartyEnteringAnAreaChangesNothing()
+        {
+            AreaLocation area = GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
+            GameObject crate = GameHost.BuildWall(new Vector3(6, 0, 3));
+
+            PlayerLoop.SendMessage(area.gameObject, "OnTriggerEnter", crate.GetComponent<Collider>());
+            Wait(1);
+
+            Assert.NotEqual(AreaLocation.AreaLocationName.GuardWards, PlayerManager.AreaLocationName);
+            Assert.False(AreaManager.Instance.ReturnIfAreaAlreadyVisited(AreaLocation.AreaLocationName.GuardWards));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 4. World map and notes ----
+
+        // The player clicks a cell of the open map: the mouse over it (through the map's camera), then
+        // the left button.
+        static void ClickMapCell(Vector3Int cell)
+        {
+            Camera camera = GameHost.Get<Camera>(TileMapManager.Instance, "CameraOrtho");
+            Grid grid = TileMapManager.Instance.GetComponentInChildren<Grid>();
+            PlayerLoop.SetMousePosition(camera.WorldToScreenPoint(grid.GetCellCenterWorld(cell)));
+            GameHost.PressKey(KeyCode.Mouse0);
+        }
+
+        static UIMapNotesManager.Notes NoteAt(Vector3Int cell)
+        {
+            return UIMapNotesManager.Instance.ReturnIfNoteExists(MapGenerator.instance.CurrentMapGroupInt, cell);
+        }
+
+        [Fact]
+        public void TabOpensTheMapAClickOnACellWritesANoteASecondClickRemovesIt()
+        {
+            Vector3Int cell = new Vector3Int(2, 1, 0);
+            Step(KeyCode.W);
+
+            GameHost.PressKey(KeyCode.Tab);
+            Assert.True(WorldMapDisplay.instance.IsMapOpened);
+            ClickMapCell(cell);
+            UIPopupCreateNote popup = UnityEngine.Object.FindAnyObjectByType<UIPopupCreateNote>();
+            Assert.True(PlayerMovement.Instance.IsInNoteCreation);
+            popup.inputFieldDesc.text = "Lever behind the wall";
+            Assert.True(GameHost.Click(popup.buttonConfirmation));
+
+            Assert.Equal(("Lever behind the wall", "NoteSkull"), (NoteAt(cell).noteMessage, NoteAt(cell).spriteName));
+            Assert.False(PlayerMovement.Instance.IsInNoteCreation);
+
+            // The note is saved with the game and read back.
+            GameHost.PressKey(KeyCode.Tab);
+            GameHost.PressKey(KeyCode.F5);
+            UIMapNotesManager.Instance.notesDictPerMapSection.Clear();
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            Assert.Equal("Lever behind the wall", NoteAt(cell).noteMessage);
+
+            GameHost.PressKey(KeyCode.Tab);
+            ClickMapCell(cell);
+            Assert.True(GameHost.Click(UnityEngine.Object.FindAnyObjectByType<UIPopup>().buttonConfirmation));
+            Assert.Null(NoteAt(cell));
+            GameHost.PressKey(KeyCode.Tab);
+            Assert.False(WorldMapDisplay.instance.IsMapOpened);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithTheMapDisabledInTheSettingsTabLeavesItClosed()
+        {
+            SettingsManager.CurrentPlayerGlobalSettings.disableMap = true;
+
+            GameHost.PressKey(KeyCode.Tab);
+
+            Assert.False(WorldMapDisplay.instance.IsMapOpened);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 5. Teleport and travel ----
+
+        static Button StoneEntry(LevelManager.AllLevels level)
+        {
+            return UnityEngine.Object.FindObjectsByType<UIBindingStoneAssign>(FindObjectsSortMode.None).Single(a => a.BindingStoneProperties.levelLocationName == level).GetComponent<Button>();
+        }
+
+        static Button TeleportButton()
+        {
+            return GameHost.Get<Button>(UIBindingStoneWindow.Instance, "teleportButton");
+        }
+
+        // The courtyard's stone was found before (a save holds it discovered); the player clicks the
+        // prison's stone, picks the courtyard in the list and teleports.
+        [Fact]
+        public void ABindingStoneTakesThePartyToAnotherDiscoveredStonesLevel()
+        {
+            BindingStoneManager.Instance.UpdateBindingStoneInDict("BindingStoneCastleCourtyard", true);
+            BindingStone stone = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
+
+            PlayerLoop.SendMessage(stone.gameObject, "OnMouseDown");
+            Wait(0.3f);
+            Assert.True(UIBindingStoneWindow.Instance.ReturnIfBindingStoneMenuIsOpened());
+            Assert.True(BindingStoneManager.Instance.ReturnIfBindingStoneAlreadyActivated("BindingStonePrisonCells"));
+            Assert.False(TeleportButton().interactable);
+            Assert.True(GameHost.Click(StoneEntry(LevelManager.AllLevels.CastleCourtyard)));
+            Wait(0.3f);
+            Assert.True(GameHost.Click(TeleportButton()));
+            Assert.True(GameHost.WaitForLevel());
+
+            Assert.True(Loaded(LevelManager.AllLevels.CastleCourtyard));
+            Assert.False(Loaded(LevelManager.AllLevels.PrisonCells) || Loaded(LevelManager.AllLevels.GuardWards) || Loaded(LevelManager.AllLevels.MainMenu));
+            Assert.Equal(new Vector3(30, 0, 33), Party.position);
+            Assert.Equal(180f, Party.eulerAngles.y, 3);
+            Assert.Equal(LevelManager.AllLevels.CastleCourtyard, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ATeleportPadSendsThePartyThatStopsOnItToItsDestination()
+        {
+            TeleportPlayer pad = GameHost.BuildTeleportPad(new Vector3(6, 0, 3), new Vector3(3, 0, 6), 0);
+            Wait(1.5f);
+
+            Step(KeyCode.W);
+            Touch(pad.teleportTrigger.GetComponent<Collider>());
+            GameHost.RunUntil(() => false, 10);
+
+            Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
+            Assert.True(Visited(3, 0, 6));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheTravelMenuListsTheAvailableDestinationsAndTravelsToTheOneChosen()
+        {
+            TravelMenuActivation point = GameHost.BuildTravelPoint(new Vector3(3, 0, 6), new[] { (LevelManager.AllLevels.CastleCourtyard, true), (LevelManager.AllLevels.GuardWards, false) });
+
+            PlayerLoop.SendMessage(point.gameObject, "OnMouseDown");
+            UITravelButtonInstance destination = Assert.Single(UnityEngine.Object.FindObjectsByType<UITravelButtonInstance>(FindObjectsSortMode.None));
+            Assert.Equal("Castle Courtyard", GameHost.Get<TextMeshProUGUI>(destination, "text").text);
+            Assert.True(GameHost.Click(destination.GetComponent<Button>()));
+            Wait(0.3f);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UITravelMenu.Instance, "travelButton")));
+            Assert.True(GameHost.WaitForLevel());
+
+            Assert.True(Loaded(LevelManager.AllLevels.CastleCourtyard));
+            Assert.Equal(new Vector3(30, 0, 30), Party.position);
+            Assert.Equal(LevelManager.AllLevels.CastleCourtyard, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheStoneThePartyStandsAtCannotBeChosen()
+        {
+            BindingStone stone = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
+
+            PlayerLoop.SendMessage(stone.gameObject, "OnMouseDown");
+            Wait(0.3f);
+
+            Assert.False(GameHost.Click(StoneEntry(LevelManager.AllLevels.PrisonCells)));
+            Assert.False(TeleportButton().interactable);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 6. Traps ----
+
+        [Fact]
+        public void RaisedSpikesRefuseTheStepAndHurtThePartyOnThemButSunkSpikesDoNot()
+        {
+            TrapSpikes trap = GameHost.BuildSpikeTrap(new Vector3(6, 0, 3), 1, 1);
+            Collider spikes = trap.movableTrap.GetComponent<Collider>();
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+            Func<bool> walkable = () => TileManager.instance.ReturnIfTileIsAvailable(new Vector3(6, 0, 3));
+
+            Assert.True(GameHost.RunUntil(() => !walkable()));
+            Step(KeyCode.W);
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+
+            Assert.True(GameHost.RunUntil(walkable));
+            Step(KeyCode.W);
+            Assert.Equal(new Vector3(6, 0, 3), Party.position);
+            Touch(spikes);
+            GameHost.RunUntil(() => false, 10);
+            Assert.Equal(health, maelis.attributes.currentHealth);
+
+            Assert.True(GameHost.RunUntil(() => !walkable()));
+            Touch(spikes);
+            GameHost.RunUntil(() => false, 10);
+            Assert.Equal(Math.Max(0, health - 25), maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnOpenTrapHoleDropsThePartyThatStopsOnItToTheFloorBelow()
+        {
+            TrapHoleSingle trap = GameHost.BuildTrapHole(new Vector3(6, 0, 3), 3);
+            Wait(0.5f);
+
+            Step(KeyCode.W);
+            Touch(trap);
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsFalling));
+            GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
+
+            Assert.True(trap.IsTrapOpened);
+            Assert.Equal(new Vector3(6, -3, 3), Party.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- 7. Light, torches, water and hazards ----
+
+        static Image Gauge()
+        {
+            return GameHost.Get<Image>(UnityEngine.Object.FindAnyObjectByType<WaterBreathingLevel>(), "waterLevel");
+        }
+
+        [Fact]
+        public void APoisonCloudFillsTheGaugeThenHurtsUntilThePartyLeaves()
+        {
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+            PlayerHazardDetection cloud = GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
+
+            Touch(cloud);
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount >= 1, 5000));
+            Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
+            Assert.Equal(health, maelis.attributes.currentHealth);
+            Wait(2);
+            Assert.Equal(Math.Max(0, health - WaterManager.Instance.dmgOverTime), maelis.attributes.currentHealth);
+
+            Touch(cloud, "OnTriggerExit");
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
+            Assert.Equal((WaterManager.HazardEnumType.None, false), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void LeavingTheCloudBeforeTheGaugeIsFullDoesNoHarm()
+        {
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+            PlayerHazardDetection cloud = GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
+
+            Touch(cloud);
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
+            Touch(cloud, "OnTriggerExit");
+            Wait(3);
+
+            Assert.Equal(0f, Gauge().fillAmount);
+            Assert.Equal(health, maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ADarkAreaDimsThePartysLightUntilThePartyLeaves()
+        {
+            DarkArea dark = GameHost.BuildDarkArea(new Vector3(6, 0, 3));
+            Light light = Party.GetComponentInChildren<CharacterLight>().GetComponent<Light>();
+
+            Touch(dark);
+            Wait(1.5f);
+            Assert.Equal(0.5f, light.intensity, 2);
+            Assert.True(CharacterLight.Instance.IsTeamInDarkArea);
+
+            Touch(dark, "OnTriggerExit");
+            Wait(1.5f);
+            Assert.Equal(1f, light.intensity, 2);
+            Assert.False(CharacterLight.Instance.IsTeamInDarkArea);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void UnderWaterTheGaugeFillsAndAnAirPocketEmptiesIt()
+        {
+            WaterDetection water = GameHost.BuildWater(new Vector3(6, 0, 3));
+            BreathingArea air = GameHost.BuildAirPocket(new Vector3(6, 0, 3));
+            Collider waterTrigger = Party.GetComponentsInChildren<Collider>().Single(c => c.name == "WaterTrigger");
+
+            PlayerLoop.SendMessage(water.gameObject, "OnTriggerEnter", waterTrigger);
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
+            Assert.True(WaterManager.Instance.IsPlayerInWater);
+            Touch(air);
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
+
+            PlayerLoop.SendMessage(water.gameObject, "OnTriggerExit", waterTrigger);
+            GameHost.RunUntil(() => false, 30);
+            Assert.Equal(WaterManager.HazardEnumType.None, WaterManager.Instance.HazardType);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+}
+}
