@@ -104,11 +104,13 @@ public static partial class GameHost
         return location;
     }
 
-    // [NPCReturnGroup.ReturnToGroup] a body with its renderer, found by PlayerNPC.SetCharacter.
+    // [NPCReturnGroup.ReturnToGroup] a body with its renderer (a blank material), found by PlayerNPC.SetCharacter;
+    // [NPCDropLocation.AddCharacterToGroup] its Fade, which takes the body away once its character rejoins.
     static NPCReturnGroup VillagerBody(Transform parent)
     {
         var body = Add<NPCReturnGroup>("Body", parent);
-        body.gameObject.AddComponent<SkinnedMeshRenderer>();
+        body.gameObject.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null);
+        body.gameObject.AddComponent<Fade>();
         body.gameObject.AddComponent<CapsuleCollider>();
         return body;
     }

@@ -166,6 +166,7 @@ public static partial class GameHost
             go.SetActive(false);
             Set(update, panel, go);
         }
+        CharacterRemove(portrait);
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
         Set(chat, "UICharacterInGame", character);
         Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));
@@ -189,5 +190,20 @@ public static partial class GameHost
         }
         BlankArt(slashes);
         return prefab;
+    }
+
+    // [UICharacterRemove: a right click on the portrait of a companion at a camp or village clones its
+    // confirmation popup under the main canvas] the popup [UICharacterRemoveInformation: the companion's
+    // name, Apply (Spawn3DCharacter) and Cancel, its fade].
+    static void CharacterRemove(GameObject portrait)
+    {
+        var popup = PlayerLoop.CreatePrefab("CharacterRemovePopup");
+        popup.AddComponent<RectTransform>();
+        popup.AddComponent<CanvasGroup>();
+        var information = popup.AddComponent<UICharacterRemoveInformation>();
+        Set(information, "characterTextName", Add<TextMeshProUGUI>("Name", popup.transform));
+        Set(information, "applyButton", Add<Button>("Apply", popup.transform));
+        Set(information, "cancelButton", Add<Button>("Cancel", popup.transform));
+        Set(portrait.AddComponent<UICharacterRemove>(), "confirmationPopup", popup);
     }
 }

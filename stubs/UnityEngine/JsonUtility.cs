@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.JsonUtility: hands on to Newtonsoft.Json with Unity's field rules (public or
 // [SerializeField] fields of serializable types; no properties, no dictionaries). An Object reference is
-// written as {"instanceID":n}; on reading, a string is taken as a Resources path to load.
+// written as {"instanceID":n}; on reading, a string is taken as a Resources path to load, and an object naming its
+// script class (m_Script) as an asset written in place.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -110,6 +111,12 @@ namespace UnityEngine
             {
                 var token = JToken.Load(reader);
                 if (token.Type == JTokenType.String) return Resources.Load((string)token, objectType);
+                // an asset written in place names its script class, as a Unity asset file does (m_Script)
+                if (token is JObject asset && asset["m_Script"] != null)
+                {
+                    var script = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == (string)asset["m_Script"] && objectType.IsAssignableFrom(t));
+                    return Resources.CreateAsset(script, asset.ToString(), (string)asset["m_Name"] ?? script.Name);
+                }
                 if (token is JObject jo && jo["instanceID"] != null)
                 {
                     int id = (int)jo["instanceID"];

@@ -81,14 +81,7 @@ namespace UnityEngine
             {
                 string json = files.FirstOrDefault(f => f.EndsWith(".json", StringComparison.OrdinalIgnoreCase));
                 if (json == null || type.IsAbstract) return null;
-                // fields first, then Awake/OnEnable, as for an asset Unity deserializes
-                var so = (ScriptableObject)Cloner.CreateInstance(type);
-                Lifecycle.Register(so);
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(json), so);
-                Cloner.FillNulls(so, 0);
-                so.name = name;
-                Lifecycle.ScriptableObjectCreated(so);
-                return so;
+                return CreateAsset(type, File.ReadAllText(json), name);
             }
             if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
             // art, sound and other engine assets: a blank placeholder of the asked type
@@ -96,6 +89,18 @@ namespace UnityEngine
             placeholder.name = name;
             Lifecycle.Register(placeholder);
             return placeholder;
+        }
+
+        // A ScriptableObject asset from its JSON: fields first, then Awake/OnEnable, as for an asset Unity deserializes.
+        internal static ScriptableObject CreateAsset(Type type, string json, string name)
+        {
+            var so = (ScriptableObject)Cloner.CreateInstance(type);
+            Lifecycle.Register(so);
+            JsonUtility.FromJsonOverwrite(json, so);
+            Cloner.FillNulls(so, 0);
+            so.name = name;
+            Lifecycle.ScriptableObjectCreated(so);
+            return so;
         }
 
         public static T[] LoadAll<T>(string path) where T : Object

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -49,13 +50,14 @@ namespace Game.Tests
             Assert.True(GameHost.Click(Find<UICharacterTraitUpdate>(e => e.isActiveAndEnabled && e.Trait.traitName == traitName).GetComponent<Button>()));
         }
 
-        // A companion waiting in the level, recruited as the level offers it (its NPCReturnGroup).
+        // A companion waiting in the level, recruited as the level offers it (its NPCReturnGroup); its body
+        // fades out.
         static PlayerManager.Player Recruit(string name)
         {
             NPCReturnGroup recruit = GameHost.BuildRecruit(name, new Vector3(6, 0, 3));
             Wait(2.5f);
             recruit.ReturnToGroup();
-            PlayerLoop.RunFrame();
+            Wait(1f);
             return recruit.CurrentPlayer;
         }
 
@@ -238,6 +240,79 @@ namespace Game.Tests
 
             Assert.Equal("The lock gave way.", bark.text);
             Assert.False(PixelCrushers.DialogueSystem.DialogueLua.GetVariable("Hint.LockPickSuccess").asBool);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+            static readonly PointerEventData RightClick = new PointerEventData(null) { button = PointerEventData.InputButton.Right };
+
+        // A right click on a member's portrait, as the event system hands it on.
+        static void RightClickPortrait(PlayerManager.Player member)
+        {
+            UICharacterInGame portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Select(c => c.uICharacterInGame).First(c => c != null && c.MyPlayer == member);
+            PlayerLoop.SendMessage(portrait.gameObject, "OnPointerClick", RightClick);
+            PlayerLoop.RunFrame();
+        }
+
+        // The party walks into a village built around it.
+        static void EnterVillage()
+        {
+            PlayerLocation village = GameHost.BuildVillage(PlayerMovement.Instance.transform.position);
+            PlayerLoop.SendMessage(village.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+        }
+
+        static string[] Team()
+        {
+            return PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name).ToArray();
+        }
+
+        static string[] Messages()
+        {
+            return UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text).ToArray();
+        }
+
+        [Fact]
+        public void ACompanionLeftInAVillageWaitsThereAndRejoinsTheParty()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player companion = Recruit("Bran");
+            EnterVillage();
+
+            RightClickPortrait(companion);
+            UICharacterRemoveInformation popup = UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>();
+            Assert.Equal(companion.attributes.name, GameHost.Get<TextMeshProUGUI>(popup, "characterTextName").text);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(popup, "applyButton")));
+            Wait(1f);
+
+            Assert.Equal(new[] { "Maelis" }, Team());
+            Assert.True(UICharacterRemove.UIPopupConfirmation == null);
+            PlayerNPC villager = Find<PlayerNPC>(n => n.CurrentPlayer == companion && n.name.StartsWith("PlayerNPCVillage"));
+            Assert.Equal("PrisonCells", villager.gameObject.scene.name);
+
+            // Back with the party; it can be left again.
+            Wait(2.5f);
+            villager.GetComponentInChildren<NPCReturnGroup>().ReturnToGroup();
+            Wait(1f);
+            Assert.Equal(new[] { "Maelis", companion.attributes.name }, Team());
+            Assert.True(villager == null);
+            RightClickPortrait(companion);
+            Assert.True(UICharacterRemove.UIPopupConfirmation != null);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void OnlyACompanionIsLeftAndOnlyAtACampOrVillage()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player companion = Recruit("Bran");
+
+            RightClickPortrait(companion);
+            Assert.True(UICharacterRemove.UIPopupConfirmation == null);
+            Assert.Contains("You can't leave a companion here.", Messages());
+
+            EnterVillage();
+            RightClickPortrait(PlayerManager.Instance.ReturnCharacterPlayer());
+            Assert.True(UICharacterRemove.UIPopupConfirmation == null);
+            Assert.Contains("You can't leave your own character.", Messages());
+            Assert.Equal(2, Team().Length);
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }
