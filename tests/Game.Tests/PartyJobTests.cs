@@ -100,31 +100,72 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The item put in the player's right hand (the inventory's hand slot), saved (F5) and loaded (F9):
+        // the loaded level's portrait holds it. Returns that hand.
+        static UICharacterOnClick HoldAfterLoad(string itemName)
+        {
+            PlayerManager.Player player = PlayerManager.Instance.ReturnCharacterPlayer();
+            InventoryManager.Item item = new InventoryManager.Item { resourcesItem = (ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized(itemName) };
+            InventoryManager.InventorySection hand = InventoryManager.InventorySection.RightHand;
+            InventoryManager.Instance.AddItemToInventoryAtSpecificSlot(InventoryManager.Instance.ReturnIndexSlotForHands(hand), item, 1, hand, player);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            return UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+        }
+
+        static bool Holds(PlayerManager.Player player, string itemName)
+        {
+            return player.inventory.Any(i => i.resourcesItem.itemName == itemName);
+        }
+
         [Fact]
-        public void XPFromAKillOrQuestLevelsThePartyUp()
+        public void DrinkingASpiritFromTheHandLevelsThePartyUp()
         {
             Assert.True(GameHost.NewGame("Maelis"));
+            Recruit("Bran");
+            UICharacterOnClick hand = HoldAfterLoad("SpiritOfLore");
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
-            PlayerManager.Player bran = Recruit("Bran");
-            Assert.Equal(2, PlayerManager.Instance.ReturnAllCharacterInTeam().Count);
             int levelUps = 0;
             PlayerFormulas.OnPlayerLevelup count = () => levelUps++;
             PlayerFormulas.PlayerLevelup += count;
-            int hp = maelis.attributes.maxHealth, points = maelis.attributes.availableSkillPoints;
+            int hp = maelis.attributes.maxHealth;
             try
             {
-                PlayerFormulas.UpdateAllPlayersXP(maelis.attributes.nextXPLevel * 2);
+                PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+                PlayerLoop.RunFrame();
             }
             finally
             {
                 PlayerFormulas.PlayerLevelup -= count;
             }
 
+            Assert.False(Holds(maelis, "SpiritOfLore"));
             Assert.Equal(2, maelis.attributes.currentLevel);
             Assert.Equal(hp + 5, maelis.attributes.maxHealth);
             Assert.Equal(maelis.attributes.maxHealth, maelis.attributes.currentHealth);
             Assert.True(levelUps >= 2);
             Assert.True(Find<UICharacterLevelUp>().gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ReadingABookFromTheHandAddsItsJournalEntryAndUsesItUpAndASaveKeepsTheEntry()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            UICharacterOnClick hand = HoldAfterLoad("OldDiary");
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+
+            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+            PlayerLoop.RunFrame();
+
+            Assert.False(Holds(maelis, "OldDiary"));
+            Assert.Equal("ch01_journalcell_title", Assert.Single(JournalManager.Instance.dictOfJournalEntries[1]).entryTitleId);
+            Assert.Equal("New journal entry\n\nThe Old Diary", PixelCrushers.DialogueSystem.DialogueManager.instance.alertMessage);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            Assert.Equal("ch01_journalcell_title", Assert.Single(JournalManager.Instance.dictOfJournalEntries[1]).entryTitleId);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
