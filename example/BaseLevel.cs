@@ -46,6 +46,7 @@ public static partial class GameHost
         BuildUiBasics();
         BuildTutorialMenu(gameCanvas.GetComponentInChildren<UIMainWindow>(true).tutorials);
         BuildCameraSliders(gameCanvas.parent);
+        BuildDeathAndResurrection();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -238,6 +239,7 @@ public static partial class GameHost
     {
         var assets = Add<AssetsManager>("AssetsManager");
         assets.myTextAssets.Add(new AssetsManager.TextAssets { category = nameof(Traits), textAsset = Resources.Load<TextAsset>("Traits") });
+        assets.itemProjectileContainer = ItemProjectilePrefab();
         Add<TraitsManager>("TraitsManager");
         Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));
         Add<SkillsManager>("SkillsManager").mySkillsSO.AddRange(Resources.LoadAll<SkillsSO>("Skills"));
@@ -413,7 +415,7 @@ public static partial class GameHost
         BlankArt(Add<UIColorItemIconTemplate>("UIColorItemIconTemplate"));
         Add<UICraftingTextTemplate>("UICraftingTextTemplate");
 
-        var playerAudio = party.AddComponent<PlayerAudio>();
+        var playerAudio = party.GetComponent<PlayerAudio>();
         foreach (var source in new[] { "myPlayerAudioSource01", "myPlayerAudioSource02", "myPlayerAudioSource03", "myPlayerFootStepsAudioSource01",
                      "myPlayerFootStepsAudioSource02", "myPlayerFootStepsAudioSource03", "myPlayerSlashAudioSource", "myPlayerDeathAudioSource", "myPlayerNightmareAudioSource" })
         {
@@ -749,5 +751,21 @@ public static partial class GameHost
         Set(slider, "m_MinValue", min);
         Set(slider, "m_MaxValue", max);
         return slider;
+    }
+
+    // [PlayerAllDeath: when the whole team is dead, the death screen (PlayerActivation's death canvas hides it again on
+    // each load), the death voices, then the options]; [ResurrectionManager: the altar's revival and a second chance,
+    // behind a flash; FadeManager: the flash fades the screen to a colour and back through LoadingScreen];
+    // [EnumToString: the corpse item's name (PlayerDeath.SpawnDeadBody), the trigger states GamePlayController
+    // compares] EnumStringManager fills the enum tables; [ProjectileThrow.ProjectileBehaviour: a dropped corpse's
+    // distance (WaterManager's hazard) and its place on the ground (ThrowManager's offset)].
+    static void BuildDeathAndResurrection()
+    {
+        Add<ThrowManager>("ThrowManager");
+        Add<WaterManager>("WaterManager");
+        Set(Add<PlayerAllDeath>("PlayerAllDeath"), "DeathUIScreen", Get<GameObject>(Object.FindAnyObjectByType<PlayerActivation>(), "deathCanvas"));
+        Add<ResurrectionManager>("ResurrectionManager");
+        Add<FadeManager>("FadeManager");
+        Add<EnumStringManager>("EnumStringManager");
     }
 }

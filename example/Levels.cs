@@ -141,4 +141,41 @@ public static partial class GameHost
         volume.TriggerEnter.AddListener(trigger.EnteredTrigger);
         return volume;
     }
+
+    /// <summary>A trap that deals its damage to every member when the party enters it [TrapDeathDamages.OnTriggerEnter
+    /// with the party's collider].</summary>
+    public static TrapDeathDamages BuildDeathTrap(Vector3 position, int damage)
+    {
+        var trap = Add<BoxCollider>("DeathTrap");
+        trap.transform.position = position;
+        var damages = trap.gameObject.AddComponent<TrapDeathDamages>();
+        Set(damages, "deathDamages", damage);
+        return damages;
+    }
+
+    /// <summary>A resurrection altar [Resurrection.OnTriggerEnter: the corpse laid on it; Gameplay.Awake: its id] and the
+    /// button beside it that calls on it [ButtonClick, clicked (Gameplay.OnMouseDown) within reach: its press sets its
+    /// state to the one the altar requires, and the altar revives the corpse's character (UpdateGamePlay)]. Returns the
+    /// button.</summary>
+    public static ButtonClick BuildResurrectionAltar(Vector3 position)
+    {
+        var root = new GameObject("ResurrectionAltar");
+        root.SetActive(false);
+        root.transform.position = position;
+        root.AddComponent<GUIDGenerator>();
+        root.AddComponent<BoxCollider>();
+        var altar = root.AddComponent<Resurrection>();
+        altar.objectToTrigger = new Gameplay[0];
+        var button = Child("Button", root.transform).gameObject;
+        button.AddComponent<GUIDGenerator>();
+        button.AddComponent<BoxCollider>();
+        var click = button.AddComponent<ButtonClick>();
+        click.button = button.transform;
+        click.objectToTrigger = new Gameplay[] { altar };
+        click.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        Set(click, "AudioSource", button.AddComponent<AudioSource>());
+        BlankArt(click);
+        root.SetActive(true);
+        return click;
+    }
 }

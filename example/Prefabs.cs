@@ -167,6 +167,7 @@ public static partial class GameHost
             Set(update, panel, go);
         }
         CharacterRemove(portrait);
+        CharacterDeath(character);
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
         Set(chat, "UICharacterInGame", character);
         Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));
@@ -205,5 +206,43 @@ public static partial class GameHost
         Set(information, "applyButton", Add<Button>("Apply", popup.transform));
         Set(information, "cancelButton", Add<Button>("Cancel", popup.transform));
         Set(portrait.AddComponent<UICharacterRemove>(), "confirmationPopup", popup);
+    }
+
+    // [PlayerDeath: a dead member's portrait shows its death picture instead of its own, its corpse is dropped
+    // ahead of the party, and with companions the death tutorial shows (DisplayTutorial)] [PlayerSecondChance:
+    // the portrait flashes when the member is saved by a second chance].
+    static void CharacterDeath(UICharacterInGame character)
+    {
+        var death = character.gameObject.AddComponent<PlayerDeath>();
+        Set(death, "playerPicture", character.characterImage);
+        var deathPicture = Add<Image>("DeathPicture", character.transform);
+        deathPicture.enabled = false;
+        Set(death, "deathPicture", deathPicture);
+        Set(death, "UICharacterInGame", character);
+        var tutorial = character.gameObject.AddComponent<DisplayTutorial>();
+        tutorial.tutorialToDisplay.Add(TutorialManager.TutorialSection.PlayerDeath);
+        Set(death, "displayTutorial", tutorial);
+        var secondChance = character.gameObject.AddComponent<PlayerSecondChance>();
+        Set(secondChance, "uICharacterInGame", character);
+        var flash = Fade("SecondChanceFlash", character.transform);
+        flash.gameObject.SetActive(false);
+        Set(secondChance, "uIFade", flash);
+    }
+
+    // [AssetsManager.itemProjectileContainer: PlayerDeath.SpawnDeadBody drops a dead member's corpse in it] an item
+    // lying in the world: its id [GUIDGenerator], the item it holds [LootRandomInstantiate], its drop [ProjectileThrow
+    // with ProjectilePush], its pickup and removal [LootGrab], and the child collider that altars feel enter
+    // [Resurrection.OnTriggerEnter: GetComponentInParent<LootRandomInstantiate>].
+    static GameObject ItemProjectilePrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("ItemProjectileContainer");
+        prefab.tag = Tag(TagsList.TagsLists.Projectiles);
+        var guid = prefab.AddComponent<GUIDGenerator>();
+        var loot = prefab.AddComponent<LootRandomInstantiate>();
+        Set(loot, "myGUIDGenerator", guid);
+        loot.projectileThrow = prefab.AddComponent<Dravivan.Items.ProjectileThrow>();
+        prefab.AddComponent<LootGrab>();
+        Add<BoxCollider>("Collider", prefab.transform).gameObject.tag = Tag(TagsList.TagsLists.Projectiles);
+        return prefab;
     }
 }

@@ -356,5 +356,58 @@ namespace Game.Tests
             Assert.Equal(2, Team().Length);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+            // The party walks into a trap that deals the given damage to every member.
+        static void EnterDeathTrap()
+        {
+            TrapDeathDamages trap = GameHost.BuildDeathTrap(PlayerMovement.Instance.transform.position, 500);
+            PlayerLoop.SendMessage(trap.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            Wait(1f);
+        }
+
+        [Fact]
+        public void AMemberKilledByATrapLeavesACorpseThatTheResurrectionAltarBringsBack()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player companion = Recruit("Bran");
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            InventoryManager.Instance.UpdateInventory((ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized("SeraphielCovenant"), 1, InventoryManager.InventorySection.BackPack, maelis);
+
+            // The covenant saves the first member hit; the companion dies.
+            EnterDeathTrap();
+            Assert.Equal((false, maelis.attributes.maxHealth), (maelis.IsPlayerDead, maelis.attributes.currentHealth));
+            Assert.False(Holds(maelis, "SeraphielCovenant"));
+            Assert.True(companion.IsPlayerDead);
+            PlayerDeath portrait = Find<PlayerDeath>(d => d.GetComponent<UICharacterInGame>().MyPlayer == companion);
+            Assert.True(GameHost.Get<Image>(portrait, "deathPicture").enabled);
+            LootRandomInstantiate corpse = Find<LootRandomInstantiate>(l => l.ResourceItemAssigned != null && l.ResourceItemAssigned.deadCharacterGUID == companion._Id);
+            Assert.Equal(("CharacterCorpse", "PrisonCells"), (corpse.ResourceItemAssigned.itemName, corpse.gameObject.scene.name));
+
+            // The corpse laid on the altar, its button pressed.
+            ButtonClick altarButton = GameHost.BuildResurrectionAltar(PlayerMovement.Instance.transform.position + Vector3.right);
+            PlayerLoop.RunFrame();
+            PlayerLoop.SendMessage(altarButton.transform.parent.gameObject, "OnTriggerEnter", corpse.GetComponentInChildren<Collider>());
+            PlayerLoop.SendMessage(altarButton.gameObject, "OnMouseDown");
+            Wait(3f);
+
+            Assert.False(companion.IsPlayerDead);
+            Assert.True(companion.attributes.currentHealth > 0);
+            Assert.True(corpse == null);
+            Assert.False(GameHost.Get<Image>(portrait, "deathPicture").enabled);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WhenTheWholeTeamIsDeadTheDeathScreenAndTheOptionsShow()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+
+            EnterDeathTrap();
+            Wait(2f);
+
+            Assert.True(PlayerMovement.Instance.IsTeamDead);
+            Assert.True(GameHost.Get<GameObject>(Find<PlayerActivation>(), "deathCanvas").activeSelf);
+            Assert.True(UIMainWindow.instance.option.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
