@@ -47,6 +47,7 @@ public static partial class GameHost
         BuildTutorialMenu(gameCanvas.GetComponentInChildren<UIMainWindow>(true).tutorials);
         BuildCameraSliders(gameCanvas.parent);
         BuildDeathAndResurrection();
+        BuildCompanionBarks(party);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -767,5 +768,31 @@ public static partial class GameHost
         Add<ResurrectionManager>("ResurrectionManager");
         Add<FadeManager>("FadeManager");
         Add<EnumStringManager>("EnumStringManager");
+    }
+
+    // [NpcManager: the NPC catalogue a new game makes its characters from (PlayerManager.ResetPlayer), which
+    // AddNewNPC finds by name] the shipped NPCs; [NPCBarksSetup.SetNPCBarks, on each team change once serialization
+    // is complete: a companion of the team barks its own bark conversation (a title holding its name and "barks",
+    // from the dialogue database) on the companions' bark UI] one companion bark a story NPC, on the party, hidden
+    // until its companion joins [NPCBark: its actor and BarkOnIdle].
+    static void BuildCompanionBarks(GameObject party)
+    {
+        Add<NpcManager>("NpcManager").myNPCsSO.AddRange(Resources.LoadAll<NPCsSO>("NPCs"));
+        var setup = Object.FindAnyObjectByType<NPCBarksSetup>();
+        Set(setup, "DialogueDatabase", Resources.Load<DialogueDatabase>("DialogueDatabase"));
+        setup.barkUI = Ui("CompanionBarkUI", Get<GameObject>(Object.FindAnyObjectByType<PlayerActivation>(), "gameCanvas").transform).AddComponent<StandardBarkUI>();
+        setup.barkUI.barkText = Add<TextMeshProUGUI>("BarkText", setup.barkUI.transform);
+        foreach (var npc in Resources.LoadAll<NPCsSO>("NPCs"))
+        {
+            var bark = new GameObject(npc.myItem.npcName + "Barks");
+            bark.SetActive(false);
+            bark.transform.SetParent(party.transform, false);
+            var npcBark = bark.AddComponent<NPCBark>();
+            var actor = bark.AddComponent<DialogueActor>();
+            actor.actor = npc.myItem.npcName;
+            Set(npcBark, "dialogueActor", actor);
+            Set(npcBark, "barkOnIdle", bark.AddComponent<BarkOnIdle>());
+            setup.npcBark.Add(npcBark);
+        }
     }
 }

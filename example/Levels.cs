@@ -165,7 +165,6 @@ public static partial class GameHost
         root.AddComponent<GUIDGenerator>();
         root.AddComponent<BoxCollider>();
         var altar = root.AddComponent<Resurrection>();
-        altar.objectToTrigger = new Gameplay[0];
         var button = Child("Button", root.transform).gameObject;
         button.AddComponent<GUIDGenerator>();
         button.AddComponent<BoxCollider>();
@@ -177,5 +176,69 @@ public static partial class GameHost
         BlankArt(click);
         root.SetActive(true);
         return click;
+    }
+
+    /// <summary>An object whose click within reach barks a hint [HintBark.OnMouseDown: its own hint, then a cooldown].</summary>
+    public static HintBark BuildHintBark(HintManager.HintType hint, Vector3 position)
+    {
+        var bark = Add<BoxCollider>("HintBark_" + hint);
+        bark.gameObject.SetActive(false);
+        bark.transform.position = position;
+        var hintBark = bark.gameObject.AddComponent<HintBark>();
+        Set(hintBark, "disableHintLinkToBrokenItem", true);
+        Set(hintBark, "hintType", hint);
+        bark.gameObject.SetActive(true);
+        return hintBark;
+    }
+
+    /// <summary>A sign whose click shows its message [CustomMouseEvents.OnMouseDown → its OnMouseDownEvent, wired to
+    /// Sign.OnMouseClick as the scene wires it: the sign popup with the message's text, Messages/ + its id].</summary>
+    public static CustomMouseEvents BuildSign(string textMessageID, Vector3 position)
+    {
+        var sign = Add<BoxCollider>("Sign_" + textMessageID);
+        sign.gameObject.SetActive(false);
+        sign.transform.position = position;
+        var text = sign.gameObject.AddComponent<Sign>();
+        Set(text, "textMessageID", textMessageID);
+        Set(text, "textToDisplayMsg", Add<TMPro.TextMeshPro>("Text", sign.transform));
+        var mouse = sign.gameObject.AddComponent<CustomMouseEvents>();
+        mouse.onMouseDownEvent.AddListener(text.OnMouseClick);
+        sign.gameObject.SetActive(true);
+        return mouse;
+    }
+
+    /// <summary>A whispering place [Whispers: entering its voice volume starts the whispers (its ColliderEvent, wired to
+    /// PlayerEntersVoiceHearing / PlayerLeavesVoiceHearing), its item volume marks the spot (PlayerEntersItemTrigger /
+    /// PlayerExitsItemTrigger); the whispering book used there sets its state to the one required, which shows what
+    /// it hides (ItemActivation)]. Returns the whispers; the hidden object is its ItemActivation's first item.</summary>
+    public static Dravivan.Environment.Whispers BuildWhisperingPlace(ResourcesEnum.BookType book, Vector3 position)
+    {
+        var root = new GameObject("Whispers");
+        root.SetActive(false);
+        root.transform.position = position;
+        root.AddComponent<GUIDGenerator>();
+        var whispers = root.AddComponent<Dravivan.Environment.Whispers>();
+        whispers.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        whispers.itemToUse = new ResourcesEnum.LootableItems { bookType = book };
+        Set(whispers, "myAudioSource", root.AddComponent<AudioSource>());
+        Set(whispers, "delayBetweenWhispers", new[] { 2f });
+        BlankArt(whispers);
+        var voice = Add<ColliderEvent>("VoiceBounds", root.transform);
+        voice.gameObject.AddComponent<BoxCollider>().size = new Vector3(9, 3, 9);
+        voice.TriggerEnter.AddListener(whispers.PlayerEntersVoiceHearing);
+        voice.TriggerExit.AddListener(whispers.PlayerLeavesVoiceHearing);
+        Set(whispers, "voiceTriggerBoundsGroup", voice.gameObject);
+        var spot = Add<ColliderEvent>("ItemTrigger", root.transform);
+        spot.gameObject.AddComponent<BoxCollider>();
+        spot.TriggerEnter.AddListener(whispers.PlayerEntersItemTrigger);
+        spot.TriggerExit.AddListener(whispers.PlayerExitsItemTrigger);
+        var reveal = Child("Reveal", root.transform).gameObject;
+        reveal.AddComponent<GUIDGenerator>();
+        var activation = reveal.AddComponent<ItemActivation>();
+        Set(activation, "isActivationSilent", true);
+        activation.itemsToActivate = new[] { Child("Hidden", reveal.transform).gameObject };
+        whispers.objectToTrigger = new Gameplay[] { activation };
+        root.SetActive(true);
+        return whispers;
     }
 }

@@ -409,5 +409,83 @@ namespace Game.Tests
             Assert.True(UIMainWindow.instance.option.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+            [Fact]
+        public void AHintObjectBarksWhenClickedWithinReachThenCoolsDown()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            TextMeshProUGUI bark = Find<PixelCrushers.DialogueSystem.StandardBarkUI>(b => b.name == "HintActor").barkText;
+            Vector3 party = PlayerMovement.Instance.transform.position;
+            HintBark near = GameHost.BuildHintBark(HintManager.HintType.LockPickFailure, party + Vector3.right);
+            HintBark far = GameHost.BuildHintBark(HintManager.HintType.LockPickFailure, party + Vector3.right * 9);
+            // No hint in the first seconds of play (the cooldown counts from 0).
+            GameHost.RunUntil(() => Time.time > 10.5f);
+
+            PlayerLoop.SendMessage(near.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => bark.text != "", 10);
+            Assert.Equal("That pick broke. Another time.", bark.text);
+
+            // Once the line is gone: again within the cooldown, or from afar, nothing.
+            GameHost.RunUntil(() => bark.text == "");
+            PlayerLoop.SendMessage(near.gameObject, "OnMouseDown");
+            PlayerLoop.SendMessage(far.gameObject, "OnMouseDown");
+            Wait(0.5f);
+            Assert.Equal("", bark.text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ACompanionWhoJoinsTheTeamBarksItsOwnLines()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            NPCBark joymanda = Find<NPCBark>(b => b.ReturnActorName() == "Joymanda");
+            TextMeshProUGUI bark = NPCBarksSetup.Instance.barkUI.barkText;
+            Assert.False(joymanda.gameObject.activeSelf);
+
+            Assert.Equal("Joymanda", Recruit("Joymanda").attributes.name);
+            GameHost.RunUntil(() => bark.text != "", 1000);
+
+            Assert.Equal("Joymanda/Barks", joymanda.GetComponent<PixelCrushers.DialogueSystem.BarkOnIdle>().conversation);
+            Assert.Contains(bark.text, new[] { "Keep moving.", "Did you hear that?" });
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ClickingASignShowsItsMessage()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            CustomMouseEvents sign = GameHost.BuildSign("CellWarning", PlayerMovement.Instance.transform.position + Vector3.right);
+
+            PlayerLoop.SendMessage(sign.gameObject, "OnMouseDown");
+            PlayerLoop.RunFrame();
+
+            Assert.True(GameHost.Get<GameObject>(UICanvasManager.instance, "signPopupMessage").activeSelf);
+            Assert.Equal("No prisoner leaves these cells.", GameHost.Get<TextMeshProUGUI>(UICanvasManager.instance, "signPopupMessageText").text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheWhisperingBookUsedWhereTheVoicesLeadRevealsWhatTheyHide()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            UICharacterOnClick hand = HoldAfterLoad("BookShadow");
+            Dravivan.Environment.Whispers whispers = GameHost.BuildWhisperingPlace(ResourcesEnum.BookType.BookShadow, PlayerMovement.Instance.transform.position);
+            GameObject hidden = whispers.GetComponentInChildren<ItemActivation>().itemsToActivate[0];
+
+            // Away from the voices the book does nothing.
+            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+            Wait(1.5f);
+            Assert.False(hidden.activeSelf);
+
+            foreach (ColliderEvent volume in whispers.GetComponentsInChildren<ColliderEvent>())
+            {
+                PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            }
+            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+            Wait(1.5f);
+
+            Assert.True(hidden.activeSelf);
+            Assert.True(Holds(PlayerManager.Instance.ReturnCharacterPlayer(), "BookShadow"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
