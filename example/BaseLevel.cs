@@ -61,6 +61,8 @@ public static partial class GameHost
         BuildItems();
         BuildInventoryPanel();
         BuildBankPanel();
+        BuildDeathAndResurrection();
+        BuildCompanionBarks(party);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -1335,7 +1337,8 @@ public static partial class GameHost
         Set(Object.FindAnyObjectByType<InventoryManager>(), "playerDropLootPrefab", worldItem);
         PlayerLoop.RegisterPrefab("InventorySlotIconFromGround", ItemIconPrefab(worldItem));
         Add<ThrowManager>("ThrowManager");
-        // [ExchangeItems.StartFlash: an altar's exchange flashes the screen white, through the loading screen]
+        // [ExchangeItems.StartFlash: an altar's exchange flashes the screen white, through the loading screen;
+        // Resurrection: the altar's revival and a second chance, behind a flash]
         Add<ResurrectionManager>("ResurrectionManager");
         Add<FadeManager>("FadeManager");
         // [DigManager.DigHole → Dig.SpawnHole: the hole left by digging (its tile on the world map,
@@ -1434,5 +1437,40 @@ public static partial class GameHost
         slot.AddComponent<Slot>().inventorySection = InventoryManager.InventorySection.Bank;
         Set(bank, "slotInstance", cell);
         grid.SetActive(true);
+    }
+
+    // [PlayerAllDeath: when the whole team is dead, the death screen (PlayerActivation's death canvas hides it again on
+    // each load), the death voices, then the options]. The altar's revival and a second chance [ResurrectionManager,
+    // FadeManager], the corpse's drop [ThrowManager, WaterManager: BuildItems] and its name [EnumStringManager:
+    // BuildCrafting] are built with the items and the crafting.
+    static void BuildDeathAndResurrection()
+    {
+        Set(Add<PlayerAllDeath>("PlayerAllDeath"), "DeathUIScreen", Get<GameObject>(Object.FindAnyObjectByType<PlayerActivation>(), "deathCanvas"));
+    }
+
+    // [NpcManager: the NPC catalogue a new game makes its characters from (PlayerManager.ResetPlayer), which
+    // AddNewNPC finds by name] the shipped NPCs; [NPCBarksSetup.SetNPCBarks, on each team change once serialization
+    // is complete: a companion of the team barks its own bark conversation (a title holding its name and "barks",
+    // from the dialogue database) on the companions' bark UI] one companion bark a story NPC, on the party, hidden
+    // until its companion joins [NPCBark: its actor and BarkOnIdle].
+    static void BuildCompanionBarks(GameObject party)
+    {
+        Add<NpcManager>("NpcManager").myNPCsSO.AddRange(Resources.LoadAll<NPCsSO>("NPCs"));
+        var setup = Object.FindAnyObjectByType<NPCBarksSetup>();
+        Set(setup, "DialogueDatabase", Resources.Load<DialogueDatabase>("DialogueDatabase"));
+        setup.barkUI = Ui("CompanionBarkUI", Get<GameObject>(Object.FindAnyObjectByType<PlayerActivation>(), "gameCanvas").transform).AddComponent<StandardBarkUI>();
+        setup.barkUI.barkText = Add<TextMeshProUGUI>("BarkText", setup.barkUI.transform);
+        foreach (var npc in Resources.LoadAll<NPCsSO>("NPCs"))
+        {
+            var bark = new GameObject(npc.myItem.npcName + "Barks");
+            bark.SetActive(false);
+            bark.transform.SetParent(party.transform, false);
+            var npcBark = bark.AddComponent<NPCBark>();
+            var actor = bark.AddComponent<DialogueActor>();
+            actor.actor = npc.myItem.npcName;
+            Set(npcBark, "dialogueActor", actor);
+            Set(npcBark, "barkOnIdle", bark.AddComponent<BarkOnIdle>());
+            setup.npcBark.Add(npcBark);
+        }
     }
 }

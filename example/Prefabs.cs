@@ -300,6 +300,8 @@ public static partial class GameHost
         BuildSpellPanel(Get<GameObject>(update, "spellPanel"), character);
         // [WaterBreathingLevel: PlayerHazardDetection, WaterDetection and BreathingArea fill and empty its gauge]
         Set(portrait.AddComponent<WaterBreathingLevel>(), "waterLevel", Add<Image>("HazardGauge", portrait.transform));
+        CharacterRemove(portrait);
+        CharacterDeath(character);
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
         Set(chat, "UICharacterInGame", character);
         Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));
@@ -521,7 +523,7 @@ public static partial class GameHost
 
     // ---- items in the world and on the cursor ----
 
-    // [AssetsManager.itemProjectileContainer: ChestBox.SpawnItem, LootSpawn.SpawnItem; InventoryManager.playerDropLootPrefab:
+    // [AssetsManager.itemProjectileContainer: ChestBox.SpawnItem, LootSpawn.SpawnItem, PlayerDeath.SpawnDeadBody; InventoryManager.playerDropLootPrefab:
     // DropItemOnGround; Throw.projectileTemplate] an item lying in the world: its id [GUIDGenerator], the item it holds
     // [LootRandomInstantiate, InventoryManager.SetItemOnGround], its flight or drop [ProjectileThrow with ProjectilePush],
     // its pickup [LootGrab], and the child collider the player clicks [TriggerCallParent.OnMouseDown] that altars and
@@ -574,5 +576,41 @@ public static partial class GameHost
         tile.tileType = TileVisibility.TileType.DugHole;
         tile.parentTransform = prefab.transform;
         return prefab;
+    }
+
+    // [UICharacterRemove: a right click on the portrait of a companion at a camp or village clones its
+    // confirmation popup under the main canvas] the popup [UICharacterRemoveInformation: the companion's
+    // name, Apply (Spawn3DCharacter) and Cancel, its fade].
+    static void CharacterRemove(GameObject portrait)
+    {
+        var popup = PlayerLoop.CreatePrefab("CharacterRemovePopup");
+        popup.AddComponent<RectTransform>();
+        popup.AddComponent<CanvasGroup>();
+        var information = popup.AddComponent<UICharacterRemoveInformation>();
+        Set(information, "characterTextName", Add<TextMeshProUGUI>("Name", popup.transform));
+        Set(information, "applyButton", Add<Button>("Apply", popup.transform));
+        Set(information, "cancelButton", Add<Button>("Cancel", popup.transform));
+        Set(portrait.AddComponent<UICharacterRemove>(), "confirmationPopup", popup);
+    }
+
+    // [PlayerDeath: a dead member's portrait shows its death picture instead of its own, its corpse is dropped
+    // ahead of the party, and with companions the death tutorial shows (DisplayTutorial)] [PlayerSecondChance:
+    // the portrait flashes when the member is saved by a second chance].
+    static void CharacterDeath(UICharacterInGame character)
+    {
+        var death = character.gameObject.AddComponent<PlayerDeath>();
+        Set(death, "playerPicture", character.characterImage);
+        var deathPicture = Add<Image>("DeathPicture", character.transform);
+        deathPicture.enabled = false;
+        Set(death, "deathPicture", deathPicture);
+        Set(death, "UICharacterInGame", character);
+        var tutorial = character.gameObject.AddComponent<DisplayTutorial>();
+        tutorial.tutorialToDisplay.Add(TutorialManager.TutorialSection.PlayerDeath);
+        Set(death, "displayTutorial", tutorial);
+        var secondChance = character.gameObject.AddComponent<PlayerSecondChance>();
+        Set(secondChance, "uICharacterInGame", character);
+        var flash = Fade("SecondChanceFlash", character.transform);
+        flash.gameObject.SetActive(false);
+        Set(secondChance, "uIFade", flash);
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -49,13 +50,14 @@ namespace Game.Tests
             Assert.True(GameHost.Click(Find<UICharacterTraitUpdate>(e => e.isActiveAndEnabled && e.Trait.traitName == traitName).GetComponent<Button>()));
         }
 
-        // A companion waiting in the level, recruited as the level offers it (its NPCReturnGroup).
+        // A companion waiting in the level, recruited as the level offers it (its NPCReturnGroup); its body
+        // fades out.
         static PlayerManager.Player Recruit(string name)
         {
             NPCReturnGroup recruit = GameHost.BuildRecruit(name, new Vector3(6, 0, 3));
             Wait(2.5f);
             recruit.ReturnToGroup();
-            PlayerLoop.RunFrame();
+            Wait(1f);
             return recruit.CurrentPlayer;
         }
 
@@ -98,31 +100,72 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The item put in the player's right hand (the inventory's hand slot), saved (F5) and loaded (F9):
+        // the loaded level's portrait holds it. Returns that hand.
+        static UICharacterOnClick HoldAfterLoad(string itemName)
+        {
+            PlayerManager.Player player = PlayerManager.Instance.ReturnCharacterPlayer();
+            InventoryManager.Item item = new InventoryManager.Item { resourcesItem = (ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized(itemName) };
+            InventoryManager.InventorySection hand = InventoryManager.InventorySection.RightHand;
+            InventoryManager.Instance.AddItemToInventoryAtSpecificSlot(InventoryManager.Instance.ReturnIndexSlotForHands(hand), item, 1, hand, player);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            return UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+        }
+
+        static bool Holds(PlayerManager.Player player, string itemName)
+        {
+            return player.inventory.Any(i => i.resourcesItem.itemName == itemName);
+        }
+
         [Fact]
-        public void XPFromAKillOrQuestLevelsThePartyUp()
+        public void DrinkingASpiritFromTheHandLevelsThePartyUp()
         {
             Assert.True(GameHost.NewGame("Maelis"));
+            Recruit("Bran");
+            UICharacterOnClick hand = HoldAfterLoad("SpiritOfLore");
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
-            PlayerManager.Player bran = Recruit("Bran");
-            Assert.Equal(2, PlayerManager.Instance.ReturnAllCharacterInTeam().Count);
             int levelUps = 0;
             PlayerFormulas.OnPlayerLevelup count = () => levelUps++;
             PlayerFormulas.PlayerLevelup += count;
-            int hp = maelis.attributes.maxHealth, points = maelis.attributes.availableSkillPoints;
+            int hp = maelis.attributes.maxHealth;
             try
             {
-                PlayerFormulas.UpdateAllPlayersXP(maelis.attributes.nextXPLevel * 2);
+                PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+                PlayerLoop.RunFrame();
             }
             finally
             {
                 PlayerFormulas.PlayerLevelup -= count;
             }
 
+            Assert.False(Holds(maelis, "SpiritOfLore"));
             Assert.Equal(2, maelis.attributes.currentLevel);
             Assert.Equal(hp + 5, maelis.attributes.maxHealth);
             Assert.Equal(maelis.attributes.maxHealth, maelis.attributes.currentHealth);
             Assert.True(levelUps >= 2);
             Assert.True(Find<UICharacterLevelUp>().gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ReadingABookFromTheHandAddsItsJournalEntryAndUsesItUpAndASaveKeepsTheEntry()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            UICharacterOnClick hand = HoldAfterLoad("OldDiary");
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+
+            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+            PlayerLoop.RunFrame();
+
+            Assert.False(Holds(maelis, "OldDiary"));
+            Assert.Equal("ch01_journalcell_title", Assert.Single(JournalManager.Instance.dictOfJournalEntries[1]).entryTitleId);
+            Assert.Equal("New journal entry\n\nThe Old Diary", PixelCrushers.DialogueSystem.DialogueManager.instance.alertMessage);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            Assert.Equal("ch01_journalcell_title", Assert.Single(JournalManager.Instance.dictOfJournalEntries[1]).entryTitleId);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -238,6 +281,210 @@ namespace Game.Tests
 
             Assert.Equal("The lock gave way.", bark.text);
             Assert.False(PixelCrushers.DialogueSystem.DialogueLua.GetVariable("Hint.LockPickSuccess").asBool);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+            static readonly PointerEventData RightClick = new PointerEventData(null) { button = PointerEventData.InputButton.Right };
+
+        // A right click on a member's portrait, as the event system hands it on.
+        static void RightClickPortrait(PlayerManager.Player member)
+        {
+            UICharacterInGame portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Select(c => c.uICharacterInGame).First(c => c != null && c.MyPlayer == member);
+            PlayerLoop.SendMessage(portrait.gameObject, "OnPointerClick", RightClick);
+            PlayerLoop.RunFrame();
+        }
+
+        // The party walks into a village built around it.
+        static void EnterVillage()
+        {
+            PlayerLocation village = GameHost.BuildVillage(PlayerMovement.Instance.transform.position);
+            PlayerLoop.SendMessage(village.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+        }
+
+        static string[] Team()
+        {
+            return PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name).ToArray();
+        }
+
+        static string[] Messages()
+        {
+            return UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text).ToArray();
+        }
+
+        [Fact]
+        public void ACompanionLeftInAVillageWaitsThereAndRejoinsTheParty()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player companion = Recruit("Bran");
+            EnterVillage();
+
+            RightClickPortrait(companion);
+            UICharacterRemoveInformation popup = UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>();
+            Assert.Equal(companion.attributes.name, GameHost.Get<TextMeshProUGUI>(popup, "characterTextName").text);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(popup, "applyButton")));
+            Wait(1f);
+
+            Assert.Equal(new[] { "Maelis" }, Team());
+            Assert.True(UICharacterRemove.UIPopupConfirmation == null);
+            PlayerNPC villager = Find<PlayerNPC>(n => n.CurrentPlayer == companion && n.name.StartsWith("PlayerNPCVillage"));
+            Assert.Equal("PrisonCells", villager.gameObject.scene.name);
+
+            // Back with the party; it can be left again.
+            Wait(2.5f);
+            villager.GetComponentInChildren<NPCReturnGroup>().ReturnToGroup();
+            Wait(1f);
+            Assert.Equal(new[] { "Maelis", companion.attributes.name }, Team());
+            Assert.True(villager == null);
+            RightClickPortrait(companion);
+            Assert.True(UICharacterRemove.UIPopupConfirmation != null);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void OnlyACompanionIsLeftAndOnlyAtACampOrVillage()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player companion = Recruit("Bran");
+
+            RightClickPortrait(companion);
+            Assert.True(UICharacterRemove.UIPopupConfirmation == null);
+            Assert.Contains("You can't leave a companion here.", Messages());
+
+            EnterVillage();
+            RightClickPortrait(PlayerManager.Instance.ReturnCharacterPlayer());
+            Assert.True(UICharacterRemove.UIPopupConfirmation == null);
+            Assert.Contains("You can't leave your own character.", Messages());
+            Assert.Equal(2, Team().Length);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+            // The party walks into a trap that deals the given damage to every member.
+        static void EnterDeathTrap()
+        {
+            TrapDeathDamages trap = GameHost.BuildDeathTrap(PlayerMovement.Instance.transform.position, 500);
+            PlayerLoop.SendMessage(trap.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            Wait(1f);
+        }
+
+        [Fact]
+        public void AMemberKilledByATrapLeavesACorpseThatTheResurrectionAltarBringsBack()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player companion = Recruit("Bran");
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            InventoryManager.Instance.UpdateInventory((ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized("SeraphielCovenant"), 1, InventoryManager.InventorySection.BackPack, maelis);
+
+            // The covenant saves the first member hit; the companion dies.
+            EnterDeathTrap();
+            Assert.Equal((false, maelis.attributes.maxHealth), (maelis.IsPlayerDead, maelis.attributes.currentHealth));
+            Assert.False(Holds(maelis, "SeraphielCovenant"));
+            Assert.True(companion.IsPlayerDead);
+            PlayerDeath portrait = Find<PlayerDeath>(d => d.GetComponent<UICharacterInGame>().MyPlayer == companion);
+            Assert.True(GameHost.Get<Image>(portrait, "deathPicture").enabled);
+            LootRandomInstantiate corpse = Find<LootRandomInstantiate>(l => l.ResourceItemAssigned != null && l.ResourceItemAssigned.deadCharacterGUID == companion._Id);
+            Assert.Equal(("CharacterCorpse", "PrisonCells"), (corpse.ResourceItemAssigned.itemName, corpse.gameObject.scene.name));
+
+            // The corpse laid on the altar, its button pressed.
+            ButtonClick altarButton = GameHost.BuildResurrectionAltar(PlayerMovement.Instance.transform.position + Vector3.right);
+            PlayerLoop.RunFrame();
+            PlayerLoop.SendMessage(altarButton.transform.parent.gameObject, "OnTriggerEnter", corpse.GetComponentInChildren<Collider>());
+            PlayerLoop.SendMessage(altarButton.gameObject, "OnMouseDown");
+            Wait(3f);
+
+            Assert.False(companion.IsPlayerDead);
+            Assert.True(companion.attributes.currentHealth > 0);
+            Assert.True(corpse == null);
+            Assert.False(GameHost.Get<Image>(portrait, "deathPicture").enabled);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WhenTheWholeTeamIsDeadTheDeathScreenAndTheOptionsShow()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+
+            EnterDeathTrap();
+            Wait(2f);
+
+            Assert.True(PlayerMovement.Instance.IsTeamDead);
+            Assert.True(GameHost.Get<GameObject>(Find<PlayerActivation>(), "deathCanvas").activeSelf);
+            Assert.True(UIMainWindow.instance.option.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+            [Fact]
+        public void AHintObjectBarksWhenClickedWithinReachThenCoolsDown()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            TextMeshProUGUI bark = Find<PixelCrushers.DialogueSystem.StandardBarkUI>(b => b.name == "HintActor").barkText;
+            Vector3 party = PlayerMovement.Instance.transform.position;
+            HintBark near = GameHost.BuildHintBark(HintManager.HintType.LockPickFailure, party + Vector3.right);
+            HintBark far = GameHost.BuildHintBark(HintManager.HintType.LockPickFailure, party + Vector3.right * 9);
+            // No hint in the first seconds of play (the cooldown counts from 0).
+            GameHost.RunUntil(() => Time.time > 10.5f);
+
+            PlayerLoop.SendMessage(near.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => bark.text != "", 10);
+            Assert.Equal("That pick broke. Another time.", bark.text);
+
+            // Once the line is gone: again within the cooldown, or from afar, nothing.
+            GameHost.RunUntil(() => bark.text == "");
+            PlayerLoop.SendMessage(near.gameObject, "OnMouseDown");
+            PlayerLoop.SendMessage(far.gameObject, "OnMouseDown");
+            Wait(0.5f);
+            Assert.Equal("", bark.text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ACompanionWhoJoinsTheTeamBarksItsOwnLines()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            NPCBark joymanda = Find<NPCBark>(b => b.ReturnActorName() == "Joymanda");
+            TextMeshProUGUI bark = NPCBarksSetup.Instance.barkUI.barkText;
+            Assert.False(joymanda.gameObject.activeSelf);
+
+            Assert.Equal("Joymanda", Recruit("Joymanda").attributes.name);
+            GameHost.RunUntil(() => bark.text != "", 1000);
+
+            Assert.Equal("Joymanda/Barks", joymanda.GetComponent<PixelCrushers.DialogueSystem.BarkOnIdle>().conversation);
+            Assert.Contains(bark.text, new[] { "Keep moving.", "Did you hear that?" });
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ClickingASignShowsItsMessage()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            CustomMouseEvents sign = GameHost.BuildSign("CellWarning", PlayerMovement.Instance.transform.position + Vector3.right);
+
+            PlayerLoop.SendMessage(sign.gameObject, "OnMouseDown");
+            PlayerLoop.RunFrame();
+
+            Assert.True(GameHost.Get<GameObject>(UICanvasManager.instance, "signPopupMessage").activeSelf);
+            Assert.Equal("No prisoner leaves these cells.", GameHost.Get<TextMeshProUGUI>(UICanvasManager.instance, "signPopupMessageText").text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheWhisperingBookUsedWhereTheVoicesLeadRevealsWhatTheyHide()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            UICharacterOnClick hand = HoldAfterLoad("BookShadow");
+            Dravivan.Environment.Whispers whispers = GameHost.BuildWhisperingPlace(ResourcesEnum.BookType.BookShadow, PlayerMovement.Instance.transform.position);
+            GameObject hidden = whispers.GetComponentInChildren<ItemActivation>().itemsToActivate[0];
+
+            // Away from the voices the book does nothing.
+            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+            Wait(1.5f);
+            Assert.False(hidden.activeSelf);
+
+            foreach (ColliderEvent volume in whispers.GetComponentsInChildren<ColliderEvent>())
+            {
+                PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            }
+            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+            Wait(1.5f);
+
+            Assert.True(hidden.activeSelf);
+            Assert.True(Holds(PlayerManager.Instance.ReturnCharacterPlayer(), "BookShadow"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }
