@@ -210,7 +210,9 @@ public static partial class GameHost
     {
         var npc = Child("Joymanda", level);
         npc.SetActive(false);
-        npc.transform.position = new Vector3(5, 0, 3);
+        // beside the tile ahead of the spawn point, off the party's path: the party's rays at eye height
+        // (PlayerMovement.rayCastHeigth: the ledge check, a swing, a click ahead) pass her by
+        npc.transform.position = new Vector3(6, 0, 5);
         // her body, as tall as the party's eyes
         var body = npc.AddComponent<BoxCollider>();
         body.center = new Vector3(0, 1, 0);

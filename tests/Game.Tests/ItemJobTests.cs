@@ -59,7 +59,7 @@ namespace Game.Tests
         {
             var slot = cell.GetChild(0);
             var target = slot.childCount > 0 ? slot.GetChild(0).gameObject : slot.gameObject;
-            PlayerLoop.SendMessage(target, "OnPointerClick", new PointerEventData(EventSystem.current) { button = button, pointerPress = target });
+            GameHost.PointerClick(target, button);
             GameHost.RunUntil(() => false, 3);
         }
 
@@ -73,19 +73,9 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.I);
         }
 
-        // From the open backpack onto the portrait's hand, then the inventory closed.
-        static void IntoHand(string item, bool right)
-        {
-            GameHost.PressKey(KeyCode.I);
-            Click("BackPack", Hero.inventory.First(x => x.resourcesItem.itemName == item).slotIndex);
-            ClickHand(right, Button.Left);
-            GameHost.PressKey(KeyCode.I);
-        }
-
         static void ClickHand(bool right, Button button)
         {
-            var hand = Portrait.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot == right);
-            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", new PointerEventData(EventSystem.current) { button = button });
+            GameHost.PointerClick(GameHost.Hand(right).gameObject, button);
             GameHost.RunUntil(() => false, 3);
         }
 
@@ -176,7 +166,7 @@ namespace Game.Tests
             Hero.attributes.maxHealth = 100;
             Hero.attributes.currentHealth = 40;
             Carry("MinorPotionHealing", 2);
-            IntoHand("MinorPotionHealing", true);
+            GameHost.PutInHand("MinorPotionHealing", true);
             Assert.Equal(new[] { "MinorPotionHealingx2@RightHand[7]" }, Inventory());
 
             ClickHand(true, Button.Right);
@@ -197,7 +187,7 @@ namespace Game.Tests
         public void TheShovelDigsAHoleInTheSpotAheadThatIsRecordedAndDrawnOnTheWorldMap()
         {
             Carry("Shovel");
-            IntoHand("Shovel", false);
+            GameHost.PutInHand("Shovel", false);
 
             // Nothing to dig ahead: the player is told so.
             GameHost.PressKey(KeyCode.Alpha1);

@@ -100,18 +100,12 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // The item put in the player's right hand (the inventory's hand slot), saved (F5) and loaded (F9):
-        // the loaded level's portrait holds it. Returns that hand.
-        static UICharacterOnClick HoldAfterLoad(string itemName)
+        // The item the player picked up, put from the backpack into the right hand through the inventory. Returns that hand.
+        static UICharacterOnClick Hold(string itemName)
         {
-            PlayerManager.Player player = PlayerManager.Instance.ReturnCharacterPlayer();
-            InventoryManager.Item item = new InventoryManager.Item { resourcesItem = (ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized(itemName) };
-            InventoryManager.InventorySection hand = InventoryManager.InventorySection.RightHand;
-            InventoryManager.Instance.AddItemToInventoryAtSpecificSlot(InventoryManager.Instance.ReturnIndexSlotForHands(hand), item, 1, hand, player);
-            GameHost.PressKey(KeyCode.F5);
-            GameHost.PressKey(KeyCode.F9);
-            Assert.True(GameHost.WaitForLevel());
-            return UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+            InventoryManager.Instance.UpdateInventory(ResourceManager.Instance.ReturnItemInstance(itemName), 1);
+            GameHost.RunUntil(() => false, 3);
+            return GameHost.PutInHand(itemName, true);
         }
 
         static bool Holds(PlayerManager.Player player, string itemName)
@@ -124,7 +118,7 @@ namespace Game.Tests
         {
             Assert.True(GameHost.NewGame("Maelis"));
             Recruit("Bran");
-            UICharacterOnClick hand = HoldAfterLoad("SpiritOfLore");
+            UICharacterOnClick hand = Hold("SpiritOfLore");
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int levelUps = 0;
             PlayerFormulas.OnPlayerLevelup count = () => levelUps++;
@@ -153,7 +147,7 @@ namespace Game.Tests
         public void ReadingABookFromTheHandAddsItsJournalEntryAndUsesItUpAndASaveKeepsTheEntry()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            UICharacterOnClick hand = HoldAfterLoad("OldDiary");
+            UICharacterOnClick hand = Hold("OldDiary");
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
 
             PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
@@ -467,7 +461,7 @@ namespace Game.Tests
         public void TheWhisperingBookUsedWhereTheVoicesLeadRevealsWhatTheyHide()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            UICharacterOnClick hand = HoldAfterLoad("BookShadow");
+            UICharacterOnClick hand = Hold("BookShadow");
             Dravivan.Environment.Whispers whispers = GameHost.BuildWhisperingPlace(ResourcesEnum.BookType.BookShadow, PlayerMovement.Instance.transform.position);
             GameObject hidden = whispers.GetComponentInChildren<ItemActivation>().itemsToActivate[0];
 

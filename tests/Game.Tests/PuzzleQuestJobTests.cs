@@ -286,10 +286,10 @@ namespace Game.Tests
 
         // ---- quests and dialogue ----
 
-        // The player points at Joymanda (in front of the party) and clicks: the Selector uses her.
+        // The player points at Joymanda (beside the tile ahead) and clicks: the Selector uses her.
         static StandardDialogueUI TalkToJoymanda()
         {
-            PlayerLoop.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
+            PlayerLoop.SetMousePosition(Camera.main.WorldToScreenPoint(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells).Cast<Transform>().First(t => t.name == "Joymanda").position + Vector3.up));
             PlayerLoop.RunFrame();
             GameHost.PressKey(KeyCode.Mouse0);
             Assert.True(DialogueManager.isConversationActive);
