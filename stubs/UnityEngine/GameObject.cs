@@ -183,8 +183,9 @@ namespace UnityEngine
         // ---- find ----
         static IEnumerable<GameObject> Live()
         {
-            foreach (var o in Lifecycle.AllObjects())
-                if (o is GameObject go && !go.m_Destroyed && !go.m_IsAsset && go.activeInHierarchy) yield return go;
+            var objects = Lifecycle.OfType(typeof(GameObject));
+            for (int i = 0; i < objects.Count; i++)
+                if (objects[i] is GameObject go && !go.m_Destroyed && !go.m_IsAsset && go.activeInHierarchy) yield return go;
         }
 
         // Find("name") or a path "a/b/c" (a leading "/" anchors at a root object).

@@ -12,6 +12,7 @@ namespace UnityEngine
     {
         static readonly List<Object> s_All = new List<Object>();
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+        static readonly List<MonoBehaviour> s_Unstarted = new List<MonoBehaviour>();
         static readonly List<Object> s_PendingDestroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> s_TimedDestroy = new List<KeyValuePair<Object, float>>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
@@ -22,7 +23,40 @@ namespace UnityEngine
         internal static void Register(Object o)
         {
             s_All.Add(o);
-            if (o is MonoBehaviour mb) s_Behaviours.Add(mb);
+            foreach (var list in ListsOf(o.GetType())) list.Add(o);
+            if (o is MonoBehaviour mb)
+            {
+                s_Behaviours.Add(mb);
+                s_Unstarted.Add(mb);
+                mb.m_FrameMessages = FrameMessages(mb.GetType());
+            }
+        }
+
+        // ---- look-ups by type: Find*, the physics queries, the scenes' roots and the cameras read the objects of a
+        // type from a list kept for each type asked for (in registration order), not from every object ----
+        static readonly Dictionary<Type, List<Object>> s_ByType = new Dictionary<Type, List<Object>>();
+        static readonly Dictionary<Type, List<List<Object>>> s_ListsOf = new Dictionary<Type, List<List<Object>>>();
+
+        internal static List<Object> OfType(Type type)
+        {
+            if (s_ByType.TryGetValue(type, out var list)) return list;
+            list = new List<Object>();
+            foreach (var o in s_All)
+                if (!o.m_Destroyed && type.IsInstanceOfType(o)) list.Add(o);
+            s_ByType[type] = list;
+            foreach (var joined in s_ListsOf)
+                if (type.IsAssignableFrom(joined.Key)) joined.Value.Add(list);
+            return list;
+        }
+
+        // The lists an object of this exact type joins when it is registered.
+        static List<List<Object>> ListsOf(Type type)
+        {
+            if (s_ListsOf.TryGetValue(type, out var lists)) return lists;
+            lists = new List<List<Object>>();
+            foreach (var byType in s_ByType)
+                if (byType.Key.IsAssignableFrom(type)) lists.Add(byType.Value);
+            return s_ListsOf[type] = lists;
         }
 
         internal static IEnumerable<Object> AllObjects()
@@ -35,9 +69,9 @@ namespace UnityEngine
         {
             var scene = t.m_GameObject.m_Scene;
             int i = 0;
-            foreach (var o in AllObjects())
+            foreach (GameObject go in OfType(typeof(GameObject)))
             {
-                if (!(o is GameObject go) || go.m_Transform.m_Parent != null || go.m_Scene != scene) continue;
+                if (go.m_Destroyed || go.m_Transform.m_Parent != null || go.m_Scene != scene) continue;
                 if (go == t.m_GameObject) return i;
                 i++;
             }
@@ -46,6 +80,18 @@ namespace UnityEngine
 
         // ---- reflection ----
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
+
+        // The messages the frame sends, found once per script type (MonoBehaviour.m_FrameMessages).
+        enum FrameMessage { Start, FixedUpdate, Update, LateUpdate, OnGUI }
+        static readonly string[] s_FrameMessageNames = Enum.GetNames(typeof(FrameMessage));
+        static readonly Dictionary<Type, MethodInfo[]> s_FrameMessages = new Dictionary<Type, MethodInfo[]>();
+
+        static MethodInfo[] FrameMessages(Type type)
+        {
+            if (!s_FrameMessages.TryGetValue(type, out var methods))
+                s_FrameMessages[type] = methods = Array.ConvertAll(s_FrameMessageNames, name => FindMethod(type, name, 0));
+            return methods;
+        }
 
         internal static MethodInfo FindMethod(Type type, string name, int paramCount)
         {
@@ -62,7 +108,11 @@ namespace UnityEngine
         // Calls a message method if the script has one; exceptions are logged as Unity does and the loop goes on.
         internal static object Call(Object target, string name, object arg = null, bool withArg = false)
         {
-            var m = FindMethod(target.GetType(), name, withArg ? 1 : 0);
+            return Invoke(target, FindMethod(target.GetType(), name, withArg ? 1 : 0), arg, withArg);
+        }
+
+        static object Invoke(Object target, MethodInfo m, object arg = null, bool withArg = false)
+        {
             if (m == null) return null;
             try
             {
@@ -298,21 +348,24 @@ namespace UnityEngine
                 foreach (var o in batch) DestroyNow(o);
             }
             s_All.RemoveAll(o => o.m_Destroyed);
+            foreach (var list in s_ByType.Values) list.RemoveAll(o => o.m_Destroyed);
             s_Behaviours.RemoveAll(o => o.m_Destroyed);
+            s_Unstarted.RemoveAll(o => o.m_Destroyed || o.m_Started);
             Coroutines.RemoveAll(c => c.m_Done);
             Invokers.RemoveWhere(mb => mb.m_Destroyed || mb.m_Invokes.Count == 0);
         }
 
         // ---- the frame ----
-        static MonoBehaviour[] Running()
+        // The running scripts that have the message, in registration order.
+        static MonoBehaviour[] Running(List<MonoBehaviour> scripts, FrameMessage message)
         {
-            return s_Behaviours.Where(mb => mb.m_Awoken && mb.isActiveAndEnabled).ToArray();
+            return scripts.Where(mb => mb.m_FrameMessages[(int)message] != null && mb.m_Awoken && mb.isActiveAndEnabled).ToArray();
         }
 
-        static void CallEach(string method, bool needsStart)
+        static void CallEach(FrameMessage message)
         {
-            foreach (var mb in Running())
-                if (mb.isActiveAndEnabled && (!needsStart || mb.m_Started)) Call(mb, method);
+            foreach (var mb in Running(s_Behaviours, message))
+                if (mb.isActiveAndEnabled && mb.m_Started) Invoke(mb, mb.m_FrameMessages[(int)message]);
         }
 
         internal static void RunFrame()
@@ -324,36 +377,37 @@ namespace UnityEngine
             RunStarts();
             while (Time.NextFixedStep())
             {
-                CallEach("FixedUpdate", true);
+                CallEach(FrameMessage.FixedUpdate);
                 ResumeCoroutines(Coroutine.Wait.FixedUpdate);
             }
             Time.EndFixedSteps();
 
             RunStarts();
-            CallEach("Update", true);
+            CallEach(FrameMessage.Update);
             RunInvokes();
             ResumeCoroutines(Coroutine.Wait.Frame);
-            CallEach("LateUpdate", true);
+            CallEach(FrameMessage.LateUpdate);
             RenderCameras();
             RunOnGUI();
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             FlushDestroy();
         }
 
+        // Every script is started once, whether or not it has a Start: the frame's other messages wait for it.
         static void RunStarts()
         {
-            foreach (var mb in Running())
+            foreach (var mb in s_Unstarted.Where(mb => mb.m_Awoken && mb.isActiveAndEnabled).ToArray())
             {
                 if (mb.m_Started || !mb.isActiveAndEnabled) continue;
                 mb.m_Started = true;
-                if (Call(mb, "Start") is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
+                if (Invoke(mb, mb.m_FrameMessages[(int)FrameMessage.Start]) is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
             }
         }
 
         // Each enabled camera renders (nothing is drawn): the scripts on its object hear OnPreRender and OnPostRender.
         static void RenderCameras()
         {
-            foreach (var camera in s_All.OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray())
+            foreach (var camera in OfType(typeof(Camera)).Cast<Camera>().Where(c => c.isActiveAndEnabled).ToArray())
                 foreach (var method in new[] { "OnPreRender", "OnPostRender" })
                     foreach (var mb in camera.GetComponents<MonoBehaviour>())
                         if (mb.m_Awoken && mb.isActiveAndEnabled) Call(mb, method);
@@ -371,7 +425,7 @@ namespace UnityEngine
         static void OnGUI(Event e)
         {
             Event.current = e;
-            CallEach("OnGUI", true);
+            CallEach(FrameMessage.OnGUI);
         }
 
         static void RunInvokes()
@@ -404,7 +458,10 @@ namespace UnityEngine
                 }
             foreach (var o in s_All) o.m_Destroyed = true;
             s_All.Clear();
+            s_ByType.Clear();
+            s_ListsOf.Clear();
             s_Behaviours.Clear();
+            s_Unstarted.Clear();
             s_PendingDestroy.Clear();
             s_TimedDestroy.Clear();
             Coroutines.Clear();
@@ -415,23 +472,32 @@ namespace UnityEngine
         }
 
         // A fresh start of the player begins with empty static events: the handlers that the destroyed
-        // objects left on them (scripts that subscribe in Awake and never unsubscribe) are dropped.
+        // objects left on them (scripts that subscribe in Awake and never unsubscribe) are dropped. The
+        // static delegate fields of each script assembly are found once.
+        static readonly Dictionary<Assembly, FieldInfo[]> s_StaticEvents = new Dictionary<Assembly, FieldInfo[]>();
+
         static void DropDestroyedListeners()
         {
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                if (asm.IsDynamic || !asm.GetReferencedAssemblies().Any(a => a.Name == typeof(Object).Assembly.GetName().Name)) continue;
+                foreach (var field in StaticEvents(asm))
+                {
+                    var handlers = (Delegate)field.GetValue(null);
+                    if (handlers == null) continue;
+                    foreach (var call in handlers.GetInvocationList())
+                        if (call.Target is Object o && o.m_Destroyed) handlers = Delegate.Remove(handlers, call);
+                    field.SetValue(null, handlers);
+                }
+        }
+
+        static FieldInfo[] StaticEvents(Assembly asm)
+        {
+            if (s_StaticEvents.TryGetValue(asm, out var fields)) return fields;
+            var found = new List<FieldInfo>();
+            if (!asm.IsDynamic && asm.GetReferencedAssemblies().Any(a => a.Name == typeof(Object).Assembly.GetName().Name))
                 foreach (var type in asm.GetTypes())
                     foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (!typeof(Delegate).IsAssignableFrom(field.FieldType) || type.ContainsGenericParameters || field.IsInitOnly) continue;
-                        var handlers = (Delegate)field.GetValue(null);
-                        if (handlers == null) continue;
-                        foreach (var call in handlers.GetInvocationList())
-                            if (call.Target is Object o && o.m_Destroyed) handlers = Delegate.Remove(handlers, call);
-                        field.SetValue(null, handlers);
-                    }
-            }
+                        if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !type.ContainsGenericParameters && !field.IsInitOnly) found.Add(field);
+            return s_StaticEvents[asm] = found.ToArray();
         }
     }
 }

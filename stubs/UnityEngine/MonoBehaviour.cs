@@ -8,6 +8,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_Awoken, m_Started, m_OnEnableCalled;
+        internal System.Reflection.MethodInfo[] m_FrameMessages; // Start, FixedUpdate, Update, LateUpdate, OnGUI, or null (Lifecycle)
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
         internal readonly List<InvokeEntry> m_Invokes = new List<InvokeEntry>();
 

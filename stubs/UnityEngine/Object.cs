@@ -90,9 +90,11 @@ namespace UnityEngine
         // ---- Find ----
         static IEnumerable<Object> FindAll(Type type, bool includeInactive)
         {
-            foreach (var o in Lifecycle.AllObjects())
+            var objects = Lifecycle.OfType(type);
+            for (int i = 0; i < objects.Count; i++)
             {
-                if (!type.IsInstanceOfType(o) || o.m_Destroyed) continue;
+                var o = objects[i];
+                if (o.m_Destroyed) continue;
                 if (o is GameObject go)
                 {
                     if (go.m_IsAsset || (!includeInactive && !go.activeInHierarchy)) continue;

@@ -36,12 +36,6 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
         }
 
-        static void Wait(float seconds)
-        {
-            float end = Time.time + seconds;
-            GameHost.RunUntil(() => Time.time >= end);
-        }
-
         // The creator's "+": a new row opens the trait popup, where the player clicks the trait's entry.
         static void PickTrait(string traitName)
         {
@@ -55,9 +49,9 @@ namespace Game.Tests
         static PlayerManager.Player Recruit(string name)
         {
             NPCReturnGroup recruit = GameHost.BuildRecruit(name, new Vector3(6, 0, 3));
-            Wait(2.5f);
+            GameHost.Wait(2.5f);
             recruit.ReturnToGroup();
-            Wait(1f);
+            GameHost.Wait(1f);
             return recruit.CurrentPlayer;
         }
 
@@ -171,12 +165,12 @@ namespace Game.Tests
             Collider party = PlayerMovement.Instance.GetComponent<Collider>();
 
             PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", GameHost.BuildRecruit("Osric", Vector3.zero).GetComponent<Collider>());
-            Wait(0.5f);
+            GameHost.Wait(0.5f);
             Assert.Empty(JournalManager.Instance.dictOfJournalEntries);
             PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", party);
-            Wait(0.5f);
+            GameHost.Wait(0.5f);
             PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", party);
-            Wait(0.5f);
+            GameHost.Wait(0.5f);
 
             JournalManager.JournalEntries entry = Assert.Single(JournalManager.Instance.dictOfJournalEntries[1]);
             Assert.Equal("ch01_journalintro_title", entry.entryTitleId);
@@ -315,7 +309,7 @@ namespace Game.Tests
             UICharacterRemoveInformation popup = UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>();
             Assert.Equal(companion.attributes.name, GameHost.Get<TextMeshProUGUI>(popup, "characterTextName").text);
             Assert.True(GameHost.Click(GameHost.Get<Button>(popup, "applyButton")));
-            Wait(1f);
+            GameHost.Wait(1f);
 
             Assert.Equal(new[] { "Maelis" }, Team());
             Assert.True(UICharacterRemove.UIPopupConfirmation == null);
@@ -323,9 +317,9 @@ namespace Game.Tests
             Assert.Equal("PrisonCells", villager.gameObject.scene.name);
 
             // Back with the party; it can be left again.
-            Wait(2.5f);
+            GameHost.Wait(2.5f);
             villager.GetComponentInChildren<NPCReturnGroup>().ReturnToGroup();
-            Wait(1f);
+            GameHost.Wait(1f);
             Assert.Equal(new[] { "Maelis", companion.attributes.name }, Team());
             Assert.True(villager == null);
             RightClickPortrait(companion);
@@ -355,7 +349,7 @@ namespace Game.Tests
         {
             TrapDeathDamages trap = GameHost.BuildDeathTrap(PlayerMovement.Instance.transform.position, 500);
             PlayerLoop.SendMessage(trap.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
-            Wait(1f);
+            GameHost.Wait(1f);
         }
 
         [Fact]
@@ -381,7 +375,7 @@ namespace Game.Tests
             PlayerLoop.RunFrame();
             PlayerLoop.SendMessage(altarButton.transform.parent.gameObject, "OnTriggerEnter", corpse.GetComponentInChildren<Collider>());
             PlayerLoop.SendMessage(altarButton.gameObject, "OnMouseDown");
-            Wait(3f);
+            GameHost.Wait(3f);
 
             Assert.False(companion.IsPlayerDead);
             Assert.True(companion.attributes.currentHealth > 0);
@@ -396,7 +390,7 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
 
             EnterDeathTrap();
-            Wait(2f);
+            GameHost.Wait(2f);
 
             Assert.True(PlayerMovement.Instance.IsTeamDead);
             Assert.True(GameHost.Get<GameObject>(Find<PlayerActivation>(), "deathCanvas").activeSelf);
@@ -422,7 +416,7 @@ namespace Game.Tests
             GameHost.RunUntil(() => bark.text == "");
             PlayerLoop.SendMessage(near.gameObject, "OnMouseDown");
             PlayerLoop.SendMessage(far.gameObject, "OnMouseDown");
-            Wait(0.5f);
+            GameHost.Wait(0.5f);
             Assert.Equal("", bark.text);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -467,7 +461,7 @@ namespace Game.Tests
 
             // Away from the voices the book does nothing.
             PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
-            Wait(1.5f);
+            GameHost.Wait(1.5f);
             Assert.False(hidden.activeSelf);
 
             foreach (ColliderEvent volume in whispers.GetComponentsInChildren<ColliderEvent>())
@@ -475,7 +469,7 @@ namespace Game.Tests
                 PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
             }
             PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
-            Wait(1.5f);
+            GameHost.Wait(1.5f);
 
             Assert.True(hidden.activeSelf);
             Assert.True(Holds(PlayerManager.Instance.ReturnCharacterPlayer(), "BookShadow"));

@@ -40,12 +40,6 @@ namespace Game.Tests
             PlayerLoop.SendMessage(trigger.gameObject, message, Party.GetComponent<Collider>());
         }
 
-        static void Wait(float seconds)
-        {
-            float end = Time.time + seconds;
-            GameHost.RunUntil(() => Time.time >= end, 100000);
-        }
-
         static bool Loaded(LevelManager.AllLevels level)
         {
             return Enumerable.Range(0, SceneManager.sceneCount).Any(i => SceneManager.GetSceneAt(i).name == level.ToString());
@@ -220,9 +214,9 @@ namespace Game.Tests
             try
             {
                 Touch(area);
-                Wait(1);
+                GameHost.Wait(1);
                 Touch(area);
-                Wait(1);
+                GameHost.Wait(1);
             }
             finally
             {
@@ -238,7 +232,7 @@ namespace Game.Tests
             StreamingVolume preload = GameHost.BuildStreamingVolume(new Vector3(6, 0, 3), new[] { LevelManager.AllLevels.CastleCourtyard }, new LevelManager.AllLevels[0]);
             Touch(preload);
             Assert.True(GameHost.RunUntil(() => Loaded(LevelManager.AllLevels.CastleCourtyard)));
-            Wait(0.5f);
+            GameHost.Wait(0.5f);
             Assert.False(GameHost.LevelRoot(LevelManager.AllLevels.CastleCourtyard).gameObject.activeSelf);
             StreamingVolume unload = GameHost.BuildStreamingVolume(new Vector3(9, 0, 3), new LevelManager.AllLevels[0], new[] { LevelManager.AllLevels.CastleCourtyard });
             Touch(unload);
@@ -270,7 +264,7 @@ namespace Game.Tests
             GameObject crate = GameHost.BuildWall(new Vector3(6, 0, 3));
 
             PlayerLoop.SendMessage(area.gameObject, "OnTriggerEnter", crate.GetComponent<Collider>());
-            Wait(1);
+            GameHost.Wait(1);
 
             Assert.NotEqual(AreaLocation.AreaLocationName.GuardWards, PlayerManager.AreaLocationName);
             Assert.False(AreaManager.Instance.ReturnIfAreaAlreadyVisited(AreaLocation.AreaLocationName.GuardWards));
@@ -360,12 +354,12 @@ namespace Game.Tests
             BindingStone stone = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
 
             PlayerLoop.SendMessage(stone.gameObject, "OnMouseDown");
-            Wait(0.3f);
+            GameHost.Wait(0.3f);
             Assert.True(UIBindingStoneWindow.Instance.ReturnIfBindingStoneMenuIsOpened());
             Assert.True(BindingStoneManager.Instance.ReturnIfBindingStoneAlreadyActivated("BindingStonePrisonCells"));
             Assert.False(TeleportButton().interactable);
             Assert.True(GameHost.Click(StoneEntry(LevelManager.AllLevels.CastleCourtyard)));
-            Wait(0.3f);
+            GameHost.Wait(0.3f);
             Assert.True(GameHost.Click(TeleportButton()));
             Assert.True(GameHost.WaitForLevel());
 
@@ -381,7 +375,7 @@ namespace Game.Tests
         public void ATeleportPadSendsThePartyThatStopsOnItToItsDestination()
         {
             TeleportPlayer pad = GameHost.BuildTeleportPad(new Vector3(6, 0, 3), new Vector3(3, 0, 6), 0);
-            Wait(1.5f);
+            GameHost.Wait(1.5f);
 
             Step(KeyCode.W);
             Touch(pad.teleportTrigger.GetComponent<Collider>());
@@ -401,7 +395,7 @@ namespace Game.Tests
             UITravelButtonInstance destination = Assert.Single(UnityEngine.Object.FindObjectsByType<UITravelButtonInstance>(FindObjectsSortMode.None));
             Assert.Equal("Castle Courtyard", GameHost.Get<TextMeshProUGUI>(destination, "text").text);
             Assert.True(GameHost.Click(destination.GetComponent<Button>()));
-            Wait(0.3f);
+            GameHost.Wait(0.3f);
             Assert.True(GameHost.Click(GameHost.Get<Button>(UITravelMenu.Instance, "travelButton")));
             Assert.True(GameHost.WaitForLevel());
 
@@ -417,7 +411,7 @@ namespace Game.Tests
             BindingStone stone = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
 
             PlayerLoop.SendMessage(stone.gameObject, "OnMouseDown");
-            Wait(0.3f);
+            GameHost.Wait(0.3f);
 
             Assert.False(GameHost.Click(StoneEntry(LevelManager.AllLevels.PrisonCells)));
             Assert.False(TeleportButton().interactable);
@@ -457,7 +451,7 @@ namespace Game.Tests
         public void AnOpenTrapHoleDropsThePartyThatStopsOnItToTheFloorBelow()
         {
             TrapHoleSingle trap = GameHost.BuildTrapHole(new Vector3(6, 0, 3), 3);
-            Wait(0.5f);
+            GameHost.Wait(0.5f);
 
             Step(KeyCode.W);
             Touch(trap);
@@ -487,7 +481,7 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount >= 1, 5000));
             Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Equal(health, maelis.attributes.currentHealth);
-            Wait(2);
+            GameHost.Wait(2);
             Assert.Equal(Math.Max(0, health - WaterManager.Instance.dmgOverTime), maelis.attributes.currentHealth);
 
             Touch(cloud, "OnTriggerExit");
@@ -506,7 +500,7 @@ namespace Game.Tests
             Touch(cloud);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
             Touch(cloud, "OnTriggerExit");
-            Wait(3);
+            GameHost.Wait(3);
 
             Assert.Equal(0f, Gauge().fillAmount);
             Assert.Equal(health, maelis.attributes.currentHealth);
@@ -520,12 +514,12 @@ namespace Game.Tests
             Light light = Party.GetComponentInChildren<CharacterLight>().GetComponent<Light>();
 
             Touch(dark);
-            Wait(1.5f);
+            GameHost.Wait(1.5f);
             Assert.Equal(0.5f, light.intensity, 2);
             Assert.True(CharacterLight.Instance.IsTeamInDarkArea);
 
             Touch(dark, "OnTriggerExit");
-            Wait(1.5f);
+            GameHost.Wait(1.5f);
             Assert.Equal(1f, light.intensity, 2);
             Assert.False(CharacterLight.Instance.IsTeamInDarkArea);
             Assert.Empty(PlayerLoop.Exceptions);

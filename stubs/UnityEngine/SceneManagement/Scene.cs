@@ -27,8 +27,8 @@ namespace UnityEngine.SceneManagement
         {
             var data = m_Data;
             if (data == null) return Enumerable.Empty<GameObject>();
-            return Lifecycle.AllObjects().OfType<GameObject>()
-                .Where(go => !go.m_DestroyPending && go.m_Transform.m_Parent == null && go.m_Scene == data);
+            return Lifecycle.OfType(typeof(GameObject)).Cast<GameObject>()
+                .Where(go => !go.m_Destroyed && !go.m_DestroyPending && go.m_Transform.m_Parent == null && go.m_Scene == data);
         }
 
         public GameObject[] GetRootGameObjects() { return Roots().ToArray(); }
