@@ -174,8 +174,7 @@ public static partial class GameHost
         var body = player.AddComponent<CapsuleCollider>();
         body.center = new Vector3(0, 1.5f, 0);
         body.height = 3;
-        var holder = new GameObject("CameraHolder");
-        holder.transform.SetParent(player.transform, false);
+        var holder = Child("CameraHolder", player.transform);
         // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
         holder.transform.localPosition = new Vector3(0, 1.5f, 0);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
@@ -620,8 +619,7 @@ public static partial class GameHost
             Set(playerAudio, source, Add<AudioSource>(source, party.transform));
         }
         BlankArt(playerAudio);
-        var effects = new GameObject("CameraEffects");
-        effects.transform.SetParent(party.transform, false);
+        var effects = Child("CameraEffects", party.transform);
         var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
         profile.settings.Add(ScriptableObject.CreateInstance<Vignette>());
         effects.AddComponent<PostProcessVolume>().sharedProfile = profile;
@@ -1138,8 +1136,7 @@ public static partial class GameHost
         {
             nightmare.nightmareLevelRules.Add(new NightmareManager.NightmareRules { nbOfItems = (int)difficulty + 1, rawType = ResourcesEnum.RawType.BoneShard, minLevelReq = minLevel, nightmareDifficultyLevel = difficulty++ });
         }
-        var cinematic = new GameObject("NightmareCinematic");
-        cinematic.transform.SetParent(nightmare.transform, false);
+        var cinematic = Child("NightmareCinematic", nightmare.transform);
         cinematic.SetActive(false);
         Set(nightmare, "nightmareCinematicSequence", cinematic);
         Set(nightmare, "timelineAsset", new UnityEngine.Timeline.TimelineAsset { fixedDuration = 2 });
@@ -1197,7 +1194,7 @@ public static partial class GameHost
             vfx.SetActive(false);
             Set(ingredient, "vfxSlotEffect", vfx);
             new GameObject("Placeholder") { tag = Tag(TagsList.TagsLists.IngredientSlot) }.transform.SetParent(slot.transform, false);
-            new GameObject("LockClosed").transform.SetParent(slot.transform, false);
+            Child("LockClosed", slot.transform);
         }
 
         var result = new GameObject("Result", typeof(RectTransform));
@@ -1260,8 +1257,7 @@ public static partial class GameHost
             }
             var skill = Ui("Skill", toggle.transform);
             skill.SetActive(false);
-            var texts = new GameObject("Texts");
-            texts.transform.SetParent(skill.transform, false);
+            var texts = Child("Texts", skill.transform);
             Get<List<UICraftingEnchanting.enchantingSkillRequirements>>(enchanting, "enchantingSkillGroupRequirement").Add(new UICraftingEnchanting.enchantingSkillRequirements
             {
                 myGameObject = skill, isSkillIcon = true, myImage = skill.AddComponent<Image>(), textGroup = texts,

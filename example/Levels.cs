@@ -103,8 +103,7 @@ public static partial class GameHost
     // caller has set its fields and turns the trigger on.
     static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, string door) where T : GameplayTrigger
     {
-        var trigger = Inactive<T>(name, level);
-        trigger.transform.position = position;
+        var trigger = LevelObject(name, level, position, name).AddComponent<T>();
         trigger.gameObject.AddComponent<AudioSource>();
         trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
         trigger.objectToTrigger = new Gameplay[] { PuzzleDoor(door, level) };
@@ -114,8 +113,7 @@ public static partial class GameHost
     // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source.
     static Door PuzzleDoor(string name, Transform level)
     {
-        var door = Inactive<Door>(name, level);
-        door.transform.position = new Vector3(6, 0, 3);
+        var door = LevelObject(name, level, new Vector3(6, 0, 3), name).AddComponent<Door>();
         door.animationItem = Clips(door.gameObject, "Open", "Close");
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
@@ -123,20 +121,16 @@ public static partial class GameHost
         return door;
     }
 
-    static GameObject Child(string name, Transform parent)
+    // An object of a level's prefab (or one the scene holds at its root, level null): built inactive under the level
+    // at the position, keyed by its id [GUIDGenerator: Gameplay.Awake, what a save holds; a fixed id where the scene
+    // holds one], its fields set by the caller, then woken as Unity instantiates a prefab.
+    static GameObject LevelObject(string name, Transform level, Vector3 position, string id = "")
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    static T Inactive<T>(string name, Transform parent) where T : Component
-    {
-        var go = new GameObject(name);
+        var go = Child(name, level);
         go.SetActive(false);
-        go.transform.SetParent(parent, false);
-        go.AddComponent<GUIDGenerator>()._id = name;
-        return go.AddComponent<T>();
+        go.transform.position = position;
+        go.AddComponent<GUIDGenerator>()._id = id;
+        return go;
     }
 
     // An Animation holding a blank clip under each name (the clips are missing art).
@@ -278,12 +272,10 @@ public static partial class GameHost
         var arena = new GameObject("BossArena");
         arena.SetActive(false);
         var manager = arena.AddComponent<BossFightManager>();
-        var tiles = new GameObject("ArenaTiles");
-        tiles.transform.SetParent(arena.transform, false);
+        var tiles = Child("ArenaTiles", arena.transform);
         foreach (var tile in FloorTiles.listOfTiles.Where(t => t.myTileLevel == level).SelectMany(t => t.myTileProperties))
         {
-            var group = new GameObject("TileGroup");
-            group.transform.SetParent(tiles.transform, false);
+            var group = Child("TileGroup", tiles.transform);
             var floor = Add<TileVisibility>("Tile", group.transform);
             floor.transform.position = tile.tilePositionInWorld;
             floor.parentTransform = floor.transform;
@@ -295,12 +287,10 @@ public static partial class GameHost
             var raise = Add<RaiseColumn>("Column" + i, arena.transform);
             Set(raise, "audioSource", raise.gameObject.AddComponent<AudioSource>());
             Set(raise, "clipColumnShake", new AudioClip { name = "ColumnShake" });
-            var column = new GameObject("Column");
-            column.transform.SetParent(raise.transform, false);
+            var column = Child("Column", raise.transform);
             column.SetActive(false);
             Set(raise, "column", column);
-            var vfx = new GameObject("Vfx");
-            vfx.transform.SetParent(raise.transform, false);
+            var vfx = Child("Vfx", raise.transform);
             vfx.SetActive(false);
             Set(raise, "vfxsGroup", vfx);
             var vfxCollider = vfx.AddComponent<BoxCollider>();
@@ -421,7 +411,8 @@ public static partial class GameHost
         return SceneManager.GetSceneByName(level.ToString()).GetRootGameObjects().First(r => r.GetComponent<SceneContainer>()).transform;
     }
 
-    static GameObject LevelObject(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level)
+    // A box of the level (a wall, a floor slab, a trigger volume) at the position, of the size.
+    static GameObject LevelVolume(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level)
     {
         var box = Add<BoxCollider>(name, LevelRoot(level));
         box.transform.position = position;
@@ -429,23 +420,11 @@ public static partial class GameHost
         return box.gameObject;
     }
 
-    // A gameplay object of the level, keyed by its id [Gameplay.Awake, Elevator.AfterOnEnable: its
-    // GUIDGenerator], inactive until its builder has set it up.
-    static GameObject GameplayObject(string name, Vector3 position, LevelManager.AllLevels level)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.SetParent(LevelRoot(level), false);
-        go.transform.position = position;
-        go.AddComponent<GUIDGenerator>();
-        return go;
-    }
-
     /// <summary>A wall [PlayerMovement.ValidatePath, IsCharacterInFrontOfWall: an Environment collider
     /// ahead refuses the step].</summary>
     public static GameObject BuildWall(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var wall = LevelObject("Wall", position, new Vector3(3, 3, 0.2f), level);
+        var wall = LevelVolume("Wall", position, new Vector3(3, 3, 0.2f), level);
         wall.tag = Tag(TagsList.TagsLists.Environment);
         return wall;
     }
@@ -454,7 +433,7 @@ public static partial class GameHost
     /// found more than a tile below the next cell makes a ledge].</summary>
     public static GameObject BuildGround(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var ground = LevelObject("Ground", position + Vector3.down * 0.1f, new Vector3(3, 0.2f, 3), level);
+        var ground = LevelVolume("Ground", position + Vector3.down * 0.1f, new Vector3(3, 0.2f, 3), level);
         ground.layer = GroundLayer;
         return ground;
     }
@@ -463,7 +442,7 @@ public static partial class GameHost
     /// party's location].</summary>
     public static AreaLocation BuildAreaLocation(Vector3 position, AreaLocation.AreaLocationName area, AreaLocation.AreaType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var location = LevelObject("Area" + area, position, new Vector3(3, 3, 3), level).AddComponent<AreaLocation>();
+        var location = LevelVolume("Area" + area, position, new Vector3(3, 3, 3), level).AddComponent<AreaLocation>();
         location.currentAreaLocationName = area;
         location.currentAreaTypeName = type;
         Set(location, "shouldDisplayAreaBanner", true);
@@ -474,7 +453,7 @@ public static partial class GameHost
     /// StreamingVolume.TriggerEnterCalled]: the levels it loads (shown or hidden) and unloads.</summary>
     public static StreamingVolume BuildStreamingVolume(Vector3 position, LevelManager.AllLevels[] toStream, LevelManager.AllLevels[] toUnstream, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("StreamingVolume", position, new Vector3(3, 3, 3), level);
+        var go = LevelVolume("StreamingVolume", position, new Vector3(3, 3, 3), level);
         var volume = go.AddComponent<StreamingVolume>();
         volume.levelToStream.AddRange(toStream);
         volume.levelToUnstream.AddRange(toUnstream);
@@ -486,9 +465,8 @@ public static partial class GameHost
     /// the click its scene relays, CustomMouseEvents.onMouseDownEvent → BindingStone.OnMouseDownEvent].</summary>
     public static BindingStone BuildBindingStone(Vector3 position, string id, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("BindingStone", position, new Vector3(1, 2, 1), level);
-        go.SetActive(false);
-        go.AddComponent<GUIDGenerator>()._id = id;
+        var go = LevelObject("BindingStone", LevelRoot(level), position, id);
+        go.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
         var stone = go.AddComponent<BindingStone>();
         Set(stone, "guidGenerator", go.GetComponent<GUIDGenerator>());
         Set(stone, "bounceEffect", go.AddComponent<FloatingBounceEffect>());
@@ -518,7 +496,7 @@ public static partial class GameHost
     /// EnteredTrigger / ExitedTrigger: WaterManager's hazard, the portraits' gauges].</summary>
     public static PlayerHazardDetection BuildHazard(Vector3 position, WaterManager.HazardEnumType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("Hazard" + type, position, new Vector3(3, 3, 3), level);
+        var go = LevelVolume("Hazard" + type, position, new Vector3(3, 3, 3), level);
         var hazard = go.AddComponent<PlayerHazardDetection>();
         Set(hazard, "hazardType", type);
         Relay(go, hazard.EnteredTrigger, hazard.ExitedTrigger);
@@ -529,7 +507,7 @@ public static partial class GameHost
     /// navigation while the party is inside].</summary>
     public static NavigationSet BuildNavigationSet(Vector3 position, NavigationManager.NavigationType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var set = LevelObject("NavigationSet" + type, position + Vector3.up * 1.5f, new Vector3(3, 3, 3), level).AddComponent<NavigationSet>();
+        var set = LevelVolume("NavigationSet" + type, position + Vector3.up * 1.5f, new Vector3(3, 3, 3), level).AddComponent<NavigationSet>();
         set.navigationType = type;
         return set;
     }
@@ -539,7 +517,7 @@ public static partial class GameHost
     /// tile forward and offsetVertical up or down].</summary>
     public static T BuildNavigation<T>(Vector3 position, float yaw, NavigationGameplay.DirectionNav direction, float offsetVertical, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells) where T : NavigationGameplay
     {
-        var go = LevelObject(typeof(T).Name, position + Vector3.up * 1.5f, new Vector3(3, 3, 3), level);
+        var go = LevelVolume(typeof(T).Name, position + Vector3.up * 1.5f, new Vector3(3, 3, 3), level);
         go.layer = NavigationLayer;
         go.transform.rotation = Quaternion.Euler(0, yaw, 0);
         var navigation = go.AddComponent<T>();
@@ -554,7 +532,7 @@ public static partial class GameHost
     /// offsetVertical up.</summary>
     public static Elevator BuildElevator(Vector3 position, float offsetVertical, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var parent = GameplayObject("Elevator", position, level);
+        var parent = LevelObject("Elevator", LevelRoot(level), position);
         var lever = Clips(Add<BoxCollider>("Lever", parent.transform).gameObject, "Up", "Down");
         var elevator = lever.gameObject.AddComponent<Elevator>();
         elevator.direction = NavigationGameplay.DirectionNav.UpDown;
@@ -583,7 +561,7 @@ public static partial class GameHost
     /// A Gameplay, keyed by its id.</summary>
     public static TrapSpikes BuildSpikeTrap(Vector3 tile, float secondsUp, float secondsDown, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = GameplayObject("TrapSpikes", tile, level);
+        var go = LevelObject("TrapSpikes", LevelRoot(level), tile);
         var trap = go.AddComponent<TrapSpikes>();
         trap.autoStart = true;
         trap.trapMovementOrientation = TrapSpikes.TrapMovementOrientation.YAxis;
@@ -605,9 +583,8 @@ public static partial class GameHost
     /// by the area's id].</summary>
     public static DarkArea BuildDarkArea(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("DarkArea", position, new Vector3(3, 3, 3), level);
-        go.SetActive(false);
-        go.AddComponent<GUIDGenerator>();
+        var go = LevelObject("DarkArea", LevelRoot(level), position);
+        go.AddComponent<BoxCollider>().size = new Vector3(3, 3, 3);
         var dark = go.AddComponent<DarkArea>();
         go.SetActive(true);
         return dark;
@@ -618,7 +595,7 @@ public static partial class GameHost
     /// destination, facing its way], with its sounds.</summary>
     public static TeleportPlayer BuildTeleportPad(Vector3 tile, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = GameplayObject("TeleportPad", tile, level);
+        var go = LevelObject("TeleportPad", LevelRoot(level), tile);
         var pad = go.AddComponent<TeleportPlayer>();
         pad.isTeleportEnabled = true;
         pad.teleportEffects = new GameObject[0];
@@ -642,7 +619,7 @@ public static partial class GameHost
     /// with its first destination].</summary>
     public static TeleportStreaming BuildTeleportHatch(Vector3 position, Vector3 destination, float yaw, LevelManager.AllLevels[] levelsToShow, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("Hatch", position, new Vector3(1, 1, 1), level);
+        var go = LevelVolume("Hatch", position, new Vector3(1, 1, 1), level);
         var hatch = go.AddComponent<TeleportStreaming>();
         var point = new GameObject("Destination").transform;
         point.SetParent(go.transform, false);
@@ -660,9 +637,8 @@ public static partial class GameHost
     /// a Gameplay keyed by its id, with its Open and Close clips and its sound].</summary>
     public static TrapHoleSingle BuildTrapHole(Vector3 tile, float depth, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("TrapHole", tile + Vector3.up * 1.5f, new Vector3(3, 3, 3), level);
-        go.SetActive(false);
-        go.AddComponent<GUIDGenerator>();
+        var go = LevelObject("TrapHole", LevelRoot(level), tile + Vector3.up * 1.5f);
+        go.AddComponent<BoxCollider>().size = new Vector3(3, 3, 3);
         go.AddComponent<NavigationSet>().navigationType = NavigationManager.NavigationType.Hole;
         var hole = go.AddComponent<Hole>();
         hole.direction = NavigationGameplay.DirectionNav.Down;
@@ -682,7 +658,7 @@ public static partial class GameHost
     /// level at its spawn point per level given, available or not.</summary>
     public static TravelMenuActivation BuildTravelPoint(Vector3 position, (LevelManager.AllLevels level, bool isAvailable)[] destinations, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("TravelPoint", position, new Vector3(1, 2, 1), level);
+        var go = LevelVolume("TravelPoint", position, new Vector3(1, 2, 1), level);
         var travel = go.AddComponent<TravelMenuActivation>();
         foreach (var destination in destinations)
         {
@@ -697,7 +673,7 @@ public static partial class GameHost
     /// clips].</summary>
     public static WaterDetection BuildWater(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("Water", position, new Vector3(3, 3, 3), level);
+        var go = LevelVolume("Water", position, new Vector3(3, 3, 3), level);
         go.SetActive(false);
         var water = go.AddComponent<WaterDetection>();
         Set(water, "projector", new GameObject("Projector"));
@@ -714,7 +690,7 @@ public static partial class GameHost
     /// ExitedTrigger: the gauges empty inside].</summary>
     public static BreathingArea BuildAirPocket(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("AirPocket", position, new Vector3(3, 3, 3), level);
+        var go = LevelVolume("AirPocket", position, new Vector3(3, 3, 3), level);
         var air = go.AddComponent<BreathingArea>();
         Relay(go, air.EnteredTrigger, air.ExitedTrigger);
         return air;
@@ -735,11 +711,9 @@ public static partial class GameHost
         levels.nightmareSettings.nightmareSpawnpoint.position = new Vector3(30, 0, 30);
         levels.nightmareEffectTransition = Add<NightmareEffectTransition>("Effect", levels.transform);
         Set(levels.nightmareEffectTransition, "auraVolume", levels.nightmareEffectTransition.gameObject.AddComponent<Aura2API.AuraVolume>());
-        var setup = new GameObject("Setup0");
-        setup.transform.SetParent(levels.transform, false);
+        var setup = Child("Setup0", levels.transform);
         setup.SetActive(false);
-        var level0 = new GameObject("Level0");
-        level0.transform.SetParent(setup.transform, false);
+        var level0 = Child("Level0", setup.transform);
         level0.SetActive(false);
         var exit = Add<BoxCollider>("Exit", level0.transform);
         var end = exit.gameObject.AddComponent<NightmareEndLevel>();
@@ -756,9 +730,7 @@ public static partial class GameHost
     /// Returns the crafting area.</summary>
     public static PlayerCraftingLocation AddStation(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Vector3 position)
     {
-        var scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position).ToString());
-        var root = System.Array.Find(scene.GetRootGameObjects(), r => r.CompareTag(Tag(TagsList.TagsLists.InitializeLevel)));
-        var building = Building(type, level, max, root.transform);
+        var building = Building(type, level, max, LevelRoot(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position)));
         building.transform.position = position;
         var area = Add<BoxCollider>(type + "Area", building.transform);
         area.size = new Vector3(3, 3, 3);
@@ -770,12 +742,7 @@ public static partial class GameHost
     /// (Animate), hiding its broken part, showing its repaired one and playing its sound].</summary>
     public static BrokenItem AddBrokenItem(ResourcesEnum.RawType part, Vector3 position)
     {
-        var scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position).ToString());
-        var go = new GameObject("Broken" + part);
-        go.SetActive(false);
-        go.transform.SetParent(System.Array.Find(scene.GetRootGameObjects(), r => r.CompareTag(Tag(TagsList.TagsLists.InitializeLevel))).transform, false);
-        go.transform.position = position;
-        go.AddComponent<GUIDGenerator>();
+        var go = LevelObject("Broken" + part, LevelRoot(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position)), position);
         var broken = go.AddComponent<BrokenItem>();
         broken.isBroken = true;
         Add<AudioSource>("Sound", go.transform);
@@ -803,19 +770,6 @@ public static partial class GameHost
     }
 
     // ---- level objects the item jobs act on: a test adds them to the loaded level ----
-
-    /// <summary>The root of a loaded level, where its objects live (BuildLevel).</summary>
-    // An object of a level's prefab: built inactive under the level, its fields set, then woken as Unity
-    // instantiates a prefab.
-    static GameObject LevelObject(string name, Transform level, Vector3 position)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.SetParent(level, false);
-        go.transform.position = position;
-        go.AddComponent<GUIDGenerator>();
-        return go;
-    }
 
     /// <summary>
     /// A chest [ChestBox: Gameplay.OnMouseDown → Animate] with its loot table [lootItems, a LootItemsSO in
@@ -924,8 +878,7 @@ public static partial class GameHost
     /// </summary>
     public static BankHideout BuildHideoutDoor(Transform level, Vector3 position, string id, Vector3 inside, Vector3 outside)
     {
-        var go = LevelObject("HideoutDoor", level, position);
-        go.GetComponent<GUIDGenerator>()._id = id;
+        var go = LevelObject("HideoutDoor", level, position, id);
         go.AddComponent<BoxCollider>();
         var door = go.AddComponent<BankHideout>();
         door.guidGenerator = go.GetComponent<GUIDGenerator>();
@@ -944,8 +897,7 @@ public static partial class GameHost
         building.buildingLevel = building.buildingLevelMaxCapacity = BuildingClass.BuildingLevel.Tier1;
         foreach (var group in new[] { "StateGroup", "BuidingSizeGroup", "MapBusyTileGroup" })
         {
-            var tiers = new GameObject(group);
-            tiers.transform.SetParent(building.transform, false);
+            var tiers = Child(group, building.transform);
             new GameObject(BuildingClass.BuildingLevel.Tier1.ToString()).transform.SetParent(tiers.transform, false);
             Set(building, group, tiers);
         }
@@ -993,10 +945,7 @@ public static partial class GameHost
     /// button.</summary>
     public static ButtonClick BuildResurrectionAltar(Vector3 position)
     {
-        var root = new GameObject("ResurrectionAltar");
-        root.SetActive(false);
-        root.transform.position = position;
-        root.AddComponent<GUIDGenerator>();
+        var root = LevelObject("ResurrectionAltar", null, position);
         root.AddComponent<BoxCollider>();
         var altar = root.AddComponent<Resurrection>();
         var button = Child("Button", root.transform).gameObject;
@@ -1047,10 +996,7 @@ public static partial class GameHost
     /// it hides (ItemActivation)]. Returns the whispers; the hidden object is its ItemActivation's first item.</summary>
     public static Dravivan.Environment.Whispers BuildWhisperingPlace(ResourcesEnum.BookType book, Vector3 position)
     {
-        var root = new GameObject("Whispers");
-        root.SetActive(false);
-        root.transform.position = position;
-        root.AddComponent<GUIDGenerator>();
+        var root = LevelObject("Whispers", null, position);
         var whispers = root.AddComponent<Dravivan.Environment.Whispers>();
         whispers.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
         whispers.itemToUse = new ResourcesEnum.LootableItems { bookType = book };

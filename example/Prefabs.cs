@@ -137,8 +137,7 @@ public static partial class GameHost
         prefab.AddComponent<HideChildrenOnAwake>().hideAll = false;
         Set(parts.creatureHP, "creatureDmgInfo", DamageTextPrefab());
 
-        var model = new GameObject("Model");
-        model.transform.SetParent(prefab.transform, false);
+        var model = Child("Model", prefab.transform);
         parts.animator = model.AddComponent<Animator>();
         var clips = CreatureClips(moves);
         parts.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips,
@@ -412,13 +411,11 @@ public static partial class GameHost
         camp.tag = Tag(TagsList.TagsLists.CampFire);
         var fireCamp = camp.AddComponent<FireCamp>();
         fireCamp._guidGenerator = camp.AddComponent<GUIDGenerator>();
-        var points = new GameObject("RefPoint");
-        points.transform.SetParent(camp.transform, false);
+        var points = Child("RefPoint", camp.transform);
         for (int i = 0; i < 4; i++) new GameObject("Point" + i).transform.SetParent(points.transform, false);
         Set(fireCamp, "refPoint", points);
         var effects = Add<FireCampEffects>("Effects", camp.transform);
-        var flames = new GameObject("Flames");
-        flames.transform.SetParent(effects.transform, false);
+        var flames = Child("Flames", effects.transform);
         flames.SetActive(false);
         Set(effects, "fireEffects", flames);
         Set(effects, "audioFade", Add<AudioSource>("Audio", effects.transform).gameObject.AddComponent<AudioFade>());
@@ -435,8 +432,7 @@ public static partial class GameHost
         exit.AddComponent<RectTransform>();
         exit.AddComponent<Button>();
         Set(rest, "fireCampButton", exit);
-        var seats = new GameObject("Seats");
-        seats.transform.SetParent(rest.transform, false);
+        var seats = Child("Seats", rest.transform);
         seats.SetActive(false);
         for (int i = 0; i < 4; i++)
         {
@@ -478,12 +474,10 @@ public static partial class GameHost
         building.buildingLevelMaxCapacity = max;
         foreach (var group in new[] { "StateGroup", "BuidingSizeGroup", "MapBusyTileGroup" })
         {
-            var holder = new GameObject(group);
-            holder.transform.SetParent(building.transform, false);
+            var holder = Child(group, building.transform);
             for (var tier = BuildingClass.BuildingLevel.Tier1; tier <= max; tier++)
             {
-                var state = new GameObject(tier.ToString());
-                state.transform.SetParent(holder.transform, false);
+                var state = Child(tier.ToString(), holder.transform);
                 state.SetActive(false);
             }
             Set(building, group, holder);

@@ -23,30 +23,12 @@ namespace Game.Tests
         // Each test boots the start afresh (the intro counts as seen).
         public CombatJobTests()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            string folder = TestHost.Reset();
-            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
-            Assert.True(GameHost.Boot(folder, 20000));
+            TestHost.Boot();
         }
 
         public void Dispose()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
             TestHost.Reset();
-        }
-
-        // A new game through the creator; Maelis (a Ranger) starts with the item named in her right
-        // hand, and PrisonCells is ready.
-        static PlayerManager.Player NewGame(string rightHand = null)
-        {
-            Assert.True(GameHost.Click(GameHost.OpenCreator("Maelis")));
-            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
-            if (rightHand != null)
-            {
-                maelis.inventory.Add(new InventoryManager.Item { resourcesItem = ResourceManager.Instance.ReturnItemInstance(rightHand), slotIndex = 7, inventorySection = InventoryManager.InventorySection.RightHand });
-            }
-            Assert.True(GameHost.WaitForLevel());
-            return maelis;
         }
 
         // A generator in PrisonCells spawns one spider at the point; returns it once its data is set.
@@ -79,7 +61,7 @@ namespace Game.Tests
         [Fact]
         public void TheSwordHotkeyHitsTheSpiderWearsTheSwordAndItsDeathGivesXP()
         {
-            PlayerManager.Player maelis = NewGame("Sword");
+            PlayerManager.Player maelis = TestHost.NewGame("Sword");
             CreatureHP spider = Spider(NextToTheParty);
             float fullHP = spider.MyCreature.hp;
 
@@ -98,7 +80,7 @@ namespace Game.Tests
         [Fact]
         public void ASwingAtNothingShowsMissed()
         {
-            PlayerManager.Player maelis = NewGame("Sword");
+            PlayerManager.Player maelis = TestHost.NewGame("Sword");
 
             GameHost.PressKey(KeyCode.Alpha2);
 
@@ -110,7 +92,7 @@ namespace Game.Tests
         [Fact]
         public void AnEmptyHandBesideATwoHandedWeaponDoesNothing()
         {
-            NewGame("Greatsword");
+            TestHost.NewGame("Greatsword");
             CreatureHP spider = Spider(NextToTheParty);
             float fullHP = spider.MyCreature.hp;
 
@@ -124,7 +106,7 @@ namespace Game.Tests
         [Fact]
         public void ABucklersHotkeyRaisesTheShieldForItsUseDelay()
         {
-            NewGame("Buckler");
+            TestHost.NewGame("Buckler");
             Collider shield = GameHost.Get<BoxCollider>(PlayerMovement.Instance.GetComponentInChildren<PlayerUseShield>(), "shieldCollider");
             Assert.False(shield.enabled);
 
@@ -142,7 +124,7 @@ namespace Game.Tests
         [Fact]
         public void AGeneratorsSpiderWalksToThePartyAndItsAttackEventHurtsAPartyMember()
         {
-            PlayerManager.Player maelis = NewGame();
+            PlayerManager.Player maelis = TestHost.NewGame(null);
             CreatureHP spider = Spider(ThreeTilesAway);
             Assert.Equal(ThreeTilesAway, spider.transform.position);
 
@@ -165,7 +147,7 @@ namespace Game.Tests
         [Fact]
         public void AGeneratorWithNoCreaturesToSpawnThrows()
         {
-            NewGame();
+            TestHost.NewGame(null);
 
             GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 1, 3);
             GameHost.RunUntil(() => PlayerLoop.Exceptions.Count > 0, 300);
@@ -179,7 +161,7 @@ namespace Game.Tests
         [Fact]
         public void TheBossPounceRaisesColumnsOnThePartyABrokenColumnReturnsToThePoolAndTheBossDeathEndsTheGame()
         {
-            NewGame("Sword");
+            TestHost.NewGame("Sword");
             GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
             Animator animator = boss.GetComponentInChildren<Animator>();
             Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.Pounce)), 1200));
@@ -209,7 +191,7 @@ namespace Game.Tests
         [Fact]
         public void ChangingTheBossStagePutsTheBossInTheStageAsked()
         {
-            NewGame();
+            TestHost.NewGame(null);
             GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
             Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
 
@@ -248,7 +230,7 @@ namespace Game.Tests
         [Fact]
         public void TheRunesOfAFireboltCastItFromTheSpellPanelAndItBurnsTheSpider()
         {
-            PlayerManager.Player maelis = NewGame();
+            PlayerManager.Player maelis = TestHost.NewGame(null);
             CreatureHP spider = Spider(NextToTheParty);
             float fullHP = spider.MyCreature.hp;
             UISpellRuneBehavior panel = OpenSpellPanel();
@@ -269,7 +251,7 @@ namespace Game.Tests
         [Fact]
         public void TheRunesOfAHealHealTheCaster()
         {
-            PlayerManager.Player maelis = NewGame();
+            PlayerManager.Player maelis = TestHost.NewGame(null);
             PlayerFormulas.UpdatePlayerHealth(maelis, -25);
             int health = maelis.attributes.currentHealth;
             UISpellRuneBehavior panel = OpenSpellPanel();
@@ -283,7 +265,7 @@ namespace Game.Tests
         [Fact]
         public void RunesThatMakeNoSpellFizzleAndCostMana()
         {
-            PlayerManager.Player maelis = NewGame();
+            PlayerManager.Player maelis = TestHost.NewGame(null);
             UISpellRuneBehavior panel = OpenSpellPanel();
             int mana = maelis.attributes.currentMana;
 
@@ -298,7 +280,7 @@ namespace Game.Tests
         [Fact]
         public void ASpellWithoutEnoughManaIsRefused()
         {
-            PlayerManager.Player maelis = NewGame();
+            PlayerManager.Player maelis = TestHost.NewGame(null);
             UISpellRuneBehavior panel = OpenSpellPanel();
             maelis.attributes.currentMana = 5;
 

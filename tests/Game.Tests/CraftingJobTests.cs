@@ -22,19 +22,14 @@ namespace Game.Tests
 
         public CraftingJobTests()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            SaveGameManager.CurrentSaveGameName = string.Empty;
-            string folder = TestHost.Reset();
-            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
-            Assert.True(GameHost.Boot(folder, 20000));
+            TestHost.Boot();
             Assert.True(GameHost.NewGame("Maelis"));
             hero = PlayerManager.Instance.ReturnCharacterPlayer();
         }
 
         public void Dispose()
         {
-            Time.timeScale = 1;
-            PlayerLoop.Reset();
+            TestHost.Reset();
         }
 
         static InventoryManager.Item Give(PlayerManager.Player player, string name, int count, Section section = Section.BackPack, int? slot = null)
@@ -49,20 +44,15 @@ namespace Game.Tests
             return player.inventory.Where(i => i.resourcesItem.itemName == name).Sum(i => i.resourcesItem.currentStackable);
         }
 
-        static T Find<T>(Func<T, bool> match) where T : Component
-        {
-            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(match);
-        }
-
         static void Touch(Component trigger)
         {
-            PlayerLoop.SendMessage(trigger.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            TestHost.Touch(trigger);
             GameHost.RunUntil(() => false, 2);
         }
 
         static void LeftClick(GameObject target)
         {
-            PlayerLoop.SendMessage(target, "OnPointerClick", new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+            GameHost.PointerClick(target);
             GameHost.RunUntil(() => false, 2);
         }
 
@@ -97,7 +87,7 @@ namespace Game.Tests
         // A click on the recipe list's entry shows its ingredients and enables Craft when they are there.
         static void Select(string entry)
         {
-            Assert.True(GameHost.Click(Find<UICraftingButtonUpdateIngredients>(b => b.name == entry && b.gameObject.activeInHierarchy).GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<UICraftingButtonUpdateIngredients>(b => b.name == entry && b.gameObject.activeInHierarchy).GetComponent<Button>()));
             GameHost.RunUntil(() => false, 3);
         }
 
@@ -106,23 +96,16 @@ namespace Game.Tests
         // Picks up the item's icon in the crafting panel's inventory and drops it in a manual slot.
         static void DropInSlot(string item, int slot)
         {
-            LeftClick(Find<DragHandler>(d => d.name == item && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
+            LeftClick(TestHost.Find<DragHandler>(d => d.name == item && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
             LeftClick(UICraftingManualSlots.Instance.transform.GetChild(slot).gameObject);
         }
 
-        static void UseFireCampFromTheHand(PlayerManager.Player player)
+        // The camp kit picked up, put in the right hand through the inventory and used from it.
+        static void UseFireCampFromTheHand()
         {
-            // The camp kit in the right hand, as a save holds it: saved and loaded back.
-            Give(player, "FireCamp", 1, Section.RightHand, 7);
-            GameHost.PressKey(KeyCode.F5);
-            GameHost.PressKey(KeyCode.F9);
-            Assert.True(GameHost.WaitForLevel());
-            // The player looks at the inventory, where the kit is in the right hand, then closes it.
-            GameHost.PressKey(KeyCode.I);
-            GameHost.PressKey(KeyCode.I);
-            var portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Single();
-            var rightHand = portrait.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
-            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", new PointerEventData(null) { button = PointerEventData.InputButton.Right });
+            TestHost.Carry("FireCamp");
+            GameHost.RunUntil(() => false, 3);
+            GameHost.PointerClick(GameHost.PutInHand("FireCamp", true).gameObject, PointerEventData.InputButton.Right);
             GameHost.RunUntil(() => false, 3);
         }
 
@@ -133,13 +116,8 @@ namespace Game.Tests
             Touch(camp.GetComponentInChildren<PlayerLocation>());
             PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 2);
-            Assert.True(GameHost.Click(Find<UIFireCampButtons>(b => b.name == "Rest").GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<UIFireCampButtons>(b => b.name == "Rest").GetComponent<Button>()));
             return camp;
-        }
-
-        static string[] LoadedScenes()
-        {
-            return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
         }
 
         [Fact]
@@ -267,7 +245,7 @@ namespace Game.Tests
             Give(hero, "BoneShard", 2);
             var broken = GameHost.AddBrokenItem(ResourcesEnum.RawType.BoneShard, new Vector3(5, 0, 3));
             GameHost.PressKey(KeyCode.C);
-            LeftClick(Find<DragHandler>(d => d.name == "BoneShard" && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
+            LeftClick(TestHost.Find<DragHandler>(d => d.name == "BoneShard" && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
 
             PlayerLoop.SendMessage(broken.gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 3);
@@ -300,7 +278,7 @@ namespace Game.Tests
         [Fact]
         public void AFireCampFromTheHandLetsThePartyRestBackToFullHealthAndMana()
         {
-            UseFireCampFromTheHand(hero);
+            UseFireCampFromTheHand();
             var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
             var party = PlayerManager.Instance.ReturnCharacterPlayer();
             Assert.True(Vector3.Distance(new Vector3(6, 0, 3), camp.transform.position) < 0.01f);
@@ -318,7 +296,7 @@ namespace Game.Tests
         [Fact]
         public void RestingWithABoneShardInHandLeadsToTheNightmareWhoseExitBringsThePartyBackToItsCamp()
         {
-            UseFireCampFromTheHand(hero);
+            UseFireCampFromTheHand();
             var party = PlayerManager.Instance.ReturnCharacterPlayer();
             Give(party, "BoneShard", 1, Section.LeftHand, 2);
             var campSide = PlayerMovement.Instance.transform.position;
@@ -340,7 +318,7 @@ namespace Game.Tests
         [Fact]
         public void WithNoNightmareItemsARestIsOnlyARest()
         {
-            UseFireCampFromTheHand(hero);
+            UseFireCampFromTheHand();
 
             RestAtTheCamp();
             GameHost.RunUntil(() => false, 300);
@@ -359,8 +337,8 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.F9);
             Assert.True(GameHost.WaitForLevel());
 
-            Assert.Contains("Nightmare_Normal", LoadedScenes());
-            Assert.DoesNotContain("Nightmare_Easy", LoadedScenes());
+            Assert.Contains("Nightmare_Normal", TestHost.LoadedScenes());
+            Assert.DoesNotContain("Nightmare_Easy", TestHost.LoadedScenes());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

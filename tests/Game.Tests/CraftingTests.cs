@@ -107,8 +107,8 @@ namespace Game.Tests
             building.SetActive(false);
             building.AddComponent<BuildingClass>().buildingLevel = BuildingClass.BuildingLevel.Tier2;
             var station = TestHost.Make<PlayerCraftingLocation>();
-            TestHost.Set(station, "buildingClass", building.GetComponent<BuildingClass>());
-            TestHost.Set(station, "toolLocationForCrafting", Tool.Woodworking);
+            GameHost.Set(station, "buildingClass", building.GetComponent<BuildingClass>());
+            GameHost.Set(station, "toolLocationForCrafting", Tool.Woodworking);
             var body = new GameObject("Body") { tag = TagsList.ReturnPlayerTag() };
             PlayerLoop.SendMessage(station.gameObject, "OnTriggerEnter", body.AddComponent<BoxCollider>());
 

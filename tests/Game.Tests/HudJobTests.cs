@@ -19,16 +19,12 @@ namespace Game.Tests
         // Each test boots the start afresh (the intro counts as seen) and starts a new game.
         public HudJobTests()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            string folder = TestHost.Reset();
-            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
-            Assert.True(GameHost.Boot(folder, 20000));
+            TestHost.Boot();
             Assert.True(GameHost.NewGame("Maelis"));
         }
 
         public void Dispose()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
             TestHost.Reset();
         }
 
@@ -80,10 +76,10 @@ namespace Game.Tests
             // The three free slots show their empty slot.
             Assert.Equal(new[] { true, false, false, false }, UICharacterInGamePosition.Instance.transform.Cast<Transform>().Select(t => t.GetComponentInChildren<UICharacterInGame>(true).gameObject.activeSelf));
 
-            UICharacterOnClick rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+            UICharacterOnClick rightHand = GameHost.Hand(true);
             GameObject spellPanel = GameHost.Get<GameObject>(slot.uICharacterInGameUpdate, "spellPanel");
             Assert.False(spellPanel.activeSelf);
-            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", RightClick);
+            GameHost.PointerClick(rightHand.gameObject, PointerEventData.InputButton.Right);
 
             Assert.True(spellPanel.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -106,8 +102,6 @@ namespace Game.Tests
             Assert.True(window.option.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
-
-        static readonly PointerEventData RightClick = new PointerEventData(null) { button = PointerEventData.InputButton.Right };
 
         static GameObject Tab(string name)
         {
@@ -159,12 +153,12 @@ namespace Game.Tests
             npc.AddComponent<DialogueActor>().actor = "Joymanda";
             DialogueManager.StartConversation("Joymanda/Barks", PlayerMovement.Instance.transform, npc.transform);
             UICharacterInGamePosition.CharacterPosition slot = UICharacterInGamePosition.Instance.charactersPlayerOrder[0];
-            UICharacterOnClick rightHand = slot.uICharacterInGame.GetComponentsInChildren<UICharacterOnClick>().Single(h => h.isRightHandSlot);
+            UICharacterOnClick rightHand = GameHost.Hand(true);
 
-            PlayerLoop.SendMessage(rightHand.gameObject, "OnPointerClick", RightClick);
+            GameHost.PointerClick(rightHand.gameObject, PointerEventData.InputButton.Right);
             PlayerLoop.RunFrame();
 
-            Assert.Contains("You can't do that now.", UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text));
+            Assert.Contains("You can't do that now.", TestHost.Messages());
             Assert.False(GameHost.Get<GameObject>(slot.uICharacterInGameUpdate, "spellPanel").activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }

@@ -41,12 +41,12 @@ namespace Game.Tests
             TestHost.Make<TraitsManager>();
             var audio = new GameObject("Audio");
             audio.SetActive(false);
-            TestHost.Set(audio.AddComponent<UIAudioManager>(), "defaultAudioSource", audio.AddComponent<AudioSource>());
+            GameHost.Set(audio.AddComponent<UIAudioManager>(), "defaultAudioSource", audio.AddComponent<AudioSource>());
             audio.SetActive(true);
             var tutorial = new GameObject("Tutorial");
             tutorial.SetActive(false);
-            TestHost.Set(tutorial.AddComponent<TutorialManager>(), "skipTutorial", true);
-            TestHost.Set(tutorial.GetComponent<TutorialManager>(), "tutorialWindowTemplate", new GameObject("Window").AddComponent<Canvas>());
+            GameHost.Set(tutorial.AddComponent<TutorialManager>(), "skipTutorial", true);
+            GameHost.Set(tutorial.GetComponent<TutorialManager>(), "tutorialWindowTemplate", new GameObject("Window").AddComponent<Canvas>());
             tutorial.SetActive(true);
 
             var players = TestHost.Make<PlayerManager>();
@@ -106,7 +106,7 @@ namespace Game.Tests
             GameObject loot = PlayerLoop.CreatePrefab("Loot");
             loot.AddComponent<Dravivan.Items.ProjectileThrow>();
             loot.AddComponent<LootRandomInstantiate>();
-            TestHost.Set(InventoryManager.Instance, "playerDropLootPrefab", loot);
+            GameHost.Set(InventoryManager.Instance, "playerDropLootPrefab", loot);
 
             Assert.True(InventoryManager.Instance.UpdateInventory(Get("Stone"), 1));
             Assert.True(InventoryManager.Instance.UpdateInventory(Get("Stone"), 1));

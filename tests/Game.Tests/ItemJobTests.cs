@@ -21,31 +21,18 @@ namespace Game.Tests
         // Each test boots the start afresh (the intro counts as seen) and starts a new game.
         public ItemJobTests()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            string folder = TestHost.Reset();
-            // The equipment's hand slots hear the portraits through a static event they join in Awake and never
-            // leave (the scene that holds them stays loaded): the slots of an earlier boot are gone.
-            typeof(UICharacterInGameUpdate).GetField("CharacterAddItem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
-            Assert.True(GameHost.Boot(folder, 20000));
+            TestHost.Boot();
             Assert.True(GameHost.NewGame("Maelis"));
         }
 
         public void Dispose()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
             TestHost.Reset();
         }
 
         static PlayerManager.Player Hero => PlayerManager.Instance.ReturnCharacterPlayer();
         static Transform Level => GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells);
         static UICharacterInGameUpdate Portrait => UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGameUpdate;
-
-        // The hero carries these, as a save or a pickup would leave them.
-        static void Carry(string item, int nb = 1)
-        {
-            InventoryManager.Instance.UpdateInventory(ResourceManager.Instance.ReturnItemInstance(item), nb);
-        }
 
         static string[] Inventory() => Hero.inventory.Select(x => $"{x.resourcesItem.itemName}x{x.resourcesItem.currentStackable}@{x.inventorySection}[{x.slotIndex}]").OrderBy(x => x).ToArray();
 
@@ -98,8 +85,6 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
         }
 
-        static string[] Messages() => UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text).ToArray();
-
         static ResourcesEnum.LootableItems Raw(ResourcesEnum.RawType type, int nb = 1) => new ResourcesEnum.LootableItems { RawType = type, nbOfItem = nb };
 
         // ---- 1. inventory and equipment ----
@@ -107,9 +92,9 @@ namespace Game.Tests
         [Fact]
         public void TheInventoryKeyShowsTheBackpackWhoseIconsArePlacedSplitEquippedAndUnequipped()
         {
-            Carry("WoodLog", 5);
-            Carry("ShortSword");
-            Carry("LeatherAdventurerCap");
+            TestHost.Carry("WoodLog", 5);
+            TestHost.Carry("ShortSword");
+            TestHost.Carry("LeatherAdventurerCap");
 
             GameHost.PressKey(KeyCode.I);
             Assert.True(UIMainWindow.instance.inventoryCanvas.enabled);
@@ -146,7 +131,7 @@ namespace Game.Tests
         [Fact]
         public void ASwordClickedOnTheHelmetSlotStaysOnTheCursor()
         {
-            Carry("ShortSword");
+            TestHost.Carry("ShortSword");
             GameHost.PressKey(KeyCode.I);
             Click("BackPack", 0);
 
@@ -165,7 +150,7 @@ namespace Game.Tests
         {
             Hero.attributes.maxHealth = 100;
             Hero.attributes.currentHealth = 40;
-            Carry("MinorPotionHealing", 2);
+            TestHost.Carry("MinorPotionHealing", 2);
             GameHost.PutInHand("MinorPotionHealing", true);
             Assert.Equal(new[] { "MinorPotionHealingx2@RightHand[7]" }, Inventory());
 
@@ -186,12 +171,12 @@ namespace Game.Tests
         [Fact]
         public void TheShovelDigsAHoleInTheSpotAheadThatIsRecordedAndDrawnOnTheWorldMap()
         {
-            Carry("Shovel");
+            TestHost.Carry("Shovel");
             GameHost.PutInHand("Shovel", false);
 
             // Nothing to dig ahead: the player is told so.
             GameHost.PressKey(KeyCode.Alpha1);
-            Assert.Contains("You can't dig here.", Messages());
+            Assert.Contains("You can't dig here.", TestHost.Messages());
             Assert.Empty(DigManager.Instance.DictOfSpawnedDugHoles);
 
             Dig spot = GameHost.BuildDigSpot(Level, new Vector3(6, 0, 3), Dig.DigType.Dirt, false);
@@ -211,7 +196,7 @@ namespace Game.Tests
         [Fact]
         public void ASwordSwungFromTheHandKeepsTheHandsBusyForItsUseDelay()
         {
-            Carry("ShortSword");
+            TestHost.Carry("ShortSword");
             GameHost.PressKey(KeyCode.I);
             Click("BackPack", 0, Button.Right);
             GameHost.PressKey(KeyCode.I);
@@ -231,8 +216,8 @@ namespace Game.Tests
         [Fact]
         public void AnIconClickedIntoTheWorldIsThrownOrDroppedOnTheFloorSavedAndPickedUpAgain()
         {
-            Carry("Stone");
-            Carry("WoodLog", 3);
+            TestHost.Carry("Stone");
+            TestHost.Carry("WoodLog", 3);
 
             TakeFromBackpack("Stone");
             ClickAt(new Vector3(3, 3, 20));
@@ -287,7 +272,7 @@ namespace Game.Tests
         [Fact]
         public void AHideoutDoorTakesThePartyInAndItsBankKeepsAndGivesBackAnItem()
         {
-            Carry("ShortSword");
+            TestHost.Carry("ShortSword");
             BankHideout door = GameHost.BuildHideoutDoor(Level, new Vector3(4.5f, 0, 3), "HideoutPrisonCells01", new Vector3(6, 0, 3), Stand);
             GameHost.RunUntil(() => false, 3);
 
@@ -329,7 +314,7 @@ namespace Game.Tests
         public void ALockedChestOpensWithTheKeyOnTheCursorAndItsLootIsSpawnedRecordedAndTaken()
         {
             ChestBox chest = GameHost.BuildChest(Level, new Vector3(5, 0, 3), Stand, "PrisonChest", ResourcesEnum.KeyType.IronKey);
-            Carry("IronKey");
+            TestHost.Carry("IronKey");
             GameHost.RunUntil(() => false, 3);
             TakeFromBackpack("IronKey");
 
@@ -437,7 +422,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.I);
             Click("BackPack", 5);
 
-            Carry("PickAxe");
+            TestHost.Carry("PickAxe");
             GameHost.RunUntil(() => false, 3);
             Click("BackPack", 0, Button.Right);
             GameHost.PressKey(KeyCode.I);
@@ -473,8 +458,8 @@ namespace Game.Tests
         public void AnAltarFiresForItsOfferingButNotForAnotherItem()
         {
             Altar altar = GameHost.BuildAltar(Level, new Vector3(5, 0.5f, 3), new[] { Raw(ResourcesEnum.RawType.Feather) });
-            Carry("BoneShard");
-            Carry("Feather");
+            TestHost.Carry("BoneShard");
+            TestHost.Carry("Feather");
             GameHost.RunUntil(() => false, 3);
 
             Offer(altar, "BoneShard", 2.8f);
@@ -491,8 +476,8 @@ namespace Game.Tests
         {
             Altar altar = GameHost.BuildAltar(Level, new Vector3(5, 0.5f, 3), new[] { Raw(ResourcesEnum.RawType.BoneShard, 2), Raw(ResourcesEnum.RawType.Feather) },
                 "Trade", new ResourcesEnum.LootableItems { PotionType = ResourcesEnum.PotionType.MinorPotionHealing });
-            Carry("BoneShard", 2);
-            Carry("Feather");
+            TestHost.Carry("BoneShard", 2);
+            TestHost.Carry("Feather");
             GameHost.RunUntil(() => false, 3);
 
             Offer(altar, "BoneShard", 2.8f);

@@ -38,7 +38,7 @@ namespace Game.Tests
             var player = new GameObject("Player");
             player.SetActive(false);
             player.AddComponent<Selector>();
-            TestHost.Set(player.AddComponent<NPCSelector>(), "spriteNPC", tooltip);
+            GameHost.Set(player.AddComponent<NPCSelector>(), "spriteNPC", tooltip);
             player.SetActive(true);
 
             PlayerLoop.SetMousePosition(new Vector3(0, 0, 0));

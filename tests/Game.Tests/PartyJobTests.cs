@@ -18,22 +18,12 @@ namespace Game.Tests
         // Each test boots the start afresh (the intro counts as seen) to the main menu.
         public PartyJobTests()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            SaveGameManager.CurrentSaveGameName = string.Empty;
-            string folder = TestHost.Reset();
-            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
-            Assert.True(GameHost.Boot(folder, 20000));
+            TestHost.Boot();
         }
 
         public void Dispose()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
             TestHost.Reset();
-        }
-
-        static T Find<T>(Func<T, bool> match = null) where T : Component
-        {
-            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
         }
 
         // The creator's "+": a new row opens the trait popup, where the player clicks the trait's entry.
@@ -41,7 +31,7 @@ namespace Game.Tests
         {
             Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterTraitManager.Instance, "addTraitButton")));
             GameHost.RunUntil(() => UnityEngine.Object.FindObjectsByType<UICharacterTraitUpdate>(FindObjectsSortMode.None).Any(), 10);
-            Assert.True(GameHost.Click(Find<UICharacterTraitUpdate>(e => e.isActiveAndEnabled && e.Trait.traitName == traitName).GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<UICharacterTraitUpdate>(e => e.isActiveAndEnabled && e.Trait.traitName == traitName).GetComponent<Button>()));
         }
 
         // A companion waiting in the level, recruited as the level offers it (its NPCReturnGroup); its body
@@ -62,7 +52,7 @@ namespace Game.Tests
             TextMeshProUGUI counter = GameHost.Get<TextMeshProUGUI>(UICharacterTraitManager.Instance, "counterTrait");
 
             PickTrait("Learner");
-            Assert.Equal("Learner (+2)", GameHost.Get<TextMeshProUGUI>(Find<UICharacterTraitSelection>(), "traitName").text);
+            Assert.Equal("Learner (+2)", GameHost.Get<TextMeshProUGUI>(TestHost.Find<UICharacterTraitSelection>(), "traitName").text);
             Assert.Equal("2", counter.text);
             Assert.False(GameHost.Click(startGame));
             PickTrait("Cyclops");
@@ -97,7 +87,7 @@ namespace Game.Tests
         // The item the player picked up, put from the backpack into the right hand through the inventory. Returns that hand.
         static UICharacterOnClick Hold(string itemName)
         {
-            InventoryManager.Instance.UpdateInventory(ResourceManager.Instance.ReturnItemInstance(itemName), 1);
+            TestHost.Carry(itemName);
             GameHost.RunUntil(() => false, 3);
             return GameHost.PutInHand(itemName, true);
         }
@@ -120,7 +110,7 @@ namespace Game.Tests
             int hp = maelis.attributes.maxHealth;
             try
             {
-                PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+                GameHost.PointerClick(hand.gameObject, PointerEventData.InputButton.Right);
                 PlayerLoop.RunFrame();
             }
             finally
@@ -133,7 +123,7 @@ namespace Game.Tests
             Assert.Equal(hp + 5, maelis.attributes.maxHealth);
             Assert.Equal(maelis.attributes.maxHealth, maelis.attributes.currentHealth);
             Assert.True(levelUps >= 2);
-            Assert.True(Find<UICharacterLevelUp>().gameObject.activeSelf);
+            Assert.True(TestHost.Find<UICharacterLevelUp>().gameObject.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -144,7 +134,7 @@ namespace Game.Tests
             UICharacterOnClick hand = Hold("OldDiary");
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
 
-            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+            GameHost.PointerClick(hand.gameObject, PointerEventData.InputButton.Right);
             PlayerLoop.RunFrame();
 
             Assert.False(Holds(maelis, "OldDiary"));
@@ -177,7 +167,7 @@ namespace Game.Tests
 
             // J lists the chapter and its entry.
             GameHost.PressKey(KeyCode.J);
-            JournalChapterIndex chapter = Find<JournalChapterIndex>(c => c.isActiveAndEnabled);
+            JournalChapterIndex chapter = TestHost.Find<JournalChapterIndex>(c => c.isActiveAndEnabled);
             Assert.Equal("Chapter 1: The Prison", GameHost.Get<TextMeshProUGUI>(chapter, "chapterTitle").text);
             Assert.Equal(new[] { "Awakening" }, chapter.GetComponentsInChildren<JournalEntrySelection>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "eventTitle").text));
             Assert.Empty(PlayerLoop.Exceptions);
@@ -191,15 +181,15 @@ namespace Game.Tests
             Assert.Equal(2, maelis.attributes.availableSkillPoints);
             GameHost.PressKey(KeyCode.K);
             Assert.True(UIMainWindow.instance.skillsCanvas.enabled);
-            UISetCurrentSkill archery = Find<UISetCurrentSkill>(s => s.name == "Archery");
+            UISetCurrentSkill archery = TestHost.Find<UISetCurrentSkill>(s => s.name == "Archery");
             Button upgrade = GameHost.Get<Button>(archery, "UpgradeButton");
-            Button validate = Find<UISkillValidation>().GetComponent<Button>();
+            Button validate = TestHost.Find<UISkillValidation>().GetComponent<Button>();
             int level = maelis.playerSkills.Single(s => s.skillName == "Archery").currentLevel;
 
             Assert.True(GameHost.Click(upgrade));
             Assert.Equal((level + 1).ToString(), GameHost.Get<TextMeshProUGUI>(archery, "skillLevel").text);
             Assert.True(validate.interactable);
-            Assert.True(GameHost.Click(Find<Button>(b => b.name == "Cancel")));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Cancel")));
             Assert.Equal(2, maelis.attributes.availableSkillPoints);
             Assert.False(validate.interactable);
 
@@ -219,7 +209,7 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             GameHost.PressKey(KeyCode.K);
-            UISetCurrentSkill lore = Find<UISetCurrentSkill>(s => s.name == "Lore");
+            UISetCurrentSkill lore = TestHost.Find<UISetCurrentSkill>(s => s.name == "Lore");
 
             GameHost.Click(GameHost.Get<Button>(lore, "UpgradeButton"));
 
@@ -248,7 +238,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.F3);
             GameHost.RunUntil(() => false, 5);
             Assert.Same(maelis, Selected());
-            Button forward = Find<UIButtonDirection>(b => b.isActiveAndEnabled && b.currentButtonDirection == UIButtonDirection.ButtonDirection.Forward).GetComponent<Button>();
+            Button forward = TestHost.Find<UIButtonDirection>(b => b.isActiveAndEnabled && b.currentButtonDirection == UIButtonDirection.ButtonDirection.Forward).GetComponent<Button>();
             Assert.True(GameHost.Click(forward));
             GameHost.RunUntil(() => Selected() == companion, 10);
             Assert.Same(companion, Selected());
@@ -258,7 +248,7 @@ namespace Game.Tests
         [Fact]
         public void AHintBarksItsLineOnceTheGameIsLoaded()
         {
-            TextMeshProUGUI bark = Find<PixelCrushers.DialogueSystem.StandardBarkUI>().barkText;
+            TextMeshProUGUI bark = TestHost.Find<PixelCrushers.DialogueSystem.StandardBarkUI>().barkText;
             HintManager.Instance.PlayHintBark(HintManager.HintType.LockPickSuccess);
             GameHost.RunUntil(() => false, 5);
             Assert.Equal("", bark.text);
@@ -271,13 +261,12 @@ namespace Game.Tests
             Assert.False(PixelCrushers.DialogueSystem.DialogueLua.GetVariable("Hint.LockPickSuccess").asBool);
             Assert.Empty(PlayerLoop.Exceptions);
         }
-            static readonly PointerEventData RightClick = new PointerEventData(null) { button = PointerEventData.InputButton.Right };
 
         // A right click on a member's portrait, as the event system hands it on.
         static void RightClickPortrait(PlayerManager.Player member)
         {
             UICharacterInGame portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Select(c => c.uICharacterInGame).First(c => c != null && c.MyPlayer == member);
-            PlayerLoop.SendMessage(portrait.gameObject, "OnPointerClick", RightClick);
+            GameHost.PointerClick(portrait.gameObject, PointerEventData.InputButton.Right);
             PlayerLoop.RunFrame();
         }
 
@@ -291,11 +280,6 @@ namespace Game.Tests
         static string[] Team()
         {
             return PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name).ToArray();
-        }
-
-        static string[] Messages()
-        {
-            return UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text).ToArray();
         }
 
         [Fact]
@@ -313,7 +297,7 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "Maelis" }, Team());
             Assert.True(UICharacterRemove.UIPopupConfirmation == null);
-            PlayerNPC villager = Find<PlayerNPC>(n => n.CurrentPlayer == companion && n.name.StartsWith("PlayerNPCVillage"));
+            PlayerNPC villager = TestHost.Find<PlayerNPC>(n => n.CurrentPlayer == companion && n.name.StartsWith("PlayerNPCVillage"));
             Assert.Equal("PrisonCells", villager.gameObject.scene.name);
 
             // Back with the party; it can be left again.
@@ -335,12 +319,12 @@ namespace Game.Tests
 
             RightClickPortrait(companion);
             Assert.True(UICharacterRemove.UIPopupConfirmation == null);
-            Assert.Contains("You can't leave a companion here.", Messages());
+            Assert.Contains("You can't leave a companion here.", TestHost.Messages());
 
             EnterVillage();
             RightClickPortrait(PlayerManager.Instance.ReturnCharacterPlayer());
             Assert.True(UICharacterRemove.UIPopupConfirmation == null);
-            Assert.Contains("You can't leave your own character.", Messages());
+            Assert.Contains("You can't leave your own character.", TestHost.Messages());
             Assert.Equal(2, Team().Length);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -365,9 +349,9 @@ namespace Game.Tests
             Assert.Equal((false, maelis.attributes.maxHealth), (maelis.IsPlayerDead, maelis.attributes.currentHealth));
             Assert.False(Holds(maelis, "SeraphielCovenant"));
             Assert.True(companion.IsPlayerDead);
-            PlayerDeath portrait = Find<PlayerDeath>(d => d.GetComponent<UICharacterInGame>().MyPlayer == companion);
+            PlayerDeath portrait = TestHost.Find<PlayerDeath>(d => d.GetComponent<UICharacterInGame>().MyPlayer == companion);
             Assert.True(GameHost.Get<Image>(portrait, "deathPicture").enabled);
-            LootRandomInstantiate corpse = Find<LootRandomInstantiate>(l => l.ResourceItemAssigned != null && l.ResourceItemAssigned.deadCharacterGUID == companion._Id);
+            LootRandomInstantiate corpse = TestHost.Find<LootRandomInstantiate>(l => l.ResourceItemAssigned != null && l.ResourceItemAssigned.deadCharacterGUID == companion._Id);
             Assert.Equal(("CharacterCorpse", "PrisonCells"), (corpse.ResourceItemAssigned.itemName, corpse.gameObject.scene.name));
 
             // The corpse laid on the altar, its button pressed.
@@ -393,7 +377,7 @@ namespace Game.Tests
             GameHost.Wait(2f);
 
             Assert.True(PlayerMovement.Instance.IsTeamDead);
-            Assert.True(GameHost.Get<GameObject>(Find<PlayerActivation>(), "deathCanvas").activeSelf);
+            Assert.True(GameHost.Get<GameObject>(TestHost.Find<PlayerActivation>(), "deathCanvas").activeSelf);
             Assert.True(UIMainWindow.instance.option.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -401,7 +385,7 @@ namespace Game.Tests
         public void AHintObjectBarksWhenClickedWithinReachThenCoolsDown()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            TextMeshProUGUI bark = Find<PixelCrushers.DialogueSystem.StandardBarkUI>(b => b.name == "HintActor").barkText;
+            TextMeshProUGUI bark = TestHost.Find<PixelCrushers.DialogueSystem.StandardBarkUI>(b => b.name == "HintActor").barkText;
             Vector3 party = PlayerMovement.Instance.transform.position;
             HintBark near = GameHost.BuildHintBark(HintManager.HintType.LockPickFailure, party + Vector3.right);
             HintBark far = GameHost.BuildHintBark(HintManager.HintType.LockPickFailure, party + Vector3.right * 9);
@@ -425,7 +409,7 @@ namespace Game.Tests
         public void ACompanionWhoJoinsTheTeamBarksItsOwnLines()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            NPCBark joymanda = Find<NPCBark>(b => b.ReturnActorName() == "Joymanda");
+            NPCBark joymanda = TestHost.Find<NPCBark>(b => b.ReturnActorName() == "Joymanda");
             TextMeshProUGUI bark = NPCBarksSetup.Instance.barkUI.barkText;
             Assert.False(joymanda.gameObject.activeSelf);
 
@@ -460,7 +444,7 @@ namespace Game.Tests
             GameObject hidden = whispers.GetComponentInChildren<ItemActivation>().itemsToActivate[0];
 
             // Away from the voices the book does nothing.
-            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+            GameHost.PointerClick(hand.gameObject, PointerEventData.InputButton.Right);
             GameHost.Wait(1.5f);
             Assert.False(hidden.activeSelf);
 
@@ -468,7 +452,7 @@ namespace Game.Tests
             {
                 PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
             }
-            PlayerLoop.SendMessage(hand.gameObject, "OnPointerClick", RightClick);
+            GameHost.PointerClick(hand.gameObject, PointerEventData.InputButton.Right);
             GameHost.Wait(1.5f);
 
             Assert.True(hidden.activeSelf);

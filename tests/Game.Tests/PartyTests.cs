@@ -82,28 +82,28 @@ namespace Game.Tests
 
             UICharacterSelectProfession profession = Build<UICharacterSelectProfession>(x =>
             {
-                TestHost.Set(x, "previous", Ui<Button>());
-                TestHost.Set(x, "next", Ui<Button>());
-                TestHost.Set(x, "text", Ui<TextMeshProUGUI>());
-                TestHost.Set(x, "professionGroupName", new GameObject("Desc"));
+                GameHost.Set(x, "previous", Ui<Button>());
+                GameHost.Set(x, "next", Ui<Button>());
+                GameHost.Set(x, "text", Ui<TextMeshProUGUI>());
+                GameHost.Set(x, "professionGroupName", new GameObject("Desc"));
             });
             nameField = Ui<TMP_InputField>();
             points = Build<UICharacterPointsManager>(x =>
             {
                 foreach (string field in new[] { "textPoints", "hpText", "mpText", "weightText" })
                 {
-                    TestHost.Set(x, field, Ui<TextMeshProUGUI>());
+                    GameHost.Set(x, field, Ui<TextMeshProUGUI>());
                 }
-                TestHost.Set(x, "resistances", new[] { Ui<TextMeshProUGUI>() });
-                TestHost.Set(x, "randomStatsButton", Ui<Button>());
-                TestHost.Set(x, "uICharacterSelectProfession", profession);
-                TestHost.Set(x, "characterNameText", nameField);
+                GameHost.Set(x, "resistances", new[] { Ui<TextMeshProUGUI>() });
+                GameHost.Set(x, "randomStatsButton", Ui<Button>());
+                GameHost.Set(x, "uICharacterSelectProfession", profession);
+                GameHost.Set(x, "characterNameText", nameField);
             });
             traitScreen = Build<UICharacterTraitManager>(x =>
             {
-                TestHost.Set(x, "addTraitButton", Ui<Button>());
-                TestHost.Set(x, "randomTraitButton", Ui<Button>());
-                TestHost.Set(x, "counterTrait", Ui<TextMeshProUGUI>());
+                GameHost.Set(x, "addTraitButton", Ui<Button>());
+                GameHost.Set(x, "randomTraitButton", Ui<Button>());
+                GameHost.Set(x, "counterTrait", Ui<TextMeshProUGUI>());
             });
             PlayerLoop.RunFrame();
 

@@ -22,13 +22,7 @@ namespace Game.Tests
 
         public PuzzleQuestJobTests()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            SaveGameManager.CurrentSaveGameName = string.Empty;
-            // Game statics that a fresh start holds.
-            ConsoleCommandUI.IsConsoleCommandOpened = false;
-            folder = TestHost.Reset();
-            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
-            Assert.True(GameHost.Boot(folder, 20000));
+            folder = TestHost.Boot();
         }
 
         // A new game through the creator, in PrisonCells.
@@ -39,24 +33,18 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
             TestHost.Reset();
-        }
-
-        static T Find<T>(string name = null) where T : Component
-        {
-            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => name == null || x.name == name);
         }
 
         static bool IsOpen(string door)
         {
-            return !Find<Door>(door).gateCollider.gameObject.activeSelf;
+            return !TestHost.Find<Door>(x => x.name == door).gateCollider.gameObject.activeSelf;
         }
 
         // The player clicks a level object (Unity sends OnMouseDown to the collider under the mouse).
         static void ClickObject(string name)
         {
-            PlayerLoop.SendMessage(Find<Transform>(name).gameObject, "OnMouseDown");
+            PlayerLoop.SendMessage(TestHost.Find<Transform>(x => x.name == name).gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 10);
         }
 
@@ -91,7 +79,7 @@ namespace Game.Tests
             DragHandler.ItemBeingDragged = null;
 
             GameObject stone = new GameObject("Stone") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.Projectiles) };
-            PlayerLoop.SendMessage(Find<PressurePlate>().gameObject, "OnTriggerEnter", stone.AddComponent<BoxCollider>());
+            PlayerLoop.SendMessage(TestHost.Find<PressurePlate>().gameObject, "OnTriggerEnter", stone.AddComponent<BoxCollider>());
             GameHost.RunUntil(() => false, 10);
             Assert.True(IsOpen("DoorPlate"));
 
@@ -110,8 +98,8 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 10);
 
             Assert.True(IsOpen("DoorLever") && IsOpen("DoorKeyHole") && IsOpen("DoorSockets"));
-            Assert.False(Find<KeyHole>().isLocked);
-            Assert.False(Find<Lever>().isLeverUp);
+            Assert.False(TestHost.Find<KeyHole>().isLocked);
+            Assert.False(TestHost.Find<Lever>().isLeverUp);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -122,7 +110,7 @@ namespace Game.Tests
             Carry("GoldKey", 1);
             ClickObject("KeyHole");
 
-            Assert.True(Find<KeyHole>().isLocked);
+            Assert.True(TestHost.Find<KeyHole>().isLocked);
             Assert.False(IsOpen("DoorKeyHole"));
             Assert.Equal("GoldKey", DragHandler.ItemBeingDragged.name);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -132,7 +120,7 @@ namespace Game.Tests
         public void AKeyHoleThatAnNpcOpensOpensWhenTheNpcFollowsThePlayerCharacter()
         {
             Play();
-            KeyHole keyHole = Find<KeyHole>();
+            KeyHole keyHole = TestHost.Find<KeyHole>();
             keyHole.requireNPCToUnlock = true;
             keyHole.nPCsSO = ScriptableObject.CreateInstance<NPCsSO>();
             keyHole.nPCsSO.name = "Joymanda";
@@ -154,7 +142,7 @@ namespace Game.Tests
             ClickObject("Lever");
             Assert.False(IsOpen("DoorLever"));
 
-            GameObject plate = Find<PressurePlate>().gameObject;
+            GameObject plate = TestHost.Find<PressurePlate>().gameObject;
             Collider party = PlayerMovement.Instance.GetComponent<Collider>();
             Collider stone = new GameObject("Stone") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.Projectiles) }.AddComponent<BoxCollider>();
             PlayerLoop.SendMessage(plate, "OnTriggerEnter", new GameObject("Rat").AddComponent<BoxCollider>());
@@ -176,7 +164,7 @@ namespace Game.Tests
         {
             Puzzles.PuzzleCompleted += states.Add;
             ClickObject("FindWordTerminal");
-            return Find<FindWord>();
+            return TestHost.Find<FindWord>();
         }
 
         // A right click on a letter, delivered as the event system does in the frame the button goes down.
@@ -259,7 +247,7 @@ namespace Game.Tests
         {
             Play();
             ClickObject("SudokuTerminal");
-            Sudoku sudoku = Find<Sudoku>();
+            Sudoku sudoku = TestHost.Find<Sudoku>();
             InputField[] cells = sudoku.GetComponentsInChildren<InputField>();
             Assert.Equal(16, cells.Length);
             cells[0].text = "4";
@@ -293,7 +281,7 @@ namespace Game.Tests
             PlayerLoop.RunFrame();
             GameHost.PressKey(KeyCode.Mouse0);
             Assert.True(DialogueManager.isConversationActive);
-            return Find<StandardDialogueUI>();
+            return TestHost.Find<StandardDialogueUI>();
         }
 
         // Waits for the responses, then clicks the one with that text.
@@ -323,8 +311,8 @@ namespace Game.Tests
             Assert.StartsWith("New quest", DialogueManager.instance.alertMessage);
 
             Collider party = PlayerMovement.Instance.GetComponent<Collider>();
-            PlayerLoop.SendMessage(Find<ColliderEvent>("OldCells").gameObject, "OnTriggerEnter", party);
-            PlayerLoop.SendMessage(Find<ColliderEvent>("KeyCell").gameObject, "OnTriggerEnter", party);
+            PlayerLoop.SendMessage(TestHost.Find<ColliderEvent>(x => x.name == "OldCells").gameObject, "OnTriggerEnter", party);
+            PlayerLoop.SendMessage(TestHost.Find<ColliderEvent>(x => x.name == "KeyCell").gameObject, "OnTriggerEnter", party);
             GameHost.RunUntil(() => false, 5);
             int xp = Hero.attributes.currentXp;
             TalkToJoymanda();
@@ -333,7 +321,7 @@ namespace Game.Tests
             Assert.Equal(QuestState.Success, QuestLog.GetQuestState("FindTheKey"));
             Assert.Equal(xp + 92, Hero.attributes.currentXp);
             GameHost.PressKey(KeyCode.L);
-            StandardUIQuestLogWindowOverride log = Find<StandardUIQuestLogWindowOverride>();
+            StandardUIQuestLogWindowOverride log = TestHost.Find<StandardUIQuestLogWindowOverride>();
             Assert.True(log.isOpen);
             log.ClickShowCompletedQuests();
             Assert.Equal("The lost key", log.quests.Single().Heading.text);
@@ -347,7 +335,7 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
             Answer(TalkToJoymanda(), "Not now.");
             GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600);
-            PlayerLoop.SendMessage(Find<ColliderEvent>("OldCells").gameObject, "OnTriggerEnter", new GameObject("Rat").AddComponent<BoxCollider>());
+            PlayerLoop.SendMessage(TestHost.Find<ColliderEvent>(x => x.name == "OldCells").gameObject, "OnTriggerEnter", new GameObject("Rat").AddComponent<BoxCollider>());
             GameHost.RunUntil(() => false, 5);
 
             Assert.Equal(QuestState.Offered, QuestLog.GetQuestState("FindTheKey"));
@@ -361,7 +349,7 @@ namespace Game.Tests
         // The quote key opens the console; each line is typed into its field and Enter runs it.
         static ConsoleCommandUI Console(params string[] lines)
         {
-            ConsoleCommandUI console = Find<ConsoleCommandUI>();
+            ConsoleCommandUI console = TestHost.Find<ConsoleCommandUI>();
             if (!GameHost.Get<GameObject>(console, "console").activeSelf) GameHost.PressKey(KeyCode.Quote);
             foreach (string line in lines)
             {
@@ -420,7 +408,7 @@ namespace Game.Tests
 
             var point = new GameObject("Gate") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.TeleportDebug) };
             point.transform.position = new Vector3(6, 0, 3);
-            DebugMethods debug = Find<DebugMethods>();
+            DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
             Console("Teleport");
             Assert.True(GameHost.Click(debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "Gate")));
@@ -432,7 +420,7 @@ namespace Game.Tests
         public void ThePanelButtonsAndTheDebugKeysRunTheirMethods()
         {
             Play();
-            DebugMethods debug = Find<DebugMethods>();
+            DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
             Assert.True(debug.panelsToSwitch[0].activeSelf);
             Hero.attributes.currentHealth = 1;
@@ -450,7 +438,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.F12);
             Assert.Equal(!cursor, Cursor.visible);
             Assert.False(UICanvasManager.instance.GetComponent<Canvas>().enabled);
-            Assert.True(Find<Camera>("FreeCamera").gameObject.activeSelf && CombatManager.Instance.IsTeamInvisible);
+            Assert.True(TestHost.Find<Camera>(x => x.name == "FreeCamera").gameObject.activeSelf && CombatManager.Instance.IsTeamInvisible);
             Assert.False(PlayerMovement.Instance.cameraTr.GetComponent<Camera>().enabled);
             GameHost.PressKey(KeyCode.F12);
             GameHost.PressKey(KeyCode.F11);
@@ -468,9 +456,9 @@ namespace Game.Tests
             string sprite = Path.Combine("Assets", "Art", "DebugSpritesItems", "Maelis.png");
             try
             {
-                Assert.True(GameHost.Click(Find<Button>("Screenshot")));
-                Find<CapturePNGTrigger>().GetComponentInChildren<TextMeshProUGUI>().text = "Maelis";
-                Assert.True(GameHost.Click(Find<CapturePNGTrigger>().GetComponent<Button>()));
+                Assert.True(GameHost.Click(TestHost.Find<Button>(x => x.name == "Screenshot")));
+                TestHost.Find<CapturePNGTrigger>().GetComponentInChildren<TextMeshProUGUI>().text = "Maelis";
+                Assert.True(GameHost.Click(TestHost.Find<CapturePNGTrigger>().GetComponent<Button>()));
                 GameHost.RunUntil(() => false, 5);
 
                 Assert.Empty(PlayerLoop.Exceptions);
@@ -492,7 +480,7 @@ namespace Game.Tests
 
             UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("ThumbnailsGenerator", UnityEngine.SceneManagement.LoadSceneMode.Additive);
             Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<GenerateThumbnails>() != null, 10));
-            GameObject props = Find<Transform>("Props").gameObject;
+            GameObject props = TestHost.Find<Transform>(x => x.name == "Props").gameObject;
             Assert.False(props.activeSelf);
             Assert.True(GameHost.RunUntil(() => props.activeSelf, 300));
 
@@ -505,8 +493,8 @@ namespace Game.Tests
         public void TheDebugPanelsSaveCustoWritesTheCreatorsCharacterWithItsColours()
         {
             GameHost.OpenCreator("Maelis");
-            Assert.True(GameHost.Click(GameHost.Get<GameObject>(Find<UIButtonsCustomization>(), "buttonBack").GetComponent<Button>()));
-            DebugMethods debug = Find<DebugMethods>();
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(TestHost.Find<UIButtonsCustomization>(), "buttonBack").GetComponent<Button>()));
+            DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
             // The appearance the creator's customization leaves (its step is not built here).
             PlayerManager.Instance.CharacterCustoTmp[PlayerManager.PlayerBodyType.Hair] = new PlayerManager.Customization { itemName = "Chr_Hair_01", color = new SerializableVector3(new Vector3(1, 0.5f, 0)) };

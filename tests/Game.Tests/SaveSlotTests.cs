@@ -24,8 +24,7 @@ namespace Game.Tests
         // SaveGameManager keeps the save headers in statics that its Awake only adds to.
         public void Dispose()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            SaveGameManager.CurrentSaveGameName = string.Empty;
+            TestHost.Reset();
         }
 
         // Writes the save headers (name, lastTimePlayed), wakes SaveGameManager on them, and builds
@@ -33,8 +32,6 @@ namespace Game.Tests
         void BuildSaveMenu(params (string name, int lastTimePlayed)[] saves)
         {
             folder = TestHost.Reset() + PathsList.saveGameFolder;
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            SaveGameManager.CurrentSaveGameName = string.Empty;
             Directory.CreateDirectory(folder);
             foreach ((string name, int lastTimePlayed) in saves)
             {
@@ -55,12 +52,12 @@ namespace Game.Tests
             UISaveGameInstance slotInstance = slot.AddComponent<UISaveGameInstance>();
             GameObject deleteSlot = PlayerLoop.CreatePrefab("DeleteSlot");
             deleteSlot.AddComponent<Button>();
-            TestHost.Set(deleteSlot.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
+            GameHost.Set(deleteSlot.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
             deleteSlot.transform.SetParent(slot.transform);
 
             panel = TestHost.Make<UISaveGamePanel>();
-            TestHost.Set(panel, "saveGameInstancePrefab", slotInstance);
-            TestHost.Set(panel, "saveGameListParent", panel.transform);
+            GameHost.Set(panel, "saveGameInstancePrefab", slotInstance);
+            GameHost.Set(panel, "saveGameListParent", panel.transform);
             createNewButton = new GameObject("CreateNewSave");
             createNewButton.AddComponent<Button>();
             createNewButton.AddComponent<UIButtonSaveGameController>().startGameMode = UIButtonSaveGameController.StartGame.CreateNewSave;
@@ -152,8 +149,8 @@ namespace Game.Tests
             UISettingsConfirm confirm = settings.AddComponent<UISettingsConfirm>();
             Button apply = new GameObject("Apply").AddComponent<Button>();
             Button revert = new GameObject("Revert").AddComponent<Button>();
-            TestHost.Set(confirm, "applyButton", apply);
-            TestHost.Set(confirm, "cancelButton", revert);
+            GameHost.Set(confirm, "applyButton", apply);
+            GameHost.Set(confirm, "cancelButton", revert);
 
             GameObject audio = Section(settings, "Audio", SettingsManager.SettingCategory.Audio);
             audio.AddComponent<UISettingsAudio>();

@@ -29,15 +29,16 @@ namespace Game.Tests
         // Each test boots the start afresh (the intro counts as seen) to the main menu.
         public SettingsJobTests()
         {
-            folder = Reset();
-            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
-            Assert.True(GameHost.Boot(folder, 20000));
+            NewProcess();
+            SteamUserStats.ResetAll(true);
+            folder = TestHost.Boot();
         }
 
         public void Dispose()
         {
-            Reset();
-            PlayerLoop.Reset();
+            NewProcess();
+            SteamUserStats.ResetAll(true);
+            TestHost.Reset();
         }
 
         // A new process: the statics the game keeps (save headers, key bindings, I2's language) start over;
@@ -50,13 +51,6 @@ namespace Game.Tests
             LocalizationManager.CurrentLanguage = "English";
         }
 
-        static string Reset()
-        {
-            NewProcess();
-            SteamUserStats.ResetAll(true);
-            return TestHost.Reset();
-        }
-
         // The game quits and starts again on the same folder.
         void Restart()
         {
@@ -65,29 +59,24 @@ namespace Game.Tests
             Assert.True(GameHost.Boot(folder, 20000));
         }
 
-        static T Find<T>(Func<T, bool> match = null) where T : Component
-        {
-            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
-        }
-
         // The settings, opened from their prop on the Game page, then the category's button.
         static GameObject OpenSettings(SettingsManager.SettingCategory category)
         {
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.GameSettings);
             Category(category);
-            return GameHost.Get<GameObject>(Find<UISettingsButton>(b => b.settings == category), "settingsSection");
+            return GameHost.Get<GameObject>(TestHost.Find<UISettingsButton>(b => b.settings == category), "settingsSection");
         }
 
         static bool Category(SettingsManager.SettingCategory category)
         {
-            return GameHost.Click(Find<UISettingsButton>(b => b.settings == category).GetComponent<Button>());
+            return GameHost.Click(TestHost.Find<UISettingsButton>(b => b.settings == category).GetComponent<Button>());
         }
 
-        static Button Apply { get { return GameHost.Get<Button>(Find<UISettingsConfirm>(), "applyButton"); } }
+        static Button Apply { get { return GameHost.Get<Button>(TestHost.Find<UISettingsConfirm>(), "applyButton"); } }
 
-        static Button Popup(string button) { return Find<Button>(b => b.name == button && b.GetComponentInParent<UISettingsWarningWindow>(true) != null); }
+        static Button Popup(string button) { return TestHost.Find<Button>(b => b.name == button && b.GetComponentInParent<UISettingsWarningWindow>(true) != null); }
 
-        static bool Next<T>() where T : UISettingsSelect { return GameHost.Click(Find<T>().next); }
+        static bool Next<T>() where T : UISettingsSelect { return GameHost.Click(TestHost.Find<T>().next); }
 
         [Fact]
         public void AppliedGraphicsAndAudioSettingsReachTheEngineAndAreReadBackAtTheNextStart()
@@ -97,7 +86,7 @@ namespace Game.Tests
             Next<UISettingsResolution>();
             Next<UISettingsAntiAliasing>();
             Next<UISettingsRenderingDetails>();
-            Find<UISettingsSSAO>().GetComponent<Toggle>().isOn = false;
+            TestHost.Find<UISettingsSSAO>().GetComponent<Toggle>().isOn = false;
             Assert.True(GameHost.Click(Apply));
 
             Assert.Equal((2560, 1440), (Screen.width, Screen.height));
@@ -108,7 +97,7 @@ namespace Game.Tests
             Assert.False(occlusion.enabled.value);
 
             Category(SettingsManager.SettingCategory.Audio);
-            Find<UIAudioSliderUpdate>(s => s.isMusic).GetComponent<Slider>().value = 0.1f;
+            TestHost.Find<UIAudioSliderUpdate>(s => s.isMusic).GetComponent<Slider>().value = 0.1f;
             Assert.True(AudioManager.instance.musicMixerMaster.GetFloat("MasterVolume", out float music));
             Assert.Equal(-20f, music, 3);
             Assert.True(GameHost.Click(Apply));
@@ -123,25 +112,25 @@ namespace Game.Tests
         public void LeavingAPageWithAChangePendingAsksAndIgnoreDiscardsTheChange()
         {
             OpenSettings(SettingsManager.SettingCategory.Game);
-            Toggle invert = GameHost.Get<Toggle>(Find<UISettingsGame>(), "cameraHorizontal");
+            Toggle invert = GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "cameraHorizontal");
             invert.isOn = true;
 
             Assert.True(Category(SettingsManager.SettingCategory.Graphics));
             Assert.True(Popup("Ignore").gameObject.activeInHierarchy);
-            Assert.True(Find<UISettingsGame>().isActiveAndEnabled);
+            Assert.True(TestHost.Find<UISettingsGame>().isActiveAndEnabled);
             Assert.True(GameHost.Click(Popup("Ignore")));
 
             Assert.False(invert.isOn);
             Assert.False(SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal || SettingsManager.ModifiedPlayerGlobalSettings.invertCamHorizontal);
-            Assert.True(Find<UISettingsVSync>().isActiveAndEnabled);
-            Assert.False(Find<UISettingsGame>().isActiveAndEnabled);
+            Assert.True(TestHost.Find<UISettingsVSync>().isActiveAndEnabled);
+            Assert.False(TestHost.Find<UISettingsGame>().isActiveAndEnabled);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
         // Selecting a row's field, as a click does, starts the capture; the key pressed then fills it.
         static UISettingsKeySet Rebind(string action, KeyCode key)
         {
-            UISettingsKeySet row = Find<UISettingsKeySet>(k => k.name == action);
+            UISettingsKeySet row = TestHost.Find<UISettingsKeySet>(k => k.name == action);
             GameHost.Get<TMP_InputField>(row, "inputField").OnPointerClick(new PointerEventData(EventSystem.current));
             GameHost.PressKey(key);
             return row;
@@ -172,11 +161,11 @@ namespace Game.Tests
         public void RebindingToAKeyInUseClearsTheOtherActionAndWarns()
         {
             OpenSettings(SettingsManager.SettingCategory.Keys);
-            UISettingsKeySet skills = Find<UISettingsKeySet>(k => k.name == nameof(InputsList.kbInputSkills));
+            UISettingsKeySet skills = TestHost.Find<UISettingsKeySet>(k => k.name == nameof(InputsList.kbInputSkills));
             Rebind(nameof(InputsList.kbInputInventory), KeyCode.K);
 
             Assert.Equal("", KeyShown(skills));
-            Assert.Equal(1f, Find<CanvasGroup>(c => c.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.KeyWarningUnassigned))).alpha);
+            Assert.Equal(1f, TestHost.Find<CanvasGroup>(c => c.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.KeyWarningUnassigned))).alpha);
             Assert.True(GameHost.Click(Apply));
             Assert.Equal((KeyCode.K, KeyCode.None), (InputsList.kbInputInventory, InputsList.kbInputSkills));
             Assert.Empty(PlayerLoop.Exceptions);
@@ -189,7 +178,7 @@ namespace Game.Tests
             Rebind(nameof(InputsList.kbInputInventory), KeyCode.U);
             Category(SettingsManager.SettingCategory.Game);
             Assert.True(GameHost.Click(Popup("Ignore")));
-            GameHost.Get<Toggle>(Find<UISettingsGame>(), "disableMap").isOn = true;
+            GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap").isOn = true;
             Assert.True(GameHost.Click(Apply));
 
             Assert.Equal(KeyCode.I, InputsList.kbInputInventory);
@@ -212,7 +201,7 @@ namespace Game.Tests
         // The settings' close button, then Escape closes the options, as the player leaves them.
         static void CloseSettings()
         {
-            GameHost.Click(Find<UISettingsCloseMenu>().GetComponent<Button>());
+            GameHost.Click(TestHost.Find<UISettingsCloseMenu>().GetComponent<Button>());
             GameHost.PressKey(KeyCode.Escape);
         }
 
@@ -222,7 +211,7 @@ namespace Game.Tests
             OpenSettings(SettingsManager.SettingCategory.Language);
             Assert.True(Next<UILanguageSelection>());
             Assert.Equal(("French", "fr"), (LocalizationManager.CurrentLanguage, LocalizationManager.CurrentLanguageCode));
-            Assert.Equal("Français", Find<UILanguageSelection>().text.text);
+            Assert.Equal("Français", TestHost.Find<UILanguageSelection>().text.text);
             Assert.True(GameHost.Click(Apply));
 
             Restart();
@@ -236,8 +225,8 @@ namespace Game.Tests
         {
             OpenSettings(SettingsManager.SettingCategory.Language);
             Next<UILanguageSelection>();
-            GameHost.Click(Find<UISettingsCloseMenu>().GetComponent<Button>());
-            Assert.True(Find<UILanguageSelection>().isActiveAndEnabled);
+            GameHost.Click(TestHost.Find<UISettingsCloseMenu>().GetComponent<Button>());
+            Assert.True(TestHost.Find<UILanguageSelection>().isActiveAndEnabled);
             Assert.True(GameHost.Click(Popup("Save")));
 
             Restart();
@@ -250,7 +239,7 @@ namespace Game.Tests
         {
             OpenSettings(SettingsManager.SettingCategory.Game);
             Assert.True(Next<UISettingsGame>());
-            Assert.Equal("Hard", Find<UISettingsGame>().text.text);
+            Assert.Equal("Hard", TestHost.Find<UISettingsGame>().text.text);
             Assert.True(GameHost.Click(Apply));
             CloseSettings();
 
@@ -275,7 +264,7 @@ namespace Game.Tests
         public void TheNewGamePlusPropStartsTheFinishedGamesNewGamePlusAtTheStart()
         {
             FinishTheGame();
-            UISettingsNewGamePlus prop = Find<UISettingsNewGamePlus>();
+            UISettingsNewGamePlus prop = TestHost.Find<UISettingsNewGamePlus>();
             Assert.True(prop.GetComponent<BoxCollider>().enabled);
             PlayerLoop.SendMessage(prop.gameObject, "OnMouseDown");
             Assert.True(GameHost.WaitForLevel());
@@ -289,7 +278,7 @@ namespace Game.Tests
         [Fact]
         public void WithNoFinishedGameTheNewGamePlusPropIsOff()
         {
-            UISettingsNewGamePlus prop = Find<UISettingsNewGamePlus>();
+            UISettingsNewGamePlus prop = TestHost.Find<UISettingsNewGamePlus>();
             Assert.False(prop.GetComponent<BoxCollider>().enabled);
             Assert.False(GameHost.Get<List<GameObject>>(prop, "newGamePlusAssets").Single().activeSelf);
             Assert.True(GameHost.Get<GameObject>(prop, "regularResumeGameAssets").activeSelf);
@@ -300,7 +289,7 @@ namespace Game.Tests
         static string[] Difficulties()
         {
             OpenSettings(SettingsManager.SettingCategory.Game);
-            return Enumerable.Range(0, 5).Select(i => { Next<UISettingsGame>(); return Find<UISettingsGame>().text.text; }).ToArray();
+            return Enumerable.Range(0, 5).Select(i => { Next<UISettingsGame>(); return TestHost.Find<UISettingsGame>().text.text; }).ToArray();
         }
 
         [Fact]
@@ -332,7 +321,7 @@ namespace Game.Tests
             return volume;
         }
 
-        static string Text(string name) { return Find<TextMeshProUGUI>(t => t.name == name && t.GetComponentInParent<TutorialManager>() != null).text; }
+        static string Text(string name) { return TestHost.Find<TextMeshProUGUI>(t => t.name == name && t.GetComponentInParent<TutorialManager>() != null).text; }
 
         [Fact]
         public void ATutorialVolumeShowsItsPanelsInSequenceOnceAndTheReplayMenuListsThem()
@@ -355,8 +344,8 @@ namespace Game.Tests
             Assert.True(File.Exists(Path.Combine(folder, "extra.set")));
 
             // The options open, then their tutorials list.
-            GameObject replay = Find<UITutorialMenu>().gameObject;
-            Find<UIPauseGame>().gameObject.SetActive(true);
+            GameObject replay = TestHost.Find<UITutorialMenu>().gameObject;
+            TestHost.Find<UIPauseGame>().gameObject.SetActive(true);
             replay.SetActive(true);
             PlayerLoop.RunFrame();
             Assert.Equal(new[] { "Tutorials/PlayerMvt", "Tutorials/PlayerMenus" }, replay.GetComponentsInChildren<UITutorialEntry>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
@@ -385,8 +374,8 @@ namespace Game.Tests
             Camera camera = PlayerMovement.Instance.GetComponentInChildren<Camera>();
             float height = camera.transform.localPosition.y;
 
-            GameHost.Get<Slider>(Find<FOVSlider>(), "sliderFOV").value = 70;
-            GameHost.Get<Slider>(Find<CameraSliderPosition>(), "sliderYPos").value = 0.25f;
+            GameHost.Get<Slider>(TestHost.Find<FOVSlider>(), "sliderFOV").value = 70;
+            GameHost.Get<Slider>(TestHost.Find<CameraSliderPosition>(), "sliderYPos").value = 0.25f;
 
             Assert.Equal(70f, camera.fieldOfView);
             Assert.Equal(height + 0.25f, camera.transform.localPosition.y, 3);

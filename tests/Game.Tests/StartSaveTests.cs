@@ -24,39 +24,19 @@ namespace Game.Tests
         // Each test boots the start afresh (the intro counts as seen) to the main menu.
         public StartSaveTests()
         {
-            folder = Reset();
+            folder = TestHost.Boot();
             saves = folder + PathsList.saveGameFolder;
-            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
-            Assert.True(GameHost.Boot(folder, 20000));
         }
 
         // SaveGameManager keeps the save headers in statics that its Awake only adds to.
-        static string Reset()
-        {
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            SaveGameManager.CurrentSaveGameName = string.Empty;
-            return TestHost.Reset();
-        }
-
         public void Dispose()
         {
-            Reset();
-            PlayerLoop.Reset();
-        }
-
-        static T Find<T>(Func<T, bool> match = null) where T : Component
-        {
-            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
+            TestHost.Reset();
         }
 
         static Button ButtonOf<T>(Func<T, bool> match = null) where T : Component
         {
-            return Find(match).GetComponent<Button>();
-        }
-
-        static string[] LoadedScenes()
-        {
-            return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
+            return TestHost.Find(match).GetComponent<Button>();
         }
 
         static string[] TeamIn(string saveFile)
@@ -65,15 +45,10 @@ namespace Game.Tests
             return players.Where(p => p.attributes.isInTeam).Select(p => p.attributes.name).ToArray();
         }
 
-        static string[] Messages()
-        {
-            return UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text).ToArray();
-        }
-
         // The in-game options, opened as UIMainWindow opens them (its option button, Escape).
         static GameObject Options(bool open)
         {
-            GameObject options = Find<UIPauseGame>().gameObject;
+            GameObject options = TestHost.Find<UIPauseGame>().gameObject;
             options.SetActive(open);
             PlayerLoop.RunFrame();
             return options;
@@ -107,10 +82,10 @@ namespace Game.Tests
             }
 
             Assert.Equal(new[] { "ready", "unload MainMenu", "loaded" }, events);
-            Assert.Equal(new[] { "BaseLevel", "PrisonCells", "GuardWards", "PrisonCave", "Nightmare_Normal" }, LoadedScenes());
+            Assert.Equal(new[] { "BaseLevel", "PrisonCells", "GuardWards", "PrisonCave", "Nightmare_Normal" }, TestHost.LoadedScenes());
             Assert.True(SceneManager.GetSceneByName("GuardWards").GetRootGameObjects().Single().activeSelf);
             Assert.False(SceneManager.GetSceneByName("PrisonCave").GetRootGameObjects().Single().activeSelf);
-            LoadingScreen loading = Find<LoadingScreen>();
+            LoadingScreen loading = TestHost.Find<LoadingScreen>();
             Assert.Equal("Prison Cells", GameHost.Get<TextMeshProUGUI>(loading, "titleTextMesh").text);
             Assert.Equal("The cells beneath the castle.", GameHost.Get<TextMeshProUGUI>(loading, "levelDescriptionTextMesh").text);
             Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
@@ -159,7 +134,7 @@ namespace Game.Tests
 
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
             GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
-            Assert.True(Find<UIButtonsCustomization>().gameObject.activeInHierarchy);
+            Assert.True(TestHost.Find<UIButtonsCustomization>().gameObject.activeInHierarchy);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -172,7 +147,7 @@ namespace Game.Tests
             Assert.Equal(("Maelis", Classes.Class.Ranger, true), (maelis.attributes.name, maelis.attributes.playerClass, maelis.attributes.isCharacterPlayer));
             Assert.StartsWith("Sc_Maelis_", maelis.attributes.spriteName);
             Assert.True(File.Exists(saves + maelis.attributes.spriteName + ".png"));
-            Assert.DoesNotContain("MainMenu", LoadedScenes());
+            Assert.DoesNotContain("MainMenu", TestHost.LoadedScenes());
             Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
 
             SaveGameManager.SaveGameStats start = Assert.Single(SaveGameManager.CurrentSaveGameStats);
@@ -243,7 +218,7 @@ namespace Game.Tests
             Assert.True(GameHost.WaitForLevel());
 
             Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
-            Assert.Contains("PrisonCells", LoadedScenes());
+            Assert.Contains("PrisonCells", TestHost.LoadedScenes());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -265,7 +240,7 @@ namespace Game.Tests
             }
 
             Assert.Equal(0, loads);
-            Assert.Contains("No quick save to load.", Messages());
+            Assert.Contains("No quick save to load.", TestHost.Messages());
             Assert.True(LevelManager.Instance.IsGameReady());
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -278,12 +253,12 @@ namespace Game.Tests
 
             GameHost.PressKey(KeyCode.F5);
             Assert.Equal(new[] { "Maelis", "Osric" }, TeamIn("quicksave.sav"));
-            Assert.Contains("Game saved.", Messages());
+            Assert.Contains("Game saved.", TestHost.Messages());
 
             Options(true);
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.SaveGame)));
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.CreateNewSave)));
-            GameHost.Get<TMP_InputField>(Find<UIButtonSaveNewFile>(), "inputField").text = "Before the guard";
+            GameHost.Get<TMP_InputField>(TestHost.Find<UIButtonSaveNewFile>(), "inputField").text = "Before the guard";
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveNewFile>()));
             Assert.Equal("Before the guard", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav").saveGameDesc);
             Assert.Equal(new[] { "Maelis", "Osric" }, TeamIn("savegame2.sav"));
@@ -295,7 +270,7 @@ namespace Game.Tests
             Assert.Equal("Prison Cells (Start)", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame1.sav").saveGameDesc);
 
             // Delete the named save from its slot's delete button and the popup.
-            UISaveGameInstance named = Find<UISaveGameInstance>(s => s.SaveGameName == "savegame2.sav" && s.isActiveAndEnabled);
+            UISaveGameInstance named = TestHost.Find<UISaveGameInstance>(s => s.SaveGameName == "savegame2.sav" && s.isActiveAndEnabled);
             Assert.True(GameHost.Click(named.GetComponentInChildren<UIConfirmPopupDeleteSaveGame>().GetComponent<Button>()));
             Assert.True(GameHost.Click(ButtonOf<UIButtonDeleteSaveFile>()));
             Assert.False(File.Exists(saves + "savegame2.sav"));
@@ -310,7 +285,7 @@ namespace Game.Tests
             Options(true);
             GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.SaveGame));
             GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.CreateNewSave));
-            TMP_InputField name = GameHost.Get<TMP_InputField>(Find<UIButtonSaveNewFile>(), "inputField");
+            TMP_InputField name = GameHost.Get<TMP_InputField>(TestHost.Find<UIButtonSaveNewFile>(), "inputField");
 
             name.text = "Before the guard";
             name.text = "";
@@ -329,7 +304,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.F5);
 
             Assert.False(File.Exists(saves + "quicksave.sav"));
-            Assert.Contains("You can't save during combat.", Messages());
+            Assert.Contains("You can't save during combat.", TestHost.Messages());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -346,7 +321,7 @@ namespace Game.Tests
             Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => !b.isConfirmQuittingMainMenu)));
             Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => b.isConfirmQuittingMainMenu)));
             Assert.True(GameHost.RunUntil(() => LevelManager.Instance.IsMainMenuAvailable, 6000, true));
-            Assert.Equal(new[] { "BaseLevel", "MainMenu" }, LoadedScenes());
+            Assert.Equal(new[] { "BaseLevel", "MainMenu" }, TestHost.LoadedScenes());
             Assert.False(PlayerMovement.Instance.gameObject.activeSelf);
             Assert.NotNull(PlayerManager.Instance);
             Assert.False(options.activeInHierarchy);
@@ -358,7 +333,7 @@ namespace Game.Tests
             Application.Quit();
             PlayerLoop.RunFrame();
             Assert.Equal(0, quitting);
-            UIQuitGame yes = Find<UIQuitGame>(q => q.isActiveAndEnabled);
+            UIQuitGame yes = TestHost.Find<UIQuitGame>(q => q.isActiveAndEnabled);
             Assert.Equal("MainMenu", yes.gameObject.scene.name);
             Assert.True(GameHost.Click(yes.GetComponent<Button>()));
             Assert.Equal(1, quitting);
@@ -372,9 +347,9 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
 
             PlayerEndGame.Instance.StartEndGame();
-            Assert.True(GameHost.RunUntil(() => LoadedScenes().Contains("MainMenu") && LevelManager.Instance.IsMainMenuAvailable, 20000, true));
+            Assert.True(GameHost.RunUntil(() => TestHost.LoadedScenes().Contains("MainMenu") && LevelManager.Instance.IsMainMenuAvailable, 20000, true));
 
-            Assert.Equal(new[] { "BaseLevel", "MainMenu" }, LoadedScenes());
+            Assert.Equal(new[] { "BaseLevel", "MainMenu" }, TestHost.LoadedScenes());
             SaveGameManager.SaveGameStats plus = SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav");
             Assert.True(plus.isNewGamePlusReadyToStart);
             Assert.Equal(1, plus.currentNewGamePlusValue);
@@ -385,10 +360,10 @@ namespace Game.Tests
         public void HoldingAKeySkipsTheIntro()
         {
             // A first start: the intro has never been seen.
-            Reset();
+            TestHost.Reset();
             GameHost.LoadBaseLevel(folder);
             Assert.True(GameHost.RunUntil(() => LevelManager.Instance != null && LevelManager.Instance.IsSplashScreenDone, 3000, true));
-            VideoPlayer video = Find<VideoPlayer>();
+            VideoPlayer video = TestHost.Find<VideoPlayer>();
             Assert.True(GameHost.RunUntil(() => video.isPlaying));
             float introStart = Time.unscaledTime;
 

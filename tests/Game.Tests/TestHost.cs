@@ -1,7 +1,9 @@
 using System;
 using System.IO;
-using System.Reflection;
+using System.Linq;
+using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The stand-in engine keeps its objects, scenes and time in static state, so tests run one at a time.
@@ -23,8 +25,12 @@ namespace Game.Tests
         public static string Reset()
         {
             PlayerLoop.Reset();
-            // A static the game keeps for the whole run: a fresh start has no characters yet.
+            // Statics the game keeps for the whole run: a fresh start has no characters yet, no save loaded and the
+            // console closed.
             PlayerManager.AreCharactersCreated = false;
+            SaveGameManager.CurrentSaveGameStats.Clear();
+            SaveGameManager.CurrentSaveGameName = string.Empty;
+            ConsoleCommandUI.IsConsoleCommandOpened = false;
             if (Directory.Exists(s_Folder))
             {
                 Directory.Delete(s_Folder, true);
@@ -34,19 +40,58 @@ namespace Game.Tests
             return s_Folder;
         }
 
-        /// <summary>Sets a field (public or private, declared on the type or a base) as the inspector would.</summary>
-        public static T Set<T>(T target, string field, object value)
+        /// <summary>A fresh start (Reset) booted to the main menu, the intro counted as seen (cinematicIntro.set).
+        /// Returns the persistent-data folder.</summary>
+        public static string Boot()
         {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            string folder = Reset();
+            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
+            Assert.True(GameHost.Boot(folder, 20000));
+            return folder;
+        }
+
+        /// <summary>From the main menu, a new game through the creator for Maelis (a Ranger), the item named in her
+        /// right hand as a save holds it; returns her once PrisonCells is ready.</summary>
+        public static PlayerManager.Player NewGame(string rightHand)
+        {
+            Assert.True(GameHost.Click(GameHost.OpenCreator("Maelis")));
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            if (rightHand != null)
             {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return target;
-                }
+                maelis.inventory.Add(new InventoryManager.Item { resourcesItem = ResourceManager.Instance.ReturnItemInstance(rightHand), slotIndex = 7, inventorySection = InventoryManager.InventorySection.RightHand });
             }
-            throw new MissingFieldException(target.GetType().Name, field);
+            Assert.True(GameHost.WaitForLevel());
+            return maelis;
+        }
+
+        /// <summary>The selected character picks up the item (nb of them), as a pickup leaves it in the backpack.</summary>
+        public static void Carry(string item, int nb = 1)
+        {
+            InventoryManager.Instance.UpdateInventory(ResourceManager.Instance.ReturnItemInstance(item), nb);
+        }
+
+        /// <summary>The engine's message when the party's collider enters (or leaves) a trigger.</summary>
+        public static void Touch(Component trigger, string message = "OnTriggerEnter")
+        {
+            PlayerLoop.SendMessage(trigger.gameObject, message, PlayerMovement.Instance.GetComponent<Collider>());
+        }
+
+        /// <summary>The first object of the type (inactive ones too) that matches.</summary>
+        public static T Find<T>(Func<T, bool> match = null) where T : Component
+        {
+            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
+        }
+
+        /// <summary>The texts of the on-screen messages shown.</summary>
+        public static string[] Messages()
+        {
+            return UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text).ToArray();
+        }
+
+        /// <summary>The names of the loaded scenes.</summary>
+        public static string[] LoadedScenes()
+        {
+            return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
         }
 
         /// <summary>A new active GameObject holding a component of type T.</summary>

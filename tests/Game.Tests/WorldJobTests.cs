@@ -19,30 +19,20 @@ namespace Game.Tests
     {
         public WorldJobTests()
         {
-            SaveGameManager.CurrentSaveGameStats.Clear();
-            SaveGameManager.CurrentSaveGameName = string.Empty;
-            string folder = TestHost.Reset();
-            File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
-            Assert.True(GameHost.Boot(folder, 20000));
+            TestHost.Boot();
             Assert.True(GameHost.NewGame("Maelis"));
         }
 
         public void Dispose()
         {
-            PlayerLoop.Reset();
+            TestHost.Reset();
         }
 
         static Transform Party { get { return PlayerMovement.Instance.transform; } }
 
-        // The engine's message when the party's collider enters (or leaves) a trigger.
-        static void Touch(Component trigger, string message = "OnTriggerEnter")
-        {
-            PlayerLoop.SendMessage(trigger.gameObject, message, Party.GetComponent<Collider>());
-        }
-
         static bool Loaded(LevelManager.AllLevels level)
         {
-            return Enumerable.Range(0, SceneManager.sceneCount).Any(i => SceneManager.GetSceneAt(i).name == level.ToString());
+            return TestHost.LoadedScenes().Contains(level.ToString());
         }
 
         // The player taps a key and the party finishes its step or turn.
@@ -130,7 +120,7 @@ namespace Game.Tests
             else
                 GameHost.BuildNavigation<Ladder>(new Vector3(9, 0, 3), 270, NavigationGameplay.DirectionNav.Up, 3);
             Step(KeyCode.W);
-            Touch(stairsArea);
+            TestHost.Touch(stairsArea);
 
             Step(KeyCode.W);
             GameHost.RunUntil(() => false, 300);
@@ -171,27 +161,19 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // A new game again, Maelis holding the item in her right hand (as a save would hold it).
-        static void NewGameHolding(string rightHand)
-        {
-            TestHost.Reset();
-            Assert.True(GameHost.Boot(PlayerLoop.PersistentDataPath, 20000));
-            Assert.True(GameHost.Click(GameHost.OpenCreator("Maelis")));
-            PlayerManager.Instance.ReturnCharacterPlayer().inventory.Add(new InventoryManager.Item { resourcesItem = ResourceManager.Instance.ReturnItemInstance(rightHand), slotIndex = 7, inventorySection = InventoryManager.InventorySection.RightHand });
-            Assert.True(GameHost.WaitForLevel());
-        }
-
         [Fact]
         public void ARopeUsedFromTheHandLowersThePartyDownTheHoleAheadButNotOnFlatGround()
         {
-            NewGameHolding("Rope");
+            // A new game again, Maelis holding the rope in her right hand.
+            TestHost.Boot();
+            TestHost.NewGame("Rope");
             GameHost.BuildGround(new Vector3(3, 0, 3));
             GameHost.BuildGround(new Vector3(6, 0, 3));
 
             GameHost.PressKey(KeyCode.Alpha2);
             GameHost.RunUntil(() => false, 60);
             Assert.Equal(new Vector3(3, 0, 3), Party.position);
-            Assert.Contains("You can't use a rope here.", UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).Select(m => GameHost.Get<TextMeshProUGUI>(m, "text").text));
+            Assert.Contains("You can't use a rope here.", TestHost.Messages());
 
             GameHost.BuildGround(new Vector3(9, -9, 3));
             Step(KeyCode.W);
@@ -213,9 +195,9 @@ namespace Game.Tests
             PlayerManager.LocationHasChanged += count;
             try
             {
-                Touch(area);
+                TestHost.Touch(area);
                 GameHost.Wait(1);
-                Touch(area);
+                TestHost.Touch(area);
                 GameHost.Wait(1);
             }
             finally
@@ -230,12 +212,12 @@ namespace Game.Tests
             Assert.Equal("Guard Wards", NewAreaDiscovered.Instance.GetComponentInChildren<TextMeshProUGUI>().text);
 
             StreamingVolume preload = GameHost.BuildStreamingVolume(new Vector3(6, 0, 3), new[] { LevelManager.AllLevels.CastleCourtyard }, new LevelManager.AllLevels[0]);
-            Touch(preload);
+            TestHost.Touch(preload);
             Assert.True(GameHost.RunUntil(() => Loaded(LevelManager.AllLevels.CastleCourtyard)));
             GameHost.Wait(0.5f);
             Assert.False(GameHost.LevelRoot(LevelManager.AllLevels.CastleCourtyard).gameObject.activeSelf);
             StreamingVolume unload = GameHost.BuildStreamingVolume(new Vector3(9, 0, 3), new LevelManager.AllLevels[0], new[] { LevelManager.AllLevels.CastleCourtyard });
-            Touch(unload);
+            TestHost.Touch(unload);
             Assert.True(GameHost.RunUntil(() => !Loaded(LevelManager.AllLevels.CastleCourtyard)));
             Assert.Equal(unload, StreamingManager.Instance.CurrentStreamingVolume);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -378,7 +360,7 @@ namespace Game.Tests
             GameHost.Wait(1.5f);
 
             Step(KeyCode.W);
-            Touch(pad.teleportTrigger.GetComponent<Collider>());
+            TestHost.Touch(pad.teleportTrigger.GetComponent<Collider>());
             GameHost.RunUntil(() => false, 10);
 
             Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
@@ -436,12 +418,12 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(walkable));
             Step(KeyCode.W);
             Assert.Equal(new Vector3(6, 0, 3), Party.position);
-            Touch(spikes);
+            TestHost.Touch(spikes);
             GameHost.RunUntil(() => false, 10);
             Assert.Equal(health, maelis.attributes.currentHealth);
 
             Assert.True(GameHost.RunUntil(() => !walkable()));
-            Touch(spikes);
+            TestHost.Touch(spikes);
             GameHost.RunUntil(() => false, 10);
             Assert.Equal(Math.Max(0, health - 25), maelis.attributes.currentHealth);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -454,7 +436,7 @@ namespace Game.Tests
             GameHost.Wait(0.5f);
 
             Step(KeyCode.W);
-            Touch(trap);
+            TestHost.Touch(trap);
             Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsFalling));
             GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
 
@@ -477,14 +459,14 @@ namespace Game.Tests
             int health = maelis.attributes.currentHealth;
             PlayerHazardDetection cloud = GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
 
-            Touch(cloud);
+            TestHost.Touch(cloud);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount >= 1, 5000));
             Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Equal(health, maelis.attributes.currentHealth);
             GameHost.Wait(2);
             Assert.Equal(Math.Max(0, health - WaterManager.Instance.dmgOverTime), maelis.attributes.currentHealth);
 
-            Touch(cloud, "OnTriggerExit");
+            TestHost.Touch(cloud, "OnTriggerExit");
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
             Assert.Equal((WaterManager.HazardEnumType.None, false), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Empty(PlayerLoop.Exceptions);
@@ -497,9 +479,9 @@ namespace Game.Tests
             int health = maelis.attributes.currentHealth;
             PlayerHazardDetection cloud = GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
 
-            Touch(cloud);
+            TestHost.Touch(cloud);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
-            Touch(cloud, "OnTriggerExit");
+            TestHost.Touch(cloud, "OnTriggerExit");
             GameHost.Wait(3);
 
             Assert.Equal(0f, Gauge().fillAmount);
@@ -513,12 +495,12 @@ namespace Game.Tests
             DarkArea dark = GameHost.BuildDarkArea(new Vector3(6, 0, 3));
             Light light = Party.GetComponentInChildren<CharacterLight>().GetComponent<Light>();
 
-            Touch(dark);
+            TestHost.Touch(dark);
             GameHost.Wait(1.5f);
             Assert.Equal(0.5f, light.intensity, 2);
             Assert.True(CharacterLight.Instance.IsTeamInDarkArea);
 
-            Touch(dark, "OnTriggerExit");
+            TestHost.Touch(dark, "OnTriggerExit");
             GameHost.Wait(1.5f);
             Assert.Equal(1f, light.intensity, 2);
             Assert.False(CharacterLight.Instance.IsTeamInDarkArea);
@@ -535,7 +517,7 @@ namespace Game.Tests
             PlayerLoop.SendMessage(water.gameObject, "OnTriggerEnter", waterTrigger);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
             Assert.True(WaterManager.Instance.IsPlayerInWater);
-            Touch(air);
+            TestHost.Touch(air);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
 
             PlayerLoop.SendMessage(water.gameObject, "OnTriggerExit", waterTrigger);

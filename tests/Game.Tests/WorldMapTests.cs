@@ -32,7 +32,7 @@ namespace Game.Tests
             GameObject go = new GameObject("WorldMap");
             go.SetActive(false);
             WorldMapManager map = go.AddComponent<WorldMapManager>();
-            TestHost.Set(map, "tileManagerSO", so);
+            GameHost.Set(map, "tileManagerSO", so);
             go.SetActive(true);
             Assert.Same(map, WorldMapManager.Instance);
             return map;
