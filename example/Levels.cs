@@ -54,7 +54,7 @@ public static partial class GameHost
         if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
-        BuildFloor(root.transform, tiles);
+        foreach (var tile in tiles) BuildFloor(root.transform, tile);
     }
 
     // ---- PrisonCells' level objects ----
@@ -401,9 +401,9 @@ public static partial class GameHost
     // ---- the level objects of the world jobs (walls, floors, triggers, stairs, traps...): a level
     // scene holds them; a test adds the few it needs to the loaded level through these builders ----
 
-    /// <summary>User layers of the level's floors and navigation objects [PlayerMovement.groundLayerMask,
-    /// navigationLayerMask].</summary>
-    public const int GroundLayer = 10, NavigationLayer = 11;
+    /// <summary>User layers of the level's floors (the game's ground layer, 8: LootManager.creatureLootSpawnLayerMask,
+    /// Throw.layerMask) and navigation objects [PlayerMovement.groundLayerMask, navigationLayerMask].</summary>
+    public const int GroundLayer = 8, NavigationLayer = 11;
 
     /// <summary>The root of a loaded level, where its objects live.</summary>
     public static Transform LevelRoot(LevelManager.AllLevels level)
@@ -429,13 +429,11 @@ public static partial class GameHost
         return wall;
     }
 
-    /// <summary>A floor slab on the ground layer [PlayerMovement.ReturnIsPlayerCanFallFromLedge: a floor
-    /// found more than a tile below the next cell makes a ledge].</summary>
+    /// <summary>A floor where the level's tiles have none (BuildFloor) [PlayerMovement.ReturnIsPlayerCanFallFromLedge:
+    /// a floor found more than a tile below the next cell makes a ledge].</summary>
     public static GameObject BuildGround(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var ground = LevelVolume("Ground", position + Vector3.down * 0.1f, new Vector3(3, 0.2f, 3), level);
-        ground.layer = GroundLayer;
-        return ground;
+        return BuildFloor(LevelRoot(level), position);
     }
 
     /// <summary>An area's trigger [AreaLocation.OnTriggerEnter: the banner, the visited list and the
@@ -755,18 +753,17 @@ public static partial class GameHost
     }
 
     // [Throw: a click on the floor drops the item there; ProjectilePhysical.RayCastProjectile and
-    // LootManager.RaycastLootPosition put items on the ground below them] the level's floor, a Ground-tagged
-    // collider on layer 8 (the ground) under each tile, its top at the tile's height.
-    static void BuildFloor(Transform level, System.Collections.Generic.List<Vector3> tiles)
+    // LootManager.RaycastLootPosition put items on the ground below them; PlayerMovement and HoleDetection look
+    // for it below the next cell] the level's floor under a tile, a Ground-tagged collider on the ground layer,
+    // its top at the tile's height.
+    static GameObject BuildFloor(Transform level, Vector3 tile)
     {
-        foreach (var tile in tiles)
-        {
-            var floor = Add<BoxCollider>("Floor", level);
-            floor.gameObject.tag = Tag(TagsList.TagsLists.Ground);
-            floor.gameObject.layer = 8;
-            floor.transform.position = tile + new Vector3(0, -0.05f, 0);
-            floor.size = new Vector3(3, 0.1f, 3);
-        }
+        var floor = Add<BoxCollider>("Floor", level);
+        floor.gameObject.tag = Tag(TagsList.TagsLists.Ground);
+        floor.gameObject.layer = GroundLayer;
+        floor.transform.position = tile + new Vector3(0, -0.05f, 0);
+        floor.size = new Vector3(3, 0.1f, 3);
+        return floor.gameObject;
     }
 
     // ---- level objects the item jobs act on: a test adds them to the loaded level ----
@@ -799,7 +796,7 @@ public static partial class GameHost
 
     /// <summary>
     /// An offering altar [Altar: its trigger counts the world items that enter it, OnTriggerEnter] whose surface
-    /// takes dropped items [Throw: a Ground-tagged collider on layer 8]. With a recipe it exchanges [itemsToExchange,
+    /// takes dropped items [Throw: a Ground-tagged collider on the ground layer]. With a recipe it exchanges [itemsToExchange,
     /// ExchangeItems on the altar: the items on it, the reward spawned at exchangedItemPosition; it compares
     /// every offering, isUnlimitedOffering]; else it fires once
     /// the offering lies on it [itemsOnAltar, GameplayTrigger.UpdateBehaviour, no object to trigger].
@@ -810,7 +807,7 @@ public static partial class GameHost
         var surface = go.AddComponent<BoxCollider>();
         surface.size = new Vector3(1, 1, 1);
         go.tag = Tag(TagsList.TagsLists.Ground);
-        go.layer = 8;
+        go.layer = GroundLayer;
         var altar = go.AddComponent<Altar>();
         altar.objectToTrigger = new Gameplay[0];
         if (recipe == null)
@@ -854,7 +851,7 @@ public static partial class GameHost
     {
         var go = LevelObject("HarvestNode", level, position);
         go.tag = Tag(TagsList.TagsLists.Harvesting);
-        go.layer = 8;
+        go.layer = GroundLayer;
         go.AddComponent<BoxCollider>();
         var type = go.AddComponent<HarvestingType>();
         type.harvestingClass = tool;
@@ -892,16 +889,7 @@ public static partial class GameHost
             point.position = at;
             Set(door, field, point);
         }
-        var building = Add<BuildingClass>("Bank", go.transform);
-        building.buildingType = BuildingClass.BuildingType.Bank;
-        building.buildingLevel = building.buildingLevelMaxCapacity = BuildingClass.BuildingLevel.Tier1;
-        foreach (var group in new[] { "StateGroup", "BuidingSizeGroup", "MapBusyTileGroup" })
-        {
-            var tiers = Child(group, building.transform);
-            new GameObject(BuildingClass.BuildingLevel.Tier1.ToString()).transform.SetParent(tiers.transform, false);
-            Set(building, group, tiers);
-        }
-        Set(door, "myBuildingBankClass", building);
+        Set(door, "myBuildingBankClass", Building(BuildingClass.BuildingType.Bank, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, go.transform));
         var click = go.AddComponent<CustomMouseEvents>();
         click.onMouseDownEvent.AddListener(() => door.CallbackOnMouseDown(true));
         go.SetActive(true);

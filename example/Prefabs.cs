@@ -261,7 +261,7 @@ public static partial class GameHost
         // [PlayerUseWeapon.IsPlayerAttacking: a swing hits what its ray meets on these layers]
         Set(portrait.GetComponent<PlayerUseWeapon>(), "myLayerMaskMelee", (LayerMask)LayerMask.GetMask("Default", "Enemy"));
         // [PlayerUseWeapon.IsPlayerHarvesting] a swing harvests the node ahead, on the ground layer (BuildHarvestNode)
-        Set(portrait.GetComponent<PlayerUseWeapon>(), "myLayerMaskHarvesting", (LayerMask)256);
+        Set(portrait.GetComponent<PlayerUseWeapon>(), "myLayerMaskHarvesting", (LayerMask)(1 << GroundLayer));
         foreach (var hand in new[] { "Left", "Right" })
         {
             var button = Ui(hand + "Hand", portrait.transform);
@@ -530,7 +530,7 @@ public static partial class GameHost
         var loot = prefab.AddComponent<LootRandomInstantiate>();
         Set(loot, "myGUIDGenerator", guid);
         loot.projectileThrow = prefab.AddComponent<Dravivan.Items.ProjectileThrow>();
-        loot.projectileThrow.hitDetectionLayerMask = 256;
+        loot.projectileThrow.hitDetectionLayerMask = 1 << GroundLayer;
         prefab.AddComponent<LootGrab>();
         var click = Add<BoxCollider>("Collider", prefab.transform);
         click.gameObject.tag = Tag(TagsList.TagsLists.Projectiles);

@@ -133,14 +133,15 @@ namespace Game.Tests
         [Fact]
         public void AStepOffADeepLedgeDropsThePartyToTheFloorBelowAndHurtsIt()
         {
-            GameHost.BuildGround(new Vector3(3, 0, 3));
-            GameHost.BuildGround(new Vector3(6, -9, 3));
+            // Facing the side of the spawn tile that has no floor, with a floor nine below.
+            GameHost.BuildGround(new Vector3(3, -9, 0));
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int health = maelis.attributes.currentHealth;
+            Step(KeyCode.E);
 
             Step(KeyCode.W);
 
-            Assert.Equal(new Vector3(6, -9, 3), Party.position);
+            Assert.Equal(new Vector3(3, -9, 0), Party.position);
             // Of the three tiles of the drop the first two are free: one tile's damage.
             Assert.Equal(Math.Max(0, health - (int)PlayerFormulas.ReturnFallDmgPerTile()), maelis.attributes.currentHealth);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -167,20 +168,19 @@ namespace Game.Tests
             // A new game again, Maelis holding the rope in her right hand.
             TestHost.Boot();
             TestHost.NewGame("Rope");
-            GameHost.BuildGround(new Vector3(3, 0, 3));
-            GameHost.BuildGround(new Vector3(6, 0, 3));
 
             GameHost.PressKey(KeyCode.Alpha2);
             GameHost.RunUntil(() => false, 60);
             Assert.Equal(new Vector3(3, 0, 3), Party.position);
             Assert.Contains("You can't use a rope here.", TestHost.Messages());
 
-            GameHost.BuildGround(new Vector3(9, -9, 3));
-            Step(KeyCode.W);
+            // Facing the side of the spawn tile that has no floor, with a floor nine below.
+            GameHost.BuildGround(new Vector3(3, -9, 0));
+            Step(KeyCode.E);
             GameHost.PressKey(KeyCode.Alpha2);
             Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsUsingRope));
             Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsUsingRope));
-            Assert.InRange(Vector3.Distance(new Vector3(9, -9, 3), Party.position), 0f, 0.001f);
+            Assert.InRange(Vector3.Distance(new Vector3(3, -9, 0), Party.position), 0f, 0.001f);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
