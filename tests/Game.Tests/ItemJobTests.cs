@@ -66,13 +66,6 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
         }
 
-        // A click with the mouse on a point of the world.
-        static void ClickAt(Vector3 world)
-        {
-            PlayerLoop.SetMousePosition(Camera.main.WorldToScreenPoint(world));
-            GameHost.PressKey(KeyCode.Mouse0);
-        }
-
         static LootRandomInstantiate WorldItem(string name) => UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).FirstOrDefault(d => d.name == name);
 
         static string[] Dropped() => SerializationManager.Instance.itemsDroppedList.Select(d => $"{d.ResourceItemDropped.itemName}x{d.ResourceItemDropped.currentStackable}").OrderBy(x => x).ToArray();
@@ -220,14 +213,14 @@ namespace Game.Tests
             TestHost.Carry("WoodLog", 3);
 
             TakeFromBackpack("Stone");
-            ClickAt(new Vector3(3, 3, 20));
+            GameHost.ClickAt(new Vector3(3, 3, 20));
             LootRandomInstantiate stone = WorldItem("Stone");
             Assert.NotNull(stone);
             GameHost.RunUntil(() => false, 10);
             Assert.True(stone.transform.position.x > 4, "the stone flies ahead");
 
             TakeFromBackpack("WoodLog");
-            ClickAt(new Vector3(4.5f, 0, 3));
+            GameHost.ClickAt(new Vector3(4.5f, 0, 3));
             LootRandomInstantiate wood = WorldItem("WoodLog");
             Assert.Equal(0, Vector3.Distance(new Vector3(4.5f, 0, 3), wood.transform.position), 3);
             Assert.Null(DragHandler.ItemBeingDragged);
@@ -260,7 +253,7 @@ namespace Game.Tests
             PickUp(chalice);
             Assert.Equal("ChaliceBronze", DragHandler.ItemBeingDragged.name);
 
-            ClickAt(new Vector3(3, 3, 20));
+            GameHost.ClickAt(new Vector3(3, 3, 20));
 
             Assert.Equal("ChaliceBronze", DragHandler.ItemBeingDragged.name);
             Assert.Null(WorldItem("ChaliceBronze"));
@@ -449,7 +442,7 @@ namespace Game.Tests
         static void Offer(Altar altar, string item, float z)
         {
             TakeFromBackpack(item);
-            ClickAt(new Vector3(altar.transform.position.x, 1, z));
+            GameHost.ClickAt(new Vector3(altar.transform.position.x, 1, z));
             PlayerLoop.SendMessage(altar.gameObject, "OnTriggerEnter", WorldItem(item).GetComponentInChildren<Collider>());
             GameHost.RunUntil(() => false, 3);
         }

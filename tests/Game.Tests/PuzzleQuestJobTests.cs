@@ -277,9 +277,7 @@ namespace Game.Tests
         // The player points at Joymanda (beside the tile ahead) and clicks: the Selector uses her.
         static StandardDialogueUI TalkToJoymanda()
         {
-            PlayerLoop.SetMousePosition(Camera.main.WorldToScreenPoint(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells).Cast<Transform>().First(t => t.name == "Joymanda").position + Vector3.up));
-            PlayerLoop.RunFrame();
-            GameHost.PressKey(KeyCode.Mouse0);
+            GameHost.ClickAt(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells).Cast<Transform>().First(t => t.name == "Joymanda").position + Vector3.up);
             Assert.True(DialogueManager.isConversationActive);
             return TestHost.Find<StandardDialogueUI>();
         }
