@@ -238,6 +238,8 @@ public static partial class GameHost
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
         Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
         Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
+        // [AddNewNPC.QuestCompleted → Sign.CloseNPCUIMenu] the recruit's description panel
+        Set(canvasManager, "npcInformationGO", Ui("NPCInformation", mainCanvas.transform));
         return mainCanvas;
     }
 

@@ -315,8 +315,8 @@ public static partial class GameHost
 
     /// <summary>A companion waiting to be recruited [AddNewNPC.Start: the NPC of that name, or a new one,
     /// shown on its PlayerNPC's in-level body; NPCReturnGroup.ReturnToGroup (isNPCPlacedInLevel) finds the
-    /// AddNewNPC above the body's parent tagged NPCPlayer]; the sign above it [AddNewNPC hides the sign's
-    /// holder]. Returns the body's NPCReturnGroup.</summary>
+    /// AddNewNPC above the body's parent tagged NPCPlayer]; the sign above it, describing the NPC [AddNewNPC hides the sign's
+    /// holder and closes its description, Sign.CloseNPCUIMenu]. Returns the body's NPCReturnGroup.</summary>
     public static NPCReturnGroup BuildRecruit(string npcName, Vector3 position)
     {
         var root = new GameObject("AddNewNPC_" + npcName);
@@ -326,7 +326,10 @@ public static partial class GameHost
         recruit._guidGenerator = root.AddComponent<GUIDGenerator>();
         recruit.npcName = npcName;
         Set(recruit, "linkedGo", new GameObject[0]);
-        Set(recruit, "signNPC", Add<Sign>("Sign", Child("SignHolder", root.transform).transform));
+        var sign = Add<Sign>("Sign", Child("SignHolder", root.transform).transform);
+        Set(sign, "isUINPCDescription", true);
+        sign.npc = recruit;
+        Set(recruit, "signNPC", sign);
         var npc = Add<PlayerNPC>("NPC", root.transform);
         npc.gameObject.tag = Tag(TagsList.TagsLists.NPCPlayer);
         var body = VillagerBody(npc.transform);
@@ -337,6 +340,30 @@ public static partial class GameHost
         Set(recruit, "playerNpc", npc);
         NameLabel(npc);
         root.SetActive(true);
+        return body;
+    }
+
+    /// <summary>A story NPC recruited through dialogue: BuildRecruit's companion whose body holds the conversation
+    /// [QuestNPCController: its quests (nPCQuestsSO, set in the inspector, Resources/Quests) give DialogueSystemTrigger
+    /// the current quest's conversation and QuestEvents the quest, and turn on the Usable the party's Selector uses;
+    /// DialogueActor] and [QuestEvents.OnConversationEnd: a completed quest that adds the NPC to the team raises
+    /// QuestCompletedAddNPCToGroup, wired to AddNewNPC.QuestCompleted as the scene wires it; NPCReturnGroupCallbacks:
+    /// the conversant whose ReturnToGroup it then calls]. Returns the body.</summary>
+    public static NPCReturnGroup BuildStoryRecruit(string npcName, string quests, Vector3 position)
+    {
+        var body = BuildRecruit(npcName, position);
+        var go = body.gameObject;
+        var controller = go.AddComponent<QuestNPCController>();
+        controller.nPCQuestsSO = Resources.Load<MyNPCQuestsSO>("Quests/" + quests);
+        var actor = go.AddComponent<DialogueActor>();
+        Set(controller, "dialogueActor", actor);
+        Set(controller, "dialogueSystemTrigger", go.AddComponent<DialogueSystemTrigger>());
+        Set(controller, "usable", go.AddComponent<Usable>());
+        var events = go.AddComponent<QuestEvents>();
+        events.QuestCompletedAddNPCToGroup = new MyQuestEvent();
+        PlayerLoop.AddPersistentListener(events.QuestCompletedAddNPCToGroup, body.transform.root.GetComponent<AddNewNPC>(), nameof(AddNewNPC.QuestCompleted));
+        Set(controller, "questEvents", events);
+        go.AddComponent<NPCReturnGroupCallbacks>().dialogueActor = actor;
         return body;
     }
 
@@ -354,17 +381,24 @@ public static partial class GameHost
         var patrols = Child("Patrols", root.transform).transform;
         Child("Patrol0", patrols).transform.localPosition = new Vector3(3, 0, 0);
         Set(village, "patrols", patrols.gameObject);
-        var villager = PlayerLoop.CreatePrefab("PlayerNPCVillage").AddComponent<PlayerNPC>();
-        var body = PlayerLoop.CreatePrefab("VillagerBody");
-        VillagerBody(body.transform);
-        Set(villager, "playerPrefabVillage", body);
-        NameLabel(villager);
-        Set(village, "characterPrefab", villager.gameObject);
+        Set(village, "characterPrefab", CompanionPrefab("PlayerNPCVillage", "playerPrefabVillage"));
         var location = Add<PlayerLocation>("PlayerLocation", root.transform);
         location.currentPlayerLocation = PlayerLocation.PlayerLocationEnum.Village;
         location.gameObject.AddComponent<BoxCollider>().size = new Vector3(9, 3, 9);
         root.SetActive(true);
         return location;
+    }
+
+    // [NPCDropLocation.characterPrefab: Village and FireCamp.SpawnCharacterAtPosition clone it; PlayerNPC.SetCharacter
+    // clones the body of the place, bodyField, under it] a companion left at a village or camp, its body and name.
+    static GameObject CompanionPrefab(string name, string bodyField)
+    {
+        var companion = PlayerLoop.CreatePrefab(name).AddComponent<PlayerNPC>();
+        var body = PlayerLoop.CreatePrefab("VillagerBody");
+        VillagerBody(body.transform);
+        Set(companion, bodyField, body);
+        NameLabel(companion);
+        return companion.gameObject;
     }
 
     // [NPCReturnGroup.ReturnToGroup] a body with its renderer (a blank material), found by PlayerNPC.SetCharacter;
@@ -927,26 +961,33 @@ public static partial class GameHost
         return damages;
     }
 
-    /// <summary>A resurrection altar [Resurrection.OnTriggerEnter: the corpse laid on it; Gameplay.Awake: its id] and the
-    /// button beside it that calls on it [ButtonClick, clicked (Gameplay.OnMouseDown) within reach: its press sets its
-    /// state to the one the altar requires, and the altar revives the corpse's character (UpdateGamePlay)]. Returns the
-    /// button.</summary>
-    public static ButtonClick BuildResurrectionAltar(Vector3 position)
+    /// <summary>A resurrection altar [Resurrection.OnTriggerEnter: the corpse laid on it; Gameplay.Awake: its id] and its
+    /// brasero [Brasero, a GameplayTrigger that can be lit and put out (canToggleBraseroEffect: "the Resurrection Altar
+    /// must set the Brasero On/Off"): clicked within reach with a lit torch on the cursor (Gameplay.OnMouseDown → Animate,
+    /// EnableMissingPuzzleItem.CanLitTorchHolder) it lights, its state turns to the one the altar requires and the altar
+    /// revives the corpse's character (UpdateGamePlay)], with its fire, light and sound. Returns the altar.</summary>
+    public static Resurrection BuildResurrectionAltar(Vector3 position)
     {
         var root = LevelObject("ResurrectionAltar", null, position);
         root.AddComponent<BoxCollider>();
         var altar = root.AddComponent<Resurrection>();
-        var button = Child("Button", root.transform).gameObject;
-        button.AddComponent<GUIDGenerator>();
-        button.AddComponent<BoxCollider>();
-        var click = button.AddComponent<ButtonClick>();
-        click.button = button.transform;
-        click.objectToTrigger = new Gameplay[] { altar };
-        click.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
-        Set(click, "AudioSource", button.AddComponent<AudioSource>());
-        BlankArt(click);
+        altar.objectToTrigger = new Gameplay[0];
+        var go = Child("Brasero", root.transform).gameObject;
+        go.AddComponent<GUIDGenerator>();
+        go.AddComponent<BoxCollider>();
+        var brasero = go.AddComponent<Brasero>();
+        Set(brasero, "canToggleBraseroEffect", true);
+        brasero.objectToTrigger = new Gameplay[] { altar };
+        brasero.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        brasero.fireEffect = Child("Fire", go.transform);
+        brasero.lightMapLights = Child("LightmapLights", go.transform);
+        var light = Add<Light>("Light", go.transform);
+        light.gameObject.AddComponent<FlickeringLight>();
+        Set(brasero, "braseroDyanimcLight", light);
+        Set(brasero, "litFire", go.AddComponent<AudioSource>());
+        BlankArt(brasero);
         root.SetActive(true);
-        return click;
+        return altar;
     }
 
     /// <summary>An object whose click within reach barks a hint [HintBark.OnMouseDown: its own hint, then a cooldown].</summary>

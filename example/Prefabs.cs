@@ -411,6 +411,8 @@ public static partial class GameHost
         camp.tag = Tag(TagsList.TagsLists.CampFire);
         var fireCamp = camp.AddComponent<FireCamp>();
         fireCamp._guidGenerator = camp.AddComponent<GUIDGenerator>();
+        // [FireCamp.SpawnCharacterAtPosition] a companion left at the camp
+        Set(fireCamp, "characterPrefab", CompanionPrefab("PlayerNPCFireCamp", "playerPrefabFireCamp"));
         var points = Child("RefPoint", camp.transform);
         for (int i = 0; i < 4; i++) new GameObject("Point" + i).transform.SetParent(points.transform, false);
         Set(fireCamp, "refPoint", points);

@@ -312,6 +312,62 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACompanionLeftAtTheFireCampWaitsByItsFireAndRejoinsTheParty()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player companion = Recruit("Bran");
+            GameHost.PointerClick(Hold("FireCamp").gameObject, PointerEventData.InputButton.Right);
+            GameHost.RunUntil(() => false, 3);
+            FireCamp camp = TestHost.Find<FireCamp>();
+            TestHost.Touch(camp.GetComponentInChildren<PlayerLocation>());
+
+            RightClickPortrait(companion);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
+            GameHost.Wait(1f);
+
+            Assert.Equal(new[] { "Maelis" }, Team());
+            PlayerNPC seated = Assert.Single(camp.AssignedNPCRef).point.GetComponent<PlayerNPC>();
+            Assert.Same(companion, seated.CurrentPlayer);
+            Assert.True(GameHost.Get<GameObject>(camp.fireCampEffects, "fireEffects").activeSelf);
+
+            GameHost.Wait(2.5f);
+            seated.GetComponentInChildren<NPCReturnGroup>().ReturnToGroup();
+            GameHost.Wait(1f);
+            Assert.Equal(new[] { "Maelis", companion.attributes.name }, Team());
+            Assert.True(seated == null);
+            Assert.Empty(camp.AssignedNPCRef);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AStoryNPCJoinsThePartyOnlyWhenThePlayerAsksHerInTheirConversation()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            NPCReturnGroup joymanda = GameHost.BuildStoryRecruit("Joymanda", "JoymandaJoins", new Vector3(6, 0, 1));
+            GameHost.Wait(2.5f);
+            // The player clicks on her and, once her line is shown, on the answer.
+            void Answer(string text)
+            {
+                GameHost.ClickAt(joymanda.transform.position + Vector3.up * 0.5f);
+                var dialogueUI = TestHost.Find<PixelCrushers.DialogueSystem.StandardDialogueUI>();
+                Assert.True(GameHost.RunUntil(() => dialogueUI.responses.Length > 0, 600));
+                Assert.True(GameHost.Click(dialogueUI.responseButtons.First(b => b.label.text == text).GetComponent<Button>()));
+            }
+
+            Answer("Not now.");
+            GameHost.RunUntil(() => !PixelCrushers.DialogueSystem.DialogueManager.isConversationActive, 600);
+            Assert.Equal(new[] { "Maelis" }, Team());
+
+            Answer("Join us.");
+            GameHost.Wait(1f);
+
+            Assert.Equal(new[] { "Joymanda", "Maelis" }, Team().OrderBy(n => n));
+            Assert.Equal(PixelCrushers.DialogueSystem.QuestState.Success, PixelCrushers.DialogueSystem.QuestLog.GetQuestState("JoymandaJoins"));
+            Assert.True(joymanda == null);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void OnlyACompanionIsLeftAndOnlyAtACampOrVillage()
         {
             Assert.True(GameHost.NewGame("Maelis"));
@@ -328,7 +384,8 @@ namespace Game.Tests
             Assert.Equal(2, Team().Length);
             Assert.Empty(PlayerLoop.Exceptions);
         }
-            // The party walks into a trap that deals the given damage to every member.
+
+        // The party walks into a trap that deals the given damage to every member.
         static void EnterDeathTrap()
         {
             TrapDeathDamages trap = GameHost.BuildDeathTrap(PlayerMovement.Instance.transform.position, 500);
@@ -342,7 +399,7 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             PlayerManager.Player companion = Recruit("Bran");
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
-            InventoryManager.Instance.UpdateInventory((ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized("SeraphielCovenant"), 1, InventoryManager.InventorySection.BackPack, maelis);
+            TestHost.Carry("SeraphielCovenant");
 
             // The covenant saves the first member hit; the companion dies.
             EnterDeathTrap();
@@ -354,17 +411,24 @@ namespace Game.Tests
             LootRandomInstantiate corpse = TestHost.Find<LootRandomInstantiate>(l => l.ResourceItemAssigned != null && l.ResourceItemAssigned.deadCharacterGUID == companion._Id);
             Assert.Equal(("CharacterCorpse", "PrisonCells"), (corpse.ResourceItemAssigned.itemName, corpse.gameObject.scene.name));
 
-            // The corpse laid on the altar, its button pressed.
-            ButtonClick altarButton = GameHost.BuildResurrectionAltar(PlayerMovement.Instance.transform.position + Vector3.right);
+            // The corpse laid on the altar; its brasero lit with a torch (a bare hand does not light it).
+            Resurrection altar = GameHost.BuildResurrectionAltar(PlayerMovement.Instance.transform.position + Vector3.right);
+            Brasero brasero = altar.GetComponentInChildren<Brasero>();
             PlayerLoop.RunFrame();
-            PlayerLoop.SendMessage(altarButton.transform.parent.gameObject, "OnTriggerEnter", corpse.GetComponentInChildren<Collider>());
-            PlayerLoop.SendMessage(altarButton.gameObject, "OnMouseDown");
+            PlayerLoop.SendMessage(altar.gameObject, "OnTriggerEnter", corpse.GetComponentInChildren<Collider>());
+            PlayerLoop.SendMessage(brasero.gameObject, "OnMouseDown");
+            GameHost.Wait(1f);
+            Assert.True(companion.IsPlayerDead);
+            TestHost.Carry("Torch");
+            GameHost.TakeOnCursor("Torch");
+            PlayerLoop.SendMessage(brasero.gameObject, "OnMouseDown");
             GameHost.Wait(3f);
 
             Assert.False(companion.IsPlayerDead);
             Assert.True(companion.attributes.currentHealth > 0);
             Assert.True(corpse == null);
             Assert.False(GameHost.Get<Image>(portrait, "deathPicture").enabled);
+            Assert.True(brasero.IsLit);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -372,16 +436,19 @@ namespace Game.Tests
         public void WhenTheWholeTeamIsDeadTheDeathScreenAndTheOptionsShow()
         {
             Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player companion = Recruit("Bran");
 
             EnterDeathTrap();
             GameHost.Wait(2f);
 
+            Assert.True(companion.IsPlayerDead && PlayerManager.Instance.ReturnCharacterPlayer().IsPlayerDead);
             Assert.True(PlayerMovement.Instance.IsTeamDead);
             Assert.True(GameHost.Get<GameObject>(TestHost.Find<PlayerActivation>(), "deathCanvas").activeSelf);
             Assert.True(UIMainWindow.instance.option.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
-            [Fact]
+
+        [Fact]
         public void AHintObjectBarksWhenClickedWithinReachThenCoolsDown()
         {
             Assert.True(GameHost.NewGame("Maelis"));
