@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.LayerMask: a 32-bit layer set, with the layer name table (Unity's built-in
-// layers plus the game's).
+// layers plus the game's: 8 is the ground, as LootManager and CreatureDeath read it).
 using System;
 
 namespace UnityEngine
@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         int m_Mask;
 
-        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Player", "Enemy" };
+        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Ground", "Player", "Enemy" };
 
         public int value { get { return m_Mask; } set { m_Mask = value; } }
 
