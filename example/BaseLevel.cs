@@ -63,6 +63,7 @@ public static partial class GameHost
         BuildBankPanel();
         BuildDeathAndResurrection();
         BuildCompanionBarks(party);
+        BuildPartyTorch(party);
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -623,7 +624,9 @@ public static partial class GameHost
         var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
         profile.settings.Add(ScriptableObject.CreateInstance<Vignette>());
         effects.AddComponent<PostProcessVolume>().sharedProfile = profile;
-        effects.AddComponent<CameraEffects>();
+        var distortion = Child("DistortionPlane", effects.transform);
+        distortion.SetActive(false);
+        Set(effects.AddComponent<CameraEffects>(), "distortionPlane", distortion);
     }
 
     /// <summary>A panel of the main window, by the name UIMainWindow matches (UpdatePanel, UpdateExternalPanel):
@@ -1468,5 +1471,18 @@ public static partial class GameHost
             Set(npcBark, "barkOnIdle", bark.AddComponent<BarkOnIdle>());
             setup.npcBark.Add(npcBark);
         }
+    }
+
+    // [TorchPlayer: each change of the inventory lists the torches in the portraits' hands (UICharacterInGameUpdate,
+    // under the team group); while one burns, its durability drops each second and the party's light (CharacterLight's)
+    // takes the full or the half range; WaterBreathingLevel asks it whether a member holds a lit torch] the party's
+    // torch, its model hidden until a torch burns.
+    static void BuildPartyTorch(GameObject party)
+    {
+        var torch = party.AddComponent<TorchPlayer>();
+        var model = Child("Torch", party.transform);
+        model.SetActive(false);
+        Set(torch, "torch", model);
+        Set(torch, "myLight", party.GetComponentInChildren<CharacterLight>(true).GetComponent<Light>());
     }
 }

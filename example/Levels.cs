@@ -1009,4 +1009,129 @@ public static partial class GameHost
         root.SetActive(true);
         return whispers;
     }
+
+    // ---- more level objects of the world jobs (platforms, grinders, torch holders, heat, dungeon entrances, rifts) ----
+
+    /// <summary>A platform that a lever moves [MovingPlatform, a Gameplay keyed by its id: the lever's trigger
+    /// (Lever.Animate → UpdateBehaviour → UpdateGamePlay) moves it from its start to its end over movingSpeed seconds,
+    /// its tile leaving the start and walkable at the end (TileManager)], with its sound and blank clips, and the lever
+    /// [Lever: its Down and Up clips, its rod and sound] the player clicks (Gameplay.OnMouseDown, within reach). Returns
+    /// the lever.</summary>
+    public static Lever BuildMovingPlatform(Vector3 start, Vector3 end, Vector3 leverPosition, float seconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("MovingPlatform", LevelRoot(level), start);
+        var platform = go.AddComponent<MovingPlatform>();
+        var stops = new[] { Child("Start", go.transform).transform, Child("End", go.transform).transform };
+        stops[1].position = end;
+        Set(platform, "platform", Child("Platform", go.transform).transform);
+        Set(platform, "startPosition", stops[0]);
+        Set(platform, "endPosition", stops[1]);
+        Set(platform, "movingSpeed", seconds);
+        Set(platform, "audioSource", go.AddComponent<AudioSource>());
+        platform.additionalPlatforms = new System.Collections.Generic.List<Transform>();
+        BlankArt(platform);
+        go.SetActive(true);
+
+        var lever = LevelObject("PlatformLever", LevelRoot(level), leverPosition).AddComponent<Lever>();
+        lever.AudioSource = lever.gameObject.AddComponent<AudioSource>();
+        lever.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        lever.objectToTrigger = new Gameplay[] { platform };
+        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
+        Set(lever, "rod", Child("Rod", lever.transform));
+        lever.gameObject.SetActive(true);
+        return lever;
+    }
+
+    /// <summary>A grinder on its rail across a row of tiles, running by itself [TrapGrinder, a Gameplay keyed by its id:
+    /// autoStart; its grinder (the grinders' child) slides to the rail's end ahead of the trap (yaw), back to its other
+    /// end and again, spinning; the rail and navigation tile scaled to its length in tiles, the tiles kept from camps
+    /// (forbiddenCreatureTile, cloned along the rail), its sound]. The grinder's collider relays its trigger as the
+    /// scene wires it [ColliderGrinderEvent with its TrapGrinderPosition → TrapGrinderDamage.StartDamages /
+    /// StopDamages: damage every dmgEverySeconds while the party is touched].</summary>
+    public static TrapGrinder BuildGrinderTrap(Vector3 tile, float yaw, int lengthInTiles, float speed, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("TrapGrinder", LevelRoot(level), tile);
+        go.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        var trap = go.AddComponent<TrapGrinder>();
+        var orientation = Field(typeof(TrapGrinder), "grinderOrientation");
+        orientation.SetValue(trap, Enum.Parse(orientation.FieldType, Mathf.Abs(Mathf.Sin(yaw * Mathf.Deg2Rad)) > 0.5f ? "DirectionX" : "DirectionZ"));
+        Set(trap, "grinderLength", lengthInTiles);
+        Set(trap, "trGrinders", new Transform[0]);
+        trap.grinderMoveSpeed = speed;
+        trap.grinderRails = Child("Rails", go.transform);
+        Set(trap, "navigationTile", Child("NavigationTile", go.transform));
+        Set(trap, "forbiddenCreatureTile", Child("ForbiddenTile", Child("ForbiddenTiles", go.transform).transform));
+        Set(trap, "myAudioSource", Add<AudioSource>("Audio", go.transform));
+        BlankArt(trap);
+        trap.grinders = Child("Grinders", go.transform);
+        var grinder = Add<BoxCollider>("Grinder", trap.grinders.transform);
+        grinder.size = new Vector3(0.5f, 2, 2);
+        grinder.gameObject.AddComponent<TrapGrinderPosition>().grinderPosition = TrapGrinderPosition.GrinderPosition.Center;
+        var damage = go.AddComponent<TrapGrinderDamage>();
+        var relay = grinder.gameObject.AddComponent<ColliderGrinderEvent>();
+        relay.TriggerEnterGrinderPosition = new MyCollidersEvent();
+        relay.TriggerEnterGrinderPosition.AddListener(damage.StartDamages);
+        relay.TriggerExitGrinderPosition = new MyCollidersEvent();
+        relay.TriggerExitGrinderPosition.AddListener(damage.StopDamages);
+        go.SetActive(true);
+        return trap;
+    }
+
+    /// <summary>A torch holder on a wall [TorchWall, a Gameplay keyed by its id: its first start registers its torch
+    /// with TorchWallManager (isTorchOnHolder); a click within reach (Gameplay.OnMouseDown → Animate) takes the torch
+    /// onto the cursor, or puts the torch on the cursor there], its plain and ornate torch models, its flame and its
+    /// three sounds.</summary>
+    public static TorchWall BuildTorchWall(Vector3 position, string id, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("TorchWall", LevelRoot(level), position, id);
+        go.AddComponent<BoxCollider>();
+        var holder = go.AddComponent<TorchWall>();
+        holder.objectToTrigger = new Gameplay[0];
+        foreach (var sound in new[] { "fireLoop", "putTorchOnHolder", "grabTorchFromHolder" }) Set(holder, sound, Add<AudioSource>(sound, go.transform));
+        foreach (var model in new[] { "torch", "torchOrnate", "torchVFX" }) Set(holder, model, Child(model, go.transform));
+        go.SetActive(true);
+        return holder;
+    }
+
+    /// <summary>A heat zone [TriggerHeatEffect.OnTriggerEnter/Exit with the party's collider: CameraEffects' heat
+    /// distortion while the party is inside one zone or more].</summary>
+    public static TriggerHeatEffect BuildHeatZone(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        return LevelVolume("HeatZone", position, new Vector3(3, 3, 3), level).AddComponent<TriggerHeatEffect>();
+    }
+
+    /// <summary>A dungeon entrance in its level [DungeonEntrance: the click its scene relays, CustomMouseEvents.
+    /// onMouseDownEvent → CallbackOnMouseDown, takes the party through a fade to the target's spawn point that
+    /// LevelStreamingSO.dungeonSpawnPointProperties gives, showing the target's levels].</summary>
+    public static DungeonEntrance BuildDungeonEntrance(Vector3 position, LevelManager.AllLevels target, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("DungeonEntrance", position, new Vector3(1, 2, 1), level);
+        var entrance = go.AddComponent<DungeonEntrance>();
+        entrance.currentDungeonEntrance = level;
+        entrance.targetDungeonEntrance = target;
+        go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(entrance.CallbackOnMouseDown);
+        return entrance;
+    }
+
+    /// <summary>A rift [RiftTransition: the mouse events its scene relays, CustomMouseEvents → OnPlayerMouseEnter /
+    /// OnPlayerMouseExit stretch its effect (scalableItems), OnPlayerMouseClick takes the party through a fade to its
+    /// spawn point, showing its levels].</summary>
+    public static RiftTransition BuildRift(Vector3 position, Vector3 spawn, float yaw, LevelManager.AllLevels[] levelsToShow, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("Rift", position, new Vector3(1, 2, 1), level);
+        go.SetActive(false);
+        var rift = go.AddComponent<RiftTransition>();
+        rift.levelsToShow.AddRange(levelsToShow);
+        var point = Child("SpawnPoint", go.transform).transform;
+        point.position = spawn;
+        point.rotation = Quaternion.Euler(0, yaw, 0);
+        Set(rift, "destinationSpawnPoint", point);
+        Get<System.Collections.Generic.List<GameObject>>(rift, "scalableItems").Add(Child("RiftEffect", go.transform));
+        var mouse = go.AddComponent<CustomMouseEvents>();
+        mouse.onMouseDownEvent.AddListener(rift.OnPlayerMouseClick);
+        mouse.OnMouseEnterEvent.AddListener(rift.OnPlayerMouseEnter);
+        mouse.OnMouseExitEvent.AddListener(rift.OnPlayerMouseExit);
+        go.SetActive(true);
+        return rift;
+    }
 }

@@ -148,17 +148,43 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnElevatorLeverClickedFromAfarDoesNothing()
+        public void AnElevatorLeverCarriesThePartyOnItsPlatformToTheFloorAboveButNotFromAfar()
         {
-            Elevator elevator = GameHost.BuildElevator(new Vector3(12, 3, 3), 3);
+            Elevator elevator = GameHost.BuildElevator(new Vector3(12, 0, 3), 3);
             GameHost.RunUntil(() => false, 10);
 
             PlayerLoop.SendMessage(elevator.gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 120);
-
-            Assert.Equal(new Vector3(12, 3, 3), elevator.elevatorPlatform.position);
+            Assert.Equal(new Vector3(12, 0, 3), elevator.elevatorPlatform.position);
             Assert.False(elevator.IsLeverOn);
             Assert.Equal(new Vector3(3, 0, 3), Party.position);
+
+            Step(KeyCode.W);
+            Step(KeyCode.W);
+            Step(KeyCode.W);
+            PlayerLoop.SendMessage(elevator.gameObject, "OnMouseDown");
+            Assert.True(GameHost.RunUntil(() => Party.position == new Vector3(12, 3, 3) && !PlayerMovement.Instance.IsTeamDoingSomething()));
+
+            Assert.Equal(new Vector3(12, 3, 3), elevator.elevatorPlatform.position);
+            Assert.True(elevator.IsLeverOn);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ALeverMovesItsPlatformWhereThePartyThenWalksOntoIt()
+        {
+            Lever lever = GameHost.BuildMovingPlatform(new Vector3(6, 0, 6), new Vector3(3, 0, 9), new Vector3(4.5f, 1, 3), 1);
+            GameHost.RunUntil(() => false, 10);
+            Assert.False(TileManager.instance.ReturnIfTileIsAvailable(new Vector3(3, 0, 9)));
+
+            PlayerLoop.SendMessage(lever.gameObject, "OnMouseDown");
+            GameHost.Wait(1.5f);
+            Assert.True(TileManager.instance.ReturnIfTileIsAvailable(new Vector3(3, 0, 9)));
+            Assert.False(TileManager.instance.ReturnIfTileIsAvailable(new Vector3(6, 0, 6)));
+            Step(KeyCode.A);
+            Step(KeyCode.A);
+
+            Assert.Equal(new Vector3(3, 0, 9), Party.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -387,6 +413,43 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The party, through the fade, at the spawn point of a level that was not loaded.
+        void AssertArrivedAt(LevelManager.AllLevels level, Vector3 position, float yaw)
+        {
+            Assert.True(GameHost.RunUntil(() => TeleportManager.Instance.IsPlayerTeleporting));
+            Assert.True(GameHost.RunUntil(() => !TeleportManager.Instance.IsPlayerTeleporting));
+            Assert.True(GameHost.LevelRoot(level).gameObject.activeSelf);
+            Assert.Equal((position, yaw), (Party.position, Mathf.Round(Party.eulerAngles.y)));
+            Assert.Equal(level, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ADungeonEntranceTakesThePartyToTheDungeonsSpawnPoint()
+        {
+            DungeonEntrance entrance = GameHost.BuildDungeonEntrance(new Vector3(4.5f, 1, 3), LevelManager.AllLevels.Dungeon01);
+            GameHost.RunUntil(() => false, 5);
+            Assert.False(Loaded(LevelManager.AllLevels.Dungeon01));
+
+            PlayerLoop.SendMessage(entrance.gameObject, "OnMouseDown");
+
+            AssertArrivedAt(LevelManager.AllLevels.Dungeon01, new Vector3(60, 0, 60), 180);
+        }
+
+        [Fact]
+        public void ARiftStretchesUnderTheMouseAndItsClickTakesThePartyToItsLevel()
+        {
+            RiftTransition rift = GameHost.BuildRift(new Vector3(4.5f, 1, 3), new Vector3(90, 0, 90), 90, new[] { LevelManager.AllLevels.DungeonRift01 });
+            Transform effect = GameHost.Get<System.Collections.Generic.List<GameObject>>(rift, "scalableItems")[0].transform;
+
+            PlayerLoop.SendMessage(rift.gameObject, "OnMouseEnter");
+            GameHost.Wait(0.5f);
+            Assert.Equal(1.5f, effect.localScale.y, 3);
+            PlayerLoop.SendMessage(rift.gameObject, "OnMouseDown");
+
+            AssertArrivedAt(LevelManager.AllLevels.DungeonRift01, new Vector3(90, 0, 90), 90);
+        }
+
         [Fact]
         public void TheStoneThePartyStandsAtCannotBeChosen()
         {
@@ -442,6 +505,28 @@ namespace Game.Tests
 
             Assert.True(trap.IsTrapOpened);
             Assert.Equal(new Vector3(6, -3, 3), Party.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // A grinder runs on its rail through the party's tile: the engine's trigger messages while it is over the tile.
+        [Fact]
+        public void AGrinderHurtsThePartyWhileItRunsOverItsTileAndNoMoreOnceItHasPassed()
+        {
+            TrapGrinder trap = GameHost.BuildGrinderTrap(new Vector3(6, 0, 3), 270, 5, 80);
+            Collider grinder = trap.grinders.GetComponentInChildren<Collider>();
+            Func<bool> touching = () => Mathf.Abs(grinder.transform.position.x - Party.position.x) < 1.5f;
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+
+            Assert.True(GameHost.RunUntil(touching));
+            TestHost.Touch(grinder);
+            Assert.True(GameHost.RunUntil(() => !touching()));
+            TestHost.Touch(grinder, "OnTriggerExit");
+            int hurt = maelis.attributes.currentHealth;
+            GameHost.Wait(1);
+
+            Assert.Equal(Math.Max(0, health - 15), hurt);
+            Assert.Equal(hurt, maelis.attributes.currentHealth);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -523,6 +608,67 @@ namespace Game.Tests
             PlayerLoop.SendMessage(water.gameObject, "OnTriggerExit", waterTrigger);
             GameHost.RunUntil(() => false, 30);
             Assert.Equal(WaterManager.HazardEnumType.None, WaterManager.Instance.HazardType);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ATorchInAHandBurnsASecondAtATimeAndLightsThePartyFullThenHalf()
+        {
+            TestHost.Carry("Torch");
+            Light light = Party.GetComponentInChildren<CharacterLight>().GetComponent<Light>();
+
+            ResourcesItem torch = GameHost.PutInHand("Torch", true).GetComponentInParent<UICharacterInGameUpdate>().RightHandItem.resourcesItem;
+            Assert.True(GameHost.RunUntil(() => torch.currentDurability == 2));
+            GameHost.Wait(0.5f);
+            Assert.Equal(5f, light.range, 2);
+            Assert.True(GameHost.Get<GameObject>(TorchPlayer.Instance, "torch").activeSelf);
+            Assert.True(GameHost.RunUntil(() => torch.currentDurability == 1));
+            GameHost.Wait(0.8f);
+
+            Assert.Equal(2.5f, light.range, 2);
+            Assert.Equal(1f, torch.currentDurability);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ATorchIsTakenFromItsWallHolderOntoTheCursorAndPutBack()
+        {
+            TorchWall holder = GameHost.BuildTorchWall(new Vector3(4.5f, 1, 3), "TorchWallCells");
+            GameHost.RunUntil(() => false, 5);
+            Assert.True(holder.HasTorch);
+
+            PlayerLoop.SendMessage(holder.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 5);
+            Assert.False(holder.HasTorch);
+            Assert.Null(TorchWallManager.Instance.DictOfTorchesOnHolders["TorchWallCells"]);
+            Assert.Equal("Torch", DragHandler.ItemBeingDragged.name);
+            Assert.False(GameHost.Get<GameObject>(holder, "torchVFX").activeSelf);
+
+            PlayerLoop.SendMessage(holder.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 5);
+            Assert.True(holder.HasTorch);
+            Assert.Equal("Torch", TorchWallManager.Instance.DictOfTorchesOnHolders["TorchWallCells"].itemName);
+            Assert.Null(DragHandler.ItemBeingDragged);
+            Assert.True(GameHost.Get<GameObject>(holder, "torchVFX").activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Two heat zones overlap: the view stays distorted until the party has left both.
+        [Fact]
+        public void AHeatZoneDistortsTheViewWhileThePartyIsInsideOne()
+        {
+            TriggerHeatEffect outer = GameHost.BuildHeatZone(new Vector3(6, 0, 3));
+            TriggerHeatEffect inner = GameHost.BuildHeatZone(new Vector3(6, 0, 3));
+            GameObject distortion = GameHost.Get<GameObject>(CameraEffects.Instance, "distortionPlane");
+
+            TestHost.Touch(outer);
+            TestHost.Touch(inner);
+            Assert.True(distortion.activeSelf);
+            TestHost.Touch(inner, "OnTriggerExit");
+            Assert.True(distortion.activeSelf);
+            TestHost.Touch(outer, "OnTriggerExit");
+
+            Assert.False(distortion.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 }

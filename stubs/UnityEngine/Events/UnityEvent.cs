@@ -74,6 +74,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
+        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
         public void Invoke(T0 arg0, T1 arg1)
         {
             foreach (UnityAction<T0, T1> call in Snapshot()) call(arg0, arg1);
