@@ -59,6 +59,7 @@ public static partial class GameHost
         BuildQuestLog();
         BuildCrafting(gameCanvas);
         BuildItems();
+        BuildArrows();
         BuildInventoryPanel();
         BuildBankPanel();
         BuildDeathAndResurrection();
@@ -1468,5 +1469,21 @@ public static partial class GameHost
             Set(npcBark, "barkOnIdle", bark.AddComponent<BarkOnIdle>());
             setup.npcBark.Add(npcBark);
         }
+    }
+
+    // A bow's shot [UICharacterInGameUpdate.ThrowItem: the portrait shoots its projectile prefab, the world item
+    // (BuildItems), which shows the arrow's mesh, LootRandomInstantiate.SpawnItem: AssetsManager's mesh items by class
+    // and name] the arrow's blank mesh: its ProjectileOwner [AssignOwner waits for it] on the Projectiles-tagged trigger
+    // that reaches the creature [CreatureHP.SetProjectileDamages].
+    static void BuildArrows()
+    {
+        var arrow = PlayerLoop.CreatePrefab("Arrow");
+        arrow.tag = Tag(TagsList.TagsLists.Projectiles);
+        arrow.AddComponent<BoxCollider>();
+        arrow.AddComponent<ProjectileOwner>();
+        var assets = Object.FindAnyObjectByType<AssetsManager>();
+        assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = nameof(Projectile), gameObjects = { arrow } });
+        var portrait = Get<GameObject>(Object.FindAnyObjectByType<UICharacterInGamePosition>(FindObjectsInactive.Include), "characterInGamePrefab");
+        Set(portrait.GetComponentInChildren<UICharacterInGameUpdate>(true), "projectile", assets.itemProjectileContainer);
     }
 }

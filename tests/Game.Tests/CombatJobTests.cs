@@ -119,6 +119,43 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void ABowsHotkeyShootsAnArrowThatWoundsTheSpiderItReaches()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame(null);
+            TestHost.Carry("Bow");
+            TestHost.Carry("Arrow", 2);
+            GameHost.PutInHand("Bow", true);
+            GameHost.PutInHand("Arrow", false);
+            CreatureHP spider = Spider(NextToTheParty);
+            float fullHP = spider.MyCreature.hp;
+
+            GameHost.PressKey(KeyCode.Alpha2);
+            Assert.Equal(1, InventoryManager.Instance.ReturnItemFromHandPosition(maelis, InventoryManager.InventorySection.LeftHand).currentStackable);
+            ProjectileOwner arrow = null;
+            Assert.True(GameHost.RunUntil(() => (arrow = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>()) != null && spider.GetComponent<Collider>().bounds.Contains(arrow.transform.position), 120));
+
+            // The engine's trigger messages as the arrow enters the spider.
+            PlayerLoop.SendMessage(spider.gameObject, "OnTriggerEnter", arrow.GetComponent<Collider>());
+            PlayerLoop.SendMessage(arrow.transform.parent.GetComponentInChildren<TriggerCallParent>().gameObject, "OnTriggerEnter", spider.GetComponent<Collider>());
+            Assert.InRange(spider.MyCreature.hp, 0, fullHP - 1);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ABowWithoutArrowsHasNoAmmo()
+        {
+            TestHost.NewGame(null);
+            TestHost.Carry("Bow");
+            GameHost.PutInHand("Bow", true);
+
+            GameHost.PressKey(KeyCode.Alpha2);
+
+            Assert.Equal("No ammo", GameHost.Get<GameObject>(Portrait(), "feedbackAttackText").GetComponent<TextMeshProUGUI>().text);
+            Assert.Null(UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- creatures ----
 
         [Fact]
