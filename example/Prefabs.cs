@@ -366,8 +366,8 @@ public static partial class GameHost
         var noRune = Ui("NoRune", panel.transform);
         Add<TextMeshProUGUI>("Text", noRune.transform);
         Set(runes, "noRuneFoundMessage", noRune);
-        Set(runes, "memorizedPanel", Ui("Memorized", panel.transform));
         CloseButton("Close", panel);
+        BuildMemorizedSpells(panel, runes, character);
     }
 
     // [AssetsManager: UISpellRuneID.SetRuneInfo reads the rune sprites (SpellRune); UISpellRuneBehavior
@@ -606,5 +606,40 @@ public static partial class GameHost
         var flash = Fade("SecondChanceFlash", character.transform);
         flash.gameObject.SetActive(false);
         Set(secondChance, "uIFade", flash);
+    }
+
+    // [UISpellRuneBehavior.memorizedPanel] the spell panel's memorized spells (after its close button, the one
+    // UISpellRuneBehavior.OnEnable finds first), opened and closed by its Memorize button [UIButtonOpenWindow]:
+    // [UIDisplayMemorizedSpells.OnEnable] dims the spell panel, clones a slot a level of the Memorization skill from its
+    // template under its group and unlocks as many as the character's level, else shows its no-slot message; a slot
+    // [UISpellMemorizedSelection: a left click keeps the runes' learnt spell in an empty slot, or puts a kept spell's runes
+    // back on the panel and closes the slots through uICloseMenu; its image, canvas group, button, tooltip, blank sprites].
+    static void BuildMemorizedSpells(GameObject spellPanel, UISpellRuneBehavior runes, UICharacterInGame character)
+    {
+        var memorized = Ui("Memorized", spellPanel.transform);
+        memorized.SetActive(false);
+        Set(runes, "memorizedPanel", memorized);
+        var memorize = Ui("Memorize", spellPanel.transform);
+        memorize.AddComponent<Button>();
+        Set(memorize.AddComponent<UIButtonOpenWindow>(), "customWindow", memorized);
+        var slot = PlayerLoop.CreatePrefab("MemorizedSpell");
+        slot.AddComponent<RectTransform>();
+        var selection = slot.AddComponent<UISpellMemorizedSelection>();
+        Set(selection, "myCanvasGroup", slot.AddComponent<CanvasGroup>());
+        Set(selection, "myImage", slot.AddComponent<Image>());
+        var button = slot.AddComponent<Button>();
+        Set(selection, "myButton", button);
+        Set(selection, "memorizedSpellButton", button);
+        Set(selection, "uIToolTip", slot.AddComponent<UIToolTip>());
+        BlankArt(selection);
+        var display = memorized.AddComponent<UIDisplayMemorizedSpells>();
+        Set(display, "spellPanel", spellPanel.GetComponent<CanvasGroup>());
+        Set(display, "runeBehavior", runes);
+        Set(display, "uICharacterInGame", character);
+        Set(display, "uICharacterInGameUpdate", character.GetComponent<UICharacterInGameUpdate>());
+        Set(display, "spellQuickSelectTemplate", slot);
+        Set(display, "parentGroupForItems", Ui("Slots", memorized.transform).transform);
+        Set(display, "noMemorizedSlotAvailable", Ui("NoSlot", memorized.transform));
+        display.uICloseMenu = CloseButton("Close", memorized);
     }
 }

@@ -250,18 +250,70 @@ namespace Game.Tests
             return panel;
         }
 
-        static void Cast(UISpellRuneBehavior panel, params string[] runes)
+        static void Runes(UISpellRuneBehavior panel, params string[] runes)
         {
             foreach (string rune in runes)
             {
                 Assert.True(GameHost.Click(panel.GetComponentsInChildren<UISpellRuneID>().First(r => r.name == rune).GetComponent<Button>()));
             }
+        }
+
+        static void Cast(UISpellRuneBehavior panel, params string[] runes)
+        {
+            Runes(panel, runes);
             Assert.True(GameHost.Click(GameHost.Get<Button>(panel, "castSpell")));
         }
 
         static string Feedback(UISpellRuneBehavior panel)
         {
             return GameHost.Get<TextMeshProUGUI>(panel, "spellFeedbackText").text;
+        }
+
+        // The spell panel's Memorize button: the memorized slots open, or close.
+        static UISpellMemorizedSelection[] Memorized(UISpellRuneBehavior panel)
+        {
+            Assert.True(GameHost.Click(panel.GetComponentInChildren<UIButtonOpenWindow>().GetComponent<Button>()));
+            return panel.GetComponentsInChildren<UISpellMemorizedSelection>();
+        }
+
+        [Fact]
+        public void ASpellKeptInAMemorizedSlotIsCastFromIt()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame(null);
+            // K: a skill point on Memorization, validated, unlocks a slot.
+            GameHost.PressKey(KeyCode.K);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISetCurrentSkill>(s => s.name == "Memorization"), "UpgradeButton")));
+            Assert.True(GameHost.Click(TestHost.Find<UISkillValidation>().GetComponent<Button>()));
+            GameHost.PressKey(KeyCode.K);
+
+            UISpellRuneBehavior panel = OpenSpellPanel();
+            Runes(panel, "PowerRune0", "ElementRune1");
+            GameHost.PointerClick(Memorized(panel)[0].gameObject);
+            Assert.Equal("Heal", PlayerManager.Instance.ReturnMemorizedSpell(maelis, 0).spellName);
+            Assert.Empty(Memorized(panel));
+
+            // Later, on the panel opened afresh, the slot puts the heal's runes back and Cast casts it.
+            Assert.True(GameHost.Click(panel.GetComponentsInChildren<UICloseMenu>().First(c => c.menuToClose == panel.gameObject).GetComponent<Button>()));
+            panel = OpenSpellPanel();
+            UISpellMemorizedSelection slot = Memorized(panel)[0];
+            GameHost.PointerClick(slot.gameObject);
+            Assert.True(GameHost.RunUntil(() => !slot.isActiveAndEnabled, 10));
+            int mana = maelis.attributes.currentMana;
+            Cast(panel);
+            Assert.Equal(mana - 6, maelis.attributes.currentMana);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithoutMemorizationThereIsNoSlotToKeepASpellIn()
+        {
+            TestHost.NewGame(null);
+            UISpellRuneBehavior panel = OpenSpellPanel();
+            Runes(panel, "PowerRune0", "ElementRune1");
+
+            Assert.Empty(Memorized(panel));
+            Assert.True(GameHost.Get<GameObject>(panel.GetComponentInChildren<UIDisplayMemorizedSpells>(), "noMemorizedSlotAvailable").activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
         }
 
         [Fact]
