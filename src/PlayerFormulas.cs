@@ -2276,9 +2276,9 @@ public class PlayerFormulas : MonoBehaviour
     {
         float result = 0;
         string comparisonString = effectBonusType.ToString();
-        for (int j = 0; j < currentItem.resourcesItem.bonusTypes.Length; j++)
+        for (int j = 0; currentItem.resourcesItem.bonusTypes != null && j < currentItem.resourcesItem.bonusTypes.Length; j++)
         {
-            if (currentItem.resourcesItem.bonusTypes != null && currentItem.resourcesItem.bonusTypes[j] == comparisonString && ReturnIfBonusExistsInArray(currentItem.resourcesItem.bonuses))
+            if (currentItem.resourcesItem.bonusTypes[j] == comparisonString && ReturnIfBonusExistsInArray(currentItem.resourcesItem.bonuses))
             {
                 result += currentItem.resourcesItem.bonuses[j];
             }

@@ -158,6 +158,20 @@ namespace Game.Tests
 
         // ---- creatures ----
 
+        // The spider beside the party strikes: each time its attack clip plays, the clip's event, until a
+        // blow lands on the member.
+        static void Bitten(CreatureHP spider, PlayerManager.Player member)
+        {
+            Animator animator = spider.GetComponentInChildren<Animator>();
+            int health = member.attributes.currentHealth;
+            for (int i = 0; i < 5 && member.attributes.currentHealth == health; i++)
+            {
+                Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 1200));
+                Assert.True(GameHost.SendAnimationEvent(animator, CreatureAnimController.AnimationType.AttackPhysicalShort, "CreatureAttackCloseRange"));
+                GameHost.RunUntil(() => !animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 600);
+            }
+        }
+
         [Fact]
         public void AGeneratorsSpiderWalksToThePartyAndItsAttackEventHurtsAPartyMember()
         {
@@ -167,15 +181,8 @@ namespace Game.Tests
 
             Assert.True(GameHost.RunUntil(() => spider.transform.position == NextToTheParty, 1200));
             Assert.True(CombatManager.Instance.IsTeamInCombat);
-            Animator animator = spider.GetComponentInChildren<Animator>();
-            Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 1200));
             int health = maelis.attributes.currentHealth;
-            for (int i = 0; i < 5 && maelis.attributes.currentHealth == health; i++)
-            {
-                Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 1200));
-                Assert.True(GameHost.SendAnimationEvent(animator, CreatureAnimController.AnimationType.AttackPhysicalShort, "CreatureAttackCloseRange"));
-                GameHost.RunUntil(() => !animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 600);
-            }
+            Bitten(spider, maelis);
 
             Assert.InRange(maelis.attributes.currentHealth, health - 40, health - 1);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -217,24 +224,28 @@ namespace Game.Tests
             Assert.True(TileManager.instance.ReturnIfTileIsAvailable(party));
             Assert.True(GameHost.RunUntil(() => column.transform.localPosition == Vector3.zero, 600));
 
-            // The boss falls in the rift's arena: its death starts the end of the game.
-            AreaManager.Instance.AddVisitedAreaToDict(AreaLocation.AreaLocationName.DungeonRiftBossFight);
-            BossFightBehavior.Instance.ChangeBossFightStage(1);
-            BossFightBehavior.Instance.CreatureAbility.CreatureHP.UpdateHP(1000, false, false, false, false);
+            // In the rift's arena (the party enters its area), the console puts the boss in its last stage and
+            // a firebolt that reaches it kills it: its death starts the end of the game.
+            TestHost.Touch(GameHost.BuildAreaLocation(NextToTheParty, AreaLocation.AreaLocationName.DungeonRiftBossFight, AreaLocation.AreaType.Interior));
+            GameHost.Wait(1);
+            TestHost.Console("CreatureBossChangeStage 1");
+            GameHost.PressKey(KeyCode.Quote);
+            Cast(OpenSpellPanel(), "PowerRune0", "ElementRune0");
+            PlayerLoop.SendMessage(boss, "OnTriggerEnter", UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>().GetComponent<Collider>());
             Assert.True(GameHost.RunUntil(() => SaveGameManager.CurrentSaveGameStats.Any(s => s.isNewGamePlusReadyToStart), 600));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
         [Fact]
-        public void ChangingTheBossStagePutsTheBossInTheStageAsked()
+        public void TheConsolePutsTheBossInTheStageAsked()
         {
             TestHost.NewGame(null);
             GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
             Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
 
-            BossFightBehavior.Instance.ChangeBossFightStage(1);
+            TestHost.Console("CreatureBossChangeStage 1");
             Assert.Equal("Stage2", BossFightBehavior.Instance.ReturnCurrentBossFightStage().name);
-            BossFightBehavior.Instance.ChangeBossFightStage(0);
+            TestHost.Console("CreatureBossChangeStage 0");
             Assert.Equal("Stage1", BossFightBehavior.Instance.ReturnCurrentBossFightStage().name);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -338,11 +349,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheRunesOfAHealHealTheCaster()
+        public void TheRunesOfAHealHealTheCasterASpiderWounded()
         {
             PlayerManager.Player maelis = TestHost.NewGame(null);
-            PlayerFormulas.UpdatePlayerHealth(maelis, -25);
+            Bitten(Spider(NextToTheParty), maelis);
             int health = maelis.attributes.currentHealth;
+            Assert.True(health < maelis.attributes.maxHealth);
             UISpellRuneBehavior panel = OpenSpellPanel();
 
             Cast(panel, "PowerRune0", "ElementRune1");
@@ -371,13 +383,17 @@ namespace Game.Tests
         {
             PlayerManager.Player maelis = TestHost.NewGame(null);
             UISpellRuneBehavior panel = OpenSpellPanel();
-            maelis.attributes.currentMana = 5;
-
+            // Firebolts cast until the mana left is under their cost.
             Cast(panel, "PowerRune0", "ElementRune0");
+            for (int i = 0; i < 20 && maelis.attributes.currentMana >= 6; i++) Cast(panel);
+            int mana = maelis.attributes.currentMana;
+            int firebolts = UnityEngine.Object.FindObjectsByType<ProjectileOwner>(FindObjectsSortMode.None).Length;
 
-            Assert.Equal(5, maelis.attributes.currentMana);
+            Cast(panel);
+
+            Assert.Equal(mana, maelis.attributes.currentMana);
             Assert.Equal("Not enough mana.", Feedback(panel));
-            Assert.Null(UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>());
+            Assert.Equal(firebolts, UnityEngine.Object.FindObjectsByType<ProjectileOwner>(FindObjectsSortMode.None).Length);
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }

@@ -344,26 +344,13 @@ namespace Game.Tests
 
         // ---- debug console and panel ----
 
-        // The quote key opens the console; each line is typed into its field and Enter runs it.
-        static ConsoleCommandUI Console(params string[] lines)
-        {
-            ConsoleCommandUI console = TestHost.Find<ConsoleCommandUI>();
-            if (!GameHost.Get<GameObject>(console, "console").activeSelf) GameHost.PressKey(KeyCode.Quote);
-            foreach (string line in lines)
-            {
-                GameHost.Get<InputField>(console, "inputField").text = line;
-                GameHost.PressKey(KeyCode.Return);
-            }
-            return console;
-        }
-
         static PlayerManager.Player Hero { get { return PlayerManager.Instance.ReturnCharacterPlayer(); } }
 
         [Fact]
         public void TheQuoteKeyOpensTheConsoleTabCompletesAndEnterRunsTheCommand()
         {
             Play();
-            ConsoleCommandUI console = Console();
+            ConsoleCommandUI console = TestHost.Console();
             Assert.True(ConsoleCommandUI.IsConsoleCommandOpened);
             InputField field = GameHost.Get<InputField>(console, "inputField");
             field.text = "XP";
@@ -388,7 +375,7 @@ namespace Game.Tests
         {
             Play();
             int xp = Hero.attributes.currentXp;
-            ConsoleCommandUI console = Console("NoSuchCommand 3", "XPAdd lots");
+            ConsoleCommandUI console = TestHost.Console("NoSuchCommand 3", "XPAdd lots");
 
             Assert.Equal(xp, Hero.attributes.currentXp);
             Assert.Equal("Invalid XP Format!", console.textMeshInfoList.text);
@@ -399,7 +386,7 @@ namespace Game.Tests
         public void CommandsTakeTypedIntAndBoolArgumentsOptionalOnesAndTheOverloadOfTheirCount()
         {
             Play();
-            Console("InventoryAddItem IronKey", "InventoryRemoveItem IronKey 4", "QuestGiveItem GoldKey", "DebugPrintManagerState enableQuestsDebug true");
+            TestHost.Console("InventoryAddItem IronKey", "InventoryRemoveItem IronKey 4", "QuestGiveItem GoldKey", "DebugPrintManagerState enableQuestsDebug true");
             Assert.Equal(6, Hero.inventory.Single(i => i.resourcesItem.itemName == "IronKey").resourcesItem.currentStackable);
             Assert.Contains(Hero.inventory, i => i.resourcesItem.itemName == "GoldKey");
             Assert.True(DebugPrintManager.Instance.enableQuestsDebug);
@@ -408,7 +395,7 @@ namespace Game.Tests
             point.transform.position = new Vector3(6, 0, 3);
             DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
-            Console("Teleport");
+            TestHost.Console("Teleport");
             Assert.True(GameHost.Click(debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "Gate")));
             Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
             Assert.Empty(PlayerLoop.Exceptions);

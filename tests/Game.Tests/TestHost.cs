@@ -50,18 +50,32 @@ namespace Game.Tests
             return folder;
         }
 
-        /// <summary>From the main menu, a new game through the creator for Maelis (a Ranger), the item named in her
-        /// right hand as a save holds it; returns her once PrisonCells is ready.</summary>
+        /// <summary>From the main menu, a new game through the creator for Maelis (a Ranger); once PrisonCells is
+        /// ready she carries the item named and puts it in her right hand through the inventory. Returns her.</summary>
         public static PlayerManager.Player NewGame(string rightHand)
         {
             Assert.True(GameHost.Click(GameHost.OpenCreator("Maelis")));
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            Assert.True(GameHost.WaitForLevel());
             if (rightHand != null)
             {
-                maelis.inventory.Add(new InventoryManager.Item { resourcesItem = ResourceManager.Instance.ReturnItemInstance(rightHand), slotIndex = 7, inventorySection = InventoryManager.InventorySection.RightHand });
+                Carry(rightHand);
+                GameHost.PutInHand(rightHand, true);
             }
-            Assert.True(GameHost.WaitForLevel());
             return maelis;
+        }
+
+        /// <summary>The quote key opens the console; each line is typed into its field and Enter runs it.</summary>
+        public static ConsoleCommandUI Console(params string[] lines)
+        {
+            ConsoleCommandUI console = Find<ConsoleCommandUI>();
+            if (!GameHost.Get<GameObject>(console, "console").activeSelf) GameHost.PressKey(KeyCode.Quote);
+            foreach (string line in lines)
+            {
+                GameHost.Get<UnityEngine.UI.InputField>(console, "inputField").text = line;
+                GameHost.PressKey(KeyCode.Return);
+            }
+            return console;
         }
 
         /// <summary>The selected character picks up the item (nb of them), as a pickup leaves it in the backpack.</summary>
