@@ -119,7 +119,58 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void ABowsHotkeyShootsAnArrowThatWoundsTheSpiderItReaches()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame(null);
+            TestHost.Carry("Bow");
+            TestHost.Carry("Arrow", 2);
+            GameHost.PutInHand("Bow", true);
+            GameHost.PutInHand("Arrow", false);
+            CreatureHP spider = Spider(NextToTheParty);
+            float fullHP = spider.MyCreature.hp;
+
+            GameHost.PressKey(KeyCode.Alpha2);
+            Assert.Equal(1, InventoryManager.Instance.ReturnItemFromHandPosition(maelis, InventoryManager.InventorySection.LeftHand).currentStackable);
+            ProjectileOwner arrow = null;
+            Assert.True(GameHost.RunUntil(() => (arrow = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>()) != null && spider.GetComponent<Collider>().bounds.Contains(arrow.transform.position), 120));
+
+            // The engine's trigger messages as the arrow enters the spider.
+            PlayerLoop.SendMessage(spider.gameObject, "OnTriggerEnter", arrow.GetComponent<Collider>());
+            PlayerLoop.SendMessage(arrow.transform.parent.GetComponentInChildren<TriggerCallParent>().gameObject, "OnTriggerEnter", spider.GetComponent<Collider>());
+            Assert.InRange(spider.MyCreature.hp, 0, fullHP - 1);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ABowWithoutArrowsHasNoAmmo()
+        {
+            TestHost.NewGame(null);
+            TestHost.Carry("Bow");
+            GameHost.PutInHand("Bow", true);
+
+            GameHost.PressKey(KeyCode.Alpha2);
+
+            Assert.Equal("No ammo", GameHost.Get<GameObject>(Portrait(), "feedbackAttackText").GetComponent<TextMeshProUGUI>().text);
+            Assert.Null(UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- creatures ----
+
+        // The spider beside the party strikes: each time its attack clip plays, the clip's event, until a
+        // blow lands on the member.
+        static void Bitten(CreatureHP spider, PlayerManager.Player member)
+        {
+            Animator animator = spider.GetComponentInChildren<Animator>();
+            int health = member.attributes.currentHealth;
+            for (int i = 0; i < 5 && member.attributes.currentHealth == health; i++)
+            {
+                Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 1200));
+                Assert.True(GameHost.SendAnimationEvent(animator, CreatureAnimController.AnimationType.AttackPhysicalShort, "CreatureAttackCloseRange"));
+                GameHost.RunUntil(() => !animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 600);
+            }
+        }
 
         [Fact]
         public void AGeneratorsSpiderWalksToThePartyAndItsAttackEventHurtsAPartyMember()
@@ -130,15 +181,8 @@ namespace Game.Tests
 
             Assert.True(GameHost.RunUntil(() => spider.transform.position == NextToTheParty, 1200));
             Assert.True(CombatManager.Instance.IsTeamInCombat);
-            Animator animator = spider.GetComponentInChildren<Animator>();
-            Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 1200));
             int health = maelis.attributes.currentHealth;
-            for (int i = 0; i < 5 && maelis.attributes.currentHealth == health; i++)
-            {
-                Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 1200));
-                Assert.True(GameHost.SendAnimationEvent(animator, CreatureAnimController.AnimationType.AttackPhysicalShort, "CreatureAttackCloseRange"));
-                GameHost.RunUntil(() => !animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 600);
-            }
+            Bitten(spider, maelis);
 
             Assert.InRange(maelis.attributes.currentHealth, health - 40, health - 1);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -180,24 +224,28 @@ namespace Game.Tests
             Assert.True(TileManager.instance.ReturnIfTileIsAvailable(party));
             Assert.True(GameHost.RunUntil(() => column.transform.localPosition == Vector3.zero, 600));
 
-            // The boss falls in the rift's arena: its death starts the end of the game.
-            AreaManager.Instance.AddVisitedAreaToDict(AreaLocation.AreaLocationName.DungeonRiftBossFight);
-            BossFightBehavior.Instance.ChangeBossFightStage(1);
-            BossFightBehavior.Instance.CreatureAbility.CreatureHP.UpdateHP(1000, false, false, false, false);
+            // In the rift's arena (the party enters its area), the console puts the boss in its last stage and
+            // a firebolt that reaches it kills it: its death starts the end of the game.
+            TestHost.Touch(GameHost.BuildAreaLocation(NextToTheParty, AreaLocation.AreaLocationName.DungeonRiftBossFight, AreaLocation.AreaType.Interior));
+            GameHost.Wait(1);
+            TestHost.Console("CreatureBossChangeStage 1");
+            GameHost.PressKey(KeyCode.Quote);
+            Cast(OpenSpellPanel(), "PowerRune0", "ElementRune0");
+            PlayerLoop.SendMessage(boss, "OnTriggerEnter", UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>().GetComponent<Collider>());
             Assert.True(GameHost.RunUntil(() => SaveGameManager.CurrentSaveGameStats.Any(s => s.isNewGamePlusReadyToStart), 600));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
         [Fact]
-        public void ChangingTheBossStagePutsTheBossInTheStageAsked()
+        public void TheConsolePutsTheBossInTheStageAsked()
         {
             TestHost.NewGame(null);
             GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
             Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
 
-            BossFightBehavior.Instance.ChangeBossFightStage(1);
+            TestHost.Console("CreatureBossChangeStage 1");
             Assert.Equal("Stage2", BossFightBehavior.Instance.ReturnCurrentBossFightStage().name);
-            BossFightBehavior.Instance.ChangeBossFightStage(0);
+            TestHost.Console("CreatureBossChangeStage 0");
             Assert.Equal("Stage1", BossFightBehavior.Instance.ReturnCurrentBossFightStage().name);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -213,18 +261,70 @@ namespace Game.Tests
             return panel;
         }
 
-        static void Cast(UISpellRuneBehavior panel, params string[] runes)
+        static void Runes(UISpellRuneBehavior panel, params string[] runes)
         {
             foreach (string rune in runes)
             {
                 Assert.True(GameHost.Click(panel.GetComponentsInChildren<UISpellRuneID>().First(r => r.name == rune).GetComponent<Button>()));
             }
+        }
+
+        static void Cast(UISpellRuneBehavior panel, params string[] runes)
+        {
+            Runes(panel, runes);
             Assert.True(GameHost.Click(GameHost.Get<Button>(panel, "castSpell")));
         }
 
         static string Feedback(UISpellRuneBehavior panel)
         {
             return GameHost.Get<TextMeshProUGUI>(panel, "spellFeedbackText").text;
+        }
+
+        // The spell panel's Memorize button: the memorized slots open, or close.
+        static UISpellMemorizedSelection[] Memorized(UISpellRuneBehavior panel)
+        {
+            Assert.True(GameHost.Click(panel.GetComponentInChildren<UIButtonOpenWindow>().GetComponent<Button>()));
+            return panel.GetComponentsInChildren<UISpellMemorizedSelection>();
+        }
+
+        [Fact]
+        public void ASpellKeptInAMemorizedSlotIsCastFromIt()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame(null);
+            // K: a skill point on Memorization, validated, unlocks a slot.
+            GameHost.PressKey(KeyCode.K);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISetCurrentSkill>(s => s.name == "Memorization"), "UpgradeButton")));
+            Assert.True(GameHost.Click(TestHost.Find<UISkillValidation>().GetComponent<Button>()));
+            GameHost.PressKey(KeyCode.K);
+
+            UISpellRuneBehavior panel = OpenSpellPanel();
+            Runes(panel, "PowerRune0", "ElementRune1");
+            GameHost.PointerClick(Memorized(panel)[0].gameObject);
+            Assert.Equal("Heal", PlayerManager.Instance.ReturnMemorizedSpell(maelis, 0).spellName);
+            Assert.Empty(Memorized(panel));
+
+            // Later, on the panel opened afresh, the slot puts the heal's runes back and Cast casts it.
+            Assert.True(GameHost.Click(panel.GetComponentsInChildren<UICloseMenu>().First(c => c.menuToClose == panel.gameObject).GetComponent<Button>()));
+            panel = OpenSpellPanel();
+            UISpellMemorizedSelection slot = Memorized(panel)[0];
+            GameHost.PointerClick(slot.gameObject);
+            Assert.True(GameHost.RunUntil(() => !slot.isActiveAndEnabled, 10));
+            int mana = maelis.attributes.currentMana;
+            Cast(panel);
+            Assert.Equal(mana - 6, maelis.attributes.currentMana);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithoutMemorizationThereIsNoSlotToKeepASpellIn()
+        {
+            TestHost.NewGame(null);
+            UISpellRuneBehavior panel = OpenSpellPanel();
+            Runes(panel, "PowerRune0", "ElementRune1");
+
+            Assert.Empty(Memorized(panel));
+            Assert.True(GameHost.Get<GameObject>(panel.GetComponentInChildren<UIDisplayMemorizedSpells>(), "noMemorizedSlotAvailable").activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
         }
 
         [Fact]
@@ -249,11 +349,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheRunesOfAHealHealTheCaster()
+        public void TheRunesOfAHealHealTheCasterASpiderWounded()
         {
             PlayerManager.Player maelis = TestHost.NewGame(null);
-            PlayerFormulas.UpdatePlayerHealth(maelis, -25);
+            Bitten(Spider(NextToTheParty), maelis);
             int health = maelis.attributes.currentHealth;
+            Assert.True(health < maelis.attributes.maxHealth);
             UISpellRuneBehavior panel = OpenSpellPanel();
 
             Cast(panel, "PowerRune0", "ElementRune1");
@@ -282,13 +383,17 @@ namespace Game.Tests
         {
             PlayerManager.Player maelis = TestHost.NewGame(null);
             UISpellRuneBehavior panel = OpenSpellPanel();
-            maelis.attributes.currentMana = 5;
-
+            // Firebolts cast until the mana left is under their cost.
             Cast(panel, "PowerRune0", "ElementRune0");
+            for (int i = 0; i < 20 && maelis.attributes.currentMana >= 6; i++) Cast(panel);
+            int mana = maelis.attributes.currentMana;
+            int firebolts = UnityEngine.Object.FindObjectsByType<ProjectileOwner>(FindObjectsSortMode.None).Length;
 
-            Assert.Equal(5, maelis.attributes.currentMana);
+            Cast(panel);
+
+            Assert.Equal(mana, maelis.attributes.currentMana);
             Assert.Equal("Not enough mana.", Feedback(panel));
-            Assert.Null(UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>());
+            Assert.Equal(firebolts, UnityEngine.Object.FindObjectsByType<ProjectileOwner>(FindObjectsSortMode.None).Length);
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }
