@@ -238,6 +238,8 @@ public static partial class GameHost
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
         Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
         Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
+        // [UIShowFireCampButton → ShowFireCampRestButton shows it by the selected camp: UIFireCampButtons rests there]
+        Set(Add<Button>("FireCampRestButton", Get<CanvasGroup>(canvasManager, "myFireCampRestCanvas").transform).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
         return mainCanvas;
     }
 

@@ -297,6 +297,8 @@ public static partial class GameHost
             Set(update, panel, go);
         }
         BuildSpellPanel(Get<GameObject>(update, "spellPanel"), character);
+        // [HandButtonPressed: a scroll in hand casts through the spell panel's runes]
+        Set(update, "uISpellRuneBehavior", Get<GameObject>(update, "spellPanel").GetComponent<UISpellRuneBehavior>());
         // [WaterBreathingLevel: PlayerHazardDetection, WaterDetection and BreathingArea fill and empty its gauge]
         Set(portrait.AddComponent<WaterBreathingLevel>(), "waterLevel", Add<Image>("HazardGauge", portrait.transform));
         CharacterRemove(portrait);
@@ -454,6 +456,16 @@ public static partial class GameHost
         area.size = new Vector3(9, 3, 9);
         area.gameObject.AddComponent<PlayerLocation>().currentPlayerLocation = PlayerLocation.PlayerLocationEnum.CampFire;
         CraftingArea(area, building, ResourcesEnum.CraftingToolRequirement.CampFire);
+        // [UIShowFireCampButton.ShowRestButton, no caller in src: the party entering the area selects the camp and
+        // shows the rest button, leaving hides it] the area's relay, its listeners persistent as the scene's are
+        var show = camp.AddComponent<UIShowFireCampButton>();
+        Set(show, "myFireCamp", fireCamp);
+        var relay = area.gameObject.AddComponent<ColliderEvent>();
+        Set(relay, "triggerForPlayerOnly", true);
+        relay.TriggerEnter = new MyColliderEvent();
+        relay.TriggerExit = new MyColliderEvent();
+        PlayerLoop.AddPersistentListener(relay.TriggerEnter, show, nameof(UIShowFireCampButton.ShowRestButton), true);
+        PlayerLoop.AddPersistentListener(relay.TriggerExit, show, nameof(UIShowFireCampButton.ShowRestButton), false);
         return camp;
     }
 

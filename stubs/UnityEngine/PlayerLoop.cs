@@ -101,10 +101,10 @@ namespace UnityEngine
         }
 
         /// <summary>Adds a persistent listener, as the inspector sets one: the target's method (taking the event's
-        /// argument, or none) by name. Instantiate keeps it, pointing at the copy's target.</summary>
-        public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName)
+        /// argument, the given static bool, or none) by name. Instantiate keeps it, pointing at the copy's target.</summary>
+        public static void AddPersistentListener(Events.UnityEventBase unityEvent, Object target, string methodName, bool? argument = null)
         {
-            unityEvent.AddPersistentCall(target, methodName);
+            unityEvent.AddPersistentCall(target, methodName, argument);
         }
 
         /// <summary>Window focus: sets Application.isFocused and sends OnApplicationFocus to running scripts.</summary>

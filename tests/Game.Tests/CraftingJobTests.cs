@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Level = BuildingClass.BuildingLevel;
-using Section = InventoryManager.InventorySection;
 using Station = BuildingClass.BuildingType;
 
 namespace Game.Tests
@@ -30,13 +29,6 @@ namespace Game.Tests
         public void Dispose()
         {
             TestHost.Reset();
-        }
-
-        static InventoryManager.Item Give(PlayerManager.Player player, string name, int count, Section section = Section.BackPack, int? slot = null)
-        {
-            var item = InventoryManager.Instance.ReturnNewItemWithSerializedResource(ResourceManager.Instance.ReturnItemInstance(name));
-            InventoryManager.Instance.AddItemToInventoryAtSpecificSlot(slot, item, count, section, player);
-            return item;
         }
 
         static int Count(PlayerManager.Player player, string name)
@@ -109,24 +101,29 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
         }
 
-        // The party stands by the camp, clicks it and rests from its menu.
-        static FireCamp RestAtTheCamp()
+        // The party stands by the camp, clicks it and presses a button of its menu (Rest or Remove).
+        static FireCamp CampMenu(string button = "Rest")
         {
             var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
             Touch(camp.GetComponentInChildren<PlayerLocation>());
             PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 2);
-            Assert.True(GameHost.Click(TestHost.Find<UIFireCampButtons>(b => b.name == "Rest").GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<UIFireCampButtons>(b => b.name == button).GetComponent<Button>()));
             return camp;
         }
 
         [Fact]
         public void CraftingAPlankAtTheWoodworkingStationTakesTheIngredientsAcrossTheTeamAndGivesThePlank()
         {
-            var mate = PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
-            Give(hero, "Wood", 6);
-            Give(hero, "Stone", 1);
-            Give(mate, "Stone", 1);
+            var mate = PartyJobTests.Recruit("Wynne");
+            TestHost.Carry("Wood", 6);
+            TestHost.Carry("Stone");
+            // F2 selects the mate, who picks up the other stone; F1 selects the hero again.
+            GameHost.PressKey(KeyCode.F2);
+            TestHost.Carry("Stone");
+            GameHost.PressKey(KeyCode.F1);
+            GameHost.PressKey(KeyCode.I);
+            Assert.Equal((1, 1), (Count(hero, "Stone"), Count(mate, "Stone")));
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
 
@@ -143,8 +140,8 @@ namespace Game.Tests
         [Fact]
         public void TooFewIngredientsKeepCraftDisabled()
         {
-            Give(hero, "Wood", 4);
-            Give(hero, "Stone", 2);
+            TestHost.Carry("Wood", 4);
+            TestHost.Carry("Stone", 2);
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
 
@@ -158,13 +155,14 @@ namespace Game.Tests
         [Fact]
         public void EnchantingASwordWithTwoRunesOfFireGivesItTheirPrefixSuffixAndBonus()
         {
-            // An enchanter with two points of rune embedding.
-            hero.attributes.playerClass = Classes.Class.Enchanter;
-            var embedding = JsonUtility.FromJson<Skills>(JsonUtility.ToJson(SkillsManager.instance.ReturnSelectedSkillReference("RuneEmbedding")));
-            embedding.currentLevel = 2;
-            hero.playerSkills.Add(embedding);
-            Give(hero, "IronSword", 1);
-            Give(hero, "RuneOfFire", 2);
+            // The new character's two skill points go to rune embedding in the skills panel (K).
+            GameHost.PressKey(KeyCode.K);
+            var upgrade = GameHost.Get<Button>(TestHost.Find<UISetCurrentSkill>(s => s.name == "RuneEmbedding"), "UpgradeButton");
+            Assert.True(GameHost.Click(upgrade) && GameHost.Click(upgrade));
+            Assert.True(GameHost.Click(TestHost.Find<UISkillValidation>().GetComponent<Button>()));
+            GameHost.PressKey(KeyCode.K);
+            TestHost.Carry("IronSword");
+            TestHost.Carry("RuneOfFire", 2);
             EnterStation(Station.Enchanting);
             OpenRecipes();
             Assert.True(UIEnchantCrafting.IsRecipeEnchanting);
@@ -186,9 +184,10 @@ namespace Game.Tests
         [Fact]
         public void RepairingAWornSwordAtTheForgeRestoresItsDurabilityForItsIngredients()
         {
-            var sword = Give(hero, "IronSword", 1).resourcesItem;
+            TestHost.Carry("IronSword");
+            var sword = hero.inventory.Single(i => i.resourcesItem.itemName == "IronSword").resourcesItem;
             sword.currentDurability = 40;
-            Give(hero, "Wood", 3);
+            TestHost.Carry("Wood", 3);
             EnterStation(Station.Blacksmith);
             OpenRecipes();
 
@@ -207,8 +206,9 @@ namespace Game.Tests
         [Fact]
         public void AwayFromAForgeTheWornSwordCannotBeRepaired()
         {
-            Give(hero, "IronSword", 1).resourcesItem.currentDurability = 40;
-            Give(hero, "Wood", 3);
+            TestHost.Carry("IronSword");
+            hero.inventory.Single(i => i.resourcesItem.itemName == "IronSword").resourcesItem.currentDurability = 40;
+            TestHost.Carry("Wood", 3);
 
             GameHost.PressKey(KeyCode.C);
             UICraftingRecipeTabs.Instance.repair.isOn = true;
@@ -223,7 +223,7 @@ namespace Game.Tests
         [Fact]
         public void SalvagingAPlankInTheManualTabGivesBackHalfItsIngredients()
         {
-            Give(hero, "Plank", 1);
+            TestHost.Carry("Plank");
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
 
@@ -242,7 +242,7 @@ namespace Game.Tests
         [Fact]
         public void ABoneShardOnTheCursorMendsTheBrokenObjectThatNeedsIt()
         {
-            Give(hero, "BoneShard", 2);
+            TestHost.Carry("BoneShard", 2);
             var broken = GameHost.AddBrokenItem(ResourcesEnum.RawType.BoneShard, new Vector3(5, 0, 3));
             GameHost.PressKey(KeyCode.C);
             LeftClick(TestHost.Find<DragHandler>(d => d.name == "BoneShard" && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
@@ -259,12 +259,12 @@ namespace Game.Tests
         [Fact]
         public void UpgradingTheWoodworkingStationRaisesItToTier2WhenTheMaterialsAreThere()
         {
-            Give(hero, "Wood", 4);
+            TestHost.Carry("Wood", 4);
             var building = EnterStation(Station.Woodworking, Level.Tier2);
             // One stone short: Craft stays disabled.
             Assert.False(GameHost.Click(UICraftingBuilding.Instance.craftButton));
 
-            Give(hero, "Stone", 2);
+            TestHost.Carry("Stone", 2);
             Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftButton));
             WaitForTheCraft();
 
@@ -283,13 +283,40 @@ namespace Game.Tests
             var party = PlayerManager.Instance.ReturnCharacterPlayer();
             Assert.True(Vector3.Distance(new Vector3(6, 0, 3), camp.transform.position) < 0.01f);
             Assert.Equal(0, Count(party, "FireCamp"));
-            party.attributes.currentHealth = 1;
-            party.attributes.currentMana = 0;
+            // A firebolt cast from the spell panel (the left-hand key on the empty hand) spends mana, a trap hurts.
+            GameHost.PressKey(KeyCode.Alpha1);
+            var spells = GameHost.Hand(false).transform.parent.GetComponentInChildren<UISpellRuneBehavior>();
+            foreach (var rune in new[] { "PowerRune0", "ElementRune0" }) GameHost.Click(spells.GetComponentsInChildren<UISpellRuneID>().First(r => r.name == rune).GetComponent<Button>());
+            Assert.True(GameHost.Click(GameHost.Get<Button>(spells, "castSpell")));
+            TestHost.Hurt(30);
+            Assert.True(party.attributes.currentHealth < party.attributes.maxHealth && party.attributes.currentMana < party.attributes.maxMana);
 
-            RestAtTheCamp();
+            // Walking into the camp's area shows the rest button beside it.
+            var restCanvas = GameHost.Get<CanvasGroup>(UICanvasManager.instance, "myFireCampRestCanvas");
+            Assert.False(restCanvas.interactable);
+            Touch(camp.GetComponentInChildren<ColliderEvent>());
+            Assert.True(restCanvas.interactable);
+            Assert.True(GameHost.Click(restCanvas.GetComponentInChildren<Button>()));
             Assert.True(GameHost.RunUntil(() => party.attributes.currentHealth == party.attributes.maxHealth && party.attributes.currentMana == party.attributes.maxMana, 900));
 
             Assert.True(PlayerMovement.Instance.IsTeamResting);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RemovingAFireCampTakesItAwayAndDropsHalfOfItsMaterials()
+        {
+            UseFireCampFromTheHand();
+            string id = UnityEngine.Object.FindAnyObjectByType<FireCamp>().FireCampId;
+
+            var camp = CampMenu("Remove");
+            GameHost.RunUntil(() => false, 5);
+
+            Assert.True(camp == null);
+            Assert.False(FireCampManager.Instance.DictOfSpawnedFireCamps.ContainsKey(id));
+            // Half of the camp's recipe (4 wood, 2 stones) falls on the ground before the party.
+            Assert.Equal(new[] { "Stonex1", "Woodx2" }, UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None)
+                .Select(l => $"{l.name}x{l.ResourceItemAssigned.currentStackable}").OrderBy(x => x));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -298,10 +325,11 @@ namespace Game.Tests
         {
             UseFireCampFromTheHand();
             var party = PlayerManager.Instance.ReturnCharacterPlayer();
-            Give(party, "BoneShard", 1, Section.LeftHand, 2);
+            TestHost.Carry("BoneShard");
+            GameHost.PutInHand("BoneShard", false);
             var campSide = PlayerMovement.Instance.transform.position;
 
-            RestAtTheCamp();
+            CampMenu();
             Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamNightMare && !PlayerMovement.Instance.IsLoadingScreen, 3000));
             Assert.Equal(new Vector3(30, 0, 30), PlayerMovement.Instance.transform.position);
             Assert.Equal(0, Count(party, "BoneShard"));
@@ -320,7 +348,7 @@ namespace Game.Tests
         {
             UseFireCampFromTheHand();
 
-            RestAtTheCamp();
+            CampMenu();
             GameHost.RunUntil(() => false, 300);
 
             Assert.True(PlayerMovement.Instance.IsTeamResting);
@@ -332,7 +360,9 @@ namespace Game.Tests
         [Fact]
         public void ALevelLoadBringsTheNightmareOfTheHardestRuleWhoseMinimumLevelThePlayerHas()
         {
-            hero.attributes.currentLevel = 5;
+            // The developer console's XP takes the hero to level 5.
+            while (hero.attributes.currentLevel < 5) PuzzleQuestJobTests.Console("XPAdd " + (hero.attributes.nextXPLevel - hero.attributes.currentXp));
+            GameHost.PressKey(KeyCode.Quote);
             GameHost.PressKey(KeyCode.F5);
             GameHost.PressKey(KeyCode.F9);
             Assert.True(GameHost.WaitForLevel());

@@ -141,23 +141,36 @@ namespace Game.Tests
         [Fact]
         public void APotionDrunkFromTheHandHealsAndTheRestOfItsStackStaysInTheHand()
         {
-            Hero.attributes.maxHealth = 100;
-            Hero.attributes.currentHealth = 40;
+            TestHost.Hurt(31);
             TestHost.Carry("MinorPotionHealing", 2);
             GameHost.PutInHand("MinorPotionHealing", true);
             Assert.Equal(new[] { "MinorPotionHealingx2@RightHand[7]" }, Inventory());
 
             ClickHand(true, Button.Right);
-            Assert.Equal(70, Hero.attributes.currentHealth);
+            Assert.Equal(Hero.attributes.maxHealth - 1, Hero.attributes.currentHealth);
             // The empty flask goes to the backpack while a potion is left in the hand.
             Assert.Equal(new[] { "MinorPotionHealingx1@RightHand[7]", "PotionEmptyx1@BackPack[0]" }, Inventory());
             Assert.Equal(("MinorPotionHealing", 1), (Portrait.RightHandItem.resourcesItem.itemName, Portrait.RightHandItem.resourcesItem.currentStackable));
 
             GameHost.PressKey(KeyCode.Alpha2);
-            Assert.Equal(100, Hero.attributes.currentHealth);
+            Assert.Equal(Hero.attributes.maxHealth, Hero.attributes.currentHealth);
             // The last potion's flask takes its slot, and the hand is empty.
             Assert.Equal(new[] { "PotionEmptyx1@BackPack[0]", "PotionEmptyx1@RightHand[7]" }, Inventory());
             Assert.Null(Portrait.RightHandItem);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AScrollReadFromTheHandCastsItsHealingSpellAndIsUsedUp()
+        {
+            TestHost.Hurt(30);
+            TestHost.Carry("ScrollOfHeal", 2);
+            GameHost.PutInHand("ScrollOfHeal", true);
+
+            ClickHand(true, Button.Right);
+
+            Assert.Equal(Hero.attributes.maxHealth - 10, Hero.attributes.currentHealth);
+            Assert.Equal(new[] { "ScrollOfHealx1@RightHand[7]" }, Inventory());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

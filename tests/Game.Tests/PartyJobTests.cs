@@ -36,7 +36,7 @@ namespace Game.Tests
 
         // A companion waiting in the level, recruited as the level offers it (its NPCReturnGroup); its body
         // fades out.
-        static PlayerManager.Player Recruit(string name)
+        internal static PlayerManager.Player Recruit(string name)
         {
             NPCReturnGroup recruit = GameHost.BuildRecruit(name, new Vector3(6, 0, 3));
             GameHost.Wait(2.5f);

@@ -345,7 +345,7 @@ namespace Game.Tests
         // ---- debug console and panel ----
 
         // The quote key opens the console; each line is typed into its field and Enter runs it.
-        static ConsoleCommandUI Console(params string[] lines)
+        internal static ConsoleCommandUI Console(params string[] lines)
         {
             ConsoleCommandUI console = TestHost.Find<ConsoleCommandUI>();
             if (!GameHost.Get<GameObject>(console, "console").activeSelf) GameHost.PressKey(KeyCode.Quote);

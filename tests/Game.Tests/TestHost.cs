@@ -94,6 +94,13 @@ namespace Game.Tests
             return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
         }
 
+        /// <summary>The party walks into a trap that deals the damage to each member [TrapDeathDamages].</summary>
+        public static void Hurt(int damage)
+        {
+            Touch(GameHost.BuildDeathTrap(PlayerMovement.Instance.transform.position, damage));
+            GameHost.RunUntil(() => false, 3);
+        }
+
         /// <summary>A new active GameObject holding a component of type T.</summary>
         public static T Make<T>(string name = null) where T : Component
         {

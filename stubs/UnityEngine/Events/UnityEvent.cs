@@ -16,15 +16,15 @@ namespace UnityEngine.Events
         // Instantiate starts without them, as in Unity.
         [NonSerialized] List<Delegate> m_Calls;
         // Persistent listeners are serialized: Instantiate keeps them, pointing at the copy's target;
-        // RemoveAllListeners leaves them.
-        [Serializable] class PersistentCall { public Object target; public string methodName; }
+        // RemoveAllListeners leaves them. One may carry the inspector's static bool argument instead of the event's.
+        [Serializable] class PersistentCall { public Object target; public string methodName; public bool hasBoolArgument; public bool boolArgument; }
         List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         List<Delegate> Calls { get { return m_Calls ?? (m_Calls = new List<Delegate>()); } }
 
         internal void AddCall(Delegate call) { if (call != null) Calls.Add(call); }
         internal void RemoveCall(Delegate call) { Calls.RemoveAll(c => c.Equals(call)); }
-        internal void AddPersistentCall(Object target, string methodName) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
+        internal void AddPersistentCall(Object target, string methodName, bool? argument) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, hasBoolArgument = argument.HasValue, boolArgument = argument ?? false }); }
 
         // The persistent listeners (a method taking the event's argument, or none), then those added from
         // code; one added or removed while the event runs takes effect from the next Invoke.
@@ -34,6 +34,12 @@ namespace UnityEngine.Events
             foreach (var p in m_PersistentCalls)
             {
                 if (p.target == null) continue;
+                if (p.hasBoolArgument)
+                {
+                    var call = p;
+                    calls.Add((UnityAction)(() => UnityEngine.Lifecycle.Call(call.target, call.methodName, call.boolArgument, true)));
+                    continue;
+                }
                 var m = (arg0 == null ? null : UnityEngine.Lifecycle.FindMethod(p.target.GetType(), p.methodName, 1)) ?? UnityEngine.Lifecycle.FindMethod(p.target.GetType(), p.methodName, 0);
                 calls.Add(m.CreateDelegate(m.GetParameters().Length == 0 ? typeof(UnityAction) : typeof(UnityAction<>).MakeGenericType(arg0), p.target));
             }
