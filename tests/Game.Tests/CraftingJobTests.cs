@@ -375,9 +375,10 @@ namespace Game.Tests
         [Fact]
         public void TheNightmareOfALevelIsTheLastRuleWhoseMinimumIsReachedAndTheHardestPastTheLastRule()
         {
+            // The developer console's XP raises the hero from level to level.
             var picked = new[] { 1, 4, 5, 9, 10, 24, 25, 40 }.Select(level =>
             {
-                hero.attributes.currentLevel = level;
+                while (hero.attributes.currentLevel < level) PuzzleQuestJobTests.Console("XPAdd " + (hero.attributes.nextXPLevel - hero.attributes.currentXp));
                 return NightmareManager.Instance.ReturnNightmareLevelToLoad().ToString().Substring("Nightmare_".Length);
             });
 

@@ -359,10 +359,8 @@ namespace Game.Tests
         public void AThiefWhoFailsTheLockWaitsForHisNextLevelBeforeTryingAgain()
         {
             ChestBox chest = GameHost.BuildChest(Level, new Vector3(5, 0, 3), Stand, "PrisonChest", ResourcesEnum.KeyType.IronKey);
-            PlayerManager.Instance.CreateRandomCharacter("Vesk", true, true);
-            PlayerManager.Player thief = PlayerManager.Instance.ReturnAllCharacterInTeam().First(p => p.attributes.name == "Vesk");
-            thief.attributes.playerClass = Classes.Class.Thief;
-            thief.attributes.currentLevel = 1;
+            // Vesk, a thief of level 1, joins the party.
+            PlayerManager.Player thief = PartyJobTests.Recruit("Vesk");
             GameHost.RunUntil(() => false, 3);
             string id = chest.GetComponent<GUIDGenerator>()._id;
 
@@ -379,7 +377,10 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 60);
             Assert.True(chest.isLocked);
 
-            thief.attributes.currentLevel = 2;
+            // The developer console's XP, shared by the party, takes him to level 2.
+            PuzzleQuestJobTests.Console("XPAdd " + 2 * (thief.attributes.nextXPLevel - thief.attributes.currentXp));
+            GameHost.PressKey(KeyCode.Quote);
+            Assert.Equal(2, thief.attributes.currentLevel);
             UnityEngine.Random.InitState(14);
             PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 60);
