@@ -242,6 +242,8 @@ public static partial class GameHost
         Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
         // [AddNewNPC.QuestCompleted → Sign.CloseNPCUIMenu] the recruit's description panel
         Set(canvasManager, "npcInformationGO", Ui("NPCInformation", mainCanvas.transform));
+        // [UIShowFireCampButton → ShowFireCampRestButton shows it by the selected camp: UIFireCampButtons rests there]
+        Set(Add<Button>("FireCampRestButton", Get<CanvasGroup>(canvasManager, "myFireCampRestCanvas").transform).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
         return mainCanvas;
     }
 

@@ -141,23 +141,36 @@ namespace Game.Tests
         [Fact]
         public void APotionDrunkFromTheHandHealsAndTheRestOfItsStackStaysInTheHand()
         {
-            Hero.attributes.maxHealth = 100;
-            Hero.attributes.currentHealth = 40;
+            TestHost.Hurt(31);
             TestHost.Carry("MinorPotionHealing", 2);
             GameHost.PutInHand("MinorPotionHealing", true);
             Assert.Equal(new[] { "MinorPotionHealingx2@RightHand[7]" }, Inventory());
 
             ClickHand(true, Button.Right);
-            Assert.Equal(70, Hero.attributes.currentHealth);
+            Assert.Equal(Hero.attributes.maxHealth - 1, Hero.attributes.currentHealth);
             // The empty flask goes to the backpack while a potion is left in the hand.
             Assert.Equal(new[] { "MinorPotionHealingx1@RightHand[7]", "PotionEmptyx1@BackPack[0]" }, Inventory());
             Assert.Equal(("MinorPotionHealing", 1), (Portrait.RightHandItem.resourcesItem.itemName, Portrait.RightHandItem.resourcesItem.currentStackable));
 
             GameHost.PressKey(KeyCode.Alpha2);
-            Assert.Equal(100, Hero.attributes.currentHealth);
+            Assert.Equal(Hero.attributes.maxHealth, Hero.attributes.currentHealth);
             // The last potion's flask takes its slot, and the hand is empty.
             Assert.Equal(new[] { "PotionEmptyx1@BackPack[0]", "PotionEmptyx1@RightHand[7]" }, Inventory());
             Assert.Null(Portrait.RightHandItem);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AScrollReadFromTheHandCastsItsHealingSpellAndIsUsedUp()
+        {
+            TestHost.Hurt(30);
+            TestHost.Carry("ScrollOfHeal", 2);
+            GameHost.PutInHand("ScrollOfHeal", true);
+
+            ClickHand(true, Button.Right);
+
+            Assert.Equal(Hero.attributes.maxHealth - 10, Hero.attributes.currentHealth);
+            Assert.Equal(new[] { "ScrollOfHealx1@RightHand[7]" }, Inventory());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -346,10 +359,8 @@ namespace Game.Tests
         public void AThiefWhoFailsTheLockWaitsForHisNextLevelBeforeTryingAgain()
         {
             ChestBox chest = GameHost.BuildChest(Level, new Vector3(5, 0, 3), Stand, "PrisonChest", ResourcesEnum.KeyType.IronKey);
-            PlayerManager.Instance.CreateRandomCharacter("Vesk", true, true);
-            PlayerManager.Player thief = PlayerManager.Instance.ReturnAllCharacterInTeam().First(p => p.attributes.name == "Vesk");
-            thief.attributes.playerClass = Classes.Class.Thief;
-            thief.attributes.currentLevel = 1;
+            // Vesk, a thief of level 1, joins the party.
+            PlayerManager.Player thief = PartyJobTests.Recruit("Vesk");
             GameHost.RunUntil(() => false, 3);
             string id = chest.GetComponent<GUIDGenerator>()._id;
 
@@ -366,7 +377,10 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 60);
             Assert.True(chest.isLocked);
 
-            thief.attributes.currentLevel = 2;
+            // The developer console's XP, shared by the party, takes him to level 2.
+            TestHost.Console("XPAdd " + 2 * (thief.attributes.nextXPLevel - thief.attributes.currentXp));
+            GameHost.PressKey(KeyCode.Quote);
+            Assert.Equal(2, thief.attributes.currentLevel);
             UnityEngine.Random.InitState(14);
             PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 60);
