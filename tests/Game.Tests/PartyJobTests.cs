@@ -107,7 +107,7 @@ namespace Game.Tests
             int levelUps = 0;
             PlayerFormulas.OnPlayerLevelup count = () => levelUps++;
             PlayerFormulas.PlayerLevelup += count;
-            int hp = maelis.attributes.maxHealth;
+            (int hp, int mp, int points) = (maelis.attributes.maxHealth, maelis.attributes.maxMana, maelis.attributes.availableSkillPoints);
             try
             {
                 GameHost.PointerClick(hand.gameObject, PointerEventData.InputButton.Right);
@@ -120,7 +120,7 @@ namespace Game.Tests
 
             Assert.False(Holds(maelis, "SpiritOfLore"));
             Assert.Equal(2, maelis.attributes.currentLevel);
-            Assert.Equal(hp + 5, maelis.attributes.maxHealth);
+            Assert.Equal((hp + 5, mp + 2, points + 2), (maelis.attributes.maxHealth, maelis.attributes.maxMana, maelis.attributes.availableSkillPoints));
             Assert.Equal(maelis.attributes.maxHealth, maelis.attributes.currentHealth);
             Assert.True(levelUps >= 2);
             Assert.True(TestHost.Find<UICharacterLevelUp>().gameObject.activeSelf);
