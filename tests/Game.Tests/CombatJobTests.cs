@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -69,7 +70,12 @@ namespace Game.Tests
             Assert.InRange(spider.MyCreature.hp, fullHP - 40, fullHP - 1);
             Assert.True(InRightHand(maelis).currentDurability < InRightHand(maelis).maxDurability);
 
-            for (int i = 0; i < 60 && !spider.IsDead; i++) Swing();
+            // Then right mouse clicks on the sword's hand until the spider dies.
+            for (int i = 0; i < 60 && !spider.IsDead; i++)
+            {
+                GameHost.PointerClick(GameHost.Hand(true).gameObject, PointerEventData.InputButton.Right);
+                GameHost.RunUntil(() => false, 120);
+            }
             Assert.True(spider.IsDead);
             Assert.True(maelis.attributes.currentXp > 0);
             Assert.False(CombatManager.Instance.IsTeamInCombat);
