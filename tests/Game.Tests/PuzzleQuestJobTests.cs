@@ -104,9 +104,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheWrongKeyLeavesTheKeyHoleLockedAndTheKeyOnTheMouse()
+        public void AnEmptyHandOrTheWrongKeyLeavesTheKeyHoleLockedAndTheKeyOnTheMouse()
         {
             Play();
+            ClickObject("KeyHole");
             Carry("GoldKey", 1);
             ClickObject("KeyHole");
 
@@ -307,6 +308,9 @@ namespace Game.Tests
             Assert.Equal(InventoryManager.InventorySection.Quests, Carried("Torch").inventorySection);
             Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
             Assert.StartsWith("New quest", DialogueManager.instance.alertMessage);
+            GameHost.PressKey(KeyCode.L);
+            Assert.Equal("The lost key", TestHost.Find<StandardUIQuestLogWindowOverride>().quests.Single().Heading.text);
+            GameHost.PressKey(KeyCode.L);
 
             Collider party = PlayerMovement.Instance.GetComponent<Collider>();
             PlayerLoop.SendMessage(TestHost.Find<ColliderEvent>(x => x.name == "OldCells").gameObject, "OnTriggerEnter", party);
@@ -417,6 +421,12 @@ namespace Game.Tests
 
             GameHost.PressKey(KeyCode.T);
             Assert.True(PlayerMovement.Instance.IgnoreTiles);
+            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, new Vector3(5, 0, 3), 1, 3, GameHost.CreaturePrefab("Spider"));
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<CreatureHP>()?.CreatureAbility?.MyCreatureIsAssigned == true, 600));
+            CreatureHP spider = UnityEngine.Object.FindAnyObjectByType<CreatureHP>();
+            GameHost.PressKey(KeyCode.K);
+            GameHost.Wait(1f);
+            Assert.True(spider == null || spider.MyCreature.hp <= 0);
             bool cursor = Cursor.visible;
             GameHost.PressKey(KeyCode.Alpha0);
             GameHost.PressKey(KeyCode.H);
