@@ -54,6 +54,7 @@ public static partial class GameHost
         if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
+        if (level == LevelManager.AllLevels.PrisonCells) BuildQuestHint(root.transform);
         foreach (var tile in tiles) BuildFloor(root.transform, tile);
     }
 
@@ -1174,5 +1175,27 @@ public static partial class GameHost
         mouse.OnMouseExitEvent.AddListener(rift.OnPlayerMouseExit);
         go.SetActive(true);
         return rift;
+    }
+
+    // [QuestTriggerUpdate: a change of a quest re-fires the volume's ColliderEvent for the party standing in it;
+    // ColliderEvent.TriggerEnter → QuestTriggerBark.TriggerBark, wired as the inspector does: while FindTheKey
+    // is Active, the party's hint that the key is missing (HintManager.PlayHintBark), once] a hint volume
+    // around the spawn point, where the party talks to Joymanda, on the Ignore Raycast layer as trigger
+    // volumes are.
+    static void BuildQuestHint(Transform level)
+    {
+        var volume = Child("KeyHint", level);
+        volume.layer = 2;
+        volume.transform.position = new Vector3(3, 0, 3);
+        volume.AddComponent<BoxCollider>();
+        var bark = volume.AddComponent<QuestTriggerBark>();
+        Set(bark, "hintType", HintManager.HintType.ItemMissing);
+        bark.questName = "FindTheKey";
+        bark.currentValideQuestState = QuestState.Active;
+        bark.ifFalsePlayBarkVariable = "KeyHintPlayed";
+        var colliderEvent = volume.AddComponent<ColliderEvent>();
+        Set(colliderEvent, "triggerForPlayerOnly", true);
+        colliderEvent.TriggerEnter.AddListener(_ => bark.TriggerBark());
+        volume.AddComponent<QuestTriggerUpdate>();
     }
 }

@@ -346,6 +346,23 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void TheHintVolumeWhereThePartyStandsBarksOnceHerQuestIsAccepted()
+        {
+            Play();
+            TextMeshProUGUI bark = TestHost.Find<StandardBarkUI>(x => x.name == "HintActor").barkText;
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            GameHost.Wait(1.5f);
+            Assert.Equal("", bark.text);
+
+            Answer(TalkToJoymanda(), "I will find it.");
+            Assert.True(GameHost.RunUntil(() => bark.text != "", 300));
+
+            Assert.Equal("The key must be in one of these cells.", bark.text);
+            Assert.True(DialogueLua.GetVariable("KeyHintPlayed").asBool);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- debug console and panel ----
 
         static PlayerManager.Player Hero { get { return PlayerManager.Instance.ReturnCharacterPlayer(); } }
