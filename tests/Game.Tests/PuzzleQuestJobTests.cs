@@ -104,9 +104,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheWrongKeyLeavesTheKeyHoleLockedAndTheKeyOnTheMouse()
+        public void AnEmptyHandOrTheWrongKeyLeavesTheKeyHoleLockedAndTheKeyOnTheMouse()
         {
             Play();
+            ClickObject("KeyHole");
             Carry("GoldKey", 1);
             ClickObject("KeyHole");
 
@@ -307,6 +308,9 @@ namespace Game.Tests
             Assert.Equal(InventoryManager.InventorySection.Quests, Carried("Torch").inventorySection);
             Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
             Assert.StartsWith("New quest", DialogueManager.instance.alertMessage);
+            GameHost.PressKey(KeyCode.L);
+            Assert.Equal("The lost key", TestHost.Find<StandardUIQuestLogWindowOverride>().quests.Single().Heading.text);
+            GameHost.PressKey(KeyCode.L);
 
             Collider party = PlayerMovement.Instance.GetComponent<Collider>();
             PlayerLoop.SendMessage(TestHost.Find<ColliderEvent>(x => x.name == "OldCells").gameObject, "OnTriggerEnter", party);
@@ -339,6 +343,23 @@ namespace Game.Tests
             Assert.Equal(QuestState.Offered, QuestLog.GetQuestState("FindTheKey"));
             Assert.Equal(QuestState.Active, QuestLog.GetQuestEntryState("FindTheKey", 1));
             Assert.Null(Carried("Torch"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheHintVolumeWhereThePartyStandsBarksOnceHerQuestIsAccepted()
+        {
+            Play();
+            TextMeshProUGUI bark = TestHost.Find<StandardBarkUI>(x => x.name == "HintActor").barkText;
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            GameHost.Wait(1.5f);
+            Assert.Equal("", bark.text);
+
+            Answer(TalkToJoymanda(), "I will find it.");
+            Assert.True(GameHost.RunUntil(() => bark.text != "", 300));
+
+            Assert.Equal("The key must be in one of these cells.", bark.text);
+            Assert.True(DialogueLua.GetVariable("KeyHintPlayed").asBool);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -417,6 +438,12 @@ namespace Game.Tests
 
             GameHost.PressKey(KeyCode.T);
             Assert.True(PlayerMovement.Instance.IgnoreTiles);
+            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, new Vector3(5, 0, 3), 1, 3, GameHost.CreaturePrefab("Spider"));
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<CreatureHP>()?.CreatureAbility?.MyCreatureIsAssigned == true, 600));
+            CreatureHP spider = UnityEngine.Object.FindAnyObjectByType<CreatureHP>();
+            GameHost.PressKey(KeyCode.K);
+            GameHost.Wait(1f);
+            Assert.True(spider == null || spider.MyCreature.hp <= 0);
             bool cursor = Cursor.visible;
             GameHost.PressKey(KeyCode.Alpha0);
             GameHost.PressKey(KeyCode.H);
