@@ -446,6 +446,7 @@ namespace Game.Tests
             Assert.True(rock.harvestingStatus.IsDestroyed);
             Assert.False(rock.GetComponent<BoxCollider>().enabled);
             Assert.Contains("FragmentIronSmallx2@BackPack[0]", Inventory());
+            Assert.Contains("A new item has been added to your inventory!", TestHost.Messages());
             Assert.True(Hero.inventory.Single(x => x.resourcesItem.itemName == "PickAxe").resourcesItem.currentDurability < durability);
             Assert.Empty(PlayerLoop.Exceptions);
         }
