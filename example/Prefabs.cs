@@ -133,6 +133,8 @@ public static partial class GameHost
         parts.creatureAnimController = prefab.AddComponent<CreatureAnimController>();
         parts.creatureAnimController.creatureComponents = parts;
         var death = prefab.AddComponent<CreatureDeath>();
+        // [CreatureDeath.SpawnLoot (CreatureDeath.cs:222)] its loot table, empty unless the prefab lists drops
+        prefab.AddComponent<CreatureLoot>();
         prefab.AddComponent<CreaturePatrol>();
         prefab.AddComponent<HideChildrenOnAwake>().hideAll = false;
         Set(parts.creatureHP, "creatureDmgInfo", DamageTextPrefab());

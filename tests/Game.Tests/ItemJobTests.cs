@@ -392,17 +392,20 @@ namespace Game.Tests
         [Fact]
         public void ADyingCreatureDropsItsSureLootAndALootGeneratorSpawnsItsTableOnAFreeTile()
         {
-            var creature = new GameObject("Rat");
-            creature.transform.SetParent(Level, false);
-            creature.transform.position = new Vector3(6, 0.5f, 3);
-            creature.AddComponent<GUIDGenerator>();
-            var loot = creature.AddComponent<CreatureLoot>();
-            loot.creatureSpawnItems.Add(new CreatureLoot.CreatureSpawnItem { itemToSpawn = Raw(ResourcesEnum.RawType.BoneShard, 3), percentDropSuccess = 1 });
-
-            // As CreatureDeath.SpawnLoot calls it when the creature dies.
-            loot.SpawnLootOnDeath(new Creatures(), creature.transform);
-            GameHost.RunUntil(() => false, 3);
-            Assert.NotNull(WorldItem("BoneShard"));
+            // A spider whose prefab lists a sure drop, killed by the sword in the hand.
+            GameObject spiderPrefab = GameHost.CreaturePrefab("Spider");
+            spiderPrefab.GetComponent<CreatureLoot>().creatureSpawnItems.Add(new CreatureLoot.CreatureSpawnItem { itemToSpawn = Raw(ResourcesEnum.RawType.BoneShard, 3), percentDropSuccess = 1 });
+            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, new Vector3(6, 0, 3), 1, 3, spiderPrefab);
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<CreatureHP>()?.CreatureAbility?.MyCreatureIsAssigned == true, 600));
+            CreatureHP spider = UnityEngine.Object.FindAnyObjectByType<CreatureHP>();
+            TestHost.Carry("Sword");
+            GameHost.PutInHand("Sword", true);
+            for (int i = 0; i < 90 && !spider.IsDead; i++)
+            {
+                GameHost.PressKey(KeyCode.Alpha2);
+                GameHost.RunUntil(() => false, 120);
+            }
+            Assert.True(GameHost.RunUntil(() => WorldItem("BoneShard") != null, 600));
             Assert.Equal(new[] { "BoneShardx3" }, Dropped());
 
             // The table's flower (probability 1) on the only tile not next to the party.
