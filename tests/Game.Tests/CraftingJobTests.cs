@@ -83,6 +83,13 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
         }
 
+        // The debug panel's button wears every item the party carries.
+        static void WearTheParty()
+        {
+            var debug = TestHost.Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.decreaseDurability) && GameHost.Click(debug.openPanel));
+        }
+
         static Button CraftButton { get { return GameHost.Get<Button>(UICraftingItemCreation.Instance, "myCraftingButton"); } }
 
         // Picks up the item's icon in the crafting panel's inventory and drops it in a manual slot.
@@ -186,7 +193,8 @@ namespace Game.Tests
         {
             TestHost.Carry("IronSword");
             var sword = hero.inventory.Single(i => i.resourcesItem.itemName == "IronSword").resourcesItem;
-            sword.currentDurability = 40;
+            WearTheParty();
+            Assert.True(sword.currentDurability < 100);
             TestHost.Carry("Wood", 3);
             EnterStation(Station.Blacksmith);
             OpenRecipes();
@@ -207,7 +215,7 @@ namespace Game.Tests
         public void AwayFromAForgeTheWornSwordCannotBeRepaired()
         {
             TestHost.Carry("IronSword");
-            hero.inventory.Single(i => i.resourcesItem.itemName == "IronSword").resourcesItem.currentDurability = 40;
+            WearTheParty();
             TestHost.Carry("Wood", 3);
 
             GameHost.PressKey(KeyCode.C);
@@ -271,6 +279,7 @@ namespace Game.Tests
             Assert.Equal(Level.Tier2, building.buildingLevel);
             Assert.Equal(Level.Tier2, BuildingManager.Instance.ReturnBuildingStatus(building.GetComponent<GUIDGenerator>()._id, out _));
             Assert.Equal(Level.Tier2, PlayerCraftingLocation.instance.CurrentBuildingTier);
+            Assert.True(GameHost.Get<GameObject>(building, "StateGroup").transform.GetChild(1).gameObject.activeSelf);
             Assert.Equal((1, 1), (Count(hero, "Wood"), Count(hero, "Stone")));
             Assert.Empty(PlayerLoop.Exceptions);
         }
