@@ -74,14 +74,15 @@ public class UICharacterInGame : MonoBehaviour, IBeginDragHandler, IEndDragHandl
     private List<UICharacterInGameRemoveItem> UICharacterInGameRemoveItems { get; set; } = new List<UICharacterInGameRemoveItem>();
 
     /// <summary>
-    /// Null when indexPosInCharactersList is still -1. The drop branch in OpenOrAddToInventory
+    /// Null when indexPosInCharactersList is still -1, or past the list (a portrait left from before a
+    /// save with fewer characters was loaded, until the level's load replaces it). The drop branch in OpenOrAddToInventory
     /// dereferences it without a check.
     /// </summary>
     public PlayerManager.Player MyPlayer
     {
         get
         {
-            if (indexPosInCharactersList < 0)
+            if (indexPosInCharactersList < 0 || indexPosInCharactersList >= PlayerManager.Instance.charactersInfo.Count)
             {
                 //This can happen when the character is the quest character, for scengenerators
                 return null;

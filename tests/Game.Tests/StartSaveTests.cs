@@ -45,13 +45,20 @@ namespace Game.Tests
             return players.Where(p => p.attributes.isInTeam).Select(p => p.attributes.name).ToArray();
         }
 
-        // The in-game options, opened as UIMainWindow opens them (its option button, Escape).
+        // The in-game options, opened and closed as the player does (O opens them, Escape closes them, through
+        // UIMainWindow).
         static GameObject Options(bool open)
         {
-            GameObject options = TestHost.Find<UIPauseGame>().gameObject;
-            options.SetActive(open);
-            PlayerLoop.RunFrame();
+            GameObject options = UIMainWindow.instance.option;
+            if (options.activeSelf != open) GameHost.PressKey(open ? KeyCode.O : KeyCode.Escape);
             return options;
+        }
+
+        // The party steps a tile with the key and waits until the step is done.
+        static void Step(KeyCode key)
+        {
+            GameHost.PressKey(key);
+            GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
         }
 
         [Fact]
@@ -173,9 +180,14 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             GameHost.PressKey(KeyCode.F5);
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
-            maelis.attributes.currentHealth = 1;
-            PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
-            PlayerPositionManager.Instance.SetPlayerTransform(new Vector3(6, 0, 3), Quaternion.identity);
+            string[] items = maelis.inventory.Select(i => i.resourcesItem.itemName).ToArray();
+            int health = maelis.attributes.currentHealth;
+            TestHost.Hurt(10);
+            Assert.Equal(health - 10, maelis.attributes.currentHealth);
+            PartyJobTests.Recruit("Wynne");
+            TestHost.Carry("Torch");
+            Step(KeyCode.A);
+            Assert.Equal(new Vector3(3, 0, 6), PlayerMovement.Instance.transform.position);
             int reloaded = 0;
             SaveGameManager.OnSaveGameIsReloaded count = () => reloaded++;
             SaveGameManager.SaveGameIsReloaded += count;
@@ -192,7 +204,8 @@ namespace Game.Tests
             Assert.Equal(1, reloaded);
             PlayerManager.Player restored = Assert.Single(PlayerManager.Instance.ReturnAllCharacterInTeam());
             Assert.Equal("Maelis", restored.attributes.name);
-            Assert.NotEqual(1, restored.attributes.currentHealth);
+            Assert.Equal(health, restored.attributes.currentHealth);
+            Assert.Equal(items, restored.inventory.Select(i => i.resourcesItem.itemName));
             Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -201,7 +214,7 @@ namespace Game.Tests
         public void ASlotOfTheLoadListAndResumeOnTheMenuReloadASave()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
+            PartyJobTests.Recruit("Wynne");
 
             Options(true);
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.LoadGame)));
@@ -209,7 +222,7 @@ namespace Game.Tests
             Assert.True(GameHost.WaitForLevel());
             Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
 
-            PlayerManager.Instance.CreateRandomCharacter("Wynne", true, true);
+            PartyJobTests.Recruit("Bran");
             Options(true);
             Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => !b.isConfirmQuittingMainMenu)));
             Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => b.isConfirmQuittingMainMenu)));
@@ -249,10 +262,10 @@ namespace Game.Tests
         public void QuickSavingSavingUnderANameOverwritingAndDeletingWriteFilesThatReadBack()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            PlayerManager.Instance.CreateRandomCharacter("Osric", true, true);
+            string mate = PartyJobTests.Recruit("Bran").attributes.name;
 
             GameHost.PressKey(KeyCode.F5);
-            Assert.Equal(new[] { "Maelis", "Osric" }, TeamIn("quicksave.sav"));
+            Assert.Equal(new[] { "Maelis", mate }, TeamIn("quicksave.sav"));
             Assert.Contains("Game saved.", TestHost.Messages());
 
             Options(true);
@@ -261,12 +274,12 @@ namespace Game.Tests
             GameHost.Get<TMP_InputField>(TestHost.Find<UIButtonSaveNewFile>(), "inputField").text = "Before the guard";
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveNewFile>()));
             Assert.Equal("Before the guard", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav").saveGameDesc);
-            Assert.Equal(new[] { "Maelis", "Osric" }, TeamIn("savegame2.sav"));
+            Assert.Equal(new[] { "Maelis", mate }, TeamIn("savegame2.sav"));
 
             // Overwrite the start save from its slot; it keeps its name and takes the party now.
             Assert.True(GameHost.Click(ButtonOf<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled)));
             Assert.True(GameHost.Click(ButtonOf<UIButtonOverwriteSaveFile>()));
-            Assert.Equal(new[] { "Maelis", "Osric" }, TeamIn("savegame1.sav"));
+            Assert.Equal(new[] { "Maelis", mate }, TeamIn("savegame1.sav"));
             Assert.Equal("Prison Cells (Start)", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame1.sav").saveGameDesc);
 
             // Delete the named save from its slot's delete button and the popup.
@@ -299,7 +312,9 @@ namespace Game.Tests
         public void F5InCombatIsRefused()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            CombatManager.Instance.IsTeamInCombat = true;
+            // A spider from a generator three tiles away comes at the party.
+            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, new Vector3(12, 0, 3), 1, 3, GameHost.CreaturePrefab("Spider"));
+            Assert.True(GameHost.RunUntil(() => CombatManager.Instance.IsTeamInCombat, 1200));
 
             GameHost.PressKey(KeyCode.F5);
 
