@@ -54,13 +54,6 @@ namespace Game.Tests
             return options;
         }
 
-        // The party steps a tile with the key and waits until the step is done.
-        static void Step(KeyCode key)
-        {
-            GameHost.PressKey(key);
-            GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
-        }
-
         [Fact]
         public void LoadingTheLevelGroupWaitsForAKeyThenPlacesThePartyAtTheSpawnPoint()
         {
@@ -186,7 +179,8 @@ namespace Game.Tests
             Assert.Equal(health - 10, maelis.attributes.currentHealth);
             PartyJobTests.Recruit("Wynne");
             TestHost.Carry("Torch");
-            Step(KeyCode.A);
+            GameHost.PressKey(KeyCode.A);
+            GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
             Assert.Equal(new Vector3(3, 0, 6), PlayerMovement.Instance.transform.position);
             int reloaded = 0;
             SaveGameManager.OnSaveGameIsReloaded count = () => reloaded++;
@@ -331,6 +325,14 @@ namespace Game.Tests
             Assert.True(PauseGame.GameIsPaused);
             Options(false);
             Assert.False(PauseGame.GameIsPaused);
+
+            // In game, closing the window asks in BaseLevel's popup; No closes it.
+            Application.Quit();
+            PlayerLoop.RunFrame();
+            UIQuitGame inGame = TestHost.Find<UIQuitGame>(q => q.isActiveAndEnabled);
+            Assert.Equal("BaseLevel", inGame.gameObject.scene.name);
+            Assert.True(GameHost.Click(inGame.transform.parent.GetComponentInChildren<UICloseMenu>().GetComponent<Button>()));
+            Assert.False(inGame.isActiveAndEnabled);
 
             Options(true);
             Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => !b.isConfirmQuittingMainMenu)));
