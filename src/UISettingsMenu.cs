@@ -128,8 +128,10 @@ public class UISettingsMenu : MonoBehaviour
                 SettingsManager.Instance.CancelSettings();
             }
         }
-        // Cleared after saving or cancelling so the next section starts with no pending changes.
+        // Cleared after saving or cancelling so the next section starts with no pending changes,
+        // and told to the Apply button.
         SettingsManager.Instance.SettingsHaveBeenChanged = false;
+        SettingsManager.Instance.SettingsHaveChanged(false);
         for (int i = 0; i < uISettingsButtonLists.Count; i++)
         {
             // Compares categories rather than indices, so several buttons sharing one category all
