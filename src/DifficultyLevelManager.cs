@@ -149,7 +149,8 @@ public class DifficultyLevelManager : MonoBehaviour
 
         if (SaveGameManager.Instance)
         {
-            var currentSaveGameStats = SaveGameManager.Instance.ReturnCurrentSaveGameStats();
+            // The save being played, not the newest one
+            var currentSaveGameStats = SaveGameManager.ReturnCurrentSaveGameInfo();
             if (currentSaveGameStats != null)
             {
                 if (currentSaveGameStats.currentNewGamePlusValue > 0)

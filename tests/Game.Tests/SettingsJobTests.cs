@@ -311,6 +311,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFirstCycleSaveLoadedAfterTheNewGamePlusTakesNoNewGamePlusModifiers()
+        {
+            FinishTheGame();
+            PlayerLoop.SendMessage(TestHost.Find<UISettingsNewGamePlus>().gameObject, "OnMouseDown");
+            Assert.True(GameHost.WaitForLevel());
+            DifficultyLevelManager.Instance.ReturnCurrentNGPlusModifiers(out float hpPlus, out _, out _);
+            Assert.True(hpPlus > 1f);
+
+            // The in-game options' load list, then the finished game's save.
+            TestHost.Find<UIPauseGame>().gameObject.SetActive(true);
+            PlayerLoop.RunFrame();
+            Assert.True(GameHost.Click(TestHost.Find<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.LoadGame).GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled).GetComponent<Button>()));
+            Assert.True(GameHost.WaitForLevel());
+
+            DifficultyLevelManager.Instance.ReturnCurrentNGPlusModifiers(out float hp, out float xp, out float dmg);
+            Assert.Equal((1f, 1f, 1f), (hp, xp, dmg));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void WithNoFinishedGameTheNewGamePlusPropIsOff()
         {
             UISettingsNewGamePlus prop = TestHost.Find<UISettingsNewGamePlus>();
