@@ -40,6 +40,7 @@ public static partial class GameHost
         var settings = BuildSettingsPage(options.transform);
         var credits = Ui("Credits", options.transform);
         var background = Ui("Background", canvas.transform);
+        background.transform.SetAsFirstSibling(); // behind the options, which are drawn last [UISettingsCloseMenu.Update:24]
         foreach (var panel in new[] { options, saveGames, settings, credits, background }) panel.SetActive(false);
         Set(menu, "options", options);
         Set(menu, "saveGames", saveGames);
@@ -96,6 +97,7 @@ public static partial class GameHost
     {
         var newGame = menu.gameObject.AddComponent<UIMainMenuNewGame>();
         var creator = Ui("CharacterCreator", menu.transform);
+        creator.transform.SetAsFirstSibling(); // behind the options, which are drawn last [UISettingsCloseMenu.Update:24]
         creator.SetActive(false);
         Set(newGame, "custoScreen", creator);
 

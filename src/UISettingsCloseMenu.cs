@@ -19,6 +19,10 @@ public class UISettingsCloseMenu : UICloseMenu
 
         if(Input.GetKeyDown(this.keyPressed))
         {
+            // During a key capture the key only cancels the capture [UISettingsKeySet.OnGUI]
+            foreach (UISettingsKeySet keySet in menuToClose.GetComponentsInChildren<UISettingsKeySet>())
+                if (keySet.TextFieldBehavior == keySet) return;
+
             // Only the topmost menu reacts to the key, so one press never closes several stacked
             // menus.
             if(this.menuToClose.transform.parent.IsLastSibling())

@@ -15,7 +15,7 @@ public class UISettingsKeySet : MonoBehaviour
     /// called.
     /// </summary>
     private UISettingsKeys UISettingsKeys { get; set; }
-    private UISettingsKeySet TextFieldBehavior { get; set; }
+    public UISettingsKeySet TextFieldBehavior { get; private set; }
     
     private KeyCode EnteredKeyCode { get; set; }
     private bool IsNumPadKey {get; set;}

@@ -162,5 +162,16 @@ namespace Game.Tests
             Assert.False(GameHost.Get<GameObject>(slot.uICharacterInGameUpdate, "spellPanel").activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void ManyMessagesAtOnceShowAtMostFiveAndAllAreGoneAfterTheirFiveSeconds()
+        {
+            // F9 with no quick save says so each time.
+            for (int i = 0; i < 8; i++) GameHost.PressKey(KeyCode.F9);
+            Assert.Equal(5, TestHost.Messages().Length);
+            GameHost.Wait(5.2f);
+            Assert.Empty(TestHost.Messages());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }

@@ -195,6 +195,7 @@ namespace Game.Tests
 
             Assert.Equal("I", KeyShown(inventory));
             Assert.Equal("I", GameHost.Get<TMP_InputField>(inventory, "inputField").text);
+            Assert.True(TestHost.Find<UISettingsCloseMenu>().menuToClose.activeSelf);
             Assert.False(SettingsManager.Instance.SettingsHaveBeenChanged);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -266,6 +267,22 @@ namespace Game.Tests
             Assert.Equal(("French", "Français"), (LocalizationManager.CurrentLanguage, LocalizationManager.GetTranslation("LanguageCode")));
             TestHost.Console("SetLocalization zz");
             Assert.Equal("French", LocalizationManager.CurrentLanguage);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void EscapeWithAChangePendingAsksThenWithNothingPendingClosesTheSettings()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Game);
+            GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "cameraHorizontal").isOn = true;
+            GameObject settings = TestHost.Find<UISettingsCloseMenu>().menuToClose;
+
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.True(settings.activeSelf && Popup("Save").gameObject.activeInHierarchy);
+            Assert.True(GameHost.Click(Popup("Save")));
+            Assert.True(SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.False(settings.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
