@@ -377,6 +377,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTeamEnteringASecretsAchievementVolumeRaisesItsStatAndAchievement()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            // A level's achievement volume [ColliderEvent → SteamworksAchievementTrigger.TriggerEnteredEvent].
+            GameObject volume = new GameObject("SecretArea");
+            volume.AddComponent<BoxCollider>();
+            SteamworksAchievementTrigger trigger = volume.AddComponent<SteamworksAchievementTrigger>();
+            GameHost.Set(trigger, "achievement", SteamworksAchievements.AchievementEnums.CompleteSecret01);
+            volume.AddComponent<ColliderEvent>().TriggerEnter.AddListener(trigger.TriggerEnteredEvent);
+
+            PlayerLoop.SendMessage(volume, "OnTriggerEnter", new GameObject("Crate").AddComponent<BoxCollider>());
+            GameHost.Wait(1.5f);
+            Assert.Equal(0, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
+            TestHost.Touch(trigger);
+
+            Assert.True(GameHost.RunUntil(() => new Achievement("ACH_CompleteSecret01").State, 600));
+            Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void BeforeTheGameIsFinishedNightmareCannotBeChosen()
         {
             Assert.Equal(new[] { "Hard", "Insane", "Easy", "Normal", "Hard" }, Difficulties());
