@@ -121,6 +121,7 @@ namespace Game.Tests
             Assert.True(GameHost.Click(Popup("Ignore")));
 
             Assert.False(invert.isOn);
+            Assert.False(Apply.interactable);
             Assert.False(SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal || SettingsManager.ModifiedPlayerGlobalSettings.invertCamHorizontal);
             Assert.True(TestHost.Find<UISettingsVSync>().isActiveAndEnabled);
             Assert.False(TestHost.Find<UISettingsGame>().isActiveAndEnabled);
@@ -194,7 +195,32 @@ namespace Game.Tests
 
             Assert.Equal("I", KeyShown(inventory));
             Assert.Equal("I", GameHost.Get<TMP_InputField>(inventory, "inputField").text);
+            Assert.True(TestHost.Find<UISettingsCloseMenu>().menuToClose.activeSelf);
             Assert.False(SettingsManager.Instance.SettingsHaveBeenChanged);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RevertingTheKeysPageRestoresTheDefaultKeysAndKeepsTheOtherPagesSettings()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Game);
+            Toggle invert = GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "cameraHorizontal");
+            invert.isOn = true;
+            Assert.True(GameHost.Click(Apply));
+            Category(SettingsManager.SettingCategory.Keys);
+            UISettingsKeySet inventory = Rebind(nameof(InputsList.kbInputInventory), KeyCode.U);
+            Assert.True(GameHost.Click(Apply));
+
+            Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISettingsConfirm>(), "cancelButton")));
+            Assert.Equal((KeyCode.I, "I"), (InputsList.kbInputInventory, KeyShown(inventory)));
+            Assert.True(SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal);
+
+            // A later change applied on the Game page brings back neither the key nor a default toggle.
+            Category(SettingsManager.SettingCategory.Game);
+            GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap").isOn = true;
+            Assert.True(GameHost.Click(Apply));
+            Assert.Equal(KeyCode.I, InputsList.kbInputInventory);
+            Assert.True(invert.isOn && SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -231,6 +257,32 @@ namespace Game.Tests
 
             Restart();
             Assert.Equal("French", SettingsManager.CurrentPlayerGlobalSettings.currentLanguage);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheConsolesSetLocalizationSwitchesTheLanguageAndAnUnknownCodeChangesNothing()
+        {
+            TestHost.Console("SetLocalization fr");
+            Assert.Equal(("French", "Français"), (LocalizationManager.CurrentLanguage, LocalizationManager.GetTranslation("LanguageCode")));
+            TestHost.Console("SetLocalization zz");
+            Assert.Equal("French", LocalizationManager.CurrentLanguage);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void EscapeWithAChangePendingAsksThenWithNothingPendingClosesTheSettings()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Game);
+            GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "cameraHorizontal").isOn = true;
+            GameObject settings = TestHost.Find<UISettingsCloseMenu>().menuToClose;
+
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.True(settings.activeSelf && Popup("Save").gameObject.activeInHierarchy);
+            Assert.True(GameHost.Click(Popup("Save")));
+            Assert.True(SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal);
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.False(settings.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -276,6 +328,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFirstCycleSaveLoadedAfterTheNewGamePlusTakesNoNewGamePlusModifiers()
+        {
+            FinishTheGame();
+            PlayerLoop.SendMessage(TestHost.Find<UISettingsNewGamePlus>().gameObject, "OnMouseDown");
+            Assert.True(GameHost.WaitForLevel());
+            DifficultyLevelManager.Instance.ReturnCurrentNGPlusModifiers(out float hpPlus, out _, out _);
+            Assert.True(hpPlus > 1f);
+
+            // The in-game options' load list, then the finished game's save.
+            TestHost.Find<UIPauseGame>().gameObject.SetActive(true);
+            PlayerLoop.RunFrame();
+            Assert.True(GameHost.Click(TestHost.Find<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.LoadGame).GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled).GetComponent<Button>()));
+            Assert.True(GameHost.WaitForLevel());
+
+            DifficultyLevelManager.Instance.ReturnCurrentNGPlusModifiers(out float hp, out float xp, out float dmg);
+            Assert.Equal((1f, 1f, 1f), (hp, xp, dmg));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void WithNoFinishedGameTheNewGamePlusPropIsOff()
         {
             UISettingsNewGamePlus prop = TestHost.Find<UISettingsNewGamePlus>();
@@ -300,6 +373,27 @@ namespace Game.Tests
             Assert.True(new Achievement("ACH_CompleteGame").State);
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteGame"));
             Assert.Contains("Nightmare", Difficulties());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheTeamEnteringASecretsAchievementVolumeRaisesItsStatAndAchievement()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            // A level's achievement volume [ColliderEvent → SteamworksAchievementTrigger.TriggerEnteredEvent].
+            GameObject volume = new GameObject("SecretArea");
+            volume.AddComponent<BoxCollider>();
+            SteamworksAchievementTrigger trigger = volume.AddComponent<SteamworksAchievementTrigger>();
+            GameHost.Set(trigger, "achievement", SteamworksAchievements.AchievementEnums.CompleteSecret01);
+            volume.AddComponent<ColliderEvent>().TriggerEnter.AddListener(trigger.TriggerEnteredEvent);
+
+            PlayerLoop.SendMessage(volume, "OnTriggerEnter", new GameObject("Crate").AddComponent<BoxCollider>());
+            GameHost.Wait(1.5f);
+            Assert.Equal(0, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
+            TestHost.Touch(trigger);
+
+            Assert.True(GameHost.RunUntil(() => new Achievement("ACH_CompleteSecret01").State, 600));
+            Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
