@@ -533,9 +533,6 @@ public class SettingsManager : MonoBehaviour
                 }
             case SettingCategory.Game:
             {
-                // In the main menu the difficulty goes back to its default too; in a game it stays
-                if (UIMainMenu.Instance != null)
-                    CurrentPlayerGlobalSettings.difficultyLevel = GameDefaultPlayerGlobalSettings.difficultyLevel;
                 UISettingsGame uiSettingsGame = FindAnyObjectByType<UISettingsGame>();
                 uiSettingsGame.RevertSettingsToDefault();
                 break;
@@ -568,10 +565,8 @@ public class SettingsManager : MonoBehaviour
                 }
         }
 
-        // After setting back to default settings we save the settings (the keys' defaults only
-        // for the keys' page), then the pending changes follow them
-        SaveSettings(false, settingCategory == SettingCategory.Keys);
-        CancelSettings();
+        // After setting back to default settings we save the settings
+        SaveSettings(false, true);
     }
 
     void ApplyChangesSettings(SettingCategory settingCategory)
@@ -676,10 +671,29 @@ public class SettingsManager : MonoBehaviour
     /// </summary>
     public void SaveSettings(bool isSavingModifiedSettings, bool isRevertToDefault)
     {
-        // Copies Modified into Current when applying. On revert, the open page has already put its
-        // own defaults into Current; only the keys take theirs here.
+        // Copies Modified into Current when applying. On revert, both are replaced from
+        // GameDefault just below.
         if (isSavingModifiedSettings)
             CurrentPlayerGlobalSettings = SerializeNewSettings(ModifiedPlayerGlobalSettings); // deep copying settings
+
+        // Reverting settings back to default using default settings
+        if (isRevertToDefault)
+        {
+            // We save difficulty level anyway
+            DifficultyLevelManager.DifficultyLevel saveDifficultyLevel = CurrentPlayerGlobalSettings.difficultyLevel;
+
+            // We revert the settings back to default
+            ModifiedPlayerGlobalSettings = SerializeNewSettings(GameDefaultPlayerGlobalSettings);  // deep copying settings
+            CurrentPlayerGlobalSettings = SerializeNewSettings(GameDefaultPlayerGlobalSettings);    // deep copying settings
+            
+            // Checking if the player is in the main menu scene or not
+            if (UIMainMenu.Instance == null)
+            {
+                // If the player isn't in the main menu scene, we save the difficulty level again
+                ModifiedPlayerGlobalSettings.difficultyLevel = saveDifficultyLevel;
+                CurrentPlayerGlobalSettings.difficultyLevel = saveDifficultyLevel;
+            }
+        }
 
 		// We need to serialize the struct variables
 		UpdateAllKeysInSettings(isSavingModifiedSettings, isRevertToDefault);

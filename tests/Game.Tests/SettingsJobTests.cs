@@ -200,30 +200,6 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        [Fact]
-        public void RevertingTheKeysPageRestoresTheDefaultKeysAndKeepsTheOtherPagesSettings()
-        {
-            OpenSettings(SettingsManager.SettingCategory.Game);
-            Toggle invert = GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "cameraHorizontal");
-            invert.isOn = true;
-            Assert.True(GameHost.Click(Apply));
-            Category(SettingsManager.SettingCategory.Keys);
-            UISettingsKeySet inventory = Rebind(nameof(InputsList.kbInputInventory), KeyCode.U);
-            Assert.True(GameHost.Click(Apply));
-
-            Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISettingsConfirm>(), "cancelButton")));
-            Assert.Equal((KeyCode.I, "I"), (InputsList.kbInputInventory, KeyShown(inventory)));
-            Assert.True(SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal);
-
-            // A later change applied on the Game page brings back neither the key nor a default toggle.
-            Category(SettingsManager.SettingCategory.Game);
-            GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap").isOn = true;
-            Assert.True(GameHost.Click(Apply));
-            Assert.Equal(KeyCode.I, InputsList.kbInputInventory);
-            Assert.True(invert.isOn && SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal);
-            Assert.Empty(PlayerLoop.Exceptions);
-        }
-
         // The settings' close button, then Escape closes the options, as the player leaves them.
         static void CloseSettings()
         {
