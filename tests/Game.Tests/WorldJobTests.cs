@@ -248,7 +248,25 @@ namespace Game.Tests
             Assert.Equal(unload, StreamingManager.Instance.CurrentStreamingVolume);
             Assert.Empty(PlayerLoop.Exceptions);
         }
-    
+
+        // A volume set to force its levels loads them shown; one set to keep its levels only hides them.
+        [Fact]
+        public void AStreamingVolumeShowsALevelAndAnotherOnlyHidesIt()
+        {
+            StreamingVolume show = GameHost.BuildStreamingVolume(new Vector3(6, 0, 3), new[] { LevelManager.AllLevels.CastleCourtyard }, new LevelManager.AllLevels[0]);
+            show.forceLoadLevels = true;
+            StreamingVolume hide = GameHost.BuildStreamingVolume(new Vector3(9, 0, 3), new LevelManager.AllLevels[0], new[] { LevelManager.AllLevels.CastleCourtyard });
+            hide.isUnloadedFromGame = false;
+
+            TestHost.Touch(show);
+            Assert.True(GameHost.RunUntil(() => Loaded(LevelManager.AllLevels.CastleCourtyard) && GameHost.LevelRoot(LevelManager.AllLevels.CastleCourtyard).gameObject.activeSelf));
+            TestHost.Touch(hide);
+            Assert.True(GameHost.RunUntil(() => !GameHost.LevelRoot(LevelManager.AllLevels.CastleCourtyard).gameObject.activeSelf));
+
+            Assert.True(Loaded(LevelManager.AllLevels.CastleCourtyard));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void AHatchTakesThePartyThroughAFadeToADestinationWhereItsLevelIsShown()
         {
