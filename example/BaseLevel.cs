@@ -469,6 +469,7 @@ public static partial class GameHost
     // [BindingStone.BindingStoneActivatedOpenMenu → UIBindingStoneWindow] the travel window, its panel
     // hidden until a stone is clicked: the list of discovered stones [UIBindingStoneInWorld, one entry
     // cloned a stone: UIBindingStoneAssign.SetDefaultBindingStoneOnClick on its click], the exit button
+    // [its UICloseMenu, which UIBindingStoneWindow.Exit (UIBindingStoneWindow.cs:88) clicks]
     // and the teleport button [UIBindingStoneValidation.StartBindingStoneTravel on its click].
     static void BuildBindingStoneWindow(Transform gameCanvas)
     {
@@ -476,7 +477,7 @@ public static partial class GameHost
         var panel = Ui("Panel", window.transform);
         panel.SetActive(false);
         Set(window, "bindingStonePanel", panel);
-        Set(window, "exitButton", Add<Button>("Exit", panel.transform));
+        Set(window, "exitButton", CloseButton("Exit", panel).GetComponent<Button>());
         var teleport = Add<Button>("Teleport", panel.transform);
         teleport.onClick.AddListener(teleport.gameObject.AddComponent<UIBindingStoneValidation>().StartBindingStoneTravel);
         Set(window, "teleportButton", teleport);

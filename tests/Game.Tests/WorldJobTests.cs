@@ -351,7 +351,15 @@ namespace Game.Tests
         [Fact]
         public void WithTheMapDisabledInTheSettingsTabLeavesItClosed()
         {
-            SettingsManager.CurrentPlayerGlobalSettings.disableMap = true;
+            // A new start: the map turned off on the game page of the main menu's settings, then a new game.
+            TestHost.Boot();
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.GameSettings);
+            Assert.True(GameHost.Click(TestHost.Find<UISettingsButton>(b => b.settings == SettingsManager.SettingCategory.Game).GetComponent<Button>()));
+            GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap").isOn = true;
+            Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISettingsConfirm>(), "applyButton")));
+            Assert.True(GameHost.Click(TestHost.Find<UICloseMenu>(c => c.name == "Close" && c.menuToClose.name == "Settings").GetComponent<Button>()));
+            GameHost.PressKey(KeyCode.Escape);
+            TestHost.NewGame(null);
 
             GameHost.PressKey(KeyCode.Tab);
 
@@ -371,29 +379,40 @@ namespace Game.Tests
             return GameHost.Get<Button>(UIBindingStoneWindow.Instance, "teleportButton");
         }
 
-        // The courtyard's stone was found before (a save holds it discovered); the player clicks the
-        // prison's stone, picks the courtyard in the list and teleports.
+        // The party clicks the prison's stone, travels to the courtyard and clicks its stone there, picks
+        // the prison in its list and teleports back.
         [Fact]
         public void ABindingStoneTakesThePartyToAnotherDiscoveredStonesLevel()
         {
-            BindingStoneManager.Instance.UpdateBindingStoneInDict("BindingStoneCastleCourtyard", true);
-            BindingStone stone = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
+            BindingStone prison = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
+            PlayerLoop.SendMessage(prison.gameObject, "OnMouseDown");
+            GameHost.Wait(0.3f);
+            Assert.True(BindingStoneManager.Instance.ReturnIfBindingStoneAlreadyActivated("BindingStonePrisonCells"));
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UIBindingStoneWindow.Instance, "exitButton")));
+            Assert.False(UIBindingStoneWindow.Instance.ReturnIfBindingStoneMenuIsOpened());
+            TravelMenuActivation point = GameHost.BuildTravelPoint(new Vector3(3, 0, 6), new[] { (LevelManager.AllLevels.CastleCourtyard, true) });
+            PlayerLoop.SendMessage(point.gameObject, "OnMouseDown");
+            Assert.True(GameHost.Click(UnityEngine.Object.FindAnyObjectByType<UITravelButtonInstance>().GetComponent<Button>()));
+            GameHost.Wait(0.3f);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UITravelMenu.Instance, "travelButton")));
+            Assert.True(GameHost.WaitForLevel());
 
-            PlayerLoop.SendMessage(stone.gameObject, "OnMouseDown");
+            BindingStone courtyard = GameHost.BuildBindingStone(new Vector3(30, 0, 33), "BindingStoneCastleCourtyard", LevelManager.AllLevels.CastleCourtyard);
+            PlayerLoop.SendMessage(courtyard.gameObject, "OnMouseDown");
             GameHost.Wait(0.3f);
             Assert.True(UIBindingStoneWindow.Instance.ReturnIfBindingStoneMenuIsOpened());
-            Assert.True(BindingStoneManager.Instance.ReturnIfBindingStoneAlreadyActivated("BindingStonePrisonCells"));
+            Assert.True(BindingStoneManager.Instance.ReturnIfBindingStoneAlreadyActivated("BindingStoneCastleCourtyard"));
             Assert.False(TeleportButton().interactable);
-            Assert.True(GameHost.Click(StoneEntry(LevelManager.AllLevels.CastleCourtyard)));
+            Assert.True(GameHost.Click(StoneEntry(LevelManager.AllLevels.PrisonCells)));
             GameHost.Wait(0.3f);
             Assert.True(GameHost.Click(TeleportButton()));
             Assert.True(GameHost.WaitForLevel());
 
-            Assert.True(Loaded(LevelManager.AllLevels.CastleCourtyard));
-            Assert.False(Loaded(LevelManager.AllLevels.PrisonCells) || Loaded(LevelManager.AllLevels.GuardWards) || Loaded(LevelManager.AllLevels.MainMenu));
-            Assert.Equal(new Vector3(30, 0, 33), Party.position);
-            Assert.Equal(180f, Party.eulerAngles.y, 3);
-            Assert.Equal(LevelManager.AllLevels.CastleCourtyard, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            Assert.True(Loaded(LevelManager.AllLevels.PrisonCells));
+            Assert.False(Loaded(LevelManager.AllLevels.CastleCourtyard) || Loaded(LevelManager.AllLevels.MainMenu));
+            Assert.Equal(new Vector3(3, 0, 6), Party.position);
+            Assert.Equal(0f, Party.eulerAngles.y, 3);
+            Assert.Equal(LevelManager.AllLevels.PrisonCells, ScenesManager.Instance.ReturnPlayerCurrentLevel());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
