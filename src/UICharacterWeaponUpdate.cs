@@ -201,7 +201,8 @@ public class UICharacterWeaponUpdate : MonoBehaviour
 		if (transform.childCount > 0)
 		{
 			var images = GetComponentsInChildren<Image>();
-			Item = GetComponentInChildren<DragHandler>().Item;
+			// An icon dropped here has its Item cleared (Slot.ResetDragHandler): the hand takes the inventory's item then.
+			Item = GetComponentInChildren<DragHandler>().Item ?? InventoryManager.Instance.ReturnItemInInventorySection(PlayerManager.Instance.ReturnCurrentSelectedCharacter(), Slot.inventorySection);
 			// The quick-arrow tutorial fires at most once per component, the first time a
 			// projectile item is placed in this slot.
 			if (!HasTutorialPlayed && Item != null && ResourceManager.Instance.ReturnIsProjectile(Item.resourcesItem))

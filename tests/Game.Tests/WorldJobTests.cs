@@ -668,7 +668,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATorchIsTakenFromItsWallHolderOntoTheCursorAndPutBack()
+        public void ATorchIsTakenFromItsWallHolderOntoTheCursorPutBackAndBurnsInAHand()
         {
             TorchWall holder = GameHost.BuildTorchWall(new Vector3(4.5f, 1, 3), "TorchWallCells");
             GameHost.RunUntil(() => false, 5);
@@ -687,6 +687,12 @@ namespace Game.Tests
             Assert.Equal("Torch", TorchWallManager.Instance.DictOfTorchesOnHolders["TorchWallCells"].itemName);
             Assert.Null(DragHandler.ItemBeingDragged);
             Assert.True(GameHost.Get<GameObject>(holder, "torchVFX").activeSelf);
+
+            // Taken again and put straight into the portrait's hand, the inventory closed: it burns.
+            PlayerLoop.SendMessage(holder.gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 5);
+            GameHost.PointerClick(GameHost.Hand(true).gameObject);
+            Assert.True(GameHost.RunUntil(() => GameHost.Get<GameObject>(TorchPlayer.Instance, "torch").activeSelf, 200));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
