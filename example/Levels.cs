@@ -1185,7 +1185,7 @@ public static partial class GameHost
     static void BuildQuestHint(Transform level)
     {
         var volume = Child("KeyHint", level);
-        volume.layer = 2;
+        volume.layer = LayerMask.NameToLayer("Ignore Raycast");
         volume.transform.position = new Vector3(3, 0, 3);
         volume.AddComponent<BoxCollider>();
         var bark = volume.AddComponent<QuestTriggerBark>();

@@ -32,10 +32,11 @@ namespace Game.Tests
             TestHost.Reset();
         }
 
-        // A generator in PrisonCells spawns one spider at the point; returns it once its data is set.
-        static CreatureHP Spider(Vector3 at)
+        // A generator in PrisonCells spawns one spider (of the prefab given, else a plain one) at the point; returns it
+        // once its data is set.
+        internal static CreatureHP Spider(Vector3 at, GameObject prefab = null)
         {
-            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, at, 1, 3, GameHost.CreaturePrefab("Spider"));
+            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, at, 1, 3, prefab ?? GameHost.CreaturePrefab("Spider"));
             Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<CreatureHP>()?.CreatureAbility?.MyCreatureIsAssigned == true, 600));
             return UnityEngine.Object.FindAnyObjectByType<CreatureHP>();
         }
@@ -51,7 +52,7 @@ namespace Game.Tests
         }
 
         // The right-hand hotkey, then the hand's cooldown.
-        static void Swing()
+        internal static void Swing()
         {
             GameHost.PressKey(KeyCode.Alpha2);
             GameHost.RunUntil(() => false, 120);

@@ -395,16 +395,10 @@ namespace Game.Tests
             // A spider whose prefab lists a sure drop, killed by the sword in the hand.
             GameObject spiderPrefab = GameHost.CreaturePrefab("Spider");
             spiderPrefab.GetComponent<CreatureLoot>().creatureSpawnItems.Add(new CreatureLoot.CreatureSpawnItem { itemToSpawn = Raw(ResourcesEnum.RawType.BoneShard, 3), percentDropSuccess = 1 });
-            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, new Vector3(6, 0, 3), 1, 3, spiderPrefab);
-            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<CreatureHP>()?.CreatureAbility?.MyCreatureIsAssigned == true, 600));
-            CreatureHP spider = UnityEngine.Object.FindAnyObjectByType<CreatureHP>();
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(6, 0, 3), spiderPrefab);
             TestHost.Carry("Sword");
             GameHost.PutInHand("Sword", true);
-            for (int i = 0; i < 90 && !spider.IsDead; i++)
-            {
-                GameHost.PressKey(KeyCode.Alpha2);
-                GameHost.RunUntil(() => false, 120);
-            }
+            for (int i = 0; i < 90 && !spider.IsDead; i++) CombatJobTests.Swing();
             Assert.True(GameHost.RunUntil(() => WorldItem("BoneShard") != null, 600));
             Assert.Equal(new[] { "BoneShardx3" }, Dropped());
 
