@@ -102,6 +102,7 @@ public static partial class GameHost
         Set(newGame, "custoScreen", creator);
 
         var appearance = Ui("Appearance", creator.transform);
+        BuildAppearanceRows(appearance);
         var stats = Ui("Stats", creator.transform);
         var profession = stats.AddComponent<UICharacterSelectProfession>();
         Set(profession, "previous", Ui("PreviousClass", stats.transform).AddComponent<Button>());
@@ -119,6 +120,7 @@ public static partial class GameHost
         Set(points, "randomStatsButton", Ui("RandomStats", points.transform).AddComponent<Button>());
         Set(points, "uICharacterSelectProfession", profession);
         Set(points, "characterNameText", name);
+        BuildPointRows(points);
         var traits = Ui("Traits", creator.transform);
         var traitManager = traits.AddComponent<UICharacterTraitManager>();
         Set(traitManager, "addTraitButton", Ui("AddTrait", traits.transform).AddComponent<Button>());
@@ -334,5 +336,106 @@ public static partial class GameHost
         Set(trigger, "capturePNG", capture);
         var spriteName = Ui("SpriteName", trigger.transform).AddComponent<TextMeshProUGUI>();
         trigger.gameObject.AddComponent<Button>().onClick.AddListener(() => trigger.CapturePNG(spriteName));
+    }
+
+    // The creator's appearance step [UICharacterCustomization: its rows' picks and colours, committed to
+    // PlayerManager.CharacterCustoTmp when the step hides]: the race and gender row [UICharacterSelectRace: shows
+    // one body of the character model, the other rows then reload from it] and a row a part [UICharacterSelect*:
+    // previous / next step through the children of the part's group, found by its tag in this scene], over the
+    // character model built from AssetsManager's character prefabs; the colours (BuildColorPicker).
+    static void BuildAppearanceRows(GameObject appearance)
+    {
+        appearance.AddComponent<UICharacterCustomization>();
+        var assets = Object.FindAnyObjectByType<AssetsManager>();
+        assets.myCharactersAssets = new System.Collections.Generic.List<GameObject> { CharacterPartsPrefab("Male"), CharacterPartsPrefab("Female") };
+        var model = new GameObject("CharacterModel");
+        var races = assets.myCharactersAssets.ConvertAll(prefab => Object.Instantiate(prefab, model.transform));
+        races[1].SetActive(false);
+        Set(Picker<UICharacterSelectRace>("Race", appearance.transform), "allRaces", races);
+        var rows = appearance.transform;
+        Picker<UICharacterSelectHair>("Hair", rows);
+        Picker<UICharacterSelectHead>("Head", rows);
+        Picker<UICharacterSelectEyes>("Eyes", rows);
+        Picker<UICharacterSelectEars>("Ears", rows);
+        Picker<UICharacterSelectEyeBrows>("EyeBrows", rows);
+        Picker<UICharacterSelectFacialHair>("FacialHair", rows);
+        Picker<UICharacterSelectHelmet>("Helmet", rows);
+        Picker<UICharacterSelectHeadCoverHair>("HeadCoverHair", rows);
+        Picker<UICharacterSelectHeadCoverHelmet>("HeadCoverHelmet", rows);
+        Picker<UICharacterSelectHeadCoverNoFacialHair>("HeadCoverNoFacialHair", rows);
+        Picker<UICharacterSelectHeadCoverNoHair>("HeadCoverNoHair", rows);
+        Picker<UICharacterSelectChest>("Chest", rows);
+        Picker<UICharacterSelectTrousers>("Trousers", rows);
+        Picker<UICharacterSelectBoots>("Boots", rows);
+        Picker<UICharacterSelectBracers>("Bracers", rows);
+        Picker<UICharacterSelectGloves>("Gloves", rows);
+        Picker<UICharacterSelectShoulders>("Shoulders", rows);
+        Picker<UICharacterSelectBodyPaint>("BodyPaint", rows);
+        BuildColorPicker(appearance, model);
+    }
+
+    // [AssetsManager.myCharactersAssets] a body of the character model (blank parts): its renderer, whose material
+    // the colours set, and a group a part, tagged for its row, with two blank parts to choose from.
+    static GameObject CharacterPartsPrefab(string sex)
+    {
+        var race = PlayerLoop.CreatePrefab("Chr_" + sex);
+        Add<SkinnedMeshRenderer>("Body", race.transform).sharedMaterial = new Material(Shader.Find("Standard"));
+        foreach (var part in new[] { TagsList.TagsLists.Hairs, TagsList.TagsLists.Heads, TagsList.TagsLists.Eyes, TagsList.TagsLists.Ears,
+                     TagsList.TagsLists.EyeBrows, TagsList.TagsLists.FacialHairs, TagsList.TagsLists.Helmet, TagsList.TagsLists.HeadCoverHair,
+                     TagsList.TagsLists.HeadCoverHelmet, TagsList.TagsLists.HeadCoverNoFacialHair, TagsList.TagsLists.HeadCoverNoHair,
+                     TagsList.TagsLists.Chest, TagsList.TagsLists.Trousers, TagsList.TagsLists.BootsRight, TagsList.TagsLists.BootsLeft,
+                     TagsList.TagsLists.BracersRight, TagsList.TagsLists.BracersLeft, TagsList.TagsLists.GlovesRight, TagsList.TagsLists.GlovesLeft,
+                     TagsList.TagsLists.ShouldersRight, TagsList.TagsLists.ShouldersLeft, TagsList.TagsLists.BodyPaint })
+        {
+            var group = Child(part.ToString(), race.transform);
+            group.tag = Tag(part);
+            for (int i = 0; i < 2; i++) Child($"Chr_{part}_{sex}_0{i}", group.transform);
+        }
+        return race;
+    }
+
+    // The appearance step's colours: a swatch a part the commit colours [UICharacterColorCustomization: its button
+    // opens the picker seeded with its colour, which it then follows; its child image shows the colour; it colours
+    // the character model's renderers], and the picker [colorPickerGO: CUIColorPicker and, beside it, the preset
+    // colours, UICharacterColorPicker: a click sets the picker to the colour of its first child's image, which
+    // UICharacterCustomizationRandomize reads too].
+    static void BuildColorPicker(GameObject appearance, GameObject model)
+    {
+        var picker = Ui("ColorPicker", appearance.transform);
+        var colorPicker = Add<CUIColorPicker>("Picker", picker.transform);
+        var presets = new[] { Color.black, new Color(1f, 0.5f, 0f) };
+        for (int i = 0; i < presets.Length; i++)
+        {
+            var preset = Ui("Color" + i, picker.transform);
+            Add<Image>("Color", preset.transform).color = presets[i];
+            preset.AddComponent<Button>();
+            Set(preset.AddComponent<UICharacterColorPicker>(), "cUIColorPicker", colorPicker);
+        }
+        foreach (var section in new[] { PlayerManager.PlayerBodyType.Hair, PlayerManager.PlayerBodyType.Beard, PlayerManager.PlayerBodyType.Eyes,
+                     PlayerManager.PlayerBodyType.EyeBrows, PlayerManager.PlayerBodyType.Ears, PlayerManager.PlayerBodyType.Head, PlayerManager.PlayerBodyType.BodyPaint })
+        {
+            var swatch = Ui(section + "Color", appearance.transform);
+            swatch.AddComponent<Button>();
+            Add<Image>("Swatch", swatch.transform);
+            var colors = swatch.AddComponent<UICharacterColorCustomization>();
+            colors.colorSection = section;
+            Set(colors, "character", model);
+            Set(colors, "colorPickerGO", picker);
+        }
+    }
+
+    // The Stats step's ability rows, under UICharacterPointsManager [UICharacterDistributePoints: "-" and "+" move a
+    // point between the ability and the pool, down to the class's minimum; the roll sets them].
+    static void BuildPointRows(UICharacterPointsManager points)
+    {
+        foreach (var ability in new[] { ResourcesEnum.AbilityType.Strength, ResourcesEnum.AbilityType.Dexterity, ResourcesEnum.AbilityType.Constitution,
+                     ResourcesEnum.AbilityType.Wisdom, ResourcesEnum.AbilityType.Luck })
+        {
+            var row = Ui(ability.ToString(), points.transform).AddComponent<UICharacterDistributePoints>();
+            row.characterPointType = ability;
+            Set(row, "buttonMinus", Add<Button>("Minus", row.transform));
+            Set(row, "buttonPlus", Add<Button>("Plus", row.transform));
+            Set(row, "textPoint", Add<TextMeshProUGUI>("Value", row.transform));
+        }
     }
 }

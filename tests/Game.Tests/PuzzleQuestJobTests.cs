@@ -505,11 +505,16 @@ namespace Game.Tests
         public void TheDebugPanelsSaveCustoWritesTheCreatorsCharacterWithItsColours()
         {
             GameHost.OpenCreator("Maelis");
-            Assert.True(GameHost.Click(GameHost.Get<GameObject>(TestHost.Find<UIButtonsCustomization>(), "buttonBack").GetComponent<Button>()));
             DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
-            // The appearance the creator's customization leaves (its step is not built here).
-            PlayerManager.Instance.CharacterCustoTmp[PlayerManager.PlayerBodyType.Hair] = new PlayerManager.Customization { itemName = "Chr_Hair_01", color = new SerializableVector3(new Vector3(1, 0.5f, 0)) };
+            // Back to the appearance step: the second hair, coloured with the picker's orange preset; Next commits it.
+            UIButtonsCustomization steps = TestHost.Find<UIButtonsCustomization>();
+            Button back = GameHost.Get<GameObject>(steps, "buttonBack").GetComponent<Button>();
+            Assert.True(GameHost.Click(back) && GameHost.Click(back));
+            Assert.True(GameHost.Click(TestHost.Find<UICharacterSelectHair>().next));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "HairColor")));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Color1")));
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(steps, "buttonNext").GetComponent<Button>()));
             File.Delete("Male_Customization.txt");
             try
             {
@@ -517,8 +522,9 @@ namespace Game.Tests
 
                 string[] lines = File.ReadAllLines("Male_Customization.txt");
                 Assert.Equal("Character Name: Maelis", lines[1]);
-                Assert.Equal("Chr_Hair_01\t", lines[2]);
-                Assert.Equal("1.00, 0.50, 0.00\t", lines[3]);
+                string[] parts = lines[2].Split('\t');
+                Assert.Equal(22, parts.Count(p => p.StartsWith("Chr_")));
+                Assert.Equal("1.00, 0.50, 0.00", lines[3].Split('\t')[Array.IndexOf(parts, "Chr_Hairs_Male_01")]);
             }
             finally
             {

@@ -391,5 +391,47 @@ namespace Game.Tests
             Assert.True(File.Exists(Path.Combine(folder, "cinematicIntro.set")));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+    
+
+        [Fact]
+        public void TheCreatorsAppearanceAndPointsSpentByHandMakeTheNewCharacterOnlyOnceEveryPointIsSpent()
+        {
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
+            GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
+            PlayerLoop.RunFrame();
+            UIButtonsCustomization steps = TestHost.Find<UIButtonsCustomization>();
+            Button next = GameHost.Get<GameObject>(steps, "buttonNext").GetComponent<Button>();
+            Button back = GameHost.Get<GameObject>(steps, "buttonBack").GetComponent<Button>();
+            Button startGame = GameHost.Get<GameObject>(steps, "buttonStartGame").GetComponent<Button>();
+            Button Plus(ResourcesEnum.AbilityType ability) => GameHost.Get<Button>(TestHost.Find<UICharacterDistributePoints>(r => r.characterPointType == ability), "buttonPlus");
+
+            // Appearance: the female body, her second hair, coloured with the picker's orange preset.
+            Assert.True(GameHost.Click(TestHost.Find<UICharacterSelectRace>().next));
+            Assert.True(GameHost.Click(TestHost.Find<UICharacterSelectHair>().next));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "HairColor")));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Color1")));
+            Assert.Equal(("Female", "Hair 2"), (TestHost.Find<UICharacterSelectRace>().text.text, TestHost.Find<UICharacterSelectHair>().text.text));
+            Assert.True(GameHost.Click(next));
+            // Stats: 4 of the Ranger's 5 points spent by hand; Start Game stays refused.
+            GameHost.Get<TMP_InputField>(UICharacterPointsManager.Instance, "characterNameText").text = "Maelis";
+            for (int i = 0; i < 3; i++) Assert.True(GameHost.Click(Plus(ResourcesEnum.AbilityType.Strength)));
+            Assert.True(GameHost.Click(Plus(ResourcesEnum.AbilityType.Luck)));
+            Assert.True(GameHost.Click(next));
+            Assert.False(GameHost.Click(startGame));
+            Assert.True(GameHost.Click(back));
+            Assert.True(GameHost.Click(Plus(ResourcesEnum.AbilityType.Dexterity)));
+            Assert.False(GameHost.Click(Plus(ResourcesEnum.AbilityType.Wisdom)));
+            Assert.True(GameHost.Click(next));
+            Assert.True(GameHost.Click(startGame) && GameHost.WaitForLevel());
+
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            Assert.Equal(new[] { 11, 11, 9, 7, 7 }, new[] { maelis.attributes.strength, maelis.attributes.dexterity, maelis.attributes.constitution, maelis.attributes.wisdom, maelis.attributes.luck });
+            Assert.False(maelis.attributes.isCharacterMale);
+            SaveGameManager.Instance.ReturnSaveGameInfo("savegame1.sav", out List<PlayerManager.Player> saved);
+            var look = saved.Single(p => p.attributes.isCharacterPlayer).characterCustomization;
+            Assert.Equal(("Chr_Hairs_Female_01", new Vector3(1, 0.5f, 0)), (look[PlayerManager.PlayerBodyType.Hair].itemName, look[PlayerManager.PlayerBodyType.Hair].color.ToVector3()));
+            Assert.Equal("Chr_Heads_Female_00", look[PlayerManager.PlayerBodyType.Head].itemName);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
