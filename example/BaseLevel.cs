@@ -240,8 +240,15 @@ public static partial class GameHost
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
         Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
         Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
-        // [AddNewNPC.QuestCompleted → Sign.CloseNPCUIMenu] the recruit's description panel
-        Set(canvasManager, "npcInformationGO", Ui("NPCInformation", mainCanvas.transform));
+        // [AddNewNPC.QuestCompleted → Sign.CloseNPCUIMenu] the recruit's description panel; [a click on the recruit's
+        // sign, Sign.OnMouseClick → NPCInformation.SetNPCText] its abilities, name, descriptions and picture
+        var npcInformation = Ui("NPCInformation", mainCanvas.transform);
+        Set(canvasManager, "npcInformationGO", npcInformation);
+        var description = npcInformation.AddComponent<NPCInformation>();
+        Set(canvasManager, "npcInformation", description);
+        foreach (var field in new[] { "strTxt", "dextTxt", "constTxt", "wisdTxt", "lucTxt", "npcNameTxt", "npcShortDescTxt", "npcLongDescTxt" })
+            Set(description, field, Add<TextMeshProUGUI>(field, npcInformation.transform));
+        Set(description, "npcImage", Add<Image>("Picture", npcInformation.transform));
         // [UIShowFireCampButton → ShowFireCampRestButton shows it by the selected camp: UIFireCampButtons rests there]
         Set(Add<Button>("FireCampRestButton", Get<CanvasGroup>(canvasManager, "myFireCampRestCanvas").transform).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
         return mainCanvas;
@@ -832,6 +839,8 @@ public static partial class GameHost
         var callBack = panel.AddComponent<UICanvasCallBack>();
         callBack.CanvasIsEnabled.AddListener(chapters.OnCanvasEnabled);
         callBack.CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
+        // [UIMainWindow.SetMainCanvasVisibility: J or Escape closing the window calls the window's callback]
+        panel.transform.parent.gameObject.AddComponent<UICanvasCallBack>().CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
         var chapter = Ui("ChapterTemplate", panel.transform);
         chapter.SetActive(false);
         var index = chapter.AddComponent<JournalChapterIndex>();
@@ -1321,6 +1330,9 @@ public static partial class GameHost
         frame.transform.SetParent(cell.transform, false);
         var icons = new GameObject("Icons", typeof(RectTransform)) { tag = Tag(TagsList.TagsLists.InventoryIconParent) };
         icons.transform.SetParent(frame.transform, false);
+        // [UIDisableNPCItem.SetDragHandlderActivation: a slot's click sound, on while it holds an item]
+        icons.AddComponent<Button>();
+        icons.AddComponent<UIButtonPlayAudio>();
         icons.AddComponent<Slot>();
         Set(inventory, "slotInstance", cell);
         // [UIMainWindow.UpdatePanel: the panel's canvas callback when C or a station shows it] the

@@ -317,7 +317,8 @@ public static partial class GameHost
     /// <summary>A companion waiting to be recruited [AddNewNPC.Start: the NPC of that name, or a new one,
     /// shown on its PlayerNPC's in-level body; NPCReturnGroup.ReturnToGroup (isNPCPlacedInLevel) finds the
     /// AddNewNPC above the body's parent tagged NPCPlayer]; the sign above it, describing the NPC [AddNewNPC hides the sign's
-    /// holder and closes its description, Sign.CloseNPCUIMenu]. Returns the body's NPCReturnGroup.</summary>
+    /// holder and closes its description, Sign.CloseNPCUIMenu; a click on it, CustomMouseEvents.onMouseDownEvent wired to
+    /// Sign.OnMouseClick, shows the description]. Returns the body's NPCReturnGroup.</summary>
     public static NPCReturnGroup BuildRecruit(string npcName, Vector3 position)
     {
         var root = new GameObject("AddNewNPC_" + npcName);
@@ -327,7 +328,11 @@ public static partial class GameHost
         recruit._guidGenerator = root.AddComponent<GUIDGenerator>();
         recruit.npcName = npcName;
         Set(recruit, "linkedGo", new GameObject[0]);
-        var sign = Add<Sign>("Sign", Child("SignHolder", root.transform).transform);
+        var holder = Child("SignHolder", root.transform).transform;
+        holder.localPosition = Vector3.up * 2;
+        var sign = Add<Sign>("Sign", holder);
+        sign.gameObject.AddComponent<BoxCollider>();
+        sign.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(sign.OnMouseClick);
         Set(sign, "isUINPCDescription", true);
         sign.npc = recruit;
         Set(recruit, "signNPC", sign);
@@ -349,7 +354,9 @@ public static partial class GameHost
     /// the current quest's conversation and QuestEvents the quest, and turn on the Usable the party's Selector uses;
     /// DialogueActor] and [QuestEvents.OnConversationEnd: a completed quest that adds the NPC to the team raises
     /// QuestCompletedAddNPCToGroup, wired to AddNewNPC.QuestCompleted as the scene wires it; NPCReturnGroupCallbacks:
-    /// the conversant whose ReturnToGroup it then calls]. Returns the body.</summary>
+    /// the conversant whose ReturnToGroup it then calls]; [NPCReturnGroup.isPartOfQuestRecruitment: a click on her body
+    /// does not add her, its capsule turned off] the collider under it that the Selector finds her Usable by. Returns
+    /// the body.</summary>
     public static NPCReturnGroup BuildStoryRecruit(string npcName, string quests, Vector3 position)
     {
         var body = BuildRecruit(npcName, position);
@@ -365,6 +372,8 @@ public static partial class GameHost
         PlayerLoop.AddPersistentListener(events.QuestCompletedAddNPCToGroup, body.transform.root.GetComponent<AddNewNPC>(), nameof(AddNewNPC.QuestCompleted));
         Set(controller, "questEvents", events);
         go.AddComponent<NPCReturnGroupCallbacks>().dialogueActor = actor;
+        body.isPartOfQuestRecruitment = true;
+        Add<CapsuleCollider>("Usable", go.transform);
         return body;
     }
 
@@ -402,7 +411,8 @@ public static partial class GameHost
         return companion.gameObject;
     }
 
-    // [NPCReturnGroup.ReturnToGroup] a body with its renderer (a blank material), found by PlayerNPC.SetCharacter;
+    // [NPCReturnGroup.ReturnToGroup] a body with its renderer (a blank material), found by PlayerNPC.SetCharacter, and
+    // its click [CustomMouseEvents.onMouseDownEvent, wired to ReturnToGroup as the prefab wires it];
     // [NPCDropLocation.AddCharacterToGroup] its Fade, which takes the body away once its character rejoins.
     static NPCReturnGroup VillagerBody(Transform parent)
     {
@@ -410,6 +420,7 @@ public static partial class GameHost
         body.gameObject.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null);
         body.gameObject.AddComponent<Fade>();
         body.gameObject.AddComponent<CapsuleCollider>();
+        PlayerLoop.AddPersistentListener(body.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent, body, nameof(NPCReturnGroup.ReturnToGroup));
         return body;
     }
 

@@ -310,10 +310,14 @@ public class UICharacterIconCreation : MonoBehaviour
         {
 
             // Removing the selected character resets the selection to the first slot; otherwise
-            // the index is kept.
+            // the index follows the selected character to its place in the shrunk list.
             if (PlayerManager.Instance.ReturnCurrentSelectedCharacter()._Id == currentPlayer._Id)
             {
                 CurrentCharacterPosition = 0;
+            }
+            else
+            {
+                CharacterPositionUpdate();
             }
             UpdateCharacter();
         }

@@ -34,13 +34,13 @@ namespace Game.Tests
             Assert.True(GameHost.Click(TestHost.Find<UICharacterTraitUpdate>(e => e.isActiveAndEnabled && e.Trait.traitName == traitName).GetComponent<Button>()));
         }
 
-        // A companion waiting in the level, recruited as the level offers it (its NPCReturnGroup); its body
-        // fades out.
+        // A companion waiting in the level, recruited as the level offers it: the player clicks on it (its
+        // NPCReturnGroup); its body fades out.
         internal static PlayerManager.Player Recruit(string name)
         {
-            NPCReturnGroup recruit = GameHost.BuildRecruit(name, new Vector3(6, 0, 3));
+            NPCReturnGroup recruit = GameHost.BuildRecruit(name, new Vector3(6, 0, 1));
             GameHost.Wait(2.5f);
-            recruit.ReturnToGroup();
+            GameHost.ClickAt(recruit.transform.position);
             GameHost.Wait(1f);
             return recruit.CurrentPlayer;
         }
@@ -165,9 +165,9 @@ namespace Game.Tests
             JournalManager.JournalEntries entry = Assert.Single(JournalManager.Instance.dictOfJournalEntries[1]);
             Assert.Equal("ch01_journalintro_title", entry.entryTitleId);
 
-            // J lists the chapter and its entry.
-            GameHost.PressKey(KeyCode.J);
-            JournalChapterIndex chapter = TestHost.Find<JournalChapterIndex>(c => c.isActiveAndEnabled);
+            // J lists the chapter and its entry, once however often it is opened and closed.
+            for (int i = 0; i < 5; i++) GameHost.PressKey(KeyCode.J);
+            JournalChapterIndex chapter = Assert.Single(UnityEngine.Object.FindObjectsByType<JournalChapterIndex>(FindObjectsSortMode.None), c => c.isActiveAndEnabled);
             Assert.Equal("Chapter 1: The Prison", GameHost.Get<TextMeshProUGUI>(chapter, "chapterTitle").text);
             Assert.Equal(new[] { "Awakening" }, chapter.GetComponentsInChildren<JournalEntrySelection>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "eventTitle").text));
             Assert.Empty(PlayerLoop.Exceptions);
@@ -287,7 +287,11 @@ namespace Game.Tests
         {
             Assert.True(GameHost.NewGame("Maelis"));
             PlayerManager.Player companion = Recruit("Bran");
+            PlayerManager.Player third = Recruit("Osric");
             EnterVillage();
+            // The member in the higher slot stays selected when the one before it leaves.
+            GameHost.PressKey(KeyCode.F3);
+            GameHost.RunUntil(() => PlayerManager.Instance.ReturnCurrentSelectedCharacter() == third, 10);
 
             RightClickPortrait(companion);
             UICharacterRemoveInformation popup = UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>();
@@ -295,16 +299,17 @@ namespace Game.Tests
             Assert.True(GameHost.Click(GameHost.Get<Button>(popup, "applyButton")));
             GameHost.Wait(1f);
 
-            Assert.Equal(new[] { "Maelis" }, Team());
+            Assert.Equal(new[] { "Maelis", third.attributes.name }, Team());
+            Assert.Same(third, PlayerManager.Instance.ReturnCurrentSelectedCharacter());
             Assert.True(UICharacterRemove.UIPopupConfirmation == null);
             PlayerNPC villager = TestHost.Find<PlayerNPC>(n => n.CurrentPlayer == companion && n.name.StartsWith("PlayerNPCVillage"));
             Assert.Equal("PrisonCells", villager.gameObject.scene.name);
 
-            // Back with the party; it can be left again.
+            // Back with the party, clicked above the door tile's gates; it can be left again.
             GameHost.Wait(2.5f);
-            villager.GetComponentInChildren<NPCReturnGroup>().ReturnToGroup();
+            GameHost.ClickAt(villager.GetComponentInChildren<NPCReturnGroup>().transform.position + Vector3.up * 0.9f);
             GameHost.Wait(1f);
-            Assert.Equal(new[] { "Maelis", companion.attributes.name }, Team());
+            Assert.Equal(new[] { "Maelis", companion.attributes.name, third.attributes.name }, Team());
             Assert.True(villager == null);
             RightClickPortrait(companion);
             Assert.True(UICharacterRemove.UIPopupConfirmation != null);
@@ -320,6 +325,8 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
             FireCamp camp = TestHost.Find<FireCamp>();
             TestHost.Touch(camp.GetComponentInChildren<PlayerLocation>());
+            GameHost.PressKey(KeyCode.F2);
+            GameHost.RunUntil(() => PlayerManager.Instance.ReturnCurrentSelectedCharacter() == companion, 10);
 
             RightClickPortrait(companion);
             Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
@@ -331,7 +338,7 @@ namespace Game.Tests
             Assert.True(GameHost.Get<GameObject>(camp.fireCampEffects, "fireEffects").activeSelf);
 
             GameHost.Wait(2.5f);
-            seated.GetComponentInChildren<NPCReturnGroup>().ReturnToGroup();
+            GameHost.ClickAt(seated.GetComponentInChildren<NPCReturnGroup>().transform.position + Vector3.up * 0.9f);
             GameHost.Wait(1f);
             Assert.Equal(new[] { "Maelis", companion.attributes.name }, Team());
             Assert.True(seated == null);
@@ -499,6 +506,14 @@ namespace Game.Tests
 
             Assert.True(GameHost.Get<GameObject>(UICanvasManager.instance, "signPopupMessage").activeSelf);
             Assert.Equal("No prisoner leaves these cells.", GameHost.Get<TextMeshProUGUI>(UICanvasManager.instance, "signPopupMessageText").text);
+
+            // A recruit's sign describes the companion waiting under it.
+            NPCReturnGroup vesk = GameHost.BuildRecruit("Vesk", new Vector3(6, 0, 1));
+            GameHost.Wait(0.5f);
+            GameHost.ClickAt(vesk.transform.root.GetComponentInChildren<Sign>().transform.position);
+            NPCInformation description = GameHost.Get<NPCInformation>(UICanvasManager.instance, "npcInformation");
+            Assert.True(description.gameObject.activeSelf);
+            Assert.Equal("Vesk (Thief -> 1)", GameHost.Get<TextMeshProUGUI>(description, "npcNameTxt").text);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
