@@ -124,20 +124,20 @@ namespace Game.Tests
         {
             var mate = PartyJobTests.Recruit("Wynne");
             TestHost.Carry("Wood", 6);
-            TestHost.Carry("Stone");
-            // F2 selects the mate, who picks up the other stone; F1 selects the hero again.
+            TestHost.Carry("Rock");
+            // F2 selects the mate, who picks up the other rock; F1 selects the hero again.
             GameHost.PressKey(KeyCode.F2);
-            TestHost.Carry("Stone");
+            TestHost.Carry("Rock");
             GameHost.PressKey(KeyCode.F1);
             GameHost.PressKey(KeyCode.I);
-            Assert.Equal((1, 1), (Count(hero, "Stone"), Count(mate, "Stone")));
+            Assert.Equal((1, 1), (Count(hero, "Rock"), Count(mate, "Rock")));
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
 
             Select("Plank");
             Assert.True(GameHost.Click(CraftButton));
             Assert.True(ResourceInProgress.IsResourceInProgress);
-            Assert.Equal((1, 0, 0), (Count(hero, "Wood"), Count(hero, "Stone"), Count(mate, "Stone")));
+            Assert.Equal((1, 0, 0), (Count(hero, "Wood"), Count(hero, "Rock"), Count(mate, "Rock")));
             WaitForTheCraft();
 
             Assert.Equal(1, Count(hero, "Plank"));
@@ -148,7 +148,7 @@ namespace Game.Tests
         public void TooFewIngredientsKeepCraftDisabled()
         {
             TestHost.Carry("Wood", 4);
-            TestHost.Carry("Stone", 2);
+            TestHost.Carry("Rock", 2);
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
 
@@ -243,7 +243,7 @@ namespace Game.Tests
             Assert.True(GameHost.Click(CraftButton));
             WaitForTheCraft();
 
-            Assert.Equal((0, 2, 1), (Count(hero, "Plank"), Count(hero, "Wood"), Count(hero, "Stone")));
+            Assert.Equal((0, 2, 1), (Count(hero, "Plank"), Count(hero, "Wood"), Count(hero, "Rock")));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -269,10 +269,10 @@ namespace Game.Tests
         {
             TestHost.Carry("Wood", 4);
             var building = EnterStation(Station.Woodworking, Level.Tier2);
-            // One stone short: Craft stays disabled.
+            // One rock short: Craft stays disabled.
             Assert.False(GameHost.Click(UICraftingBuilding.Instance.craftButton));
 
-            TestHost.Carry("Stone", 2);
+            TestHost.Carry("Rock", 2);
             Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftButton));
             WaitForTheCraft();
 
@@ -280,7 +280,7 @@ namespace Game.Tests
             Assert.Equal(Level.Tier2, BuildingManager.Instance.ReturnBuildingStatus(building.GetComponent<GUIDGenerator>()._id, out _));
             Assert.Equal(Level.Tier2, PlayerCraftingLocation.instance.CurrentBuildingTier);
             Assert.True(GameHost.Get<GameObject>(building, "StateGroup").transform.GetChild(1).gameObject.activeSelf);
-            Assert.Equal((1, 1), (Count(hero, "Wood"), Count(hero, "Stone")));
+            Assert.Equal((1, 1), (Count(hero, "Wood"), Count(hero, "Rock")));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -323,8 +323,8 @@ namespace Game.Tests
 
             Assert.True(camp == null);
             Assert.False(FireCampManager.Instance.DictOfSpawnedFireCamps.ContainsKey(id));
-            // Half of the camp's recipe (4 wood, 2 stones) falls on the ground before the party.
-            Assert.Equal(new[] { "Stonex1", "Woodx2" }, UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None)
+            // Half of the camp's recipe (4 wood, 2 rocks) falls on the ground before the party.
+            Assert.Equal(new[] { "Rockx1", "Woodx2" }, UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None)
                 .Select(l => $"{l.name}x{l.ResourceItemAssigned.currentStackable}").OrderBy(x => x));
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -392,6 +392,36 @@ namespace Game.Tests
             });
 
             Assert.Equal(new[] { "Easy", "Easy", "Normal", "Normal", "Hard", "Insane", "Nightmare", "Nightmare" }, picked);
+        }
+
+        [Fact]
+        public void DisenchantingAnEnchantedSwordAloneAtTheEnchantingStationGivesBackItsRune()
+        {
+            // The new character's two skill points: one to rune embedding, one to rune extracting (K).
+            GameHost.PressKey(KeyCode.K);
+            foreach (var skill in new[] { "RuneEmbedding", "RuneExtracting" })
+                Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISetCurrentSkill>(s => s.name == skill), "UpgradeButton")));
+            Assert.True(GameHost.Click(TestHost.Find<UISkillValidation>().GetComponent<Button>()));
+            GameHost.PressKey(KeyCode.K);
+            TestHost.Carry("IronSword");
+            TestHost.Carry("RuneOfFire");
+            EnterStation(Station.Enchanting);
+            OpenRecipes();
+            DropInSlot("IronSword", 0);
+            DropInSlot("RuneOfFire", 1);
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+            Assert.Equal(0, Count(hero, "RuneOfFire"));
+
+            DropInSlot("IronSword", 0);
+            GameHost.RunUntil(() => false, 2);
+            Assert.Equal("Disenchant", CraftButton.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+
+            Assert.Equal((0, 1), (Count(hero, "IronSword"), Count(hero, "RuneOfFire")));
+            Assert.Empty(PlayerLoop.Exceptions);
         }
     }
 }

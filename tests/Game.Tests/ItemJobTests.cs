@@ -228,7 +228,7 @@ namespace Game.Tests
             TakeFromBackpack("Stone");
             GameHost.ClickAt(new Vector3(3, 3, 20));
             LootRandomInstantiate stone = WorldItem("Stone");
-            Assert.NotNull(stone);
+            Assert.IsType<ThrowingWeapon>(stone.ResourceItemAssigned);
             GameHost.RunUntil(() => false, 10);
             Assert.True(stone.transform.position.x > 4, "the stone flies ahead");
 

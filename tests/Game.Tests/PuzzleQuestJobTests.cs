@@ -419,6 +419,12 @@ namespace Game.Tests
             TestHost.Console("Teleport");
             Assert.True(GameHost.Click(debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "Gate")));
             Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
+
+            // An enum argument: the level to load, the party at its spawn point.
+            TestHost.Console("LoadLevel GuardWards");
+            Assert.True(GameHost.WaitForLevel());
+            Assert.Equal(new Vector3(3, 0, 15), PlayerMovement.Instance.transform.position);
+            Assert.Equal(LevelManager.AllLevels.GuardWards, ScenesManager.Instance.ReturnPlayerCurrentLevel());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

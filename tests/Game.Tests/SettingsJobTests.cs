@@ -274,6 +274,9 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             Assert.Equal(DifficultyLevelManager.DifficultyLevel.Hard, DifficultyLevelManager.Instance.ReturnDifficultyProperties().difficultyLevel);
             Assert.Equal(DifficultyLevelManager.DifficultyLevel.Hard, SaveGameManager.CurrentSaveGameStats.Single().difficultyLevel);
+            // Hard's spider: a level up, a quarter more HP and XP (on Normal: level 1, 80 HP, 55 XP).
+            Creatures spider = CombatJobTests.Spider(new Vector3(6, 0, 3)).MyCreature;
+            Assert.Equal((2, 114, 80), (spider.level, spider.maxHP, spider.baseXP));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
