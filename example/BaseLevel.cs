@@ -65,6 +65,8 @@ public static partial class GameHost
         BuildDeathAndResurrection();
         BuildCompanionBarks(party);
         BuildPartyTorch(party);
+        BuildOptionButtons(gameCanvas.GetComponentInChildren<UIMainWindow>(true));
+        BuildAnimationManager();
     }
 
     // Their Awake/OnEnable are the start's work: save folder and headers, settings file or defaults.
@@ -104,16 +106,23 @@ public static partial class GameHost
         skip.SetActive(false);
         Set(cinematics, "skipImage", skip);
         Set(cinematics, "skipImageProgress", skip.AddComponent<Image>());
-        // The intro video is missing art: a blank clip as long as the intro (the last bound of
-        // CinematicVideoController.videoClipSegments), with one blank subtitle label.
+        // The intro and outro videos are missing art: blank clips as long as the videos (the last bound of
+        // CinematicVideoController.videoClipSegments and videoClipSegmentsOutro). [Cinematics.Update shows each
+        // subtitle label at its start time, the first bounds of the video's segments] two labels a video, each
+        // translated when shown [Localize].
         Set(cinematics, "clipIntro", new VideoClip { name = "Intro", length = 68 });
-        var subtitle = Ui("Subtitle", cinematics.transform);
-        subtitle.SetActive(false);
-        cinematics.cinematicProperties.Add(new Cinematics.CinematicProperty { cinIds = new string[0], displayTextLabel = subtitle });
-        // [Cinematics.Update during the outro] the outro's blank clip (the last bound of
-        // videoClipSegmentsOutro) and its subtitle label.
         Set(cinematics, "clipOutro", new VideoClip { name = "Outro", length = 68 });
-        cinematics.cinematicPropertiesOutro.Add(new Cinematics.CinematicProperty { cinIds = new string[0], displayTextLabel = subtitle });
+        foreach (var (subtitles, video) in new[] { (cinematics.cinematicProperties, "Intro"), (cinematics.cinematicPropertiesOutro, "Outro") })
+        {
+            foreach (var (line, startTime) in new[] { ("01", 0f), ("02", 9.6f) })
+            {
+                var subtitle = Ui(video + "Subtitle" + line, cinematics.transform);
+                subtitle.SetActive(false);
+                subtitle.AddComponent<TextMeshProUGUI>().text = "Cinematics/" + video + line;
+                subtitle.AddComponent<I2.Loc.Localize>();
+                subtitles.Add(new Cinematics.CinematicProperty { cinIds = new string[0], displayTextLabel = subtitle, startTime = startTime });
+            }
+        }
         Set(cutscenes, "cinematics", cinematics);
         Set(cutscenes, "uIFade", Fade("CinematicFade", cutscenes.transform));
         var cinematicCamera = Add<Camera>("CinematicCamera", cutscenes.transform);
@@ -329,7 +338,9 @@ public static partial class GameHost
         Set(Add<FireCampManager>("FireCampManager"), "fireCamp", FireCampPrefab());
         Add<DigManager>("DigManager");
         Add<TorchWallManager>("TorchWallManager");
-        Add<AudioLevelAmbianceManager>("AudioLevelAmbianceManager");
+        // [AudioLevelAmbianceManager.OnApplicationFocus mutes and unmutes it] the source of the ambiance's one-off clips
+        var ambiance = Add<AudioLevelAmbianceManager>("AudioLevelAmbianceManager");
+        Set(ambiance, "audioRandomAudioSource", Add<AudioSource>("RandomClips", ambiance.transform));
         Add<JournalManager>("JournalManager");
         Add<TooltipManager>("TooltipManager");
         Add<FracturedManager>("FracturedManager");
@@ -656,8 +667,8 @@ public static partial class GameHost
     // In it, the canvas PlayerActivation hides on each load (UICanvasWindowsMain, with its
     // UICharacter3DActivation), one plain panel a key, each with its canvas and quick button (a tab with its
     // tooltip); the options of BuildOptionsPanel with their close button first [UIMainWindow.SwitchOptionPanel
-    // closes them through it], their settings, save list and tutorials; the options background and its fade
-    // [UIMainWindow.cs:713].
+    // closes them through it], their settings page (BuildSettingsPage), save list and tutorials; the options
+    // background and its fade [UIMainWindow.cs:713].
     static void BuildMainWindow(Transform gameCanvas)
     {
         gameCanvas.gameObject.SetActive(false);
@@ -694,9 +705,11 @@ public static partial class GameHost
         window.characters = Ui("Characters", gameCanvas);
         var options = gameCanvas.GetComponentInChildren<UIPauseGame>(true).gameObject;
         window.option = options;
-        CloseButton("Close", options).transform.SetAsFirstSibling();
+        var close = CloseButton("Close", options);
+        close.closeOnTeamDead = false; // the options shown on a whole-team death stay [PlayerAllDeath]
+        close.transform.SetAsFirstSibling();
         window.saveGames = options.GetComponentInChildren<UISaveGamePanel>(true).gameObject;
-        window.settings = Ui("Settings", options.transform);
+        window.settings = BuildSettingsPage(options.transform);
         window.tutorials = Ui("Tutorials", options.transform);
         foreach (var panel in new[] { window.bank, window.characters, window.settings, window.tutorials }) panel.SetActive(false);
         window.optionBackgroundImage = Get<Image>(Object.FindAnyObjectByType<PlayerActivation>(), "OptionsMenuBackgroundImage");
@@ -933,14 +946,16 @@ public static partial class GameHost
     }
 
     // [UITutorialMenu: an entry a tutorial seen, cloned from the entry prefab when the list opens] the
-    // options' tutorials list (BuildMainWindow): each entry's title, and its description that its button
-    // shows and hides [UITutorialEntry].
+    // options' tutorials list (BuildMainWindow, and the menu's, BuildMenuOptionButtons): each entry's title, and its
+    // description that its button shows and hides [UITutorialEntry].
     static void BuildTutorialMenu(GameObject list)
     {
         var menu = list.AddComponent<UITutorialMenu>();
         var entry = PlayerLoop.CreatePrefab("TutorialEntry").AddComponent<UITutorialEntry>();
         Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", Add<Button>("Expand", entry.transform).transform));
         Set(entry, "descTextMesh", Add<TextMeshProUGUI>("Description", entry.transform));
+        // [UITutorialEntry.SetText writes the terms] each label's translation
+        foreach (var label in entry.GetComponentsInChildren<TextMeshProUGUI>(true)) label.gameObject.AddComponent<I2.Loc.Localize>();
         Set(menu, "tutorialEntry", entry.gameObject);
         Set(menu, "content", list.transform);
     }
@@ -1506,5 +1521,39 @@ public static partial class GameHost
         assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = nameof(Projectile), gameObjects = { arrow } });
         var portrait = Get<GameObject>(Object.FindAnyObjectByType<UICharacterInGamePosition>(FindObjectsInactive.Include), "characterInGamePrefab");
         Set(portrait.GetComponentInChildren<UICharacterInGameUpdate>(true), "projectile", assets.itemProjectileContainer);
+    }
+
+    // [UIOptionButtonsManager.OnEnable: in game, Tutorials, Settings and Save hide while the whole team is dead, Load shows
+    // once a save exists] the options' buttons: Load, Save and Main Menu (BuildOptionsPanel), and Tutorials and Settings,
+    // each opening its panel of the options [UIButtonOpenWindow].
+    static void BuildOptionButtons(UIMainWindow window)
+    {
+        var options = window.option.transform;
+        var buttons = options.gameObject.AddComponent<UIOptionButtonsManager>();
+        foreach (var (field, panel) in new[] { ("buttonTutorial", window.tutorials), ("buttonSettings", window.settings) })
+        {
+            var button = Add<Button>(panel.name + "Button", options).gameObject.AddComponent<UIButtonOpenWindow>();
+            Set(button, "customWindow", panel);
+            Set(buttons, field, button.gameObject);
+        }
+        foreach (var (field, mode) in new[] { ("buttonLoad", UIButtonSaveGameController.StartGame.LoadGame), ("buttonSave", UIButtonSaveGameController.StartGame.SaveGame) })
+        {
+            Set(buttons, field, options.GetComponentsInChildren<UIButtonSaveGameController>(true).First(b => b.startGameMode == mode).gameObject);
+        }
+        Set(buttons, "buttonMainMenu", options.GetComponentInChildren<UIButtonReturnMainMenu>(true).gameObject);
+    }
+
+    // [PlayerNPCFireCampAnimation: a member seated at a camp (the menu's, BuildMenuEnvironment) plays one of its camp
+    // animations, one a member; its OnEnable deals them out] the NPCs' animation table.
+    static void BuildAnimationManager()
+    {
+        var holder = new GameObject("AnimationManager");
+        holder.SetActive(false);
+        var animations = holder.AddComponent<AnimationManager>();
+        foreach (var type in new[] { AnimationManager.AnimationType.SitIdle, AnimationManager.AnimationType.SitTalk, AnimationManager.AnimationType.SitDrink, AnimationManager.AnimationType.SitEat })
+        {
+            animations.animationTypes.Add(new AnimationManager.CustomFireCampAnimations { animationType = type });
+        }
+        holder.SetActive(true);
     }
 }

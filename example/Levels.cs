@@ -472,13 +472,16 @@ public static partial class GameHost
     }
 
     /// <summary>An area's trigger [AreaLocation.OnTriggerEnter: the banner, the visited list and the
-    /// party's location].</summary>
+    /// party's location; its OnEnable takes in the party standing inside it].</summary>
     public static AreaLocation BuildAreaLocation(Vector3 position, AreaLocation.AreaLocationName area, AreaLocation.AreaType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var location = LevelVolume("Area" + area, position, new Vector3(3, 3, 3), level).AddComponent<AreaLocation>();
+        var go = LevelVolume("Area" + area, position, new Vector3(3, 3, 3), level);
+        go.SetActive(false);
+        var location = go.AddComponent<AreaLocation>();
         location.currentAreaLocationName = area;
         location.currentAreaTypeName = type;
         Set(location, "shouldDisplayAreaBanner", true);
+        go.SetActive(true);
         return location;
     }
 
@@ -1197,5 +1200,31 @@ public static partial class GameHost
         Set(colliderEvent, "triggerForPlayerOnly", true);
         colliderEvent.TriggerEnter.AddListener(_ => bark.TriggerBark());
         volume.AddComponent<QuestTriggerUpdate>();
+    }
+
+    /// <summary>A tutorial volume, on the Ignore Raycast layer as trigger volumes are, with the relay its scene wires
+    /// [ColliderEvent.TriggerEnter → DisplayTutorial.EnteredTrigger: the party entering shows its tutorials in sequence,
+    /// once].</summary>
+    public static DisplayTutorial BuildTutorialVolume(Vector3 position, params TutorialManager.TutorialSection[] sections)
+    {
+        var go = LevelVolume("TutorialVolume", position, new Vector3(3, 3, 3), LevelManager.AllLevels.PrisonCells);
+        go.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var tutorial = go.AddComponent<DisplayTutorial>();
+        tutorial.tutorialToDisplay.AddRange(sections);
+        Relay(go, tutorial.EnteredTrigger, null);
+        return tutorial;
+    }
+
+    /// <summary>An achievement volume, on the Ignore Raycast layer, with the relay its scene wires [ColliderEvent.TriggerEnter
+    /// → SteamworksAchievementTrigger.TriggerEnteredEvent: the party entering raises the achievement's stat after a
+    /// delay].</summary>
+    public static SteamworksAchievementTrigger BuildAchievementVolume(SteamworksAchievements.AchievementEnums achievement, Vector3 position)
+    {
+        var go = LevelVolume("AchievementVolume", position, new Vector3(3, 3, 3), LevelManager.AllLevels.PrisonCells);
+        go.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var trigger = go.AddComponent<SteamworksAchievementTrigger>();
+        Set(trigger, "achievement", achievement);
+        Relay(go, trigger.TriggerEnteredEvent, null);
+        return trigger;
     }
 }

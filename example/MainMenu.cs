@@ -16,6 +16,8 @@ public static partial class GameHost
         BuildCharacterCreator(menu);
         BuildNewGamePlusProp();
         BuildQuitPopup();
+        BuildMenuOptionButtons(menu);
+        BuildMenuEnvironment();
     }
 
     // [UIMainMenuNewGame.OnEnable] Camera.main's CameraCinematic zooms to the creator;
@@ -222,6 +224,7 @@ public static partial class GameHost
             button.settings = category;
             Set(button, "settingsSection", section);
         }
+        BuildSettingsRows(settings, graphics);
         settings.AddComponent<UISettingsMenu>();
     }
 
@@ -334,5 +337,100 @@ public static partial class GameHost
         Set(trigger, "capturePNG", capture);
         var spriteName = Ui("SpriteName", trigger.transform).AddComponent<TextMeshProUGUI>();
         trigger.gameObject.AddComponent<Button>().onClick.AddListener(() => trigger.CapturePNG(spriteName));
+    }
+
+    // The options' buttons [UIOptionButtonsManager.OnEnable: on the menu, Load once a save exists, New Game once the
+    // newest save's environment is shown (UIMainMenuEnvManager), Tutorials clickable once a tutorial is seen], wired as
+    // the scene wires them: Load opens the save list [UIMainMenu.OpenSaveGameMenu], New Game sets the menu up for a new
+    // character [UIButtonSaveGameController StartNewGame], Tutorials the list of the tutorials seen (BuildTutorialMenu),
+    // Settings the settings [UIMainMenu.OpenSettingsMenu], Credits the credits [UIButtonOpenWindow].
+    static void BuildMenuOptionButtons(UIMainMenu menu)
+    {
+        var options = Get<GameObject>(menu, "options").transform;
+        var buttons = options.gameObject.AddComponent<UIOptionButtonsManager>();
+        var load = Add<Button>("Load", options);
+        PlayerLoop.AddPersistentListener(load.onClick, menu, nameof(UIMainMenu.OpenSaveGameMenu));
+        var newGame = Add<Button>("NewGame", options).gameObject.AddComponent<UIButtonSaveGameController>();
+        newGame.startGameMode = UIButtonSaveGameController.StartGame.StartNewGame;
+        var tutorials = Ui("Tutorials", options);
+        tutorials.SetActive(false);
+        BuildTutorialMenu(tutorials);
+        var tutorial = Add<Button>("TutorialsButton", options).gameObject.AddComponent<UIButtonOpenWindow>();
+        Set(tutorial, "customWindow", tutorials);
+        var settings = Add<Button>("SettingsButton", options);
+        PlayerLoop.AddPersistentListener(settings.onClick, menu, nameof(UIMainMenu.OpenSettingsMenu));
+        var credits = Add<Button>("CreditsButton", options).gameObject.AddComponent<UIButtonOpenWindow>();
+        Set(credits, "customWindow", Get<GameObject>(menu, "credits"));
+        Set(buttons, "buttonLoad", load.gameObject);
+        Set(buttons, "buttonCreateNewGame", newGame.gameObject);
+        Set(buttons, "buttonTutorial", tutorial.gameObject);
+        Set(buttons, "buttonSettings", settings.gameObject);
+        Set(buttons, "buttonCredits", credits.gameObject);
+    }
+
+    // [UIMainMenuEnvManager.Start: with no save, the StartNewGame environment (the character creation's); else the
+    // environment of the newest save's area (UIMainMenuEnvSelection, by the areas it lists) and that save's team seated at
+    // its camp, one seat a member in order (PlayerCustomizationFireCamp: the member's look, through Player3DCustomization
+    // over its blank part containers, and its camp animation, PlayerNPCFireCampAnimation on its animator)] the menu's
+    // environments.
+    static void BuildMenuEnvironment()
+    {
+        var environment = Add<UIMainMenuEnvManager>("MainMenuEnvironment");
+        foreach (var (name, areas) in new[] { (AreaLocation.AreaLocationName.StartNewGame.ToString(), new[] { AreaLocation.AreaLocationName.StartNewGame }),
+                     ("Prison", new[] { AreaLocation.AreaLocationName.PrisonCells, AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaLocationName.PrisonCave }) })
+        {
+            var group = Add<UIMainMenuEnvSelection>(name, environment.transform);
+            group.mainAreaName = name;
+            group.AreaLocationNames.AddRange(areas);
+        }
+        var party = Child("Party", environment.transform);
+        Set(environment, "defaultCharacterSetup", party);
+        for (int i = 0; i < 4; i++)
+        {
+            var seat = Add<PlayerCustomizationFireCamp>("Seat" + i, party.transform);
+            // The member's model, hidden until a member takes the seat [PlayerCustomizationFireCamp.EnableCharacterSetup]
+            var character = Add<MeshRenderer>("Character", seat.transform).gameObject;
+            character.SetActive(false);
+            Set(seat, "character", character);
+            Set(seat.GetComponent<UICharacterColorCustomization>(), "character", character);
+            var look = seat.GetComponent<Player3DCustomization>();
+            foreach (var field in new[] { "maleCharacterParts", "femaleCharacterParts", "maleChests", "maleTrousers", "maleHelmets", "femaleChests", "femaleTrousers",
+                         "femaleHelmets", "HeadCoverHairParts", "HeadCoverNoFacialHairParts", "HeadCoverNoHairParts", "HeadHelmetAttachmentParts" })
+            {
+                Set(look, field, Child(field, character.transform));
+            }
+            foreach (var field in new[] { "maleGloves", "maleBoots", "maleBracers", "maleShoulders", "femaleGloves", "femaleBoots", "femaleBracers", "femaleShoulders" })
+            {
+                Set(look, field, new GameObject[0]);
+            }
+            character.AddComponent<Animator>();
+            Set(character.AddComponent<PlayerNPCFireCampAnimation>(), "npcIndex", i);
+        }
+    }
+
+    // [UISettingsDifficulty.OnEnable: outside the main menu the Game page's difficulty row is faded, locked and covered by
+    // its overlay; UISettingsDifficultyUpdate: the art of the difficulty shown, one a difficulty] the difficulty row around
+    // the Game page's arrows; [UISettingsScreen: the display picker, each display named by DisplayDevice through Windows'
+    // user32.dll, so built where that runs] the graphics page's screen; [UILanguageWarningMessage: a language outside the
+    // official ones shows its warning once, its button locked for a moment] the language warning.
+    static void BuildSettingsRows(GameObject settings, GameObject graphics)
+    {
+        var game = settings.GetComponentInChildren<UISettingsGame>(true);
+        var row = Ui("Difficulty", game.transform);
+        foreach (var part in new Component[] { game.previous, game.next, game.text }) part.transform.SetParent(row.transform, false);
+        var difficulty = row.AddComponent<UISettingsDifficulty>();
+        Set(difficulty, "difficultyCanvas", row.GetComponent<CanvasGroup>());
+        Set(difficulty, "difficultyOverlayPanel", Ui("Overlay", row.transform));
+        var art = row.AddComponent<UISettingsDifficultyUpdate>();
+        foreach (DifficultyLevelManager.DifficultyLevel level in System.Enum.GetValues(typeof(DifficultyLevelManager.DifficultyLevel)))
+        {
+            art.difficultyProperties.Add(new UISettingsDifficultyUpdate.DifficultyProperties { difficultyLevel = level, difficultyAssets = Ui(level + "Art", row.transform) });
+        }
+        if (System.OperatingSystem.IsWindows()) Picker<UISettingsScreen>("Screen", graphics.transform);
+        var warning = Ui("LanguageWarning", settings.transform);
+        warning.SetActive(false);
+        var language = settings.AddComponent<UILanguageWarningMessage>();
+        Set(language, "warningMessage", warning);
+        Set(language, "buttonValidation", CloseButton("Ok", warning).GetComponent<Button>());
     }
 }

@@ -440,12 +440,10 @@ public class SettingsManager : MonoBehaviour
                 if (keyCode == 0)
                 {
                     // no key selected: the key text is cleared
-                    CurrentPlayerGlobalSettings.shortcutKeys[i].keyChar = "";
                     ModifiedPlayerGlobalSettings.shortcutKeys[i].keyChar = "";
                 }
                 else
                 {
-                    CurrentPlayerGlobalSettings.shortcutKeys[i].keyChar = charValue;                   // value of charValue
                     ModifiedPlayerGlobalSettings.shortcutKeys[i].keyChar = charValue;                  // value of charValue
                 }
 

@@ -444,7 +444,13 @@ namespace Game.Tests
             Assert.True(companion.IsPlayerDead && PlayerManager.Instance.ReturnCharacterPlayer().IsPlayerDead);
             Assert.True(PlayerMovement.Instance.IsTeamDead);
             Assert.True(GameHost.Get<GameObject>(TestHost.Find<PlayerActivation>(), "deathCanvas").activeSelf);
-            Assert.True(UIMainWindow.instance.option.activeSelf);
+            GameObject options = UIMainWindow.instance.option;
+            Assert.True(options.activeSelf);
+            // The death options offer Load and Main Menu, no Save, Settings or Tutorials; neither Escape nor Close dismisses them.
+            Assert.Equal(new[] { "LoadGame", "MainMenu" }, options.GetComponentsInChildren<Button>().Where(b => b.transform.parent == options.transform && b.name != "Close").Select(b => b.name).OrderBy(n => n));
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.True(GameHost.Click(options.GetComponentInChildren<UICloseMenu>().GetComponent<Button>()));
+            Assert.True(options.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

@@ -176,13 +176,15 @@ namespace Game.Tests
         public void ADiscardedRebindingIsNotAppliedByALaterApply()
         {
             OpenSettings(SettingsManager.SettingCategory.Keys);
-            Rebind(nameof(InputsList.kbInputInventory), KeyCode.U);
+            UISettingsKeySet inventory = Rebind(nameof(InputsList.kbInputInventory), KeyCode.U);
             Category(SettingsManager.SettingCategory.Game);
             Assert.True(GameHost.Click(Popup("Ignore")));
+            Assert.Equal("I", KeyShown(inventory));
             GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap").isOn = true;
             Assert.True(GameHost.Click(Apply));
 
             Assert.Equal(KeyCode.I, InputsList.kbInputInventory);
+            Assert.Equal("I", SettingsManager.CurrentPlayerGlobalSettings.shortcutKeys.Single(k => k.variableName == nameof(InputsList.kbInputInventory)).keyChar);
             Assert.True(SettingsManager.CurrentPlayerGlobalSettings.disableMap);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -268,6 +270,8 @@ namespace Game.Tests
             OpenSettings(SettingsManager.SettingCategory.Game);
             Assert.True(Next<UISettingsGame>());
             Assert.Equal("Hard", TestHost.Find<UISettingsGame>().text.text);
+            GameHost.Wait(0.2f);
+            Assert.Equal(new[] { "HardArt" }, TestHost.Find<UISettingsDifficultyUpdate>().difficultyProperties.Select(d => d.difficultyAssets).Where(a => a.activeSelf).Select(a => a.name));
             Assert.True(GameHost.Click(Apply));
             CloseSettings();
 
@@ -356,12 +360,9 @@ namespace Game.Tests
         public void TheTeamEnteringASecretsAchievementVolumeRaisesItsStatAndAchievement()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            // A level's achievement volume [ColliderEvent → SteamworksAchievementTrigger.TriggerEnteredEvent].
-            GameObject volume = new GameObject("SecretArea");
-            volume.AddComponent<BoxCollider>();
-            SteamworksAchievementTrigger trigger = volume.AddComponent<SteamworksAchievementTrigger>();
-            GameHost.Set(trigger, "achievement", SteamworksAchievements.AchievementEnums.CompleteSecret01);
-            volume.AddComponent<ColliderEvent>().TriggerEnter.AddListener(trigger.TriggerEnteredEvent);
+            // A level's achievement volume, away from the party.
+            SteamworksAchievementTrigger trigger = GameHost.BuildAchievementVolume(SteamworksAchievements.AchievementEnums.CompleteSecret01, new Vector3(9, 0, 3));
+            GameObject volume = trigger.gameObject;
 
             PlayerLoop.SendMessage(volume, "OnTriggerEnter", new GameObject("Crate").AddComponent<BoxCollider>());
             GameHost.Wait(1.5f);
@@ -380,15 +381,12 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // A tutorial volume of the level [ColliderEvent → DisplayTutorial.EnteredTrigger].
+        static readonly TutorialManager.TutorialSection[] s_FirstSteps = { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus };
+
+        // A tutorial volume of the level, away from the party.
         static GameObject TutorialVolume()
         {
-            GameObject volume = new GameObject("TutorialVolume");
-            volume.AddComponent<BoxCollider>();
-            DisplayTutorial display = volume.AddComponent<DisplayTutorial>();
-            display.tutorialToDisplay = new List<TutorialManager.TutorialSection> { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus };
-            volume.AddComponent<ColliderEvent>().TriggerEnter.AddListener(display.EnteredTrigger);
-            return volume;
+            return GameHost.BuildTutorialVolume(new Vector3(9, 0, 3), s_FirstSteps).gameObject;
         }
 
         static string Text(string name) { return TestHost.Find<TextMeshProUGUI>(t => t.name == name && t.GetComponentInParent<TutorialManager>() != null).text; }
@@ -413,15 +411,16 @@ namespace Game.Tests
             Assert.False(window.enabled);
             Assert.True(File.Exists(Path.Combine(folder, "extra.set")));
 
-            // The options open, then their tutorials list.
+            // O opens the options, their Tutorials button the list of the tutorials seen.
+            GameHost.PressKey(KeyCode.O);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "TutorialsButton")));
             GameObject replay = TestHost.Find<UITutorialMenu>().gameObject;
-            TestHost.Find<UIPauseGame>().gameObject.SetActive(true);
-            replay.SetActive(true);
+            Assert.True(replay.activeInHierarchy);
             PlayerLoop.RunFrame();
-            Assert.Equal(new[] { "Tutorials/PlayerMvt", "Tutorials/PlayerMenus" }, replay.GetComponentsInChildren<UITutorialEntry>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
+            Assert.Equal(new[] { "Moving", "Menus" }, replay.GetComponentsInChildren<UITutorialEntry>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
 
             Restart();
-            Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(TutorialVolume().GetComponent<DisplayTutorial>().tutorialToDisplay));
+            Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(s_FirstSteps.ToList()));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -451,5 +450,21 @@ namespace Game.Tests
             Assert.Equal(height + 0.25f, camera.transform.localPosition.y, 3);
             Assert.Empty(PlayerLoop.Exceptions);
         }
-}
+
+        [Fact]
+        public void InGameTheOptionsSettingsButtonOpensTheSettingsWithTheDifficultyLocked()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.O);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "SettingsButton")));
+            Assert.True(Category(SettingsManager.SettingCategory.Game));
+
+            UISettingsDifficulty difficulty = TestHost.Find<UISettingsDifficulty>();
+            Assert.True(difficulty.isActiveAndEnabled);
+            CanvasGroup row = GameHost.Get<CanvasGroup>(difficulty, "difficultyCanvas");
+            Assert.Equal((0.25f, false), (row.alpha, row.interactable));
+            Assert.True(GameHost.Get<GameObject>(difficulty, "difficultyOverlayPanel").activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
 }

@@ -121,12 +121,10 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.Escape);
             Assert.True(options.activeSelf);
 
+            // With no save, the options offer no Load (and no New Game: the menu already shows the creation's).
+            Assert.False(TestHost.Find<Button>(b => b.name == "Load").gameObject.activeSelf || TestHost.Find<Button>(b => b.name == "NewGame").gameObject.activeSelf);
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.GameSettings);
             Assert.True(settings.activeSelf);
-            UIMainMenu.Instance.OpenSaveGameMenu();
-            Assert.True(saveGames.activeSelf);
-            UIMainMenu.Instance.OpenSaveGameMenu();
-            Assert.False(saveGames.activeSelf);
 
             // With no save, Resume loads nothing.
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.ResumeGame);
@@ -326,6 +324,14 @@ namespace Game.Tests
             Options(false);
             Assert.False(PauseGame.GameIsPaused);
 
+            // The window loses the focus and gets it back: the ambiance mutes, then plays again.
+            AudioSource ambiance = GameHost.Get<AudioSource>(AudioLevelAmbianceManager.Instance, "audioRandomAudioSource");
+            PlayerLoop.SetFocus(false);
+            Assert.True(ambiance.mute);
+            PlayerLoop.SetFocus(true);
+            PlayerLoop.RunFrame();
+            Assert.False(ambiance.mute);
+
             // In game, closing the window asks in BaseLevel's popup; No closes it.
             Application.Quit();
             PlayerLoop.RunFrame();
@@ -367,6 +373,8 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => TestHost.LoadedScenes().Contains("MainMenu") && LevelManager.Instance.IsMainMenuAvailable, 20000, true));
 
             Assert.Equal(new[] { "BaseLevel", "MainMenu" }, TestHost.LoadedScenes());
+            // Its last subtitle was shown, translated.
+            Assert.Equal("But the road home is still long.", TestHost.Find<TextMeshProUGUI>(t => t.name == "OutroSubtitle02").text);
             SaveGameManager.SaveGameStats plus = SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav");
             Assert.True(plus.isNewGamePlusReadyToStart);
             Assert.Equal(1, plus.currentNewGamePlusValue);
@@ -383,12 +391,59 @@ namespace Game.Tests
             VideoPlayer video = TestHost.Find<VideoPlayer>();
             Assert.True(GameHost.RunUntil(() => video.isPlaying));
             float introStart = Time.unscaledTime;
+            // The subtitles follow the video: the first line at its start, the second at its time.
+            TextMeshProUGUI first = TestHost.Find<TextMeshProUGUI>(t => t.name == "IntroSubtitle01"), second = TestHost.Find<TextMeshProUGUI>(t => t.name == "IntroSubtitle02");
+            Assert.True(GameHost.RunUntil(() => first.isActiveAndEnabled, 10));
+            Assert.Equal("They locked us in the cells beneath the castle.", first.text);
+            Assert.True(GameHost.RunUntil(() => second.isActiveAndEnabled, 700));
+            Assert.InRange(video.time, 9.6, 10);
+            Assert.False(first.isActiveAndEnabled);
+            Assert.Equal("No one has ever walked out of them.", second.text);
 
             GameHost.PressKey(KeyCode.Space, 90);
             Assert.True(GameHost.RunUntil(() => LevelManager.Instance.IsMainMenuAvailable, 20000));
 
-            Assert.InRange(Time.unscaledTime - introStart, 1f, 20f);
+            Assert.InRange(Time.unscaledTime - introStart, 1f, 30f);
             Assert.True(File.Exists(Path.Combine(folder, "cinematicIntro.set")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void BackOnTheMenuTheNewestSavesPartyAndAreaShowAndLoadOpensTheSaveList()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            // The party stands in the cells' area, then quick-saves (saves are ordered by the second they were played at).
+            GameHost.BuildAreaLocation(PlayerMovement.Instance.transform.position, AreaLocation.AreaLocationName.PrisonCells, AreaLocation.AreaType.Interior);
+            GameHost.Wait(1);
+            System.Threading.Thread.Sleep(1100);
+            GameHost.PressKey(KeyCode.F5);
+            Options(true);
+            Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => !b.isConfirmQuittingMainMenu)));
+            Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => b.isConfirmQuittingMainMenu)));
+            Assert.True(GameHost.RunUntil(() => LevelManager.Instance.IsMainMenuAvailable, 6000, true));
+
+            UIMainMenuEnvManager environment = UIMainMenuEnvManager.Instance;
+            Assert.False(environment.IsCharacterCreationEnabled);
+            Assert.Equal(new[] { "Prison" }, environment.GetComponentsInChildren<UIMainMenuEnvSelection>().Select(e => e.mainAreaName));
+            PlayerCustomizationFireCamp[] seats = environment.GetComponentsInChildren<PlayerCustomizationFireCamp>();
+            Assert.Equal("Maelis", seats[0].GetComponent<Player3DCustomization>().MyEditablePlayer.attributes.name);
+            Assert.Equal(new[] { true, false, false, false }, seats.Select(s => GameHost.Get<GameObject>(s, "character").activeSelf));
+
+            // The options offer New Game and Load; Load opens the save list and closes it.
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.Options);
+            Assert.True(TestHost.Find<Button>(b => b.name == "NewGame").isActiveAndEnabled);
+            GameObject saveGames = GameHost.Get<GameObject>(UIMainMenu.Instance, "saveGames");
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Load")));
+            Assert.True(saveGames.activeSelf);
+            Assert.Equal(new[] { "quicksave.sav", "savegame1.sav" }, saveGames.GetComponentsInChildren<UISaveGameInstance>().Select(s => s.SaveGameName).OrderBy(n => n));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Load")));
+            Assert.False(saveGames.activeSelf);
+
+            // New Game sets the menu up for a new character: the creation's environment, the party gone.
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "NewGame")));
+            Assert.True(GameHost.RunUntil(() => environment.IsCharacterCreationEnabled && LevelManager.Instance.IsMainMenuAvailable, 6000));
+            Assert.Equal(new[] { "StartNewGame" }, environment.GetComponentsInChildren<UIMainMenuEnvSelection>().Select(e => e.mainAreaName));
+            Assert.Empty(environment.GetComponentsInChildren<PlayerCustomizationFireCamp>());
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }

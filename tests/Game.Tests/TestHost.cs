@@ -90,10 +90,11 @@ namespace Game.Tests
             PlayerLoop.SendMessage(trigger.gameObject, message, PlayerMovement.Instance.GetComponent<Collider>());
         }
 
-        /// <summary>The first object of the type (inactive ones too) that matches.</summary>
+        /// <summary>The first object of the type (inactive ones too, after the active ones: the settings page of the menu
+        /// shown before BaseLevel's hidden one) that matches.</summary>
         public static T Find<T>(Func<T, bool> match = null) where T : Component
         {
-            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(x => match == null || match(x));
+            return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).OrderBy(x => !x.gameObject.activeInHierarchy).First(x => match == null || match(x));
         }
 
         /// <summary>The texts of the on-screen messages shown.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for I2 Localization's Localize component: translates the text label on its object. The
-// term is the label's own text, taken when the component is enabled and again each time the
-// language changes, unless the text is still the translation this component wrote.
+// term is the label's own text, taken when the component is enabled, when it starts (a label written
+// by the script that cloned it) and again each time the language changes, unless the text is still
+// the translation this component wrote.
 using TMPro;
 using UnityEngine;
 
@@ -21,6 +22,11 @@ namespace I2.Loc
         {
             LocalizationManager.OnLocalizeEvent -= OnLocalize;
             LocalizationManager.OnLocalizeEvent += OnLocalize;
+            OnLocalize();
+        }
+
+        private void Start()
+        {
             OnLocalize();
         }
 
