@@ -438,7 +438,7 @@ public static partial class GameHost
     }
 
     // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors
-    // and navigation objects in; its water collider, listener filter and light.
+    // and navigation objects in; its water collider and bubbles, listener filter and light.
     static void BuildPartyNavigation(GameObject player, PlayerMovement movement)
     {
         movement.groundLayerMask = 1 << GroundLayer;
@@ -446,6 +446,10 @@ public static partial class GameHost
         // [WaterDetection.OnTriggerEnter/Exit: only this collider counts as the party in the water;
         // WaterAudio: the listener's underwater filter]
         Add<BoxCollider>("WaterTrigger", player.transform).tag = Tag(TagsList.TagsLists.PlayerWaterTrigger);
+        // [WaterAudio.PlayerBreathing, PlayerMovement: a wall hit under water] the party's bubbles
+        var waterVfx = Add<WaterVfx>("WaterVfx", player.transform);
+        Set(waterVfx, "waterBubbleVfx", Add<ParticleSystem>("Bubbles", waterVfx.transform).gameObject);
+        Set(movement, "waterVfx", waterVfx);
         player.GetComponentInChildren<Camera>(true).gameObject.AddComponent<AudioListenerController>();
         // [CharacterLight: DarkArea dims and restores the party's light]
         var light = Add<Light>("CharacterLight", player.transform);

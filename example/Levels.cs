@@ -44,8 +44,10 @@ public static partial class GameHost
         if (level.ToString().StartsWith("Nightmare_")) BuildNightmareLevel(level);
         var tiles = FloorTiles.listOfTiles.Where(t => t.myTileLevel == level).SelectMany(t => t.myTileProperties).Select(t => (Vector3)t.tilePositionInWorld).ToList();
         if (tiles.Count == 0) return;
-        var min = tiles.Aggregate(Vector3.Min) - new Vector3(1.5f, 1, 1.5f);
-        var max = tiles.Aggregate(Vector3.Max) + new Vector3(1.5f, 3, 1.5f);
+        // Its tiles and the cells beside them, down to the deepest ground a drop from them finds
+        // [PlayerMovement.maxDetectionFallDistance]: the grounds it holds below its ledges and holes
+        var min = tiles.Aggregate(Vector3.Min) - new Vector3(4.5f, 33, 4.5f);
+        var max = tiles.Aggregate(Vector3.Max) + new Vector3(4.5f, 3, 4.5f);
         var box = Add<BoxCollider>("Container", root.transform);
         box.gameObject.tag = Tag(TagsList.TagsLists.SceneContainerCollider);
         box.transform.position = (min + max) / 2;
@@ -237,7 +239,7 @@ public static partial class GameHost
 
     // [CreatureGenerator: Gameplay.Start → GameplayAfterStart → StartSpawn] a creature generator in the
     // loaded level: its GUIDGenerator [Gameplay.Awake], the creatures it spawns, its spawn point, count
-    // and delay, started with the level [autoStartGenerator]. Returns it once its scripts have woken.
+    // and delay, started with the level [autoStartGenerator], and its room's patrol group. Returns it once its scripts have woken.
     public static CreatureGenerator AddCreatureGenerator(LevelManager.AllLevels level, Vector3 spawnPoint, int count, float delay, params GameObject[] creatures)
     {
         var go = new GameObject("CreatureGenerator");
@@ -250,6 +252,7 @@ public static partial class GameHost
         generator.nbOfCreatureToSpawn = count;
         generator.delayBetweenSpawn = delay;
         generator.autoStartGenerator = true;
+        AddPatrolGroup(go.transform, spawnPoint);
         SceneManager.MoveGameObjectToScene(go, SceneManager.GetSceneByName(level.ToString()));
         return generator;
     }
@@ -258,7 +261,7 @@ public static partial class GameHost
     // the boss (the BossFight creature, with its stage list, its Pounce clip and the collider that breaks
     // columns), its floor tiles
     // [BossFightManager.OnEnable], the pool of columns, each breakable [FractureMesh.MeshIsFractured →
-    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], and CreatureEndGame. Returns the boss.
+    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], CreatureEndGame and its patrol group. Returns the boss.
     public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
     {
         var scene = SceneManager.GetSceneByName(level.ToString());
@@ -307,6 +310,7 @@ public static partial class GameHost
             pool.Add(raise.gameObject);
         }
         arena.AddComponent<CreatureEndGame>();
+        AddPatrolGroup(arena.transform, bossPosition);
         SceneManager.MoveGameObjectToScene(arena, scene);
         arena.SetActive(true);
         return UnityEngine.Object.Instantiate(boss, bossPosition, Quaternion.Euler(0, 270, 0), scene.GetRootGameObjects()[0].transform);
@@ -471,14 +475,17 @@ public static partial class GameHost
         return BuildFloor(LevelRoot(level), position);
     }
 
-    /// <summary>An area's trigger [AreaLocation.OnTriggerEnter: the banner, the visited list and the
-    /// party's location].</summary>
+    /// <summary>An area's trigger [AreaLocation.OnTriggerEnter, or OnEnable with the party inside: the banner, the
+    /// visited list and the party's location].</summary>
     public static AreaLocation BuildAreaLocation(Vector3 position, AreaLocation.AreaLocationName area, AreaLocation.AreaType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var location = LevelVolume("Area" + area, position, new Vector3(3, 3, 3), level).AddComponent<AreaLocation>();
+        var go = LevelVolume("Area" + area, position, new Vector3(3, 3, 3), level);
+        go.SetActive(false);
+        var location = go.AddComponent<AreaLocation>();
         location.currentAreaLocationName = area;
         location.currentAreaTypeName = type;
         Set(location, "shouldDisplayAreaBanner", true);
+        go.SetActive(true);
         return location;
     }
 
@@ -562,7 +569,8 @@ public static partial class GameHost
     /// <summary>An elevator: its parent with the id a save keys it by, the lever with its Up and Down clips
     /// that the player clicks [Elevator.OnMouseDown, within maxInteractionDistance], the platform and its
     /// roof, the start and end stops with their colliders, its sound and blank clips; the platform rides
-    /// offsetVertical up.</summary>
+    /// offsetVertical up. A lever at each stop [Elevator.levelIsDown]: the foot's (returned) and the top's,
+    /// which rides the platform back down.</summary>
     public static Elevator BuildElevator(Vector3 position, float offsetVertical, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var parent = LevelObject("Elevator", LevelRoot(level), position);
@@ -584,6 +592,10 @@ public static partial class GameHost
         Set(elevator, "endPosElevator", end.transform);
         Set(elevator, "myAudioSource", parent.AddComponent<AudioSource>());
         BlankArt(elevator);
+        var top = UnityEngine.Object.Instantiate(elevator, parent.transform);
+        top.transform.localPosition = Vector3.up * offsetVertical;
+        top.offsetVertical = -offsetVertical;
+        elevator.levelIsDown = true;
         parent.SetActive(true);
         return elevator;
     }
@@ -678,6 +690,10 @@ public static partial class GameHost
         hole.offsetHorizontal = 0;
         hole.offsetVertical = -depth;
         Set(hole, "navigationSetBoxCollider", go.GetComponent<BoxCollider>());
+        // [Hole.AssignTransforms] its tile, where nothing may be placed [TagsList.ReturnForbiddenPlacement]
+        var navigationTile = Add<BoxCollider>("NavigationTile", go.transform);
+        navigationTile.tag = Tag(TagsList.TagsLists.NavigationTile);
+        Set(hole, "navigationTile", navigationTile.gameObject);
         var trap = go.AddComponent<TrapHoleSingle>();
         trap.animationItem = Clips(go, "Open", "Close");
         Add<AudioSource>("Audio", go.transform);
@@ -1197,5 +1213,15 @@ public static partial class GameHost
         Set(colliderEvent, "triggerForPlayerOnly", true);
         colliderEvent.TriggerEnter.AddListener(_ => bark.TriggerBark());
         volume.AddComponent<QuestTriggerUpdate>();
+    }
+
+    // [CreaturePatrol.RefreshPatrolGroup: the nearest group tagged Patrol, its points and the tiles around them]
+    // the patrol group of a room where creatures spawn, its point there.
+    static void AddPatrolGroup(Transform room, Vector3 point)
+    {
+        var patrol = Child("PatrolGroup", room);
+        patrol.tag = Tag(TagsList.TagsLists.Patrol);
+        patrol.AddComponent<PatrolType>().patrolSetType = PatrolType.PatrolEnumType.Creatures;
+        Child("PatrolPoint", patrol.transform).transform.position = point;
     }
 }

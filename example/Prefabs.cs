@@ -301,8 +301,10 @@ public static partial class GameHost
         BuildSpellPanel(Get<GameObject>(update, "spellPanel"), character);
         // [HandButtonPressed: a scroll in hand casts through the spell panel's runes]
         Set(update, "uISpellRuneBehavior", Get<GameObject>(update, "spellPanel").GetComponent<UISpellRuneBehavior>());
-        // [WaterBreathingLevel: PlayerHazardDetection, WaterDetection and BreathingArea fill and empty its gauge]
-        Set(portrait.AddComponent<WaterBreathingLevel>(), "waterLevel", Add<Image>("HazardGauge", portrait.transform));
+        // [WaterBreathingLevel: PlayerHazardDetection, WaterDetection and BreathingArea fill and empty its gauge, empty at first]
+        var gauge = Add<Image>("HazardGauge", portrait.transform);
+        gauge.fillAmount = 0;
+        Set(portrait.AddComponent<WaterBreathingLevel>(), "waterLevel", gauge);
         CharacterRemove(portrait);
         CharacterDeath(character);
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();

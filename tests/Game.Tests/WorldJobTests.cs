@@ -142,6 +142,8 @@ namespace Game.Tests
             Step(KeyCode.W);
 
             Assert.Equal(new Vector3(3, -9, 0), Party.position);
+            // The ground below is still the level's.
+            Assert.Equal(LevelManager.AllLevels.PrisonCells, ScenesManager.Instance.ReturnPlayerCurrentLevel());
             // Of the three tiles of the drop the first two are free: one tile's damage.
             Assert.Equal(Math.Max(0, health - (int)PlayerFormulas.ReturnFallDmgPerTile()), maelis.attributes.currentHealth);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -167,6 +169,12 @@ namespace Game.Tests
 
             Assert.Equal(new Vector3(12, 3, 3), elevator.elevatorPlatform.position);
             Assert.True(elevator.IsLeverOn);
+
+            // At the top, the lever there rides the party back down.
+            Elevator top = elevator.elevatorParent.GetComponentsInChildren<Elevator>().Single(e => !e.levelIsDown);
+            PlayerLoop.SendMessage(top.gameObject, "OnMouseDown");
+            Assert.True(GameHost.RunUntil(() => Party.position == new Vector3(12, 0, 3) && !PlayerMovement.Instance.IsTeamDoingSomething()));
+            Assert.Equal(new Vector3(12, 0, 3), elevator.elevatorPlatform.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -236,6 +244,10 @@ namespace Game.Tests
             Assert.True(AreaManager.Instance.ReturnIfAreaAlreadyVisited(AreaLocation.AreaLocationName.GuardWards));
             Assert.True(NewAreaDiscovered.Instance.gameObject.activeSelf);
             Assert.Equal("Guard Wards", NewAreaDiscovered.Instance.GetComponentInChildren<TextMeshProUGUI>().text);
+            // An area built where the party stands holds it at once [AreaLocation.OnEnable].
+            GameHost.BuildAreaLocation(Party.position, AreaLocation.AreaLocationName.PrisonCave, AreaLocation.AreaType.Interior);
+            GameHost.Wait(1);
+            Assert.Equal(AreaLocation.AreaLocationName.PrisonCave, PlayerManager.AreaLocationName);
 
             StreamingVolume preload = GameHost.BuildStreamingVolume(new Vector3(6, 0, 3), new[] { LevelManager.AllLevels.CastleCourtyard }, new LevelManager.AllLevels[0]);
             TestHost.Touch(preload);
@@ -582,6 +594,9 @@ namespace Game.Tests
             PlayerHazardDetection cloud = GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
 
             TestHost.Touch(cloud);
+            // The gauge, empty at first, fills a step at a time; the harm comes only once it is full.
+            GameHost.Wait(2);
+            Assert.InRange(Gauge().fillAmount, 0.01f, 0.2f);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount >= 1, 5000));
             Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Equal(health, maelis.attributes.currentHealth);
@@ -636,9 +651,18 @@ namespace Game.Tests
             BreathingArea air = GameHost.BuildAirPocket(new Vector3(6, 0, 3));
             Collider waterTrigger = Party.GetComponentsInChildren<Collider>().Single(c => c.name == "WaterTrigger");
 
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+
             PlayerLoop.SendMessage(water.gameObject, "OnTriggerEnter", waterTrigger);
-            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
+            GameHost.Wait(2);
+            Assert.InRange(Gauge().fillAmount, 0.01f, 0.2f);
             Assert.True(WaterManager.Instance.IsPlayerInWater);
+            // Long under water (the party breathes out bubbles meanwhile): hurt only once the gauge is full.
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount >= 1, 5000));
+            Assert.Equal(health, maelis.attributes.currentHealth);
+            GameHost.Wait(2);
+            Assert.Equal(Math.Max(0, health - WaterManager.Instance.dmgOverTime), maelis.attributes.currentHealth);
             TestHost.Touch(air);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
 
