@@ -61,6 +61,8 @@ public static partial class GameHost
         BuildItems();
         BuildArrows();
         BuildInventoryPanel();
+        BuildCharacterStats();
+        BuildSpellBook();
         BuildBankPanel();
         BuildDeathAndResurrection();
         BuildCompanionBarks(party);
@@ -326,7 +328,8 @@ public static partial class GameHost
         Add<NPCLocationManager>("NPCLocationManager");
         Add<LockedItemManager>("LockedItemManager");
         Add<BuildingManager>("BuildingManager");
-        Set(Add<FireCampManager>("FireCampManager"), "fireCamp", FireCampPrefab());
+        // [FireCampManager.ReturnIfSpaceForFireCamp: a camp kit is refused before what stands on the default layer]
+        Set(Set(Add<FireCampManager>("FireCampManager"), "fireCamp", FireCampPrefab()), "forbiddenLayerPlacement", (LayerMask)1);
         Add<DigManager>("DigManager");
         Add<TorchWallManager>("TorchWallManager");
         Add<AudioLevelAmbianceManager>("AudioLevelAmbianceManager");
@@ -1226,6 +1229,10 @@ public static partial class GameHost
         var craft = Ui("Craft", root).AddComponent<Button>();
         Add<TextMeshProUGUI>("Label", craft.transform);
         var clear = Ui("Clear", root).AddComponent<Button>();
+        // [the Clear button, as the inspector wires it: the slots' items go back to the inventory (UICraftingManager →
+        // UICraftingSlots.ResetMaterials) and the result shown goes (UICraftingResultSlot.ClearIcons, forced)]
+        PlayerLoop.AddPersistentListener(clear.onClick, manager, nameof(UICraftingManager.UpdateCraftingManualModeEvent));
+        PlayerLoop.AddPersistentListener(clear.onClick, resultSlots, nameof(UICraftingResultSlot.ClearIcons), true);
         var creation = root.gameObject.AddComponent<UICraftingItemCreation>();
         Set(creation, "myCraftingButton", craft);
         Set(creation, "myClearButton", clear);
@@ -1506,5 +1513,76 @@ public static partial class GameHost
         assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = nameof(Projectile), gameObjects = { arrow } });
         var portrait = Get<GameObject>(Object.FindAnyObjectByType<UICharacterInGamePosition>(FindObjectsInactive.Include), "characterInGamePrefab");
         Set(portrait.GetComponentInChildren<UICharacterInGameUpdate>(true), "projectile", assets.itemProjectileContainer);
+    }
+
+    // [UICharacterStats: the selected character's attributes, armour class, dodge, resistances and load, drawn while
+    // the inventory panel shows, as its canvas's UICanvasCallBack tells it (wired as the inspector wires it)] the
+    // character's stats beside the inventory.
+    static void BuildCharacterStats()
+    {
+        var inventory = MainWindowPanel("Inventory");
+        var stats = Ui("CharacterStats", inventory).AddComponent<UICharacterStats>();
+        foreach (var field in new[] { "strStat", "dextStat", "constStat", "WisdStat", "luckStat", "armorClassStat", "dodgeStat", "fireResistance", "iceResistance", "poisonResistance", "lightResistance" })
+            Set(stats, field, Add<TextMeshProUGUI>(field, stats.transform));
+        var weight = Ui("Weight", stats.transform);
+        Set(stats, "weightTextGroup", weight);
+        foreach (var field in new[] { "weightCurrentText", "weightMaxText" }) Set(stats, field, Add<TextMeshProUGUI>(field, weight.transform));
+        var shown = inventory.gameObject.AddComponent<UICanvasCallBack>();
+        PlayerLoop.AddPersistentListener(shown.CanvasIsEnabled, stats, nameof(UICharacterStats.UpdateUIVisibilityState), true);
+        PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, stats, nameof(UICharacterStats.UpdateUIVisibilityState), false);
+    }
+
+    // The main window's spells panel (P): its canvas's UICanvasCallBack, wired as the inspector wires it, fills its
+    // books when it shows [PlayerActivation empties them on a reload]: the spell book [UICreateSpells: its title
+    // (UISpellTitle: the no-spell and not-a-caster messages), a title a school of magic (UIToggleSpellCategory) with
+    // its list (UISetCategorySpell: an entry a learnt spell, UIAssignSpellTemplate: its name, image and lock), spacers]
+    // and the rune book [UICreateRunes: its title (UIRuneTitle: the no-rune message), a title a rune type
+    // (UIToggleRuneCategory) with its list (UISetCategoryRune: an entry a found rune, UIAssignRuneTemplate)].
+    static void BuildSpellBook()
+    {
+        var panel = MainWindowPanel("Spells");
+        var shown = panel.gameObject.AddComponent<UICanvasCallBack>();
+        var spacer = PlayerLoop.CreatePrefab("Spacer");
+        var spells = Ui("SpellBook", panel).AddComponent<UICreateSpells>();
+        shown.CanvasIsEnabled.AddListener(spells.EnableCanvas);
+        shown.CanvasIsDisabled.AddListener(spells.DisableCanvas);
+        var spellTitle = PlayerLoop.CreatePrefab("SpellTitle").AddComponent<UISpellTitle>();
+        foreach (var field in new[] { "spellMessageNotFound", "spellCasterMessageNotAvailable" }) Set(spellTitle, field, Add<TextMeshProUGUI>(field, spellTitle.transform).gameObject);
+        var spell = PlayerLoop.CreatePrefab("Spell").AddComponent<UIAssignSpellTemplate>();
+        Set(spell, "spellTitle", Add<TextMeshProUGUI>("Title", spell.transform));
+        Set(spell, "spellImage", Add<Image>("Image", spell.transform));
+        Set(spell, "lockedSpellPanel", Ui("Locked", spell.transform));
+        Set(spells, "spellTitle", spellTitle.gameObject);
+        Set(spells, "spellCategoryTitle", BookCategory<UIToggleSpellCategory, UISetCategorySpell>("SpellCategory", "spellTemplate", spell.gameObject));
+        Set(spells, "spacer", spacer);
+
+        var runes = Ui("RuneBook", panel).AddComponent<UICreateRunes>();
+        shown.CanvasIsEnabled.AddListener(runes.EnableCanvas);
+        shown.CanvasIsDisabled.AddListener(runes.DisableCanvas);
+        var runeTitle = PlayerLoop.CreatePrefab("RuneTitle").AddComponent<UIRuneTitle>();
+        Set(runeTitle, "runeMessageNotFound", Add<TextMeshProUGUI>("runeMessageNotFound", runeTitle.transform).gameObject);
+        var rune = PlayerLoop.CreatePrefab("Rune").AddComponent<UIAssignRuneTemplate>();
+        Set(rune, "runeTitle", Add<TextMeshProUGUI>("Title", rune.transform));
+        Set(rune, "runeImage", Add<Image>("Image", rune.transform));
+        Set(runes, "runeTitle", runeTitle.gameObject);
+        Set(runes, "runeCategoryTitle", BookCategory<UIToggleRuneCategory, UISetCategoryRune>("RuneCategory", "runeTemplate", rune.gameObject));
+        Set(runes, "spacer", spacer);
+    }
+
+    // A book's category title [UIToggleSpellCategory or UIToggleRuneCategory: its text, its button and image that open
+    // or close it, their blank sprites] and the list it clones beside itself [UISetCategorySpell or UISetCategoryRune:
+    // an entry cloned from the entry prefab a spell or rune of the category].
+    static GameObject BookCategory<TToggle, TList>(string name, string entryField, GameObject entry) where TToggle : Component where TList : Component
+    {
+        var title = PlayerLoop.CreatePrefab(name);
+        var toggle = title.AddComponent<TToggle>();
+        Set(toggle, "title", Add<TextMeshProUGUI>("Title", title.transform));
+        Set(toggle, "expandableButton", title.AddComponent<Button>());
+        Set(toggle, "buttonImage", title.AddComponent<Image>());
+        BlankArt(toggle);
+        var list = PlayerLoop.CreatePrefab(name + "List");
+        Set(list.AddComponent<TList>(), entryField, entry);
+        Set(toggle, "toggleCategory", list);
+        return title;
     }
 }

@@ -758,12 +758,13 @@ public static partial class GameHost
     }
 
     /// <summary>A crafting station of the type (Blacksmith, Woodworking, Enchanting...) at the tier, as a
-    /// level holds one: its building [BuildingClass: a click opens the building menu] and the crafting area
+    /// level holds one: its building [BuildingClass: a click opens the building menu; its fixed id, as a scene
+    /// object's, finds its saved tier in BuildingManager after a load] and the crafting area
     /// around it [PlayerCraftingLocation], placed at the position in the level that is loaded there.
     /// Returns the crafting area.</summary>
     public static PlayerCraftingLocation AddStation(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Vector3 position)
     {
-        var building = Building(type, level, max, LevelRoot(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position)));
+        var building = Building(type, level, max, LevelRoot(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position)), type + "Building" + position);
         building.transform.position = position;
         var area = Add<BoxCollider>(type + "Area", building.transform);
         area.size = new Vector3(3, 3, 3);

@@ -377,7 +377,8 @@ public static partial class GameHost
     // [AssetsManager: UISpellRuneID.SetRuneInfo reads the rune sprites (SpellRune); UISpellRuneBehavior
     // .InstantiateSpell clones the spell's prefab from mySpellsAssets] the blank rune sprites and, for
     // each spell the catalogue holds, its prefab: a Spell-tagged trigger carrying its ProjectileOwner
-    // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature].
+    // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature], flying ahead
+    // [MoveProjectile] until its spell's duration ends [SpellController].
     static void BuildSpellAssets(AssetsManager assets)
     {
         var sprites = new AssetsManager.SpriteAssets { category = "SpellRune" };
@@ -393,6 +394,8 @@ public static partial class GameHost
             prefab.tag = Tag(TagsList.TagsLists.Spell);
             prefab.AddComponent<SphereCollider>();
             prefab.AddComponent<ProjectileOwner>();
+            prefab.AddComponent<MoveProjectile>();
+            prefab.AddComponent<SpellController>();
             assets.mySpellsAssets.Add(prefab);
         }
     }
@@ -428,6 +431,10 @@ public static partial class GameHost
         fireCamp.fireCampEffects = effects;
 
         var building = Building(BuildingClass.BuildingType.Campfire, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, camp.transform);
+        // [BuildingClass.OnMouseDown; FireCampManager.ReturnIfSpaceForFireCamp: a kit used before it is refused] the fire's collider
+        var fire = building.gameObject.AddComponent<BoxCollider>();
+        fire.center = Vector3.up;
+        fire.size = Vector3.one * 2;
 
         var rest = Add<FireCampPlayerRest>("Rest", camp.transform);
         Set(fireCamp, "fireCampPlayerRest", rest);
@@ -444,6 +451,11 @@ public static partial class GameHost
         {
             var seat = Add<PlayerCustomizationFireCamp>("Seat" + i, seats.transform);
             var character = Add<MeshRenderer>("Character", seat.transform).gameObject;
+            // [PlayerCustomizationFireCamp.EnableCharacterSetup shows the seated character and starts its idle, on its
+            // Animator]
+            character.SetActive(false);
+            character.AddComponent<Animator>();
+            Set(character.AddComponent<PlayerNPCFireCampAnimation>(), "npcIndex", i);
             Set(seat, "character", character);
             Set(seat.GetComponent<UICharacterColorCustomization>(), "character", character);
             var look = seat.GetComponent<Player3DCustomization>();
@@ -477,13 +489,14 @@ public static partial class GameHost
 
     // [BuildingClass: Awake sorts its tier visuals, footprints and busy tiles by their children named
     // after the tiers (SetStateGroup throws when the first two differ), FadeInNewState shows the reached
-    // ones; GUIDGenerator (required) keys it in BuildingManager] a building of the type, at the tier, with
-    // children Tier1 up to its top tier.
-    static BuildingClass Building(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Transform parent = null)
+    // ones; GUIDGenerator (required) keys it in BuildingManager: a scene's building keeps its id] a building of
+    // the type, at the tier, with children Tier1 up to its top tier.
+    static BuildingClass Building(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Transform parent = null, string id = "")
     {
         var go = new GameObject(type + "Building");
         go.SetActive(false);
         go.transform.SetParent(parent, false);
+        go.AddComponent<GUIDGenerator>()._id = id;
         var building = go.AddComponent<BuildingClass>();
         building.buildingType = type;
         building.buildingLevel = level;
@@ -547,6 +560,7 @@ public static partial class GameHost
         Set(loot, "myGUIDGenerator", guid);
         loot.projectileThrow = prefab.AddComponent<Dravivan.Items.ProjectileThrow>();
         loot.projectileThrow.hitDetectionLayerMask = 1 << GroundLayer;
+        loot.projectileThrow.speed = 1f;
         prefab.AddComponent<LootGrab>();
         var click = Add<BoxCollider>("Collider", prefab.transform);
         click.gameObject.tag = Tag(TagsList.TagsLists.Projectiles);

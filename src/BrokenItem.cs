@@ -236,7 +236,7 @@ return listOfHint;
     private string ReturnItemName(BrokenItemProperty itemProperty)
     {
         // Names are tested in the order raw, refined, key. A property whose three types are all
-        // Nothing returns empty and can never be repaired.
+        // None returns empty and can never be repaired.
         if (itemProperty.brokenItemRaw != ResourcesEnum.RawType.None)
             return itemProperty.brokenItemRaw.ToString();
 

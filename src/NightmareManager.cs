@@ -563,9 +563,9 @@ public class NightmareManager : MonoBehaviour
         //Iterate into all our player rules and select the one we can use
         for (int i = 0; i < nightmareLevelRules.Count; i++)
         {
-            // Ex: Player is Level 3
-            // Nightmare Easy min player is 4: Check
-            // Nightmare Normal min player is 7: Nope - we return -1 = Nightmare Easy
+            // The first rule whose minimum is above the player's level returns the rule before it:
+            // at level 5, with Normal's minimum at 5 and Hard's at 10, Hard stops it and Normal is
+            // returned.
 
             if (myPlayerData.attributes.currentLevel < nightmareLevelRules[i].minLevelReq && i - 1 >= 0)
             {

@@ -334,12 +334,24 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // P opens and closes the spell book: the names of the entries it shows (spells learnt, runes found).
+        static string[] SpellBook<T>() where T : Component
+        {
+            GameHost.PressKey(KeyCode.P);
+            GameHost.RunUntil(() => false, 3);
+            string[] shown = GameHost.MainWindowPanel("Spells").GetComponentsInChildren<T>().Select(e => e.name).ToArray();
+            GameHost.PressKey(KeyCode.P);
+            return shown;
+        }
+
         [Fact]
         public void TheRunesOfAFireboltCastItFromTheSpellPanelAndItBurnsTheSpider()
         {
             PlayerManager.Player maelis = TestHost.NewGame(null);
             CreatureHP spider = Spider(NextToTheParty);
             float fullHP = spider.MyCreature.hp;
+            Assert.Equal(new[] { "Heal" }, SpellBook<UIAssignSpellTemplate>());
+            Assert.Equal(new[] { "PowerRune0", "ElementRune0", "ElementRune1" }, SpellBook<UIAssignRuneTemplate>());
             UISpellRuneBehavior panel = OpenSpellPanel();
             Assert.Equal(new[] { "PowerRune0" }, panel.GetComponentsInChildren<UISpellRuneID>().Select(r => r.name));
             int mana = maelis.attributes.currentMana;
@@ -350,8 +362,14 @@ namespace Game.Tests
             Assert.True(maelis.dictOfLearntSpells["Firebolt"]);
             ProjectileOwner firebolt = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>();
             Assert.Equal("Firebolt", firebolt.MySpell.spellName);
+            float castAt = firebolt.transform.position.x;
+            GameHost.RunUntil(() => false, 3);
+            Assert.True(firebolt.transform.position.x > castAt, "the firebolt flies ahead of the party");
             PlayerLoop.SendMessage(spider.gameObject, "OnTriggerEnter", firebolt.GetComponent<Collider>());
             Assert.Equal(fullHP - firebolt.MySpell.spellDmg, spider.MyCreature.hp);
+            // Its duration over, the firebolt is gone.
+            Assert.True(GameHost.RunUntil(() => firebolt == null, 60 * ((int)firebolt.MySpell.spellDuration + 2)));
+            Assert.Equal(new[] { "Firebolt", "Heal" }, SpellBook<UIAssignSpellTemplate>());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

@@ -237,6 +237,14 @@ namespace Game.Tests
 
             UICraftingRecipeTabs.Instance.customCrafting.isOn = true;
             GameHost.RunUntil(() => false, 3);
+            // Clear takes the plank out of its slot, back to the inventory; put in again, it is salvaged.
+            DropInSlot("Plank", 0);
+            Assert.Equal(0, Count(hero, "Plank"));
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UICraftingItemCreation.Instance, "myClearButton")));
+            GameHost.RunUntil(() => false, 3);
+            Assert.Null(UICraftingManualSlots.Instance.ReturnItemFromCraftingSlotIndex(0));
+            Assert.Empty(UICraftingManualSlots.Instance.transform.GetChild(0).GetComponentsInChildren<DragHandler>());
+            Assert.Equal(1, Count(hero, "Plank"));
             DropInSlot("Plank", 0);
             GameHost.RunUntil(() => false, 2);
             Assert.Equal(UIManualCrafting.ManualCraftingEnumState.Uncrafting, UIManualCrafting.ManualCraftingState);
@@ -281,6 +289,13 @@ namespace Game.Tests
             Assert.Equal(Level.Tier2, PlayerCraftingLocation.instance.CurrentBuildingTier);
             Assert.True(GameHost.Get<GameObject>(building, "StateGroup").transform.GetChild(1).gameObject.activeSelf);
             Assert.Equal((1, 1), (Count(hero, "Wood"), Count(hero, "Stone")));
+
+            // Saved and loaded, the level holds its station again, at Tier2.
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            building = EnterStation(Station.Woodworking, Level.Tier2);
+            Assert.Equal((Level.Tier2, Level.Tier2), (building.buildingLevel, PlayerCraftingLocation.instance.CurrentBuildingTier));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -292,6 +307,11 @@ namespace Game.Tests
             var party = PlayerManager.Instance.ReturnCharacterPlayer();
             Assert.True(Vector3.Distance(new Vector3(6, 0, 3), camp.transform.position) < 0.01f);
             Assert.Equal(0, Count(party, "FireCamp"));
+            // A second camp kit, used from the same place, is refused: the first camp stands on that tile.
+            UseFireCampFromTheHand();
+            Assert.Single(UnityEngine.Object.FindObjectsByType<FireCamp>(FindObjectsSortMode.None));
+            Assert.Equal(1, Count(party, "FireCamp"));
+            Assert.Contains("There is no room for a fire camp here.", TestHost.Messages());
             // A firebolt cast from the spell panel (the left-hand key on the empty hand) spends mana, a trap hurts.
             GameHost.PressKey(KeyCode.Alpha1);
             var spells = GameHost.Hand(false).transform.parent.GetComponentInChildren<UISpellRuneBehavior>();

@@ -50,6 +50,8 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
         }
 
+        static string ArmourShown() => GameHost.Get<TextMeshProUGUI>(GameHost.MainWindowPanel("Inventory").GetComponentInChildren<UICharacterStats>(), "armorClassStat").text;
+
         static void Click(string panel, int cell, Button button = Button.Left) => ClickSlot(Slots(panel).GetChild(cell), button);
 
         // From the backpack onto the cursor, the inventory opened and closed with its key.
@@ -92,6 +94,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.I);
             Assert.True(UIMainWindow.instance.inventoryCanvas.enabled);
             Assert.Equal(new[] { "WoodLog(5)@0", "ShortSword()@1", "LeatherAdventurerCap()@2" }, Icons("BackPack"));
+            Assert.Equal("0", ArmourShown());
 
             Click("BackPack", 1);
             Assert.Equal("ShortSword", DragHandler.ItemBeingDragged.name);
@@ -109,6 +112,8 @@ namespace Game.Tests
             Click("BackPack", 2, Button.Right);
             Click("BackPack", 7, Button.Right);
             Assert.Equal(new[] { "LeatherAdventurerCap()@0", "ShortSword()@7" }, Icons("Equipment"));
+            // The character's stats beside the inventory show the cap's armour.
+            Assert.Equal("1", ArmourShown());
             Assert.Contains("ShortSwordx1@RightHand[7]", Inventory());
             // The equipped sword shows in the portrait's right hand.
             Assert.Equal("ShortSword", Portrait.RightHandItem.resourcesItem.itemName);
@@ -116,6 +121,7 @@ namespace Game.Tests
             Click("Equipment", 0, Button.Right);
             Assert.Contains("LeatherAdventurerCapx1@BackPack[1]", Inventory());
             Assert.Equal(new[] { "ShortSword()@7" }, Icons("Equipment"));
+            Assert.Equal("0", ArmourShown());
             GameHost.PressKey(KeyCode.I);
             Assert.False(UIMainWindow.instance.IsMainUIPanelEnabled);
             Assert.Empty(PlayerLoop.Exceptions);
