@@ -560,7 +560,7 @@ public static partial class GameHost
         Set(loot, "myGUIDGenerator", guid);
         loot.projectileThrow = prefab.AddComponent<Dravivan.Items.ProjectileThrow>();
         loot.projectileThrow.hitDetectionLayerMask = 1 << GroundLayer;
-        loot.projectileThrow.speed = 1f;
+        loot.projectileThrow.speed = 1f; // [ProjectileThrow.ProjectileBehaviour: the arc falls as fast as it goes ahead]
         prefab.AddComponent<LootGrab>();
         var click = Add<BoxCollider>("Collider", prefab.transform);
         click.gameObject.tag = Tag(TagsList.TagsLists.Projectiles);

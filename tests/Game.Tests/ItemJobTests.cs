@@ -235,8 +235,9 @@ namespace Game.Tests
             GameHost.ClickAt(new Vector3(3, 3, 20));
             LootRandomInstantiate stone = WorldItem("Stone");
             Assert.NotNull(stone);
-            GameHost.RunUntil(() => false, 10);
-            Assert.True(stone.transform.position.x > 4, "the stone flies ahead");
+            float launch = stone.transform.position.y;
+            GameHost.RunUntil(() => false, 30);
+            Assert.True(stone.transform.position.x > 4 && stone.transform.position.y < launch, "the stone flies ahead and comes down");
 
             TakeFromBackpack("WoodLog");
             GameHost.ClickAt(new Vector3(4.5f, 0, 3));
