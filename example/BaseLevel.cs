@@ -329,7 +329,7 @@ public static partial class GameHost
         Add<LockedItemManager>("LockedItemManager");
         Add<BuildingManager>("BuildingManager");
         // [FireCampManager.ReturnIfSpaceForFireCamp: a camp kit is refused before what stands on the default layer]
-        Set(Set(Add<FireCampManager>("FireCampManager"), "fireCamp", FireCampPrefab()), "forbiddenLayerPlacement", (LayerMask)1);
+        Set(Set(Add<FireCampManager>("FireCampManager"), "fireCamp", FireCampPrefab()), "forbiddenLayerPlacement", (LayerMask)LayerMask.GetMask("Default"));
         Add<DigManager>("DigManager");
         Add<TorchWallManager>("TorchWallManager");
         Add<AudioLevelAmbianceManager>("AudioLevelAmbianceManager");
