@@ -423,7 +423,9 @@ public static partial class GameHost
         // [FireCamp.SpawnCharacterAtPosition] a companion left at the camp
         Set(fireCamp, "characterPrefab", CompanionPrefab("PlayerNPCFireCamp", "playerPrefabFireCamp"));
         var points = Child("RefPoint", camp.transform);
-        for (int i = 0; i < 4; i++) new GameObject("Point" + i).transform.SetParent(points.transform, false);
+        // the seats' points, around the fire
+        var around = new[] { Vector3.left, Vector3.right, Vector3.forward, Vector3.back };
+        for (int i = 0; i < 4; i++) Child("Point" + i, points.transform).transform.localPosition = around[i] * 1.2f;
         Set(fireCamp, "refPoint", points);
         var effects = Add<FireCampEffects>("Effects", camp.transform);
         var flames = Child("Flames", effects.transform);
