@@ -176,6 +176,8 @@ public static partial class GameHost
         var body = player.AddComponent<CapsuleCollider>();
         body.center = new Vector3(0, 1.5f, 0);
         body.height = 3;
+        // [the engine's trigger contacts: the party's colliders belong to its body, moved by PlayerMovement]
+        player.AddComponent<Rigidbody>().isKinematic = true;
         var holder = Child("CameraHolder", player.transform);
         // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
         holder.transform.localPosition = new Vector3(0, 1.5f, 0);
@@ -285,7 +287,8 @@ public static partial class GameHost
     }
 
     // The world map: [PlayerPositionManager.PlayerHasMoved] WorldMapManager marks the tiles the party
-    // visits; [TileManager.Awake, TileHeightManager] the floor tiles of every level; [TileMapManager,
+    // visits; [TileManager.Awake, TileHeightManager] the floor tiles of every level, and of the nightmare levels
+    // (walked in nightmare mode, TileManager.availableFloorTiles); [TileMapManager,
     // reached on every load through UIMapNotesManager.WaitForSave] the map's tilemaps under their grid;
     // [WorldMapDisplay: SimpleSmoothMouseLook reads whether the map is open] the map panel.
     static void BuildWorldMap()
@@ -294,7 +297,8 @@ public static partial class GameHost
         display.buttonUp = Add<Button>("Up", display.transform);
         display.buttonDown = Add<Button>("Down", display.transform);
         Set(Add<WorldMapManager>("WorldMapManager"), "tileManagerSO", FloorTiles);
-        Set(Add<TileManager>("TileManager"), "myTileManagerSO", FloorTiles);
+        var tiles = Set(Add<TileManager>("TileManager"), "myTileManagerSO", FloorTiles);
+        Set(tiles, "myListOfTileManagerNightmareSO", new List<TileManagerSO> { NightmareTiles });
         Add<TileHeightManager>("TileHeightManager");
         var tileMaps = Add<TileMapManager>("TileMapManager");
         var grid = Add<Grid>("Grid", tileMaps.transform);
@@ -1500,7 +1504,7 @@ public static partial class GameHost
     {
         var arrow = PlayerLoop.CreatePrefab("Arrow");
         arrow.tag = Tag(TagsList.TagsLists.Projectiles);
-        arrow.AddComponent<BoxCollider>();
+        arrow.AddComponent<BoxCollider>().isTrigger = true;
         arrow.AddComponent<ProjectileOwner>();
         var assets = Object.FindAnyObjectByType<AssetsManager>();
         assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = nameof(Projectile), gameObjects = { arrow } });

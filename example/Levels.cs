@@ -18,6 +18,8 @@ public static partial class GameHost
 
     static TileManagerSO FloorTiles { get { return Resources.Load<TileManagerSO>("TileManager"); } }
 
+    static TileManagerSO NightmareTiles { get { return Resources.Load<TileManagerSO>("TileManagerNightmare"); } }
+
     // [LevelManager.LoadAsync] a level group loads its levels by name; [LevelManager.InjectNightmareLevel]
     // adds the nightmare level NightmareManager picks.
     static void RegisterLevels()
@@ -81,8 +83,8 @@ public static partial class GameHost
         Set(keyHole, "lockedHole", new AudioClip { name = "LockedHole" });
         keyHole.gameObject.SetActive(true);
 
-        var plate = PuzzleTrigger<PressurePlate>("PressurePlate", level, new Vector3(3, 0, 1), "DoorPlate");
-        plate.gameObject.AddComponent<BoxCollider>();
+        var plate = PuzzleTrigger<PressurePlate>("PressurePlate", level, new Vector3(3, 0, 6), "DoorPlate");
+        plate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         plate.pressurePlate = Child("Plate", plate.transform);
         plate.gameObject.SetActive(true);
 
@@ -224,7 +226,7 @@ public static partial class GameHost
         {
             var volume = Child(name, level);
             volume.transform.position = new Vector3(6, 0, 3);
-            volume.AddComponent<BoxCollider>();
+            volume.AddComponent<BoxCollider>().isTrigger = true;
             var questEntry = volume.AddComponent<QuestTriggerCustomEntry>();
             questEntry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = "FindTheKey", questEntry = entry, questState = QuestState.Success };
             var colliderEvent = volume.AddComponent<ColliderEvent>();
@@ -266,9 +268,10 @@ public static partial class GameHost
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("BossFightStages").text, boss.AddComponent<BossFightBehavior>());
         boss.GetComponent<BehaviorTree>().minRoadMapDistanceAttack = 2;
         // [FractureMesh.OnTriggerEnter] what breaks a column: the boss's body
-        var breaker = Add<BoxCollider>("ColumnBreaker", boss.transform).gameObject;
+        var breaker = Add<BoxCollider>("ColumnBreaker", boss.transform);
+        breaker.isTrigger = true;
         breaker.tag = Tag(TagsList.TagsLists.FracturedColliderDetector);
-        breaker.layer = LayerMask.NameToLayer("Ignore Raycast");
+        breaker.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
 
         var arena = new GameObject("BossArena");
         arena.SetActive(false);
@@ -385,7 +388,9 @@ public static partial class GameHost
         Set(village, "characterPrefab", CompanionPrefab("PlayerNPCVillage", "playerPrefabVillage"));
         var location = Add<PlayerLocation>("PlayerLocation", root.transform);
         location.currentPlayerLocation = PlayerLocation.PlayerLocationEnum.Village;
-        location.gameObject.AddComponent<BoxCollider>().size = new Vector3(9, 3, 9);
+        var box = location.gameObject.AddComponent<BoxCollider>();
+        box.size = new Vector3(9, 3, 9);
+        box.isTrigger = true;
         root.SetActive(true);
         return location;
     }
@@ -426,7 +431,7 @@ public static partial class GameHost
     {
         var volume = Add<ColliderEvent>("JournalTrigger_" + entry);
         volume.transform.position = position;
-        volume.gameObject.AddComponent<BoxCollider>();
+        volume.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         var trigger = volume.gameObject.AddComponent<Dravivan.Environment.JournalTrigger>();
         trigger.journalEntries = new JournalManager.JournalEntries { chapterIndex = chapterIndex, journalEntry = entry, entryTitleId = entry + "_title", entryContentId = entry + "_content" };
         volume.TriggerEnter.AddListener(trigger.EnteredTrigger);
@@ -446,12 +451,14 @@ public static partial class GameHost
         return SceneManager.GetSceneByName(level.ToString()).GetRootGameObjects().First(r => r.GetComponent<SceneContainer>()).transform;
     }
 
-    // A box of the level (a wall, a floor slab, a trigger volume) at the position, of the size.
-    static GameObject LevelVolume(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level)
+    // A box of the level (a wall, a floor slab, a trigger volume on the Ignore Raycast layer) at the position, of the size.
+    static GameObject LevelVolume(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level, bool isTrigger = false)
     {
         var box = Add<BoxCollider>(name, LevelRoot(level));
         box.transform.position = position;
         box.size = size;
+        box.isTrigger = isTrigger;
+        if (isTrigger) box.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         return box.gameObject;
     }
 
@@ -475,7 +482,7 @@ public static partial class GameHost
     /// party's location].</summary>
     public static AreaLocation BuildAreaLocation(Vector3 position, AreaLocation.AreaLocationName area, AreaLocation.AreaType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var location = LevelVolume("Area" + area, position, new Vector3(3, 3, 3), level).AddComponent<AreaLocation>();
+        var location = LevelVolume("Area" + area, position, new Vector3(3, 3, 3), level, true).AddComponent<AreaLocation>();
         location.currentAreaLocationName = area;
         location.currentAreaTypeName = type;
         Set(location, "shouldDisplayAreaBanner", true);
@@ -486,7 +493,7 @@ public static partial class GameHost
     /// StreamingVolume.TriggerEnterCalled]: the levels it loads (shown or hidden) and unloads.</summary>
     public static StreamingVolume BuildStreamingVolume(Vector3 position, LevelManager.AllLevels[] toStream, LevelManager.AllLevels[] toUnstream, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelVolume("StreamingVolume", position, new Vector3(3, 3, 3), level);
+        var go = LevelVolume("StreamingVolume", position, new Vector3(3, 3, 3), level, true);
         var volume = go.AddComponent<StreamingVolume>();
         volume.levelToStream.AddRange(toStream);
         volume.levelToUnstream.AddRange(toUnstream);
@@ -515,10 +522,12 @@ public static partial class GameHost
         return stone;
     }
 
-    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events.
+    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events, for the party's
+    // collider only (not its water trigger, nor an item).
     static void Relay(GameObject go, UnityEngine.Events.UnityAction<Collider> enter, UnityEngine.Events.UnityAction<Collider> exit)
     {
         var relay = go.AddComponent<ColliderEvent>();
+        Set(relay, "triggerForPlayerOnly", true);
         relay.TriggerEnter = new MyColliderEvent();
         relay.TriggerEnter.AddListener(enter);
         relay.TriggerExit = new MyColliderEvent();
@@ -529,7 +538,7 @@ public static partial class GameHost
     /// EnteredTrigger / ExitedTrigger: WaterManager's hazard, the portraits' gauges].</summary>
     public static PlayerHazardDetection BuildHazard(Vector3 position, WaterManager.HazardEnumType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelVolume("Hazard" + type, position, new Vector3(3, 3, 3), level);
+        var go = LevelVolume("Hazard" + type, position, new Vector3(3, 3, 3), level, true);
         var hazard = go.AddComponent<PlayerHazardDetection>();
         Set(hazard, "hazardType", type);
         Relay(go, hazard.EnteredTrigger, hazard.ExitedTrigger);
@@ -540,7 +549,7 @@ public static partial class GameHost
     /// navigation while the party is inside].</summary>
     public static NavigationSet BuildNavigationSet(Vector3 position, NavigationManager.NavigationType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var set = LevelVolume("NavigationSet" + type, position + Vector3.up * 1.5f, new Vector3(3, 3, 3), level).AddComponent<NavigationSet>();
+        var set = LevelVolume("NavigationSet" + type, position + Vector3.up * 1.5f, new Vector3(3, 3, 3), level, true).AddComponent<NavigationSet>();
         set.navigationType = type;
         return set;
     }
@@ -602,6 +611,7 @@ public static partial class GameHost
         trap.delayBetweenAttack = secondsDown;
         var spikes = Add<BoxCollider>("Spikes", go.transform);
         spikes.size = new Vector3(3, 2.5f, 3);
+        spikes.isTrigger = true;
         trap.movableTrap = spikes.transform;
         Add<AudioSource>("Audio", go.transform);
         var damage = go.AddComponent<TrapDamage>();
@@ -617,7 +627,9 @@ public static partial class GameHost
     public static DarkArea BuildDarkArea(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelObject("DarkArea", LevelRoot(level), position);
-        go.AddComponent<BoxCollider>().size = new Vector3(3, 3, 3);
+        var box = go.AddComponent<BoxCollider>();
+        box.size = new Vector3(3, 3, 3);
+        box.isTrigger = true;
         var dark = go.AddComponent<DarkArea>();
         go.SetActive(true);
         return dark;
@@ -634,6 +646,7 @@ public static partial class GameHost
         pad.teleportEffects = new GameObject[0];
         var trigger = Add<BoxCollider>("Trigger", go.transform);
         trigger.size = new Vector3(3, 3, 3);
+        trigger.isTrigger = true;
         var teleportTrigger = trigger.gameObject.AddComponent<TeleportTrigger>();
         teleportTrigger.teleportPlayer = pad;
         Set(teleportTrigger, "teleportEnter", trigger.gameObject.AddComponent<AudioSource>());
@@ -671,7 +684,9 @@ public static partial class GameHost
     public static TrapHoleSingle BuildTrapHole(Vector3 tile, float depth, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelObject("TrapHole", LevelRoot(level), tile + Vector3.up * 1.5f);
-        go.AddComponent<BoxCollider>().size = new Vector3(3, 3, 3);
+        var box = go.AddComponent<BoxCollider>();
+        box.size = new Vector3(3, 3, 3);
+        box.isTrigger = true;
         go.AddComponent<NavigationSet>().navigationType = NavigationManager.NavigationType.Hole;
         var hole = go.AddComponent<Hole>();
         hole.direction = NavigationGameplay.DirectionNav.Down;
@@ -706,7 +721,7 @@ public static partial class GameHost
     /// clips].</summary>
     public static WaterDetection BuildWater(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelVolume("Water", position, new Vector3(3, 3, 3), level);
+        var go = LevelVolume("Water", position, new Vector3(3, 3, 3), level, true);
         go.SetActive(false);
         var water = go.AddComponent<WaterDetection>();
         Set(water, "projector", new GameObject("Projector"));
@@ -723,7 +738,7 @@ public static partial class GameHost
     /// ExitedTrigger: the gauges empty inside].</summary>
     public static BreathingArea BuildAirPocket(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelVolume("AirPocket", position, new Vector3(3, 3, 3), level);
+        var go = LevelVolume("AirPocket", position, new Vector3(3, 3, 3), level, true);
         var air = go.AddComponent<BreathingArea>();
         Relay(go, air.EnteredTrigger, air.ExitedTrigger);
         return air;
@@ -732,8 +747,8 @@ public static partial class GameHost
     // [NightmareManager.SetupNightmare, EnableRandomNightmareLevel: the NightmareLevels of the loaded
     // nightmare scene] a root beside the level's, which a load leaves as it is: [NightmareSettings] the
     // spawn point, [NightmareEffectTransition] its fog volume, one setup whose Level0 the sequence turns
-    // on, holding the exit [ColliderEvent → NightmareEndLevel.TriggerEnter: a success exit brings the party
-    // back to its camp].
+    // on, holding the exit on the level's last floor tile [ColliderEvent → NightmareEndLevel.TriggerEnter: a success
+    // exit brings the party back to its camp], and the floor under its tiles (TileManagerNightmare).
     static void BuildNightmareLevel(LevelManager.AllLevels level)
     {
         var levels = new GameObject("NightmareLevels").AddComponent<NightmareLevels>();
@@ -749,6 +764,12 @@ public static partial class GameHost
         var level0 = Child("Level0", setup.transform);
         level0.SetActive(false);
         var exit = Add<BoxCollider>("Exit", level0.transform);
+        exit.isTrigger = true;
+        foreach (var tile in NightmareTiles.listOfTiles.Where(t => t.myTileLevel == level).SelectMany(t => t.myTileProperties).Select(t => (Vector3)t.tilePositionInWorld))
+        {
+            BuildFloor(levels.transform, tile);
+            exit.transform.position = tile;
+        }
         var end = exit.gameObject.AddComponent<NightmareEndLevel>();
         Set(end, "isSuccessExit", true);
         var trigger = exit.gameObject.AddComponent<ColliderEvent>();
@@ -767,6 +788,7 @@ public static partial class GameHost
         building.transform.position = position;
         var area = Add<BoxCollider>(type + "Area", building.transform);
         area.size = new Vector3(3, 3, 3);
+        area.isTrigger = true;
         return CraftingArea(area, building, (ResourcesEnum.CraftingToolRequirement)System.Enum.Parse(typeof(ResourcesEnum.CraftingToolRequirement), type.ToString()));
     }
 
@@ -957,12 +979,14 @@ public static partial class GameHost
     {
         var trap = Add<BoxCollider>("DeathTrap");
         trap.transform.position = position;
+        trap.isTrigger = true;
         var damages = trap.gameObject.AddComponent<TrapDeathDamages>();
         Set(damages, "deathDamages", damage);
         return damages;
     }
 
-    /// <summary>A resurrection altar [Resurrection.OnTriggerEnter: the corpse laid on it; Gameplay.Awake: its id] and its
+    /// <summary>A resurrection altar [Resurrection.OnTriggerEnter: the corpse laid on it, placed from the cursor in its alcove on
+    /// the ground layer (Throw, PressurePlateForcePlaceItem); Gameplay.Awake: its id] and its
     /// brasero [Brasero, a GameplayTrigger that can be lit and put out (canToggleBraseroEffect: "the Resurrection Altar
     /// must set the Brasero On/Off"): clicked within reach with a lit torch on the cursor (Gameplay.OnMouseDown → Animate,
     /// EnableMissingPuzzleItem.CanLitTorchHolder) it lights, its state turns to the one the altar requires and the altar
@@ -971,6 +995,9 @@ public static partial class GameHost
     {
         var root = LevelObject("ResurrectionAltar", null, position);
         root.AddComponent<BoxCollider>();
+        root.tag = Tag(TagsList.TagsLists.AlcoveForProjectile);
+        root.layer = GroundLayer;
+        root.AddComponent<PressurePlateForcePlaceItem>();
         var altar = root.AddComponent<Resurrection>();
         altar.objectToTrigger = new Gameplay[0];
         var go = Child("Brasero", root.transform).gameObject;
@@ -1034,12 +1061,14 @@ public static partial class GameHost
         Set(whispers, "delayBetweenWhispers", new[] { 2f });
         BlankArt(whispers);
         var voice = Add<ColliderEvent>("VoiceBounds", root.transform);
-        voice.gameObject.AddComponent<BoxCollider>().size = new Vector3(9, 3, 9);
+        var bounds = voice.gameObject.AddComponent<BoxCollider>();
+        bounds.size = new Vector3(9, 3, 9);
+        bounds.isTrigger = true;
         voice.TriggerEnter.AddListener(whispers.PlayerEntersVoiceHearing);
         voice.TriggerExit.AddListener(whispers.PlayerLeavesVoiceHearing);
         Set(whispers, "voiceTriggerBoundsGroup", voice.gameObject);
         var spot = Add<ColliderEvent>("ItemTrigger", root.transform);
-        spot.gameObject.AddComponent<BoxCollider>();
+        spot.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         spot.TriggerEnter.AddListener(whispers.PlayerEntersItemTrigger);
         spot.TriggerExit.AddListener(whispers.PlayerExitsItemTrigger);
         var reveal = Child("Reveal", root.transform).gameObject;
@@ -1108,6 +1137,7 @@ public static partial class GameHost
         trap.grinders = Child("Grinders", go.transform);
         var grinder = Add<BoxCollider>("Grinder", trap.grinders.transform);
         grinder.size = new Vector3(0.5f, 2, 2);
+        grinder.isTrigger = true;
         grinder.gameObject.AddComponent<TrapGrinderPosition>().grinderPosition = TrapGrinderPosition.GrinderPosition.Center;
         var damage = go.AddComponent<TrapGrinderDamage>();
         var relay = grinder.gameObject.AddComponent<ColliderGrinderEvent>();
@@ -1139,7 +1169,7 @@ public static partial class GameHost
     /// distortion while the party is inside one zone or more].</summary>
     public static TriggerHeatEffect BuildHeatZone(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        return LevelVolume("HeatZone", position, new Vector3(3, 3, 3), level).AddComponent<TriggerHeatEffect>();
+        return LevelVolume("HeatZone", position, new Vector3(3, 3, 3), level, true).AddComponent<TriggerHeatEffect>();
     }
 
     /// <summary>A dungeon entrance in its level [DungeonEntrance: the click its scene relays, CustomMouseEvents.
@@ -1187,7 +1217,7 @@ public static partial class GameHost
         var volume = Child("KeyHint", level);
         volume.layer = LayerMask.NameToLayer("Ignore Raycast");
         volume.transform.position = new Vector3(3, 0, 3);
-        volume.AddComponent<BoxCollider>();
+        volume.AddComponent<BoxCollider>().isTrigger = true;
         var bark = volume.AddComponent<QuestTriggerBark>();
         Set(bark, "hintType", HintManager.HintType.ItemMissing);
         bark.questName = "FindTheKey";
@@ -1197,5 +1227,27 @@ public static partial class GameHost
         Set(colliderEvent, "triggerForPlayerOnly", true);
         colliderEvent.TriggerEnter.AddListener(_ => bark.TriggerBark());
         volume.AddComponent<QuestTriggerUpdate>();
+    }
+
+    /// <summary>A tutorial volume with the relay its scene wires [ColliderEvent → DisplayTutorial.EnteredTrigger: the
+    /// party entering it shows its tutorials, once].</summary>
+    public static DisplayTutorial BuildTutorialVolume(Vector3 position, TutorialManager.TutorialSection[] sections, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("TutorialVolume", position, new Vector3(3, 3, 3), level, true);
+        var display = go.AddComponent<DisplayTutorial>();
+        display.tutorialToDisplay = sections.ToList();
+        Relay(go, display.EnteredTrigger, null);
+        return display;
+    }
+
+    /// <summary>A secret's achievement volume with the relay its scene wires [ColliderEvent →
+    /// SteamworksAchievementTrigger.TriggerEnteredEvent: the party entering it raises its stat and achievement].</summary>
+    public static SteamworksAchievementTrigger BuildAchievementVolume(Vector3 position, SteamworksAchievements.AchievementEnums achievement, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("SecretArea", position, new Vector3(3, 3, 3), level, true);
+        var trigger = go.AddComponent<SteamworksAchievementTrigger>();
+        Set(trigger, "achievement", achievement);
+        Relay(go, trigger.TriggerEnteredEvent, null);
+        return trigger;
     }
 }

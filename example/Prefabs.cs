@@ -113,6 +113,8 @@ public static partial class GameHost
         var box = prefab.AddComponent<BoxCollider>();
         box.center = new Vector3(0, 1.5f, 0);
         box.size = new Vector3(2, 3, 2);
+        // [CreatureHP.OnTriggerEnter: what reaches the body, whose moves CreatureMove makes]
+        prefab.AddComponent<Rigidbody>().isKinematic = true;
         var parts = prefab.AddComponent<CreatureComponents>();
         parts.creatureAbility = prefab.AddComponent<CreatureAbility>();
         parts.creatureAbility.MyCreatureSO = Resources.Load<CreaturesSO>("Creatures/" + creature);
@@ -187,24 +189,21 @@ public static partial class GameHost
     }
 
     // The creature's animation clips, named as CreatureAnimController.AnimationType names them (art is
-    // missing: blank clips of a second), each played through the controller's bool of its name.
+    // missing: blank clips of a second), each played through the controller's bool of its name; halfway
+    // through, the attack's clip strikes [CreatureAttackEvent.CreatureAttackCloseRange] and the boss's
+    // pounce raises its columns [CreatureAttackEvent.CreatureAttackPounce].
     static AnimationClip[] CreatureClips(CreatureAnimController.AnimationType[] moves)
     {
         var names = new[] { CreatureAnimController.AnimationType.Idle, CreatureAnimController.AnimationType.Walk,
             CreatureAnimController.AnimationType.AttackPhysicalShort, CreatureAnimController.AnimationType.TurnLeft,
             CreatureAnimController.AnimationType.TurnRight, CreatureAnimController.AnimationType.Hit, CreatureAnimController.AnimationType.Death };
-        return System.Array.ConvertAll(names.Concat(moves).ToArray(), n => new AnimationClip { name = n.ToString(), length = 1 });
-    }
-
-    /// <summary>Sends an animation event as the engine does when a playing clip reaches it: only while
-    /// the animator plays the state (its bool on), to the scripts beside the animator, with the clip's
-    /// info. Returns whether the state was playing and a script took the event.</summary>
-    public static bool SendAnimationEvent(Animator animator, CreatureAnimController.AnimationType state, string method, string parameter = "")
-    {
-        if (!animator.GetBool(state.ToString())) return false;
-        var clip = System.Array.Find(animator.runtimeAnimatorController.animationClips, c => c.name == state.ToString());
-        var animationEvent = new AnimationEvent { stringParameter = parameter, animatorClipInfo = new AnimatorClipInfo { clip = clip } };
-        return PlayerLoop.SendMessage(animator.gameObject, method, animationEvent);
+        var events = new System.Collections.Generic.Dictionary<CreatureAnimController.AnimationType, string>
+        {
+            [CreatureAnimController.AnimationType.AttackPhysicalShort] = nameof(CreatureAttackEvent.CreatureAttackCloseRange),
+            [CreatureAnimController.AnimationType.Pounce] = nameof(CreatureAttackEvent.CreatureAttackPounce),
+        };
+        return System.Array.ConvertAll(names.Concat(moves).ToArray(), n => new AnimationClip { name = n.ToString(), length = 1,
+            events = events.TryGetValue(n, out var hit) ? new[] { new AnimationEvent { time = 0.5f, functionName = hit } } : new AnimationEvent[0] });
     }
 
     // [CreatureHP.DisplayDamage...: instantiated over the creature hit] the floating damage text:
@@ -377,7 +376,8 @@ public static partial class GameHost
     // [AssetsManager: UISpellRuneID.SetRuneInfo reads the rune sprites (SpellRune); UISpellRuneBehavior
     // .InstantiateSpell clones the spell's prefab from mySpellsAssets] the blank rune sprites and, for
     // each spell the catalogue holds, its prefab: a Spell-tagged trigger carrying its ProjectileOwner
-    // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature].
+    // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature], flying ahead
+    // [Mover: its body's velocity].
     static void BuildSpellAssets(AssetsManager assets)
     {
         var sprites = new AssetsManager.SpriteAssets { category = "SpellRune" };
@@ -391,8 +391,10 @@ public static partial class GameHost
         {
             var prefab = PlayerLoop.CreatePrefab(spell.myItem.spellName);
             prefab.tag = Tag(TagsList.TagsLists.Spell);
-            prefab.AddComponent<SphereCollider>();
+            prefab.AddComponent<SphereCollider>().isTrigger = true;
             prefab.AddComponent<ProjectileOwner>();
+            prefab.AddComponent<Rigidbody>();
+            prefab.AddComponent<Mover>().speed = 10;
             assets.mySpellsAssets.Add(prefab);
         }
     }
@@ -458,6 +460,7 @@ public static partial class GameHost
 
         var area = Add<BoxCollider>("CampArea", camp.transform);
         area.size = new Vector3(9, 3, 9);
+        area.isTrigger = true;
         area.gameObject.AddComponent<PlayerLocation>().currentPlayerLocation = PlayerLocation.PlayerLocationEnum.CampFire;
         CraftingArea(area, building, ResourcesEnum.CraftingToolRequirement.CampFire);
         // [UIShowFireCampButton.ShowRestButton, no caller in src: the party entering the area selects the camp and
@@ -536,8 +539,9 @@ public static partial class GameHost
     // [AssetsManager.itemProjectileContainer: ChestBox.SpawnItem, LootSpawn.SpawnItem, PlayerDeath.SpawnDeadBody; InventoryManager.playerDropLootPrefab:
     // DropItemOnGround; Throw.projectileTemplate] an item lying in the world: its id [GUIDGenerator], the item it holds
     // [LootRandomInstantiate, InventoryManager.SetItemOnGround], its flight or drop [ProjectileThrow with ProjectilePush],
-    // its pickup [LootGrab], and the child collider the player clicks [TriggerCallParent.OnMouseDown] that altars and
-    // exchanges feel enter [Altar/ExchangeItems.OnTriggerEnter: GetComponentInParent<LootRandomInstantiate>].
+    // its pickup [LootGrab], its body, and the child trigger the player clicks [TriggerCallParent.OnMouseDown] that
+    // lands it on the floor it meets [TriggerCallParent.OnTriggerEnter] and that altars and exchanges feel enter
+    // [Altar/ExchangeItems.OnTriggerEnter: GetComponentInParent<LootRandomInstantiate>].
     static GameObject WorldItemPrefab()
     {
         var prefab = PlayerLoop.CreatePrefab("ItemProjectileContainer");
@@ -547,8 +551,12 @@ public static partial class GameHost
         Set(loot, "myGUIDGenerator", guid);
         loot.projectileThrow = prefab.AddComponent<Dravivan.Items.ProjectileThrow>();
         loot.projectileThrow.hitDetectionLayerMask = 1 << GroundLayer;
+        // [Throw, UICharacterInGameUpdate.ThrowItem, SerializationManager: turned on for a flight or a drop]
+        loot.projectileThrow.enabled = false;
         prefab.AddComponent<LootGrab>();
+        prefab.AddComponent<Rigidbody>().isKinematic = true;
         var click = Add<BoxCollider>("Collider", prefab.transform);
+        click.isTrigger = true;
         click.gameObject.tag = Tag(TagsList.TagsLists.Projectiles);
         click.gameObject.AddComponent<TriggerCallParent>();
         return prefab;

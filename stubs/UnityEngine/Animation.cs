@@ -1,6 +1,6 @@
 // Stand-in for Unity's legacy animation (Animation, AnimationState, AnimationClip) and the animation
 // data types (AnimationEvent, AnimationCurve, Keyframe, WrapMode). A played state runs for its clip's
-// length in game time; no pose is changed.
+// length in game time; no pose is changed. A clip holds its events, which a playing Animator sends.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +13,8 @@ namespace UnityEngine
     {
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+        // The host's part, as the clip asset holds them: the events its time sends while an Animator plays it.
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 
         // Clips hold no curves here, so sampling leaves the object as it is.
         public void SampleAnimation(GameObject go, float time) { }
@@ -114,11 +116,13 @@ namespace UnityEngine
 
     public sealed class AnimationEvent
     {
+        public float time { get; set; }
+        public string functionName { get; set; }
         public string stringParameter { get; set; }
         public float floatParameter { get; set; }
         public int intParameter { get; set; }
         public Object objectReferenceParameter { get; set; }
-        public AnimatorClipInfo animatorClipInfo { get; set; } // the host builds the event a clip sends
+        public AnimatorClipInfo animatorClipInfo { get; internal set; } // set by the Animator that sends it
     }
 
     public struct Keyframe

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Animator and its data types: the animator keeps its parameters and the state
-// that was played (with its clip from the controller, timed in game time); no state machine runs.
+// that was played (with its clip from the controller, timed in game time); no state machine runs. A clip
+// plays while the bool of its name is on (the host's controllers map each state to it), sending its events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +40,8 @@ namespace UnityEngine
         // Parameters by name, in the order they were first set; each keeps its type and value.
         readonly List<AnimatorControllerParameter> m_Params = new List<AnimatorControllerParameter>();
         readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
+        // The clips playing by their bool: when each was last stepped and the clip time its events were sent up to.
+        readonly Dictionary<string, (float stepped, float sent)> m_Playing = new Dictionary<string, (float, float)>();
 
         [NonSerialized] int m_StateHash;
         [NonSerialized] float m_StateStartTime, m_StateStartNormalized;
@@ -62,7 +65,11 @@ namespace UnityEngine
         }
         float Get(string name) { return m_Values.TryGetValue(name, out float v) ? v : 0f; }
 
-        public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value ? 1f : 0f); }
+        public void SetBool(string name, bool value)
+        {
+            if (value && !GetBool(name)) m_Playing[name] = (Time.time, -1f);
+            Set(name, AnimatorControllerParameterType.Bool, value ? 1f : 0f);
+        }
         public bool GetBool(string name) { return Get(name) != 0f; }
         public void SetInteger(string name, int value) { Set(name, AnimatorControllerParameterType.Int, value); }
         // A trigger stays set: no state machine runs to consume it.
@@ -96,6 +103,31 @@ namespace UnityEngine
             float t = m_StateStartNormalized;
             if (length > 0f) t += (Time.time - m_StateStartTime) * speed / length;
             return new AnimatorStateInfo { fullPathHash = m_StateHash, normalizedTime = t };
+        }
+
+        // The animation step of a frame (Lifecycle.RunFrame, after Update): each clip of an enabled animator whose
+        // bool is on sends, to the scripts beside the animator, the events its time passed since the last step,
+        // once a pass (a looping clip passes again each length).
+        internal static void Step()
+        {
+            foreach (Animator animator in Lifecycle.OfType(typeof(Animator)).ToArray())
+            {
+                if (!animator.isActiveAndEnabled || animator.runtimeAnimatorController == null) continue;
+                foreach (var clip in animator.runtimeAnimatorController.animationClips)
+                {
+                    if (clip == null || !animator.GetBool(clip.name) || !animator.m_Playing.TryGetValue(clip.name, out var playing)) continue;
+                    float now = Math.Max(playing.sent, 0f) + (Time.time - playing.stepped) * animator.speed;
+                    animator.m_Playing[clip.name] = (Time.time, now);
+                    float pass = clip.wrapMode == WrapMode.Loop && clip.length > 0f ? clip.length : float.PositiveInfinity;
+                    foreach (var e in clip.events)
+                        for (float t = e.time; t <= now; t += pass)
+                            if (t > playing.sent)
+                            {
+                                e.animatorClipInfo = new AnimatorClipInfo { clip = clip };
+                                Lifecycle.SendMessage(animator.gameObject, e.functionName, e);
+                            }
+                }
+            }
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)

@@ -1,5 +1,5 @@
 // Stand-in for Unity's colliders: they keep their shape and answer ray tests and world bounds from
-// their transform, which is all the physics queries need. No contacts are simulated.
+// their transform, which is all the physics queries need; a trigger's contacts are sent from bounds (Physics.Step).
 using System;
 
 namespace UnityEngine
@@ -7,6 +7,8 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        // The host's part, as the inspector sets it: a trigger's overlaps are sent as contacts.
+        public bool isTrigger { get; set; }
 
         // World-space axis-aligned box around the shape.
         public Bounds bounds { get { return BoundsUtil.ToWorld(transform, LocalBounds()); } }

@@ -378,6 +378,7 @@ namespace UnityEngine
             while (Time.NextFixedStep())
             {
                 CallEach(FrameMessage.FixedUpdate);
+                Physics.Step();
                 ResumeCoroutines(Coroutine.Wait.FixedUpdate);
             }
             Time.EndFixedSteps();
@@ -386,6 +387,7 @@ namespace UnityEngine
             CallEach(FrameMessage.Update);
             RunInvokes();
             ResumeCoroutines(Coroutine.Wait.Frame);
+            Animator.Step();
             CallEach(FrameMessage.LateUpdate);
             RenderCameras();
             RunOnGUI();
@@ -467,6 +469,7 @@ namespace UnityEngine
             Coroutines.Clear();
             Invokers.Clear();
             Exceptions.Clear();
+            Physics.ResetContacts();
             s_Suspended = 0;
             DropDestroyedListeners();
         }

@@ -26,8 +26,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             if (other == null) return !IsAlive(this);
-            var o = other as Object;
-            return o != null && this == o;
+            return other is Object o && this == o;
         }
 
         internal Object ShallowCopy()

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics queries and bodies (Physics, Ray, RaycastHit, Rigidbody):
-// rays are cast against the enabled colliders of the active objects; bodies keep their values and
-// forces change their velocity, but nothing is simulated.
+// rays are cast against the enabled colliders of the active objects; forces change a body's velocity and
+// each physics step moves the bodies that are not kinematic by it (no gravity, no collisions), then sends
+// the trigger contacts of the colliders that belong to a body, from their overlapping bounds.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -71,6 +72,63 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(new Ray(origin, direction), maxDistance, layerMask).ToArray();
+        }
+
+        // ---- trigger contacts ----
+        static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        internal static void ResetContacts() { s_Touching.Clear(); }
+
+        // The physics step (Lifecycle.RunFrame): each enabled collider of a body (a Rigidbody on it or on a
+        // parent, kinematic too) against every other enabled collider not of the same body, one of the two a
+        // trigger: bounds that start to overlap send OnTriggerEnter, bounds that stop (or a collider disabled
+        // or destroyed) OnTriggerExit, left ones first. Only the pairs with a body are checked.
+        internal static void Step()
+        {
+            foreach (var moving in Object.FindObjectsOfType<Rigidbody>())
+                if (!moving.isKinematic) moving.transform.position += moving.velocity * Time.deltaTime;
+            var colliders = Object.FindObjectsOfType<Collider>();
+            var bodies = new Dictionary<Collider, Rigidbody>();
+            foreach (var c in colliders)
+            {
+                var body = c.enabled ? c.GetComponentInParent<Rigidbody>() : null;
+                if (body != null) bodies[c] = body;
+            }
+            var touching = new HashSet<(Collider, Collider)>();
+            if (bodies.Count > 0)
+            {
+                var bounds = new Dictionary<Collider, Bounds>();
+                foreach (var c in colliders) if (c.enabled) bounds[c] = c.bounds;
+                foreach (var a in bodies)
+                    foreach (var b in bounds)
+                    {
+                        bool bHasBody = bodies.TryGetValue(b.Key, out var other);
+                        if ((a.Key.isTrigger || b.Key.isTrigger) && other != a.Value && (!bHasBody || a.Key.GetHashCode() < b.Key.GetHashCode())
+                            && Overlap(bounds[a.Key], b.Value)) touching.Add((a.Key, b.Key));
+                    }
+            }
+            var was = s_Touching;
+            s_Touching = touching;
+            foreach (var pair in was) if (!touching.Contains(pair)) Contact(pair, "OnTriggerExit");
+            foreach (var pair in touching) if (!was.Contains(pair)) Contact(pair, "OnTriggerEnter");
+        }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            for (int i = 0; i < 3; i++) if (a.min[i] >= b.max[i] || b.min[i] >= a.max[i]) return false;
+            return true;
+        }
+
+        // Each collider's scripts, and its body's when the body is on a parent, hear the other collider.
+        static void Contact((Collider, Collider) pair, string message)
+        {
+            foreach (var (self, other) in new[] { pair, (pair.Item2, pair.Item1) })
+            {
+                if (!self.gameObject.activeInHierarchy) continue;
+                Lifecycle.SendMessage(self.gameObject, message, other);
+                var body = self.GetComponentInParent<Rigidbody>();
+                if (body != null && body.gameObject != self.gameObject) Lifecycle.SendMessage(body.gameObject, message, other);
+            }
         }
     }
 

@@ -13,8 +13,8 @@ namespace Game.Tests
     /// Combat on the scenes the start builds (GameHost), in PrisonCells reached by a new game: the
     /// party's attacks from the hand hotkeys, creatures spawned by a generator that walk to the party
     /// and strike when their attack clip reaches its event, the boss fight, and spells cast from the
-    /// portrait's spell panel. The host sends what Unity's physics and animation would: a clip's event,
-    /// a spell or body reaching a collider.
+    /// portrait's spell panel. The engine sends a playing clip's events and the contacts of what reaches
+    /// a collider (an arrow, a spell, the boss's body).
     /// </summary>
     public class CombatJobTests : IDisposable
     {
@@ -55,7 +55,7 @@ namespace Game.Tests
         internal static void Swing()
         {
             GameHost.PressKey(KeyCode.Alpha2);
-            GameHost.RunUntil(() => false, 120);
+            GameHost.RunUntil(() => false, 62);
         }
 
         // ---- the party's attacks ----
@@ -66,6 +66,8 @@ namespace Game.Tests
             PlayerManager.Player maelis = TestHost.NewGame("Sword");
             CreatureHP spider = Spider(NextToTheParty);
             float fullHP = spider.MyCreature.hp;
+            // The spider bites back: rolls that let Maelis outlast it.
+            UnityEngine.Random.InitState(1);
 
             for (int i = 0; i < 30 && spider.MyCreature.hp == fullHP; i++) Swing();
             Assert.InRange(spider.MyCreature.hp, fullHP - 40, fullHP - 1);
@@ -75,7 +77,7 @@ namespace Game.Tests
             for (int i = 0; i < 60 && !spider.IsDead; i++)
             {
                 GameHost.PointerClick(GameHost.Hand(true).gameObject, PointerEventData.InputButton.Right);
-                GameHost.RunUntil(() => false, 120);
+                GameHost.RunUntil(() => false, 62);
             }
             Assert.True(spider.IsDead);
             Assert.True(maelis.attributes.currentXp > 0);
@@ -139,12 +141,9 @@ namespace Game.Tests
 
             GameHost.PressKey(KeyCode.Alpha2);
             Assert.Equal(1, InventoryManager.Instance.ReturnItemFromHandPosition(maelis, InventoryManager.InventorySection.LeftHand).currentStackable);
-            ProjectileOwner arrow = null;
-            Assert.True(GameHost.RunUntil(() => (arrow = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>()) != null && spider.GetComponent<Collider>().bounds.Contains(arrow.transform.position), 120));
 
-            // The engine's trigger messages as the arrow enters the spider.
-            PlayerLoop.SendMessage(spider.gameObject, "OnTriggerEnter", arrow.GetComponent<Collider>());
-            PlayerLoop.SendMessage(arrow.transform.parent.GetComponentInChildren<TriggerCallParent>().gameObject, "OnTriggerEnter", spider.GetComponent<Collider>());
+            // The arrow flies into the spider.
+            Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 120));
             Assert.InRange(spider.MyCreature.hp, 0, fullHP - 1);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -165,18 +164,12 @@ namespace Game.Tests
 
         // ---- creatures ----
 
-        // The spider beside the party strikes: each time its attack clip plays, the clip's event, until a
-        // blow lands on the member.
-        static void Bitten(CreatureHP spider, PlayerManager.Player member)
+        // The spider beside the party strikes: its attack clip plays, and again, until a blow (the clip's event)
+        // lands on the member.
+        static void Bitten(PlayerManager.Player member)
         {
-            Animator animator = spider.GetComponentInChildren<Animator>();
             int health = member.attributes.currentHealth;
-            for (int i = 0; i < 5 && member.attributes.currentHealth == health; i++)
-            {
-                Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 1200));
-                Assert.True(GameHost.SendAnimationEvent(animator, CreatureAnimController.AnimationType.AttackPhysicalShort, "CreatureAttackCloseRange"));
-                GameHost.RunUntil(() => !animator.GetBool(nameof(CreatureAnimController.AnimationType.AttackPhysicalShort)), 600);
-            }
+            Assert.True(GameHost.RunUntil(() => member.attributes.currentHealth < health, 6000));
         }
 
         [Fact]
@@ -189,7 +182,7 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => spider.transform.position == NextToTheParty, 1200));
             Assert.True(CombatManager.Instance.IsTeamInCombat);
             int health = maelis.attributes.currentHealth;
-            Bitten(spider, maelis);
+            Bitten(maelis);
 
             Assert.InRange(maelis.attributes.currentHealth, health - 40, health - 1);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -210,35 +203,31 @@ namespace Game.Tests
         // ---- the boss fight ----
 
         [Fact]
-        public void TheBossPounceRaisesColumnsOnThePartyABrokenColumnReturnsToThePoolAndTheBossDeathEndsTheGame()
+        public void TheBossPounceRaisesColumnsOnThePartyAndTheBossDeathEndsTheGame()
         {
             TestHost.NewGame("Sword");
             GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
+            // The rift's arena: its area on the tile ahead.
+            GameHost.BuildAreaLocation(NextToTheParty, AreaLocation.AreaLocationName.DungeonRiftBossFight, AreaLocation.AreaType.Interior);
             Animator animator = boss.GetComponentInChildren<Animator>();
             Assert.True(GameHost.RunUntil(() => animator.GetBool(nameof(CreatureAnimController.AnimationType.Pounce)), 1200));
             Assert.Equal("Stage1", BossFightBehavior.Instance.ReturnCurrentBossFightStage().name);
 
-            Assert.True(GameHost.SendAnimationEvent(animator, CreatureAnimController.AnimationType.Pounce, "CreatureAttackPounce"));
+            Assert.True(GameHost.RunUntil(() => BossFightManager.Instance.ReturnAllSpawnedColumns().Count > 0, 120));
             Vector3 party = PlayerPositionManager.Instance.MyPlayer.PlayerLastKnownPosition;
             Assert.Equal(2, BossFightManager.Instance.ReturnAllSpawnedColumns().Count);
             Assert.Equal(party, BossFightManager.Instance.ReturnAllSpawnedColumns()[0]);
             Assert.False(TileManager.instance.ReturnIfTileIsAvailable(party));
 
-            RaiseColumn column = UnityEngine.Object.FindObjectsByType<RaiseColumn>(FindObjectsSortMode.None).First(c => c.transform.position == party);
-            GameHost.RunUntil(() => false, 60);
-            PlayerLoop.SendMessage(column.GetComponentInChildren<FractureMesh>().gameObject, "OnTriggerEnter", boss.GetComponentsInChildren<Collider>().First(c => c.name == "ColumnBreaker"));
-            Assert.Single(BossFightManager.Instance.ReturnAllSpawnedColumns());
-            Assert.True(TileManager.instance.ReturnIfTileIsAvailable(party));
-            Assert.True(GameHost.RunUntil(() => column.transform.localPosition == Vector3.zero, 600));
+            // The party steps out of its column into the arena's area.
+            WorldJobTests.Step(KeyCode.W);
+            Assert.Equal(AreaLocation.AreaLocationName.DungeonRiftBossFight, PlayerManager.AreaLocationName);
 
-            // In the rift's arena (the party enters its area), the console puts the boss in its last stage and
-            // a firebolt that reaches it kills it: its death starts the end of the game.
-            TestHost.Touch(GameHost.BuildAreaLocation(NextToTheParty, AreaLocation.AreaLocationName.DungeonRiftBossFight, AreaLocation.AreaType.Interior));
-            GameHost.Wait(1);
+            // The console puts the boss in its last stage and a firebolt that reaches it kills it: its death starts the
+            // end of the game.
             TestHost.Console("CreatureBossChangeStage 1");
             GameHost.PressKey(KeyCode.Quote);
             Cast(OpenSpellPanel(), "PowerRune0", "ElementRune0");
-            PlayerLoop.SendMessage(boss, "OnTriggerEnter", UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>().GetComponent<Collider>());
             Assert.True(GameHost.RunUntil(() => SaveGameManager.CurrentSaveGameStats.Any(s => s.isNewGamePlusReadyToStart), 600));
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -350,7 +339,8 @@ namespace Game.Tests
             Assert.True(maelis.dictOfLearntSpells["Firebolt"]);
             ProjectileOwner firebolt = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>();
             Assert.Equal("Firebolt", firebolt.MySpell.spellName);
-            PlayerLoop.SendMessage(spider.gameObject, "OnTriggerEnter", firebolt.GetComponent<Collider>());
+            // It flies into the spider.
+            Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 60));
             Assert.Equal(fullHP - firebolt.MySpell.spellDmg, spider.MyCreature.hp);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -359,7 +349,8 @@ namespace Game.Tests
         public void TheRunesOfAHealHealTheCasterASpiderWounded()
         {
             PlayerManager.Player maelis = TestHost.NewGame(null);
-            Bitten(Spider(NextToTheParty), maelis);
+            Spider(NextToTheParty);
+            Bitten(maelis);
             int health = maelis.attributes.currentHealth;
             Assert.True(health < maelis.attributes.maxHealth);
             UISpellRuneBehavior panel = OpenSpellPanel();

@@ -36,12 +36,6 @@ namespace Game.Tests
             return player.inventory.Where(i => i.resourcesItem.itemName == name).Sum(i => i.resourcesItem.currentStackable);
         }
 
-        static void Touch(Component trigger)
-        {
-            TestHost.Touch(trigger);
-            GameHost.RunUntil(() => false, 2);
-        }
-
         static void LeftClick(GameObject target)
         {
             GameHost.PointerClick(target);
@@ -61,8 +55,7 @@ namespace Game.Tests
         static BuildingClass EnterStation(Station type, Level max = Level.Tier1)
         {
             var station = GameHost.AddStation(type, Level.Tier1, max, new Vector3(6, 0, 3));
-            GameHost.RunUntil(() => false, 2);
-            Touch(station);
+            WorldJobTests.Step(KeyCode.W);
             var building = station.GetComponentInParent<BuildingClass>();
             PlayerLoop.SendMessage(building.gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 2);
@@ -108,11 +101,11 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
         }
 
-        // The party stands by the camp, clicks it and presses a button of its menu (Rest or Remove).
+        // The party stands in the camp's area (placed ahead, around it), clicks it and presses a button of its menu
+        // (Rest or Remove).
         static FireCamp CampMenu(string button = "Rest")
         {
             var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
-            Touch(camp.GetComponentInChildren<PlayerLocation>());
             PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 2);
             Assert.True(GameHost.Click(TestHost.Find<UIFireCampButtons>(b => b.name == button).GetComponent<Button>()));
@@ -150,6 +143,10 @@ namespace Game.Tests
             TestHost.Carry("Wood", 4);
             TestHost.Carry("Stone", 2);
             EnterStation(Station.Woodworking, Level.Tier2);
+            // In the tier-2 station the recipe's tier is met and crafting slots open for the tier.
+            Assert.Equal(ResourcesEnum.CraftingToolRequirement.Woodworking, PlayerManager.CraftingToolRequiredForPlayer);
+            Assert.True(PlayerManager.Instance.ReturnIfRecipeCanBeCrafted("Plank"));
+            Assert.Equal(4, PlayerManager.Instance.ReturnAvailableSlotsForCrafting());
             OpenRecipes();
 
             Select("Plank");
@@ -292,6 +289,16 @@ namespace Game.Tests
             var party = PlayerManager.Instance.ReturnCharacterPlayer();
             Assert.True(Vector3.Distance(new Vector3(6, 0, 3), camp.transform.position) < 0.01f);
             Assert.Equal(0, Count(party, "FireCamp"));
+
+            // Walking out of the camp's area, placed around the party, hides the rest button beside it; walking back in
+            // shows it.
+            var restCanvas = GameHost.Get<CanvasGroup>(UICanvasManager.instance, "myFireCampRestCanvas");
+            Assert.True(restCanvas.interactable);
+            WorldJobTests.Step(KeyCode.S);
+            Assert.False(restCanvas.interactable);
+            WorldJobTests.Step(KeyCode.W);
+            Assert.True(restCanvas.interactable);
+
             // A firebolt cast from the spell panel (the left-hand key on the empty hand) spends mana, a trap hurts.
             GameHost.PressKey(KeyCode.Alpha1);
             var spells = GameHost.Hand(false).transform.parent.GetComponentInChildren<UISpellRuneBehavior>();
@@ -299,12 +306,6 @@ namespace Game.Tests
             Assert.True(GameHost.Click(GameHost.Get<Button>(spells, "castSpell")));
             TestHost.Hurt(30);
             Assert.True(party.attributes.currentHealth < party.attributes.maxHealth && party.attributes.currentMana < party.attributes.maxMana);
-
-            // Walking into the camp's area shows the rest button beside it.
-            var restCanvas = GameHost.Get<CanvasGroup>(UICanvasManager.instance, "myFireCampRestCanvas");
-            Assert.False(restCanvas.interactable);
-            Touch(camp.GetComponentInChildren<ColliderEvent>());
-            Assert.True(restCanvas.interactable);
             Assert.True(GameHost.Click(restCanvas.GetComponentInChildren<Button>()));
             Assert.True(GameHost.RunUntil(() => party.attributes.currentHealth == party.attributes.maxHealth && party.attributes.currentMana == party.attributes.maxMana, 900));
 
@@ -345,7 +346,7 @@ namespace Game.Tests
 
             var exit = UnityEngine.Object.FindAnyObjectByType<NightmareEndLevel>();
             Assert.Equal("Nightmare_Easy", exit.gameObject.scene.name);
-            Touch(exit);
+            WorldJobTests.Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.transform.position == campSide, 3000));
 
             Assert.False(PlayerMovement.Instance.IsTeamNightMare);

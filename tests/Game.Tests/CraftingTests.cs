@@ -95,29 +95,17 @@ namespace Game.Tests
             Assert.Empty(hero.inventory);
         }
 
+        // At a station (CraftingJobTests: the party walks into one) the tier is met and the slots grow with it.
         [Fact]
-        public void ARecipeNeedsABuildingOfItsTierAndCraftingSlotsGrowWithTheTierAndForAnArtisan()
+        public void ARecipeNeedsABuildingOfItsTierAndAnArtisanHasACraftingSlotMore()
         {
             PlayerManager players = Workshop();
             PlayerManager.Player hero = Join(players, true);
             Assert.False(players.ReturnIfRecipeCanBeCrafted("Plank"));
             Assert.Equal(3, players.ReturnAvailableSlotsForCrafting());
 
-            var building = new GameObject("Building");
-            building.SetActive(false);
-            building.AddComponent<BuildingClass>().buildingLevel = BuildingClass.BuildingLevel.Tier2;
-            var station = TestHost.Make<PlayerCraftingLocation>();
-            GameHost.Set(station, "buildingClass", building.GetComponent<BuildingClass>());
-            GameHost.Set(station, "toolLocationForCrafting", Tool.Woodworking);
-            var body = new GameObject("Body") { tag = TagsList.ReturnPlayerTag() };
-            PlayerLoop.SendMessage(station.gameObject, "OnTriggerEnter", body.AddComponent<BoxCollider>());
-
-            Assert.Equal(Tool.Woodworking, PlayerManager.CraftingToolRequiredForPlayer);
-            Assert.True(players.ReturnIfRecipeCanBeCrafted("Plank"));
-            Assert.False(players.ReturnIfRecipeCanBeCrafted("Relic"));
-            Assert.Equal(5, players.ReturnAvailableSlotsForCrafting());
             hero.attributes.playerClass = Classes.Class.Artisan;
-            Assert.Equal(6, players.ReturnAvailableSlotsForCrafting());
+            Assert.Equal(4, players.ReturnAvailableSlotsForCrafting());
         }
 
         [Fact]

@@ -262,7 +262,6 @@ namespace Game.Tests
         {
             LootSpawn.SpawnItem(new ResourcesEnum.LootableItems { questType = ResourcesEnum.QuestType.ChaliceBronze }, new Vector3(4.5f, 0.5f, 3), out _);
             LootRandomInstantiate chalice = WorldItem("ChaliceBronze");
-            PlayerLoop.SendMessage(chalice.GetComponentInChildren<TriggerCallParent>().gameObject, "OnTriggerEnter", Level.GetComponentsInChildren<BoxCollider>().First(b => b.name == "Floor"));
             PickUp(chalice);
             Assert.Equal("ChaliceBronze", DragHandler.ItemBeingDragged.name);
 
@@ -450,12 +449,11 @@ namespace Game.Tests
 
         // ---- 7. altars and item exchange ----
 
-        // The item dropped from the cursor on the altar's top, which then feels it enter its trigger.
+        // The item dropped from the cursor on the altar's top, which feels it enter.
         static void Offer(Altar altar, string item, float z)
         {
             TakeFromBackpack(item);
             GameHost.ClickAt(new Vector3(altar.transform.position.x, 1, z));
-            PlayerLoop.SendMessage(altar.gameObject, "OnTriggerEnter", WorldItem(item).GetComponentInChildren<Collider>());
             GameHost.RunUntil(() => false, 3);
         }
 

@@ -151,15 +151,17 @@ namespace Game.Tests
         public void EnteringAJournalVolumeAddsItsEntryOnceAndOnlyForTheParty()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            ColliderEvent volume = GameHost.BuildJournalVolume(1, JournalManager.JournalEntry.ch01_journalintro, new Vector3(3, 0, 3));
-            Collider party = PlayerMovement.Instance.GetComponent<Collider>();
+            ColliderEvent volume = GameHost.BuildJournalVolume(1, JournalManager.JournalEntry.ch01_journalintro, new Vector3(6, 0, 3));
 
-            PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", GameHost.BuildRecruit("Osric", Vector3.zero).GetComponent<Collider>());
+            // A stone dropped into it adds nothing; the party walking in adds the entry, once however often it enters.
+            LootRandomInstantiate stone = TestHost.Drop("Stone", new Vector3(6, 0, 3));
             GameHost.Wait(0.5f);
+            Assert.True(Vector3.Distance(volume.transform.position, stone.transform.position) < 1);
             Assert.Empty(JournalManager.Instance.dictOfJournalEntries);
-            PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", party);
+            WorldJobTests.Step(KeyCode.W);
             GameHost.Wait(0.5f);
-            PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", party);
+            WorldJobTests.Step(KeyCode.S);
+            WorldJobTests.Step(KeyCode.W);
             GameHost.Wait(0.5f);
 
             JournalManager.JournalEntries entry = Assert.Single(JournalManager.Instance.dictOfJournalEntries[1]);
@@ -270,11 +272,11 @@ namespace Game.Tests
             PlayerLoop.RunFrame();
         }
 
-        // The party walks into a village built around it.
+        // The party walks into a village, the next tile ahead at its edge.
         static void EnterVillage()
         {
-            PlayerLocation village = GameHost.BuildVillage(PlayerMovement.Instance.transform.position);
-            PlayerLoop.SendMessage(village.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            GameHost.BuildVillage(PlayerMovement.Instance.transform.position + PlayerMovement.Instance.transform.forward * 6);
+            WorldJobTests.Step(KeyCode.W);
         }
 
         static string[] Team()
@@ -318,8 +320,8 @@ namespace Game.Tests
             PlayerManager.Player companion = Recruit("Bran");
             GameHost.PointerClick(Hold("FireCamp").gameObject, PointerEventData.InputButton.Right);
             GameHost.RunUntil(() => false, 3);
+            // The camp is placed ahead, its area around the party.
             FireCamp camp = TestHost.Find<FireCamp>();
-            TestHost.Touch(camp.GetComponentInChildren<PlayerLocation>());
 
             RightClickPortrait(companion);
             Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
@@ -385,11 +387,10 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // The party walks into a trap that deals the given damage to every member.
+        // The party walks into a trap that deals 500 damage to every member.
         static void EnterDeathTrap()
         {
-            TrapDeathDamages trap = GameHost.BuildDeathTrap(PlayerMovement.Instance.transform.position, 500);
-            PlayerLoop.SendMessage(trap.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            TestHost.Hurt(500);
             GameHost.Wait(1f);
         }
 
@@ -411,11 +412,15 @@ namespace Game.Tests
             LootRandomInstantiate corpse = TestHost.Find<LootRandomInstantiate>(l => l.ResourceItemAssigned != null && l.ResourceItemAssigned.deadCharacterGUID == companion._Id);
             Assert.Equal(("CharacterCorpse", "PrisonCells"), (corpse.ResourceItemAssigned.itemName, corpse.gameObject.scene.name));
 
-            // The corpse laid on the altar; its brasero lit with a torch (a bare hand does not light it).
+            // The corpse picked up and laid on the altar; its brasero lit with a torch (a bare hand does not light it).
             Resurrection altar = GameHost.BuildResurrectionAltar(PlayerMovement.Instance.transform.position + Vector3.right);
             Brasero brasero = altar.GetComponentInChildren<Brasero>();
-            PlayerLoop.RunFrame();
-            PlayerLoop.SendMessage(altar.gameObject, "OnTriggerEnter", corpse.GetComponentInChildren<Collider>());
+            GameHost.RunUntil(() => corpse.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
+            PlayerLoop.SendMessage(corpse.GetComponentInChildren<TriggerCallParent>().gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 3);
+            GameHost.ClickAt(altar.transform.position);
+            GameHost.RunUntil(() => false, 3);
+            Assert.Null(DragHandler.ItemBeingDragged);
             PlayerLoop.SendMessage(brasero.gameObject, "OnMouseDown");
             GameHost.Wait(1f);
             Assert.True(companion.IsPlayerDead);
@@ -507,7 +512,7 @@ namespace Game.Tests
         {
             Assert.True(GameHost.NewGame("Maelis"));
             UICharacterOnClick hand = Hold("BookShadow");
-            Dravivan.Environment.Whispers whispers = GameHost.BuildWhisperingPlace(ResourcesEnum.BookType.BookShadow, PlayerMovement.Instance.transform.position);
+            Dravivan.Environment.Whispers whispers = GameHost.BuildWhisperingPlace(ResourcesEnum.BookType.BookShadow, new Vector3(9, 0, 3));
             GameObject hidden = whispers.GetComponentInChildren<ItemActivation>().itemsToActivate[0];
 
             // Away from the voices the book does nothing.
@@ -515,10 +520,9 @@ namespace Game.Tests
             GameHost.Wait(1.5f);
             Assert.False(hidden.activeSelf);
 
-            foreach (ColliderEvent volume in whispers.GetComponentsInChildren<ColliderEvent>())
-            {
-                PlayerLoop.SendMessage(volume.gameObject, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
-            }
+            // The party follows the voices to their spot.
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.W);
             GameHost.PointerClick(hand.gameObject, PointerEventData.InputButton.Right);
             GameHost.Wait(1.5f);
 

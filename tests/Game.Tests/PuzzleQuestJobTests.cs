@@ -78,10 +78,11 @@ namespace Game.Tests
             Assert.Equal(1, DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem.currentStackable);
             DragHandler.ItemBeingDragged = null;
 
-            GameObject stone = new GameObject("Stone") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.Projectiles) };
-            PlayerLoop.SendMessage(TestHost.Find<PressurePlate>().gameObject, "OnTriggerEnter", stone.AddComponent<BoxCollider>());
-            GameHost.RunUntil(() => false, 10);
+            // Turned to the plate, on the tile to the left, the party drops a stone on it.
+            WorldJobTests.Step(KeyCode.Q);
+            TestHost.Drop("Stone", PlatePosition);
             Assert.True(IsOpen("DoorPlate"));
+            WorldJobTests.Step(KeyCode.E);
 
             Carry("SilverKey", 1);
             ClickObject("SocketSilverKey");
@@ -135,27 +136,30 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        static readonly Vector3 PlatePosition = new Vector3(3, 0, 6);
+
         [Fact]
         public void ALeverOutOfReachDoesNothingAndThePlateHoldsItsDoorWhileAnythingIsOnIt()
         {
             Play();
+            // A stone dropped on the plate (turned to it), the party steps on and off it: the door holds while the
+            // stone lies there, and closes once the stone is picked up.
+            WorldJobTests.Step(KeyCode.Q);
+            LootRandomInstantiate stone = TestHost.Drop("Stone", PlatePosition);
+            WorldJobTests.Step(KeyCode.E);
+            WorldJobTests.Step(KeyCode.A);
+            Assert.Equal(PlatePosition, PlayerMovement.Instance.transform.position);
+            WorldJobTests.Step(KeyCode.D);
+            Assert.True(IsOpen("DoorPlate"));
+            GameHost.RunUntil(() => stone.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
+            PlayerLoop.SendMessage(stone.GetComponentInChildren<TriggerCallParent>().gameObject, "OnMouseDown");
+            GameHost.RunUntil(() => false, 10);
+            Assert.Equal("Stone", DragHandler.ItemBeingDragged.name);
+            Assert.False(IsOpen("DoorPlate"));
+
             PlayerMovement.Instance.transform.position = new Vector3(30, 0, 3);
             ClickObject("Lever");
             Assert.False(IsOpen("DoorLever"));
-
-            GameObject plate = TestHost.Find<PressurePlate>().gameObject;
-            Collider party = PlayerMovement.Instance.GetComponent<Collider>();
-            Collider stone = new GameObject("Stone") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.Projectiles) }.AddComponent<BoxCollider>();
-            PlayerLoop.SendMessage(plate, "OnTriggerEnter", new GameObject("Rat").AddComponent<BoxCollider>());
-            Assert.False(IsOpen("DoorPlate"));
-            PlayerLoop.SendMessage(plate, "OnTriggerEnter", party);
-            PlayerLoop.SendMessage(plate, "OnTriggerEnter", stone);
-            PlayerLoop.SendMessage(plate, "OnTriggerExit", party);
-            GameHost.RunUntil(() => false, 10);
-            Assert.True(IsOpen("DoorPlate"));
-            PlayerLoop.SendMessage(plate, "OnTriggerExit", stone);
-            GameHost.RunUntil(() => false, 10);
-            Assert.False(IsOpen("DoorPlate"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -312,10 +316,9 @@ namespace Game.Tests
             Assert.Equal("The lost key", TestHost.Find<StandardUIQuestLogWindowOverride>().quests.Single().Heading.text);
             GameHost.PressKey(KeyCode.L);
 
-            Collider party = PlayerMovement.Instance.GetComponent<Collider>();
-            PlayerLoop.SendMessage(TestHost.Find<ColliderEvent>(x => x.name == "OldCells").gameObject, "OnTriggerEnter", party);
-            PlayerLoop.SendMessage(TestHost.Find<ColliderEvent>(x => x.name == "KeyCell").gameObject, "OnTriggerEnter", party);
-            GameHost.RunUntil(() => false, 5);
+            // The party walks into the old cells, where the key lies, and back to Joymanda.
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.S);
             int xp = Hero.attributes.currentXp;
             TalkToJoymanda();
             Assert.True(GameHost.RunUntil(() => Carried("IronKey") != null, 1200));
@@ -331,14 +334,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NotNowLeavesTheQuestOfferedAndARatInAVolumeChangesNothing()
+        public void NotNowLeavesTheQuestOfferedAndAStoneDroppedInAVolumeChangesNothing()
         {
             Play();
             Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
             Answer(TalkToJoymanda(), "Not now.");
             GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600);
-            PlayerLoop.SendMessage(TestHost.Find<ColliderEvent>(x => x.name == "OldCells").gameObject, "OnTriggerEnter", new GameObject("Rat").AddComponent<BoxCollider>());
-            GameHost.RunUntil(() => false, 5);
+            TestHost.Drop("Stone", TestHost.Find<ColliderEvent>(x => x.name == "OldCells").transform.position);
 
             Assert.Equal(QuestState.Offered, QuestLog.GetQuestState("FindTheKey"));
             Assert.Equal(QuestState.Active, QuestLog.GetQuestEntryState("FindTheKey", 1));

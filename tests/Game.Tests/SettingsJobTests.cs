@@ -356,17 +356,13 @@ namespace Game.Tests
         public void TheTeamEnteringASecretsAchievementVolumeRaisesItsStatAndAchievement()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            // A level's achievement volume [ColliderEvent → SteamworksAchievementTrigger.TriggerEnteredEvent].
-            GameObject volume = new GameObject("SecretArea");
-            volume.AddComponent<BoxCollider>();
-            SteamworksAchievementTrigger trigger = volume.AddComponent<SteamworksAchievementTrigger>();
-            GameHost.Set(trigger, "achievement", SteamworksAchievements.AchievementEnums.CompleteSecret01);
-            volume.AddComponent<ColliderEvent>().TriggerEnter.AddListener(trigger.TriggerEnteredEvent);
+            GameHost.BuildAchievementVolume(new Vector3(6, 0, 3), SteamworksAchievements.AchievementEnums.CompleteSecret01);
 
-            PlayerLoop.SendMessage(volume, "OnTriggerEnter", new GameObject("Crate").AddComponent<BoxCollider>());
+            // A stone dropped into it raises nothing; the party walking in does.
+            TestHost.Drop("Stone", new Vector3(6, 0, 3));
             GameHost.Wait(1.5f);
             Assert.Equal(0, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
-            TestHost.Touch(trigger);
+            WorldJobTests.Step(KeyCode.W);
 
             Assert.True(GameHost.RunUntil(() => new Achievement("ACH_CompleteSecret01").State, 600));
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
@@ -380,15 +376,12 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // A tutorial volume of the level [ColliderEvent → DisplayTutorial.EnteredTrigger].
-        static GameObject TutorialVolume()
+        static readonly TutorialManager.TutorialSection[] Tutorials = { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus };
+
+        // A tutorial volume of the level on the tile ahead of the party.
+        static void TutorialVolume()
         {
-            GameObject volume = new GameObject("TutorialVolume");
-            volume.AddComponent<BoxCollider>();
-            DisplayTutorial display = volume.AddComponent<DisplayTutorial>();
-            display.tutorialToDisplay = new List<TutorialManager.TutorialSection> { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus };
-            volume.AddComponent<ColliderEvent>().TriggerEnter.AddListener(display.EnteredTrigger);
-            return volume;
+            GameHost.BuildTutorialVolume(new Vector3(6, 0, 3), Tutorials);
         }
 
         static string Text(string name) { return TestHost.Find<TextMeshProUGUI>(t => t.name == name && t.GetComponentInParent<TutorialManager>() != null).text; }
@@ -397,11 +390,11 @@ namespace Game.Tests
         public void ATutorialVolumeShowsItsPanelsInSequenceOnceAndTheReplayMenuListsThem()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            GameObject volume = TutorialVolume();
+            TutorialVolume();
             Canvas window = GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate");
             Button button = window.GetComponentInChildren<Button>();
 
-            PlayerLoop.SendMessage(volume, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            WorldJobTests.Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => window.enabled, 300));
             GameHost.RunUntil(() => false, 5);
             Assert.Equal(("Moving", "Next"), (Text("Title"), Text("Text")));
@@ -421,7 +414,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Tutorials/PlayerMvt", "Tutorials/PlayerMenus" }, replay.GetComponentsInChildren<UITutorialEntry>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
 
             Restart();
-            Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(TutorialVolume().GetComponent<DisplayTutorial>().tutorialToDisplay));
+            Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(Tutorials.ToList()));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -429,7 +422,8 @@ namespace Game.Tests
         public void SomethingElseThanThePartyEnteringATutorialVolumeShowsNothing()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            PlayerLoop.SendMessage(TutorialVolume(), "OnTriggerEnter", new GameObject("Crate").AddComponent<BoxCollider>());
+            TutorialVolume();
+            TestHost.Drop("Stone", new Vector3(6, 0, 3));
             GameHost.RunUntil(() => false, 60);
 
             Assert.False(GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate").enabled);

@@ -84,10 +84,16 @@ namespace Game.Tests
             InventoryManager.Instance.UpdateInventory(ResourceManager.Instance.ReturnItemInstance(item), nb);
         }
 
-        /// <summary>The engine's message when the party's collider enters (or leaves) a trigger.</summary>
-        public static void Touch(Component trigger, string message = "OnTriggerEnter")
+        /// <summary>The selected character carries the item and drops it where the player clicks in the world (taken from
+        /// the backpack onto the cursor, the inventory closed); returns the item lying there.</summary>
+        public static LootRandomInstantiate Drop(string item, Vector3 at)
         {
-            PlayerLoop.SendMessage(trigger.gameObject, message, PlayerMovement.Instance.GetComponent<Collider>());
+            Carry(item);
+            GameHost.TakeOnCursor(item);
+            GameHost.PressKey(KeyCode.I);
+            GameHost.ClickAt(at);
+            GameHost.RunUntil(() => false, 10);
+            return UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).First(d => d.name == item);
         }
 
         /// <summary>The first object of the type (inactive ones too) that matches.</summary>
@@ -108,11 +114,13 @@ namespace Game.Tests
             return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
         }
 
-        /// <summary>The party walks into a trap that deals the damage to each member [TrapDeathDamages].</summary>
+        /// <summary>The party steps back onto a trap that deals the damage to each member [TrapDeathDamages], and
+        /// forward again.</summary>
         public static void Hurt(int damage)
         {
-            Touch(GameHost.BuildDeathTrap(PlayerMovement.Instance.transform.position, damage));
-            GameHost.RunUntil(() => false, 3);
+            GameHost.BuildDeathTrap(PlayerMovement.Instance.transform.position - PlayerMovement.Instance.transform.forward * 3, damage);
+            WorldJobTests.Step(KeyCode.S);
+            WorldJobTests.Step(KeyCode.W);
         }
 
         /// <summary>A new active GameObject holding a component of type T.</summary>

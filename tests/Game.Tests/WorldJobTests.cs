@@ -12,8 +12,8 @@ namespace Game.Tests
     /// <summary>
     /// Moving through the world, each job from its entry in the level the player reaches through New
     /// Game (PrisonCells, the party at (3,0,3) facing +x): the level objects a job acts on are added
-    /// to the loaded level through GameHost's level builders, and the engine messages (OnTriggerEnter,
-    /// OnMouseDown) are sent when the scenario makes them happen.
+    /// to the loaded level through GameHost's level builders; the party walks into their volumes, whose
+    /// trigger contacts the engine sends, and a click on one sends it OnMouseDown.
     /// </summary>
     public class WorldJobTests : IDisposable
     {
@@ -36,7 +36,7 @@ namespace Game.Tests
         }
 
         // The player taps a key and the party finishes its step or turn.
-        static void Step(KeyCode key)
+        internal static void Step(KeyCode key)
         {
             GameHost.PressKey(key);
             GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
@@ -120,7 +120,6 @@ namespace Game.Tests
             else
                 GameHost.BuildNavigation<Ladder>(new Vector3(9, 0, 3), 270, NavigationGameplay.DirectionNav.Up, 3);
             Step(KeyCode.W);
-            TestHost.Touch(stairsArea);
 
             Step(KeyCode.W);
             GameHost.RunUntil(() => false, 300);
@@ -221,9 +220,9 @@ namespace Game.Tests
             PlayerManager.LocationHasChanged += count;
             try
             {
-                TestHost.Touch(area);
-                GameHost.Wait(1);
-                TestHost.Touch(area);
+                Step(KeyCode.W);
+                Step(KeyCode.S);
+                Step(KeyCode.W);
                 GameHost.Wait(1);
             }
             finally
@@ -237,13 +236,13 @@ namespace Game.Tests
             Assert.True(NewAreaDiscovered.Instance.gameObject.activeSelf);
             Assert.Equal("Guard Wards", NewAreaDiscovered.Instance.GetComponentInChildren<TextMeshProUGUI>().text);
 
-            StreamingVolume preload = GameHost.BuildStreamingVolume(new Vector3(6, 0, 3), new[] { LevelManager.AllLevels.CastleCourtyard }, new LevelManager.AllLevels[0]);
-            TestHost.Touch(preload);
+            GameHost.BuildStreamingVolume(new Vector3(9, 0, 3), new[] { LevelManager.AllLevels.CastleCourtyard }, new LevelManager.AllLevels[0]);
+            Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => Loaded(LevelManager.AllLevels.CastleCourtyard)));
             GameHost.Wait(0.5f);
             Assert.False(GameHost.LevelRoot(LevelManager.AllLevels.CastleCourtyard).gameObject.activeSelf);
-            StreamingVolume unload = GameHost.BuildStreamingVolume(new Vector3(9, 0, 3), new LevelManager.AllLevels[0], new[] { LevelManager.AllLevels.CastleCourtyard });
-            TestHost.Touch(unload);
+            StreamingVolume unload = GameHost.BuildStreamingVolume(new Vector3(12, 0, 3), new LevelManager.AllLevels[0], new[] { LevelManager.AllLevels.CastleCourtyard });
+            Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => !Loaded(LevelManager.AllLevels.CastleCourtyard)));
             Assert.Equal(unload, StreamingManager.Instance.CurrentStreamingVolume);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -258,9 +257,9 @@ namespace Game.Tests
             StreamingVolume hide = GameHost.BuildStreamingVolume(new Vector3(9, 0, 3), new LevelManager.AllLevels[0], new[] { LevelManager.AllLevels.CastleCourtyard });
             hide.isUnloadedFromGame = false;
 
-            TestHost.Touch(show);
+            Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => Loaded(LevelManager.AllLevels.CastleCourtyard) && GameHost.LevelRoot(LevelManager.AllLevels.CastleCourtyard).gameObject.activeSelf));
-            TestHost.Touch(hide);
+            Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => !GameHost.LevelRoot(LevelManager.AllLevels.CastleCourtyard).gameObject.activeSelf));
 
             Assert.True(Loaded(LevelManager.AllLevels.CastleCourtyard));
@@ -287,10 +286,11 @@ namespace Game.Tests
         public void SomethingElseThanThePartyEnteringAnAreaChangesNothing()
         {
             AreaLocation area = GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
-            GameObject crate = GameHost.BuildWall(new Vector3(6, 0, 3));
 
-            PlayerLoop.SendMessage(area.gameObject, "OnTriggerEnter", crate.GetComponent<Collider>());
+            LootRandomInstantiate stone = TestHost.Drop("Stone", new Vector3(5, 0, 3));
             GameHost.Wait(1);
+
+            Assert.True(area.GetComponent<Collider>().bounds.Contains(stone.transform.position));
 
             Assert.NotEqual(AreaLocation.AreaLocationName.GuardWards, PlayerManager.AreaLocationName);
             Assert.False(AreaManager.Instance.ReturnIfAreaAlreadyVisited(AreaLocation.AreaLocationName.GuardWards));
@@ -423,7 +423,6 @@ namespace Game.Tests
             GameHost.Wait(1.5f);
 
             Step(KeyCode.W);
-            TestHost.Touch(pad.teleportTrigger.GetComponent<Collider>());
             GameHost.RunUntil(() => false, 10);
 
             Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
@@ -506,7 +505,6 @@ namespace Game.Tests
         public void RaisedSpikesRefuseTheStepAndHurtThePartyOnThemButSunkSpikesDoNot()
         {
             TrapSpikes trap = GameHost.BuildSpikeTrap(new Vector3(6, 0, 3), 1, 1);
-            Collider spikes = trap.movableTrap.GetComponent<Collider>();
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int health = maelis.attributes.currentHealth;
             Func<bool> walkable = () => TileManager.instance.ReturnIfTileIsAvailable(new Vector3(6, 0, 3));
@@ -518,12 +516,10 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(walkable));
             Step(KeyCode.W);
             Assert.Equal(new Vector3(6, 0, 3), Party.position);
-            TestHost.Touch(spikes);
             GameHost.RunUntil(() => false, 10);
             Assert.Equal(health, maelis.attributes.currentHealth);
 
             Assert.True(GameHost.RunUntil(() => !walkable()));
-            TestHost.Touch(spikes);
             GameHost.RunUntil(() => false, 10);
             Assert.Equal(Math.Max(0, health - 25), maelis.attributes.currentHealth);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -536,8 +532,6 @@ namespace Game.Tests
             GameHost.Wait(0.5f);
 
             Step(KeyCode.W);
-            TestHost.Touch(trap);
-            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsFalling));
             GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
 
             Assert.True(trap.IsTrapOpened);
@@ -545,9 +539,10 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // A grinder runs on its rail through the party's tile: the engine's trigger messages while it is over the tile.
+        // A grinder runs on its rail through the party's tile, back and forth: its trigger touches the party while it is
+        // over the tile.
         [Fact]
-        public void AGrinderHurtsThePartyWhileItRunsOverItsTileAndNoMoreOnceItHasPassed()
+        public void AGrinderHurtsThePartyOnceEachTimeItRunsOverItsTile()
         {
             TrapGrinder trap = GameHost.BuildGrinderTrap(new Vector3(6, 0, 3), 270, 5, 80);
             Collider grinder = trap.grinders.GetComponentInChildren<Collider>();
@@ -556,14 +551,15 @@ namespace Game.Tests
             int health = maelis.attributes.currentHealth;
 
             Assert.True(GameHost.RunUntil(touching));
-            TestHost.Touch(grinder);
             Assert.True(GameHost.RunUntil(() => !touching()));
-            TestHost.Touch(grinder, "OnTriggerExit");
             int hurt = maelis.attributes.currentHealth;
-            GameHost.Wait(1);
-
+            GameHost.Wait(0.3f);
             Assert.Equal(Math.Max(0, health - 15), hurt);
             Assert.Equal(hurt, maelis.attributes.currentHealth);
+
+            Assert.True(GameHost.RunUntil(touching));
+            Assert.True(GameHost.RunUntil(() => !touching()));
+            Assert.Equal(Math.Max(0, health - 30), maelis.attributes.currentHealth);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -579,16 +575,16 @@ namespace Game.Tests
         {
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int health = maelis.attributes.currentHealth;
-            PlayerHazardDetection cloud = GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
+            GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
 
-            TestHost.Touch(cloud);
+            Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount >= 1, 5000));
             Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Equal(health, maelis.attributes.currentHealth);
             GameHost.Wait(2);
             Assert.Equal(Math.Max(0, health - WaterManager.Instance.dmgOverTime), maelis.attributes.currentHealth);
 
-            TestHost.Touch(cloud, "OnTriggerExit");
+            Step(KeyCode.S);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
             Assert.Equal((WaterManager.HazardEnumType.None, false), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Empty(PlayerLoop.Exceptions);
@@ -599,11 +595,11 @@ namespace Game.Tests
         {
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int health = maelis.attributes.currentHealth;
-            PlayerHazardDetection cloud = GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
+            GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
 
-            TestHost.Touch(cloud);
+            Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
-            TestHost.Touch(cloud, "OnTriggerExit");
+            Step(KeyCode.S);
             GameHost.Wait(3);
 
             Assert.Equal(0f, Gauge().fillAmount);
@@ -614,15 +610,15 @@ namespace Game.Tests
         [Fact]
         public void ADarkAreaDimsThePartysLightUntilThePartyLeaves()
         {
-            DarkArea dark = GameHost.BuildDarkArea(new Vector3(6, 0, 3));
+            GameHost.BuildDarkArea(new Vector3(6, 0, 3));
             Light light = Party.GetComponentInChildren<CharacterLight>().GetComponent<Light>();
 
-            TestHost.Touch(dark);
+            Step(KeyCode.W);
             GameHost.Wait(1.5f);
             Assert.Equal(0.5f, light.intensity, 2);
             Assert.True(CharacterLight.Instance.IsTeamInDarkArea);
 
-            TestHost.Touch(dark, "OnTriggerExit");
+            Step(KeyCode.S);
             GameHost.Wait(1.5f);
             Assert.Equal(1f, light.intensity, 2);
             Assert.False(CharacterLight.Instance.IsTeamInDarkArea);
@@ -632,17 +628,18 @@ namespace Game.Tests
         [Fact]
         public void UnderWaterTheGaugeFillsAndAnAirPocketEmptiesIt()
         {
-            WaterDetection water = GameHost.BuildWater(new Vector3(6, 0, 3));
-            BreathingArea air = GameHost.BuildAirPocket(new Vector3(6, 0, 3));
-            Collider waterTrigger = Party.GetComponentsInChildren<Collider>().Single(c => c.name == "WaterTrigger");
+            // Water over the next two tiles, an air pocket on the second.
+            GameHost.BuildWater(new Vector3(7.5f, 0, 3));
+            GameHost.BuildAirPocket(new Vector3(9, 0, 3));
 
-            PlayerLoop.SendMessage(water.gameObject, "OnTriggerEnter", waterTrigger);
+            Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount > 0.1f));
             Assert.True(WaterManager.Instance.IsPlayerInWater);
-            TestHost.Touch(air);
+            Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
 
-            PlayerLoop.SendMessage(water.gameObject, "OnTriggerExit", waterTrigger);
+            Step(KeyCode.S);
+            Step(KeyCode.S);
             GameHost.RunUntil(() => false, 30);
             Assert.Equal(WaterManager.HazardEnumType.None, WaterManager.Instance.HazardType);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -696,20 +693,20 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // Two heat zones overlap: the view stays distorted until the party has left both.
+        // Two heat zones overlap on the next tile, the outer one reaching the tile after: the view stays distorted
+        // until the party has left both.
         [Fact]
         public void AHeatZoneDistortsTheViewWhileThePartyIsInsideOne()
         {
-            TriggerHeatEffect outer = GameHost.BuildHeatZone(new Vector3(6, 0, 3));
-            TriggerHeatEffect inner = GameHost.BuildHeatZone(new Vector3(6, 0, 3));
+            GameHost.BuildHeatZone(new Vector3(7.5f, 0, 3));
+            GameHost.BuildHeatZone(new Vector3(6, 0, 3));
             GameObject distortion = GameHost.Get<GameObject>(CameraEffects.Instance, "distortionPlane");
 
-            TestHost.Touch(outer);
-            TestHost.Touch(inner);
+            Step(KeyCode.W);
             Assert.True(distortion.activeSelf);
-            TestHost.Touch(inner, "OnTriggerExit");
+            Step(KeyCode.W);
             Assert.True(distortion.activeSelf);
-            TestHost.Touch(outer, "OnTriggerExit");
+            Step(KeyCode.W);
 
             Assert.False(distortion.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
