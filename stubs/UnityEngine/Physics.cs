@@ -85,28 +85,25 @@ namespace UnityEngine
         // or destroyed) OnTriggerExit, left ones first. Only the pairs with a body are checked.
         internal static void Step()
         {
-            foreach (var moving in Object.FindObjectsOfType<Rigidbody>())
-                if (!moving.isKinematic) moving.transform.position += moving.velocity * Time.deltaTime;
-            var colliders = Object.FindObjectsOfType<Collider>();
             var bodies = new Dictionary<Collider, Rigidbody>();
-            foreach (var c in colliders)
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>())
             {
-                var body = c.enabled ? c.GetComponentInParent<Rigidbody>() : null;
-                if (body != null) bodies[c] = body;
+                if (!body.isKinematic) body.transform.position += body.velocity * Time.deltaTime;
+                foreach (var c in body.GetComponentsInChildren<Collider>())
+                    if (c.enabled && c.GetComponentInParent<Rigidbody>() == body) bodies[c] = body;
             }
             var touching = new HashSet<(Collider, Collider)>();
+            var bounds = new Dictionary<Collider, Bounds>();
+            Bounds Of(Collider c) { if (!bounds.TryGetValue(c, out var b)) bounds[c] = b = c.bounds; return b; }
             if (bodies.Count > 0)
-            {
-                var bounds = new Dictionary<Collider, Bounds>();
-                foreach (var c in colliders) if (c.enabled) bounds[c] = c.bounds;
-                foreach (var a in bodies)
-                    foreach (var b in bounds)
-                    {
-                        bool bHasBody = bodies.TryGetValue(b.Key, out var other);
-                        if ((a.Key.isTrigger || b.Key.isTrigger) && other != a.Value && (!bHasBody || a.Key.GetHashCode() < b.Key.GetHashCode())
-                            && Overlap(bounds[a.Key], b.Value)) touching.Add((a.Key, b.Key));
-                    }
-            }
+                foreach (var b in Object.FindObjectsOfType<Collider>())
+                {
+                    if (!b.enabled) continue;
+                    bool bHasBody = bodies.TryGetValue(b, out var other);
+                    foreach (var a in bodies)
+                        if ((a.Key.isTrigger || b.isTrigger) && other != a.Value && (!bHasBody || a.Key.GetHashCode() < b.GetHashCode())
+                            && Overlap(Of(a.Key), Of(b))) touching.Add((a.Key, b));
+                }
             var was = s_Touching;
             s_Touching = touching;
             foreach (var pair in was) if (!touching.Contains(pair)) Contact(pair, "OnTriggerExit");

@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class PlayerLoop
     {
         // ---- frames and time ----
-        /// <summary>Runs one frame: input, scene loads, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, camera renders, OnGUI, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: input, scene loads, Start, FixedUpdate and the physics step (trigger contacts), Update, Invoke, coroutines, the animation step (clip events), LateUpdate, camera renders, OnGUI, end of frame, destroys.</summary>
         public static void RunFrame() { Lifecycle.RunFrame(); }
 
         /// <summary>Runs frames until the condition holds (checked before each frame); false if maxFrames ran out first.</summary>
@@ -93,7 +93,7 @@ namespace UnityEngine
 
         // ---- messages and platform events ----
         /// <summary>Calls the named method (private ones too) on every script of the object, as the engine does
-        /// for OnMouseDown, OnTriggerEnter, etc. Returns whether any script had it.</summary>
+        /// for OnMouseDown, etc. Returns whether any script had it.</summary>
         public static bool SendMessage(GameObject target, string method, object arg = null)
         {
             if (!target) return false;

@@ -573,6 +573,9 @@ namespace Game.Tests
         [Fact]
         public void APoisonCloudFillsTheGaugeThenHurtsUntilThePartyLeaves()
         {
+            // The console's XP takes the party a few levels up, to outlast the poison's first blow.
+            TestHost.Console("XPAdd 5000");
+            GameHost.PressKey(KeyCode.Quote);
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int health = maelis.attributes.currentHealth;
             GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
@@ -582,7 +585,7 @@ namespace Game.Tests
             Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Equal(health, maelis.attributes.currentHealth);
             GameHost.Wait(2);
-            Assert.Equal(Math.Max(0, health - WaterManager.Instance.dmgOverTime), maelis.attributes.currentHealth);
+            Assert.Equal(health - WaterManager.Instance.dmgOverTime, maelis.attributes.currentHealth);
 
             Step(KeyCode.S);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
