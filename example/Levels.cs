@@ -490,7 +490,8 @@ public static partial class GameHost
     }
 
     /// <summary>A streaming volume with the relay its scene wires [ColliderEvent.TriggerEnter →
-    /// StreamingVolume.TriggerEnterCalled]: the levels it loads (shown or hidden) and unloads.</summary>
+    /// StreamingVolume.TriggerEnterCalled, for the party's collider only: not its water trigger, nor an item]: the
+    /// levels it loads (shown or hidden) and unloads.</summary>
     public static StreamingVolume BuildStreamingVolume(Vector3 position, LevelManager.AllLevels[] toStream, LevelManager.AllLevels[] toUnstream, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("StreamingVolume", position, new Vector3(3, 3, 3), level, true);
@@ -498,6 +499,7 @@ public static partial class GameHost
         volume.levelToStream.AddRange(toStream);
         volume.levelToUnstream.AddRange(toUnstream);
         Relay(go, volume.TriggerEnterCalled, null);
+        Set(go.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
         return volume;
     }
 
@@ -522,12 +524,10 @@ public static partial class GameHost
         return stone;
     }
 
-    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events, for the party's
-    // collider only (not its water trigger, nor an item).
+    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events.
     static void Relay(GameObject go, UnityEngine.Events.UnityAction<Collider> enter, UnityEngine.Events.UnityAction<Collider> exit)
     {
         var relay = go.AddComponent<ColliderEvent>();
-        Set(relay, "triggerForPlayerOnly", true);
         relay.TriggerEnter = new MyColliderEvent();
         relay.TriggerEnter.AddListener(enter);
         relay.TriggerExit = new MyColliderEvent();
