@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics queries and bodies (Physics, Ray, RaycastHit, Rigidbody):
-// rays are cast against the enabled colliders of the active objects; bodies keep their values and
-// forces change their velocity, but nothing is simulated.
+// rays are cast against the enabled colliders of the active objects; forces change a body's velocity and
+// each physics step moves the bodies that are not kinematic by it (no gravity, no collisions), then sends
+// the trigger contacts of the colliders that belong to a body, from their overlapping bounds.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -71,6 +72,60 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(new Ray(origin, direction), maxDistance, layerMask).ToArray();
+        }
+
+        // ---- trigger contacts ----
+        static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        internal static void ResetContacts() { s_Touching.Clear(); }
+
+        // The physics step (Lifecycle.RunFrame): each enabled collider of a body (a Rigidbody on it or on a
+        // parent, kinematic too) against every other enabled collider not of the same body, one of the two a
+        // trigger: bounds that start to overlap send OnTriggerEnter, bounds that stop (or a collider disabled
+        // or destroyed) OnTriggerExit, left ones first. Only the pairs with a body are checked.
+        internal static void Step()
+        {
+            var bodies = new Dictionary<Collider, Rigidbody>();
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>())
+            {
+                if (!body.isKinematic) body.transform.position += body.velocity * Time.deltaTime;
+                foreach (var c in body.GetComponentsInChildren<Collider>())
+                    if (c.enabled && c.GetComponentInParent<Rigidbody>() == body) bodies[c] = body;
+            }
+            var touching = new HashSet<(Collider, Collider)>();
+            var bounds = new Dictionary<Collider, Bounds>();
+            Bounds Of(Collider c) { if (!bounds.TryGetValue(c, out var b)) bounds[c] = b = c.bounds; return b; }
+            if (bodies.Count > 0)
+                foreach (var b in Object.FindObjectsOfType<Collider>())
+                {
+                    if (!b.enabled) continue;
+                    bool bHasBody = bodies.TryGetValue(b, out var other);
+                    foreach (var a in bodies)
+                        if ((a.Key.isTrigger || b.isTrigger) && other != a.Value && (!bHasBody || a.Key.GetHashCode() < b.GetHashCode())
+                            && Overlap(Of(a.Key), Of(b))) touching.Add((a.Key, b));
+                }
+            var was = s_Touching;
+            s_Touching = touching;
+            foreach (var pair in was) if (!touching.Contains(pair)) Contact(pair, "OnTriggerExit");
+            foreach (var pair in touching) if (!was.Contains(pair)) Contact(pair, "OnTriggerEnter");
+        }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            for (int i = 0; i < 3; i++) if (a.min[i] >= b.max[i] || b.min[i] >= a.max[i]) return false;
+            return true;
+        }
+
+        // Each collider's scripts, and its body's when the body is on a parent, hear the other collider.
+        static void Contact((Collider, Collider) pair, string message)
+        {
+            foreach (var (self, other) in new[] { pair, (pair.Item2, pair.Item1) })
+            {
+                if (!self.gameObject.activeInHierarchy) continue;
+                Lifecycle.SendMessage(self.gameObject, message, other);
+                var body = self.GetComponentInParent<Rigidbody>();
+                if (body != null && body.gameObject != self.gameObject) Lifecycle.SendMessage(body.gameObject, message, other);
+            }
         }
     }
 

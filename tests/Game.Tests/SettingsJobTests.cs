@@ -363,14 +363,13 @@ namespace Game.Tests
         public void TheTeamEnteringASecretsAchievementVolumeRaisesItsStatAndAchievement()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            // A level's achievement volume, away from the party.
-            SteamworksAchievementTrigger trigger = GameHost.BuildAchievementVolume(SteamworksAchievements.AchievementEnums.CompleteSecret01, new Vector3(9, 0, 3));
-            GameObject volume = trigger.gameObject;
+            GameHost.BuildAchievementVolume(new Vector3(6, 0, 3), SteamworksAchievements.AchievementEnums.CompleteSecret01);
 
-            PlayerLoop.SendMessage(volume, "OnTriggerEnter", new GameObject("Crate").AddComponent<BoxCollider>());
+            // A stone dropped into it raises nothing; the party walking in does.
+            TestHost.Drop("Stone", new Vector3(6, 0, 3));
             GameHost.Wait(1.5f);
             Assert.Equal(0, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
-            TestHost.Touch(trigger);
+            WorldJobTests.Step(KeyCode.W);
 
             Assert.True(GameHost.RunUntil(() => new Achievement("ACH_CompleteSecret01").State, 600));
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
@@ -384,12 +383,12 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        static readonly TutorialManager.TutorialSection[] s_FirstSteps = { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus };
+        static readonly TutorialManager.TutorialSection[] Tutorials = { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus };
 
-        // A tutorial volume of the level, away from the party.
-        static GameObject TutorialVolume()
+        // A tutorial volume of the level on the tile ahead of the party.
+        static void TutorialVolume()
         {
-            return GameHost.BuildTutorialVolume(new Vector3(9, 0, 3), s_FirstSteps).gameObject;
+            GameHost.BuildTutorialVolume(new Vector3(6, 0, 3), Tutorials);
         }
 
         static string Text(string name) { return TestHost.Find<TextMeshProUGUI>(t => t.name == name && t.GetComponentInParent<TutorialManager>() != null).text; }
@@ -398,11 +397,11 @@ namespace Game.Tests
         public void ATutorialVolumeShowsItsPanelsInSequenceOnceAndTheReplayMenuListsThem()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            GameObject volume = TutorialVolume();
+            TutorialVolume();
             Canvas window = GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate");
             Button button = window.GetComponentInChildren<Button>();
 
-            PlayerLoop.SendMessage(volume, "OnTriggerEnter", PlayerMovement.Instance.GetComponent<Collider>());
+            WorldJobTests.Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => window.enabled, 300));
             GameHost.RunUntil(() => false, 5);
             Assert.Equal(("Moving", "Next"), (Text("Title"), Text("Text")));
@@ -423,7 +422,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Moving", "Menus" }, replay.GetComponentsInChildren<UITutorialEntry>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
 
             Restart();
-            Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(s_FirstSteps.ToList()));
+            Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(Tutorials.ToList()));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -431,7 +430,8 @@ namespace Game.Tests
         public void SomethingElseThanThePartyEnteringATutorialVolumeShowsNothing()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            PlayerLoop.SendMessage(TutorialVolume(), "OnTriggerEnter", new GameObject("Crate").AddComponent<BoxCollider>());
+            TutorialVolume();
+            TestHost.Drop("Stone", new Vector3(6, 0, 3));
             GameHost.RunUntil(() => false, 60);
 
             Assert.False(GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate").enabled);
