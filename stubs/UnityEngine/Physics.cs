@@ -1,7 +1,7 @@
 // Stand-in for Unity's physics queries and bodies (Physics, Ray, RaycastHit, Rigidbody):
-// rays are cast against the enabled colliders of the active objects; forces change a body's velocity and
-// each physics step moves the bodies that are not kinematic by it (no gravity, no collisions), then sends
-// the trigger contacts of the colliders that belong to a body, from their overlapping bounds.
+// rays are cast against the enabled colliders of the active objects; bodies keep their values and
+// forces change their velocity, but nothing is simulated; each physics step sends the trigger contacts
+// of the colliders that belong to a body, from their overlapping bounds.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -88,7 +88,6 @@ namespace UnityEngine
             var bodies = new Dictionary<Collider, Rigidbody>();
             foreach (var body in Object.FindObjectsOfType<Rigidbody>())
             {
-                if (!body.isKinematic) body.transform.position += body.velocity * Time.deltaTime;
                 foreach (var c in body.GetComponentsInChildren<Collider>())
                     if (c.enabled && c.GetComponentInParent<Rigidbody>() == body) bodies[c] = body;
             }

@@ -649,6 +649,9 @@ namespace Game.Tests
             // Water over the next two tiles, an air pocket on the second.
             GameHost.BuildWater(new Vector3(7.5f, 0, 3));
             GameHost.BuildAirPocket(new Vector3(9, 0, 3));
+            // The console's XP takes the party a few levels up, to outlast the water's first blow.
+            TestHost.Console("XPAdd 5000");
+            GameHost.PressKey(KeyCode.Quote);
 
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int health = maelis.attributes.currentHealth;
@@ -661,7 +664,7 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount >= 1, 5000));
             Assert.Equal(health, maelis.attributes.currentHealth);
             GameHost.Wait(2);
-            Assert.Equal(Math.Max(0, health - WaterManager.Instance.dmgOverTime), maelis.attributes.currentHealth);
+            Assert.Equal(health - WaterManager.Instance.dmgOverTime, maelis.attributes.currentHealth);
             Step(KeyCode.W);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
 
