@@ -905,7 +905,10 @@ public static partial class GameHost
             Set(altar, "isUnlimitedOffering", true);
             var exchange = go.AddComponent<ExchangeItems>();
             Set(altar, "exchangeItems", exchange);
-            altar.itemsToExchange.Add(new Altar.ItemsToExchange { name = recipe, exchangedItem = reward, exchangeItemScript = exchange, exchangedItemPosition = go.transform });
+            // [ExchangeItems.StartFlash: the reward spawns at exchangedItemPosition] a point on the altar's top
+            var top = Child("RewardPosition", go.transform).transform;
+            top.localPosition = new Vector3(0, 0.5f, 0);
+            altar.itemsToExchange.Add(new Altar.ItemsToExchange { name = recipe, exchangedItem = reward, exchangeItemScript = exchange, exchangedItemPosition = top });
             altar.itemsToExchange[0].itemsOnAltar.AddRange(offering);
         }
         go.SetActive(true);

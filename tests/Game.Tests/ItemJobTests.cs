@@ -80,6 +80,24 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
         }
 
+        // The player clicks the place of the world where the item lies (GameHost.ClickAt), after it can be taken.
+        static void ClickOn(LootRandomInstantiate item)
+        {
+            GameHost.RunUntil(() => item.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
+            GameHost.ClickAt(item.transform.position);
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        // The item lies on the ground at the place's height, within the distance of it, and stays there.
+        static void LiesOn(LootRandomInstantiate item, Vector3 place, float within)
+        {
+            Vector3 landed = item.transform.position;
+            GameHost.RunUntil(() => false, 60);
+            Assert.Equal(landed, item.transform.position);
+            Assert.Equal(place.y, landed.y, 2);
+            Assert.InRange(Vector3.Distance(place, landed), 0, within);
+        }
+
         static ResourcesEnum.LootableItems Raw(ResourcesEnum.RawType type, int nb = 1) => new ResourcesEnum.LootableItems { RawType = type, nbOfItem = nb };
 
         // ---- 1. inventory and equipment ----
@@ -235,9 +253,9 @@ namespace Game.Tests
             GameHost.ClickAt(new Vector3(3, 3, 20));
             LootRandomInstantiate stone = WorldItem("Stone");
             Assert.IsType<ThrowingWeapon>(stone.ResourceItemAssigned);
-            float launch = stone.transform.position.y;
-            GameHost.RunUntil(() => false, 30);
-            Assert.True(stone.transform.position.x > 4 && stone.transform.position.y < launch, "the stone flies ahead and comes down");
+            // It flies ahead and comes down on the floor of the row's last tile.
+            Assert.True(GameHost.RunUntil(() => stone.transform.position.y == 0, 600));
+            LiesOn(stone, new Vector3(12, 0, 3), 1);
 
             TakeFromBackpack("WoodLog");
             GameHost.ClickAt(new Vector3(4.5f, 0, 3));
@@ -254,13 +272,23 @@ namespace Game.Tests
             wood = WorldItem("WoodLog");
             Assert.Equal(0, Vector3.Distance(new Vector3(4.5f, 0, 3), wood.transform.position), 3);
 
-            PickUp(wood);
+            ClickOn(wood);
             Assert.Equal("WoodLog", DragHandler.ItemBeingDragged.name);
             Assert.Null(WorldItem("WoodLog"));
             Assert.Equal(new[] { "Stonex1" }, Dropped());
             GameHost.PressKey(KeyCode.I);
             Click("BackPack", 5);
             Assert.Equal(new[] { "WoodLogx3@BackPack[5]" }, Inventory());
+            GameHost.PressKey(KeyCode.I);
+
+            // The stone lies where it fell; the party walks within reach and picks it up.
+            LiesOn(WorldItem("Stone"), new Vector3(12, 0, 3), 1);
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.W);
+            ClickOn(WorldItem("Stone"));
+            Assert.Equal("Stone", DragHandler.ItemBeingDragged.name);
+            Assert.Null(WorldItem("Stone"));
+            Assert.Empty(Dropped());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -398,15 +426,26 @@ namespace Game.Tests
         [Fact]
         public void ADyingCreatureDropsItsSureLootAndALootGeneratorSpawnsItsTableOnAFreeTile()
         {
-            // A spider whose prefab lists a sure drop, killed by the sword in the hand.
+            // A spider whose prefab lists a sure drop, on the free tile behind the party (the tile ahead holds the
+            // puzzles' doors, whose gates would hide its loot from a click), killed by the sword in the hand.
             GameObject spiderPrefab = GameHost.CreaturePrefab("Spider");
             spiderPrefab.GetComponent<CreatureLoot>().creatureSpawnItems.Add(new CreatureLoot.CreatureSpawnItem { itemToSpawn = Raw(ResourcesEnum.RawType.BoneShard, 3), percentDropSuccess = 1 });
-            CreatureHP spider = CombatJobTests.Spider(new Vector3(6, 0, 3), spiderPrefab);
+            WorldJobTests.Step(KeyCode.E);
+            WorldJobTests.Step(KeyCode.E);
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(0, 0, 3), spiderPrefab);
             TestHost.Carry("Sword");
             GameHost.PutInHand("Sword", true);
+            // The spider bites back: rolls that let Maelis outlast it.
+            UnityEngine.Random.InitState(1);
             for (int i = 0; i < 90 && !spider.IsDead; i++) CombatJobTests.Swing();
+            Vector3 died = spider.transform.position;
             Assert.True(GameHost.RunUntil(() => WorldItem("BoneShard") != null, 600));
             Assert.Equal(new[] { "BoneShardx3" }, Dropped());
+            // It lies on the floor where the spider died, and a click takes it.
+            LiesOn(WorldItem("BoneShard"), died, 0.5f);
+            ClickOn(WorldItem("BoneShard"));
+            Assert.Equal("BoneShard", DragHandler.ItemBeingDragged.name);
+            Assert.Empty(Dropped());
 
             // The table's flower (probability 1) on the only tile not next to the party.
             LootGenerator generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
@@ -501,8 +540,12 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 60);
             Assert.Null(WorldItem("BoneShard"));
             Assert.Null(WorldItem("Feather"));
-            Assert.NotNull(WorldItem("MinorPotionHealing"));
             Assert.Equal(new[] { "MinorPotionHealingx1" }, Dropped());
+            // The reward lies on the altar's top, and a click takes it.
+            LiesOn(WorldItem("MinorPotionHealing"), altar.transform.position + new Vector3(0, 0.5f, 0), 0.5f);
+            ClickOn(WorldItem("MinorPotionHealing"));
+            Assert.Equal("MinorPotionHealing", DragHandler.ItemBeingDragged.name);
+            Assert.Empty(Dropped());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 }
