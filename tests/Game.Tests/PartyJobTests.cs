@@ -289,7 +289,7 @@ namespace Game.Tests
         {
             Assert.True(GameHost.NewGame("Maelis"));
             PlayerManager.Player companion = Recruit("Bran");
-            PlayerManager.Player third = Recruit("Osric");
+            PlayerManager.Player third = Recruit("Tamsin");
             EnterVillage();
             // The member in the higher slot stays selected when the one before it leaves.
             GameHost.PressKey(KeyCode.F3);
