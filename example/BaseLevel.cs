@@ -723,6 +723,7 @@ public static partial class GameHost
         window.characters = Ui("Characters", gameCanvas);
         var options = gameCanvas.GetComponentInChildren<UIPauseGame>(true).gameObject;
         window.option = options;
+        options.AddComponent<BringUIToFront>(); // drawn last among GameCanvas's children once shown [UISettingsCloseMenu.Update, UICloseMenu.Update]
         var close = CloseButton("Close", options);
         close.closeOnTeamDead = false; // the options shown on a whole-team death stay [PlayerAllDeath]
         close.transform.SetAsFirstSibling();
@@ -909,7 +910,7 @@ public static partial class GameHost
     // [SaveGameManager.Awake reads extra.set into TutorialManager.Instance, so it is built first;
     // DisplayTutorial and the other tutorial triggers call it] the tutorial window: its title, text and
     // Next / Close button [TutorialManager.SetText, MoveTutorialSequence], its frame [TutorialFrame] and
-    // the key names put into its text [KeyBindingsOverride]; the two tutorials the first steps show.
+    // the key names put into its text [KeyBindingsOverride]; the tutorials the game shows.
     static void BuildTutorials()
     {
         var tutorials = Add<TutorialManager>("TutorialManager");
@@ -933,7 +934,12 @@ public static partial class GameHost
         {
             Set(tutorials, field, Ui(field, window.transform).GetComponent<RectTransform>());
         }
-        foreach (var section in new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus })
+        // [the game triggers the others: UICharacterInGamePosition, UICharacterWeaponUpdate, PlayerUseWeapon, UISpellRuneBehavior,
+        // TriggerLootGrabTutorial, the world map; PlayerDeath: the portrait's DisplayTutorial, CharacterInGamePrefab]
+        foreach (var section in new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus,
+                     TutorialManager.TutorialSection.CharacterMovePosition, TutorialManager.TutorialSection.QuickArrowButton,
+                     TutorialManager.TutorialSection.HarvestingResources, TutorialManager.TutorialSection.MemorizeSpellButton,
+                     TutorialManager.TutorialSection.SplitItems, TutorialManager.TutorialSection.WorldMap, TutorialManager.TutorialSection.PlayerDeath })
         {
             Get<System.Collections.Generic.List<TutorialManager.Tutorials>>(tutorials, "myCurrentTutorials").Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
         }
@@ -973,7 +979,9 @@ public static partial class GameHost
         var menu = list.AddComponent<UITutorialMenu>();
         var entry = PlayerLoop.CreatePrefab("TutorialEntry").AddComponent<UITutorialEntry>();
         Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", Add<Button>("Expand", entry.transform).transform));
-        Set(entry, "descTextMesh", Add<TextMeshProUGUI>("Description", entry.transform));
+        var description = Add<TextMeshProUGUI>("Description", entry.transform);
+        Set(entry, "descTextMesh", description);
+        Set(description.gameObject.AddComponent<KeyBindingsOverride>(), "textDesc", description); // the key names put into it, as in the window's
         // [UITutorialEntry.SetText writes the terms] each label's translation
         foreach (var label in entry.GetComponentsInChildren<TextMeshProUGUI>(true)) label.gameObject.AddComponent<I2.Loc.Localize>();
         Set(menu, "tutorialEntry", entry.gameObject);

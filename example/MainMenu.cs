@@ -220,7 +220,7 @@ public static partial class GameHost
         };
         foreach (var (category, section) in sections)
         {
-            section.SetActive(false);
+            section.SetActive(section == sections[0].Item2); // the page opens on its first section [UISettingsMenu: currentSelectedSettingsSection 0]
             section.AddComponent<UISettingsRefreshSection>().settings = category;
             var button = Add<Button>(category + "Button", settings.transform).gameObject.AddComponent<UISettingsButton>();
             button.settings = category;
@@ -399,13 +399,18 @@ public static partial class GameHost
 
     // The appearance step's colours: a swatch a part the commit colours [UICharacterColorCustomization: its button
     // opens the picker seeded with its colour, which it then follows; its child image shows the colour; it colours
-    // the character model's renderers], and the picker [colorPickerGO: CUIColorPicker and, beside it, the preset
+    // the character model's renderers], and the picker [colorPickerGO: CUIColorPicker and, in it, the preset
     // colours, UICharacterColorPicker: a click sets the picker to the colour of its first child's image, which
-    // UICharacterCustomizationRandomize reads too].
+    // UICharacterCustomizationRandomize reads too], hidden until a swatch's click shows it; [UIMainMenuCloseCustomization,
+    // on the creator: Escape leaves the creator and hides the picker, with its button's sound (UIButtonPlayAudio)].
     static void BuildColorPicker(GameObject appearance, GameObject model)
     {
         var picker = Ui("ColorPicker", appearance.transform);
-        var colorPicker = Add<CUIColorPicker>("Picker", picker.transform);
+        var colorPicker = picker.AddComponent<CUIColorPicker>();
+        picker.SetActive(false);
+        var close = appearance.transform.parent.gameObject.AddComponent<UIMainMenuCloseCustomization>();
+        Set(close, "colorPicker", picker);
+        Set(close, "uIButtonPlayAudio", close.gameObject.AddComponent<UIButtonPlayAudio>());
         var presets = new[] { Color.black, new Color(1f, 0.5f, 0f) };
         for (int i = 0; i < presets.Length; i++)
         {
@@ -475,16 +480,24 @@ public static partial class GameHost
     // environment of the newest save's area (UIMainMenuEnvSelection, by the areas it lists) and that save's team seated at
     // its camp, one seat a member in order (PlayerCustomizationFireCamp: the member's look, through Player3DCustomization
     // over its blank part containers, and its camp animation, PlayerNPCFireCampAnimation on its animator)] the menu's
-    // environments.
+    // environments: every area but None in the group of its place (the rifts' and nightmares', the mountains', the castle's
+    // with its lands around, and the prison's with the underground, the developers' scenes too).
     static void BuildMenuEnvironment()
     {
         var environment = Add<UIMainMenuEnvManager>("MainMenuEnvironment");
-        foreach (var (name, areas) in new[] { (AreaLocation.AreaLocationName.StartNewGame.ToString(), new[] { AreaLocation.AreaLocationName.StartNewGame }),
-                     ("Prison", new[] { AreaLocation.AreaLocationName.PrisonCells, AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaLocationName.PrisonCave }) })
+        var places = new[] { ("Rifts", "Rift|Nightmare"), ("Mountains", "Mountain|Snow|BurntLand"), ("Castle", "Castle|Swamp|Beach|Cemetery|Crypt|Catacombs"), ("Prison", "") };
+        var groups = new System.Collections.Generic.Dictionary<string, UIMainMenuEnvSelection>();
+        foreach (var area in System.Enum.GetValues<AreaLocation.AreaLocationName>())
         {
-            var group = Add<UIMainMenuEnvSelection>(name, environment.transform);
-            group.mainAreaName = name;
-            group.AreaLocationNames.AddRange(areas);
+            if (area == AreaLocation.AreaLocationName.None) continue;
+            string name = area == AreaLocation.AreaLocationName.StartNewGame ? area.ToString()
+                : System.Array.Find(places, place => System.Text.RegularExpressions.Regex.IsMatch(area.ToString(), place.Item2)).Item1;
+            if (!groups.TryGetValue(name, out var group))
+            {
+                group = groups[name] = Add<UIMainMenuEnvSelection>(name, environment.transform);
+                group.mainAreaName = name;
+            }
+            group.AreaLocationNames.Add(area);
         }
         var party = Child("Party", environment.transform);
         Set(environment, "defaultCharacterSetup", party);

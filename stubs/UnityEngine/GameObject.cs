@@ -148,7 +148,8 @@ namespace UnityEngine
         }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)InChildren(typeof(T), includeInactive).FirstOrDefault(); }
+        // The object it is called on is searched even when inactive; its children only when active or includeInactive.
+        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)(m_Components.FirstOrDefault(c => Matches(c, typeof(T))) ?? InChildren(typeof(T), includeInactive).FirstOrDefault()); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return InChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }

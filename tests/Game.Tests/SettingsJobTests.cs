@@ -394,7 +394,7 @@ namespace Game.Tests
         static string Text(string name) { return TestHost.Find<TextMeshProUGUI>(t => t.name == name && t.GetComponentInParent<TutorialManager>() != null).text; }
 
         [Fact]
-        public void ATutorialVolumeShowsItsPanelsInSequenceOnceAndTheReplayMenuListsThem()
+        public void ATutorialVolumeAndTheGamesCodeShowTheirPanelsOnceAndTheReplayMenuListsThemWithTheirKeys()
         {
             Assert.True(GameHost.NewGame("Maelis"));
             TutorialVolume();
@@ -413,13 +413,25 @@ namespace Game.Tests
             Assert.False(window.enabled);
             Assert.True(File.Exists(Path.Combine(folder, "extra.set")));
 
-            // O opens the options, their Tutorials button the list of the tutorials seen.
+            // The game's own code shows a tutorial: an arrow put in a hand shows the quick arrows'.
+            TestHost.Carry("Arrow");
+            GameHost.PutInHand("Arrow", false);
+            Assert.True(GameHost.RunUntil(() => window.enabled, 300));
+            Assert.Equal(("Arrows", "Close"), (Text("Title"), Text("Text")));
+            Assert.StartsWith("Click the arrow button", Text("Description"));
+            Assert.True(GameHost.Click(button));
+
+            // O opens the options, their Tutorials button the list of the tutorials seen, each description with its keys.
             GameHost.PressKey(KeyCode.O);
             Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "TutorialsButton")));
             GameObject replay = TestHost.Find<UITutorialMenu>().gameObject;
             Assert.True(replay.activeInHierarchy);
-            PlayerLoop.RunFrame();
-            Assert.Equal(new[] { "Moving", "Menus" }, replay.GetComponentsInChildren<UITutorialEntry>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
+            GameHost.RunUntil(() => false, 5);
+            UITutorialEntry[] entries = replay.GetComponentsInChildren<UITutorialEntry>();
+            Assert.Equal(new[] { "Moving", "Menus", "Arrows" }, entries.Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
+            string description = GameHost.Get<TextMeshProUGUI>(entries[0], "descTextMesh").text;
+            Assert.Contains("W,A,S,D", description);
+            Assert.DoesNotContain("{[", description);
 
             Restart();
             Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(Tutorials.ToList()));
@@ -455,18 +467,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InGameTheOptionsSettingsButtonOpensTheSettingsWithTheDifficultyLocked()
+        public void InGameTheOptionsSettingsButtonOpensTheSettingsOnTheGamePageWithTheDifficultyLockedAndEscapeClosesThem()
         {
             Assert.True(GameHost.NewGame("Maelis"));
             GameHost.PressKey(KeyCode.O);
             Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "SettingsButton")));
-            Assert.True(Category(SettingsManager.SettingCategory.Game));
 
+            // The page opens on its first section, the Game page.
             UISettingsDifficulty difficulty = TestHost.Find<UISettingsDifficulty>();
             Assert.True(difficulty.isActiveAndEnabled);
             CanvasGroup row = GameHost.Get<CanvasGroup>(difficulty, "difficultyCanvas");
             Assert.Equal((0.25f, false), (row.alpha, row.interactable));
             Assert.True(GameHost.Get<GameObject>(difficulty, "difficultyOverlayPanel").activeSelf);
+
+            // Escape closes the settings.
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.False(UIMainWindow.instance.settings.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }

@@ -410,7 +410,7 @@ namespace Game.Tests
     
 
         [Fact]
-        public void TheCreatorsAppearanceAndPointsSpentByHandMakeTheNewCharacterOnlyOnceEveryPointIsSpent()
+        public void TheCreatorsAppearanceColoursAndPointsSpentByHandMakeTheNewCharacterOnlyOnceEveryPointIsSpent()
         {
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
             GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
@@ -424,6 +424,18 @@ namespace Game.Tests
             // Appearance: the female body, her second hair, coloured with the picker's orange preset.
             Assert.True(GameHost.Click(TestHost.Find<UICharacterSelectRace>().next));
             Assert.True(GameHost.Click(TestHost.Find<UICharacterSelectHair>().next));
+            // Her eyes black from the picker, which the eyes' swatch shows; Escape hides it and leaves the creator, entered again.
+            GameObject picker = TestHost.Find<CUIColorPicker>().gameObject;
+            Assert.False(picker.activeSelf);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "EyesColor")));
+            Assert.True(picker.activeSelf);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Color0")));
+            GameHost.PressKey(KeyCode.Escape);
+            Assert.True(GameHost.RunUntil(() => !UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode));
+            Assert.False(picker.activeSelf || GameHost.Get<GameObject>(UIMainMenuNewGame.Instance, "custoScreen").activeSelf);
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
+            GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
+            PlayerLoop.RunFrame();
             Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "HairColor")));
             Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Color1")));
             Assert.Equal(("Female", "Hair 2"), (TestHost.Find<UICharacterSelectRace>().text.text, TestHost.Find<UICharacterSelectHair>().text.text));
@@ -447,15 +459,23 @@ namespace Game.Tests
             var look = saved.Single(p => p.attributes.isCharacterPlayer).characterCustomization;
             Assert.Equal(("Chr_Hairs_Female_01", new Vector3(1, 0.5f, 0)), (look[PlayerManager.PlayerBodyType.Hair].itemName, look[PlayerManager.PlayerBodyType.Hair].color.ToVector3()));
             Assert.Equal("Chr_Heads_Female_00", look[PlayerManager.PlayerBodyType.Head].itemName);
+            Assert.Equal((Vector3.zero, Vector3.one), (look[PlayerManager.PlayerBodyType.Eyes].color.ToVector3(), look[PlayerManager.PlayerBodyType.Beard].color.ToVector3()));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
         [Fact]
-        public void BackOnTheMenuTheNewestSavesPartyAndAreaShowAndLoadOpensTheSaveList()
+        public void BackOnTheMenuTheNewestSavesPartyAndAreaShowAfterASaveInTheCastleAndLoadOpensTheSaveList()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            // The party stands in the cells' area, then quick-saves (saves are ordered by the second they were played at).
-            GameHost.BuildAreaLocation(PlayerMovement.Instance.transform.position, AreaLocation.AreaLocationName.PrisonCells, AreaLocation.AreaType.Interior);
+            // The party turns right to the travel point and travels to the castle, stands in the courtyard's area, then quick-saves
+            // (saves are ordered by the second they were played at).
+            GameHost.BuildTravelPoint(new Vector3(3, 0, 0), new[] { (LevelManager.AllLevels.CastleCourtyard, true) });
+            WorldJobTests.Step(KeyCode.E);
+            GameHost.ClickAt(new Vector3(3, 0, 0));
+            Assert.True(GameHost.Click(ButtonOf<UITravelButtonInstance>()));
+            GameHost.Wait(0.3f);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UITravelMenu.Instance, "travelButton")) && GameHost.WaitForLevel());
+            GameHost.BuildAreaLocation(PlayerMovement.Instance.transform.position, AreaLocation.AreaLocationName.CastleCourtyard, AreaLocation.AreaType.Exterior, LevelManager.AllLevels.CastleCourtyard);
             GameHost.Wait(1);
             System.Threading.Thread.Sleep(1100);
             GameHost.PressKey(KeyCode.F5);
@@ -466,7 +486,7 @@ namespace Game.Tests
 
             UIMainMenuEnvManager environment = UIMainMenuEnvManager.Instance;
             Assert.False(environment.IsCharacterCreationEnabled);
-            Assert.Equal(new[] { "Prison" }, environment.GetComponentsInChildren<UIMainMenuEnvSelection>().Select(e => e.mainAreaName));
+            Assert.Equal(new[] { "Castle" }, environment.GetComponentsInChildren<UIMainMenuEnvSelection>().Select(e => e.mainAreaName));
             PlayerCustomizationFireCamp[] seats = environment.GetComponentsInChildren<PlayerCustomizationFireCamp>();
             Assert.Equal("Maelis", seats[0].GetComponent<Player3DCustomization>().MyEditablePlayer.attributes.name);
             Assert.Equal(new[] { true, false, false, false }, seats.Select(s => GameHost.Get<GameObject>(s, "character").activeSelf));
