@@ -263,6 +263,7 @@ public static partial class GameHost
         Set(portrait.GetComponent<PlayerUseWeapon>(), "myLayerMaskMelee", (LayerMask)LayerMask.GetMask("Default", "Enemy"));
         // [PlayerUseWeapon.IsPlayerHarvesting] a swing harvests the node ahead, on the ground layer (BuildHarvestNode)
         Set(portrait.GetComponent<PlayerUseWeapon>(), "myLayerMaskHarvesting", (LayerMask)(1 << GroundLayer));
+        var tooltip = TooltipPrefab();
         foreach (var hand in new[] { "Left", "Right" })
         {
             var button = Ui(hand + "Hand", portrait.transform);
@@ -271,6 +272,8 @@ public static partial class GameHost
             Set(onClick, hand.ToLower() + "HandShortcut", Add<TextMeshProUGUI>("Shortcut", button.transform));
             Set(update, "default" + hand + "HandSprite", Add<Image>("Default", button.transform));
             var sprite = Add<Image>("item", button.transform);
+            // [UIToolTip: hovering the hand's item, its image named after it (UICharacterInGameUpdate), shows its name]
+            Set(sprite.gameObject.AddComponent<UIToolTip>(), "toolTip", tooltip);
             Add<TextMeshProUGUI>("Count", sprite.transform);
             Set(update, hand.ToLower() + "HandSprite", sprite);
             var background = Add<Image>("Background", button.transform);
@@ -474,6 +477,8 @@ public static partial class GameHost
         var area = Add<BoxCollider>("CampArea", camp.transform);
         area.size = new Vector3(9, 3, 9);
         area.isTrigger = true;
+        // [FireCampManager.ReturnIfSpaceForFireCamp: the kit's rays ahead and down pass through a volume]
+        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         area.gameObject.AddComponent<PlayerLocation>().currentPlayerLocation = PlayerLocation.PlayerLocationEnum.CampFire;
         CraftingArea(area, building, ResourcesEnum.CraftingToolRequirement.CampFire);
         // [UIShowFireCampButton.ShowRestButton, no caller in src: the party entering the area selects the camp and

@@ -324,11 +324,11 @@ namespace Game.Tests
         }
 
         // P opens and closes the spell book: the names of the entries it shows (spells learnt, runes found).
-        static string[] SpellBook<T>() where T : Component
+        static string[] SpellBook<T>(Func<T, bool> which = null, Func<T, string> shows = null) where T : Component
         {
             GameHost.PressKey(KeyCode.P);
             GameHost.RunUntil(() => false, 3);
-            string[] shown = GameHost.MainWindowPanel("Spells").GetComponentsInChildren<T>().Select(e => e.name).ToArray();
+            string[] shown = GameHost.MainWindowPanel("Spells").GetComponentsInChildren<T>().Where(which ?? (e => true)).Select(shows ?? (e => e.name)).ToArray();
             GameHost.PressKey(KeyCode.P);
             return shown;
         }
@@ -359,6 +359,9 @@ namespace Game.Tests
             // Its duration over, the firebolt is gone.
             Assert.True(GameHost.RunUntil(() => firebolt == null, 60 * ((int)firebolt.MySpell.spellDuration + 2)));
             Assert.Equal(new[] { "Firebolt", "Heal" }, SpellBook<UIAssignSpellTemplate>());
+            // The books name their categories and entries: each title holds its term (Spells/…, a rune's Resources/…).
+            Assert.Equal(new[] { "Fire", "Firebolt", "Nature", "Heal", "Power runes", "Power rune", "Element runes", "Element rune I", "Element rune II" },
+                SpellBook<TextMeshProUGUI>(t => t.name == "Title", t => I2.Loc.LocalizationManager.GetTranslation(t.text)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

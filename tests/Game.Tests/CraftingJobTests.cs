@@ -182,6 +182,7 @@ namespace Game.Tests
             Assert.Equal(("FireDamage", 6f), (sword.bonusTypes.Single(), sword.bonuses.Single()));
             Assert.Equal("Maelis", sword.playerName);
             Assert.Equal(0, Count(hero, "RuneOfFire"));
+            Assert.Contains("An item has been enchanted!", TestHost.Messages());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -205,6 +206,7 @@ namespace Game.Tests
 
             Assert.Equal(100f, sword.currentDurability);
             Assert.False(sword.isWeaponDamaged);
+            Assert.Contains("An item has been repaired!", TestHost.Messages());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -286,6 +288,7 @@ namespace Game.Tests
             Assert.Equal(Level.Tier2, PlayerCraftingLocation.instance.CurrentBuildingTier);
             Assert.True(GameHost.Get<GameObject>(building, "StateGroup").transform.GetChild(1).gameObject.activeSelf);
             Assert.Equal((1, 1), (Count(hero, "Wood"), Count(hero, "Rock")));
+            Assert.Contains("The building has been upgraded!", TestHost.Messages());
 
             // Saved and loaded, the level holds its station again, at Tier2.
             GameHost.PressKey(KeyCode.F5);
@@ -316,6 +319,11 @@ namespace Game.Tests
             Assert.True(restCanvas.interactable);
             WorldJobTests.Step(KeyCode.S);
             Assert.False(restCanvas.interactable);
+            // The kit left in the hand, used from there beside the camp, is refused.
+            GameHost.PointerClick(GameHost.Hand(true).gameObject, PointerEventData.InputButton.Right);
+            GameHost.RunUntil(() => false, 3);
+            Assert.Single(UnityEngine.Object.FindObjectsByType<FireCamp>(FindObjectsSortMode.None));
+            Assert.Contains("There is already a fire camp nearby.", TestHost.Messages());
             WorldJobTests.Step(KeyCode.W);
             Assert.True(restCanvas.interactable);
 

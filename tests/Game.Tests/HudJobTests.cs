@@ -108,14 +108,14 @@ namespace Game.Tests
             return UIMainWindow.instance.GetComponentsInChildren<UIToolTip>(true).Single(t => t.name == name).gameObject;
         }
 
-        static string[] Tooltips()
+        static string[] Tooltips(string name = "Inventory")
         {
-            return UICanvasManager.instance.GetComponentsInChildren<Transform>().Where(t => t.name == "Inventory" && t.parent == UICanvasManager.instance.transform)
+            return UICanvasManager.instance.GetComponentsInChildren<Transform>().Where(t => t.name == name && t.parent == UICanvasManager.instance.transform)
                 .Select(t => t.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
         }
 
         [Fact]
-        public void HoveringATabShowsItsTooltipUntilThePointerLeaves()
+        public void HoveringATabOrAHandsItemShowsItsTooltipUntilThePointerLeaves()
         {
             GameObject inventoryTab = Tab("Inventory");
             PlayerLoop.SendMessage(inventoryTab, "OnPointerEnter", new PointerEventData(null));
@@ -125,6 +125,13 @@ namespace Game.Tests
             PlayerLoop.SendMessage(inventoryTab, "OnPointerExit", new PointerEventData(null));
             PlayerLoop.RunFrame();
             Assert.Empty(Tooltips());
+
+            // The item in a hand names itself (its term under the path of its class, Weapon/Sword).
+            TestHost.Carry("Sword");
+            GameObject sword = GameHost.PutInHand("Sword", true).GetComponentInChildren<UIToolTip>().gameObject;
+            PlayerLoop.SendMessage(sword, "OnPointerEnter", new PointerEventData(null));
+            PlayerLoop.RunFrame();
+            Assert.Equal(new[] { "Sword" }, Tooltips("Sword"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
