@@ -405,11 +405,12 @@ namespace Game.Tests
             Assert.True(chest.isLocked);
             Assert.Equal(1, LockedItemManager.Instance.DictOfLockedItems[id].playersIdLevelFailure[thief._Id]);
 
-            // At the same level he must wait, whatever the roll.
+            // At the same level he must wait, whatever the roll, and says so.
             UnityEngine.Random.InitState(14);
             PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
             GameHost.RunUntil(() => false, 60);
             Assert.True(chest.isLocked);
+            Assert.Equal("I need more practice before I try that lock again.", TestHost.Find<PixelCrushers.DialogueSystem.StandardBarkUI>().barkText.text);
 
             // The developer console's XP, shared by the party, takes him to level 2.
             TestHost.Console("XPAdd " + 2 * (thief.attributes.nextXPLevel - thief.attributes.currentXp));
