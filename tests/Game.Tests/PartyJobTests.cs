@@ -372,7 +372,14 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "Joymanda", "Maelis" }, Team().OrderBy(n => n));
             Assert.Equal(PixelCrushers.DialogueSystem.QuestState.Success, PixelCrushers.DialogueSystem.QuestLog.GetQuestState("JoymandaJoins"));
+            Assert.StartsWith("Quest completed\n\nJoymanda joins", PixelCrushers.DialogueSystem.DialogueManager.instance.alertMessage);
             Assert.True(joymanda == null);
+            // She has her class's abilities: the heaviest weapon leaves her unburdened.
+            GameHost.PressKey(KeyCode.F2);
+            PlayerManager.Player companion = PlayerManager.Instance.ReturnCurrentSelectedCharacter();
+            Assert.Equal("Joymanda", companion.attributes.name);
+            TestHost.Carry("Greatsword");
+            Assert.Equal((6f, 0), (companion.attributes.currentWeight, PlayerFormulas.ReturnCurrentPlayerLoad(companion)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
