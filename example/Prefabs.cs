@@ -531,6 +531,7 @@ public static partial class GameHost
 
     // [UICraftingPlayersInventory.DisplayItems] an item's icon in the crafting panel: its image
     // [UISetImageIcon], tint [UISetImageBackground] and count; [DragHandler] the click that picks it up;
+    // [Slot.AddItemToInventory] the slot it is put down in, carried, in the panel's inventory [UISetSlotIndex];
     // [UICraftingManualSlots.AttachDragHandlerSetup, once dropped in a manual slot] its CanvasGroup,
     // tooltip, throw [Dravivan.Player.Throw, off until carried] and slot index [UICraftingManualSlotIndex].
     static GameObject CraftingIconPrefab()
@@ -544,6 +545,7 @@ public static partial class GameHost
         Add<TextMeshProUGUI>("Count", prefab.transform);
         prefab.AddComponent<UIToolTip>();
         prefab.AddComponent<Dravivan.Player.Throw>().enabled = false;
+        prefab.AddComponent<UISetSlotIndex>();
         Add<UICraftingManualSlotIndex>("SlotIndex", prefab.transform);
         return prefab;
     }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -124,9 +125,16 @@ public class Cinematics : MonoBehaviour
 
 		isInputHeld = false;
 
-        // A copy of the list is played, but the CinematicProperty entries are shared, so hasPlayed
-        // stays set on them.
+        // A copy of the list is played from its first subtitle, with no label of an earlier
+        // cinematic left shown.
         cinematicPropertiesPlaying = cinematicType == CinematicType.Intro ? new List<CinematicProperty>(cinematicProperties) : new List<CinematicProperty>(cinematicPropertiesOutro);
+        currentTextIndex = 0;
+        previousTextIndex = 0;
+        foreach (CinematicProperty property in cinematicProperties.Concat(cinematicPropertiesOutro))
+        {
+            property.hasPlayed = false;
+            property.displayTextLabel.SetActive(false);
+        }
 
         videoPlayer.Play();
     }

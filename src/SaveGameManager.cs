@@ -83,7 +83,7 @@ public class SaveGameManager : MonoBehaviour
         public string saveGameDesc;
         [ProtoMember(6)]
         public AreaLocation.AreaLocationName currentAreaName = AreaLocation.AreaLocationName.PrisonCells;
-        [ProtoMember(7)]
+        [ProtoMember(7, IsRequired = true)]
         public DifficultyLevelManager.DifficultyLevel difficultyLevel = DifficultyLevel.Normal;
         [ProtoMember(8)]
         public bool isQuickSave;

@@ -67,6 +67,7 @@ public class UICharacterDistributePoints : MonoBehaviour
 
         // With no minimum for the new class, the current shown value is kept rather than reset.
         UpdateText((pointValue != null) ? (int)pointValue : int.Parse(textPoint.text));
+        buttonMinus.interactable = false;
     }
 
     void ClickMinus()

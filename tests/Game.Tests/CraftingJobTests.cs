@@ -226,6 +226,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASwordOnTheCursorClickedOnThePlankOfTheCraftingInventoryTakesItsSlotAndThePlankIsCarried()
+        {
+            TestHost.Carry("Plank", 2);
+            TestHost.Carry("Sword");
+            GameHost.PressKey(KeyCode.C);
+            GameObject Icon(string item) => TestHost.Find<DragHandler>(d => d.name == item && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject;
+            LeftClick(Icon("Sword"));
+            LeftClick(Icon("Plank"));
+
+            Assert.Equal(("Plank", "2"), (DragHandler.ItemBeingDragged.name, DragHandler.ItemBeingDragged.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
+            InventoryManager.Item sword = Assert.Single(hero.inventory);
+            Assert.Equal(("Sword", 0), (sword.resourcesItem.itemName, sword.slotIndex));
+            Assert.Same(sword, Icon("Sword").GetComponent<DragHandler>().Item);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void SalvagingAPlankInTheManualTabGivesBackHalfItsIngredients()
         {
             TestHost.Carry("Plank");

@@ -284,6 +284,23 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void EasyChosenInTheMenuIsTheDifficultyOfItsGameResumedAfterARestart()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Game);
+            for (int i = 0; i < 3; i++) Next<UISettingsGame>();
+            Assert.Equal("Easy", TestHost.Find<UISettingsGame>().text.text);
+            Assert.True(GameHost.Click(Apply));
+            CloseSettings();
+            Assert.True(GameHost.NewGame("Maelis"));
+
+            Restart();
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.ResumeGame);
+            Assert.True(GameHost.WaitForLevel());
+            Assert.Equal(DifficultyLevelManager.DifficultyLevel.Easy, DifficultyLevelManager.Instance.ReturnDifficultyProperties().difficultyLevel);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // The end of the game (CreatureEndGame calls PlayerEndGame), then the outro back to the menu.
         static void FinishTheGame()
         {

@@ -405,6 +405,14 @@ namespace Game.Tests
 
             Assert.InRange(Time.unscaledTime - introStart, 1f, 30f);
             Assert.True(File.Exists(Path.Combine(folder, "cinematicIntro.set")));
+
+            // Later in the same run, the end of the game: the outro starts from its own first line, the intro's last gone.
+            GameHost.Wait(3);
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerEndGame.Instance.StartEndGame();
+            TextMeshProUGUI outro = TestHost.Find<TextMeshProUGUI>(t => t.name == "OutroSubtitle01");
+            Assert.True(GameHost.RunUntil(() => outro.isActiveAndEnabled, 3000));
+            Assert.False(second.isActiveAndEnabled);
             Assert.Empty(PlayerLoop.Exceptions);
         }
     
@@ -420,6 +428,7 @@ namespace Game.Tests
             Button back = GameHost.Get<GameObject>(steps, "buttonBack").GetComponent<Button>();
             Button startGame = GameHost.Get<GameObject>(steps, "buttonStartGame").GetComponent<Button>();
             Button Plus(ResourcesEnum.AbilityType ability) => GameHost.Get<Button>(TestHost.Find<UICharacterDistributePoints>(r => r.characterPointType == ability), "buttonPlus");
+            Button Minus(ResourcesEnum.AbilityType ability) => GameHost.Get<Button>(TestHost.Find<UICharacterDistributePoints>(r => r.characterPointType == ability), "buttonMinus");
 
             // Appearance: the female body, her second hair, coloured with the picker's orange preset.
             Assert.True(GameHost.Click(TestHost.Find<UICharacterSelectRace>().next));
@@ -430,6 +439,10 @@ namespace Game.Tests
             Assert.True(GameHost.Click(next));
             // Stats: 4 of the Ranger's 5 points spent by hand; Start Game stays refused.
             GameHost.Get<TMP_InputField>(UICharacterPointsManager.Instance, "characterNameText").text = "Maelis";
+            // A class changed and changed back puts Strength back to the Ranger's minimum, below which "-" is off.
+            Assert.True(GameHost.Click(Plus(ResourcesEnum.AbilityType.Strength)));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "PreviousClass")) && GameHost.Click(TestHost.Find<Button>(b => b.name == "NextClass")));
+            Assert.False(GameHost.Click(Minus(ResourcesEnum.AbilityType.Strength)));
             for (int i = 0; i < 3; i++) Assert.True(GameHost.Click(Plus(ResourcesEnum.AbilityType.Strength)));
             Assert.True(GameHost.Click(Plus(ResourcesEnum.AbilityType.Luck)));
             Assert.True(GameHost.Click(next));
