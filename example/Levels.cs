@@ -270,8 +270,8 @@ public static partial class GameHost
         var boss = CreaturePrefab("BossFight", CreatureAnimController.AnimationType.Pounce);
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("BossFightStages").text, boss.AddComponent<BossFightBehavior>());
         boss.GetComponent<BehaviorTree>().minRoadMapDistanceAttack = 2;
-        // [FractureMesh.OnTriggerEnter] what breaks a column: the boss's body
-        var breaker = Add<BoxCollider>("ColumnBreaker", boss.transform);
+        // [FractureMesh.OnTriggerEnter] what breaks a column: the boss's root joint, which its pounce moves a tile ahead
+        var breaker = Add<BoxCollider>("ColumnBreaker", boss.GetComponent<CreatureComponents>().rootJointTr);
         breaker.isTrigger = true;
         breaker.tag = Tag(TagsList.TagsLists.FracturedColliderDetector);
         breaker.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");

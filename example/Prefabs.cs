@@ -191,7 +191,8 @@ public static partial class GameHost
     // The creature's animation clips, named as CreatureAnimController.AnimationType names them (art is
     // missing: blank clips of a second), each played through the controller's bool of its name; halfway
     // through, the attack's clip strikes [CreatureAttackEvent.CreatureAttackCloseRange] and the boss's
-    // pounce raises its columns [CreatureAttackEvent.CreatureAttackPounce].
+    // pounce raises its columns [CreatureAttackEvent.CreatureAttackPounce], then lunges: its root joint
+    // [CreatureBase.RootJointTr, "Root"] goes a tile ahead and back [CreatureAnimController.StartAnimation].
     static AnimationClip[] CreatureClips(CreatureAnimController.AnimationType[] moves)
     {
         var names = new[] { CreatureAnimController.AnimationType.Idle, CreatureAnimController.AnimationType.Walk,
@@ -202,8 +203,11 @@ public static partial class GameHost
             [CreatureAnimController.AnimationType.AttackPhysicalShort] = nameof(CreatureAttackEvent.CreatureAttackCloseRange),
             [CreatureAnimController.AnimationType.Pounce] = nameof(CreatureAttackEvent.CreatureAttackPounce),
         };
-        return System.Array.ConvertAll(names.Concat(moves).ToArray(), n => new AnimationClip { name = n.ToString(), length = 1,
+        var clips = System.Array.ConvertAll(names.Concat(moves).ToArray(), n => new AnimationClip { name = n.ToString(), length = 1,
             events = events.TryGetValue(n, out var hit) ? new[] { new AnimationEvent { time = 0.5f, functionName = hit } } : new AnimationEvent[0] });
+        foreach (var clip in clips.Where(c => c.name == nameof(CreatureAnimController.AnimationType.Pounce)))
+            clip.SetCurve("Root", typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 0), new Keyframe(0.75f, 3), new Keyframe(1, 0)));
+        return clips;
     }
 
     // [CreatureHP.DisplayDamage...: instantiated over the creature hit] the floating damage text:

@@ -1,6 +1,7 @@
 // Stand-in for Unity's legacy animation (Animation, AnimationState, AnimationClip) and the animation
 // data types (AnimationEvent, AnimationCurve, Keyframe, WrapMode). A played state runs for its clip's
-// length in game time; no pose is changed. A clip holds its events, which a playing Animator sends.
+// length in game time. A clip holds its events, which a playing Animator sends, and its curves of a child's
+// local position, which a playing Animator and SampleAnimation set; no other pose is changed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,8 +17,30 @@ namespace UnityEngine
         // The host's part, as the clip asset holds them: the events its time sends while an Animator plays it.
         public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 
-        // Clips hold no curves here, so sampling leaves the object as it is.
-        public void SampleAnimation(GameObject go, float time) { }
+        // The host's part, as the clip asset holds them: curves of an axis of a child's local position.
+        readonly List<(string path, int axis, AnimationCurve curve)> m_Curves = new List<(string, int, AnimationCurve)>();
+
+        // Keeps a curve of Transform's "localPosition.x", ".y" or ".z" for the child at the path ("" is the object).
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            int axis = Array.IndexOf(new[] { "localPosition.x", "localPosition.y", "localPosition.z" }, propertyName);
+            if (type == typeof(Transform) && axis >= 0) m_Curves.Add((relativePath ?? "", axis, curve));
+        }
+
+        // Sets each curve's value at the time on the child at its path under the object.
+        public void SampleAnimation(GameObject go, float time)
+        {
+            foreach (var (path, axis, curve) in m_Curves)
+            {
+                Transform target = go.transform;
+                foreach (string name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                    target = target?.m_Children.Find(child => child.name == name);
+                if (target == null) continue;
+                Vector3 position = target.localPosition;
+                position[axis] = curve.Evaluate(time);
+                target.localPosition = position;
+            }
+        }
     }
 
     public class AnimationState

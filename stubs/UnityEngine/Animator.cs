@@ -1,6 +1,7 @@
 // Stand-in for Unity's Animator and its data types: the animator keeps its parameters and the state
 // that was played (with its clip from the controller, timed in game time); no state machine runs. A clip
-// plays while the bool of its name is on (the host's controllers map each state to it), sending its events.
+// plays while the bool of its name is on (the host's controllers map each state to it), sending its events
+// and setting the local positions its curves move.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -107,7 +108,7 @@ namespace UnityEngine
 
         // The animation step of a frame (Lifecycle.RunFrame, after Update): each clip of an enabled animator whose
         // bool is on sends, to the scripts beside the animator, the events its time passed since the last step,
-        // once a pass (a looping clip passes again each length).
+        // once a pass (a looping clip passes again each length), and sets its curves at its time.
         internal static void Step()
         {
             foreach (Animator animator in Lifecycle.OfType(typeof(Animator)).ToArray())
@@ -126,6 +127,7 @@ namespace UnityEngine
                                 e.animatorClipInfo = new AnimatorClipInfo { clip = clip };
                                 Lifecycle.SendMessage(animator.gameObject, e.functionName, e);
                             }
+                    clip.SampleAnimation(animator.gameObject, float.IsInfinity(pass) ? now : now % pass);
                 }
             }
         }

@@ -203,7 +203,7 @@ namespace Game.Tests
         // ---- the boss fight ----
 
         [Fact]
-        public void TheBossPounceRaisesColumnsOnThePartyAndTheBossDeathEndsTheGame()
+        public void TheBossPounceRaisesColumnsOnThePartyABrokenColumnReturnsToThePoolAndTheBossDeathEndsTheGame()
         {
             TestHost.NewGame("Sword");
             GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
@@ -219,9 +219,19 @@ namespace Game.Tests
             Assert.Equal(party, BossFightManager.Instance.ReturnAllSpawnedColumns()[0]);
             Assert.False(TileManager.instance.ReturnIfTileIsAvailable(party));
 
-            // The party steps out of its column into the arena's area.
+            // The boss comes a tile closer; the party steps out of its column into the arena's area, before the boss.
+            Assert.True(GameHost.RunUntil(() => boss.transform.position == new Vector3(9, 0, 3), 1200));
             WorldJobTests.Step(KeyCode.W);
             Assert.Equal(AreaLocation.AreaLocationName.DungeonRiftBossFight, PlayerManager.AreaLocationName);
+
+            // The next pounce raises a column on the party, the tile ahead of the boss, and the boss's root joint lunging
+            // there breaks it: the tile is free again and the column goes back to the pool.
+            party = PlayerPositionManager.Instance.MyPlayer.PlayerLastKnownPosition;
+            Assert.True(GameHost.RunUntil(() => BossFightManager.Instance.ReturnAllSpawnedColumns().Contains(party), 1200));
+            RaiseColumn column = UnityEngine.Object.FindObjectsByType<RaiseColumn>(FindObjectsSortMode.None).First(c => c.transform.position == party);
+            Assert.True(GameHost.RunUntil(() => !BossFightManager.Instance.ReturnAllSpawnedColumns().Contains(party), 60));
+            Assert.True(TileManager.instance.ReturnIfTileIsAvailable(party));
+            Assert.True(GameHost.RunUntil(() => GameHost.Get<System.Collections.Generic.List<GameObject>>(BossFightManager.Instance, "raisingColumnsPool").Contains(column.gameObject), 900));
 
             // The console puts the boss in its last stage and a firebolt that reaches it kills it: its death starts the
             // end of the game.
