@@ -469,8 +469,11 @@ public static partial class GameHost
         movement.groundLayerMask = 1 << GroundLayer;
         Set(movement, "navigationLayerMask", (LayerMask)(1 << NavigationLayer));
         // [WaterDetection.OnTriggerEnter/Exit: only this collider counts as the party in the water;
-        // WaterAudio: the listener's underwater filter]
-        Add<BoxCollider>("WaterTrigger", player.transform).tag = Tag(TagsList.TagsLists.PlayerWaterTrigger);
+        // WaterAudio: the listener's underwater filter], a trigger on the Ignore Raycast layer, which clicks pass
+        var waterTrigger = Add<BoxCollider>("WaterTrigger", player.transform);
+        waterTrigger.tag = Tag(TagsList.TagsLists.PlayerWaterTrigger);
+        waterTrigger.isTrigger = true;
+        waterTrigger.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         // [WaterAudio.PlayerBreathing, PlayerMovement: a wall hit under water] the party's bubbles
         var waterVfx = Add<WaterVfx>("WaterVfx", player.transform);
         Set(waterVfx, "waterBubbleVfx", Add<ParticleSystem>("Bubbles", waterVfx.transform).gameObject);

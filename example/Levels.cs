@@ -69,16 +69,21 @@ public static partial class GameHost
     // LockedItemManager: what a save holds] the puzzles beside the spawn point, each opening its door: a
     // lever, a key hole taking an IronKey, a pressure plate [OnTriggerEnter/Exit], and two sockets
     // [SocketItem.OnMouseDown] taking a SilverKey and a CopperKey. Their GUIDs are fixed, as the scene
-    // holds them, so the level rebuilt on a reload finds its saved state.
+    // holds them, so the level rebuilt on a reload finds its saved state. The lever, the key hole and the
+    // sockets hang side by side on the wall right of the party, within reach of the spawn point
+    // [maxInteractionDistance], each with its small collider, clear of the row ahead and of one another's
+    // clicks; the doors stand in a cell off the tiles.
     static void BuildPuzzles(Transform level)
     {
-        var lever = PuzzleTrigger<Lever>("Lever", level, new Vector3(3, 0, 4), "DoorLever");
+        var lever = PuzzleTrigger<Lever>("Lever", level, new Vector3(3.5f, 0.5f, 2), "DoorLever");
+        lever.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
         lever.AudioSource = lever.GetComponent<AudioSource>();
         lever.animationItem = Clips(lever.gameObject, "Down", "Up");
         Set(lever, "rod", Child("Rod", lever.transform));
         lever.gameObject.SetActive(true);
 
-        var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0, 3), "DoorKeyHole");
+        var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0.5f, 2), "DoorKeyHole");
+        keyHole.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
         keyHole.isLocked = true;
         keyHole.keyNeeded = ResourcesEnum.KeyType.IronKey;
         Set(keyHole, "useKey", new AudioClip { name = "UseKey" });
@@ -87,15 +92,17 @@ public static partial class GameHost
 
         var plate = PuzzleTrigger<PressurePlate>("PressurePlate", level, new Vector3(3, 0, 6), "DoorPlate");
         plate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        plate.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         plate.pressurePlate = Child("Plate", plate.transform);
         plate.gameObject.SetActive(true);
 
         var sockets = PuzzleTrigger<SocketItemGroup>("Sockets", level, new Vector3(3, 0, 2), "DoorSockets");
-        foreach (var key in new[] { ResourcesEnum.KeyType.SilverKey, ResourcesEnum.KeyType.CopperKey })
+        foreach (var (key, x) in new[] { (ResourcesEnum.KeyType.SilverKey, 4.5f), (ResourcesEnum.KeyType.CopperKey, 5f) })
         {
             var socket = Add<GUIDGenerator>("Socket" + key, sockets.transform);
             socket._id = socket.name;
-            socket.gameObject.AddComponent<BoxCollider>();
+            socket.transform.position = new Vector3(x, 0.5f, 2);
+            socket.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
             var item = socket.gameObject.AddComponent<SocketItem>();
             item.challengeItem.keyType = key;
             Set(item, "onCompleteRevealItem", Child("Revealed", socket.transform));
@@ -103,6 +110,9 @@ public static partial class GameHost
         }
         sockets.gameObject.SetActive(true);
     }
+
+    // A small prop on a wall: thin, so a click on its neighbour along the wall passes it by.
+    static readonly Vector3 WallPropSize = new Vector3(0.4f, 0.4f, 0.1f);
 
     // A trigger (off, operating when on) and the door it opens, each inactive with its GUID until the
     // caller has set its fields and turns the trigger on.
@@ -118,7 +128,7 @@ public static partial class GameHost
     // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source.
     static Door PuzzleDoor(string name, Transform level)
     {
-        var door = LevelObject(name, level, new Vector3(6, 0, 3), name).AddComponent<Door>();
+        var door = LevelObject(name, level, new Vector3(9, 0, 0), name).AddComponent<Door>();
         door.animationItem = Clips(door.gameObject, "Open", "Close");
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
@@ -147,7 +157,8 @@ public static partial class GameHost
     }
 
     // The mini-puzzles' panels in the level's canvas, closed until the player clicks their terminal (a
-    // prop whose CustomMouseEvents.onMouseDownEvent shows the panel, as the inspector wires it):
+    // prop whose CustomMouseEvents.onMouseDownEvent shows the panel, as the inspector wires it; on a wall
+    // of the tile ahead, within its reach from the spawn point):
     // [FindWord.OnEnable] builds the word's slots and the shuffled letters from its two prefabs (a
     // letter moves on a right click [QuickSetLetterPosition.OnPointerDown]); its timer labels, result
     // label, Exit and Force Hack buttons. [Sudoku.Start] clones its first cell (an input field with its
@@ -175,7 +186,7 @@ public static partial class GameHost
         Set(puzzle, "letterInstanceButton", letterSlot);
         Set(puzzle, "exitButton", Ui("Exit", findWord.transform).AddComponent<Button>());
         Set(puzzle, "forceHackButton", Ui("ForceHack", findWord.transform).AddComponent<Button>());
-        Terminal("FindWordTerminal", level, new Vector3(2, 0, 3), findWord);
+        Terminal("FindWordTerminal", level, new Vector3(6, 0, 2), findWord);
 
         var sudokuPanel = Ui("Sudoku", canvas.transform);
         sudokuPanel.SetActive(false);
@@ -189,7 +200,7 @@ public static partial class GameHost
         sudoku.inputField.textComponent = Ui("Text", cell.transform).AddComponent<Text>();
         Ui("Solve", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.Solve);
         Ui("Clear", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.ClearSudoku);
-        Terminal("SudokuTerminal", level, new Vector3(3, 0, 5), sudokuPanel);
+        Terminal("SudokuTerminal", level, new Vector3(6, 0, 4), sudokuPanel);
     }
 
     static void Terminal(string name, Transform level, Vector3 position, GameObject panel)
@@ -227,6 +238,7 @@ public static partial class GameHost
         foreach (var (name, entry) in new[] { ("OldCells", 1), ("KeyCell", 2) })
         {
             var volume = Child(name, level);
+            volume.layer = LayerMask.NameToLayer("Ignore Raycast");
             volume.transform.position = new Vector3(6, 0, 3);
             volume.AddComponent<BoxCollider>().isTrigger = true;
             var questEntry = volume.AddComponent<QuestTriggerCustomEntry>();
@@ -595,6 +607,8 @@ public static partial class GameHost
     {
         var parent = LevelObject("Elevator", LevelRoot(level), position);
         var lever = Clips(Add<BoxCollider>("Lever", parent.transform).gameObject, "Up", "Down");
+        // on the wall ahead of the platform at hand height, apart from the stops' colliders
+        lever.transform.localPosition = new Vector3(1, 1, 0);
         var elevator = lever.gameObject.AddComponent<Elevator>();
         elevator.direction = NavigationGameplay.DirectionNav.UpDown;
         elevator.offsetHorizontal = 0;
@@ -613,7 +627,7 @@ public static partial class GameHost
         Set(elevator, "myAudioSource", parent.AddComponent<AudioSource>());
         BlankArt(elevator);
         var top = UnityEngine.Object.Instantiate(elevator, parent.transform);
-        top.transform.localPosition = Vector3.up * offsetVertical;
+        top.transform.localPosition = lever.transform.localPosition + Vector3.up * offsetVertical;
         top.offsetVertical = -offsetVertical;
         elevator.levelIsDown = true;
         parent.SetActive(true);
@@ -1135,6 +1149,7 @@ public static partial class GameHost
         go.SetActive(true);
 
         var lever = LevelObject("PlatformLever", LevelRoot(level), leverPosition).AddComponent<Lever>();
+        lever.gameObject.AddComponent<BoxCollider>();
         lever.AudioSource = lever.gameObject.AddComponent<AudioSource>();
         lever.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
         lever.objectToTrigger = new Gameplay[] { platform };

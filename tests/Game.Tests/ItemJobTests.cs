@@ -72,14 +72,6 @@ namespace Game.Tests
 
         static string[] Dropped() => SerializationManager.Instance.itemsDroppedList.Select(d => $"{d.ResourceItemDropped.itemName}x{d.ResourceItemDropped.currentStackable}").OrderBy(x => x).ToArray();
 
-        // The player clicks an item lying in the world (its collider), after it can be taken.
-        static void PickUp(LootRandomInstantiate item)
-        {
-            GameHost.RunUntil(() => item.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
-            PlayerLoop.SendMessage(item.GetComponentInChildren<TriggerCallParent>().gameObject, "OnMouseDown");
-            GameHost.RunUntil(() => false, 3);
-        }
-
         // The player clicks the place of the world where the item lies (GameHost.ClickAt), after it can be taken.
         static void ClickOn(LootRandomInstantiate item)
         {
@@ -297,7 +289,7 @@ namespace Game.Tests
         {
             LootSpawn.SpawnItem(new ResourcesEnum.LootableItems { questType = ResourcesEnum.QuestType.ChaliceBronze }, new Vector3(4.5f, 0.5f, 3), out _);
             LootRandomInstantiate chalice = WorldItem("ChaliceBronze");
-            PickUp(chalice);
+            ClickOn(chalice);
             Assert.Equal("ChaliceBronze", DragHandler.ItemBeingDragged.name);
 
             GameHost.ClickAt(new Vector3(3, 3, 20));
@@ -316,7 +308,7 @@ namespace Game.Tests
             BankHideout door = GameHost.BuildHideoutDoor(Level, new Vector3(4.5f, 0, 3), "HideoutPrisonCells01", new Vector3(6, 0, 3), Stand);
             GameHost.RunUntil(() => false, 3);
 
-            PlayerLoop.SendMessage(door.gameObject, "OnMouseDown");
+            GameHost.ClickAt(door.transform.position);
             Assert.True(GameHost.RunUntil(() => HideoutManager.Instance.ReturnIfHideoutAlreadyActivated("HideoutPrisonCells01"), 2000));
             Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
 
@@ -358,7 +350,7 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
             TakeFromBackpack("IronKey");
 
-            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.ClickAt(chest.transform.position);
             GameHost.RunUntil(() => false, 60);
 
             Assert.False(chest.isLocked);
@@ -368,7 +360,9 @@ namespace Game.Tests
             Assert.Equal((false, true), (locked, lootSpawned));
             Assert.Equal(new[] { "BoneShardx2", "MinorPotionHealingx1" }, Dropped());
 
-            PickUp(WorldItem("BoneShard"));
+            // A movement key brings the camera back from the chest view, and the player clicks the loot.
+            WorldJobTests.Step(KeyCode.S);
+            ClickOn(WorldItem("BoneShard"));
             Assert.Equal("BoneShard", DragHandler.ItemBeingDragged.name);
             Assert.Equal(new[] { "MinorPotionHealingx1" }, Dropped());
             Assert.Empty(PlayerLoop.Exceptions);
@@ -380,7 +374,7 @@ namespace Game.Tests
             ChestBox chest = GameHost.BuildChest(Level, new Vector3(5, 0, 3), Stand, "PrisonChest", ResourcesEnum.KeyType.IronKey);
             GameHost.RunUntil(() => false, 3);
 
-            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.ClickAt(chest.transform.position);
             GameHost.RunUntil(() => false, 60);
 
             Assert.True(chest.isLocked);
@@ -400,14 +394,14 @@ namespace Game.Tests
 
             // The roll of 8 + level % fails (seeded: a roll above 10).
             UnityEngine.Random.InitState(1);
-            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.ClickAt(chest.transform.position);
             GameHost.RunUntil(() => false, 60);
             Assert.True(chest.isLocked);
             Assert.Equal(1, LockedItemManager.Instance.DictOfLockedItems[id].playersIdLevelFailure[thief._Id]);
 
             // At the same level he must wait, whatever the roll.
             UnityEngine.Random.InitState(14);
-            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.ClickAt(chest.transform.position);
             GameHost.RunUntil(() => false, 60);
             Assert.True(chest.isLocked);
 
@@ -416,7 +410,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.Quote);
             Assert.Equal(2, thief.attributes.currentLevel);
             UnityEngine.Random.InitState(14);
-            PlayerLoop.SendMessage(chest.gameObject, "OnMouseDown");
+            GameHost.ClickAt(chest.transform.position);
             GameHost.RunUntil(() => false, 60);
             Assert.False(chest.isLocked);
             Assert.Equal(new[] { "BoneShardx2", "MinorPotionHealingx1" }, Dropped());
@@ -426,13 +420,10 @@ namespace Game.Tests
         [Fact]
         public void ADyingCreatureDropsItsSureLootAndALootGeneratorSpawnsItsTableOnAFreeTile()
         {
-            // A spider whose prefab lists a sure drop, on the free tile behind the party (the tile ahead holds the
-            // puzzles' doors, whose gates would hide its loot from a click), killed by the sword in the hand.
+            // A spider whose prefab lists a sure drop, on the tile ahead of the party, killed by the sword in the hand.
             GameObject spiderPrefab = GameHost.CreaturePrefab("Spider");
             spiderPrefab.GetComponent<CreatureLoot>().creatureSpawnItems.Add(new CreatureLoot.CreatureSpawnItem { itemToSpawn = Raw(ResourcesEnum.RawType.BoneShard, 3), percentDropSuccess = 1 });
-            WorldJobTests.Step(KeyCode.E);
-            WorldJobTests.Step(KeyCode.E);
-            CreatureHP spider = CombatJobTests.Spider(new Vector3(0, 0, 3), spiderPrefab);
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(6, 0, 3), spiderPrefab);
             TestHost.Carry("Sword");
             GameHost.PutInHand("Sword", true);
             // The spider bites back: rolls that let Maelis outlast it.
@@ -465,7 +456,7 @@ namespace Game.Tests
         {
             HarvestingProgress flower = GameHost.BuildHarvestNode(Level, new Vector3(4, 0.5f, 4), ResourcesEnum.CraftingToolRequirement.Alchemist, ResourcesEnum.RawType.FlowerRed, 3);
             GameHost.RunUntil(() => false, 3);
-            PlayerLoop.SendMessage(flower.gameObject, "OnMouseDown");
+            GameHost.ClickAt(flower.transform.position);
             Assert.Equal("FlowerRed", DragHandler.ItemBeingDragged.name);
             Assert.Equal(1, HarvestingManager.Instance.ReturnEntryInDict(flower.harvestingStatus.Id).CurrentStepForVisualAsset);
             GameHost.PressKey(KeyCode.I);

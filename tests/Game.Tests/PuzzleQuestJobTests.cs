@@ -41,10 +41,11 @@ namespace Game.Tests
             return !TestHost.Find<Door>(x => x.name == door).gateCollider.gameObject.activeSelf;
         }
 
-        // The player clicks a level object (Unity sends OnMouseDown to the collider under the mouse).
+        // The player clicks a level object from where the party stands (GameHost.ClickAt: the collider under the
+        // mouse hears OnMouseDown).
         static void ClickObject(string name)
         {
-            PlayerLoop.SendMessage(TestHost.Find<Transform>(x => x.name == name).gameObject, "OnMouseDown");
+            GameHost.ClickAt(TestHost.Find<Transform>(x => x.name == name).GetComponent<Collider>().bounds.center);
             GameHost.RunUntil(() => false, 10);
         }
 
@@ -151,13 +152,18 @@ namespace Game.Tests
             Assert.Equal(PlatePosition, PlayerMovement.Instance.transform.position);
             WorldJobTests.Step(KeyCode.D);
             Assert.True(IsOpen("DoorPlate"));
+            // Turned to the plate again, the player clicks the stone lying on it.
+            WorldJobTests.Step(KeyCode.Q);
             GameHost.RunUntil(() => stone.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
-            PlayerLoop.SendMessage(stone.GetComponentInChildren<TriggerCallParent>().gameObject, "OnMouseDown");
+            GameHost.ClickAt(stone.transform.position);
             GameHost.RunUntil(() => false, 10);
             Assert.Equal("Stone", DragHandler.ItemBeingDragged.name);
             Assert.False(IsOpen("DoorPlate"));
 
-            PlayerMovement.Instance.transform.position = new Vector3(30, 0, 3);
+            // A step back from the spawn tile, the lever is in sight but out of reach.
+            DragHandler.ItemBeingDragged = null;
+            WorldJobTests.Step(KeyCode.E);
+            WorldJobTests.Step(KeyCode.S);
             ClickObject("Lever");
             Assert.False(IsOpen("DoorLever"));
             Assert.Empty(PlayerLoop.Exceptions);

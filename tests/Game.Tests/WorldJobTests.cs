@@ -154,7 +154,8 @@ namespace Game.Tests
             Elevator elevator = GameHost.BuildElevator(new Vector3(12, 0, 3), 3);
             GameHost.RunUntil(() => false, 10);
 
-            PlayerLoop.SendMessage(elevator.gameObject, "OnMouseDown");
+            // Its lever, on the wall past the platform, is in sight from the spawn point but out of reach.
+            GameHost.ClickAt(elevator.transform.position);
             GameHost.RunUntil(() => false, 120);
             Assert.Equal(new Vector3(12, 0, 3), elevator.elevatorPlatform.position);
             Assert.False(elevator.IsLeverOn);
@@ -163,7 +164,7 @@ namespace Game.Tests
             Step(KeyCode.W);
             Step(KeyCode.W);
             Step(KeyCode.W);
-            PlayerLoop.SendMessage(elevator.gameObject, "OnMouseDown");
+            GameHost.ClickAt(elevator.transform.position);
             Assert.True(GameHost.RunUntil(() => Party.position == new Vector3(12, 3, 3) && !PlayerMovement.Instance.IsTeamDoingSomething()));
 
             Assert.Equal(new Vector3(12, 3, 3), elevator.elevatorPlatform.position);
@@ -171,7 +172,7 @@ namespace Game.Tests
 
             // At the top, the lever there rides the party back down.
             Elevator top = elevator.elevatorParent.GetComponentsInChildren<Elevator>().Single(e => !e.levelIsDown);
-            PlayerLoop.SendMessage(top.gameObject, "OnMouseDown");
+            GameHost.ClickAt(top.transform.position);
             Assert.True(GameHost.RunUntil(() => Party.position == new Vector3(12, 0, 3) && !PlayerMovement.Instance.IsTeamDoingSomething()));
             Assert.Equal(new Vector3(12, 0, 3), elevator.elevatorPlatform.position);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -184,7 +185,7 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 10);
             Assert.False(TileManager.instance.ReturnIfTileIsAvailable(new Vector3(3, 0, 9)));
 
-            PlayerLoop.SendMessage(lever.gameObject, "OnMouseDown");
+            GameHost.ClickAt(lever.transform.position);
             GameHost.Wait(1.5f);
             Assert.True(TileManager.instance.ReturnIfTileIsAvailable(new Vector3(3, 0, 9)));
             Assert.False(TileManager.instance.ReturnIfTileIsAvailable(new Vector3(6, 0, 6)));
@@ -284,7 +285,7 @@ namespace Game.Tests
             TeleportStreaming hatch = GameHost.BuildTeleportHatch(new Vector3(6, 0, 3), new Vector3(3, 0, 6), 0, new[] { LevelManager.AllLevels.PrisonCave });
             Assert.False(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCave).gameObject.activeSelf);
 
-            PlayerLoop.SendMessage(hatch.gameObject, "OnMouseDown");
+            GameHost.ClickAt(hatch.transform.position);
             Assert.True(GameHost.RunUntil(() => TeleportManager.Instance.IsPlayerTeleporting));
             Assert.True(GameHost.RunUntil(() => !TeleportManager.Instance.IsPlayerTeleporting));
 
@@ -396,21 +397,23 @@ namespace Game.Tests
         [Fact]
         public void ABindingStoneTakesThePartyToAnotherDiscoveredStonesLevel()
         {
+            // Both stand on the tile to the left, the party turned to them.
             BindingStone prison = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
-            PlayerLoop.SendMessage(prison.gameObject, "OnMouseDown");
+            Step(KeyCode.Q);
+            GameHost.ClickAt(prison.transform.position);
             GameHost.Wait(0.3f);
             Assert.True(BindingStoneManager.Instance.ReturnIfBindingStoneAlreadyActivated("BindingStonePrisonCells"));
             Assert.True(GameHost.Click(GameHost.Get<Button>(UIBindingStoneWindow.Instance, "exitButton")));
             Assert.False(UIBindingStoneWindow.Instance.ReturnIfBindingStoneMenuIsOpened());
-            TravelMenuActivation point = GameHost.BuildTravelPoint(new Vector3(3, 0, 6), new[] { (LevelManager.AllLevels.CastleCourtyard, true) });
-            PlayerLoop.SendMessage(point.gameObject, "OnMouseDown");
+            TravelMenuActivation point = GameHost.BuildTravelPoint(new Vector3(2, 0, 6), new[] { (LevelManager.AllLevels.CastleCourtyard, true) });
+            GameHost.ClickAt(point.transform.position);
             Assert.True(GameHost.Click(UnityEngine.Object.FindAnyObjectByType<UITravelButtonInstance>().GetComponent<Button>()));
             GameHost.Wait(0.3f);
             Assert.True(GameHost.Click(GameHost.Get<Button>(UITravelMenu.Instance, "travelButton")));
             Assert.True(GameHost.WaitForLevel());
 
             BindingStone courtyard = GameHost.BuildBindingStone(new Vector3(30, 0, 33), "BindingStoneCastleCourtyard", LevelManager.AllLevels.CastleCourtyard);
-            PlayerLoop.SendMessage(courtyard.gameObject, "OnMouseDown");
+            GameHost.ClickAt(courtyard.transform.position);
             GameHost.Wait(0.3f);
             Assert.True(UIBindingStoneWindow.Instance.ReturnIfBindingStoneMenuIsOpened());
             Assert.True(BindingStoneManager.Instance.ReturnIfBindingStoneAlreadyActivated("BindingStoneCastleCourtyard"));
@@ -447,7 +450,8 @@ namespace Game.Tests
         {
             TravelMenuActivation point = GameHost.BuildTravelPoint(new Vector3(3, 0, 6), new[] { (LevelManager.AllLevels.CastleCourtyard, true), (LevelManager.AllLevels.GuardWards, false) });
 
-            PlayerLoop.SendMessage(point.gameObject, "OnMouseDown");
+            Step(KeyCode.Q);
+            GameHost.ClickAt(point.transform.position);
             UITravelButtonInstance destination = Assert.Single(UnityEngine.Object.FindObjectsByType<UITravelButtonInstance>(FindObjectsSortMode.None));
             Assert.Equal("Castle Courtyard", GameHost.Get<TextMeshProUGUI>(destination, "text").text);
             Assert.True(GameHost.Click(destination.GetComponent<Button>()));
@@ -479,7 +483,7 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 5);
             Assert.False(Loaded(LevelManager.AllLevels.Dungeon01));
 
-            PlayerLoop.SendMessage(entrance.gameObject, "OnMouseDown");
+            GameHost.ClickAt(entrance.transform.position);
 
             AssertArrivedAt(LevelManager.AllLevels.Dungeon01, new Vector3(60, 0, 60), 180);
         }
@@ -493,7 +497,7 @@ namespace Game.Tests
             PlayerLoop.SendMessage(rift.gameObject, "OnMouseEnter");
             GameHost.Wait(0.5f);
             Assert.Equal(1.5f, effect.localScale.y, 3);
-            PlayerLoop.SendMessage(rift.gameObject, "OnMouseDown");
+            GameHost.ClickAt(rift.transform.position);
 
             AssertArrivedAt(LevelManager.AllLevels.DungeonRift01, new Vector3(90, 0, 90), 90);
         }
@@ -503,7 +507,8 @@ namespace Game.Tests
         {
             BindingStone stone = GameHost.BuildBindingStone(new Vector3(3, 0, 6), "BindingStonePrisonCells");
 
-            PlayerLoop.SendMessage(stone.gameObject, "OnMouseDown");
+            Step(KeyCode.Q);
+            GameHost.ClickAt(stone.transform.position);
             GameHost.Wait(0.3f);
 
             Assert.False(GameHost.Click(StoneEntry(LevelManager.AllLevels.PrisonCells)));
@@ -701,14 +706,14 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 5);
             Assert.True(holder.HasTorch);
 
-            PlayerLoop.SendMessage(holder.gameObject, "OnMouseDown");
+            GameHost.ClickAt(holder.transform.position);
             GameHost.RunUntil(() => false, 5);
             Assert.False(holder.HasTorch);
             Assert.Null(TorchWallManager.Instance.DictOfTorchesOnHolders["TorchWallCells"]);
             Assert.Equal("Torch", DragHandler.ItemBeingDragged.name);
             Assert.False(GameHost.Get<GameObject>(holder, "torchVFX").activeSelf);
 
-            PlayerLoop.SendMessage(holder.gameObject, "OnMouseDown");
+            GameHost.ClickAt(holder.transform.position);
             GameHost.RunUntil(() => false, 5);
             Assert.True(holder.HasTorch);
             Assert.Equal("Torch", TorchWallManager.Instance.DictOfTorchesOnHolders["TorchWallCells"].itemName);
@@ -716,7 +721,7 @@ namespace Game.Tests
             Assert.True(GameHost.Get<GameObject>(holder, "torchVFX").activeSelf);
 
             // Taken again and put straight into the portrait's hand, the inventory closed: it burns.
-            PlayerLoop.SendMessage(holder.gameObject, "OnMouseDown");
+            GameHost.ClickAt(holder.transform.position);
             GameHost.RunUntil(() => false, 5);
             GameHost.PointerClick(GameHost.Hand(true).gameObject);
             Assert.True(GameHost.RunUntil(() => GameHost.Get<GameObject>(TorchPlayer.Instance, "torch").activeSelf, 200));
