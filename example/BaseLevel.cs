@@ -256,6 +256,7 @@ public static partial class GameHost
         // [AddNewNPC.QuestCompleted → Sign.CloseNPCUIMenu] the recruit's description panel; [a click on the recruit's
         // sign, Sign.OnMouseClick → NPCInformation.SetNPCText] its abilities, name, descriptions and picture
         var npcInformation = Ui("NPCInformation", mainCanvas.transform);
+        npcInformation.SetActive(false);
         Set(canvasManager, "npcInformationGO", npcInformation);
         var description = npcInformation.AddComponent<NPCInformation>();
         Set(canvasManager, "npcInformation", description);
@@ -876,6 +877,20 @@ public static partial class GameHost
         Set(entry.AddComponent<JournalEntrySelection>(), "eventTitle", entry.AddComponent<TextMeshProUGUI>());
         Set(entries, "entryButton", entry);
         Set(chapters, "chapterPrefab", chapter);
+        // [JournalEntrySelection.OnPointerClick → JournalEntryDescription: the clicked entry's title and text] the entry's
+        // page; [JournalEmptyPanel] the message shown in place of the chapters while the journal holds no entry
+        var page = Ui("EntryPage", panel.transform).AddComponent<JournalEntryDescription>();
+        Set(page, "entryTitle", Add<TextMeshProUGUI>("Title", page.transform));
+        Set(page, "entryDescription", Add<TextMeshProUGUI>("Description", page.transform));
+        callBack.CanvasIsEnabled.AddListener(page.OnCanvasEnable);
+        callBack.CanvasIsDisabled.AddListener(page.OnCanvasDisable);
+        var empty = panel.AddComponent<JournalEmptyPanel>();
+        Set(empty, "journalPanelToHide", chapters.gameObject);
+        var message = Add<TextMeshProUGUI>("NoEntry", panel.transform);
+        message.gameObject.SetActive(false);
+        Set(empty, "defaultTextMsg", message);
+        callBack.CanvasIsEnabled.AddListener(empty.OnCanvasEnabled);
+        callBack.CanvasIsDisabled.AddListener(empty.OnCanvasDisabled);
     }
 
     // [UICharacterIconCreation.Update: F1-F4 select a team member, opening the inventory when the window is
@@ -950,7 +965,8 @@ public static partial class GameHost
     static void BuildUiBasics()
     {
         var colours = Add<UIColorTemplate>("UIColorTemplate");
-        colours.colorRangeWarning = new[] { Color.white };
+        // [UICharacterStats: the weight in the colour of the member's load, one a level of PlayerFormulas.ReturnCurrentPlayerLoad]
+        colours.colorRangeWarning = new[] { Color.white, Color.yellow, Color.red };
         // [UICharacterWeaponUpdate: a hand's damage in the colour of the weapon's durability, one a step of
         // PlayerFormulas.ItemDurability.warningPercent]
         colours.colorRangeDurabilityWarning = new[] { Color.red, Color.yellow, Color.white };
@@ -1537,15 +1553,18 @@ public static partial class GameHost
     // A bow's shot [UICharacterInGameUpdate.ThrowItem: the portrait shoots its projectile prefab, the world item
     // (BuildItems), which shows the arrow's mesh, LootRandomInstantiate.SpawnItem: AssetsManager's mesh items by class
     // and name] the arrow's blank mesh: its ProjectileOwner [AssignOwner waits for it] on the Projectiles-tagged trigger
-    // that reaches the creature [CreatureHP.SetProjectileDamages].
+    // that reaches the creature [CreatureHP.SetProjectileDamages]; the Stone's, thrown from the hand the same way.
     static void BuildArrows()
     {
-        var arrow = PlayerLoop.CreatePrefab("Arrow");
-        arrow.tag = Tag(TagsList.TagsLists.Projectiles);
-        arrow.AddComponent<BoxCollider>().isTrigger = true;
-        arrow.AddComponent<ProjectileOwner>();
         var assets = Object.FindAnyObjectByType<AssetsManager>();
-        assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = nameof(Projectile), gameObjects = { arrow } });
+        foreach (var (name, category) in new[] { ("Arrow", nameof(Projectile)), ("Stone", nameof(ThrowingWeapon)) })
+        {
+            var model = PlayerLoop.CreatePrefab(name);
+            model.tag = Tag(TagsList.TagsLists.Projectiles);
+            model.AddComponent<BoxCollider>().isTrigger = true;
+            model.AddComponent<ProjectileOwner>();
+            assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = category, gameObjects = { model } });
+        }
         var portrait = Get<GameObject>(Object.FindAnyObjectByType<UICharacterInGamePosition>(FindObjectsInactive.Include), "characterInGamePrefab");
         Set(portrait.GetComponentInChildren<UICharacterInGameUpdate>(true), "projectile", assets.itemProjectileContainer);
     }
@@ -1618,7 +1637,7 @@ public static partial class GameHost
         var spellTitle = PlayerLoop.CreatePrefab("SpellTitle").AddComponent<UISpellTitle>();
         foreach (var field in new[] { "spellMessageNotFound", "spellCasterMessageNotAvailable" }) Set(spellTitle, field, Add<TextMeshProUGUI>(field, spellTitle.transform).gameObject);
         var spell = PlayerLoop.CreatePrefab("Spell").AddComponent<UIAssignSpellTemplate>();
-        Set(spell, "spellTitle", Add<TextMeshProUGUI>("Title", spell.transform));
+        Set(spell, "spellTitle", Localized("Title", spell.transform));
         Set(spell, "spellImage", Add<Image>("Image", spell.transform));
         Set(spell, "lockedSpellPanel", Ui("Locked", spell.transform));
         Set(spells, "spellTitle", spellTitle.gameObject);
@@ -1631,11 +1650,20 @@ public static partial class GameHost
         var runeTitle = PlayerLoop.CreatePrefab("RuneTitle").AddComponent<UIRuneTitle>();
         Set(runeTitle, "runeMessageNotFound", Add<TextMeshProUGUI>("runeMessageNotFound", runeTitle.transform).gameObject);
         var rune = PlayerLoop.CreatePrefab("Rune").AddComponent<UIAssignRuneTemplate>();
-        Set(rune, "runeTitle", Add<TextMeshProUGUI>("Title", rune.transform));
+        Set(rune, "runeTitle", Localized("Title", rune.transform));
         Set(rune, "runeImage", Add<Image>("Image", rune.transform));
         Set(runes, "runeTitle", runeTitle.gameObject);
         Set(runes, "runeCategoryTitle", BookCategory<UIToggleRuneCategory, UISetCategoryRune>("RuneCategory", "runeTemplate", rune.gameObject));
         Set(runes, "spacer", spacer);
+    }
+
+    // A label that the script writes a term into [UIAssignSpellTemplate, UIAssignRuneTemplate, UIToggleSpellCategory,
+    // UIToggleRuneCategory], translated [Localize].
+    static TextMeshProUGUI Localized(string name, Transform parent)
+    {
+        var label = Add<TextMeshProUGUI>(name, parent);
+        label.gameObject.AddComponent<I2.Loc.Localize>();
+        return label;
     }
 
     // A book's category title [UIToggleSpellCategory or UIToggleRuneCategory: its text, its button and image that open
@@ -1645,7 +1673,7 @@ public static partial class GameHost
     {
         var title = PlayerLoop.CreatePrefab(name);
         var toggle = title.AddComponent<TToggle>();
-        Set(toggle, "title", Add<TextMeshProUGUI>("Title", title.transform));
+        Set(toggle, "title", Localized("Title", title.transform));
         Set(toggle, "expandableButton", title.AddComponent<Button>());
         Set(toggle, "buttonImage", title.AddComponent<Image>());
         BlankArt(toggle);

@@ -43,7 +43,17 @@ public static partial class GameHost
         var root = new GameObject(level.ToString()) { tag = Tag(TagsList.TagsLists.InitializeLevel) };
         var container = root.AddComponent<SceneContainer>();
         container.currentLevel = level;
-        if (level.ToString().StartsWith("Nightmare_")) BuildNightmareLevel(level);
+        var spawn = LevelStreaming.levelSpawnPointProperties.Where(p => p.myLevel == level).Select(p => (Vector3)p.position).ToList();
+        if (level.ToString().StartsWith("Nightmare_")) spawn.Add(BuildNightmareLevel(level));
+        // [ProjectilePhysical.ResetProjectileToSpawnPoint: an item fallen off the map is put back on the ground below the
+        // first of these it finds] the level's starting point and its throws' reset point, at its spawn point
+        foreach (var at in spawn)
+            foreach (var point in new[] { TagsList.TagsLists.StartingPoint, TagsList.TagsLists.ThrowResetFreeFallPosition })
+            {
+                var go = Child(point.ToString(), root.transform);
+                go.tag = Tag(point);
+                go.transform.position = at;
+            }
         var tiles = FloorTiles.listOfTiles.Where(t => t.myTileLevel == level).SelectMany(t => t.myTileProperties).Select(t => (Vector3)t.tilePositionInWorld).ToList();
         if (tiles.Count == 0) return;
         // Its tiles and the cells beside them, down to the deepest ground a drop from them finds
@@ -55,6 +65,10 @@ public static partial class GameHost
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
+        // [AreaLocation.OnEnable: the party at the spawn point stands in it, PlayerManager.AreaLocationName, which a save
+        // records] the cells' area over the whole level
+        if (level == LevelManager.AllLevels.PrisonCells)
+            BuildAreaLocation(box.transform.position, AreaLocation.AreaLocationName.PrisonCells, AreaLocation.AreaType.Interior).GetComponent<BoxCollider>().size = box.size;
         if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
@@ -186,6 +200,7 @@ public static partial class GameHost
         var cell = Ui("Cell", grid.transform);
         Ui("Placeholder", cell.transform).AddComponent<Text>();
         sudoku.inputField = cell.AddComponent<InputField>();
+        sudoku.inputField.contentType = InputField.ContentType.IntegerNumber;
         sudoku.inputField.textComponent = Ui("Text", cell.transform).AddComponent<Text>();
         Ui("Solve", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.Solve);
         Ui("Clear", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.ClearSudoku);
@@ -775,8 +790,8 @@ public static partial class GameHost
     // nightmare scene] a root beside the level's, which a load leaves as it is: [NightmareSettings] the
     // spawn point, [NightmareEffectTransition] its fog volume, one setup whose Level0 the sequence turns
     // on, holding the exit on the level's last floor tile [ColliderEvent → NightmareEndLevel.TriggerEnter: a success
-    // exit brings the party back to its camp], and the floor under its tiles (TileManagerNightmare).
-    static void BuildNightmareLevel(LevelManager.AllLevels level)
+    // exit brings the party back to its camp], and the floor under its tiles (TileManagerNightmare); returns its spawn point.
+    static Vector3 BuildNightmareLevel(LevelManager.AllLevels level)
     {
         var levels = new GameObject("NightmareLevels").AddComponent<NightmareLevels>();
         levels.nightmareLevel = level;
@@ -803,6 +818,7 @@ public static partial class GameHost
         trigger.TriggerEnter = new MyColliderEvent();
         trigger.TriggerEnter.AddListener(end.TriggerEnter);
         levels.initializeGroup.Add(setup);
+        return levels.nightmareSettings.nightmareSpawnpoint.position;
     }
 
     /// <summary>A crafting station of the type (Blacksmith, Woodworking, Enchanting...) at the tier, as a

@@ -496,16 +496,7 @@ public static partial class GameHost
             character.SetActive(false);
             Set(seat, "character", character);
             Set(seat.GetComponent<UICharacterColorCustomization>(), "character", character);
-            var look = seat.GetComponent<Player3DCustomization>();
-            foreach (var field in new[] { "maleCharacterParts", "femaleCharacterParts", "maleChests", "maleTrousers", "maleHelmets", "femaleChests", "femaleTrousers",
-                         "femaleHelmets", "HeadCoverHairParts", "HeadCoverNoFacialHairParts", "HeadCoverNoHairParts", "HeadHelmetAttachmentParts" })
-            {
-                Set(look, field, Child(field, character.transform));
-            }
-            foreach (var field in new[] { "maleGloves", "maleBoots", "maleBracers", "maleShoulders", "femaleGloves", "femaleBoots", "femaleBracers", "femaleShoulders" })
-            {
-                Set(look, field, new GameObject[0]);
-            }
+            CharacterPartContainers(seat.GetComponent<Player3DCustomization>(), character);
             character.AddComponent<Animator>();
             Set(character.AddComponent<PlayerNPCFireCampAnimation>(), "npcIndex", i);
         }

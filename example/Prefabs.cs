@@ -461,9 +461,7 @@ public static partial class GameHost
             Set(character.AddComponent<PlayerNPCFireCampAnimation>(), "npcIndex", i);
             Set(seat, "character", character);
             Set(seat.GetComponent<UICharacterColorCustomization>(), "character", character);
-            var look = seat.GetComponent<Player3DCustomization>();
-            Set(look, "maleCharacterParts", new GameObject("Male"));
-            Set(look, "femaleCharacterParts", new GameObject("Female"));
+            CharacterPartContainers(seat.GetComponent<Player3DCustomization>(), character);
             var position = Add<FireCampNPCPosition>("Position", seat.transform);
             position.npcPosition = points.transform.GetChild(i);
             position.npcIndexPosition = i + 1;
@@ -487,6 +485,21 @@ public static partial class GameHost
         PlayerLoop.AddPersistentListener(relay.TriggerEnter, show, nameof(UIShowFireCampButton.ShowRestButton), true);
         PlayerLoop.AddPersistentListener(relay.TriggerExit, show, nameof(UIShowFireCampButton.ShowRestButton), false);
         return camp;
+    }
+
+    // [Player3DCustomization.UpdateCharacterSex, UpdateCharacterArmors: the member's parts shown in their category
+    // containers] a seated character's blank part containers, under its model.
+    static void CharacterPartContainers(Player3DCustomization look, GameObject character)
+    {
+        foreach (var field in new[] { "maleCharacterParts", "femaleCharacterParts", "maleChests", "maleTrousers", "maleHelmets", "femaleChests", "femaleTrousers",
+                     "femaleHelmets", "HeadCoverHairParts", "HeadCoverNoFacialHairParts", "HeadCoverNoHairParts", "HeadHelmetAttachmentParts" })
+        {
+            Set(look, field, Child(field, character.transform));
+        }
+        foreach (var field in new[] { "maleGloves", "maleBoots", "maleBracers", "maleShoulders", "femaleGloves", "femaleBoots", "femaleBracers", "femaleShoulders" })
+        {
+            Set(look, field, new GameObject[0]);
+        }
     }
 
     // ---- buildings and stations ----

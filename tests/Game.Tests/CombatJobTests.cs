@@ -323,12 +323,13 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // P opens and closes the spell book: the names of the entries it shows (spells learnt, runes found).
+        // P opens and closes the spell book: the terms its labels translate (the spells learnt, the runes found, their
+        // categories' titles) [Localize].
         static string[] SpellBook<T>() where T : Component
         {
             GameHost.PressKey(KeyCode.P);
             GameHost.RunUntil(() => false, 3);
-            string[] shown = GameHost.MainWindowPanel("Spells").GetComponentsInChildren<T>().Select(e => e.name).ToArray();
+            string[] shown = GameHost.MainWindowPanel("Spells").GetComponentsInChildren<T>().Select(e => GameHost.Get<string>(e.GetComponentInChildren<I2.Loc.Localize>(), "term")).ToArray();
             GameHost.PressKey(KeyCode.P);
             return shown;
         }
@@ -339,8 +340,10 @@ namespace Game.Tests
             PlayerManager.Player maelis = TestHost.NewGame(null);
             CreatureHP spider = Spider(NextToTheParty);
             float fullHP = spider.MyCreature.hp;
-            Assert.Equal(new[] { "Heal" }, SpellBook<UIAssignSpellTemplate>());
-            Assert.Equal(new[] { "PowerRune0", "ElementRune0", "ElementRune1" }, SpellBook<UIAssignRuneTemplate>());
+            Assert.Equal(new[] { "Spells/Heal" }, SpellBook<UIAssignSpellTemplate>());
+            Assert.Equal(new[] { "Resources/PowerRune0", "Resources/ElementRune0", "Resources/ElementRune1" }, SpellBook<UIAssignRuneTemplate>());
+            Assert.Equal(new[] { "Spells/NatureArcane" }, SpellBook<UIToggleSpellCategory>());
+            Assert.Equal(new[] { "Spells/PowerRune", "Spells/ElementRune" }, SpellBook<UIToggleRuneCategory>());
             UISpellRuneBehavior panel = OpenSpellPanel();
             Assert.Equal(new[] { "PowerRune0" }, panel.GetComponentsInChildren<UISpellRuneID>().Select(r => r.name));
             int mana = maelis.attributes.currentMana;
@@ -358,7 +361,7 @@ namespace Game.Tests
             Assert.Equal(fullHP - firebolt.MySpell.spellDmg, spider.MyCreature.hp);
             // Its duration over, the firebolt is gone.
             Assert.True(GameHost.RunUntil(() => firebolt == null, 60 * ((int)firebolt.MySpell.spellDuration + 2)));
-            Assert.Equal(new[] { "Firebolt", "Heal" }, SpellBook<UIAssignSpellTemplate>());
+            Assert.Equal(new[] { "Spells/Firebolt", "Spells/Heal" }, SpellBook<UIAssignSpellTemplate>());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

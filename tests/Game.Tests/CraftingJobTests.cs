@@ -326,8 +326,20 @@ namespace Game.Tests
             Assert.True(GameHost.Click(GameHost.Get<Button>(spells, "castSpell")));
             TestHost.Hurt(30);
             Assert.True(party.attributes.currentHealth < party.attributes.maxHealth && party.attributes.currentMana < party.attributes.maxMana);
-            Assert.True(GameHost.Click(restCanvas.GetComponentInChildren<Button>()));
-            Assert.True(GameHost.RunUntil(() => party.attributes.currentHealth == party.attributes.maxHealth && party.attributes.currentMana == party.attributes.maxMana, 900));
+            // The party seated at the camp shows its looks in their part containers: no warning is logged.
+            var log = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                Assert.True(GameHost.Click(restCanvas.GetComponentInChildren<Button>()));
+                Assert.True(GameHost.RunUntil(() => party.attributes.currentHealth == party.attributes.maxHealth && party.attributes.currentMana == party.attributes.maxMana, 900));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.DoesNotContain("Warning", log.ToString());
 
             Assert.True(PlayerMovement.Instance.IsTeamResting);
             Assert.Empty(PlayerLoop.Exceptions);

@@ -142,6 +142,12 @@ namespace Game.Tests
             Assert.Equal("0", ArmourShown());
             GameHost.PressKey(KeyCode.I);
             Assert.False(UIMainWindow.instance.IsMainUIPanelEnabled);
+
+            // Overloaded, the member's weight shows in the colour of its load [UIColorTemplate.colorRangeWarning].
+            TestHost.Carry("Greatsword", 6);
+            GameHost.PressKey(KeyCode.I);
+            Assert.Equal(2, PlayerFormulas.ReturnCurrentPlayerLoad(Hero));
+            Assert.Equal(Color.red, GameHost.Get<TextMeshProUGUI>(GameHost.MainWindowPanel("Inventory").GetComponentInChildren<UICharacterStats>(), "weightCurrentText").color);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -289,6 +295,30 @@ namespace Game.Tests
             Assert.Equal("Stone", DragHandler.ItemBeingDragged.name);
             Assert.Null(WorldItem("Stone"));
             Assert.Empty(Dropped());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AStoneThrownFromTheHandLandsAndOneThrownOffTheMapComesBackToTheSpawnPoint()
+        {
+            TestHost.Carry("Stone", 2);
+            GameHost.PutInHand("Stone", true);
+
+            // Thrown from the hand's hotkey at a wall across the row, the stone falls on the tile before it.
+            GameHost.BuildWall(new Vector3(10.5f, 0, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+            GameHost.PressKey(KeyCode.Alpha2);
+            LootRandomInstantiate stone = WorldItem("Stone");
+            Assert.True(GameHost.RunUntil(() => stone.transform.position.y == 0, 600));
+            LiesOn(stone, new Vector3(9, 0, 3), 1.5f);
+
+            // A tile ahead, turned to where no floor is, the second falls off the map: it is put back at the spawn point.
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.E);
+            GameHost.RunUntil(() => false, 62);
+            GameHost.PressKey(KeyCode.Alpha2);
+            stone = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).First(d => d.name == "Stone" && d != stone);
+            Assert.True(GameHost.RunUntil(() => stone.transform.position.y == 0, 1200));
+            LiesOn(stone, Stand, 0.5f);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

@@ -152,6 +152,12 @@ namespace Game.Tests
         {
             Assert.True(GameHost.NewGame("Maelis"));
             ColliderEvent volume = GameHost.BuildJournalVolume(1, JournalManager.JournalEntry.ch01_journalintro, new Vector3(6, 0, 3));
+            // J on an empty journal shows its message in place of the chapters.
+            GameHost.PressKey(KeyCode.J);
+            TextMeshProUGUI noEntry = GameHost.Get<TextMeshProUGUI>(TestHost.Find<JournalEmptyPanel>(), "defaultTextMsg");
+            Assert.True(noEntry.gameObject.activeSelf);
+            Assert.False(TestHost.Find<JournalAddChapter>().gameObject.activeSelf);
+            GameHost.PressKey(KeyCode.J);
 
             // A stone dropped into it adds nothing; the party walking in adds the entry, once however often it enters.
             LootRandomInstantiate stone = TestHost.Drop("Stone", new Vector3(6, 0, 3));
@@ -172,6 +178,12 @@ namespace Game.Tests
             JournalChapterIndex chapter = Assert.Single(UnityEngine.Object.FindObjectsByType<JournalChapterIndex>(FindObjectsSortMode.None), c => c.isActiveAndEnabled);
             Assert.Equal("Chapter 1: The Prison", GameHost.Get<TextMeshProUGUI>(chapter, "chapterTitle").text);
             Assert.Equal(new[] { "Awakening" }, chapter.GetComponentsInChildren<JournalEntrySelection>().Select(e => GameHost.Get<TextMeshProUGUI>(e, "eventTitle").text));
+            Assert.False(noEntry.gameObject.activeSelf);
+            // A click on the entry shows it on the entry's page.
+            GameHost.PointerClick(chapter.GetComponentInChildren<JournalEntrySelection>().gameObject);
+            JournalEntryDescription page = TestHost.Find<JournalEntryDescription>();
+            Assert.Equal("Awakening", GameHost.Get<TextMeshProUGUI>(page, "entryTitle").text);
+            Assert.Equal(I2.Loc.LocalizationManager.GetTranslation("Journal/" + entry.entryContentId) ?? "", GameHost.Get<TextMeshProUGUI>(page, "entryDescription").text ?? "");
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -521,8 +533,9 @@ namespace Game.Tests
             // A recruit's sign describes the companion waiting under it.
             NPCReturnGroup vesk = GameHost.BuildRecruit("Vesk", new Vector3(6, 0, 1));
             GameHost.Wait(0.5f);
-            GameHost.ClickAt(vesk.transform.root.GetComponentInChildren<Sign>().transform.position);
             NPCInformation description = GameHost.Get<NPCInformation>(UICanvasManager.instance, "npcInformation");
+            Assert.False(description.gameObject.activeSelf);
+            GameHost.ClickAt(vesk.transform.root.GetComponentInChildren<Sign>().transform.position);
             Assert.True(description.gameObject.activeSelf);
             Assert.Equal("Vesk (Thief -> 1)", GameHost.Get<TextMeshProUGUI>(description, "npcNameTxt").text);
             Assert.Empty(PlayerLoop.Exceptions);

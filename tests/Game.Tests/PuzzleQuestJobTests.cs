@@ -257,6 +257,9 @@ namespace Game.Tests
             Assert.Equal(16, cells.Length);
             cells[0].text = "4";
             cells[6].text = "1";
+            // A cell takes integers only: a letter typed in it is refused.
+            cells[1].text = "a";
+            Assert.Equal("", cells[1].text);
 
             Button[] buttons = sudoku.transform.parent.GetComponentsInChildren<Button>();
             Assert.True(GameHost.Click(buttons.First(b => b.name == "Solve")));
@@ -422,11 +425,15 @@ namespace Game.Tests
             Assert.True(GameHost.Click(debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "Gate")));
             Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
 
-            // An enum argument: the level to load, the party at its spawn point.
-            TestHost.Console("LoadLevel GuardWards");
-            Assert.True(GameHost.WaitForLevel());
-            Assert.Equal(new Vector3(3, 0, 15), PlayerMovement.Instance.transform.position);
-            Assert.Equal(LevelManager.AllLevels.GuardWards, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            // An enum argument: the level to load, the party at its spawn point, on its floor.
+            foreach (var (level, spawn) in new[] { (LevelManager.AllLevels.GuardWards, new Vector3(3, 0, 15)), (LevelManager.AllLevels.PrisonCave, new Vector3(3, 0, 27)),
+                         (LevelManager.AllLevels.Dungeon01, new Vector3(60, 0, 60)), (LevelManager.AllLevels.DungeonRift01, new Vector3(90, 0, 90)) })
+            {
+                TestHost.Console("LoadLevel " + level);
+                Assert.True(GameHost.WaitForLevel());
+                GameHost.Wait(1);
+                Assert.Equal((spawn, level), (PlayerMovement.Instance.transform.position, ScenesManager.Instance.ReturnPlayerCurrentLevel()));
+            }
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

@@ -98,7 +98,7 @@ namespace Game.Tests
         [Fact]
         public void ALevelWithNoSpawnPointThrowsNoStartingPointFound()
         {
-            LevelManager.Instance.UpdateLevelsInGame(LevelManager.AllLevels.Dungeon01, LoadSceneMode.Additive, LevelManager.AllLevels.MainMenu, false, true, false);
+            LevelManager.Instance.UpdateLevelsInGame(LevelManager.AllLevels.CastleForest, LoadSceneMode.Additive, LevelManager.AllLevels.MainMenu, false, true, false);
             GameHost.RunUntil(() => PlayerLoop.Exceptions.Count > 0);
 
             Assert.Equal("No starting point found!", Assert.IsType<MissingReferenceException>(Assert.Single(PlayerLoop.Exceptions)).Message);

@@ -222,6 +222,12 @@ namespace Game.Tests
         [Fact]
         public void EnteringAnAreaShowsItsBannerAndStreamingVolumesLoadThenUnloadALevel()
         {
+            // The spawn point stands in the cells' area: its banner shows, and a save at the start records the area.
+            NewAreaDiscovered banner = TestHost.Find<NewAreaDiscovered>();
+            Assert.True(GameHost.RunUntil(() => banner.gameObject.activeSelf && banner.GetComponentInChildren<TextMeshProUGUI>().text == "Prison Cells"));
+            GameHost.PressKey(KeyCode.F5);
+            Assert.Equal(AreaLocation.AreaLocationName.PrisonCells, SaveGameManager.CurrentSaveGameStats.Single(s => s.isQuickSave).currentAreaName);
+            Assert.True(GameHost.RunUntil(() => !banner.gameObject.activeSelf));
             AreaLocation area = GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
             int changes = 0;
             PlayerManager.OnLocationChange count = (tool, isLevelChange) => changes++;
