@@ -75,13 +75,17 @@ public static partial class GameHost
     }
 
     // The 3D props the player clicks [CustomMouseEvents.OnMouseDown → UIMainMenuSelector.MouseDownEvent],
-    // set to take clicks on the menu (ignoreMouseClickOnLoad off: the menu is no loaded level).
+    // set to take clicks on the menu (ignoreMouseClickOnLoad off: the menu is no loaded level); side by side before
+    // the menu camera, each clicked on its collider through it.
     static void BuildMenuProps()
     {
+        float x = -3;
         foreach (UIMainMenuSelector.MenuType type in new[] { UIMainMenuSelector.MenuType.Options, UIMainMenuSelector.MenuType.GameSettings,
                      UIMainMenuSelector.MenuType.ResumeGame, UIMainMenuSelector.MenuType.CreateNewGame })
         {
             var prop = new GameObject("Prop" + type);
+            prop.transform.position = new Vector3(x, 0, 6);
+            x += 2;
             prop.AddComponent<BoxCollider>();
             var selector = prop.AddComponent<UIMainMenuSelector>();
             selector.menuType = type;
@@ -313,10 +317,11 @@ public static partial class GameHost
 
     // The New Game+ prop [UISettingsNewGamePlus: shown, with its collider on, only when the last save
     // played finished the game; its click starts that save's New Game+ (StartNewGamePlus)], with its art
-    // and the resume art it replaces.
+    // and the resume art it replaces; above the resume prop, before the menu camera.
     static void BuildNewGamePlusProp()
     {
         var prop = new GameObject("PropNewGamePlus");
+        prop.transform.position = new Vector3(1, 1.5f, 6);
         prop.AddComponent<BoxCollider>();
         var newGamePlus = prop.AddComponent<UISettingsNewGamePlus>();
         Set(newGamePlus, "newGamePlusAssets", new System.Collections.Generic.List<GameObject> { new GameObject("NewGamePlusArt") });

@@ -301,7 +301,7 @@ namespace Game.Tests
             FinishTheGame();
             UISettingsNewGamePlus prop = TestHost.Find<UISettingsNewGamePlus>();
             Assert.True(prop.GetComponent<BoxCollider>().enabled);
-            PlayerLoop.SendMessage(prop.gameObject, "OnMouseDown");
+            GameHost.ClickAt(prop.transform.position);
             Assert.True(GameHost.WaitForLevel());
 
             SaveGameManager.SaveGameStats playing = SaveGameManager.Instance.ReturnCurrentSaveGameStats();
@@ -314,7 +314,7 @@ namespace Game.Tests
         public void AFirstCycleSaveLoadedAfterTheNewGamePlusTakesNoNewGamePlusModifiers()
         {
             FinishTheGame();
-            PlayerLoop.SendMessage(TestHost.Find<UISettingsNewGamePlus>().gameObject, "OnMouseDown");
+            GameHost.ClickAt(TestHost.Find<UISettingsNewGamePlus>().transform.position);
             Assert.True(GameHost.WaitForLevel());
             DifficultyLevelManager.Instance.ReturnCurrentNGPlusModifiers(out float hpPlus, out _, out _);
             Assert.True(hpPlus > 1f);
