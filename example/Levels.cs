@@ -806,26 +806,34 @@ public static partial class GameHost
     }
 
     /// <summary>A crafting station of the type (Blacksmith, Woodworking, Enchanting...) at the tier, as a
-    /// level holds one: its building [BuildingClass: a click opens the building menu; its fixed id, as a scene
+    /// level holds one: its building [BuildingClass: a click on its collider opens the building menu; its fixed id, as a scene
     /// object's, finds its saved tier in BuildingManager after a load] and the crafting area
-    /// around it [PlayerCraftingLocation], placed at the position in the level that is loaded there.
+    /// around it, over the tiles beside it [PlayerCraftingLocation; a trigger volume on the Ignore Raycast layer], placed at
+    /// the position in the level that is loaded there.
     /// Returns the crafting area.</summary>
     public static PlayerCraftingLocation AddStation(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Vector3 position)
     {
         var building = Building(type, level, max, LevelRoot(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position)), type + "Building" + position);
         building.transform.position = position;
+        var body = building.gameObject.AddComponent<BoxCollider>();
+        body.center = Vector3.up;
+        body.size = Vector3.one * 2;
         var area = Add<BoxCollider>(type + "Area", building.transform);
-        area.size = new Vector3(3, 3, 3);
+        area.size = new Vector3(9, 3, 9);
         area.isTrigger = true;
+        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         return CraftingArea(area, building, (ResourcesEnum.CraftingToolRequirement)System.Enum.Parse(typeof(ResourcesEnum.CraftingToolRequirement), type.ToString()));
     }
 
     /// <summary>A broken object of the level at the position [BrokenItem, a GameplayTrigger with its
     /// GUIDGenerator and BoxCollider: a click with the raw material it needs on the cursor mends it
-    /// (Animate), hiding its broken part, showing its repaired one and playing its sound].</summary>
+    /// (Animate), hiding its broken part, showing its repaired one and playing its sound; tagged GamePlay on the ground
+    /// layer, where the click's throw meets it and keeps the rest on the cursor (Throw, TagsList.ReturnIfCanThrowItem)].</summary>
     public static BrokenItem AddBrokenItem(ResourcesEnum.RawType part, Vector3 position)
     {
         var go = LevelObject("Broken" + part, LevelRoot(ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(position)), position);
+        go.tag = Tag(TagsList.TagsLists.GamePlay);
+        go.layer = GroundLayer;
         var broken = go.AddComponent<BrokenItem>();
         broken.isBroken = true;
         Add<AudioSource>("Sound", go.transform);

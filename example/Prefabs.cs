@@ -434,10 +434,11 @@ public static partial class GameHost
         fireCamp.fireCampEffects = effects;
 
         var building = Building(BuildingClass.BuildingType.Campfire, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, camp.transform);
-        // [BuildingClass.OnMouseDown; FireCampManager.ReturnIfSpaceForFireCamp: a kit used before it is refused] the fire's collider
+        // [BuildingClass.OnMouseDown; FireCampManager.ReturnIfSpaceForFireCamp: a kit used before it is refused] the fire's collider,
+        // the fire's own size within its seats, as tall as the party's eyes
         var fire = building.gameObject.AddComponent<BoxCollider>();
         fire.center = Vector3.up;
-        fire.size = Vector3.one * 2;
+        fire.size = new Vector3(1.2f, 2, 1.2f);
 
         var rest = Add<FireCampPlayerRest>("Rest", camp.transform);
         Set(fireCamp, "fireCampPlayerRest", rest);
@@ -474,6 +475,7 @@ public static partial class GameHost
         var area = Add<BoxCollider>("CampArea", camp.transform);
         area.size = new Vector3(9, 3, 9);
         area.isTrigger = true;
+        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         area.gameObject.AddComponent<PlayerLocation>().currentPlayerLocation = PlayerLocation.PlayerLocationEnum.CampFire;
         CraftingArea(area, building, ResourcesEnum.CraftingToolRequirement.CampFire);
         // [UIShowFireCampButton.ShowRestButton, no caller in src: the party entering the area selects the camp and

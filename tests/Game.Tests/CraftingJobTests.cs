@@ -51,13 +51,13 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 3);
         }
 
-        // The party walks into a station of the level, then clicks its building.
+        // The party walks into the area of a station of the level, the tile before it, then clicks its building.
         static BuildingClass EnterStation(Station type, Level max = Level.Tier1)
         {
-            var station = GameHost.AddStation(type, Level.Tier1, max, new Vector3(6, 0, 3));
+            var station = GameHost.AddStation(type, Level.Tier1, max, new Vector3(9, 0, 3));
             WorldJobTests.Step(KeyCode.W);
             var building = station.GetComponentInParent<BuildingClass>();
-            PlayerLoop.SendMessage(building.gameObject, "OnMouseDown");
+            GameHost.ClickAt(building.transform.position + Vector3.up);
             GameHost.RunUntil(() => false, 2);
             return building;
         }
@@ -106,7 +106,7 @@ namespace Game.Tests
         static FireCamp CampMenu(string button = "Rest")
         {
             var camp = UnityEngine.Object.FindAnyObjectByType<FireCamp>();
-            PlayerLoop.SendMessage(camp.GetComponentInChildren<BuildingClass>().gameObject, "OnMouseDown");
+            GameHost.ClickAt(camp.transform.position + Vector3.up);
             GameHost.RunUntil(() => false, 2);
             Assert.True(GameHost.Click(TestHost.Find<UIFireCampButtons>(b => b.name == button).GetComponent<Button>()));
             return camp;
@@ -260,7 +260,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.C);
             LeftClick(TestHost.Find<DragHandler>(d => d.name == "BoneShard" && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
 
-            PlayerLoop.SendMessage(broken.gameObject, "OnMouseDown");
+            GameHost.ClickAt(broken.transform.position);
             GameHost.RunUntil(() => false, 3);
 
             Assert.False(broken.isBroken);
@@ -274,7 +274,8 @@ namespace Game.Tests
         {
             TestHost.Carry("Wood", 4);
             var building = EnterStation(Station.Woodworking, Level.Tier2);
-            // One rock short: Craft stays disabled.
+            // The click on the building opened its upgrade menu. One rock short: Craft stays disabled.
+            Assert.True(GameHost.Get<GameObject>(UICraftingBuilding.Instance, "craftingUpgradePanel").activeInHierarchy);
             Assert.False(GameHost.Click(UICraftingBuilding.Instance.craftButton));
 
             TestHost.Carry("Rock", 2);
