@@ -1029,7 +1029,9 @@ public static partial class GameHost
     /// brasero [Brasero, a GameplayTrigger that can be lit and put out (canToggleBraseroEffect: "the Resurrection Altar
     /// must set the Brasero On/Off"): clicked within reach with a lit torch on the cursor (Gameplay.OnMouseDown → Animate,
     /// EnableMissingPuzzleItem.CanLitTorchHolder) it lights, its state turns to the one the altar requires and the altar
-    /// revives the corpse's character (UpdateGamePlay)], with its fire, light and sound. Returns the altar.</summary>
+    /// revives the corpse's character (UpdateGamePlay)], with its fire, light and sound; the brasero stands beside the altar
+    /// on its own collider, tagged GamePlay on the ground layer, where the click's throw meets it and keeps the torch on the
+    /// cursor (Throw, TagsList.ReturnIfCanThrowItem). Returns the altar.</summary>
     public static Resurrection BuildResurrectionAltar(Vector3 position)
     {
         var root = LevelObject("ResurrectionAltar", null, position);
@@ -1040,8 +1042,13 @@ public static partial class GameHost
         var altar = root.AddComponent<Resurrection>();
         altar.objectToTrigger = new Gameplay[0];
         var go = Child("Brasero", root.transform).gameObject;
+        go.transform.localPosition = Vector3.forward;
+        go.tag = Tag(TagsList.TagsLists.GamePlay);
+        go.layer = GroundLayer;
         go.AddComponent<GUIDGenerator>();
-        go.AddComponent<BoxCollider>();
+        var bowl = go.AddComponent<BoxCollider>();
+        bowl.center = Vector3.up * 0.5f;
+        bowl.size = new Vector3(0.5f, 1, 0.5f);
         var brasero = go.AddComponent<Brasero>();
         Set(brasero, "canToggleBraseroEffect", true);
         brasero.objectToTrigger = new Gameplay[] { altar };

@@ -323,6 +323,7 @@ namespace Game.Tests
         {
             Assert.True(GameHost.NewGame("Maelis"));
             PlayerManager.Player companion = Recruit("Bran");
+            PlayerManager.Player second = Recruit("Tamsin");
             GameHost.PointerClick(Hold("FireCamp").gameObject, PointerEventData.InputButton.Right);
             GameHost.RunUntil(() => false, 3);
             // The camp is placed ahead, its area around the party.
@@ -334,16 +335,29 @@ namespace Game.Tests
             Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
             GameHost.Wait(1f);
 
-            Assert.Equal(new[] { "Maelis" }, Team());
+            Assert.Equal(new[] { "Maelis", second.attributes.name }, Team());
             PlayerNPC seated = Assert.Single(camp.AssignedNPCRef).point.GetComponent<PlayerNPC>();
             Assert.Same(companion, seated.CurrentPlayer);
             Assert.True(GameHost.Get<GameObject>(camp.fireCampEffects, "fireEffects").activeSelf);
+            // The second companion left takes the next seat, the far one, behind the fire.
+            RightClickPortrait(second);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
+            GameHost.Wait(1f);
+            NPCDropLocation.AssignedNPC farSeat = camp.AssignedNPCRef.Single(a => a.player == second);
+            Assert.Equal("Point1", farSeat.transform.name);
+            NPCReturnGroup far = farSeat.point.GetComponentInChildren<NPCReturnGroup>();
 
             GameHost.Wait(2.5f);
             GameHost.ClickAt(seated.GetComponentInChildren<NPCReturnGroup>().transform.position + Vector3.up * 0.9f);
             GameHost.Wait(1f);
             Assert.Equal(new[] { "Maelis", companion.attributes.name }, Team());
             Assert.True(seated == null);
+            // The far seat, hidden by the fire from the party's tile, is clicked from the tile to its left, past the fire.
+            WorldJobTests.Step(KeyCode.A);
+            GameHost.ClickAt(far.transform.position + new Vector3(-0.1f, 0.9f, 0.4f));
+            GameHost.Wait(1f);
+            Assert.Equal(new[] { "Maelis", companion.attributes.name, second.attributes.name }, Team());
+            Assert.True(far == null);
             Assert.Empty(camp.AssignedNPCRef);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -419,21 +433,26 @@ namespace Game.Tests
             LootRandomInstantiate corpse = TestHost.Find<LootRandomInstantiate>(l => l.ResourceItemAssigned != null && l.ResourceItemAssigned.deadCharacterGUID == companion._Id);
             Assert.Equal(("CharacterCorpse", "PrisonCells"), (corpse.ResourceItemAssigned.itemName, corpse.gameObject.scene.name));
 
-            // The corpse picked up and laid on the altar; its brasero lit with a torch (a bare hand does not light it).
+            // The corpse, fallen behind the party, picked up once the party turns around and laid on the altar; its brasero lit with a
+            // torch (a bare hand does not light it).
             Resurrection altar = GameHost.BuildResurrectionAltar(PlayerMovement.Instance.transform.position + Vector3.right);
             Brasero brasero = altar.GetComponentInChildren<Brasero>();
             GameHost.RunUntil(() => corpse.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
-            PlayerLoop.SendMessage(corpse.GetComponentInChildren<TriggerCallParent>().gameObject, "OnMouseDown");
-            GameHost.RunUntil(() => false, 3);
+            WorldJobTests.Step(KeyCode.E);
+            WorldJobTests.Step(KeyCode.E);
+            GameHost.ClickAt(corpse.GetComponentInChildren<TriggerCallParent>().transform.position);
+            Assert.True(GameHost.RunUntil(() => DragHandler.ItemBeingDragged != null, 600));
+            WorldJobTests.Step(KeyCode.E);
+            WorldJobTests.Step(KeyCode.E);
             GameHost.ClickAt(altar.transform.position);
             GameHost.RunUntil(() => false, 3);
             Assert.Null(DragHandler.ItemBeingDragged);
-            PlayerLoop.SendMessage(brasero.gameObject, "OnMouseDown");
+            GameHost.ClickAt(brasero.transform.position + Vector3.up * 0.5f);
             GameHost.Wait(1f);
             Assert.True(companion.IsPlayerDead);
             TestHost.Carry("Torch");
             GameHost.TakeOnCursor("Torch");
-            PlayerLoop.SendMessage(brasero.gameObject, "OnMouseDown");
+            GameHost.ClickAt(brasero.transform.position + Vector3.up * 0.5f);
             GameHost.Wait(3f);
 
             Assert.False(companion.IsPlayerDead);
@@ -441,6 +460,8 @@ namespace Game.Tests
             Assert.True(corpse == null);
             Assert.False(GameHost.Get<Image>(portrait, "deathPicture").enabled);
             Assert.True(brasero.IsLit);
+            // The click lit the brasero: the torch was not thrown, it stays on the cursor.
+            Assert.Equal("Torch", DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem.itemName);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -477,14 +498,14 @@ namespace Game.Tests
             // No hint in the first seconds of play (the cooldown counts from 0).
             GameHost.RunUntil(() => Time.time > 10.5f);
 
-            PlayerLoop.SendMessage(near.gameObject, "OnMouseDown");
+            GameHost.ClickAt(near.transform.position);
             GameHost.RunUntil(() => bark.text != "", 10);
             Assert.Equal("That pick broke. Another time.", bark.text);
 
             // Once the line is gone: again within the cooldown, or from afar, nothing.
             GameHost.RunUntil(() => bark.text == "");
-            PlayerLoop.SendMessage(near.gameObject, "OnMouseDown");
-            PlayerLoop.SendMessage(far.gameObject, "OnMouseDown");
+            GameHost.ClickAt(near.transform.position);
+            GameHost.ClickAt(far.transform.position);
             GameHost.Wait(0.5f);
             Assert.Equal("", bark.text);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -512,8 +533,7 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             CustomMouseEvents sign = GameHost.BuildSign("CellWarning", PlayerMovement.Instance.transform.position + Vector3.right);
 
-            PlayerLoop.SendMessage(sign.gameObject, "OnMouseDown");
-            PlayerLoop.RunFrame();
+            GameHost.ClickAt(sign.transform.position);
 
             Assert.True(GameHost.Get<GameObject>(UICanvasManager.instance, "signPopupMessage").activeSelf);
             Assert.Equal("No prisoner leaves these cells.", GameHost.Get<TextMeshProUGUI>(UICanvasManager.instance, "signPopupMessageText").text);
