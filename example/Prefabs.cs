@@ -441,10 +441,11 @@ public static partial class GameHost
         fireCamp.fireCampEffects = effects;
 
         var building = Building(BuildingClass.BuildingType.Campfire, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, camp.transform);
-        // [BuildingClass.OnMouseDown; FireCampManager.ReturnIfSpaceForFireCamp: a kit used before it is refused] the fire's collider
+        // [BuildingClass.OnMouseDown; FireCampManager.ReturnIfSpaceForFireCamp: a kit used before it is refused] the fire's collider,
+        // the fire's own size within its seats, as tall as the party's eyes
         var fire = building.gameObject.AddComponent<BoxCollider>();
         fire.center = Vector3.up;
-        fire.size = Vector3.one * 2;
+        fire.size = new Vector3(1.2f, 2, 1.2f);
 
         var rest = Add<FireCampPlayerRest>("Rest", camp.transform);
         Set(fireCamp, "fireCampPlayerRest", rest);
