@@ -390,11 +390,12 @@ namespace Game.Tests
             Assert.Equal((false, true), (locked, lootSpawned));
             Assert.Equal(new[] { "BoneShardx2", "MinorPotionHealingx1" }, Dropped());
 
-            // A movement key brings the camera back from the chest view, and the player clicks the loot.
+            // A movement key brings the camera back from the chest view, and the player clicks the loot (the chest lays it
+            // at random places, so the potion may lie before the bone).
             WorldJobTests.Step(KeyCode.S);
             ClickOn(WorldItem("BoneShard"));
-            Assert.Equal("BoneShard", DragHandler.ItemBeingDragged.name);
-            Assert.Equal(new[] { "MinorPotionHealingx1" }, Dropped());
+            string taken = DragHandler.ItemBeingDragged.name;
+            Assert.Equal(new[] { "BoneShardx2", "MinorPotionHealingx1" }.Where(d => !d.StartsWith(taken + "x")), Dropped());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

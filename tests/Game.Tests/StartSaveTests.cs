@@ -442,6 +442,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.Escape);
             Assert.True(GameHost.RunUntil(() => !UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode));
             Assert.False(picker.activeSelf || GameHost.Get<GameObject>(UIMainMenuNewGame.Instance, "custoScreen").activeSelf);
+            PlayerLoop.RunFrame(); // the camera's orbit restarts after its zoom [CameraCinematic.ZoomCamera]
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
             GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
             PlayerLoop.RunFrame();
