@@ -333,13 +333,13 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // P opens and closes the spell book: the terms its labels translate (the spells learnt, the runes found, their
-        // categories' titles) [Localize].
+        // P opens and closes the spell book: what its labels show, each translated from its term [Localize] (the spells
+        // learnt, the runes found, their categories' titles).
         static string[] SpellBook<T>() where T : Component
         {
             GameHost.PressKey(KeyCode.P);
             GameHost.RunUntil(() => false, 3);
-            string[] shown = GameHost.MainWindowPanel("Spells").GetComponentsInChildren<T>().Select(e => GameHost.Get<string>(e.GetComponentInChildren<I2.Loc.Localize>(), "term")).ToArray();
+            string[] shown = GameHost.MainWindowPanel("Spells").GetComponentsInChildren<T>().Select(e => e.GetComponentInChildren<I2.Loc.Localize>().GetComponent<TextMeshProUGUI>().text).ToArray();
             GameHost.PressKey(KeyCode.P);
             return shown;
         }
@@ -350,10 +350,10 @@ namespace Game.Tests
             PlayerManager.Player maelis = TestHost.NewGame(null);
             CreatureHP spider = Spider(NextToTheParty);
             float fullHP = spider.MyCreature.hp;
-            Assert.Equal(new[] { "Spells/Heal" }, SpellBook<UIAssignSpellTemplate>());
-            Assert.Equal(new[] { "Resources/PowerRune0", "Resources/ElementRune0", "Resources/ElementRune1" }, SpellBook<UIAssignRuneTemplate>());
-            Assert.Equal(new[] { "Spells/NatureArcane" }, SpellBook<UIToggleSpellCategory>());
-            Assert.Equal(new[] { "Spells/PowerRune", "Spells/ElementRune" }, SpellBook<UIToggleRuneCategory>());
+            Assert.Equal(new[] { "Heal" }, SpellBook<UIAssignSpellTemplate>());
+            Assert.Equal(new[] { "Power rune", "Element rune I", "Element rune II" }, SpellBook<UIAssignRuneTemplate>());
+            Assert.Equal(new[] { "Nature" }, SpellBook<UIToggleSpellCategory>());
+            Assert.Equal(new[] { "Power runes", "Element runes" }, SpellBook<UIToggleRuneCategory>());
             UISpellRuneBehavior panel = OpenSpellPanel();
             Assert.Equal(new[] { "PowerRune0" }, panel.GetComponentsInChildren<UISpellRuneID>().Select(r => r.name));
             int mana = maelis.attributes.currentMana;
@@ -371,10 +371,7 @@ namespace Game.Tests
             Assert.Equal(fullHP - firebolt.MySpell.spellDmg, spider.MyCreature.hp);
             // Its duration over, the firebolt is gone.
             Assert.True(GameHost.RunUntil(() => firebolt == null, 60 * ((int)firebolt.MySpell.spellDuration + 2)));
-            Assert.Equal(new[] { "Spells/Firebolt", "Spells/Heal" }, SpellBook<UIAssignSpellTemplate>());
-            // Each term names its entry (Spells/…, a rune's Resources/…).
-            Assert.Equal(new[] { "Firebolt", "Heal", "Nature", "Power rune", "Element runes" },
-                new[] { "Spells/Firebolt", "Spells/Heal", "Spells/NatureArcane", "Resources/PowerRune0", "Spells/ElementRune" }.Select(t => I2.Loc.LocalizationManager.GetTranslation(t)));
+            Assert.Equal(new[] { "Firebolt", "Heal" }, SpellBook<UIAssignSpellTemplate>());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
