@@ -9,7 +9,8 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject == null ? null : m_GameObject.m_Transform; } }
 
-        internal override string GetName() { return m_GameObject == null ? base.GetName() : m_GameObject.name; }
+        // Its object's name, kept once destroyed: a trigger hears the exit of a destroyed item by its name.
+        internal override string GetName() { return ReferenceEquals(m_GameObject, null) ? base.GetName() : m_GameObject.name; }
         internal override void SetName(string value) { if (m_GameObject == null) base.SetName(value); else m_GameObject.name = value; }
 
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
