@@ -89,12 +89,7 @@ public static partial class GameHost
     // clicks; the doors stand in a cell off the tiles.
     static void BuildPuzzles(Transform level)
     {
-        var lever = PuzzleTrigger<Lever>("Lever", level, new Vector3(3.5f, 0.5f, 2), "DoorLever");
-        lever.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
-        lever.AudioSource = lever.GetComponent<AudioSource>();
-        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
-        Set(lever, "rod", Child("Rod", lever.transform));
-        lever.gameObject.SetActive(true);
+        PuzzleLever("Lever", level, new Vector3(3.5f, 0.5f, 2), "DoorLever");
 
         var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0.5f, 2), "DoorKeyHole");
         keyHole.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
@@ -128,15 +123,27 @@ public static partial class GameHost
     // A small prop on a wall: thin, so a click on its neighbour along the wall passes it by.
     static readonly Vector3 WallPropSize = new Vector3(0.4f, 0.4f, 0.1f);
 
-    // A trigger (off, operating when on) and the door it opens, each inactive with its GUID until the
-    // caller has set its fields and turns the trigger on.
-    static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, string door) where T : GameplayTrigger
+    // A trigger (off, operating when on) and the door it opens (or the target given), each inactive with its GUID
+    // until the caller has set its fields and turns the trigger on.
+    static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, string door, Gameplay target = null) where T : GameplayTrigger
     {
         var trigger = LevelObject(name, level, position, name).AddComponent<T>();
         trigger.gameObject.AddComponent<AudioSource>();
         trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
-        trigger.objectToTrigger = new Gameplay[] { PuzzleDoor(door, level) };
+        trigger.objectToTrigger = new Gameplay[] { target ?? PuzzleDoor(door, level) };
         return trigger;
+    }
+
+    // A lever on a wall, a small prop, with its Down and Up clips, its rod and its sound, switching its door or target.
+    static Lever PuzzleLever(string name, Transform level, Vector3 position, string door, Gameplay target = null)
+    {
+        var lever = PuzzleTrigger<Lever>(name, level, position, door, target);
+        lever.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+        lever.AudioSource = lever.GetComponent<AudioSource>();
+        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
+        Set(lever, "rod", Child("Rod", lever.transform));
+        lever.gameObject.SetActive(true);
+        return lever;
     }
 
     // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source.
@@ -224,6 +231,171 @@ public static partial class GameHost
         terminal.transform.position = position;
         terminal.AddComponent<BoxCollider>();
         terminal.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => panel.SetActive(true));
+    }
+
+    // ---- secrets, illusions, challenges and movable blocks: a test adds them to the loaded level ----
+
+    /// <summary>A secret door: a lever [as BuildPuzzles' lever] opens a puzzle door holding its DoorSecret [Door.Animate:
+    /// its gameplay complete, DoorSecret.SecretIsFound marks its grounds' tiles found on the world map (WorldMapManager.
+    /// UpdateSpriteTileNameSecret), shows their hidden tiles and counts CompleteSecret01 and CompleteSecret10]. Returns
+    /// the lever.</summary>
+    public static Lever BuildSecretDoor(Vector3 leverPosition, Vector3[] secretTiles, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var lever = PuzzleLever("SecretLever", LevelRoot(level), leverPosition, "DoorSecret");
+        Secret(lever.objectToTrigger[0].gameObject, secretTiles, LevelRoot(level));
+        return lever;
+    }
+
+    // [DoorSecret.groundsAccess, each with its TileVisibility child] the secret's grounds, one on each of its tiles, with
+    // their map icon [TileVisibilitySecret.AddSpriteTileName: the tile stays off the map until the secret is found].
+    static DoorSecret Secret(GameObject holder, Vector3[] tiles, Transform level)
+    {
+        var secret = holder.AddComponent<DoorSecret>();
+        var grounds = new Transform[tiles.Length];
+        for (int i = 0; i < tiles.Length; i++)
+        {
+            grounds[i] = Child("SecretGround", level).transform;
+            grounds[i].position = tiles[i];
+            var icon = Add<TileVisibilitySecret>("MapIcon", grounds[i]);
+            icon.tileType = TileVisibility.TileType.Secret;
+            icon.parentTransform = grounds[i];
+            icon.IsTileInSecretRoom = true;
+        }
+        Set(secret, "groundsAccess", grounds);
+        return secret;
+    }
+
+    /// <summary>An illusory wall between two tiles (at a wall's height, facing yaw) hiding secret tiles
+    /// [IllusionaryWall, a Gameplay keyed by its id, its own target: UpdateGamePlay fades it, then disables its wall
+    /// (an Environment collider, as BuildWall's) and finds its DoorSecret]; its trigger on the tile before it
+    /// [IllusionaryWallTrigger: with the party inside, a weapon swing facing the wall (PlayerUseWeapon.PlayerSwingsWeapon)
+    /// calls the wall's UpdateBehaviour], a volume on the Ignore Raycast layer.</summary>
+    public static IllusionaryWall BuildIllusionaryWall(Vector3 position, float yaw, Vector3[] secretTiles, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("IllusionaryWall", LevelRoot(level), position, "IllusionaryWall");
+        go.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        var wall = go.AddComponent<IllusionaryWall>();
+        wall.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        wall.objectToTrigger = new Gameplay[] { wall };
+        Set(wall, "audioSource", go.AddComponent<AudioSource>());
+        Set(wall, "fade", go.AddComponent<Fade>());
+        var body = Add<BoxCollider>("Wall", go.transform);
+        body.size = new Vector3(3, 3, 0.2f);
+        body.gameObject.tag = Tag(TagsList.TagsLists.Environment);
+        Set(wall, "wallToDisable", body.gameObject);
+        Set(wall, "doorSecret", Secret(go, secretTiles, LevelRoot(level)));
+        var volume = Add<BoxCollider>("Trigger", go.transform);
+        volume.transform.localPosition = new Vector3(0, 0, -1.5f);
+        volume.size = new Vector3(3, 3, 3);
+        volume.isTrigger = true;
+        volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        Set(volume.gameObject.AddComponent<IllusionaryWallTrigger>(), "illusionaryWall", wall);
+        go.SetActive(true);
+        return wall;
+    }
+
+    /// <summary>A fake item [IllusionItem, a Gameplay keyed by its id, its own target (off, operating when on): a click
+    /// within reach (Gameplay.OnMouseDown → Animate) turns its model's Fade on, which hides it (shouldFadeOnEnable,
+    /// startFaded); a load with its target reached hides the model, EnableGameplayOnReload], and its collider.</summary>
+    public static IllusionItem BuildIllusionItem(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("IllusionItem", LevelRoot(level), position, "IllusionItem");
+        go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        var item = go.AddComponent<IllusionItem>();
+        item.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        item.objectToTrigger = new Gameplay[] { item };
+        var model = Add<MeshRenderer>("Model", go.transform);
+        model.material = new Material(Shader.Find("Standard")) { color = Color.white };
+        var fade = model.gameObject.AddComponent<Fade>();
+        fade.shouldFadeOnEnable = fade.startFaded = true;
+        fade.enabled = false;
+        Set(item, "fadeEfect", fade);
+        go.SetActive(true);
+        return item;
+    }
+
+    /// <summary>A naked challenge on a tile [NakedChallenge, a Gameplay keyed by its id: the party entering its volume
+    /// (the relay its scene wires, ColliderEvent → EnteredTrigger) keeps and empties the team's inventories and hands its
+    /// drop point to InventoryManager.NakedChallengeUpdate; its source complete (UpdateGamePlay) gives them back], its
+    /// source a lever [as BuildPuzzles' lever].</summary>
+    public static NakedChallenge BuildNakedChallenge(Vector3 tile, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("NakedChallenge", tile, new Vector3(3, 3, 3), level, true);
+        go.AddComponent<GUIDGenerator>()._id = "NakedChallenge";
+        var challenge = go.AddComponent<NakedChallenge>();
+        Set(challenge, "dropppedItemsPosition", Child("DropPosition", go.transform).transform);
+        Relay(go, challenge.EnteredTrigger, null);
+        PuzzleLever("NakedLever", LevelRoot(level), leverPosition, null, challenge);
+        return challenge;
+    }
+
+    /// <summary>A pedestal and the item lying on it [PickUpItem, a GameplayTrigger on its trigger box (on, operating when
+    /// off): the item of itemsOnAltar leaving it (its model, named like the item, tagged Projectiles) fires its door];
+    /// the item is one the level holds [LootRandomInstantiate: isLoadedInScene, the item forced, keyed by its id].</summary>
+    public static PickUpItem BuildPickUpItem(Vector3 position, ResourcesEnum.LootableItems item, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var pedestal = PuzzleTrigger<PickUpItem>("Pedestal", LevelRoot(level), position, "DoorPedestal");
+        pedestal.GetComponent<BoxCollider>().isTrigger = true;
+        pedestal.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        pedestal.itemsOnAltar = item;
+        pedestal.currentTriggerState = GameplayTrigger.TriggerStateCurrent.On;
+        pedestal.triggerStateToOperate = GameplayTrigger.TriggerStateRequired.Off;
+        pedestal.gameObject.SetActive(true);
+        var loot = UnityEngine.Object.Instantiate(AssetsManager.Instance.itemProjectileContainer, position, Quaternion.identity, LevelRoot(level)).GetComponent<LootRandomInstantiate>();
+        Get<GUIDGenerator>(loot, "myGUIDGenerator")._id = "PedestalItem";
+        loot.isLoadedInScene = loot.forceItemClassToSpawn = true;
+        loot.itemToSpawn = item;
+        return pedestal;
+    }
+
+    /// <summary>
+    /// A movable block on a tile, facing yaw, and its receptacle on another tile of its row [Movable, tagged Movable
+    /// and keyed by its id: SerializationManager keeps its place (AddItemToMovableList, ItemMoved) and puts it back on a
+    /// load; a click on a handle of its back face (CustomMouseEvents → MovableState.TriggerMouseDown → OnMouseDownReady)
+    /// pushes or pulls it a tile within its area (movableAreaBounds) with the party, or turns it; its sounds; its tile
+    /// kept from the party, TileSetCustomTile]. Its rotate handle is locked until it stands in the rotation zone on the
+    /// receptacle [MovableRotationActivator, with the receptacle's turntable]. The receptacle [MovableReceptacle, a
+    /// GameplayTrigger with its MovableMatchType: a block of its match ending its move inside opens its door]. The
+    /// block's body is a kinematic Rigidbody, so the engine sends the receptacle and the zone its contacts.
+    /// </summary>
+    public static Movable BuildMovableBlock(Vector3 tile, float yaw, Vector3 receptacleTile, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("MovableBlock", LevelRoot(level), tile, "MovableBlock");
+        go.tag = Tag(TagsList.TagsLists.Movable);
+        go.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        var body = go.AddComponent<BoxCollider>();
+        body.center = new Vector3(0, 1.5f, 0);
+        body.size = new Vector3(2.8f, 2.8f, 2.8f);
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        go.AddComponent<TileSetCustomTile>();
+        go.AddComponent<MovableMatchType>().matchType = MovableMatchType.MatchType.Alpha;
+        var movable = go.AddComponent<Movable>();
+        Add<AudioSource>("Audio", go.transform);
+        Set(movable, "pushMovable", new[] { new AudioClip { name = "Push" } });
+        Set(movable, "rotateMovable", new[] { new AudioClip { name = "Rotate" } });
+        movable.disableRotationOnEnable = true;
+        // its area: the tiles from its own to the receptacle's
+        var area = Vector3.Max(tile - receptacleTile, receptacleTile - tile) + new Vector3(3, 3, 3);
+        movable.movableAreaBounds = LevelVolume("MovableArea", (tile + receptacleTile) / 2, area, level, true).GetComponent<BoxCollider>();
+        foreach (var (state, height) in new[] { (MovableState.MovableStates.Push, 1.8f), (MovableState.MovableStates.Pull, 1.2f), (MovableState.MovableStates.Rotate, 0.6f) })
+        {
+            var handle = Add<MovableState>(state.ToString(), go.transform);
+            handle.transform.localPosition = new Vector3(0, height, -1.5f);
+            handle.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+            handle.movableStates = state;
+            handle.movableScript = movable;
+            handle.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(handle.TriggerMouseDown);
+        }
+
+        var receptacle = PuzzleTrigger<MovableReceptacle>("Receptacle", LevelRoot(level), receptacleTile, "DoorReceptacle");
+        receptacle.GetComponent<MovableMatchType>().matchType = MovableMatchType.MatchType.Alpha;
+        var zone = receptacle.gameObject.AddComponent<BoxCollider>();
+        zone.isTrigger = true;
+        receptacle.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        Set(receptacle.gameObject.AddComponent<MovableRotationActivator>(), "rotatingTransform", Child("Turntable", receptacle.transform).transform);
+        receptacle.gameObject.SetActive(true);
+        go.SetActive(true);
+        return movable;
     }
 
     // Joymanda, who offers the quest FindTheKey [QuestNPCController, a controller on a non-team NPC: it
