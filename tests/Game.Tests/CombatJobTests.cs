@@ -361,9 +361,9 @@ namespace Game.Tests
             Cast(panel, "PowerRune0", "ElementRune0");
 
             Assert.Equal(mana - 6, maelis.attributes.currentMana);
-            Assert.True(maelis.dictOfLearntSpells["Firebolt"]);
+            Assert.True(maelis.dictOfLearntSpells["FireBolt"]);
             ProjectileOwner firebolt = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>();
-            Assert.Equal("Firebolt", firebolt.MySpell.spellName);
+            Assert.Equal("FireBolt", firebolt.MySpell.spellName);
             // It flies ahead of the party into the spider.
             float castAt = firebolt.transform.position.x;
             Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 60));
