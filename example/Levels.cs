@@ -111,18 +111,24 @@ public static partial class GameHost
         plate.gameObject.SetActive(true);
 
         var sockets = PuzzleTrigger<SocketItemGroup>("Sockets", level, new Vector3(3, 0, 2), "DoorSockets");
-        foreach (var (key, x) in new[] { (ResourcesEnum.KeyType.SilverKey, 4.5f), (ResourcesEnum.KeyType.CopperKey, 5f) })
-        {
-            var socket = Add<GUIDGenerator>("Socket" + key, sockets.transform);
-            socket._id = socket.name;
-            socket.transform.position = new Vector3(x, 0.5f, 2);
-            socket.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
-            var item = socket.gameObject.AddComponent<SocketItem>();
-            item.challengeItem.keyType = key;
-            Set(item, "onCompleteRevealItem", Child("Revealed", socket.transform));
-            Set(item, "onCompleteRevealEffect", Child("Glow", socket.transform));
-        }
+        Socket(sockets, "SocketSilverKey", ResourcesEnum.KeyType.SilverKey, new Vector3(4.5f, 0.5f, 2));
+        Socket(sockets, "SocketCopperKey", ResourcesEnum.KeyType.CopperKey, new Vector3(5, 0.5f, 2));
         sockets.gameObject.SetActive(true);
+    }
+
+    // A socket of the group, keyed by its name, taking the key [SocketItem: its GUID, its collider, what it reveals once
+    // filled].
+    static SocketItem Socket(SocketItemGroup group, string name, ResourcesEnum.KeyType key, Vector3 position)
+    {
+        var socket = Add<GUIDGenerator>(name, group.transform);
+        socket._id = name;
+        socket.transform.position = position;
+        socket.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+        var item = socket.gameObject.AddComponent<SocketItem>();
+        item.challengeItem.keyType = key;
+        Set(item, "onCompleteRevealItem", Child("Revealed", socket.transform));
+        Set(item, "onCompleteRevealEffect", Child("Glow", socket.transform));
+        return item;
     }
 
     // A small prop on a wall: thin, so a click on its neighbour along the wall passes it by.
@@ -132,10 +138,16 @@ public static partial class GameHost
     // caller has set its fields and turns the trigger on.
     static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, string door) where T : GameplayTrigger
     {
+        return PuzzleTrigger<T>(name, level, position, PuzzleDoor(door, level));
+    }
+
+    // A trigger firing the targets given (a door, a validator, a spawner...).
+    static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, params Gameplay[] targets) where T : GameplayTrigger
+    {
         var trigger = LevelObject(name, level, position, name).AddComponent<T>();
         trigger.gameObject.AddComponent<AudioSource>();
         trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
-        trigger.objectToTrigger = new Gameplay[] { PuzzleDoor(door, level) };
+        trigger.objectToTrigger = targets;
         return trigger;
     }
 
@@ -168,6 +180,243 @@ public static partial class GameHost
         var animation = go.AddComponent<Animation>();
         foreach (var name in names) animation.AddClip(new AnimationClip { name = name }, name);
         return animation;
+    }
+
+    // ---- puzzle parts a test adds to the loaded PrisonCells, each wired to its door or target as BuildPuzzles' are ----
+
+    static Transform Cells { get { return LevelRoot(LevelManager.AllLevels.PrisonCells); } }
+
+    /// <summary>A button sequence on a wall [PuzzleSequence, a GameplayTrigger keyed by its id, opening DoorSequence]: its
+    /// buttons [PuzzleSequenceIndex, children of the sequence, each on its own collider: a click within reach pushes it
+    /// (buttonPress) and reports its index, OnMouseClick → IsBehaviorUpdated; a pushed button waits for the next try,
+    /// disableButtonOnClick], button i at buttons[i]. The order given opens the door; a full wrong one
+    /// [isFailingGivesDamage: OnGameplayFail → PuzzleFail.InflictDamages] casts a firebolt at the party from in front of
+    /// it and resets the buttons.</summary>
+    public static PuzzleSequence BuildPuzzleSequence(Vector3[] buttons, params int[] order)
+    {
+        var sequence = PuzzleTrigger<PuzzleSequence>("PuzzleSequence", Cells, buttons[0], "DoorSequence");
+        Set(sequence, "puzzleSequenceIndexOrder", order.ToList());
+        Set(sequence, "buttonPress", sequence.GetComponent<AudioSource>());
+        Set(sequence, "isFailingGivesDamage", true);
+        var fail = sequence.gameObject.AddComponent<PuzzleFail>();
+        Set(fail, "spellName", ResourcesEnum.SpellName.FireBolt);
+        sequence.OnGameplayFail.AddListener(fail.InflictDamages);
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            var button = Add<BoxCollider>("SequenceButton" + i, sequence.transform);
+            button.size = WallPropSize;
+            button.transform.position = buttons[i];
+            var index = button.gameObject.AddComponent<PuzzleSequenceIndex>();
+            Set(index, "indexOrder", i);
+            Set(index, "disableButtonOnClick", true);
+            index.OnMouseClick.AddListener(sequence.IsBehaviorUpdated);
+        }
+        sequence.gameObject.SetActive(true);
+        return sequence;
+    }
+
+    /// <summary>A wall button opening its door [ButtonClick: a click within reach (Gameplay.OnMouseDown → Animate) fires its
+    /// targets, pushing its button and playing its sound]; with a validator, only once all the validator's sources are on
+    /// [isUsingGameplayValidator].</summary>
+    public static ButtonClick BuildButton(Vector3 position, string door, GameplayValidator validator = null)
+    {
+        var button = Button("Button" + door, position, PuzzleDoor(door, Cells));
+        button.isUsingGameplayValidator = validator != null;
+        button.gameplayValidator = validator;
+        button.gameObject.SetActive(true);
+        return button;
+    }
+
+    // A ButtonClick firing the targets: its collider, the button it pushes, its audio source and blank clips.
+    static ButtonClick Button(string name, Vector3 position, params Gameplay[] targets)
+    {
+        var button = PuzzleTrigger<ButtonClick>(name, Cells, position, targets);
+        button.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+        button.button = Child("Button", button.transform).transform;
+        Set(button, "AudioSource", button.GetComponent<AudioSource>());
+        BlankArt(button);
+        return button;
+    }
+
+    /// <summary>A pull chain opening its door [Chain: a click within reach (Gameplay.OnMouseDown → Animate) plays its pull
+    /// sound and clip and fires its targets].</summary>
+    public static Chain BuildChain(Vector3 position, string door)
+    {
+        var chain = PullChain("Chain" + door, position, PuzzleDoor(door, Cells));
+        chain.gameObject.SetActive(true);
+        return chain;
+    }
+
+    // A Chain firing the targets: its collider, audio source, blank pull clip and its animation playing its blank Pull clip.
+    static Chain PullChain(string name, Vector3 position, params Gameplay[] targets)
+    {
+        var chain = PuzzleTrigger<Chain>(name, Cells, position, targets);
+        chain.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+        Set(chain, "audioSource", chain.GetComponent<AudioSource>());
+        var pull = chain.gameObject.AddComponent<Animation>();
+        pull.clip = new AnimationClip { name = "Pull" };
+        Set(chain, "myAnimation", pull);
+        BlankArt(chain);
+        return chain;
+    }
+
+    /// <summary>A gate of several conditions [GameplayValidator, a Gameplay keyed by its id: complete once every source
+    /// registered to it in GamePlayController is on]: a pull chain at each source position feeding it, and a button
+    /// (BuildButton) that opens DoorValidator only while it is complete. Returns the validator.</summary>
+    public static GameplayValidator BuildGameplayValidator(Vector3 buttonPosition, params Vector3[] sources)
+    {
+        var validator = LevelObject("GameplayValidator", Cells, buttonPosition, "GameplayValidator").AddComponent<GameplayValidator>();
+        validator.gameObject.SetActive(true);
+        for (int i = 0; i < sources.Length; i++) PullChain("ValidatorChain" + i, sources[i], validator).gameObject.SetActive(true);
+        BuildButton(buttonPosition, "DoorValidator", validator);
+        return validator;
+    }
+
+    /// <summary>A receptacle that a spell of its type opens [SpellReceptacle, a GameplayTrigger keyed by its id, opening
+    /// DoorReceptacle + type: OnTriggerEnter of a spell's collider whose ProjectileOwner holds a spell of that type]: a
+    /// trigger at the height the party's spells fly (PlayerMovement.offsetSpellSpawnUp), on the Ignore Raycast layer,
+    /// with the kinematic body that lets a flying spell's trigger meet it.</summary>
+    public static SpellReceptacle BuildSpellReceptacle(Vector3 position, ResourcesEnum.SpellType type)
+    {
+        var receptacle = PuzzleTrigger<SpellReceptacle>("SpellReceptacle" + type, Cells, position, "DoorReceptacle" + type);
+        receptacle.spellType = type;
+        receptacle.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        receptacle.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        receptacle.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        receptacle.gameObject.SetActive(true);
+        return receptacle;
+    }
+
+    // A puzzle trigger standing as a walk-in volume over a tile (a trigger on the Ignore Raycast layer), firing the
+    // targets; the caller wires its relay and turns it on.
+    static T TileVolume<T>(string name, Vector3 tile, params Gameplay[] targets) where T : GameplayTrigger
+    {
+        var trigger = PuzzleTrigger<T>(name, Cells, tile + Vector3.up * 1.5f, targets);
+        var box = trigger.gameObject.AddComponent<BoxCollider>();
+        box.size = new Vector3(3, 3, 3);
+        box.isTrigger = true;
+        trigger.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        return trigger;
+    }
+
+    /// <summary>A weight plate on a tile opening DoorWeight [WeightTrigger: when the party steps on with empty hands, its
+    /// carried weight within [min, max] (PlayerManager.ReturnAllCharactersWeightInTeam) fires it after half a second; it
+    /// rechecks every 0.1 s while the party stands there, firing again once the weight leaves the range], with the relay
+    /// its scene wires [ColliderEvent → PlayerEntersTrigger / PlayerExitsTrigger].</summary>
+    public static Dravivan.Environment.Weight.WeightTrigger BuildWeightPlate(Vector3 tile, float minWeight, float maxWeight)
+    {
+        var plate = TileVolume<Dravivan.Environment.Weight.WeightTrigger>("WeightPlate", tile, PuzzleDoor("DoorWeight", Cells));
+        Set(plate, "minWeightAllowed", minWeight);
+        Set(plate, "maxWeightAllowed", maxWeight);
+        Set(plate, "delayBeforeActivation", 0.5f);
+        Relay(plate.gameObject, plate.PlayerEntersTrigger, plate.PlayerExitsTrigger);
+        plate.gameObject.SetActive(true);
+        return plate;
+    }
+
+    /// <summary>A volume on a tile that a creature of the type opens DoorCreature from [CreatureTrigger: the first such
+    /// creature to enter fires it, the last to leave fires it again], with the relay its scene wires [ColliderEvent →
+    /// EnteredTrigger / ExitedTrigger].</summary>
+    public static CreatureTrigger BuildCreatureTrigger(Vector3 tile, Creatures.CreatureType type)
+    {
+        var trigger = TileVolume<CreatureTrigger>("CreatureTrigger", tile, PuzzleDoor("DoorCreature", Cells));
+        Get<System.Collections.Generic.List<Creatures.CreatureType>>(trigger, "listOfCreatureTargetType").Add(type);
+        Relay(trigger.gameObject, trigger.EnteredTrigger, trigger.ExitedTrigger);
+        trigger.gameObject.SetActive(true);
+        return trigger;
+    }
+
+    /// <summary>A floor tile that gives way under the party [TileWalkabilityUpdate on the tile's floor, listed by an
+    /// ItemActivationToggle (a Gameplay keyed by its id) that follows its source both ways: walkable while the source is
+    /// on]. The source is the tile's walk-in volume [VolumeTrigger, on at the start, its relay ColliderEvent →
+    /// EnteredTrigger / ExitedTrigger]: delay seconds after the party steps in it turns off, the tile leaves TileManager,
+    /// its floor collider goes off and its hole's comes on [Hole for an invisible floor, with its navigation volume of
+    /// type Hole (HoleVolume), its trigger off while the floor stands]: the party on it falls depth below. The tile is one of the level's
+    /// (BuildFloor).</summary>
+    public static TileWalkabilityUpdate BuildCrumblingTile(Vector3 tile, float depth, float delay)
+    {
+        var hole = HoleVolume("CrumblingHole", Cells, tile, depth);
+        hole.GetComponent<BoxCollider>().enabled = false;
+        hole.isUsedForInvisibleFloorOnly = true;
+        var ground = Cells.Cast<Transform>().First(t => t.name == "Floor" && t.position.RoundPosition() == tile).gameObject;
+        ground.SetActive(false);
+        var floor = ground.AddComponent<TileWalkabilityUpdate>();
+        Set(floor, "holeForDisabledTile", hole);
+        hole.gameObject.SetActive(true);
+        ground.SetActive(true);
+
+        var activation = LevelObject("CrumblingTile", Cells, tile, "CrumblingTile").AddComponent<ItemActivationToggle>();
+        activation.tilesToActivate = new[] { floor };
+        var volume = TileVolume<VolumeTrigger>("CrumblingVolume", tile, activation);
+        volume.currentTriggerState = GameplayTrigger.TriggerStateCurrent.On;
+        Set(volume, "triggerType", VolumeTrigger.TriggerType.EnterOnly);
+        Set(volume, "delayTrigger", true);
+        Set(volume, "delayOnEnter", delay);
+        Relay(volume.gameObject, volume.EnteredTrigger, volume.ExitedTrigger);
+        activation.gameObject.SetActive(true);
+        volume.gameObject.SetActive(true);
+        return floor;
+    }
+
+    /// <summary>Sockets that one click tries the item on the mouse on [SocketItemMultiple: their own colliders off, the
+    /// click on its frame, CustomMouseEvents.onMouseDownEvent → CheckAllSockets, as the scene wires it], in a group opening
+    /// DoorSocketsMultiple once each holds its key [SocketItemGroup], side by side along the wall from the position.
+    /// Returns the frame.</summary>
+    public static SocketItemMultiple BuildSocketsMultiple(Vector3 position, params ResourcesEnum.KeyType[] keys)
+    {
+        var group = PuzzleTrigger<SocketItemGroup>("SocketsMultiple", Cells, position, "DoorSocketsMultiple");
+        var frame = Add<BoxCollider>("SocketsFrame", group.transform);
+        frame.transform.position = position + Vector3.right * 0.25f * (keys.Length - 1);
+        frame.size = new Vector3(0.5f * keys.Length, WallPropSize.y, WallPropSize.z);
+        var multiple = frame.gameObject.AddComponent<SocketItemMultiple>();
+        multiple.socketItems = keys.Select((key, i) => Socket(group, "MultipleSocket" + key, key, position + Vector3.right * 0.5f * i)).ToList();
+        frame.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(multiple.CheckAllSockets);
+        group.gameObject.SetActive(true);
+        return multiple;
+    }
+
+    /// <summary>A button that puts an item in the level [ButtonClick → SpawnItems, a Gameplay keyed by its id: each click
+    /// spawns its items at their points, under the level]: the item lying in the world [the world item prefab
+    /// (AssetsManager.itemProjectileContainer) as a level's prefab holds it, LootRandomInstantiate forcing the item] at
+    /// the point given.</summary>
+    public static SpawnItems BuildSpawnItems(Vector3 buttonPosition, Vector3 at, ResourcesEnum.LootableItems item)
+    {
+        var spawner = LevelObject("SpawnItems", Cells, at, "SpawnItems").AddComponent<SpawnItems>();
+        var prefab = WorldItemPrefab();
+        var loot = prefab.GetComponent<LootRandomInstantiate>();
+        loot.forceItemClassToSpawn = true;
+        loot.itemToSpawn = item;
+        Get<System.Collections.Generic.List<SpawnItems.ItemsProperties>>(spawner, "itemsToSpawn").Add(new SpawnItems.ItemsProperties { itemToSpawn = prefab, itemTransform = spawner.transform });
+        spawner.gameObject.SetActive(true);
+        Button("SpawnButton", buttonPosition, spawner).gameObject.SetActive(true);
+        return spawner;
+    }
+
+    /// <summary>A pull chain (BuildChain) whose targets run the events the scene wires to them: an EventActivation showing
+    /// Revealed on each pull [eventsToExecute: GameObject.SetActive(true)], and an EventActivationToggle [parentsTrigger:
+    /// the chain; its state kept by ActionMonitoringManager] showing Lit while the chain is on and hiding it when off.
+    /// Returns the chain.</summary>
+    public static Chain BuildEventActivations(Vector3 chainPosition)
+    {
+        var once = LevelObject("EventActivation", Cells, chainPosition, "EventActivation").AddComponent<EventActivation>();
+        once.eventsToExecute = new[] { ShowEvent(Child("Revealed", once.transform), true) };
+        var toggle = LevelObject("EventActivationToggle", Cells, chainPosition, "EventActivationToggle").AddComponent<EventActivationToggle>();
+        var lit = Child("Lit", toggle.transform);
+        toggle.eventsToExecuteOnGameplayTrue = new[] { ShowEvent(lit, true) };
+        toggle.eventsToExecuteOnGameplayFalse = new[] { ShowEvent(lit, false) };
+        var chain = PullChain("EventChain", chainPosition, once, toggle);
+        toggle.parentsTrigger = new Gameplay[] { chain };
+        foreach (var go in new Component[] { once, toggle, chain }) go.gameObject.SetActive(true);
+        return chain;
+    }
+
+    // A hidden object, and an event that shows or hides it as the inspector wires it [GameObject.SetActive].
+    static UnityEngine.Events.UnityEvent ShowEvent(GameObject target, bool show)
+    {
+        target.SetActive(false);
+        var shown = new UnityEngine.Events.UnityEvent();
+        PlayerLoop.AddPersistentListener(shown, target, nameof(GameObject.SetActive), show);
+        return shown;
     }
 
     // The mini-puzzles' panels in the level's canvas, closed until the player clicks their terminal (a
@@ -735,7 +984,19 @@ public static partial class GameHost
     /// a Gameplay keyed by its id, with its Open and Close clips and its sound].</summary>
     public static TrapHoleSingle BuildTrapHole(Vector3 tile, float depth, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("TrapHole", LevelRoot(level), tile + Vector3.up * 1.5f);
+        var go = HoleVolume("TrapHole", LevelRoot(level), tile, depth).gameObject;
+        var trap = go.AddComponent<TrapHoleSingle>();
+        trap.animationItem = Clips(go, "Open", "Close");
+        Add<AudioSource>("Audio", go.transform);
+        BlankArt(trap);
+        go.SetActive(true);
+        return trap;
+    }
+
+    // A hole on a tile, built inactive, dropping to depth below: its navigation volume of type Hole and its box, the hole.
+    static Hole HoleVolume(string name, Transform level, Vector3 tile, float depth)
+    {
+        var go = LevelObject(name, level, tile + Vector3.up * 1.5f);
         var box = go.AddComponent<BoxCollider>();
         box.size = new Vector3(3, 3, 3);
         box.isTrigger = true;
@@ -744,17 +1005,12 @@ public static partial class GameHost
         hole.direction = NavigationGameplay.DirectionNav.Down;
         hole.offsetHorizontal = 0;
         hole.offsetVertical = -depth;
-        Set(hole, "navigationSetBoxCollider", go.GetComponent<BoxCollider>());
+        Set(hole, "navigationSetBoxCollider", box);
         // [Hole.AssignTransforms] its tile, where nothing may be placed [TagsList.ReturnForbiddenPlacement]
         var navigationTile = Add<BoxCollider>("NavigationTile", go.transform);
         navigationTile.tag = Tag(TagsList.TagsLists.NavigationTile);
         Set(hole, "navigationTile", navigationTile.gameObject);
-        var trap = go.AddComponent<TrapHoleSingle>();
-        trap.animationItem = Clips(go, "Open", "Close");
-        Add<AudioSource>("Audio", go.transform);
-        BlankArt(trap);
-        go.SetActive(true);
-        return trap;
+        return hole;
     }
 
     /// <summary>A travel point whose destinations the travel menu lists [the scene wires its click,

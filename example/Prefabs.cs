@@ -118,6 +118,8 @@ public static partial class GameHost
         var parts = prefab.AddComponent<CreatureComponents>();
         parts.creatureAbility = prefab.AddComponent<CreatureAbility>();
         parts.creatureAbility.MyCreatureSO = Resources.Load<CreaturesSO>("Creatures/" + creature);
+        // [CreatureTrigger.ReturnCreatureType: the volumes that listen for this type]
+        parts.creatureAbility.MyCreatureType = parts.creatureAbility.MyCreatureSO.myItem.creatureType;
         parts.behaviorTree = prefab.GetComponent<BehaviorTree>();
         parts.astar = parts.behaviorTree;
         // [CreatureRotate.ShouldCreatureRotate: a creature facing the party attacks instead of turning]

@@ -259,7 +259,7 @@ namespace Game.Tests
         // ---- spells and runes ----
 
         // The left-hand hotkey on an empty hand opens the portrait's spell panel.
-        static UISpellRuneBehavior OpenSpellPanel()
+        internal static UISpellRuneBehavior OpenSpellPanel()
         {
             GameHost.PressKey(KeyCode.Alpha1);
             UISpellRuneBehavior panel = Portrait().GetComponentInChildren<UISpellRuneBehavior>();
@@ -275,7 +275,7 @@ namespace Game.Tests
             }
         }
 
-        static void Cast(UISpellRuneBehavior panel, params string[] runes)
+        internal static void Cast(UISpellRuneBehavior panel, params string[] runes)
         {
             Runes(panel, runes);
             Assert.True(GameHost.Click(GameHost.Get<Button>(panel, "castSpell")));

@@ -36,7 +36,7 @@ namespace Game.Tests
             TestHost.Reset();
         }
 
-        static bool IsOpen(string door)
+        internal static bool IsOpen(string door)
         {
             return !TestHost.Find<Door>(x => x.name == door).gateCollider.gameObject.activeSelf;
         }
