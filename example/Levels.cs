@@ -1133,14 +1133,16 @@ public static partial class GameHost
 
     // [Throw: a click on the floor drops the item there; ProjectilePhysical.RayCastProjectile and
     // LootManager.RaycastLootPosition put items on the ground below them; PlayerMovement and HoleDetection look
-    // for it below the next cell] the level's floor under a tile, a Ground-tagged collider on the ground layer,
-    // its top at the tile's height.
+    // for it below the next cell; CreatureDeath: a dead spider settles at the height of the floor's object] the
+    // level's floor under a tile, a Ground-tagged collider on the ground layer, its object and its top at the tile's
+    // height.
     static GameObject BuildFloor(Transform level, Vector3 tile)
     {
         var floor = Add<BoxCollider>("Floor", level);
         floor.gameObject.tag = Tag(TagsList.TagsLists.Ground);
         floor.gameObject.layer = GroundLayer;
-        floor.transform.position = tile + new Vector3(0, -0.05f, 0);
+        floor.transform.position = tile;
+        floor.center = new Vector3(0, -0.05f, 0);
         floor.size = new Vector3(3, 0.1f, 3);
         return floor.gameObject;
     }
