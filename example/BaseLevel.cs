@@ -821,7 +821,8 @@ public static partial class GameHost
     // the line and the speaker's name] and the response buttons, each choosing its response on a click;
     // [DialogueSystemController.Announce, DialogueManager.RefreshQuestDisplays: OnConversationEnd and
     // OnQuestStateChange reach the manager's object] QuestAlertManager beside it; [Selector: the use key on
-    // the usable object under the mouse, NPCSelector reads it] the party's selector, used with a left click.
+    // the usable object under the mouse, NPCSelector reads it] the party's selector, used with a left click;
+    // [UIQuestDialogueClose: a level load or an F9 reload ends the conversation open] on the dialogue UI.
     static void BuildDialogueManager(GameObject party)
     {
         var manager = new GameObject("Dialogue Manager");
@@ -843,6 +844,7 @@ public static partial class GameHost
             dialogueUI.responseButtons[i] = response;
         }
         controller.dialogueUI = dialogueUI;
+        dialogueUI.gameObject.AddComponent<UIQuestDialogueClose>();
         manager.AddComponent<QuestAlertManager>();
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
     }
@@ -1132,7 +1134,13 @@ public static partial class GameHost
 
     // [UIMainWindow: L shows the quest log panel and calls its canvas's UICanvasCallBack] the quest log
     // window in the main window's quest log panel, opened and closed by the callback as the inspector
-    // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones].
+    // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones, a row each cloned
+    // from its template]; a click on a row [QuestSetCurrent: QuestManager.CurrentSelectedQuest, the row's name]
+    // shows that quest's rewards [its onPointerClick wired to QuestDisplayReward.UpdateRewardListOnUIQuestUpdate:
+    // its canvas group, hidden until then, and a row a reward item (QuestReward: its name and count) cloned beside
+    // its template; no XP shown, as its tooltip says]; the Active and Completed tabs, each button showing its
+    // panel and its quests [UIQuestSetPanelType: the panel shown sets QuestManager.CurrentOpenedQuestPanel, then
+    // QuestDisplayReward.QuestPanelChanged hides the rewards of a quest chosen under the other tab].
     static void BuildQuestLog()
     {
         var panel = MainWindowPanel("QuestLog").gameObject;
@@ -1140,6 +1148,41 @@ public static partial class GameHost
         var callback = panel.AddComponent<UICanvasCallBack>();
         callback.CanvasIsEnabled.AddListener(window.Open);
         callback.CanvasIsDisabled.AddListener(window.Close);
+
+        var rewards = Ui("Rewards", panel.transform).AddComponent<QuestDisplayReward>();
+        var shown = rewards.GetComponent<CanvasGroup>();
+        shown.alpha = 0;
+        Set(rewards, "myCanvasGroup", shown);
+        var reward = Ui("Reward", rewards.transform);
+        reward.SetActive(false);
+        var row = reward.AddComponent<QuestReward>();
+        Set(row, "textReward", Add<TextMeshProUGUI>("Name", reward.transform));
+        Set(row, "textItemNbReward", Add<TextMeshProUGUI>("Count", reward.transform));
+        Set(rewards, "rewardTemplate", reward);
+
+        window.questContainer = Ui("Quests", panel.transform).transform;
+        window.questTemplate = PlayerLoop.CreatePrefab("Quest");
+        Add<TextMeshProUGUI>("Heading", window.questTemplate.transform);
+        var select = window.questTemplate.AddComponent<QuestSetCurrent>();
+        select.isDisplayQuest = true;
+        select.onPointerClick = new UnityEngine.Events.UnityEvent<bool>();
+        PlayerLoop.AddPersistentListener(select.onPointerClick, rewards, nameof(QuestDisplayReward.UpdateRewardListOnUIQuestUpdate));
+
+        var tabs = new[] { QuestManager.QuestPanels.ActiveQuestsPanel, QuestManager.QuestPanels.CompletedQuestsPanel }.Select(type =>
+        {
+            var tab = Ui(type.ToString(), panel.transform).AddComponent<UIQuestSetPanelType>();
+            tab.myQuestPanel = type;
+            tab.OnTransformEnabled = new UnityEngine.Events.UnityEvent();
+            tab.OnTransformEnabled.AddListener(rewards.QuestPanelChanged);
+            return tab.gameObject;
+        }).ToArray();
+        tabs[1].SetActive(false);
+        foreach (var (tab, other, show) in new[] { (tabs[0], tabs[1], (UnityEngine.Events.UnityAction)window.ClickShowActiveQuests), (tabs[1], tabs[0], window.ClickShowCompletedQuests) })
+        {
+            var button = Ui(tab.name + "Tab", panel.transform).AddComponent<Button>();
+            button.onClick.AddListener(() => { other.SetActive(false); tab.SetActive(true); });
+            button.onClick.AddListener(show);
+        }
     }
 
     // The building menu [UICraftingBuilding: BuildingClass.OnMouseDown opens it at the building's next

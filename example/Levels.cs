@@ -229,8 +229,10 @@ public static partial class GameHost
     // Joymanda, who offers the quest FindTheKey [QuestNPCController, a controller on a non-team NPC: it
     // finds her quests by her name, gives her actor and the quest's conversation to her DialogueActor and
     // DialogueSystemTrigger and turns them and her Usable on; the party's Selector sends OnUse to her
-    // collider], and the quest's two volumes [ColliderEvent.OnTriggerEnter, for the party only, wired to
-    // QuestTriggerCustomEntry.FireQuestEntryOnEvent: an entry of FindTheKey succeeds].
+    // collider; its chat highlight (CustomEvents, turned on while her quest is offered or once its entries
+    // are done) shows the glow over her, as the inspector wires its events], and the quest's two volumes
+    // [ColliderEvent.OnTriggerEnter, for the party only, wired to QuestTriggerCustomEntry.FireQuestEntryOnEvent:
+    // an entry of FindTheKey succeeds].
     static void BuildQuestGiver(Transform level)
     {
         var npc = Child("Joymanda", level);
@@ -248,6 +250,15 @@ public static partial class GameHost
         Set(controller, "dialogueActor", npc.AddComponent<DialogueActor>());
         Set(controller, "dialogueSystemTrigger", npc.AddComponent<DialogueSystemTrigger>());
         Set(controller, "usable", npc.AddComponent<Usable>());
+        var glow = Child("ChatHighlight", npc.transform);
+        glow.SetActive(false);
+        var highlight = npc.AddComponent<CustomEvents>();
+        highlight.enabled = false;
+        highlight.OnEnableGameObject = new UnityEngine.Events.UnityEvent();
+        highlight.OnEnableGameObject.AddListener(() => glow.SetActive(true));
+        highlight.OnDisableGameObject = new UnityEngine.Events.UnityEvent();
+        highlight.OnDisableGameObject.AddListener(() => glow.SetActive(false));
+        Set(controller, "chatHightlightCustomEvent", highlight);
         npc.SetActive(true);
 
         foreach (var (name, entry) in new[] { ("OldCells", 1), ("KeyCell", 2) })
@@ -262,6 +273,43 @@ public static partial class GameHost
             Set(colliderEvent, "triggerForPlayerOnly", true);
             colliderEvent.TriggerEnter.AddListener(_ => questEntry.FireQuestEntryOnEvent());
         }
+    }
+
+    /// <summary>A place of PrisonCells where a quest's item is used, shown only while the quest is active
+    /// [QuestGameplayController]: in its volume [ColliderEvent, for the party only, → QuestItemIsUsed.
+    /// UpdatePlayerInsideTriggerVolumeEvent] the item used from a hand (a whispering item: UICharacterInGameUpdate.
+    /// GameplayItemIsUsed) while the quest is active flashes the screen and takes it [QuestItemIsUsed], and its event,
+    /// as the scene wires it, completes the quest's first entry [QuestTriggerCustomEntry], opens a door [QuestTriggerGameplay,
+    /// once] and lifts the creatures' tile weights off the passage [QuestUnlockPassage]. Returns the QuestItemIsUsed;
+    /// the door is its QuestTriggerGameplay's target.</summary>
+    public static QuestItemIsUsed BuildQuestItemPlace(Vector3 position, string quest, ResourcesEnum.QuestType item)
+    {
+        var level = LevelRoot(LevelManager.AllLevels.PrisonCells);
+        var place = Child("QuestItemPlace", level);
+        place.SetActive(false);
+        var volume = Add<BoxCollider>("Volume", place.transform);
+        volume.transform.position = position;
+        volume.size = new Vector3(3, 3, 3);
+        volume.isTrigger = true;
+        volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var used = volume.gameObject.AddComponent<QuestItemIsUsed>();
+        Relay(volume.gameObject, _ => used.UpdatePlayerInsideTriggerVolumeEvent(true), _ => used.UpdatePlayerInsideTriggerVolumeEvent(false));
+        Set(volume.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        var entry = volume.gameObject.AddComponent<QuestTriggerCustomEntry>();
+        entry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = quest, questEntry = 1, questState = QuestState.Success };
+        var door = PuzzleTrigger<QuestTriggerGameplay>("QuestTrigger", level, position, "DoorQuest");
+        door.isTriggerOnce = true;
+        door.gameObject.SetActive(true);
+        var passage = place.AddComponent<QuestUnlockPassage>();
+        Get<System.Collections.Generic.List<GameObject>>(passage, "creatureTileWeights").Add(Add<CreatureTilesWeight>("CreatureTilesWeight", place.transform).gameObject);
+        var requirement = new QuestItemIsUsed.QuestRequirement { requiredQuestName = quest, requiredQuestState = QuestState.Active, isItemRequired = true, requiredItemType = item, isTriggeringFlash = true, OnQuestItemUsed = new UnityEngine.Events.UnityEvent() };
+        requirement.OnQuestItemUsed.AddListener(entry.FireQuestEntryOnEvent);
+        requirement.OnQuestItemUsed.AddListener(door.ActivateGameplay);
+        requirement.OnQuestItemUsed.AddListener(passage.UnlockPassage);
+        used.questRequirements.Add(requirement);
+        place.AddComponent<QuestGameplayController>().questItemProperties.Add(new QuestGameplayController.QuestItemProperties { questName = quest, requestedQuestState = QuestState.Active, itemsToSpawns = { volume.gameObject } });
+        place.SetActive(true);
+        return used;
     }
 
     // ---- level objects of the combat jobs ----
@@ -1108,13 +1156,16 @@ public static partial class GameHost
     }
 
     /// <summary>A sign whose click shows its message [CustomMouseEvents.OnMouseDown → its OnMouseDownEvent, wired to
-    /// Sign.OnMouseClick as the scene wires it: the sign popup with the message's text, Messages/ + its id].</summary>
-    public static CustomMouseEvents BuildSign(string textMessageID, Vector3 position)
+    /// Sign.OnMouseClick as the scene wires it: the sign popup with the message's text, Messages/ + its id]; a quest's
+    /// sign starts its quest once read [Sign.isQuest: WaitForQuestTrigger].</summary>
+    public static CustomMouseEvents BuildSign(string textMessageID, Vector3 position, string quest = null)
     {
         var sign = Add<BoxCollider>("Sign_" + textMessageID);
         sign.gameObject.SetActive(false);
         sign.transform.position = position;
         var text = sign.gameObject.AddComponent<Sign>();
+        text.isQuest = quest != null;
+        text.questName = quest;
         Set(text, "textMessageID", textMessageID);
         Set(text, "textToDisplayMsg", Add<TMPro.TextMeshPro>("Text", sign.transform));
         var mouse = sign.gameObject.AddComponent<CustomMouseEvents>();

@@ -20,12 +20,17 @@ namespace PixelCrushers.DialogueSystem
     }
 
     /// <summary>The quest journal: while open it lists the active quests, or the completed ones (success or failure),
-    /// each as GetQuestInfo gives it.</summary>
+    /// each as GetQuestInfo gives it, and shows each as a row cloned from its template under its container, named
+    /// after the quest, its label (a TextMeshProUGUI in it) showing the quest's heading.</summary>
     public class StandardUIQuestLogWindow : MonoBehaviour
     {
         public bool isOpen { get; private set; }
         public bool isShowingActiveQuests { get; private set; } = true;
         public QuestInfo[] quests { get; private set; } = new QuestInfo[0];
+        public GameObject questTemplate;
+        public Transform questContainer;
+
+        readonly List<GameObject> rows = new List<GameObject>();
 
         public virtual void Open()
         {
@@ -54,6 +59,18 @@ namespace PixelCrushers.DialogueSystem
         {
             var states = isShowingActiveQuests ? QuestState.Active : QuestState.Success | QuestState.Failure;
             quests = QuestLog.GetAllQuests(states).Select(quest => GetQuestInfo(string.Empty, quest)).ToArray();
+            foreach (var row in rows) Destroy(row);
+            rows.Clear();
+            if (questTemplate == null) return;
+            foreach (var quest in quests)
+            {
+                var row = Instantiate(questTemplate, questContainer);
+                row.name = quest.Title;
+                row.SetActive(true);
+                var label = row.GetComponentInChildren<TextMeshProUGUI>(true);
+                if (label != null) label.text = quest.Heading.text;
+                rows.Add(row);
+            }
         }
 
         protected virtual QuestInfo GetQuestInfo(string group, string questName)

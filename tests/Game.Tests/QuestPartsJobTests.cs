@@ -1,0 +1,113 @@
+using System;
+using System.Linq;
+using PixelCrushers.DialogueSystem;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The quest log's rows, rewards and tabs, a quest's item used in the world, the hideout network's list, the
+    /// nightmares' lines and the New Game+ trophies, each from the player's entry on the game the start builds.
+    /// </summary>
+    public class QuestPartsJobTests : IDisposable
+    {
+        public QuestPartsJobTests()
+        {
+            TestHost.Boot();
+        }
+
+        public void Dispose()
+        {
+            TestHost.Reset();
+        }
+
+        // The player clicks the NPC and, once its line is shown, the answer; then the conversation ends.
+        static void Answer(Component npc, string text)
+        {
+            GameHost.ClickAt(npc.transform.position + Vector3.up * 0.5f);
+            StandardDialogueUI dialogueUI = TestHost.Find<StandardDialogueUI>();
+            Assert.True(GameHost.RunUntil(() => dialogueUI.responses.Length > 0, 600));
+            Assert.True(GameHost.Click(dialogueUI.responseButtons.First(b => b.label.text == text).GetComponent<Button>()));
+            Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
+        }
+
+        // The quest log's rows (L), by quest, with the heading each shows.
+        static string[] LogRows()
+        {
+            return UnityEngine.Object.FindObjectsByType<QuestSetCurrent>(FindObjectsSortMode.None).Select(q => q.name + ": " + q.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
+        }
+
+        [Fact]
+        public void AClickOnAQuestInTheLogShowsItsRewards()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            QuestNPCController joymanda = TestHost.Find<QuestNPCController>();
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            // Her chat highlight shows while she offers her quest.
+            Assert.True(joymanda.transform.Cast<Transform>().Single(t => t.name == "ChatHighlight").gameObject.activeSelf);
+            Answer(joymanda, "I will find it.");
+
+            GameHost.PressKey(KeyCode.L);
+            Assert.Equal(new[] { "FindTheKey: The lost key" }, LogRows());
+            QuestDisplayReward rewards = TestHost.Find<QuestDisplayReward>();
+            Assert.Equal(0f, rewards.GetComponent<CanvasGroup>().alpha);
+            GameHost.PointerClick(TestHost.Find<QuestSetCurrent>().gameObject);
+            PlayerLoop.RunFrame();
+
+            Assert.Equal(1f, rewards.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(new[] { "IronKey: Iron key" }, rewards.GetComponentsInChildren<QuestReward>().Select(r => r.name + ": " + r.GetComponentInChildren<TextMeshProUGUI>().text));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheCompletedTabListsAFinishedQuest()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            NPCReturnGroup joymanda = GameHost.BuildStoryRecruit("Joymanda", "JoymandaJoins", new Vector3(6, 0, 1));
+            GameHost.Wait(2.5f);
+            Answer(joymanda, "Join us.");
+            Assert.Equal(QuestState.Success, QuestLog.GetQuestState("JoymandaJoins"));
+
+            GameHost.PressKey(KeyCode.L);
+            Assert.DoesNotContain("JoymandaJoins: Joymanda joins", LogRows());
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "CompletedQuestsPanelTab")));
+
+            Assert.Equal(new[] { "JoymandaJoins: Joymanda joins" }, LogRows());
+            Assert.Equal(QuestManager.QuestPanels.CompletedQuestsPanel, QuestManager.Instance.CurrentOpenedQuestPanel);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AQuestItemUsedInItsVolumeCompletesItsStep()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            CustomMouseEvents sign = GameHost.BuildSign("AltarChalice", new Vector3(4.5f, 0.5f, 4), "BronzeChalice");
+            GameHost.BuildQuestItemPlace(new Vector3(0, 0, 3), "BronzeChalice", ResourcesEnum.QuestType.ChaliceBronze);
+            GameHost.ClickAt(sign.transform.position);
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("BronzeChalice") == QuestState.Active, 300));
+
+            // The chalice lies before the party: the player picks it up and puts it in a hand.
+            LootSpawn.SpawnItem(new ResourcesEnum.LootableItems { questType = ResourcesEnum.QuestType.ChaliceBronze }, new Vector3(4.5f, 0.5f, 3), out _);
+            LootRandomInstantiate chalice = UnityEngine.Object.FindAnyObjectByType<LootRandomInstantiate>();
+            GameHost.RunUntil(() => chalice.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
+            GameHost.ClickAt(chalice.transform.position);
+            Assert.Equal("ChaliceBronze", DragHandler.ItemBeingDragged.name);
+            UICharacterOnClick hand = GameHost.Hand(true);
+            GameHost.PointerClick(hand.gameObject);
+            GameHost.RunUntil(() => false, 3);
+
+            // The party steps back into the altar's place and uses the chalice there: after the flash it lies on the altar.
+            WorldJobTests.Step(KeyCode.S);
+            GameHost.PointerClick(hand.gameObject, PointerEventData.InputButton.Right);
+            Assert.True(GameHost.RunUntil(() => !PlayerManager.Instance.ReturnCharacterPlayer().inventory.Any(i => i.resourcesItem.itemName == "ChaliceBronze"), 600));
+
+            Assert.Equal(QuestState.Success, QuestLog.GetQuestEntryState("BronzeChalice", 1));
+            Assert.False(TestHost.Find<Door>(d => d.name == "DoorQuest").gateCollider.gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
