@@ -64,6 +64,7 @@ public static partial class GameHost
         BuildCharacterStats();
         BuildSpellBook();
         BuildBankPanel();
+        BuildHideoutNetwork();
         BuildDeathAndResurrection();
         BuildCompanionBarks(party);
         BuildPartyTorch(party);
@@ -342,9 +343,6 @@ public static partial class GameHost
         Add<BankManager>("BankManager");
         var hideouts = Add<HideoutManager>("HideoutManager");
         hideouts.hideoutsSO = Resources.Load<HideoutsSO>("Hideouts");
-        var hideoutList = Ui("HideoutList", hideouts.transform);
-        hideoutList.SetActive(false);
-        Set(hideouts, "uIHideoutInstantiate", hideoutList.AddComponent<UIHideoutInstantiate>());
         Add<HarvestingManager>("HarvestingManager");
         Add<NPCLocationManager>("NPCLocationManager");
         Add<LockedItemManager>("LockedItemManager");
@@ -1554,6 +1552,38 @@ public static partial class GameHost
         slot.AddComponent<Slot>().inventorySection = InventoryManager.InventorySection.Bank;
         Set(bank, "slotInstance", cell);
         grid.SetActive(true);
+    }
+
+    // The hideout network's list in the bank panel [UIHideoutInstantiate: once shown, with HideoutManager's dictionary
+    // complete, a group a network (UIHideoutNetwork) cloned from its prefab: its header (UIHideoutNetworkReferences: Areas/
+    // + the network, marked complete once each of its hideouts is unlocked in the network) and a line a hideout below it
+    // (UIHideoutLocationReferences: Areas/ + its name, marked found or not found, kept in step as hideouts are
+    // discovered); HideoutManager.ResetHideoutListOnLoad empties it on a load].
+    static void BuildHideoutNetwork()
+    {
+        var list = Ui("HideoutList", Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).bank.transform).AddComponent<UIHideoutInstantiate>();
+        var location = HideoutLine<UIHideoutLocationReferences>("HideoutLocation");
+        // [UIHideoutLocationReferences.OnEnable looks its id up] an empty string, as Unity serializes it
+        location.hideoutGUID = string.Empty;
+        var header = HideoutLine<UIHideoutNetworkReferences>("HideoutNetwork");
+        Set(header, "hideoutLocationInstance", location.gameObject);
+        var group = PlayerLoop.CreatePrefab("HideoutNetworkGroup");
+        group.AddComponent<RectTransform>();
+        Set(group.AddComponent<UIHideoutNetwork>(), "hideoutNetworkInstance", header.gameObject);
+        Set(list, "hideoutNetworkGroupInstance", group);
+        Set(Object.FindAnyObjectByType<HideoutManager>(), "uIHideoutInstantiate", list);
+    }
+
+    // A line of the hideout list: its name and its found and not-found marks.
+    static T HideoutLine<T>(string name) where T : Component
+    {
+        var line = PlayerLoop.CreatePrefab(name);
+        line.AddComponent<RectTransform>();
+        Add<TextMeshProUGUI>("Name", line.transform);
+        var marks = line.AddComponent<T>();
+        Set(marks, "spriteFoundGO", Child("Found", line.transform));
+        Set(marks, "spriteNotFoundGO", Child("NotFound", line.transform));
+        return marks;
     }
 
     // [PlayerAllDeath: when the whole team is dead, the death screen (PlayerActivation's death canvas hides it again on

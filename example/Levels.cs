@@ -1045,7 +1045,9 @@ public static partial class GameHost
     /// The door of a hideout [BankHideout: the first click inside discovers it, HideoutManager.AddHideoutToDict under
     /// its id, the hideout of Resources/Hideouts]: its click [CustomMouseEvents.onMouseDownEvent wired to
     /// CallbackOnMouseDown(true), as the scene wires it], the places inside and outside and the hideout's bank
-    /// building [myBuildingBankClass: BuildingClass with its tier states].
+    /// building [myBuildingBankClass: BuildingClass with its tier states]; inside, what unlocks it in its network once
+    /// its level is loaded [HideoutNetworkUpdates, for this door] and the hideout's furnishings, whose tier follows the
+    /// hideout's [HideoutNetworkTierIncrease: HideoutManager.HideoutHasLevelledUp, which a bank's upgrade raises].
     /// </summary>
     public static BankHideout BuildHideoutDoor(Transform level, Vector3 position, string id, Vector3 inside, Vector3 outside)
     {
@@ -1064,6 +1066,8 @@ public static partial class GameHost
             Set(door, field, point);
         }
         Set(door, "myBuildingBankClass", Building(BuildingClass.BuildingType.Bank, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, go.transform));
+        Set(Add<HideoutNetworkUpdates>("HideoutNetworkUpdates", go.transform), "bankHideout", door);
+        Building(BuildingClass.BuildingType.Bank, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier2, go.transform, "", typeof(HideoutNetworkTierIncrease)).transform.position = inside;
         var click = go.AddComponent<CustomMouseEvents>();
         click.onMouseDownEvent.AddListener(() => door.CallbackOnMouseDown(true));
         go.SetActive(true);

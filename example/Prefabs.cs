@@ -517,14 +517,14 @@ public static partial class GameHost
     // [BuildingClass: Awake sorts its tier visuals, footprints and busy tiles by their children named
     // after the tiers (SetStateGroup throws when the first two differ), FadeInNewState shows the reached
     // ones; GUIDGenerator (required) keys it in BuildingManager: a scene's building keeps its id] a building of
-    // the type, at the tier, with children Tier1 up to its top tier.
-    static BuildingClass Building(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Transform parent = null, string id = "")
+    // the type, at the tier, with children Tier1 up to its top tier; a BuildingClass or the kind given.
+    static BuildingClass Building(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Transform parent = null, string id = "", System.Type kind = null)
     {
         var go = new GameObject(type + "Building");
         go.SetActive(false);
         go.transform.SetParent(parent, false);
         go.AddComponent<GUIDGenerator>()._id = id;
-        var building = go.AddComponent<BuildingClass>();
+        var building = (BuildingClass)go.AddComponent(kind ?? typeof(BuildingClass));
         building.buildingType = type;
         building.buildingLevel = level;
         building.buildingLevelMaxCapacity = max;

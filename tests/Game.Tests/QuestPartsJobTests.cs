@@ -109,5 +109,31 @@ namespace Game.Tests
             Assert.False(TestHost.Find<Door>(d => d.name == "DoorQuest").gateCollider.gameObject.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // The bank's hideout list (B): its network's name, then each hideout's line and whether its found mark shows.
+        static string[] HideoutList()
+        {
+            UIHideoutInstantiate list = TestHost.Find<UIHideoutInstantiate>();
+            Assert.True(GameHost.RunUntil(() => list.GetComponentsInChildren<UIHideoutLocationReferences>().Any(), 10));
+            return list.GetComponentsInChildren<UIHideoutNetworkReferences>().Select(n => n.GetComponentInChildren<TextMeshProUGUI>().text)
+                .Concat(list.GetComponentsInChildren<UIHideoutLocationReferences>().Select(l => l.GetComponentInChildren<TextMeshProUGUI>().text + (l.transform.Cast<Transform>().Single(m => m.name == "Found").gameObject.activeSelf ? " (found)" : ""))).ToArray();
+        }
+
+        [Fact]
+        public void AHideoutFoundIsListedAsFound()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            BankHideout door = GameHost.BuildHideoutDoor(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells), new Vector3(4.5f, 0, 3), "HideoutPrisonCells01", new Vector3(6, 0, 3), new Vector3(3, 0, 3));
+            GameHost.PressKey(KeyCode.B);
+            Assert.Equal(new[] { "The Castle", "The cells' hideout" }, HideoutList());
+            GameHost.PressKey(KeyCode.B);
+
+            GameHost.ClickAt(door.transform.position);
+            Assert.True(GameHost.RunUntil(() => HideoutManager.Instance.ReturnIfHideoutAlreadyActivated("HideoutPrisonCells01"), 2000));
+            GameHost.PressKey(KeyCode.B);
+
+            Assert.Equal(new[] { "The Castle", "The cells' hideout (found)" }, HideoutList());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
