@@ -83,6 +83,7 @@ public static partial class GameHost
         Add<SettingsManager>("SettingsManager");
         // [PlayerMovement.IsTeamDoingSomething, each frame; LevelManager.InjectNightmareLevel]
         BuildNightmareRules(Add<NightmareManager>("NightmareManager"));
+        BuildNightmareTexts();
         // [LoadingScreen.Fade at the end of a fade to the game]
         Add<AreaManager>("AreaManager");
         // [LoadingScreen.Start at its end; AudioManager.OnEnable/Start use the mixers]
@@ -1252,6 +1253,23 @@ public static partial class GameHost
         cinematic.SetActive(false);
         Set(nightmare, "nightmareCinematicSequence", cinematic);
         Set(nightmare, "timelineAsset", new UnityEngine.Timeline.TimelineAsset { fixedDuration = 2 });
+    }
+
+    // [FireCampPlayerRest: the rest that enters a nightmare and the return from it, NightmareManager's progress:
+    // NightmareTexts.SetTextNightmareIntro shows a line of the entrance, progress, success or failure (Nightmare/ + its
+    // prefix and a number up to its count: one line each) and fades its canvas group in through its UIFade, FadeCanvas
+    // out] the nightmare's lines over the black screen, hidden until then.
+    static void BuildNightmareTexts()
+    {
+        var fade = Fade("NightmareTexts", null);
+        fade.GetComponent<CanvasGroup>().alpha = 0;
+        var texts = fade.gameObject.AddComponent<NightmareTexts>();
+        Set(texts, "TextMesh", Ui("Text", fade.transform).AddComponent<TextMeshProUGUI>());
+        Set(texts, "uIFade", fade);
+        foreach (var count in new[] { "nbOfEntranceLines", "nbOfProgressLines", "nbOfSuccessLines", "nbOfFailureLines" })
+        {
+            Set(texts, count, 1);
+        }
     }
 
     // The crafting family: the enum tables, the building menu and the camps' rest, the crafting panel,
