@@ -338,7 +338,9 @@ public static partial class GameHost
     // the boss (the BossFight creature, with its stage list, its Pounce clip and the collider that breaks
     // columns), its floor tiles
     // [BossFightManager.OnEnable], the pool of columns, each breakable [FractureMesh.MeshIsFractured →
-    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], CreatureEndGame and its patrol group. Returns the boss.
+    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], CreatureEndGame, the way on past the arena, shown once
+    // this cycle's boss is recorded killed and until its New Game+ starts [NewGameTrigger.Awake], and its patrol
+    // group. Returns the boss.
     public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
     {
         var scene = SceneManager.GetSceneByName(level.ToString());
@@ -388,6 +390,9 @@ public static partial class GameHost
             pool.Add(raise.gameObject);
         }
         arena.AddComponent<CreatureEndGame>();
+        var wayOn = Child("WayOn", arena.transform);
+        wayOn.SetActive(false);
+        Child("NewGameTrigger", arena.transform).AddComponent<NewGameTrigger>().gameObjectsToActivate.Add(wayOn);
         AddPatrolGroup(arena.transform, bossPosition);
         SceneManager.MoveGameObjectToScene(arena, scene);
         arena.SetActive(true);

@@ -15,6 +15,7 @@ public static partial class GameHost
         BuildMenuProps();
         BuildCharacterCreator(menu);
         BuildNewGamePlusProp();
+        BuildNewGamePlusTrophy();
         BuildQuitPopup();
         BuildMenuOptionButtons(menu);
         BuildMenuEnvironment();
@@ -329,6 +330,21 @@ public static partial class GameHost
         var mouse = prop.AddComponent<CustomMouseEvents>();
         Set(mouse, "ignoreMouseClickOnLoad", false);
         mouse.onMouseDownEvent.AddListener(newGamePlus.StartNewGamePlus);
+    }
+
+    // [NewGamePlusTrophy.OnEnable: a trophy a New Game+ cycle of the last save played, the boss's on the first row
+    // and its extra heads on the rows below] the trophy shelf beside the New Game+ prop, with its blank trophy and
+    // head prefabs.
+    static void BuildNewGamePlusTrophy()
+    {
+        var shelf = new GameObject("NewGamePlusTrophy");
+        shelf.SetActive(false);
+        shelf.transform.position = new Vector3(2, 1.5f, 6);
+        var trophies = shelf.AddComponent<NewGamePlusTrophy>();
+        Set(trophies, "isTrophyEnabled", true);
+        Set(trophies, "bossFightTrophy", PlayerLoop.CreatePrefab("BossFightTrophy"));
+        Set(trophies, "bossFightExtraHead", PlayerLoop.CreatePrefab("BossFightExtraHead"));
+        shelf.SetActive(true);
     }
 
     // The creator's capture buttons for developers, on the menu camera's CapturePNG (not the one used for

@@ -159,5 +159,21 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => line.GetComponent<CanvasGroup>().alpha == 0, 600));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void ASecondCycleSaveShowsItsTrophyOnTheMenu()
+        {
+            Assert.Empty(TestHost.Find<NewGamePlusTrophy>().transform.Cast<Transform>());
+            Assert.True(GameHost.NewGame("Maelis"));
+            // Saves are ordered by the second they were played at: the player plays on, then the end of the game saves
+            // its New Game+ and returns to the menu.
+            System.Threading.Thread.Sleep(1100);
+            PlayerEndGame.Instance.StartEndGame();
+            Assert.True(GameHost.RunUntil(() => UIMainMenu.Instance != null && LevelManager.Instance.IsMainMenuAvailable, 20000, true));
+
+            Assert.Equal(1, SaveGameManager.Instance.ReturnLastSaveGamePlayed()[0].currentNewGamePlusValue);
+            Assert.Equal(new[] { "BossFightTrophy(Clone)" }, TestHost.Find<NewGamePlusTrophy>().transform.Cast<Transform>().Select(t => t.name));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
