@@ -67,17 +67,21 @@ namespace Game.Tests
         public void TheCompletedTabListsAFinishedQuest()
         {
             Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.L);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "CompletedQuestsPanelTab")));
+            Assert.Empty(LogRows());
+            GameHost.PressKey(KeyCode.L);
+
+            // A companion's quest is done once she joins the party.
             NPCReturnGroup joymanda = GameHost.BuildStoryRecruit("Joymanda", "JoymandaJoins", new Vector3(6, 0, 1));
             GameHost.Wait(2.5f);
             Answer(joymanda, "Join us.");
-            Assert.Equal(QuestState.Success, QuestLog.GetQuestState("JoymandaJoins"));
-
             GameHost.PressKey(KeyCode.L);
-            Assert.DoesNotContain("JoymandaJoins: Joymanda joins", LogRows());
-            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "CompletedQuestsPanelTab")));
 
             Assert.Equal(new[] { "JoymandaJoins: Joymanda joins" }, LogRows());
             Assert.Equal(QuestManager.QuestPanels.CompletedQuestsPanel, QuestManager.Instance.CurrentOpenedQuestPanel);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "ActiveQuestsPanelTab")));
+            Assert.Empty(LogRows());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
