@@ -1,6 +1,6 @@
 // Stand-in for the Dialogue System's quest displays (QuestInfo, StandardUIQuestLogWindow, StandardUIQuestTracker,
 // StandardUIQuestTrackTemplate, QuestStateListener, QuestStateIndicator): they read the quest log and show it; the
-// quest log window keeps its list (nothing is drawn).
+// quest log window keeps its list and a row a quest cloned from its template (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using System.Linq;
