@@ -64,6 +64,7 @@ public static partial class GameHost
         BuildCharacterStats();
         BuildSpellBook();
         BuildBankPanel();
+        BuildHideoutNetwork();
         BuildDeathAndResurrection();
         BuildCompanionBarks(party);
         BuildPartyTorch(party);
@@ -82,6 +83,7 @@ public static partial class GameHost
         Add<SettingsManager>("SettingsManager");
         // [PlayerMovement.IsTeamDoingSomething, each frame; LevelManager.InjectNightmareLevel]
         BuildNightmareRules(Add<NightmareManager>("NightmareManager"));
+        BuildNightmareTexts();
         // [LoadingScreen.Fade at the end of a fade to the game]
         Add<AreaManager>("AreaManager");
         // [LoadingScreen.Start at its end; AudioManager.OnEnable/Start use the mixers]
@@ -342,9 +344,6 @@ public static partial class GameHost
         Add<BankManager>("BankManager");
         var hideouts = Add<HideoutManager>("HideoutManager");
         hideouts.hideoutsSO = Resources.Load<HideoutsSO>("Hideouts");
-        var hideoutList = Ui("HideoutList", hideouts.transform);
-        hideoutList.SetActive(false);
-        Set(hideouts, "uIHideoutInstantiate", hideoutList.AddComponent<UIHideoutInstantiate>());
         Add<HarvestingManager>("HarvestingManager");
         Add<NPCLocationManager>("NPCLocationManager");
         Add<LockedItemManager>("LockedItemManager");
@@ -821,7 +820,8 @@ public static partial class GameHost
     // the line and the speaker's name] and the response buttons, each choosing its response on a click;
     // [DialogueSystemController.Announce, DialogueManager.RefreshQuestDisplays: OnConversationEnd and
     // OnQuestStateChange reach the manager's object] QuestAlertManager beside it; [Selector: the use key on
-    // the usable object under the mouse, NPCSelector reads it] the party's selector, used with a left click.
+    // the usable object under the mouse, NPCSelector reads it] the party's selector, used with a left click;
+    // [UIQuestDialogueClose: a level load or an F9 reload ends the conversation open] on the dialogue UI.
     static void BuildDialogueManager(GameObject party)
     {
         var manager = new GameObject("Dialogue Manager");
@@ -843,6 +843,7 @@ public static partial class GameHost
             dialogueUI.responseButtons[i] = response;
         }
         controller.dialogueUI = dialogueUI;
+        dialogueUI.gameObject.AddComponent<UIQuestDialogueClose>();
         manager.AddComponent<QuestAlertManager>();
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
     }
@@ -1132,7 +1133,13 @@ public static partial class GameHost
 
     // [UIMainWindow: L shows the quest log panel and calls its canvas's UICanvasCallBack] the quest log
     // window in the main window's quest log panel, opened and closed by the callback as the inspector
-    // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones].
+    // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones, a row each cloned
+    // from its template]; a click on a row [QuestSetCurrent: QuestManager.CurrentSelectedQuest, the row's name]
+    // shows that quest's rewards [its onPointerClick wired to QuestDisplayReward.UpdateRewardListOnUIQuestUpdate:
+    // its canvas group, hidden until then, and a row a reward item (QuestReward: its name and count) cloned beside
+    // its template; no XP shown, as its tooltip says]; the Active and Completed tabs, each button showing its
+    // panel and its quests [UIQuestSetPanelType: the panel shown sets QuestManager.CurrentOpenedQuestPanel, then
+    // QuestDisplayReward.QuestPanelChanged hides the rewards of a quest chosen under the other tab].
     static void BuildQuestLog()
     {
         var panel = MainWindowPanel("QuestLog").gameObject;
@@ -1140,6 +1147,41 @@ public static partial class GameHost
         var callback = panel.AddComponent<UICanvasCallBack>();
         callback.CanvasIsEnabled.AddListener(window.Open);
         callback.CanvasIsDisabled.AddListener(window.Close);
+
+        var rewards = Ui("Rewards", panel.transform).AddComponent<QuestDisplayReward>();
+        var shown = rewards.GetComponent<CanvasGroup>();
+        shown.alpha = 0;
+        Set(rewards, "myCanvasGroup", shown);
+        var reward = Ui("Reward", rewards.transform);
+        reward.SetActive(false);
+        var row = reward.AddComponent<QuestReward>();
+        Set(row, "textReward", Add<TextMeshProUGUI>("Name", reward.transform));
+        Set(row, "textItemNbReward", Add<TextMeshProUGUI>("Count", reward.transform));
+        Set(rewards, "rewardTemplate", reward);
+
+        window.questContainer = Ui("Quests", panel.transform).transform;
+        window.questTemplate = PlayerLoop.CreatePrefab("Quest");
+        Add<TextMeshProUGUI>("Heading", window.questTemplate.transform);
+        var select = window.questTemplate.AddComponent<QuestSetCurrent>();
+        select.isDisplayQuest = true;
+        select.onPointerClick = new UnityEngine.Events.UnityEvent<bool>();
+        PlayerLoop.AddPersistentListener(select.onPointerClick, rewards, nameof(QuestDisplayReward.UpdateRewardListOnUIQuestUpdate));
+
+        var tabs = new[] { QuestManager.QuestPanels.ActiveQuestsPanel, QuestManager.QuestPanels.CompletedQuestsPanel }.Select(type =>
+        {
+            var tab = Ui(type.ToString(), panel.transform).AddComponent<UIQuestSetPanelType>();
+            tab.myQuestPanel = type;
+            tab.OnTransformEnabled = new UnityEngine.Events.UnityEvent();
+            tab.OnTransformEnabled.AddListener(rewards.QuestPanelChanged);
+            return tab.gameObject;
+        }).ToArray();
+        tabs[1].SetActive(false);
+        foreach (var (tab, other, show) in new[] { (tabs[0], tabs[1], (UnityEngine.Events.UnityAction)window.ClickShowActiveQuests), (tabs[1], tabs[0], window.ClickShowCompletedQuests) })
+        {
+            var button = Ui(tab.name + "Tab", panel.transform).AddComponent<Button>();
+            button.onClick.AddListener(() => { other.SetActive(false); tab.SetActive(true); });
+            button.onClick.AddListener(show);
+        }
     }
 
     // The building menu [UICraftingBuilding: BuildingClass.OnMouseDown opens it at the building's next
@@ -1211,6 +1253,23 @@ public static partial class GameHost
         cinematic.SetActive(false);
         Set(nightmare, "nightmareCinematicSequence", cinematic);
         Set(nightmare, "timelineAsset", new UnityEngine.Timeline.TimelineAsset { fixedDuration = 2 });
+    }
+
+    // [FireCampPlayerRest: the rest that enters a nightmare and the return from it, NightmareManager's progress:
+    // NightmareTexts.SetTextNightmareIntro shows a line of the entrance, progress, success or failure (Nightmare/ + its
+    // prefix and a number up to its count: one line each) and fades its canvas group in through its UIFade, FadeCanvas
+    // out] the nightmare's lines over the black screen, hidden until then.
+    static void BuildNightmareTexts()
+    {
+        var fade = Fade("NightmareTexts", null);
+        fade.GetComponent<CanvasGroup>().alpha = 0;
+        var texts = fade.gameObject.AddComponent<NightmareTexts>();
+        Set(texts, "TextMesh", Ui("Text", fade.transform).AddComponent<TextMeshProUGUI>());
+        Set(texts, "uIFade", fade);
+        foreach (var count in new[] { "nbOfEntranceLines", "nbOfProgressLines", "nbOfSuccessLines", "nbOfFailureLines" })
+        {
+            Set(texts, count, 1);
+        }
     }
 
     // The crafting family: the enum tables, the building menu and the camps' rest, the crafting panel,
@@ -1511,6 +1570,38 @@ public static partial class GameHost
         slot.AddComponent<Slot>().inventorySection = InventoryManager.InventorySection.Bank;
         Set(bank, "slotInstance", cell);
         grid.SetActive(true);
+    }
+
+    // The hideout network's list in the bank panel [UIHideoutInstantiate: once shown, with HideoutManager's dictionary
+    // complete, a group a network (UIHideoutNetwork) cloned from its prefab: its header (UIHideoutNetworkReferences: Areas/
+    // + the network, marked complete once each of its hideouts is unlocked in the network) and a line a hideout below it
+    // (UIHideoutLocationReferences: Areas/ + its name, marked found or not found, kept in step as hideouts are
+    // discovered); HideoutManager.ResetHideoutListOnLoad empties it on a load].
+    static void BuildHideoutNetwork()
+    {
+        var list = Ui("HideoutList", Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).bank.transform).AddComponent<UIHideoutInstantiate>();
+        var location = HideoutLine<UIHideoutLocationReferences>("HideoutLocation");
+        // [UIHideoutLocationReferences.OnEnable looks its id up] an empty string, as Unity serializes it
+        location.hideoutGUID = string.Empty;
+        var header = HideoutLine<UIHideoutNetworkReferences>("HideoutNetwork");
+        Set(header, "hideoutLocationInstance", location.gameObject);
+        var group = PlayerLoop.CreatePrefab("HideoutNetworkGroup");
+        group.AddComponent<RectTransform>();
+        Set(group.AddComponent<UIHideoutNetwork>(), "hideoutNetworkInstance", header.gameObject);
+        Set(list, "hideoutNetworkGroupInstance", group);
+        Set(Object.FindAnyObjectByType<HideoutManager>(), "uIHideoutInstantiate", list);
+    }
+
+    // A line of the hideout list: its name and its found and not-found marks.
+    static T HideoutLine<T>(string name) where T : Component
+    {
+        var line = PlayerLoop.CreatePrefab(name);
+        line.AddComponent<RectTransform>();
+        Add<TextMeshProUGUI>("Name", line.transform);
+        var marks = line.AddComponent<T>();
+        Set(marks, "spriteFoundGO", Child("Found", line.transform));
+        Set(marks, "spriteNotFoundGO", Child("NotFound", line.transform));
+        return marks;
     }
 
     // [PlayerAllDeath: when the whole team is dead, the death screen (PlayerActivation's death canvas hides it again on
