@@ -93,13 +93,13 @@ public class UICraftingButtonSwitchText : MonoBehaviour
             }
             else
             {
-                TextMeshProUGUI.text = I2.Loc.LocalizationManager.GetTranslation(UICraftingTextTemplate.instance.uncraftingText, true);
+                TextMeshProUGUI.text = I2.Loc.LocalizationManager.GetTranslation(UICraftingTextTemplate.instance.craftingText, true);
             }
 
             // With several ingredients the state follows the station alone: Enchanting at an
-            // enchanting station, Uncrafting everywhere else.
+            // enchanting station, a blind craft everywhere else.
             UIManualCrafting.ManualCraftingState = UICraftingCategory.CraftingToolRequirement == ResourcesEnum.CraftingToolRequirement.Enchanting ? 
-                UIManualCrafting.ManualCraftingEnumState.Enchanting : UIManualCrafting.ManualCraftingEnumState.Uncrafting;
+                UIManualCrafting.ManualCraftingEnumState.Enchanting : UIManualCrafting.ManualCraftingEnumState.BlindCraft;
         }
     }
 }

@@ -99,7 +99,7 @@ public class UICraftingItemConfirmation : MonoBehaviour
 
         // Enchanting wins over the manual and regular branches, but only at a crafting building
         // whose required tool is Enchanting.
-        if (PlayerCraftingLocation.instance.IsPlayerCraftingBuilding && PlayerManager.CraftingToolRequiredForPlayer == ResourcesEnum.CraftingToolRequirement.Enchanting && UIEnchantCrafting.IsRecipeEnchanting)
+        if (PlayerCraftingLocation.instance != null && PlayerCraftingLocation.instance.IsPlayerCraftingBuilding && PlayerManager.CraftingToolRequiredForPlayer == ResourcesEnum.CraftingToolRequirement.Enchanting && UIEnchantCrafting.IsRecipeEnchanting)
         {
             StartEnchantingRecipe();
         }

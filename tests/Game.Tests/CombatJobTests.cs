@@ -205,6 +205,8 @@ namespace Game.Tests
         [Fact]
         public void TheBossPounceRaisesColumnsOnThePartyABrokenColumnReturnsToThePoolAndTheBossDeathEndsTheGame()
         {
+            // The boss's rolls (leaving combat among them) follow a seed under which it pounces twice.
+            UnityEngine.Random.InitState(1);
             TestHost.NewGame("Sword");
             GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
             // The rift's arena: its area on the tile ahead.

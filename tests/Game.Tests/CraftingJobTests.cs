@@ -271,6 +271,67 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The manual tab, open with the items dropped in its slots one after the other.
+        static void InManualSlots(params string[] items)
+        {
+            UICraftingRecipeTabs.Instance.customCrafting.isOn = true;
+            GameHost.RunUntil(() => false, 3);
+            for (int i = 0; i < items.Length; i++) DropInSlot(items[i], i);
+            GameHost.RunUntil(() => false, 2);
+        }
+
+        [Fact]
+        public void ThePlanksIngredientsInTheManualSlotsAtTheWoodworkingStationBlindCraftItsRecipe()
+        {
+            TestHost.Carry("Wood", 5);
+            TestHost.Carry("Rock", 2);
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+            InManualSlots("Wood", "Rock");
+
+            Assert.Equal("Craft", CraftButton.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+
+            Assert.Contains(ResourceManager.Instance.resourcesItemsFoundRecipe, r => r.itemName == "Plank");
+            Assert.Equal((0, 0, 0), (Count(hero, "Wood"), Count(hero, "Rock"), Count(hero, "Plank")));
+            Assert.False(ResourceInProgress.IsResourceInProgress);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Before any station was entered, C opens the crafting panel: a pair that makes no recipe fizzles.
+        [Fact]
+        public void APairThatMakesNoRecipeFizzlesInTheManualSlotsBeforeAnyStation()
+        {
+            TestHost.Carry("Wood");
+            TestHost.Carry("BoneShard");
+            GameHost.PressKey(KeyCode.C);
+            InManualSlots("Wood", "BoneShard");
+
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+
+            Assert.Contains("The recipe fizzled: nothing was made.", TestHost.Messages());
+            Assert.Equal((0, 0), (Count(hero, "Wood"), Count(hero, "BoneShard")));
+            Assert.False(ResourceInProgress.IsResourceInProgress);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnIronSwordAloneInTheManualSlotsAtTheForgeIsSalvagedIntoItsParts()
+        {
+            TestHost.Carry("IronSword");
+            EnterStation(Station.Blacksmith);
+            OpenRecipes();
+            InManualSlots("IronSword");
+
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+
+            Assert.Equal((0, 2, 1), (Count(hero, "IronSword"), Count(hero, "FragmentIronSmall"), Count(hero, "Wood")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void ABoneShardOnTheCursorMendsTheBrokenObjectThatNeedsIt()
         {

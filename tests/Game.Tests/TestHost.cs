@@ -26,8 +26,9 @@ namespace Game.Tests
         {
             PlayerLoop.Reset();
             // Statics the game keeps for the whole run: a fresh start has no characters yet, no save loaded and the
-            // console closed.
+            // console closed, and no crafting station entered yet.
             PlayerManager.AreCharactersCreated = false;
+            PlayerCraftingLocation.instance = null;
             SaveGameManager.CurrentSaveGameStats.Clear();
             SaveGameManager.CurrentSaveGameName = string.Empty;
             ConsoleCommandUI.IsConsoleCommandOpened = false;
