@@ -189,13 +189,14 @@ public static partial class GameHost
         body.height = 3;
         // [the engine's trigger contacts: the party's colliders belong to its body, moved by PlayerMovement]
         player.AddComponent<Rigidbody>().isKinematic = true;
+        // [SimpleSmoothMouseLook: the look's end sets the holder, the camera's parent, back to the party's place]
         var holder = Child("CameraHolder", player.transform);
-        // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
-        holder.transform.localPosition = new Vector3(0, 1.5f, 0);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
         var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
         AddPostProcessVolume(look);
         look.transform.SetParent(holder.transform, false);
+        // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
+        look.transform.localPosition = new Vector3(0, 1.5f, 0);
         var mouseLook = look.AddComponent<SimpleSmoothMouseLook>();
         Set(movement, "simpleSmoothMouseLook", mouseLook);
         Set(mouseLook, "CameraShaker", holder.AddComponent<EZCameraShake.CameraShaker>());
@@ -890,7 +891,8 @@ public static partial class GameHost
         callBack.CanvasIsDisabled.AddListener(page.OnCanvasDisable);
         var empty = panel.AddComponent<JournalEmptyPanel>();
         Set(empty, "journalPanelToHide", chapters.gameObject);
-        var message = Add<TextMeshProUGUI>("NoEntry", panel.transform);
+        var message = Localized("NoEntry", panel.transform);
+        message.text = "Journal/NoEntry";
         message.gameObject.SetActive(false);
         Set(empty, "defaultTextMsg", message);
         callBack.CanvasIsEnabled.AddListener(empty.OnCanvasEnabled);

@@ -66,9 +66,10 @@ public static partial class GameHost
         box.size = max - min;
         container.boxCollider = box;
         // [AreaLocation.OnEnable: the party at the spawn point stands in it, PlayerManager.AreaLocationName, which a save
-        // records] the cells' area over the whole level
-        if (level == LevelManager.AllLevels.PrisonCells)
-            BuildAreaLocation(box.transform.position, AreaLocation.AreaLocationName.PrisonCells, AreaLocation.AreaType.Interior).GetComponent<BoxCollider>().size = box.size;
+        // records; its banner names it] the level's area, of its name, over the whole level (the castle's outdoors)
+        var area = (AreaLocation.AreaLocationName)Enum.Parse(typeof(AreaLocation.AreaLocationName), level.ToString());
+        var type = level == LevelManager.AllLevels.CastleCourtyard ? AreaLocation.AreaType.Exterior : AreaLocation.AreaType.Interior;
+        BuildAreaLocation(box.transform.position, area, type, level).GetComponent<BoxCollider>().size = box.size;
         if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
@@ -177,10 +178,13 @@ public static partial class GameHost
     // letter moves on a right click [QuickSetLetterPosition.OnPointerDown]); its timer labels, result
     // label, Exit and Force Hack buttons. [Sudoku.Start] clones its first cell (an input field with its
     // placeholder and text, children 0 and 1) into the grid of the GridLayoutGroup's constraint count;
-    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku].
+    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku]. The canvas's raycaster finds the panels under the mouse
+    // [UIUtils.IsCursorOverUserInterface: a right click there starts no camera look].
     static void BuildMiniPuzzles(Transform level)
     {
         var canvas = Ui("PuzzleCanvas", level);
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<GraphicRaycaster>();
         var findWord = Ui("FindWord", canvas.transform);
         findWord.SetActive(false);
         var puzzle = findWord.AddComponent<FindWord>();

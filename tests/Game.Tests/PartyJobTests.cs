@@ -156,6 +156,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.J);
             TextMeshProUGUI noEntry = GameHost.Get<TextMeshProUGUI>(TestHost.Find<JournalEmptyPanel>(), "defaultTextMsg");
             Assert.True(noEntry.gameObject.activeSelf);
+            Assert.Equal("Your journal is empty.", noEntry.text);
             Assert.False(TestHost.Find<JournalAddChapter>().gameObject.activeSelf);
             GameHost.PressKey(KeyCode.J);
 

@@ -178,12 +178,17 @@ namespace Game.Tests
             return TestHost.Find<FindWord>();
         }
 
-        // A right click on a letter, delivered as the event system does in the frame the button goes down.
+        // A right click on a letter, the mouse over it (moving a little while the button is held), delivered as the
+        // event system does in the frame the button goes down.
         static void RightClick(QuickSetLetterPosition letter)
         {
+            PlayerLoop.SetMousePosition(letter.transform.position);
+            PlayerLoop.RunFrame();
             PlayerLoop.SetKey(KeyCode.Mouse1, true);
             PlayerLoop.RunFrame();
             letter.OnPointerDown(new PointerEventData(EventSystem.current));
+            PlayerLoop.SetMousePosition(letter.transform.position + new Vector3(10, 5, 0));
+            PlayerLoop.RunFrame();
             PlayerLoop.SetKey(KeyCode.Mouse1, false);
             PlayerLoop.RunFrame();
         }
@@ -207,6 +212,7 @@ namespace Game.Tests
             Play();
             var states = new List<Puzzles.PuzzleState>();
             FindWord puzzle = OpenFindWord(states);
+            Quaternion view = Camera.main.transform.rotation;
             try
             {
                 foreach (var slot in puzzle.WordToComplete.Where(s => s.Value == 0).Select(s => s.Key).ToList())
@@ -221,6 +227,9 @@ namespace Game.Tests
 
             Assert.Equal(new[] { Puzzles.PuzzleState.Completed }, states);
             Assert.Equal("Access Granted!", Text(GameHost.Get<TextMeshProUGUI>(puzzle, "accessCode")));
+            // The right clicks over the panel's letters, on the UI, turned no camera.
+            Assert.Equal(0f, Quaternion.Angle(view, Camera.main.transform.rotation), 2);
+            Assert.False(PlayerMovement.Instance.GetComponentInChildren<SimpleSmoothMouseLook>().isCameraMovingBack);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -439,6 +448,11 @@ namespace Game.Tests
                 Assert.True(GameHost.WaitForLevel());
                 GameHost.Wait(1);
                 Assert.Equal((spawn, level), (PlayerMovement.Instance.transform.position, ScenesManager.Instance.ReturnPlayerCurrentLevel()));
+                // The party stands in the level's area: its banner names it, and F5 there records it.
+                TextMeshProUGUI banner = NewAreaDiscovered.Instance.GetComponentInChildren<TextMeshProUGUI>();
+                Assert.True(GameHost.RunUntil(() => NewAreaDiscovered.Instance.gameObject.activeSelf && banner.text == I2.Loc.LocalizationManager.GetTranslation("Areas/" + level)));
+                GameHost.PressKey(KeyCode.F5);
+                Assert.Equal(level.ToString(), SaveGameManager.CurrentSaveGameStats.Single(s => s.isQuickSave).currentAreaName.ToString());
             }
             Assert.Empty(PlayerLoop.Exceptions);
         }

@@ -78,7 +78,7 @@ namespace Game.Tests
             Assert.True(Visited(6, 0, 3) && Visited(3, 0, 6));
             Assert.False(Visited(9, 0, 3));
 
-            // Holding the right button and moving the mouse turns the camera; letting go brings it back.
+            // Holding the right button and moving the mouse turns the camera; letting go brings it back, at the eye's height.
             SimpleSmoothMouseLook look = Party.GetComponentInChildren<SimpleSmoothMouseLook>();
             PlayerLoop.SetKey(KeyCode.Mouse1, true);
             for (int i = 1; i <= 10; i++)
@@ -89,6 +89,7 @@ namespace Game.Tests
             Assert.InRange(look.transform.localEulerAngles.y, 30f, 180f);
             PlayerLoop.SetKey(KeyCode.Mouse1, false);
             Assert.True(GameHost.RunUntil(() => !look.isCameraMovingBack && Quaternion.Angle(look.transform.localRotation, Quaternion.identity) < 0.5f));
+            Assert.Equal(1.5f, look.transform.position.y, 3);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
