@@ -229,9 +229,12 @@ public static partial class GameHost
         Set(activation, "deathCanvas", Ui("DeathCanvas", mainCanvas.transform));
         Set(activation, "gridMap", Ui("GridMap", mainCanvas.transform));
         Set(activation, "characterInventoryRenderGroup", new GameObject("CharacterInventoryRenderGroup"));
-        Set(activation, "OptionsMenuBackgroundImage", Fade("OptionsMenuBackground", mainCanvas.transform).gameObject.AddComponent<Image>());
+        var background = Fade("OptionsMenuBackground", mainCanvas.transform).gameObject.AddComponent<Image>();
+        background.enabled = false; // off until the options show it, as each load leaves it [PlayerActivation.cs:102]
+        Set(activation, "OptionsMenuBackgroundImage", background);
         var windows = Ui("CanvasWindowsMain", mainCanvas.transform);
         var windowsMain = windows.AddComponent<UICanvasWindowsMain>();
+        windows.AddComponent<GraphicRaycaster>(); // the window's own canvas takes the pointer [UICanvasWindowsMain.DisableCanvas turns it off]
         windowsMain.uICharacter3DActivation = windows.AddComponent<UICharacter3DActivation>();
         Set(activation, "uICanvasWindowsMain", windowsMain);
         return gameCanvas.transform;
@@ -247,8 +250,11 @@ public static partial class GameHost
         mainCanvas.AddComponent<Canvas>();
         // [UICanvasManager.OnEnable: CanvasScaler, whose reference resolution the map's note tooltip reads]
         mainCanvas.AddComponent<CanvasScaler>();
+        // [EventSystem: the pointer's enter and exit (UIToolTip), UIUtils.IsCursorOverUserInterface] its graphics take the pointer
+        mainCanvas.AddComponent<GraphicRaycaster>();
         var canvasManager = mainCanvas.AddComponent<UICanvasManager>();
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
+        sign.SetActive(false); // until a sign shows it [UICanvasManager.cs:111]
         Set(canvasManager, "signPopupMessage", sign);
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
         Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
@@ -496,7 +502,7 @@ public static partial class GameHost
         Set(newArea, "audioSource", banner.AddComponent<AudioSource>());
         Set(newArea, "uISetPosition", banner.AddComponent<UISetPosition>());
         Fade("Fade", banner.transform);
-        Ui("AreaName", banner.transform).AddComponent<TextMeshProUGUI>();
+        Ui("AreaName", banner.transform).AddComponent<TextMeshProUGUI>().raycastTarget = false; // a caption over the view takes no pointer
     }
 
     // [BindingStone.BindingStoneActivatedOpenMenu → UIBindingStoneWindow] the travel window, its panel
@@ -700,6 +706,7 @@ public static partial class GameHost
         window.windowPanel = windowsMain.gameObject;
         window.windowPanelCanvas = windowsMain.GetComponent<Canvas>();
         var tabs = Ui("Tabs", windowsMain.transform);
+        Place(tabs, 0, 400); // a row along the window's top
         var tooltip = TooltipPrefab();
         foreach (var key in new[] { "inventory", "skills", "spells", "journal", "crafting", "questLog" })
         {
@@ -707,7 +714,9 @@ public static partial class GameHost
             panel.SetActive(false);
             Set(window, key, panel);
             Set(window, key + "Canvas", panel.AddComponent<Canvas>());
+            panel.AddComponent<GraphicRaycaster>(); // its own canvas takes the pointer
             var tab = Ui(panel.name, tabs.transform);
+            Place(tab, -250 + 100 * tabs.transform.childCount, 0);
             tab.AddComponent<Image>();
             HudTooltip(tab, tooltip);
             Set(window, key + "QuickButton", tab.AddComponent<Toggle>());
@@ -739,6 +748,7 @@ public static partial class GameHost
         foreach (var button in new[] { "bank", "characters", "option" })
         {
             var quick = Ui(button + "QuickButton", gameCanvas);
+            Place(quick, 510 + 100 * System.Array.IndexOf(new[] { "bank", "characters", "option" }, button), 470); // along the screen's top right
             quick.AddComponent<Image>();
             Set(window, button + "QuickButton", quick.AddComponent<Button>());
         }
@@ -777,6 +787,7 @@ public static partial class GameHost
     static void BuildPartyPortraits(Transform gameCanvas)
     {
         var portraits = Ui("PartyPortraits", gameCanvas).AddComponent<UICharacterInGamePosition>();
+        Place(portraits.gameObject, 660, -210); // the 2x2 slots (UICharacterInGamePosition.characterPositions) in the screen's bottom right corner
         // [UICharacterWeaponUpdate finds the portraits by their tag]
         portraits.tag = Tag(TagsList.TagsLists.CharactersTeamGroup);
         Set(portraits, "characterInGamePrefab", CharacterInGamePrefab());
@@ -909,7 +920,9 @@ public static partial class GameHost
         {
             Add<Button>(direction.ToString(), prefab.transform).gameObject.AddComponent<UIButtonDirection>().currentButtonDirection = direction;
         }
-        Ui("CharacterSelector", window.transform).AddComponent<UICharacterIconCreation>().characterPrefab = prefab;
+        var selector = Ui("CharacterSelector", window.transform);
+        Place(selector, -860, 0); // at the screen's left edge
+        selector.AddComponent<UICharacterIconCreation>().characterPrefab = prefab;
     }
 
     // [HintManager.PlayHintBark: the hint conversation barked through its trigger, spoken by the party's
@@ -1013,6 +1026,7 @@ public static partial class GameHost
     static void BuildCameraSliders(Transform mainCanvas)
     {
         var sliders = Ui("CameraSliders", mainCanvas);
+        Place(sliders, -860, 440); // in the screen's top left corner
         var fov = sliders.AddComponent<FOVSlider>();
         Set(fov, "sliderFOV", CameraSlider("FOV", sliders.transform, 30, 120));
         Set(fov, "valueFOV", Add<TextMeshProUGUI>("FOVValue", sliders.transform));
@@ -1534,6 +1548,7 @@ public static partial class GameHost
         Set(setup, "DialogueDatabase", Resources.Load<DialogueDatabase>("DialogueDatabase"));
         setup.barkUI = Ui("CompanionBarkUI", Get<GameObject>(Object.FindAnyObjectByType<PlayerActivation>(), "gameCanvas").transform).AddComponent<StandardBarkUI>();
         setup.barkUI.barkText = Add<TextMeshProUGUI>("BarkText", setup.barkUI.transform);
+        setup.barkUI.barkText.raycastTarget = false; // a caption over the view takes no pointer
         foreach (var npc in Resources.LoadAll<NPCsSO>("NPCs"))
         {
             var bark = new GameObject(npc.myItem.npcName + "Barks");

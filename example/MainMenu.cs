@@ -134,6 +134,7 @@ public static partial class GameHost
         BuildTraitRows(traitManager, menu);
 
         var buttons = creator.AddComponent<UIButtonsCustomization>();
+        Set(buttons, "uICharacterRotate", Object.FindAnyObjectByType<UICharacterRotate>());
         Set(buttons, "characterPanels", new[] { appearance, stats, traits });
         Set(buttons, "buttonBack", Ui("Back", creator.transform));
         Set(buttons, "buttonNext", Ui("Next", creator.transform));
@@ -168,6 +169,7 @@ public static partial class GameHost
     static void BuildTraitRows(UICharacterTraitManager traitManager, UIMainMenu menu)
     {
         menu.gameObject.AddComponent<Canvas>();
+        menu.gameObject.AddComponent<GraphicRaycaster>(); // the menu's graphics take the pointer
         menu.gameObject.tag = Tag(TagsList.TagsLists.Canvas);
         Set(traitManager, "counterTrait", Ui("Counter", traitManager.transform).AddComponent<TextMeshProUGUI>());
         Set(traitManager, "insertTraitAboveTr", Ui("InsertAbove", traitManager.transform).transform);
@@ -357,6 +359,7 @@ public static partial class GameHost
         var assets = Object.FindAnyObjectByType<AssetsManager>();
         assets.myCharactersAssets = new System.Collections.Generic.List<GameObject> { CharacterPartsPrefab("Male"), CharacterPartsPrefab("Female") };
         var model = new GameObject("CharacterModel");
+        BuildCharacterRotate(model.transform);
         var races = assets.myCharactersAssets.ConvertAll(prefab => Object.Instantiate(prefab, model.transform));
         races[1].SetActive(false);
         Set(Picker<UICharacterSelectRace>("Race", appearance.transform), "allRaces", races);
@@ -380,6 +383,18 @@ public static partial class GameHost
         Picker<UICharacterSelectShoulders>("Shoulders", rows);
         Picker<UICharacterSelectBodyPaint>("BodyPaint", rows);
         BuildColorPicker(appearance, model);
+    }
+
+    // [UICharacterRotate: in the creator, holding the left button over its collider and dragging turns the model; the
+    // creator's steps reset it when the character is made, UIButtonsCustomization.cs:153] the model and the collider
+    // around it before the menu camera's creator view (CameraCinematic.cameraEndPos, looking ahead).
+    static void BuildCharacterRotate(Transform model)
+    {
+        model.position = new Vector3(11.5f, -1.3f, 2.5f);
+        var rotate = Add<UICharacterRotate>("CharacterRotate");
+        rotate.transform.position = model.position + Vector3.up;
+        rotate.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        rotate._pivot = model;
     }
 
     // [AssetsManager.myCharactersAssets] a body of the character model (blank parts): its renderer, whose material

@@ -271,6 +271,7 @@ public static partial class GameHost
         foreach (var hand in new[] { "Left", "Right" })
         {
             var button = Ui(hand + "Hand", portrait.transform);
+            Place(button, hand == "Left" ? -45 : 45, -80); // side by side below the picture
             var onClick = button.AddComponent<UICharacterOnClick>();
             onClick.isRightHandSlot = hand == "Right";
             Set(onClick, hand.ToLower() + "HandShortcut", Add<TextMeshProUGUI>("Shortcut", button.transform));
@@ -291,7 +292,10 @@ public static partial class GameHost
             twoHand.gameObject.SetActive(false);
             Set(update, "twoHand" + hand + "Panel", twoHand.gameObject);
             Set(update, "twoHand" + hand + "PanelImage", twoHand);
-            Set(update, "feedbackAttackText" + hand, Add<TextMeshProUGUI>("Feedback", button.transform).gameObject);
+            var feedback = Add<TextMeshProUGUI>("Feedback", button.transform);
+            Set(update, "feedbackAttackText" + hand, feedback.gameObject);
+            // The item's overlays take no pointer: hovering the hand hovers its item
+            foreach (var overlay in new Graphic[] { background, Get<Image>(update, hand.ToLower() + "HandUsePanel"), twoHand, feedback }) overlay.raycastTarget = false;
         }
         var bothHands = Add<Image>("BothHandUsePanel", portrait.transform);
         bothHands.gameObject.SetActive(false);
@@ -328,7 +332,9 @@ public static partial class GameHost
         var slashes = prefab.AddComponent<PlayerSlashes>();
         foreach (var slash in new[] { "slashLeft", "slashRight", "slashUp" })
         {
-            Set(slashes, slash, Add<Image>(slash, prefab.transform).gameObject);
+            var image = Add<Image>(slash, prefab.transform);
+            image.raycastTarget = false; // an effect over the view takes no pointer
+            Set(slashes, slash, image.gameObject);
         }
         foreach (var effect in new[] { "shieldEffect", "magicalEffect", "regularEffect", "fireEffect", "iceEffect", "poisonEffect", "lightEffect" })
         {

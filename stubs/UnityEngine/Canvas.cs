@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Canvas: the root of a UI tree; its settings are kept, nothing is drawn.
+// Stand-in for UnityEngine.Canvas: the root of a UI tree; its settings are kept, nothing is drawn; a root overlay
+// canvas covers the screen.
 namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
@@ -15,6 +16,21 @@ namespace UnityEngine
         public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
         public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
+
+        // A root canvas (none above it) drawn over the screen covers it, its centre at the screen's centre, one unit a
+        // pixel (the scaler's constant pixel size), as Unity lays it out; its elements' screen rectangles follow from
+        // it. Returns whether this canvas is a root one.
+        internal bool CoverScreen()
+        {
+            for (var t = transform.parent; t != null; t = t.parent)
+                if (t.GetComponent<Canvas>() != null) return false;
+            if (m_RenderMode == RenderMode.ScreenSpaceOverlay && transform is RectTransform rect)
+            {
+                rect.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+                rect.sizeDelta = new Vector2(Screen.width, Screen.height);
+            }
+            return true;
+        }
 
         // Layout is not computed and nothing is drawn, so no canvas has pending work to bring up to date.
         public static void ForceUpdateCanvases() { }

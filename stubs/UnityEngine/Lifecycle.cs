@@ -1,5 +1,5 @@
 // Stand-in engine internals (not Unity API): the object registry and the script lifecycle that Unity runs
-// (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnPreRender/OnPostRender, OnGUI, OnDisable, OnDestroy),
+// (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, the mouse's hover, OnPreRender/OnPostRender, OnGUI, OnDisable, OnDestroy),
 // called by reflection.
 using System;
 using System.Collections.Generic;
@@ -382,6 +382,7 @@ namespace UnityEngine
                 ResumeCoroutines(Coroutine.Wait.FixedUpdate);
             }
             Time.EndFixedSteps();
+            MouseEvents.Send();
 
             RunStarts();
             CallEach(FrameMessage.Update);
@@ -470,6 +471,7 @@ namespace UnityEngine
             Invokers.Clear();
             Exceptions.Clear();
             Physics.ResetContacts();
+            MouseEvents.Reset();
             s_Suspended = 0;
             DropDestroyedListeners();
         }

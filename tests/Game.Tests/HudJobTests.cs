@@ -117,21 +117,24 @@ namespace Game.Tests
         [Fact]
         public void HoveringATabOrAHandsItemShowsItsTooltipUntilThePointerLeaves()
         {
-            GameObject inventoryTab = Tab("Inventory");
-            PlayerLoop.SendMessage(inventoryTab, "OnPointerEnter", new PointerEventData(null));
+            // I shows the main window with its tabs.
+            GameHost.PressKey(KeyCode.I);
+            GameHost.MoveMouseTo((RectTransform)Tab("Inventory").transform);
             PlayerLoop.RunFrame();
             Assert.Equal(new[] { "Inventory" }, Tooltips());
 
-            PlayerLoop.SendMessage(inventoryTab, "OnPointerExit", new PointerEventData(null));
-            PlayerLoop.RunFrame();
+            GameHost.MoveMouseAway();
             Assert.Empty(Tooltips());
+            GameHost.PressKey(KeyCode.I);
 
             // The item in a hand names itself (its term under the path of its class, Weapon/Sword).
             TestHost.Carry("Sword");
-            GameObject sword = GameHost.PutInHand("Sword", true).GetComponentInChildren<UIToolTip>().gameObject;
-            PlayerLoop.SendMessage(sword, "OnPointerEnter", new PointerEventData(null));
+            Transform sword = GameHost.PutInHand("Sword", true).GetComponentInChildren<UIToolTip>().transform;
+            GameHost.MoveMouseTo((RectTransform)sword);
             PlayerLoop.RunFrame();
             Assert.Equal(new[] { "Sword" }, Tooltips("Sword"));
+            GameHost.MoveMouseAway();
+            Assert.Empty(Tooltips("Sword"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -141,7 +144,8 @@ namespace Game.Tests
             SettingsManager.CurrentPlayerGlobalSettings.disableTooltips = true;
             try
             {
-                PlayerLoop.SendMessage(Tab("Inventory"), "OnPointerEnter", new PointerEventData(null));
+                GameHost.PressKey(KeyCode.I);
+                GameHost.MoveMouseTo((RectTransform)Tab("Inventory").transform);
                 PlayerLoop.RunFrame();
             }
             finally

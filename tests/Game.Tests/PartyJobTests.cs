@@ -281,7 +281,7 @@ namespace Game.Tests
         {
             UICharacterInGame portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Select(c => c.uICharacterInGame).First(c => c != null && c.MyPlayer == member);
             GameHost.PointerClick(portrait.gameObject, PointerEventData.InputButton.Right);
-            PlayerLoop.RunFrame();
+            GameHost.Wait(0.3f); // the confirmation popup fades in before it takes a click
         }
 
         // The party walks into a village, the next tile ahead at its edge.

@@ -496,6 +496,9 @@ namespace Game.Tests
             CanvasGroup row = GameHost.Get<CanvasGroup>(difficulty, "difficultyCanvas");
             Assert.Equal((0.25f, false), (row.alpha, row.interactable));
             Assert.True(GameHost.Get<GameObject>(difficulty, "difficultyOverlayPanel").activeSelf);
+            // The locked row takes no click: the difficulty shown stays Normal.
+            Assert.False(Next<UISettingsGame>());
+            Assert.Equal("Normal", TestHost.Find<UISettingsGame>().text.text);
 
             // Escape closes the settings.
             GameHost.PressKey(KeyCode.Escape);

@@ -418,7 +418,7 @@ namespace Game.Tests
     
 
         [Fact]
-        public void TheCreatorsAppearanceColoursAndPointsSpentByHandMakeTheNewCharacterOnlyOnceEveryPointIsSpent()
+        public void TheCreatorsTurnedModelAppearanceColoursAndPointsSpentByHandMakeTheNewCharacterOnlyOnceEveryPointIsSpent()
         {
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
             GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
@@ -430,6 +430,14 @@ namespace Game.Tests
             Button Plus(ResourcesEnum.AbilityType ability) => GameHost.Get<Button>(TestHost.Find<UICharacterDistributePoints>(r => r.characterPointType == ability), "buttonPlus");
             Button Minus(ResourcesEnum.AbilityType ability) => GameHost.Get<Button>(TestHost.Find<UICharacterDistributePoints>(r => r.characterPointType == ability), "buttonMinus");
 
+            // A drag over the model, the left button held, turns it.
+            UICharacterRotate preview = TestHost.Find<UICharacterRotate>();
+            GameHost.MoveMouseTo(preview.transform.position);
+            PlayerLoop.SetKey(KeyCode.Mouse0, true);
+            PlayerLoop.SetMousePosition(Input.mousePosition + new Vector3(20, 0, 0));
+            PlayerLoop.RunFrame();
+            PlayerLoop.SetKey(KeyCode.Mouse0, false);
+            Assert.Equal(330f, preview._pivot.localEulerAngles.y, 1);
             // Appearance: the female body, her second hair, coloured with the picker's orange preset.
             Assert.True(GameHost.Click(TestHost.Find<UICharacterSelectRace>().next));
             Assert.True(GameHost.Click(TestHost.Find<UICharacterSelectHair>().next));

@@ -495,14 +495,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARiftStretchesUnderTheMouseAndItsClickTakesThePartyToItsLevel()
+        public void ARiftStretchesUnderTheMouseShrinksWhenItLeavesAndItsClickTakesThePartyToItsLevel()
         {
             RiftTransition rift = GameHost.BuildRift(new Vector3(4.5f, 1, 3), new Vector3(90, 0, 90), 90, new[] { LevelManager.AllLevels.DungeonRift01 });
             Transform effect = GameHost.Get<System.Collections.Generic.List<GameObject>>(rift, "scalableItems")[0].transform;
 
-            PlayerLoop.SendMessage(rift.gameObject, "OnMouseEnter");
+            GameHost.MoveMouseTo(rift.transform.position);
             GameHost.Wait(0.5f);
             Assert.Equal(1.5f, effect.localScale.y, 3);
+            GameHost.MoveMouseTo(rift.transform.position + Vector3.up * 2);
+            GameHost.Wait(0.5f);
+            Assert.Equal(1f, effect.localScale.y, 3);
             GameHost.ClickAt(rift.transform.position);
 
             AssertArrivedAt(LevelManager.AllLevels.DungeonRift01, new Vector3(90, 0, 90), 90);

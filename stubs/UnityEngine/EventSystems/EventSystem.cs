@@ -1,6 +1,7 @@
 // Stand-in for Unity UI's UnityEngine.EventSystems.EventSystem: keeps the selected GameObject, sends
-// the deselect and select events when the selection moves, and answers whether the pointer
-// (Input.mousePosition) is over a raycast-target graphic of an enabled GraphicRaycaster's canvas.
+// the deselect and select events when the selection moves, answers whether the pointer
+// (Input.mousePosition) is over a raycast-target graphic of an enabled GraphicRaycaster's canvas, and
+// each frame sends the pointer's exit and enter events as the graphic under it changes.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -15,6 +16,8 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get { return s_Enabled.Count > 0 ? s_Enabled[0] : null; } }
 
         GameObject m_CurrentSelected;
+        PointerEventData m_Pointer;
+        readonly List<GameObject> m_Hovered = new List<GameObject>();
 
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public bool alreadySelecting { get; private set; }
@@ -45,9 +48,48 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject()
         {
-            Vector2 pointer = Input.mousePosition;
-            foreach (var raycaster in FindObjectsOfType<GraphicRaycaster>())
-                if (raycaster.Hits(pointer)) return true;
+            return GraphicRaycaster.Raycast(Input.mousePosition) != null;
+        }
+
+        // The input module's pointer pass, each frame: the raycast target drawn on top under the mouse becomes the
+        // pointer's enter object. The objects left, from the old one up to the parent it shares with the new one,
+        // hear OnPointerExit (all of them when the pointer meets nothing or its old object is gone), then the
+        // objects entered, from the new one up to that parent, OnPointerEnter.
+        void Update()
+        {
+            if (current != this) return;
+            var pointer = m_Pointer ?? (m_Pointer = new PointerEventData(this));
+            Vector2 position = Input.mousePosition;
+            pointer.delta = position - pointer.position;
+            pointer.position = position;
+            var target = GraphicRaycaster.Raycast(position);
+            if (target == null || pointer.pointerEnter == null)
+            {
+                foreach (var left in m_Hovered.ToArray()) Send<IPointerExitHandler>(left, h => h.OnPointerExit(pointer));
+                m_Hovered.Clear();
+                if (target == null) { pointer.pointerEnter = null; return; }
+            }
+            if (pointer.pointerEnter == target) return;
+            Transform shared = null;
+            for (var t = target.transform; t != null && shared == null; t = t.parent)
+                if (pointer.pointerEnter != null && Under(pointer.pointerEnter.transform, t)) shared = t;
+            for (var t = pointer.pointerEnter != null ? pointer.pointerEnter.transform : null; t != null && t != shared; t = t.parent)
+            {
+                Send<IPointerExitHandler>(t.gameObject, h => h.OnPointerExit(pointer));
+                m_Hovered.Remove(t.gameObject);
+            }
+            pointer.pointerEnter = target;
+            for (var t = target.transform; t != null && t != shared; t = t.parent)
+            {
+                Send<IPointerEnterHandler>(t.gameObject, h => h.OnPointerEnter(pointer));
+                m_Hovered.Add(t.gameObject);
+            }
+        }
+
+        static bool Under(Transform t, Transform parent)
+        {
+            for (; t != null; t = t.parent)
+                if (t == parent) return true;
             return false;
         }
 

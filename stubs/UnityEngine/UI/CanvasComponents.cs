@@ -1,6 +1,6 @@
 // Stand-in for Unity UI's canvas-level components: UnityEngine.UI.CanvasScaler (settings kept),
-// GraphicRaycaster (finds the raycast-target graphics of its canvas under a screen point, for
-// EventSystem.IsPointerOverGameObject) and the Outline effect (kept, nothing drawn).
+// GraphicRaycaster (finds the raycast-target graphic of its canvas drawn on top under a screen point, for
+// the EventSystem's pointer) and the Outline effect (kept, nothing drawn).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -16,26 +16,51 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : UIBehaviour
     {
-        internal bool Hits(Vector2 screenPoint)
+        // The raycast target under a screen point that is drawn on top, or null. A target is an active, enabled
+        // graphic with raycastTarget whose nearest canvas has an enabled GraphicRaycaster, under no disabled
+        // canvas and no enabled CanvasGroup that blocks raycasts, its rectangle holding the point. Drawn on top
+        // is later in the hierarchy (children over their parents, later siblings over earlier ones), a root
+        // canvas made later over an earlier one. Root overlay canvases first cover the screen (Canvas.CoverScreen).
+        internal static GameObject Raycast(Vector2 screenPoint)
         {
-            var canvas = GetComponent<Canvas>();
-            if (canvas == null) return false;
-            Camera cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
-            foreach (var graphic in canvas.GetComponentsInChildren<Graphic>())
+            GameObject top = null;
+            foreach (var canvas in FindObjectsOfType<Canvas>())
             {
-                if (!graphic.raycastTarget || !graphic.isActiveAndEnabled || graphic.rectTransform == null) continue;
-                if (BlockedByGroup(graphic.transform)) continue;
-                if (RectTransformUtility.RectangleContainsScreenPoint(graphic.rectTransform, screenPoint, cam)) return true;
+                if (!canvas.CoverScreen() || Blocked(canvas.transform.parent)) continue;
+                Camera cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
+                Walk(canvas.transform, false, screenPoint, cam, ref top);
             }
+            return top;
+        }
+
+        static bool Blocked(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                foreach (var c in t.m_GameObject.m_Components)
+                    if (c is CanvasGroup group && group.enabled && !group.blocksRaycasts) return true;
             return false;
         }
 
-        static bool BlockedByGroup(Transform t)
+        // The active subtree in draw order, leaving out what a blocking group or a disabled canvas hides.
+        static void Walk(Transform t, bool raycasting, Vector2 screenPoint, Camera cam, ref GameObject top)
         {
-            for (; t != null; t = t.parent)
-                foreach (var group in t.GetComponents<CanvasGroup>())
-                    if (group.enabled && !group.blocksRaycasts) return true;
-            return false;
+            var go = t.m_GameObject;
+            if (!go.m_ActiveSelf) return;
+            foreach (var c in go.m_Components)
+            {
+                if (c is CanvasGroup group && group.enabled && !group.blocksRaycasts) return;
+                if (c is Canvas canvas)
+                {
+                    if (!canvas.enabled) return;
+                    var raycaster = go.GetComponent<GraphicRaycaster>();
+                    raycasting = raycaster != null && raycaster.enabled;
+                }
+            }
+            if (raycasting)
+                foreach (var c in go.m_Components)
+                    if (c is Graphic graphic && graphic.enabled && graphic.raycastTarget
+                        && RectTransformUtility.RectangleContainsScreenPoint(graphic.rectTransform, screenPoint, cam)) top = go;
+            foreach (var child in t.m_Children) Walk(child, raycasting, screenPoint, cam, ref top);
         }
     }
 

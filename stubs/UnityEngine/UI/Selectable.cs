@@ -1,5 +1,5 @@
 // Stand-in for Unity UI's UnityEngine.UI.Selectable: the base of the controls, with the
-// interactable flag, the sprite and colour settings (kept, nothing drawn) and selection through
+// interactable flag (and the CanvasGroups that lock it), the sprite and colour settings (kept, nothing drawn) and selection through
 // the current EventSystem.
 using System;
 using UnityEngine.EventSystems;
@@ -35,6 +35,17 @@ namespace UnityEngine.UI
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
+
+        // A control takes input only while it is interactable and no enabled CanvasGroup above it (or on it) has
+        // interactable off.
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (var t = transform; t != null; t = t.parent)
+                foreach (var group in t.GetComponents<CanvasGroup>())
+                    if (group.enabled && !group.interactable) return false;
+            return true;
+        }
 
         public virtual void Select()
         {
