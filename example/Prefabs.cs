@@ -386,7 +386,8 @@ public static partial class GameHost
     // .InstantiateSpell clones the spell's prefab from mySpellsAssets] the blank rune sprites and, for
     // each spell the catalogue holds, its prefab: a Spell-tagged trigger carrying its ProjectileOwner
     // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature], flying ahead
-    // [MoveProjectile] until its spell's duration ends [SpellController].
+    // [MoveProjectile] until its spell's duration ends [SpellController] or it meets a wall, where it stops
+    // [SpellDestroy; its kinematic body: the engine's contacts of a moving trigger with the walls].
     static void BuildSpellAssets(AssetsManager assets)
     {
         var sprites = new AssetsManager.SpriteAssets { category = "SpellRune" };
@@ -404,6 +405,8 @@ public static partial class GameHost
             prefab.AddComponent<ProjectileOwner>();
             prefab.AddComponent<MoveProjectile>();
             prefab.AddComponent<SpellController>();
+            prefab.AddComponent<Rigidbody>().isKinematic = true;
+            prefab.AddComponent<SpellDestroy>();
             assets.mySpellsAssets.Add(prefab);
         }
     }
