@@ -1564,20 +1564,41 @@ public static partial class GameHost
     // A bow's shot [UICharacterInGameUpdate.ThrowItem: the portrait shoots its projectile prefab, the world item
     // (BuildItems), which shows the arrow's mesh, LootRandomInstantiate.SpawnItem: AssetsManager's mesh items by class
     // and name] the arrow's blank mesh: its ProjectileOwner [AssignOwner waits for it] on the Projectiles-tagged trigger
-    // that reaches the creature [CreatureHP.SetProjectileDamages]; the Stone's, thrown from the hand the same way.
+    // that reaches the creature [CreatureHP.SetProjectileDamages]; the Stone's, thrown from the hand the same way. A
+    // bomb's [AssignOwner, Throw.BombSetupDelay: BombBehavior.EnableBehavior gives its owner the item's spell; on its
+    // first contact it leaves its explosion and is gone] and a magic arrow's [ArrowBehavior: its spell, its effect while
+    // it flies, its explosion where it lands, then a wooden arrow lying there, WoodenArrow's mesh], with blank effects.
     static void BuildArrows()
     {
         var assets = Object.FindAnyObjectByType<AssetsManager>();
-        foreach (var (name, category) in new[] { ("Arrow", nameof(Projectile)), ("Stone", nameof(ThrowingWeapon)) })
+        foreach (var (name, category) in new[] { ("Arrow", nameof(Projectile)), ("WoodenArrow", nameof(Projectile)), ("Stone", nameof(ThrowingWeapon)) })
         {
-            var model = PlayerLoop.CreatePrefab(name);
-            model.tag = Tag(TagsList.TagsLists.Projectiles);
-            model.AddComponent<BoxCollider>().isTrigger = true;
-            model.AddComponent<ProjectileOwner>();
-            assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = category, gameObjects = { model } });
+            ItemModel(assets, name, category);
         }
+        var bomb = ItemModel(assets, "FireBomb", nameof(ThrowingWeapon)).AddComponent<BombBehavior>();
+        Set(bomb, "owner", bomb.GetComponent<ProjectileOwner>());
+        Set(bomb, "triggerCallParent", bomb.GetComponent<TriggerCallParent>());
+        Set(bomb, "explosionVfx", PlayerLoop.CreatePrefab("FireBombExplosion"));
+        Set(bomb, "explosionVfxMultiItems", PlayerLoop.CreatePrefab("FireBombsExplosion"));
+        var arrow = ItemModel(assets, "FireArrow", nameof(Projectile)).AddComponent<ArrowBehavior>();
+        Set(arrow, "owner", arrow.GetComponent<ProjectileOwner>());
+        Set(arrow, "explosionVfx", PlayerLoop.CreatePrefab("FireArrowExplosion"));
+        Set(arrow, "vfxEffect", PlayerLoop.CreatePrefab("FireArrowEffect"));
         var portrait = Get<GameObject>(Object.FindAnyObjectByType<UICharacterInGamePosition>(FindObjectsInactive.Include), "characterInGamePrefab");
         Set(portrait.GetComponentInChildren<UICharacterInGameUpdate>(true), "projectile", assets.itemProjectileContainer);
+    }
+
+    static GameObject ItemModel(AssetsManager assets, string name, string category)
+    {
+        var model = PlayerLoop.CreatePrefab(name);
+        model.tag = Tag(TagsList.TagsLists.Projectiles);
+        model.AddComponent<BoxCollider>().isTrigger = true;
+        model.AddComponent<ProjectileOwner>();
+        // [LootRandomInstantiate.SpawnItem: an item the game lays down (IsPushableOnSpawn) can be taken at once; a click on
+        // the mesh picks the item up, TriggerCallParent.OnMouseDown]
+        model.AddComponent<TriggerCallParent>();
+        assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = category, gameObjects = { model } });
+        return model;
     }
 
     // [UIOptionButtonsManager.OnEnable: in game, Tutorials, Settings and Save hide while the whole team is dead, Load shows

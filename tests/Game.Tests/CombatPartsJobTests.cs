@@ -35,6 +35,52 @@ namespace Game.Tests
             Assert.True(GameHost.Click(GameHost.Get<Button>(panel, "castSpell")));
         }
 
+        // ---- bombs and magic arrows ----
+
+        [Fact]
+        public void AFireBombThrownFromTheHandBurnsTheSpiderItMeetsAndExplodes()
+        {
+            TestHost.NewGame(null);
+            TestHost.Carry("FireBomb", 2);
+            GameHost.PutInHand("FireBomb", true);
+            CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
+            float fullHP = spider.MyCreature.hp;
+
+            GameHost.PressKey(KeyCode.Alpha2);
+
+            Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 120));
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).Length == 0, 30));
+            Assert.Contains(UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.None), t => t.name.StartsWith("FireBombExplosion"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AFireArrowsSpellBurnsTheSpiderAndTheArrowFallsAsAWoodenArrowToPickUp()
+        {
+            TestHost.NewGame(null);
+            TestHost.Carry("Bow");
+            TestHost.Carry("FireArrow");
+            GameHost.PutInHand("Bow", true);
+            GameHost.PutInHand("FireArrow", false);
+            CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
+            float fullHP = spider.MyCreature.hp;
+
+            GameHost.PressKey(KeyCode.Alpha2);
+
+            // The arrow's wound and its spell's.
+            Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 120));
+            Assert.True(spider.MyCreature.hp <= fullHP - 15, $"{fullHP} -> {spider.MyCreature.hp}");
+            LootRandomInstantiate wooden = null;
+            Assert.True(GameHost.RunUntil(() => (wooden = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).FirstOrDefault(l => l.name == "WoodenArrow")) != null, 60));
+            GameHost.RunUntil(() => false, 10);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None), l => l.name == "FireArrow");
+            // It fell short of the spider, on the party's tile: a step back and it lies ahead, within reach.
+            WorldJobTests.Step(KeyCode.S);
+            GameHost.ClickAt(wooden.transform.position);
+            Assert.Equal("WoodenArrow", DragHandler.ItemBeingDragged.name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- spells ----
 
         [Fact]
