@@ -137,6 +137,8 @@ public static partial class GameHost
         var death = prefab.AddComponent<CreatureDeath>();
         // [CreatureDeath.SpawnLoot (CreatureDeath.cs:222)] its loot table, empty unless the prefab lists drops
         prefab.AddComponent<CreatureLoot>();
+        // [CreatureDeath.StartDeath: a kamikaze creature bursts into its kamikazeDmgEffect spell as it dies]
+        if (parts.creatureAbility.MyCreatureSO.myItem.isKamikaze) prefab.AddComponent<CreatureKamikaze>();
         prefab.AddComponent<CreaturePatrol>();
         prefab.AddComponent<HideChildrenOnAwake>().hideAll = false;
         Set(parts.creatureHP, "creatureDmgInfo", DamageTextPrefab());
@@ -311,6 +313,11 @@ public static partial class GameHost
         var gauge = Add<Image>("HazardGauge", portrait.transform);
         gauge.fillAmount = 0;
         Set(portrait.AddComponent<WaterBreathingLevel>(), "waterLevel", gauge);
+        // [PlayerSecondaryEffect: a poison or ice spell the member doesn't resist (PlayerFormulas.SpellDoesSecondaryEffects)
+        // poisons it over time or freezes it, the frozen image shown until it thaws]
+        var frozen = Add<Image>("Frozen", portrait.transform).gameObject;
+        frozen.SetActive(false);
+        Set(portrait.AddComponent<PlayerSecondaryEffect>(), "frozenImage", frozen);
         CharacterRemove(portrait);
         CharacterDeath(character);
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
@@ -387,7 +394,7 @@ public static partial class GameHost
     // each spell the catalogue holds, its prefab: a Spell-tagged trigger carrying its ProjectileOwner
     // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature], flying ahead
     // [MoveProjectile] until its spell's duration ends [SpellController] or it meets a wall, where it stops
-    // [SpellDestroy; its kinematic body: the engine's contacts of a moving trigger with the walls].
+    // [SpellDestroy; its kinematic body: the engine's contacts of a moving trigger with the walls]; or an area.
     static void BuildSpellAssets(AssetsManager assets)
     {
         var sprites = new AssetsManager.SpriteAssets { category = "SpellRune" };
@@ -401,12 +408,24 @@ public static partial class GameHost
         {
             var prefab = PlayerLoop.CreatePrefab(spell.myItem.spellName);
             prefab.tag = Tag(TagsList.TagsLists.Spell);
-            prefab.AddComponent<SphereCollider>().isTrigger = true;
+            var volume = prefab.AddComponent<SphereCollider>();
+            volume.isTrigger = true;
             prefab.AddComponent<ProjectileOwner>();
-            prefab.AddComponent<MoveProjectile>();
             prefab.AddComponent<SpellController>();
-            prefab.AddComponent<Rigidbody>().isKinematic = true;
-            prefab.AddComponent<SpellDestroy>();
+            if (spell.myItem.spellName.EndsWith("_AOE"))
+            {
+                // An area (FireExplosion_AOE, PoisonExplosion_AOE...) lingers where it bursts over the tiles around
+                // [SpellDamages: who enters it is hit, a poison keeps hurting the party inside, creatures burn or
+                // sicken over time]
+                volume.radius = 4;
+                prefab.AddComponent<SpellDamages>();
+            }
+            else
+            {
+                prefab.AddComponent<MoveProjectile>();
+                prefab.AddComponent<Rigidbody>().isKinematic = true;
+                prefab.AddComponent<SpellDestroy>();
+            }
             assets.mySpellsAssets.Add(prefab);
         }
     }

@@ -35,6 +35,32 @@ namespace Game.Tests
             Assert.True(GameHost.Click(GameHost.Get<Button>(panel, "castSpell")));
         }
 
+        // ---- creatures ----
+
+        // A poison skull beside the party, killed by sword swings, bursts into its poison cloud: the party inside is hit
+        // and poisoned [PlayerSecondaryEffect], losing health tick after tick until the poison wears off.
+        [Fact]
+        public void AKamikazeSkullsDeathPoisonsThePartyAroundItUntilThePoisonWearsOff()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame("Sword");
+            UnityEngine.Random.InitState(3);
+            CreatureHP skull = CombatJobTests.Spider(NextToTheParty, GameHost.CreaturePrefab("SkullPoison"));
+            for (int i = 0; i < 40 && !skull.IsDead; i++) CombatJobTests.Swing();
+            Assert.True(skull.IsDead);
+            int health = maelis.attributes.currentHealth;
+
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<SpellDamages>() != null, 120));
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.isPoisonned, 600));
+            Assert.True(maelis.attributes.currentHealth < health);
+            health = maelis.attributes.currentHealth;
+            Assert.True(GameHost.RunUntil(() => !maelis.attributes.isPoisonned, 900));
+            Assert.True(maelis.attributes.currentHealth < health);
+            health = maelis.attributes.currentHealth;
+            GameHost.Wait(3);
+            Assert.Equal(health, maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- bombs and magic arrows ----
 
         [Fact]
