@@ -189,6 +189,9 @@ public static partial class GameHost
         body.height = 3;
         // [the engine's trigger contacts: the party's colliders belong to its body, moved by PlayerMovement]
         player.AddComponent<Rigidbody>().isKinematic = true;
+        // [CombatManager.OnTriggerEnter: a creature's or a trap's projectile or spell reaching the party's collider hurts it;
+        // SaveGameManager.Update: F5 is refused in combat]
+        player.AddComponent<CombatManager>();
         var holder = Child("CameraHolder", player.transform);
         // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
         holder.transform.localPosition = new Vector3(0, 1.5f, 0);
@@ -301,8 +304,6 @@ public static partial class GameHost
         // [UICraftingItemConfirmation.Start] the crafts in progress
         resources.gameObject.AddComponent<ResourceInProgress>();
         Add<InventoryManager>("InventoryManager");
-        // [SaveGameManager.Update: F5 is refused in combat]
-        Add<CombatManager>("CombatManager");
     }
 
     // The world map: [PlayerPositionManager.PlayerHasMoved] WorldMapManager marks the tiles the party
@@ -1119,6 +1120,38 @@ public static partial class GameHost
         pool.audioSourceInstance.AddComponent<AudioSource>();
         pool.audioSourceGroup = pool.transform;
         Add<AudioPitchModifier>("AudioPitchModifier");
+        BuildCreatureProjectiles(pool);
+    }
+
+    // [CreatureAttackRangeEvents.AttackRangeEvent: PoolManager.ReturnAvailableCreatureProjectiles] the pool of the creatures'
+    // projectiles, a few waiting inactive in the scene (one is placed and turned before it flies) and their prefab for more:
+    // each carries the creature's projectile or spell [LaunchMissile instantiates it inside], flies ahead at its speed
+    // [Mover, on each enable: its body's velocity] and goes back to the pool after its lifetime [DestroyByTime]; a contact
+    // leaves it to the time [DestroyByContact, autoDestroy off: the level's volumes it starts in would take it back at once].
+    static void BuildCreatureProjectiles(PoolManager pool)
+    {
+        pool.creatureProjectileGroup = Child("CreatureProjectiles", pool.transform).transform;
+        pool.creatureProjectileInstance = CreatureProjectile(PlayerLoop.CreatePrefab("CreatureProjectile"));
+        for (int i = 0; i < 3; i++)
+        {
+            var projectile = Child("CreatureProjectile", pool.creatureProjectileGroup);
+            projectile.SetActive(false);
+            pool.poolsOfCreatureProjectiles.Add(CreatureProjectile(projectile));
+        }
+    }
+
+    static GameObject CreatureProjectile(GameObject projectile)
+    {
+        projectile.AddComponent<Rigidbody>();
+        var mover = projectile.AddComponent<Mover>();
+        mover.speed = 10;
+        Set(mover, "shouldTriggerOnEnable", true);
+        Set(projectile.AddComponent<DestroyByContact>(), "recycleProjectile", true);
+        var lifetime = projectile.AddComponent<DestroyByTime>();
+        Set(lifetime, "recycleProjectile", true);
+        Set(lifetime, "shouldTriggerOnEnable", true);
+        lifetime.lifetime = 2;
+        return projectile;
     }
 
     // [GenerateThumbnails.TakeItemsScreenshot] the items placed in levels, by category (a blank torch

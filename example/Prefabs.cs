@@ -116,8 +116,13 @@ public static partial class GameHost
         // [CreatureHP.OnTriggerEnter: what reaches the body, whose moves CreatureMove makes]
         prefab.AddComponent<Rigidbody>().isKinematic = true;
         var parts = prefab.AddComponent<CreatureComponents>();
+        var data = Resources.Load<CreaturesSO>("Creatures/" + creature);
+        // [BehaviorTree.Start, CreatureSpecialAbility's required CreatureAttack: a creature that shoots (its data's
+        // attackCenter) attacks through CreatureAttackRange, its attack clip launching its projectiles (below)]
+        bool ranged = data.myItem.attackCenter != null && data.myItem.attackCenter.Length > 0;
+        if (ranged) prefab.AddComponent<CreatureAttackRange>();
         parts.creatureAbility = prefab.AddComponent<CreatureAbility>();
-        parts.creatureAbility.MyCreatureSO = Resources.Load<CreaturesSO>("Creatures/" + creature);
+        parts.creatureAbility.MyCreatureSO = data;
         parts.behaviorTree = prefab.GetComponent<BehaviorTree>();
         parts.astar = parts.behaviorTree;
         // [CreatureRotate.ShouldCreatureRotate: a creature facing the party attacks instead of turning]
@@ -145,10 +150,11 @@ public static partial class GameHost
 
         var model = Child("Model", prefab.transform);
         parts.animator = model.AddComponent<Animator>();
-        var clips = CreatureClips(moves);
+        var clips = CreatureClips(ranged ? moves.Append(CreatureAnimController.AnimationType.AttackRange).ToArray() : moves);
         parts.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips,
             parameters = System.Array.ConvertAll(clips, c => new AnimatorControllerParameter { name = c.name, type = AnimatorControllerParameterType.Bool }) };
         model.AddComponent<CreatureAttackEvent>();
+        if (ranged) parts.creatureAttackRangeEvents = RangedAttack(model);
         model.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
         model.AddComponent<Fade>();
         var root = new GameObject("Root") { tag = Tag(TagsList.TagsLists.RootJoint) };
@@ -178,6 +184,7 @@ public static partial class GameHost
             creatureBase.CreatureBloodEffect = parts.creatureBloodEffect;
             creatureBase.CreatureAudioEvent = parts.creatureAudioEvent;
             creatureBase.CreatureAttack = parts.creatureAttack;
+            creatureBase.CreatureAttackRangeEvents = parts.creatureAttackRangeEvents;
             creatureBase.AStar = parts.astar;
         }
         foreach (var field in new[] { "creatureComponents" })
@@ -192,7 +199,8 @@ public static partial class GameHost
 
     // The creature's animation clips, named as CreatureAnimController.AnimationType names them (art is
     // missing: blank clips of a second), each played through the controller's bool of its name; halfway
-    // through, the attack's clip strikes [CreatureAttackEvent.CreatureAttackCloseRange] and the boss's
+    // through, the attack's clip strikes [CreatureAttackEvent.CreatureAttackCloseRange], the ranged attack's
+    // launches its projectile ahead [CreatureAttackRangeEvents.AttackRangeEvent, "center"] and the boss's
     // pounce raises its columns [CreatureAttackEvent.CreatureAttackPounce], then lunges: its root joint
     // [CreatureBase.RootJointTr, "Root"] goes a tile ahead and back [CreatureAnimController.StartAnimation].
     static AnimationClip[] CreatureClips(CreatureAnimController.AnimationType[] moves)
@@ -200,16 +208,37 @@ public static partial class GameHost
         var names = new[] { CreatureAnimController.AnimationType.Idle, CreatureAnimController.AnimationType.Walk,
             CreatureAnimController.AnimationType.AttackPhysicalShort, CreatureAnimController.AnimationType.TurnLeft,
             CreatureAnimController.AnimationType.TurnRight, CreatureAnimController.AnimationType.Hit, CreatureAnimController.AnimationType.Death };
-        var events = new System.Collections.Generic.Dictionary<CreatureAnimController.AnimationType, string>
+        var events = new System.Collections.Generic.Dictionary<CreatureAnimController.AnimationType, AnimationEvent[]>
         {
-            [CreatureAnimController.AnimationType.AttackPhysicalShort] = nameof(CreatureAttackEvent.CreatureAttackCloseRange),
-            [CreatureAnimController.AnimationType.Pounce] = nameof(CreatureAttackEvent.CreatureAttackPounce),
+            [CreatureAnimController.AnimationType.AttackPhysicalShort] = new[] { ClipEvent(0.5f, nameof(CreatureAttackEvent.CreatureAttackCloseRange)) },
+            [CreatureAnimController.AnimationType.AttackRange] = new[] { ClipEvent(0.5f, nameof(CreatureAttackRangeEvents.AttackRangeEvent), "center") },
+            [CreatureAnimController.AnimationType.Pounce] = new[] { ClipEvent(0.5f, nameof(CreatureAttackEvent.CreatureAttackPounce)) },
         };
         var clips = System.Array.ConvertAll(names.Concat(moves).ToArray(), n => new AnimationClip { name = n.ToString(), length = 1,
-            events = events.TryGetValue(n, out var hit) ? new[] { new AnimationEvent { time = 0.5f, functionName = hit } } : new AnimationEvent[0] });
+            events = events.TryGetValue(n, out var hits) ? hits : new AnimationEvent[0] });
         foreach (var clip in clips.Where(c => c.name == nameof(CreatureAnimController.AnimationType.Pounce)))
             clip.SetCurve("Root", typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 0), new Keyframe(0.75f, 3), new Keyframe(1, 0)));
         return clips;
+    }
+
+    static AnimationEvent ClipEvent(float time, string function, string parameter = null)
+    {
+        return new AnimationEvent { time = time, functionName = function, stringParameter = parameter };
+    }
+
+    // [CreatureAttackRangeEvents.AttackRangeEvent, on the model the clip's events reach] a ranged creature's launcher:
+    // the point its projectile leaves from, two metres ahead of its body [addOffset], and the projectiles of its data
+    // [CreatureWeaponLaunchType, required beside it], each flying in a projectile of PoolManager's pool
+    // (BuildCreatureProjectiles).
+    static CreatureAttackRangeEvents RangedAttack(GameObject model)
+    {
+        var launcher = model.AddComponent<CreatureAttackRangeEvents>();
+        var missile = Child("Missile", model.transform);
+        missile.transform.localPosition = new Vector3(0, 1.5f, 0);
+        Set(launcher, "missileTransform", missile.transform);
+        Set(launcher, "addOffset", true);
+        Set(launcher, "offsetSpawnMissile", 2f);
+        return launcher;
     }
 
     // [CreatureHP.DisplayDamage...: instantiated over the creature hit] the floating damage text:

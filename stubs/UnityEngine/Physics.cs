@@ -1,7 +1,8 @@
 // Stand-in for Unity's physics queries and bodies (Physics, Ray, RaycastHit, Rigidbody):
 // rays are cast against the enabled colliders of the active objects; bodies keep their values and
-// forces change their velocity, but nothing is simulated; each physics step sends the trigger contacts
-// of the colliders that belong to a body, from their overlapping bounds.
+// forces change their velocity, and a body that is not kinematic moves by its velocity at each physics step
+// (no gravity, no collisions); each physics step sends the trigger contacts of the colliders that belong to a
+// body, from their overlapping bounds.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -88,6 +89,7 @@ namespace UnityEngine
             var bodies = new Dictionary<Collider, Rigidbody>();
             foreach (var body in Object.FindObjectsOfType<Rigidbody>())
             {
+                if (!body.isKinematic) body.transform.position += body.velocity * Time.fixedDeltaTime;
                 foreach (var c in body.GetComponentsInChildren<Collider>())
                     if (c.enabled && c.GetComponentInParent<Rigidbody>() == body) bodies[c] = body;
             }

@@ -45,7 +45,11 @@ namespace Game.Tests
             PlayerManager.Player maelis = TestHost.NewGame("Sword");
             UnityEngine.Random.InitState(3);
             CreatureHP skull = CombatJobTests.Spider(NextToTheParty, GameHost.CreaturePrefab("SkullPoison"));
-            for (int i = 0; i < 40 && !skull.IsDead; i++) CombatJobTests.Swing();
+            for (int i = 0; i < 40 && !skull.IsDead; i++)
+            {
+                GameHost.PressKey(KeyCode.Alpha2);
+                GameHost.RunUntil(() => skull.IsDead, 62);
+            }
             Assert.True(skull.IsDead);
             int health = maelis.attributes.currentHealth;
 
@@ -58,6 +62,27 @@ namespace Game.Tests
             health = maelis.attributes.currentHealth;
             GameHost.Wait(3);
             Assert.Equal(health, maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ARangedSkeletonsIceBoltHurtsThePartyFromAfarAndFreezesItUntilItThaws()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame(null);
+            UnityEngine.Random.InitState(1);
+            CreatureHP skeleton = CombatJobTests.Spider(new Vector3(12, 0, 3), GameHost.CreaturePrefab("SkeletonFrost"));
+            int health = maelis.attributes.currentHealth;
+            // Three tiles away, the skeleton turns to the party and shoots: its ice bolt flies to the party and wounds it.
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.currentHealth < health, 600));
+            Assert.True(Vector3.Distance(skeleton.transform.position, PlayerMovement.Instance.transform.position) >= 6);
+
+            // A bolt the member doesn't resist freezes it: the frozen image shows and the party can't step until it thaws.
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.isFrozen, 1200));
+            GameObject frozen = GameHost.Get<GameObject>(TestHost.Find<PlayerSecondaryEffect>(), "frozenImage");
+            Assert.True(frozen.activeSelf && PlayerMovement.Instance.IsTeamFrozen);
+            WorldJobTests.Step(KeyCode.W);
+            Assert.False(maelis.attributes.isFrozen || frozen.activeSelf);
+            Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
