@@ -115,6 +115,13 @@ public static partial class GameHost
         box.size = new Vector3(2, 3, 2);
         // [CreatureHP.OnTriggerEnter: what reaches the body, whose moves CreatureMove makes]
         prefab.AddComponent<Rigidbody>().isKinematic = true;
+        // [CreaturePlayerFall.OnTriggerEnter: the party falling onto the creature kills it] the trigger on its head, above the
+        // flight of what is shot at its body
+        var head = Add<BoxCollider>("Head", prefab.transform);
+        head.center = new Vector3(0, 3.25f, 0);
+        head.size = new Vector3(2, 0.5f, 2);
+        head.isTrigger = true;
+        prefab.AddComponent<CreaturePlayerFall>();
         var parts = prefab.AddComponent<CreatureComponents>();
         var data = Resources.Load<CreaturesSO>("Creatures/" + creature);
         // [BehaviorTree.Start, CreatureSpecialAbility's required CreatureAttack: a creature that shoots (its data's
@@ -144,6 +151,9 @@ public static partial class GameHost
         prefab.AddComponent<CreatureLoot>();
         // [CreatureDeath.StartDeath: a kamikaze creature bursts into its kamikazeDmgEffect spell as it dies]
         if (parts.creatureAbility.MyCreatureSO.myItem.isKamikaze) prefab.AddComponent<CreatureKamikaze>();
+        // [CreatureForbiddenTiles.Start: the tiles of the level's traps (tagged Trap) and ForbiddenCreatureTile objects are kept
+        // off its paths, AStar.restrictedFloorTiles]
+        prefab.AddComponent<CreatureForbiddenTiles>();
         prefab.AddComponent<CreaturePatrol>();
         prefab.AddComponent<HideChildrenOnAwake>().hideAll = false;
         Set(parts.creatureHP, "creatureDmgInfo", DamageTextPrefab());

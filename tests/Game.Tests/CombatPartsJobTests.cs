@@ -86,6 +86,23 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // Facing the side of the spawn tile that has no floor, a spider on the floor nine below: the party steps off the
+        // ledge and falls onto it, which kills it.
+        [Fact]
+        public void ThePartyFallingOntoASpiderKillsIt()
+        {
+            TestHost.NewGame(null);
+            GameHost.BuildGround(new Vector3(3, -9, 0));
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(3, -9, 0));
+            WorldJobTests.Step(KeyCode.E);
+
+            WorldJobTests.Step(KeyCode.W);
+
+            Assert.True(spider.IsDead);
+            Assert.Equal(new Vector3(3, -9, 0), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- bombs and magic arrows ----
 
         [Fact]
