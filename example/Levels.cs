@@ -89,12 +89,7 @@ public static partial class GameHost
     // clicks; the doors stand in a cell off the tiles.
     static void BuildPuzzles(Transform level)
     {
-        var lever = PuzzleTrigger<Lever>("Lever", level, new Vector3(3.5f, 0.5f, 2), "DoorLever");
-        lever.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
-        lever.AudioSource = lever.GetComponent<AudioSource>();
-        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
-        Set(lever, "rod", Child("Rod", lever.transform));
-        lever.gameObject.SetActive(true);
+        LeverParts(PuzzleTrigger<Lever>("Lever", level, new Vector3(3.5f, 0.5f, 2), "DoorLever"));
 
         var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0.5f, 2), "DoorKeyHole");
         keyHole.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
@@ -137,6 +132,16 @@ public static partial class GameHost
         trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
         trigger.objectToTrigger = new Gameplay[] { PuzzleDoor(door, level) };
         return trigger;
+    }
+
+    // A lever's own parts [Lever: its collider the click meets, its clips and audio, its rod], then it wakes.
+    static void LeverParts(Lever lever)
+    {
+        lever.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+        lever.AudioSource = lever.GetComponent<AudioSource>();
+        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
+        Set(lever, "rod", Child("Rod", lever.transform));
+        lever.gameObject.SetActive(true);
     }
 
     // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source.
@@ -344,6 +349,35 @@ public static partial class GameHost
         SceneManager.MoveGameObjectToScene(arena, scene);
         arena.SetActive(true);
         return UnityEngine.Object.Instantiate(boss, bossPosition, Quaternion.Euler(0, 270, 0), scene.GetRootGameObjects()[0].transform);
+    }
+
+    /// <summary>[CreatureArenas: a source starts the challenge, the team is put in combat and its door closes; its rounds'
+    /// creatures wake one round after the other (CreatureTriggerGameplay.UpdateGamePlay), the next round once the last
+    /// one's are dead; cleared, its door opens again] an arena in the loaded level: its lever on the wall left of the spawn
+    /// point [Lever → the arena, its only target], the arena's door (a PuzzleDoor open until the arena turns it,
+    /// isDoorOpenedByDefault), a round a spider waiting hidden at each position given, facing the spawn point
+    /// [forceHiddenCreature: hidden and still while nothing has woken it], and their patrol group. Returns the arena.</summary>
+    public static CreatureArenas AddCreatureArena(LevelManager.AllLevels level, params Vector3[] rounds)
+    {
+        var root = LevelRoot(level);
+        var arena = PuzzleTrigger<CreatureArenas>("Arena", root, new Vector3(9, 0, 0), "DoorArena");
+        Set(arena.objectToTrigger[0], "isDoorOpenedByDefault", true);
+        var spider = CreaturePrefab("Spider");
+        spider.GetComponent<CreatureTriggerGameplay>().forceHiddenCreature = true;
+        foreach (var position in rounds)
+        {
+            var creature = UnityEngine.Object.Instantiate(spider, position, Quaternion.Euler(0, 270, 0), root);
+            arena.listOfArenaRules.Add(new CreatureArenas.AreanRules { maxNbOfCreaturesAtOnce = 1,
+                selectedCreaturesToActivate = { creature.GetComponent<CreatureTriggerGameplay>() } });
+        }
+        AddPatrolGroup(arena.transform, rounds[0]);
+        arena.gameObject.SetActive(true);
+        var lever = LevelObject("ArenaLever", root, new Vector3(5, 0.5f, 4), "ArenaLever").AddComponent<Lever>();
+        lever.gameObject.AddComponent<AudioSource>();
+        lever.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        lever.objectToTrigger = new Gameplay[] { arena };
+        LeverParts(lever);
+        return arena;
     }
 
     // ---- level objects the party jobs act on, placed in the loaded level by the tests ----

@@ -103,6 +103,37 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The arena's lever starts its challenge: its door closes and the party is in combat; the spider of each round wakes
+        // beside the party in turn, the second once the first is dead, and the rounds cleared the door opens again.
+        [Fact]
+        public void AnArenasLeverClosesItsDoorUntilItsRoundsOfSpidersAreClearedThenItOpens()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame("Sword");
+            UnityEngine.Random.InitState(3);
+            CreatureArenas arena = GameHost.AddCreatureArena(LevelManager.AllLevels.PrisonCells, NextToTheParty, NextToTheParty);
+            GameObject gate = ((Door)arena.objectToTrigger[0]).gateCollider.gameObject;
+            CreatureHP[] spiders = arena.listOfArenaRules.Select(r => r.selectedCreaturesToActivate[0].GetComponent<CreatureHP>()).ToArray();
+            Assert.True(GameHost.RunUntil(() => !gate.activeSelf, 300));
+            Assert.True(spiders.All(s => s.MyCreature.IscreatureHidden));
+
+            GameHost.ClickAt(new Vector3(5, 0.5f, 4));
+
+            Assert.True(GameHost.RunUntil(() => gate.activeSelf, 300));
+            Assert.True(CombatManager.Instance.IsTeamInCombat);
+            Assert.True(GameHost.RunUntil(() => !spiders[0].MyCreature.IscreatureHidden, 300));
+            Assert.True(spiders[1].MyCreature.IscreatureHidden);
+            for (int i = 0; i < 80 && !spiders.All(s => s.IsDead); i++)
+            {
+                // Maelis heals herself while her mana lasts.
+                if (maelis.attributes.currentHealth < 20 && maelis.attributes.currentMana >= 6) Cast("PowerRune0", "ElementRune1");
+                CombatJobTests.Swing();
+            }
+            Assert.True(spiders.All(s => s.IsDead));
+            Assert.True(GameHost.RunUntil(() => !gate.activeSelf, 600));
+            Assert.False(CombatManager.Instance.IsTeamInCombat);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- bombs and magic arrows ----
 
         [Fact]
