@@ -667,6 +667,8 @@ public static partial class GameHost
         var distortion = Child("DistortionPlane", effects.transform);
         distortion.SetActive(false);
         Set(effects.AddComponent<CameraEffects>(), "distortionPlane", distortion);
+        // [CameraEffects.TriggerStunEffect: the stun's depth of field starts from the level's current volume, none here]
+        Add<PostProcessManager>("PostProcessManager");
     }
 
     /// <summary>A panel of the main window, by the name UIMainWindow matches (UpdatePanel, UpdateExternalPanel):

@@ -299,8 +299,9 @@ public static partial class GameHost
     public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
     {
         var scene = SceneManager.GetSceneByName(level.ToString());
-        var boss = CreaturePrefab("BossFight", CreatureAnimController.AnimationType.Pounce);
+        var boss = CreaturePrefab("BossFight", CreatureAnimController.AnimationType.Pounce, CreatureAnimController.AnimationType.Spin);
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("BossFightStages").text, boss.AddComponent<BossFightBehavior>());
+        BossSpin(boss);
         boss.GetComponent<BehaviorTree>().minRoadMapDistanceAttack = 2;
         // [FractureMesh.OnTriggerEnter] what breaks a column: the boss's root joint, which its pounce moves a tile ahead
         var breaker = Add<BoxCollider>("ColumnBreaker", boss.GetComponent<CreatureComponents>().rootJointTr);
@@ -349,6 +350,31 @@ public static partial class GameHost
         SceneManager.MoveGameObjectToScene(arena, scene);
         arena.SetActive(true);
         return UnityEngine.Object.Instantiate(boss, bossPosition, Quaternion.Euler(0, 270, 0), scene.GetRootGameObjects()[0].transform);
+    }
+
+    // [CreatureAttackEvent.CreatureAttackClose360: the spin clip's events turn its detection on and off] the boss's spin:
+    // the tail its Spin clip sweeps round from its back to the tile ahead and back (CreatureClips), a trigger with its own
+    // kinematic body on the Ignore Raycast layer, whose relay [ColliderEvent, for the party only, wired as the scene wires
+    // it] tells CreatureSpinDetection the party was met; that pushes the party back from the boss [PushPlayer: a stun,
+    // CameraEffects and PostProcessManager, then a slide of a tile along the grid].
+    static void BossSpin(GameObject boss)
+    {
+        var tail = Add<BoxCollider>("Tail", boss.GetComponent<CreatureComponents>().rootJointTr);
+        tail.transform.localPosition = new Vector3(0, 0, -3);
+        tail.center = new Vector3(0, 1.5f, 0);
+        tail.size = new Vector3(2, 3, 2);
+        tail.isTrigger = true;
+        tail.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        tail.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        var detection = tail.gameObject.AddComponent<CreatureSpinDetection>();
+        Set(detection, "creatureTransform", boss.transform);
+        Set(detection, "pushPlayer", tail.gameObject.AddComponent<PushPlayer>());
+        Set(boss.GetComponentInChildren<CreatureAttackEvent>(true), "myCreatureSpinDetection", detection);
+        var relay = tail.gameObject.AddComponent<ColliderEvent>();
+        Set(relay, "triggerForPlayerOnly", true);
+        relay.TriggerEnter = new MyColliderEvent();
+        relay.TriggerExit = new MyColliderEvent();
+        PlayerLoop.AddPersistentListener(relay.TriggerEnter, detection, nameof(CreatureSpinDetection.TriggerEntered));
     }
 
     /// <summary>[CreatureArenas: a source starts the challenge, the team is put in combat and its door closes; its rounds'

@@ -212,7 +212,9 @@ public static partial class GameHost
     // through, the attack's clip strikes [CreatureAttackEvent.CreatureAttackCloseRange], the ranged attack's
     // launches its projectile ahead [CreatureAttackRangeEvents.AttackRangeEvent, "center"] and the boss's
     // pounce raises its columns [CreatureAttackEvent.CreatureAttackPounce], then lunges: its root joint
-    // [CreatureBase.RootJointTr, "Root"] goes a tile ahead and back [CreatureAnimController.StartAnimation].
+    // [CreatureBase.RootJointTr, "Root"] goes a tile ahead and back [CreatureAnimController.StartAnimation]; the
+    // boss's spin, from start to end [CreatureAttackEvent.CreatureAttackClose360], sweeps its tail (AddBossArena)
+    // from its back to the tile ahead and back.
     static AnimationClip[] CreatureClips(CreatureAnimController.AnimationType[] moves)
     {
         var names = new[] { CreatureAnimController.AnimationType.Idle, CreatureAnimController.AnimationType.Walk,
@@ -223,11 +225,15 @@ public static partial class GameHost
             [CreatureAnimController.AnimationType.AttackPhysicalShort] = new[] { ClipEvent(0.5f, nameof(CreatureAttackEvent.CreatureAttackCloseRange)) },
             [CreatureAnimController.AnimationType.AttackRange] = new[] { ClipEvent(0.5f, nameof(CreatureAttackRangeEvents.AttackRangeEvent), "center") },
             [CreatureAnimController.AnimationType.Pounce] = new[] { ClipEvent(0.5f, nameof(CreatureAttackEvent.CreatureAttackPounce)) },
+            [CreatureAnimController.AnimationType.Spin] = new[] { ClipEvent(0.1f, nameof(CreatureAttackEvent.CreatureAttackClose360), "start"),
+                ClipEvent(0.9f, nameof(CreatureAttackEvent.CreatureAttackClose360), "end") },
         };
         var clips = System.Array.ConvertAll(names.Concat(moves).ToArray(), n => new AnimationClip { name = n.ToString(), length = 1,
             events = events.TryGetValue(n, out var hits) ? hits : new AnimationEvent[0] });
         foreach (var clip in clips.Where(c => c.name == nameof(CreatureAnimController.AnimationType.Pounce)))
             clip.SetCurve("Root", typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 0), new Keyframe(0.75f, 3), new Keyframe(1, 0)));
+        foreach (var clip in clips.Where(c => c.name == nameof(CreatureAnimController.AnimationType.Spin)))
+            clip.SetCurve("Root/Tail", typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, -3), new Keyframe(0.5f, 3), new Keyframe(1, -3)));
         return clips;
     }
 

@@ -70,9 +70,9 @@ public class PushPlayer : MonoBehaviour
 
         bool isAbleToBePushed = PlayerMovement.Instance.ReturnIfPlayerCanBePushed(dir, distance);     
 
-        // The first IsPathCleared receives a world offset that it transforms again through the
-        // player's rotation.
-        if (!IsPathCleared(newPos, out newPos) || !isAbleToBePushed)
+        // IsPathCleared walks a direction local to the player, so the push direction is turned into the
+        // player's space first.
+        if (!IsPathCleared(PlayerMovement.Instance.playerTr.InverseTransformDirection(dir), out newPos) || !isAbleToBePushed)
         {
             // Across the four corners, find the first cleared path and push the player in that path!
             List<Vector3> playerAroundDirection = new List<Vector3>() { Vector3.back, Vector3.right, Vector3.left, Vector3.forward };            

@@ -134,6 +134,26 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // ---- the boss's spin ----
+
+        // The console puts the boss beside the party in its last stage, where it spins: its tail sweeping round meets the
+        // party, which is stunned and pushed a tile back along the grid.
+        [Fact]
+        public void TheBossSpinInItsLastStagePushesThePartyATileBack()
+        {
+            TestHost.NewGame(null);
+            GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, NextToTheParty, 4);
+            Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
+            TestHost.Console("CreatureBossChangeStage 1");
+            GameHost.PressKey(KeyCode.Quote);
+
+            Assert.True(GameHost.RunUntil(() => boss.GetComponentInChildren<Animator>().GetBool(nameof(CreatureAnimController.AnimationType.Spin)), 600));
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 120));
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamStunned, 600));
+            Assert.Equal(new Vector3(0, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- bombs and magic arrows ----
 
         [Fact]
