@@ -272,14 +272,21 @@ public static partial class GameHost
     // ---- level objects of the combat jobs ----
 
     // [CreatureGenerator: Gameplay.Start → GameplayAfterStart → StartSpawn] a creature generator in the
-    // loaded level: its GUIDGenerator [Gameplay.Awake], the creatures it spawns, its spawn point, count
-    // and delay, started with the level [autoStartGenerator], and its room's patrol group. Returns it once its scripts have woken.
+    // loaded level: its GUIDGenerator [Gameplay.Awake], the creatures it spawns (in a nightmare level, its rules for that
+    // level [CreatureGeneratorSpawnerRules, creatureGeneratorNightmare: the creatures of the nightmare level loaded]), its
+    // spawn point, count and delay, started with the level [autoStartGenerator], and its room's patrol group. Returns it once its scripts have woken.
     public static CreatureGenerator AddCreatureGenerator(LevelManager.AllLevels level, Vector3 spawnPoint, int count, float delay, params GameObject[] creatures)
     {
         var go = new GameObject("CreatureGenerator");
         go.AddComponent<GUIDGenerator>();
         var generator = go.AddComponent<CreatureGenerator>();
-        generator.creatureToSpawn = creatures;
+        if (level.ToString().StartsWith("Nightmare_"))
+        {
+            var rules = go.AddComponent<CreatureGeneratorSpawnerRules>();
+            rules.creatureNightmareRules.Add(new CreatureGeneratorSpawnerRules.CreatureNightmareRules { nightmareCreatures = creatures, nightmareLevel = level });
+            Set(generator, "creatureGeneratorNightmare", rules);
+        }
+        else generator.creatureToSpawn = creatures;
         generator.spawnPoint = new GameObject("SpawnPoint").transform;
         generator.spawnPoint.SetParent(go.transform, false);
         generator.spawnPoint.position = spawnPoint;

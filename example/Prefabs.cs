@@ -439,7 +439,8 @@ public static partial class GameHost
     // each spell the catalogue holds, its prefab: a Spell-tagged trigger carrying its ProjectileOwner
     // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature], flying ahead
     // [MoveProjectile] until its spell's duration ends [SpellController] or it meets a wall, where it stops
-    // [SpellDestroy; its kinematic body: the engine's contacts of a moving trigger with the walls]; or an area.
+    // [SpellDestroy; its kinematic body: the engine's contacts of a moving trigger with the walls]; or an area, or a
+    // volley.
     static void BuildSpellAssets(AssetsManager assets)
     {
         var sprites = new AssetsManager.SpriteAssets { category = "SpellRune" };
@@ -449,14 +450,31 @@ public static partial class GameHost
             sprites.sprites.Add(new Sprite { name = rune + "sel" });
         }
         assets.mySpriteAssets.Add(sprites);
+        var volleys = new System.Collections.Generic.List<SpellEffect>();
         foreach (var spell in Resources.LoadAll<SpellsSO>("Spells"))
         {
             var prefab = PlayerLoop.CreatePrefab(spell.myItem.spellName);
             prefab.tag = Tag(TagsList.TagsLists.Spell);
-            var volume = prefab.AddComponent<SphereCollider>();
-            volume.isTrigger = true;
             prefab.AddComponent<ProjectileOwner>();
             prefab.AddComponent<SpellController>();
+            assets.mySpellsAssets.Add(prefab);
+            if (spell.myItem.spellName.EndsWith("Triple"))
+            {
+                // A volley (FireBallTriple, IceBoltTriple...) casts three of its spell side by side, a quarter of a
+                // second apart, each carrying the caster and the spell [SpellEffect, multi-projectile; its positions]
+                var volley = prefab.AddComponent<SpellEffect>();
+                Set(volley, "isMultiProjectile", true);
+                Set(volley, "positions", new[] { 0f, -1.5f, 1.5f }.Select(x =>
+                {
+                    var at = Child("Position", prefab.transform).transform;
+                    at.localPosition = new Vector3(x, 0, 0);
+                    return at;
+                }).ToArray());
+                volleys.Add(volley);
+                continue;
+            }
+            var volume = prefab.AddComponent<SphereCollider>();
+            volume.isTrigger = true;
             if (spell.myItem.spellName.EndsWith("_AOE"))
             {
                 // An area (FireExplosion_AOE, PoisonExplosion_AOE...) lingers where it bursts over the tiles around
@@ -471,8 +489,8 @@ public static partial class GameHost
                 prefab.AddComponent<Rigidbody>().isKinematic = true;
                 prefab.AddComponent<SpellDestroy>();
             }
-            assets.mySpellsAssets.Add(prefab);
         }
+        foreach (var volley in volleys) Set(volley, "projectilePrefab", assets.mySpellsAssets.Find(p => p.name + "Triple" == volley.name));
     }
 
     // ---- the fire camp ----

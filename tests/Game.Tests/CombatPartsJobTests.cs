@@ -65,6 +65,7 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A frost skeleton three tiles away turns to the party and shoots a volley of ice bolts (in a pooled projectile).
         [Fact]
         public void ARangedSkeletonsIceBoltHurtsThePartyFromAfarAndFreezesItUntilItThaws()
         {
@@ -72,7 +73,7 @@ namespace Game.Tests
             UnityEngine.Random.InitState(1);
             CreatureHP skeleton = CombatJobTests.Spider(new Vector3(12, 0, 3), GameHost.CreaturePrefab("SkeletonFrost"));
             int health = maelis.attributes.currentHealth;
-            // Three tiles away, the skeleton turns to the party and shoots: its ice bolt flies to the party and wounds it.
+            // The middle bolt flies to the party and wounds it, from afar.
             Assert.True(GameHost.RunUntil(() => maelis.attributes.currentHealth < health, 600));
             Assert.True(Vector3.Distance(skeleton.transform.position, PlayerMovement.Instance.transform.position) >= 6);
 
