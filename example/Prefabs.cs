@@ -150,7 +150,7 @@ public static partial class GameHost
         // [CreatureDeath.SpawnLoot (CreatureDeath.cs:222)] its loot table, empty unless the prefab lists drops
         prefab.AddComponent<CreatureLoot>();
         // [CreatureDeath.StartDeath: a kamikaze creature bursts into its kamikazeDmgEffect spell as it dies]
-        if (parts.creatureAbility.MyCreatureSO.myItem.isKamikaze) prefab.AddComponent<CreatureKamikaze>();
+        if (data.myItem.isKamikaze) prefab.AddComponent<CreatureKamikaze>();
         // [CreatureForbiddenTiles.Start: the tiles of the level's traps (tagged Trap) and ForbiddenCreatureTile objects are kept
         // off its paths, AStar.restrictedFloorTiles]
         prefab.AddComponent<CreatureForbiddenTiles>();
