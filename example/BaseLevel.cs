@@ -191,6 +191,9 @@ public static partial class GameHost
         body.height = 3;
         // [the engine's trigger contacts: the party's colliders belong to its body, moved by PlayerMovement]
         player.AddComponent<Rigidbody>().isKinematic = true;
+        // [CombatManager.OnTriggerEnter: a creature's or a trap's projectile or spell reaching the party's collider hurts it;
+        // SaveGameManager.Update: F5 is refused in combat]
+        player.AddComponent<CombatManager>();
         // [SimpleSmoothMouseLook: the look's end sets the holder, the camera's parent, back to the party's place]
         var holder = Child("CameraHolder", player.transform);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
@@ -310,8 +313,6 @@ public static partial class GameHost
         // [UICraftingItemConfirmation.Start] the crafts in progress
         resources.gameObject.AddComponent<ResourceInProgress>();
         Add<InventoryManager>("InventoryManager");
-        // [SaveGameManager.Update: F5 is refused in combat]
-        Add<CombatManager>("CombatManager");
     }
 
     // The world map: [PlayerPositionManager.PlayerHasMoved] WorldMapManager marks the tiles the party
@@ -672,6 +673,8 @@ public static partial class GameHost
         var distortion = Child("DistortionPlane", effects.transform);
         distortion.SetActive(false);
         Set(effects.AddComponent<CameraEffects>(), "distortionPlane", distortion);
+        // [CameraEffects.TriggerStunEffect: the stun's depth of field starts from the level's current volume, none here]
+        Add<PostProcessManager>("PostProcessManager");
     }
 
     /// <summary>A panel of the main window, by the name UIMainWindow matches (UpdatePanel, UpdateExternalPanel):
@@ -1136,6 +1139,38 @@ public static partial class GameHost
         pool.audioSourceInstance.AddComponent<AudioSource>();
         pool.audioSourceGroup = pool.transform;
         Add<AudioPitchModifier>("AudioPitchModifier");
+        BuildCreatureProjectiles(pool);
+    }
+
+    // [CreatureAttackRangeEvents.AttackRangeEvent: PoolManager.ReturnAvailableCreatureProjectiles] the pool of the creatures'
+    // projectiles, a few waiting inactive in the scene (one is placed and turned before it flies) and their prefab for more:
+    // each carries the creature's projectile or spell [LaunchMissile instantiates it inside], flies ahead at its speed
+    // [Mover, on each enable: its body's velocity] and goes back to the pool after its lifetime [DestroyByTime]; a contact
+    // leaves it to the time [DestroyByContact, autoDestroy off: the level's volumes it starts in would take it back at once].
+    static void BuildCreatureProjectiles(PoolManager pool)
+    {
+        pool.creatureProjectileGroup = Child("CreatureProjectiles", pool.transform).transform;
+        pool.creatureProjectileInstance = CreatureProjectile(PlayerLoop.CreatePrefab("CreatureProjectile"));
+        for (int i = 0; i < 3; i++)
+        {
+            var projectile = Child("CreatureProjectile", pool.creatureProjectileGroup);
+            projectile.SetActive(false);
+            pool.poolsOfCreatureProjectiles.Add(CreatureProjectile(projectile));
+        }
+    }
+
+    static GameObject CreatureProjectile(GameObject projectile)
+    {
+        projectile.AddComponent<Rigidbody>();
+        var mover = projectile.AddComponent<Mover>();
+        mover.speed = 10;
+        Set(mover, "shouldTriggerOnEnable", true);
+        Set(projectile.AddComponent<DestroyByContact>(), "recycleProjectile", true);
+        var lifetime = projectile.AddComponent<DestroyByTime>();
+        Set(lifetime, "recycleProjectile", true);
+        Set(lifetime, "shouldTriggerOnEnable", true);
+        lifetime.lifetime = 2;
+        return projectile;
     }
 
     // [GenerateThumbnails.TakeItemsScreenshot] the items placed in levels, by category (a blank torch
@@ -1672,20 +1707,41 @@ public static partial class GameHost
     // A bow's shot [UICharacterInGameUpdate.ThrowItem: the portrait shoots its projectile prefab, the world item
     // (BuildItems), which shows the arrow's mesh, LootRandomInstantiate.SpawnItem: AssetsManager's mesh items by class
     // and name] the arrow's blank mesh: its ProjectileOwner [AssignOwner waits for it] on the Projectiles-tagged trigger
-    // that reaches the creature [CreatureHP.SetProjectileDamages]; the Stone's, thrown from the hand the same way.
+    // that reaches the creature [CreatureHP.SetProjectileDamages]; the Stone's, thrown from the hand the same way. A
+    // bomb's [AssignOwner, Throw.BombSetupDelay: BombBehavior.EnableBehavior gives its owner the item's spell; on its
+    // first contact it leaves its explosion and is gone] and a magic arrow's [ArrowBehavior: its spell, its effect while
+    // it flies, its explosion where it lands, then a wooden arrow lying there, WoodenArrow's mesh], with blank effects.
     static void BuildArrows()
     {
         var assets = Object.FindAnyObjectByType<AssetsManager>();
-        foreach (var (name, category) in new[] { ("Arrow", nameof(Projectile)), ("Stone", nameof(ThrowingWeapon)) })
+        foreach (var (name, category) in new[] { ("Arrow", nameof(Projectile)), ("WoodenArrow", nameof(Projectile)), ("Stone", nameof(ThrowingWeapon)) })
         {
-            var model = PlayerLoop.CreatePrefab(name);
-            model.tag = Tag(TagsList.TagsLists.Projectiles);
-            model.AddComponent<BoxCollider>().isTrigger = true;
-            model.AddComponent<ProjectileOwner>();
-            assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = category, gameObjects = { model } });
+            ItemModel(assets, name, category);
         }
+        var bomb = ItemModel(assets, "FireBomb", nameof(ThrowingWeapon)).AddComponent<BombBehavior>();
+        Set(bomb, "owner", bomb.GetComponent<ProjectileOwner>());
+        Set(bomb, "triggerCallParent", bomb.GetComponent<TriggerCallParent>());
+        Set(bomb, "explosionVfx", PlayerLoop.CreatePrefab("FireBombExplosion"));
+        Set(bomb, "explosionVfxMultiItems", PlayerLoop.CreatePrefab("FireBombsExplosion"));
+        var arrow = ItemModel(assets, "FireArrow", nameof(Projectile)).AddComponent<ArrowBehavior>();
+        Set(arrow, "owner", arrow.GetComponent<ProjectileOwner>());
+        Set(arrow, "explosionVfx", PlayerLoop.CreatePrefab("FireArrowExplosion"));
+        Set(arrow, "vfxEffect", PlayerLoop.CreatePrefab("FireArrowEffect"));
         var portrait = Get<GameObject>(Object.FindAnyObjectByType<UICharacterInGamePosition>(FindObjectsInactive.Include), "characterInGamePrefab");
         Set(portrait.GetComponentInChildren<UICharacterInGameUpdate>(true), "projectile", assets.itemProjectileContainer);
+    }
+
+    static GameObject ItemModel(AssetsManager assets, string name, string category)
+    {
+        var model = PlayerLoop.CreatePrefab(name);
+        model.tag = Tag(TagsList.TagsLists.Projectiles);
+        model.AddComponent<BoxCollider>().isTrigger = true;
+        model.AddComponent<ProjectileOwner>();
+        // [LootRandomInstantiate.SpawnItem: an item the game lays down (IsPushableOnSpawn) can be taken at once; a click on
+        // the mesh picks the item up, TriggerCallParent.OnMouseDown]
+        model.AddComponent<TriggerCallParent>();
+        assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = category, gameObjects = { model } });
+        return model;
     }
 
     // [UIOptionButtonsManager.OnEnable: in game, Tutorials, Settings and Save hide while the whole team is dead, Load shows

@@ -740,14 +740,21 @@ public static partial class GameHost
     // ---- level objects of the combat jobs ----
 
     // [CreatureGenerator: Gameplay.Start → GameplayAfterStart → StartSpawn] a creature generator in the
-    // loaded level: its GUIDGenerator [Gameplay.Awake], the creatures it spawns, its spawn point, count
-    // and delay, started with the level [autoStartGenerator], and its room's patrol group. Returns it once its scripts have woken.
+    // loaded level: its GUIDGenerator [Gameplay.Awake], the creatures it spawns (in a nightmare level, its rules for that
+    // level [CreatureGeneratorSpawnerRules, creatureGeneratorNightmare: the creatures of the nightmare level loaded]), its
+    // spawn point, count and delay, started with the level [autoStartGenerator], and its room's patrol group. Returns it once its scripts have woken.
     public static CreatureGenerator AddCreatureGenerator(LevelManager.AllLevels level, Vector3 spawnPoint, int count, float delay, params GameObject[] creatures)
     {
         var go = new GameObject("CreatureGenerator");
         go.AddComponent<GUIDGenerator>();
         var generator = go.AddComponent<CreatureGenerator>();
-        generator.creatureToSpawn = creatures;
+        if (level.ToString().StartsWith("Nightmare_"))
+        {
+            var rules = go.AddComponent<CreatureGeneratorSpawnerRules>();
+            rules.creatureNightmareRules.Add(new CreatureGeneratorSpawnerRules.CreatureNightmareRules { nightmareCreatures = creatures, nightmareLevel = level });
+            Set(generator, "creatureGeneratorNightmare", rules);
+        }
+        else generator.creatureToSpawn = creatures;
         generator.spawnPoint = new GameObject("SpawnPoint").transform;
         generator.spawnPoint.SetParent(go.transform, false);
         generator.spawnPoint.position = spawnPoint;
@@ -769,8 +776,9 @@ public static partial class GameHost
     public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
     {
         var scene = SceneManager.GetSceneByName(level.ToString());
-        var boss = CreaturePrefab("BossFight", CreatureAnimController.AnimationType.Pounce);
+        var boss = CreaturePrefab("BossFight", CreatureAnimController.AnimationType.Pounce, CreatureAnimController.AnimationType.Spin);
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("BossFightStages").text, boss.AddComponent<BossFightBehavior>());
+        BossSpin(boss);
         boss.GetComponent<BehaviorTree>().minRoadMapDistanceAttack = 2;
         // [FractureMesh.OnTriggerEnter] what breaks a column: the boss's root joint, which its pounce moves a tile ahead
         var breaker = Add<BoxCollider>("ColumnBreaker", boss.GetComponent<CreatureComponents>().rootJointTr);
@@ -822,6 +830,56 @@ public static partial class GameHost
         SceneManager.MoveGameObjectToScene(arena, scene);
         arena.SetActive(true);
         return UnityEngine.Object.Instantiate(boss, bossPosition, Quaternion.Euler(0, 270, 0), scene.GetRootGameObjects()[0].transform);
+    }
+
+    // [CreatureAttackEvent.CreatureAttackClose360: the spin clip's events turn its detection on and off] the boss's spin:
+    // the tail its Spin clip sweeps round from its back to the tile ahead and back (CreatureClips), a trigger with its own
+    // kinematic body on the Ignore Raycast layer, whose relay [ColliderEvent, for the party only, wired as the scene wires
+    // it] tells CreatureSpinDetection the party was met; that pushes the party back from the boss [PushPlayer: a stun,
+    // CameraEffects and PostProcessManager, then a slide of a tile along the grid].
+    static void BossSpin(GameObject boss)
+    {
+        var tail = Add<BoxCollider>("Tail", boss.GetComponent<CreatureComponents>().rootJointTr);
+        tail.transform.localPosition = new Vector3(0, 0, -3);
+        tail.center = new Vector3(0, 1.5f, 0);
+        tail.size = new Vector3(2, 3, 2);
+        tail.isTrigger = true;
+        tail.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        tail.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        var detection = tail.gameObject.AddComponent<CreatureSpinDetection>();
+        Set(detection, "creatureTransform", boss.transform);
+        Set(detection, "pushPlayer", tail.gameObject.AddComponent<PushPlayer>());
+        Set(boss.GetComponentInChildren<CreatureAttackEvent>(true), "myCreatureSpinDetection", detection);
+        var relay = tail.gameObject.AddComponent<ColliderEvent>();
+        Set(relay, "triggerForPlayerOnly", true);
+        relay.TriggerEnter = new MyColliderEvent();
+        relay.TriggerExit = new MyColliderEvent();
+        PlayerLoop.AddPersistentListener(relay.TriggerEnter, detection, nameof(CreatureSpinDetection.TriggerEntered));
+    }
+
+    /// <summary>[CreatureArenas: a source starts the challenge, the team is put in combat and its door closes; its rounds'
+    /// creatures wake one round after the other (CreatureTriggerGameplay.UpdateGamePlay), the next round once the last
+    /// one's are dead; cleared, its door opens again] an arena in the loaded level: its lever on the wall left of the spawn
+    /// point [Lever → the arena, its only target], the arena's door (a PuzzleDoor open until the arena turns it,
+    /// isDoorOpenedByDefault), a round a spider waiting hidden at each position given, facing the spawn point
+    /// [forceHiddenCreature: hidden and still while nothing has woken it], and their patrol group. Returns the arena.</summary>
+    public static CreatureArenas AddCreatureArena(LevelManager.AllLevels level, params Vector3[] rounds)
+    {
+        var root = LevelRoot(level);
+        var arena = PuzzleTrigger<CreatureArenas>("Arena", root, new Vector3(9, 0, 0), "DoorArena");
+        Set(arena.objectToTrigger[0], "isDoorOpenedByDefault", true);
+        var spider = CreaturePrefab("Spider");
+        spider.GetComponent<CreatureTriggerGameplay>().forceHiddenCreature = true;
+        foreach (var position in rounds)
+        {
+            var creature = UnityEngine.Object.Instantiate(spider, position, Quaternion.Euler(0, 270, 0), root);
+            arena.listOfArenaRules.Add(new CreatureArenas.AreanRules { maxNbOfCreaturesAtOnce = 1,
+                selectedCreaturesToActivate = { creature.GetComponent<CreatureTriggerGameplay>() } });
+        }
+        AddPatrolGroup(arena.transform, rounds[0]);
+        arena.gameObject.SetActive(true);
+        PuzzleLever("ArenaLever", root, new Vector3(5, 0.5f, 4), null, arena);
+        return arena;
     }
 
     // ---- level objects the party jobs act on, placed in the loaded level by the tests ----

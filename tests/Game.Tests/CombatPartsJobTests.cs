@@ -1,0 +1,222 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The parts of combat that the game's prefabs and levels hold, in PrisonCells reached by a new game: the party's
+    /// poison and freeze, bombs and magic arrows, spells meeting walls, ranged and kamikaze creatures, a creature the
+    /// party falls onto, an arena's rounds and the boss's spin.
+    /// </summary>
+    public class CombatPartsJobTests : IDisposable
+    {
+        static readonly Vector3 NextToTheParty = new Vector3(6, 0, 3);
+
+        // Each test boots the start afresh (the intro counts as seen).
+        public CombatPartsJobTests()
+        {
+            TestHost.Boot();
+        }
+
+        public void Dispose()
+        {
+            TestHost.Reset();
+        }
+
+        // The left-hand hotkey on an empty hand opens the spell panel; a click on each rune, then on Cast.
+        static void Cast(params string[] runes)
+        {
+            GameHost.PressKey(KeyCode.Alpha1);
+            UISpellRuneBehavior panel = UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGame.GetComponentInChildren<UISpellRuneBehavior>();
+            foreach (string rune in runes) Assert.True(GameHost.Click(panel.GetComponentsInChildren<UISpellRuneID>().First(r => r.name == rune).GetComponent<Button>()));
+            Assert.True(GameHost.Click(GameHost.Get<Button>(panel, "castSpell")));
+        }
+
+        // ---- creatures ----
+
+        // A poison skull beside the party, killed by sword swings, bursts into its poison cloud: the party inside is hit
+        // and poisoned [PlayerSecondaryEffect], losing health tick after tick until the poison wears off.
+        [Fact]
+        public void AKamikazeSkullsDeathPoisonsThePartyAroundItUntilThePoisonWearsOff()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame("Sword");
+            UnityEngine.Random.InitState(3);
+            CreatureHP skull = CombatJobTests.Spider(NextToTheParty, GameHost.CreaturePrefab("SkullPoison"));
+            for (int i = 0; i < 40 && !skull.IsDead; i++)
+            {
+                GameHost.PressKey(KeyCode.Alpha2);
+                GameHost.RunUntil(() => skull.IsDead, 62);
+            }
+            Assert.True(skull.IsDead);
+            int health = maelis.attributes.currentHealth;
+
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<SpellDamages>() != null, 120));
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.isPoisonned, 600));
+            Assert.True(maelis.attributes.currentHealth < health);
+            health = maelis.attributes.currentHealth;
+            Assert.True(GameHost.RunUntil(() => !maelis.attributes.isPoisonned, 900));
+            Assert.True(maelis.attributes.currentHealth < health);
+            health = maelis.attributes.currentHealth;
+            GameHost.Wait(3);
+            Assert.Equal(health, maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // A frost skeleton three tiles away turns to the party and shoots a volley of ice bolts (in a pooled projectile).
+        [Fact]
+        public void ARangedSkeletonsIceBoltHurtsThePartyFromAfarAndFreezesItUntilItThaws()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame(null);
+            UnityEngine.Random.InitState(1);
+            CreatureHP skeleton = CombatJobTests.Spider(new Vector3(12, 0, 3), GameHost.CreaturePrefab("SkeletonFrost"));
+            int health = maelis.attributes.currentHealth;
+            // The middle bolt flies to the party and wounds it, from afar.
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.currentHealth < health, 600));
+            Assert.True(Vector3.Distance(skeleton.transform.position, PlayerMovement.Instance.transform.position) >= 6);
+
+            // A bolt the member doesn't resist freezes it: the frozen image shows and the party can't step until it thaws.
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.isFrozen, 1200));
+            GameObject frozen = GameHost.Get<GameObject>(TestHost.Find<PlayerSecondaryEffect>(), "frozenImage");
+            Assert.True(frozen.activeSelf && PlayerMovement.Instance.IsTeamFrozen);
+            WorldJobTests.Step(KeyCode.W);
+            Assert.False(maelis.attributes.isFrozen || frozen.activeSelf);
+            Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Facing the side of the spawn tile that has no floor, a spider on the floor nine below: the party steps off the
+        // ledge and falls onto it, which kills it.
+        [Fact]
+        public void ThePartyFallingOntoASpiderKillsIt()
+        {
+            TestHost.NewGame(null);
+            GameHost.BuildGround(new Vector3(3, -9, 0));
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(3, -9, 0));
+            WorldJobTests.Step(KeyCode.E);
+
+            WorldJobTests.Step(KeyCode.W);
+
+            Assert.True(spider.IsDead);
+            Assert.Equal(new Vector3(3, -9, 0), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // The arena's lever starts its challenge: its door closes and the party is in combat; the spider of each round wakes
+        // beside the party in turn, the second once the first is dead, and the rounds cleared the door opens again.
+        [Fact]
+        public void AnArenasLeverClosesItsDoorUntilItsRoundsOfSpidersAreClearedThenItOpens()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame("Sword");
+            UnityEngine.Random.InitState(3);
+            CreatureArenas arena = GameHost.AddCreatureArena(LevelManager.AllLevels.PrisonCells, NextToTheParty, NextToTheParty);
+            GameObject gate = ((Door)arena.objectToTrigger[0]).gateCollider.gameObject;
+            CreatureHP[] spiders = arena.listOfArenaRules.Select(r => r.selectedCreaturesToActivate[0].GetComponent<CreatureHP>()).ToArray();
+            Assert.True(GameHost.RunUntil(() => !gate.activeSelf, 300));
+            Assert.True(spiders.All(s => s.MyCreature.IscreatureHidden));
+
+            GameHost.ClickAt(new Vector3(5, 0.5f, 4));
+
+            Assert.True(GameHost.RunUntil(() => gate.activeSelf, 300));
+            Assert.True(CombatManager.Instance.IsTeamInCombat);
+            Assert.True(GameHost.RunUntil(() => !spiders[0].MyCreature.IscreatureHidden, 300));
+            Assert.True(spiders[1].MyCreature.IscreatureHidden);
+            for (int i = 0; i < 80 && !spiders.All(s => s.IsDead); i++)
+            {
+                // Maelis heals herself while her mana lasts.
+                if (maelis.attributes.currentHealth < 20 && maelis.attributes.currentMana >= 6) Cast("PowerRune0", "ElementRune1");
+                CombatJobTests.Swing();
+            }
+            Assert.True(spiders.All(s => s.IsDead));
+            Assert.True(GameHost.RunUntil(() => !gate.activeSelf, 600));
+            Assert.False(CombatManager.Instance.IsTeamInCombat);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- the boss's spin ----
+
+        // The console puts the boss beside the party in its last stage, where it spins: its tail sweeping round meets the
+        // party, which is stunned and pushed a tile back along the grid.
+        [Fact]
+        public void TheBossSpinInItsLastStagePushesThePartyATileBack()
+        {
+            TestHost.NewGame(null);
+            GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, NextToTheParty, 4);
+            Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
+            TestHost.Console("CreatureBossChangeStage 1");
+            GameHost.PressKey(KeyCode.Quote);
+
+            Assert.True(GameHost.RunUntil(() => boss.GetComponentInChildren<Animator>().GetBool(nameof(CreatureAnimController.AnimationType.Spin)), 600));
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 120));
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamStunned, 600));
+            Assert.Equal(new Vector3(0, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- bombs and magic arrows ----
+
+        [Fact]
+        public void AFireBombThrownFromTheHandBurnsTheSpiderItMeetsAndExplodes()
+        {
+            TestHost.NewGame(null);
+            TestHost.Carry("FireBomb", 2);
+            GameHost.PutInHand("FireBomb", true);
+            CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
+            float fullHP = spider.MyCreature.hp;
+
+            GameHost.PressKey(KeyCode.Alpha2);
+
+            Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 120));
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).Length == 0, 30));
+            Assert.Contains(UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.None), t => t.name.StartsWith("FireBombExplosion"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AFireArrowsSpellBurnsTheSpiderAndTheArrowFallsAsAWoodenArrowToPickUp()
+        {
+            TestHost.NewGame(null);
+            TestHost.Carry("Bow");
+            TestHost.Carry("FireArrow");
+            GameHost.PutInHand("Bow", true);
+            GameHost.PutInHand("FireArrow", false);
+            CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
+            float fullHP = spider.MyCreature.hp;
+
+            GameHost.PressKey(KeyCode.Alpha2);
+
+            // The arrow's wound and its spell's.
+            Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 120));
+            Assert.True(spider.MyCreature.hp <= fullHP - 15, $"{fullHP} -> {spider.MyCreature.hp}");
+            LootRandomInstantiate wooden = null;
+            Assert.True(GameHost.RunUntil(() => (wooden = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).FirstOrDefault(l => l.name == "WoodenArrow")) != null, 60));
+            GameHost.RunUntil(() => false, 10);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None), l => l.name == "FireArrow");
+            // It fell short of the spider, on the party's tile: a step back and it lies ahead, within reach.
+            WorldJobTests.Step(KeyCode.S);
+            GameHost.ClickAt(wooden.transform.position);
+            Assert.Equal("WoodenArrow", DragHandler.ItemBeingDragged.name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // ---- spells ----
+
+        [Fact]
+        public void AFireboltCastAtAWallStopsThere()
+        {
+            TestHost.NewGame(null);
+            GameHost.BuildWall(new Vector3(7.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+
+            Cast("PowerRune0", "ElementRune0");
+            ProjectileOwner firebolt = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>();
+            GameHost.RunUntil(() => false, 60);
+
+            Assert.InRange(firebolt.transform.position.x, 6, 7.5f);
+            Assert.False(firebolt.GetComponent<Collider>().enabled);
+            Assert.True(GameHost.RunUntil(() => firebolt == null, 130));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
