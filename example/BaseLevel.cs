@@ -1219,6 +1219,9 @@ public static partial class GameHost
     {
         // [UICraftingEnchanting.RefreshSkillPoints: EnumToString's bonus names] the enum string tables
         Add<EnumStringManager>("EnumStringManager");
+        // [InventoryManager.ConsumeItem: a recipe read from a hand; Recipes (a recipe book); ResourceInProgress: a salvage
+        // that teaches its recipe] the recipes learnt, with the "new recipe" message and the recipe list refreshed
+        Add<RecipesManager>("RecipesManager");
         BuildCraftingBuilding(gameCanvas);
         BuildCraftingPanel(MainWindowPanel("Crafting"));
     }
@@ -1284,6 +1287,11 @@ public static partial class GameHost
         Set(resultSlot, "defaultQuestionMarkSprite", new Sprite { name = "QuestionMark" });
         Set(resultSlots, "resultSlot", resultSlot.gameObject);
         Set(resultSlots, "parentForSlots", resultSlots.transform);
+        // [UICraftingLocationDisplayInfo] beside the result, the station and tier the recipe shown needs and the help text of
+        // the crafting mode
+        var location = Add<UICraftingLocationDisplayInfo>("Location", root);
+        foreach (var field in new[] { "currentSpriteForStation", "defaultNoTierIcon" }) Set(location, field, Add<Image>(field, location.transform));
+        foreach (var field in new[] { "tierText", "ingredientDescriptionText" }) Set(location, field, Add<TextMeshProUGUI>(field, location.transform));
 
         var craft = Ui("Craft", root).AddComponent<Button>();
         Add<TextMeshProUGUI>("Label", craft.transform);
@@ -1369,6 +1377,8 @@ public static partial class GameHost
         Set(info, "lockedRecipe", locked.gameObject);
         Set(info, "lockedRecipeTooltip", locked.gameObject.AddComponent<UIToolTip>());
         Set(list, "craftingInstanceGO", entry);
+        BuildCraftingTooltip(entry, crafting);
+        BuildCraftingOverlay(root);
 
         // [UICraftingPlayersInventory, with the UIDisableNPCItem it requires: while the crafting panel is
         // open, the selected character's items in slots cloned from its slot prefab, each a Slot of the
@@ -1399,6 +1409,65 @@ public static partial class GameHost
         shown.CanvasIsEnabled.AddListener(inventory.EnableCraftingInventory);
     }
 
+    // [UIToolTipCrafting: hovering a recipe entry, named after its item, shows TooltipManager's crafting tooltip at the
+    // entry's corner] the tooltip, hidden until then: [UICraftingItemResource] a row a material of the recipe, what the
+    // station holds of it and what the recipe needs [StationManager] with its check mark [UICraftingMaterialInstance]; and
+    // [UICraftingItemQuantity] a row for the recipe's item carried in the backpack and one in the bank, under its heading
+    // [UICraftingMaterialQuantityInstance]; each row's label translated [I2 Localize].
+    static void BuildCraftingTooltip(GameObject entry, Transform parent)
+    {
+        entry.AddComponent<UIToolTipCrafting>();
+        Add<StationManager>("StationManager");
+        var tooltip = Ui("CraftingTooltip", parent);
+        tooltip.SetActive(false);
+        Set(Object.FindAnyObjectByType<TooltipManager>(), "craftingTooltip", tooltip);
+        var row = TooltipRow<UICraftingMaterialInstance>("CraftingMaterial");
+        row.description = Localized("Description", row.transform);
+        row.spriteImage = Add<Image>("Icon", row.transform);
+        row.currentRequiredText = Add<TextMeshProUGUI>("Current", row.transform);
+        row.maxRequiredText = Add<TextMeshProUGUI>("Needed", row.transform);
+        row.checkMarkStatus = Add<Image>("CheckMark", row.transform);
+        BlankArt(row);
+        Set(Ui("Materials", tooltip.transform).AddComponent<UICraftingItemResource>(), "craftingMaterialInstance", row.gameObject);
+        var place = TooltipRow<UICraftingMaterialQuantityInstance>("CraftingQuantity");
+        place.descriptionLocation = Localized("Location", place.transform);
+        place.spriteImage = Add<Image>("Icon", place.transform);
+        place.ingredientQuantity = Add<TextMeshProUGUI>("Quantity", place.transform);
+        var quantities = Ui("Quantities", tooltip.transform).AddComponent<UICraftingItemQuantity>();
+        Set(quantities, "craftingMaterialInstance", place.gameObject);
+        Set(quantities, "subMenuText", Add<TextMeshProUGUI>("Heading", quantities.transform).gameObject);
+        Set(quantities, "spriteImages", new[] { new Sprite { name = "Inventory" }, new Sprite { name = "Bank" } });
+    }
+
+    // A row prefab of the crafting tooltip, holding its component.
+    static T TooltipRow<T>(string name) where T : Component
+    {
+        var row = PlayerLoop.CreatePrefab(name);
+        row.AddComponent<RectTransform>();
+        return row.AddComponent<T>();
+    }
+
+    // [UITutorialOverlay: the crafting panel's "?" toggle; TutorialManager.ResetUITutorialOverlayOnLoad turns it off on a
+    // load] the toggle with its check mark, and the help overlay it shows and hides [UITutorialCraftingOverlay: its canvas
+    // group, hidden and not interactable at first, faded by its UIFade; the labels of the panel's regions, the tiers' one hidden
+    // in a manual mode].
+    static void BuildCraftingOverlay(Transform root)
+    {
+        var fade = Fade("HelpOverlay", root);
+        var group = fade.GetComponent<CanvasGroup>();
+        group.alpha = 0;
+        group.interactable = group.blocksRaycasts = false;
+        var overlay = fade.gameObject.AddComponent<UITutorialCraftingOverlay>();
+        Set(overlay, "tutorialCanvasGroup", group);
+        Set(overlay, "uIFade", fade);
+        foreach (var region in new[] { "stationFilterPanel", "tierFilterPanel", "craftingReqPanel", "resultPanel", "inventoryPanel" }) Set(overlay, region, Ui(region, fade.transform));
+        var toggle = Ui("Help", root).AddComponent<Toggle>();
+        toggle.graphic = Add<Image>("Checkmark", toggle.transform);
+        var help = toggle.gameObject.AddComponent<UITutorialOverlay>();
+        Set(help, "uITutorialCraftingOverlay", overlay);
+        Object.FindAnyObjectByType<TutorialManager>().myUITutorialOverlay.Add(help);
+    }
+
     // The items in the world and on the cursor: the world item [AssetsManager.itemProjectileContainer,
     // InventoryManager.playerDropLootPrefab] and the icon picked up from the ground [UIUtils.CreateIconFromLoot:
     // Resources "InventorySlotIconFromGround"]; the throw offsets [ThrowManager: Throw, ProjectileThrow] and the
@@ -1423,7 +1492,7 @@ public static partial class GameHost
     }
 
     // The inventory panel's contents [UIPlayerInventory: draws the selected character's items into its tagged
-    // slots, icons from iconSlotInstance]: the backpack and the pockets (their section set on their slots) and the
+    // slots, icons from iconSlotInstance]: the backpack, the pockets and the quest items (their section set on their slots) and the
     // equipment (shouldSetInventorySection off: each slot has its own section, and InventoryManager.Start lists
     // them by UISetSlotIndex as characterEquipmentItemSlots, the hands at 2 and 7, ReturnIndexSlotForHands).
     static void BuildInventoryPanel()
@@ -1434,6 +1503,14 @@ public static partial class GameHost
         Add<UICharacterBusyHandManager>("UICharacterBusyHandManager");
         ItemSlots("BackPack", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.BackPack, 12).ToArray());
         ItemSlots("Pockets", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Pockets, 4).ToArray());
+        // [UIPlayerInventoryQuest] the character player's quest items, a slot each of PlayerAttributes.maxQuestSlots, one
+        // more cloned from its cell prefab when they are all taken
+        var quests = ItemSlots("Quests", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Quests, 8).ToArray()).gameObject.AddComponent<UIPlayerInventoryQuest>();
+        var questCell = PlayerLoop.CreatePrefab("QuestSlot");
+        questCell.AddComponent<RectTransform>();
+        CellSlot(questCell).inventorySection = InventoryManager.InventorySection.Quests;
+        Set(quests, "inventorySlot", questCell);
+        Set(quests, "inventoryParent", quests.transform);
         ItemSlots("Equipment", inventory, icon, false, InventoryManager.InventorySection.Helmet, InventoryManager.InventorySection.Necklace,
             InventoryManager.InventorySection.LeftHand, InventoryManager.InventorySection.Chest, InventoryManager.InventorySection.Bracers,
             InventoryManager.InventorySection.Gloves, InventoryManager.InventorySection.Ring, InventoryManager.InventorySection.RightHand,
@@ -1453,13 +1530,8 @@ public static partial class GameHost
         Set(panel, "iconSlotInstance", icon);
         for (int i = 0; i < sections.Length; i++)
         {
-            var cell = Ui("Cell" + i, grid.transform);
-            cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
-            var slot = Ui("Slot", cell.transform);
-            slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
-            slot.AddComponent<Button>();
-            slot.AddComponent<UIButtonPlayAudio>();
-            var itemSlot = slot.AddComponent<Slot>();
+            var itemSlot = CellSlot(Ui("Cell" + i, grid.transform));
+            var slot = itemSlot.gameObject;
             itemSlot.inventorySection = itemSlot.inventorySectionPickedUp = sections[i];
             if (!oneSection) slot.AddComponent<UISetSlotIndex>().SlotIndex = i;
             if (sections[i] == InventoryManager.InventorySection.LeftHand || sections[i] == InventoryManager.InventorySection.RightHand) HandSlot(slot);
@@ -1469,10 +1541,22 @@ public static partial class GameHost
         return panel;
     }
 
-    // [UICharacterWeaponUpdate] an equipment hand slot keeps the portrait's hand in step with it (the item placed on
+    // A cell of an item grid, tagged InventorySlotIcon, and the slot in it tagged InventoryIconParent [Slot; its Button's
+    // click sound, UIButtonPlayAudio]. Returns the slot.
+    static Slot CellSlot(GameObject cell)
+    {
+        cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
+        var slot = Ui("Slot", cell.transform);
+        slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
+        slot.AddComponent<Button>();
+        slot.AddComponent<UIButtonPlayAudio>();
+        return slot.AddComponent<Slot>();
+    }
+
+    // [UICharacterWeaponUpdate, UICharacterSetHandBusy] an equipment hand slot keeps the portrait's hand in step with it (the item placed on
     // the portrait's hand moves into the slot, CharacterAddItem; an icon put in the slot shows on the hand,
     // OnTransformChildrenChanged) and shows the weapon's damage, with its blank sprites, two-hand marker and tooltip
-    // holder.
+    // holder, and while the hand cools down its busy image.
     static void HandSlot(GameObject slot)
     {
         var weapon = slot.AddComponent<UICharacterWeaponUpdate>();
@@ -1484,6 +1568,13 @@ public static partial class GameHost
         Set(weapon, "disableTwoHandSlot", twoHands);
         Set(weapon, "disabledTwoHandSlotSprite", twoHands.AddComponent<Image>());
         BlankArt(weapon);
+        // [UICharacterSetHandBusy: told by the portraits' busy panels which hand cools down, it keeps UICharacterBusyHandManager
+        // up to date and shows its image on the slot of the selected member's busy hand]
+        var busy = slot.AddComponent<UICharacterSetHandBusy>();
+        Set(busy, "myHand", slot.GetComponent<Slot>().inventorySection == InventoryManager.InventorySection.RightHand ? UICharacterInGameUpdate.PlayerUsingHands.RightHand : UICharacterInGameUpdate.PlayerUsingHands.LeftHand);
+        var busyImage = Add<Image>("Busy", slot.transform.parent);
+        busyImage.enabled = false;
+        Set(busy, "imageFeedback", busyImage);
     }
 
     // The bank panel's contents [UIBankInventory: once a hideout is found, one slot a bank slot (BankManager.MaxBankSlots)
@@ -1502,13 +1593,8 @@ public static partial class GameHost
         Set(bank, "defaultTextEmptyList", empty);
         Set(bank, "iconSlotInstance", Resources.Load<GameObject>("InventorySlotIconFromGround"));
         var cell = PlayerLoop.CreatePrefab("BankSlot");
-        cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
         cell.AddComponent<RectTransform>();
-        var slot = Ui("Slot", cell.transform);
-        slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
-        slot.AddComponent<Button>();
-        slot.AddComponent<UIButtonPlayAudio>();
-        slot.AddComponent<Slot>().inventorySection = InventoryManager.InventorySection.Bank;
+        CellSlot(cell).inventorySection = InventoryManager.InventorySection.Bank;
         Set(bank, "slotInstance", cell);
         grid.SetActive(true);
     }

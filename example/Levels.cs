@@ -953,6 +953,22 @@ public static partial class GameHost
         return altar;
     }
 
+    /// <summary>A recipe book lying in the level [Recipes: the recipes of its list learnt, with the "new recipe" message when
+    /// one was not known; its lootItems, an empty list here, would name them instead] that the player reads with a click
+    /// [its collider; CustomMouseEvents.onMouseDownEvent wired to UpdatePlayerRecipesKnowledge, as the scene wires it].</summary>
+    public static Recipes BuildRecipeBook(Transform level, Vector3 position, params ResourcesEnum.LootableItems[] recipes)
+    {
+        var go = LevelObject("RecipeBook", level, position);
+        go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.2f, 0.5f);
+        var book = go.AddComponent<Recipes>();
+        book.recipesList.AddRange(recipes);
+        book.lootItems = ScriptableObject.CreateInstance<LootItemsSO>();
+        book.lootItems.lootItems = new System.Collections.Generic.List<ResourcesEnum.LootableItems>();
+        PlayerLoop.AddPersistentListener(go.AddComponent<CustomMouseEvents>().onMouseDownEvent, book, nameof(Recipes.UpdatePlayerRecipesKnowledge));
+        go.SetActive(true);
+        return book;
+    }
+
     /// <summary>A spot of ground a shovel digs [DigManager: the collider tagged DigLocation one tile ahead of the party,
     /// Dig with canDigHole], with or without a secret.</summary>
     public static Dig BuildDigSpot(Transform level, Vector3 position, Dig.DigType type, bool isSecret)

@@ -240,8 +240,9 @@ public static partial class GameHost
     // [UICharacterInGamePosition.CreateCharacter] one slot: the portrait [UICharacterInGame: its button and
     // image; UICharacterInGameVitals: HP and MP; UICharacterInGameUpdate, with PlayerAttack, PlayerHarvest and
     // PlayerUseWeapon (its slashes prefab), reads each hand's images, texts and panels, the death overlay, the
-    // feedback texts, the spell and projectile panels], the two hand buttons [UICharacterOnClick: a click
-    // uses or takes the hand's item; UISetImageBackground colours the hand's background], the sibling empty
+    // feedback texts, the spell and projectile panels, the hands' busy panels (BusyHand)], the two hand buttons
+    // [UICharacterOnClick: a click uses or takes the hand's item; UISetImageBackground colours the hand's background;
+    // UICharacterInGameRemoveItem: the hand shows what its section holds], the sibling empty
     // slot [UICharacterInGameEmpty, UICharacterInGameEmptyLoot] and the chat bubble [UIcharacterChat].
     static GameObject CharacterInGamePrefab()
     {
@@ -286,16 +287,19 @@ public static partial class GameHost
             Set(setBackground, "backgroundImage", background);
             BlankArt(setBackground);
             Set(update, "uISetImageBackground" + hand, setBackground);
-            Set(update, hand.ToLower() + "HandUsePanel", Add<Image>("UsePanel", button.transform));
+            Set(update, hand.ToLower() + "HandUsePanel", BusyHand("UsePanel", button.transform, character, hand == "Right" ? UICharacterInGameUpdate.PlayerUsingHands.RightHand : UICharacterInGameUpdate.PlayerUsingHands.LeftHand));
+            // [UICharacterInGame.RefreshPlayerHands and InventoryManager's nightmare, quest and naked challenge events: the hand
+            // shows what its section holds now]
+            var removeItem = button.AddComponent<UICharacterInGameRemoveItem>();
+            Set(removeItem, "inventorySection", hand == "Right" ? InventoryManager.InventorySection.RightHand : InventoryManager.InventorySection.LeftHand);
+            Set(removeItem, "uICharacterInGameUpdate", update);
             var twoHand = Add<Image>("TwoHand", button.transform);
             twoHand.gameObject.SetActive(false);
             Set(update, "twoHand" + hand + "Panel", twoHand.gameObject);
             Set(update, "twoHand" + hand + "PanelImage", twoHand);
             Set(update, "feedbackAttackText" + hand, Add<TextMeshProUGUI>("Feedback", button.transform).gameObject);
         }
-        var bothHands = Add<Image>("BothHandUsePanel", portrait.transform);
-        bothHands.gameObject.SetActive(false);
-        Set(update, "bothHandUsePanel", bothHands);
+        Set(update, "bothHandUsePanel", BusyHand("BothHandUsePanel", portrait.transform, character, UICharacterInGameUpdate.PlayerUsingHands.Both));
         Set(update, "deathPlayerUIOverlay", Add<Image>("DeathOverlay", portrait.transform));
         Set(update, "feedbackAttackText", Add<TextMeshProUGUI>("Feedback", portrait.transform).gameObject);
         foreach (var panel in new[] { "spellPanel", "projectilePanel" })
@@ -305,6 +309,7 @@ public static partial class GameHost
             Set(update, panel, go);
         }
         BuildSpellPanel(Get<GameObject>(update, "spellPanel"), character);
+        BuildProjectilePanel(Get<GameObject>(update, "projectilePanel"), character);
         // [HandButtonPressed: a scroll in hand casts through the spell panel's runes]
         Set(update, "uISpellRuneBehavior", Get<GameObject>(update, "spellPanel").GetComponent<UISpellRuneBehavior>());
         // [WaterBreathingLevel: PlayerHazardDetection, WaterDetection and BreathingArea fill and empty its gauge, empty at first]
@@ -317,6 +322,46 @@ public static partial class GameHost
         Set(chat, "UICharacterInGame", character);
         Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));
         return slot;
+    }
+
+    // [UICharacterInGameUpdate.SwitchPanel shows it while a hand (or both) cools down] a hand's busy panel, hidden at first:
+    // [UICharacterHandBusyFeedback] while it shows, that hand of the portrait's member is busy (UICharacterSetHandBusy
+    // tells UICharacterBusyHandManager, which then refuses the hand's item to the inventory).
+    static Image BusyHand(string name, Transform parent, UICharacterInGame character, UICharacterInGameUpdate.PlayerUsingHands hands)
+    {
+        var panel = Add<Image>(name, parent);
+        panel.gameObject.SetActive(false);
+        var busy = panel.gameObject.AddComponent<UICharacterHandBusyFeedback>();
+        Set(busy, "playerUsingHands", hands);
+        Set(busy, "uICharacterInGame", character);
+        return panel;
+    }
+
+    // [UICharacterInGameUpdate.UpdateSelectedHandForProjectilePanel opens it when an arrow or bolt in a hand is used] the
+    // portrait's projectile panel [UIDisplayInvProjectile: a button for each stack of the member's backpack that fits the
+    // hand, from its template under its group]; a button [UIProjectileSelection: its image, count, tooltip, canvas group and
+    // blank default sprite; its Button's click, OnButtonPressed as the prefab wires it, puts its stack in the hand].
+    static void BuildProjectilePanel(GameObject panel, UICharacterInGame character)
+    {
+        var template = PlayerLoop.CreatePrefab("ProjectileSelection");
+        template.AddComponent<RectTransform>();
+        var selection = template.AddComponent<UIProjectileSelection>();
+        var button = template.AddComponent<Button>();
+        Set(selection, "myButton", button);
+        PlayerLoop.AddPersistentListener(button.onClick, selection, nameof(UIProjectileSelection.OnButtonPressed));
+        Set(selection, "myCanvasGroup", template.AddComponent<CanvasGroup>());
+        Set(selection, "projectileImage", template.AddComponent<Image>());
+        Set(selection, "projectileCnt", Add<TextMeshProUGUI>("Count", template.transform));
+        Set(selection, "toolTip", template.AddComponent<UIToolTip>());
+        BlankArt(selection);
+        var display = panel.AddComponent<UIDisplayInvProjectile>();
+        Set(display, "uICharacterInGame", character);
+        Set(display, "uICharacterInGameUpdate", character.GetComponent<UICharacterInGameUpdate>());
+        Set(display, "projectileQuickSelectTemplate", template);
+        Set(display, "parentGroupForItems", Ui("Projectiles", panel.transform).transform);
+        var none = Ui("NoProjectile", panel.transform);
+        none.SetActive(false);
+        Set(display, "noProjectileAvailableInfo", none);
     }
 
     // [PlayerUseWeapon.Start] cloned under the PlayersSlashes root for each portrait: [PlayerSlashes] the
@@ -605,8 +650,8 @@ public static partial class GameHost
     // [UIUtils.CreateIconFromLoot: Resources "InventorySlotIconFromGround"; UIPlayerInventory.iconSlotInstance] an
     // item's icon: the click that picks it up or puts it down [DragHandler; its slot's index, UISetSlotIndex], the
     // item it shows [UIGrabLoot, UISetImageIcon and its Image, the tint of UISetImageBackground, the stack count's
-    // text] and, while it is on the cursor, the throw or drop of a
-    // click in the world [Throw on the icon's root: the world item takes its name].
+    // text], while it is on the cursor, the throw or drop of a click in the world [Throw on the icon's root: the world
+    // item takes its name] and its durability bar [UIDurability: its length and colour, hidden for an item without].
     static GameObject ItemIconPrefab(GameObject worldItem)
     {
         var prefab = PlayerLoop.CreatePrefab("InventorySlotIconFromGround");
@@ -623,6 +668,12 @@ public static partial class GameHost
         toss.projectileTemplate = worldItem;
         toss.enabled = false;
         Add<TextMeshProUGUI>("Count", prefab.transform);
+        var durability = Ui("Durability", prefab.transform).AddComponent<UIDurability>();
+        Set(durability, "draggedItem", prefab.GetComponent<DragHandler>());
+        var bar = Add<Image>("Bar", durability.transform);
+        bar.enabled = false;
+        Set(durability, "durabilityProgressBar", bar);
+        Set(durability, "progressBarRectTr", bar.rectTransform);
         return prefab;
     }
 

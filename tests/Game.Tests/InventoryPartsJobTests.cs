@@ -1,0 +1,191 @@
+using System;
+using System.Linq;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Button = UnityEngine.EventSystems.PointerEventData.InputButton;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The parts of the inventory, the portraits' hands and the crafting panel, each from the entry the player uses, in
+    /// PrisonCells reached by a new game: a hand busy cooling down, a hand whose item is taken, the quest items' grid, an
+    /// item's durability bar, the projectile panel, recipes, the crafting tooltip and the crafting help overlay.
+    /// </summary>
+    public class InventoryPartsJobTests : IDisposable
+    {
+        // Each test boots the start afresh (the intro counts as seen) and starts a new game.
+        public InventoryPartsJobTests()
+        {
+            TestHost.Boot();
+            Assert.True(GameHost.NewGame("Maelis"));
+        }
+
+        public void Dispose()
+        {
+            TestHost.Reset();
+        }
+
+        static PlayerManager.Player Hero => PlayerManager.Instance.ReturnCharacterPlayer();
+
+        static UICharacterInGameUpdate Portrait => UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGameUpdate;
+
+        static Transform Slots(string panel) => GameHost.MainWindowPanel("Inventory").Cast<Transform>().First(t => t.name == panel);
+
+        static InventoryManager.Item Carried(string item) => Hero.inventory.FirstOrDefault(i => i.resourcesItem.itemName == item);
+
+        // A click on the item's icon in a cell of an inventory panel, as the event system sends it.
+        static void ClickIcon(string panel, int cell, Button button = Button.Left)
+        {
+            GameHost.PointerClick(Slots(panel).GetChild(cell).GetComponentInChildren<DragHandler>().gameObject, button);
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        // A click (or a right click, which uses it) on a hand of the portrait.
+        static void ClickHand(bool right, Button button)
+        {
+            GameHost.PointerClick(GameHost.Hand(right).gameObject, button);
+            GameHost.RunUntil(() => false, 3);
+        }
+
+        [Fact]
+        public void AHandCoolingDownAfterASwingRefusesItsSwordToTheInventoryUntilItIsFree()
+        {
+            TestHost.Carry("ShortSword");
+            GameHost.PutInHand("ShortSword", true);
+            ClickHand(true, Button.Right);
+            Assert.True(GameHost.Get<Image>(Portrait, "bothHandUsePanel").gameObject.activeSelf);
+
+            GameHost.PressKey(KeyCode.I);
+            Image busy = Slots("Equipment").GetChild(7).GetComponentsInChildren<Image>().Single(i => i.name == "Busy");
+            Assert.True(busy.enabled);
+            ClickIcon("Equipment", 7);
+            Assert.Null(DragHandler.ItemBeingDragged);
+            Assert.Equal(InventoryManager.InventorySection.RightHand, Carried("ShortSword").inventorySection);
+
+            Assert.True(GameHost.RunUntil(() => !busy.enabled, 120));
+            ClickIcon("Equipment", 7);
+            Assert.Equal("ShortSword", DragHandler.ItemBeingDragged.name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ABoneShardTakenAsAQuestTakesItemsLeavesTheHandThatHeldIt()
+        {
+            TestHost.Carry("BoneShard");
+            GameHost.PutInHand("BoneShard", false);
+            Transform shard = GameHost.Get<Image>(Portrait, "leftHandSprite").transform;
+            Assert.True(shard.gameObject.activeSelf);
+
+            // The console's command takes it from the team as a finished quest does (InventoryManager.RemoveItemQuestComplete).
+            TestHost.Console("InventoryRemoveItem BoneShard 1");
+            GameHost.PressKey(KeyCode.Quote);
+
+            Assert.Null(Carried("BoneShard"));
+            Assert.False(shard.gameObject.activeSelf);
+            Assert.NotEqual("BoneShard", shard.name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheTorchJoymandaGivesForHerQuestShowsInTheQuestsGrid()
+        {
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            GameHost.ClickAt(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells).Cast<Transform>().First(t => t.name == "Joymanda").position + Vector3.up);
+            var dialogue = TestHost.Find<StandardDialogueUI>();
+            Assert.True(GameHost.RunUntil(() => dialogue.responses.Length > 0, 600));
+            GameHost.Click(dialogue.responseButtons.First(b => b.label.text == "I will find it.").GetComponent<UnityEngine.UI.Button>());
+            Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
+
+            GameHost.PressKey(KeyCode.I);
+
+            Assert.Equal(new[] { "Torch" }, Slots("Quests").GetComponentsInChildren<DragHandler>().Select(d => d.name));
+            Assert.Empty(Slots("BackPack").GetComponentsInChildren<DragHandler>());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AWornSwordsIconShowsItsDurabilityBarAndAStackOfWoodShowsNone()
+        {
+            TestHost.Carry("ShortSword");
+            TestHost.Carry("Wood", 3);
+            var debug = TestHost.Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.decreaseDurability) && GameHost.Click(debug.openPanel));
+            ResourcesItem sword = Carried("ShortSword").resourcesItem;
+            Assert.True(sword.currentDurability < sword.maxDurability);
+
+            GameHost.PressKey(KeyCode.I);
+            GameHost.RunUntil(() => false, 3);
+
+            UIDurability Bar(string item) => Slots("BackPack").GetComponentsInChildren<DragHandler>().Single(d => d.name == item).GetComponentInChildren<UIDurability>(true);
+            Image bar = Bar("ShortSword").GetComponentInChildren<Image>();
+            Assert.True(bar.enabled);
+            Assert.Equal((float)sword.currentDurability / sword.maxDurability, bar.rectTransform.localScale.x, 3);
+            Assert.Equal(UIColorTemplate.Instance.ReturnCurrentDurabilityColor(bar.rectTransform.localScale.x, out _), bar.color);
+            Assert.False(Bar("Wood").gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheArrowsInHandOpenTheProjectilePanelWhoseButtonLoadsTheBackpacksStackInTheirPlace()
+        {
+            TestHost.Carry("Bow");
+            GameHost.PutInHand("Bow", true);
+            TestHost.Carry("Arrow", 5);
+            GameHost.PutInHand("Arrow", false);
+            TestHost.Carry("Arrow", 20);
+
+            GameHost.PressKey(KeyCode.Alpha1);
+            GameObject panel = GameHost.Get<GameObject>(Portrait, "projectilePanel");
+            Assert.True(panel.activeSelf);
+            GameHost.RunUntil(() => false, 3);
+            var stack = panel.GetComponentsInChildren<UIProjectileSelection>().Single(p => p.MyItem != null);
+            Assert.Equal(("Arrow", "20"), (stack.name, stack.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
+
+            Assert.True(GameHost.Click(stack.GetComponent<UnityEngine.UI.Button>()));
+
+            Assert.False(panel.activeSelf);
+            Assert.Equal("20", GameHost.Hand(false).GetComponentsInChildren<TMPro.TextMeshProUGUI>().First(t => t.name == "Count").text);
+            Assert.Equal(new[] { "Arrowx20@LeftHand", "Arrowx5@BackPack" }, Hero.inventory.Where(i => i.resourcesItem.IsArrow())
+                .Select(i => $"{i.resourcesItem.itemName}x{i.resourcesItem.currentStackable}@{i.inventorySection}").OrderBy(x => x, StringComparer.Ordinal));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ARecipeReadFromTheHandTeachesItsRecipeWithTheNewRecipeMessageAndABookOfKnownRecipesTeachesNothing()
+        {
+            TestHost.Carry("ShortSwordRecipe");
+            ClickHand(GameHost.PutInHand("ShortSwordRecipe", true).isRightHandSlot, Button.Right);
+            GameHost.Wait(0.5f);
+
+            Assert.True(ResourceManager.Instance.IsRecipeFound("ShortSword"));
+            Assert.Null(Carried("ShortSwordRecipe"));
+            Assert.Equal(new[] { "New recipe found!" }, TestHost.Messages().Where(m => m.Contains("recipe")));
+
+            GameHost.BuildRecipeBook(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells), new Vector3(6, 0, 3), new ResourcesEnum.LootableItems { OneHandWeaponType = ResourcesEnum.OneHandWeaponType.ShortSword });
+            GameHost.ClickAt(new Vector3(6, 0, 3));
+            GameHost.Wait(1);
+            Assert.Single(TestHost.Messages(), m => m.Contains("recipe"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheCraftingPanelsHelpToggleFadesItsOverlayInAndOut()
+        {
+            GameHost.PressKey(KeyCode.C);
+            var overlay = TestHost.Find<UITutorialCraftingOverlay>().GetComponent<CanvasGroup>();
+            Toggle help = TestHost.Find<UITutorialOverlay>().GetComponent<Toggle>();
+            Assert.Equal(0, overlay.alpha);
+
+            help.isOn = true;
+            Assert.True(GameHost.RunUntil(() => overlay.alpha == 1 && overlay.interactable, 120));
+            Assert.True(overlay.blocksRaycasts);
+
+            help.isOn = false;
+            Assert.True(GameHost.RunUntil(() => overlay.alpha == 0, 120));
+            Assert.False(overlay.blocksRaycasts || overlay.interactable);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
