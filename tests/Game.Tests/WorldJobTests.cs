@@ -78,7 +78,7 @@ namespace Game.Tests
             Assert.True(Visited(6, 0, 3) && Visited(3, 0, 6));
             Assert.False(Visited(9, 0, 3));
 
-            // Holding the right button and moving the mouse turns the camera; letting go brings it back.
+            // Holding the right button and moving the mouse turns the camera; letting go brings it back, at the eye's height.
             SimpleSmoothMouseLook look = Party.GetComponentInChildren<SimpleSmoothMouseLook>();
             PlayerLoop.SetKey(KeyCode.Mouse1, true);
             for (int i = 1; i <= 10; i++)
@@ -89,6 +89,7 @@ namespace Game.Tests
             Assert.InRange(look.transform.localEulerAngles.y, 30f, 180f);
             PlayerLoop.SetKey(KeyCode.Mouse1, false);
             Assert.True(GameHost.RunUntil(() => !look.isCameraMovingBack && Quaternion.Angle(look.transform.localRotation, Quaternion.identity) < 0.5f));
+            Assert.Equal(1.5f, look.transform.position.y, 3);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -495,14 +496,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARiftStretchesUnderTheMouseAndItsClickTakesThePartyToItsLevel()
+        public void ARiftStretchesUnderTheMouseShrinksWhenItLeavesAndItsClickTakesThePartyToItsLevel()
         {
             RiftTransition rift = GameHost.BuildRift(new Vector3(4.5f, 1, 3), new Vector3(90, 0, 90), 90, new[] { LevelManager.AllLevels.DungeonRift01 });
             Transform effect = GameHost.Get<System.Collections.Generic.List<GameObject>>(rift, "scalableItems")[0].transform;
 
-            PlayerLoop.SendMessage(rift.gameObject, "OnMouseEnter");
+            GameHost.MoveMouseTo(rift.transform.position);
             GameHost.Wait(0.5f);
             Assert.Equal(1.5f, effect.localScale.y, 3);
+            GameHost.MoveMouseTo(rift.transform.position + Vector3.up * 2);
+            GameHost.Wait(0.5f);
+            Assert.Equal(1f, effect.localScale.y, 3);
             GameHost.ClickAt(rift.transform.position);
 
             AssertArrivedAt(LevelManager.AllLevels.DungeonRift01, new Vector3(90, 0, 90), 90);

@@ -1,0 +1,183 @@
+using System;
+using System.Linq;
+using PixelCrushers.DialogueSystem;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The quest log's rows, rewards and tabs, a quest's item used in the world, the hideout network's list, the
+    /// nightmares' lines and the New Game+ trophies, each from the player's entry on the game the start builds.
+    /// </summary>
+    public class QuestPartsJobTests : IDisposable
+    {
+        public QuestPartsJobTests()
+        {
+            TestHost.Boot();
+        }
+
+        public void Dispose()
+        {
+            TestHost.Reset();
+        }
+
+        // The player clicks the NPC and, once its line is shown, the answer; then the conversation ends.
+        static void Answer(Component npc, string text)
+        {
+            GameHost.ClickAt(npc.transform.position + Vector3.up * 0.5f);
+            StandardDialogueUI dialogueUI = TestHost.Find<StandardDialogueUI>();
+            Assert.True(GameHost.RunUntil(() => dialogueUI.responses.Length > 0, 600));
+            Assert.True(GameHost.Click(dialogueUI.responseButtons.First(b => b.label.text == text).GetComponent<Button>()));
+            Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
+        }
+
+        // The quest log's rows (L), by quest, with the heading each shows.
+        static string[] LogRows()
+        {
+            return UnityEngine.Object.FindObjectsByType<QuestSetCurrent>(FindObjectsSortMode.None).Select(q => q.name + ": " + q.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
+        }
+
+        [Fact]
+        public void AClickOnAQuestInTheLogShowsItsRewards()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            QuestNPCController joymanda = TestHost.Find<QuestNPCController>();
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            // Her chat highlight shows while she offers her quest.
+            Assert.True(joymanda.transform.Cast<Transform>().Single(t => t.name == "ChatHighlight").gameObject.activeSelf);
+            Answer(joymanda, "I will find it.");
+
+            GameHost.PressKey(KeyCode.L);
+            Assert.Equal(new[] { "FindTheKey: The lost key" }, LogRows());
+            QuestDisplayReward rewards = TestHost.Find<QuestDisplayReward>();
+            Assert.Equal(0f, rewards.GetComponent<CanvasGroup>().alpha);
+            GameHost.PointerClick(TestHost.Find<QuestSetCurrent>().gameObject);
+            PlayerLoop.RunFrame();
+
+            Assert.Equal(1f, rewards.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(new[] { "IronKey: Iron key" }, rewards.GetComponentsInChildren<QuestReward>().Select(r => r.name + ": " + r.GetComponentInChildren<TextMeshProUGUI>().text));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheCompletedTabListsAFinishedQuest()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.L);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "CompletedQuestsPanelTab")));
+            Assert.Empty(LogRows());
+            GameHost.PressKey(KeyCode.L);
+
+            // A companion's quest is done once she joins the party.
+            NPCReturnGroup joymanda = GameHost.BuildStoryRecruit("Joymanda", "JoymandaJoins", new Vector3(6, 0, 1));
+            GameHost.Wait(2.5f);
+            Answer(joymanda, "Join us.");
+            GameHost.PressKey(KeyCode.L);
+
+            Assert.Equal(new[] { "JoymandaJoins: Joymanda joins" }, LogRows());
+            Assert.Equal(QuestManager.QuestPanels.CompletedQuestsPanel, QuestManager.Instance.CurrentOpenedQuestPanel);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "ActiveQuestsPanelTab")));
+            Assert.Empty(LogRows());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AQuestItemUsedInItsVolumeCompletesItsStep()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            CustomMouseEvents sign = GameHost.BuildSign("AltarChalice", new Vector3(4.5f, 0.5f, 4), "BronzeChalice");
+            GameHost.BuildQuestItemPlace(new Vector3(0, 0, 3), "BronzeChalice", ResourcesEnum.QuestType.ChaliceBronze);
+            GameHost.ClickAt(sign.transform.position);
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("BronzeChalice") == QuestState.Active, 300));
+
+            // The chalice lies before the party: the player picks it up and puts it in a hand.
+            LootSpawn.SpawnItem(new ResourcesEnum.LootableItems { questType = ResourcesEnum.QuestType.ChaliceBronze }, new Vector3(4.5f, 0.5f, 3), out _);
+            LootRandomInstantiate chalice = UnityEngine.Object.FindAnyObjectByType<LootRandomInstantiate>();
+            GameHost.RunUntil(() => chalice.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
+            GameHost.ClickAt(chalice.transform.position);
+            Assert.Equal("ChaliceBronze", DragHandler.ItemBeingDragged.name);
+            UICharacterOnClick hand = GameHost.Hand(true);
+            GameHost.PointerClick(hand.gameObject);
+            GameHost.RunUntil(() => false, 3);
+
+            // The party steps back into the altar's place and uses the chalice there: after the flash it lies on the altar.
+            WorldJobTests.Step(KeyCode.S);
+            GameHost.PointerClick(hand.gameObject, PointerEventData.InputButton.Right);
+            Assert.True(GameHost.RunUntil(() => !PlayerManager.Instance.ReturnCharacterPlayer().inventory.Any(i => i.resourcesItem.itemName == "ChaliceBronze"), 600));
+
+            Assert.Equal(QuestState.Success, QuestLog.GetQuestEntryState("BronzeChalice", 1));
+            Assert.False(TestHost.Find<Door>(d => d.name == "DoorQuest").gateCollider.gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // The bank's hideout list (B): its network's name, then each hideout's line and whether its found mark shows.
+        static string[] HideoutList()
+        {
+            UIHideoutInstantiate list = TestHost.Find<UIHideoutInstantiate>();
+            Assert.True(GameHost.RunUntil(() => list.GetComponentsInChildren<UIHideoutLocationReferences>().Any(), 10));
+            return list.GetComponentsInChildren<UIHideoutNetworkReferences>().Select(n => n.GetComponentInChildren<TextMeshProUGUI>().text)
+                .Concat(list.GetComponentsInChildren<UIHideoutLocationReferences>().Select(l => l.GetComponentInChildren<TextMeshProUGUI>().text + (l.transform.Cast<Transform>().Single(m => m.name == "Found").gameObject.activeSelf ? " (found)" : ""))).ToArray();
+        }
+
+        [Fact]
+        public void AHideoutFoundIsListedAsFound()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            BankHideout door = GameHost.BuildHideoutDoor(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells), new Vector3(4.5f, 0, 3), "HideoutPrisonCells01", new Vector3(6, 0, 3), new Vector3(3, 0, 3));
+            GameHost.PressKey(KeyCode.B);
+            Assert.Equal(new[] { "The Castle", "The cells' hideout" }, HideoutList());
+            GameHost.PressKey(KeyCode.B);
+
+            GameHost.ClickAt(door.transform.position);
+            Assert.True(GameHost.RunUntil(() => HideoutManager.Instance.ReturnIfHideoutAlreadyActivated("HideoutPrisonCells01"), 2000));
+            GameHost.PressKey(KeyCode.B);
+
+            Assert.Equal(new[] { "The Castle", "The cells' hideout (found)" }, HideoutList());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ANightmaresEntranceLineShowsAtARestThatEntersIt()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            TestHost.Carry("FireCamp");
+            TestHost.Carry("BoneShard");
+            GameHost.RunUntil(() => false, 3);
+            // The camp kit used from the right hand sets the camp up ahead; the bone shard in the left hand leads the rest
+            // into a nightmare.
+            GameHost.PointerClick(GameHost.PutInHand("FireCamp", true).gameObject, PointerEventData.InputButton.Right);
+            GameHost.PutInHand("BoneShard", false);
+            GameHost.ClickAt(UnityEngine.Object.FindAnyObjectByType<FireCamp>().transform.position + Vector3.up);
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(GameHost.Click(TestHost.Find<UIFireCampButtons>(b => b.name == "Rest").GetComponent<Button>()));
+
+            NightmareTexts line = TestHost.Find<NightmareTexts>();
+            Assert.True(GameHost.RunUntil(() => line.GetComponent<CanvasGroup>().alpha == 1, 600));
+            Assert.Equal("The dark closes in.", line.GetComponentInChildren<TextMeshProUGUI>().text);
+            // It fades out as the party wakes in the nightmare.
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamNightMare && !PlayerMovement.Instance.IsLoadingScreen, 3000));
+            Assert.True(GameHost.RunUntil(() => line.GetComponent<CanvasGroup>().alpha == 0, 600));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ASecondCycleSaveShowsItsTrophyOnTheMenu()
+        {
+            Assert.Empty(TestHost.Find<NewGamePlusTrophy>().transform.Cast<Transform>());
+            Assert.True(GameHost.NewGame("Maelis"));
+            // Saves are ordered by the second they were played at: the player plays on, then the end of the game saves
+            // its New Game+ and returns to the menu.
+            System.Threading.Thread.Sleep(1100);
+            PlayerEndGame.Instance.StartEndGame();
+            Assert.True(GameHost.RunUntil(() => UIMainMenu.Instance != null && LevelManager.Instance.IsMainMenuAvailable, 20000, true));
+
+            Assert.Equal(1, SaveGameManager.Instance.ReturnLastSaveGamePlayed()[0].currentNewGamePlusValue);
+            Assert.Equal(new[] { "BossFightTrophy(Clone)" }, TestHost.Find<NewGamePlusTrophy>().transform.Cast<Transform>().Select(t => t.name));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
