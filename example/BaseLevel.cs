@@ -728,7 +728,7 @@ public static partial class GameHost
         foreach (var field in new[] { "noRecipeFoundGO", "noRepairItemsGO", "noRecipeForThisTierGO" })
         {
             var message = Ui(field, craftingList.transform);
-            message.AddComponent<TextMeshProUGUI>();
+            message.AddComponent<TextMeshProUGUI>().raycastTarget = false; // a caption over the list takes no pointer
             Set(craftingList, field, message);
         }
 
@@ -1434,6 +1434,7 @@ public static partial class GameHost
         }
 
         var list = crafting.GetComponentInChildren<UICraftingTabManager>(true);
+        Place(list.gameObject, -500, 0); // the recipe list along the panel's left, clear of its slots and result
         Set(list, "myScrollbar", Ui("Scrollbar", crafting).AddComponent<Scrollbar>());
         var entry = PlayerLoop.CreatePrefab("RecipeEntry");
         entry.AddComponent<RectTransform>();
@@ -1495,6 +1496,7 @@ public static partial class GameHost
         Add<StationManager>("StationManager");
         var tooltip = Ui("CraftingTooltip", parent);
         tooltip.SetActive(false);
+        tooltip.GetComponent<CanvasGroup>().blocksRaycasts = false; // a tooltip takes no pointer: the entry stays hovered
         Set(Object.FindAnyObjectByType<TooltipManager>(), "craftingTooltip", tooltip);
         var row = TooltipRow<UICraftingMaterialInstance>("CraftingMaterial");
         row.description = Localized("Description", row.transform);

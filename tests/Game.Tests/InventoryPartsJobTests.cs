@@ -171,6 +171,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HoveringAStationsRecipeShowsTheCraftingTooltipWithItsMaterialsHaveAndNeedCounts()
+        {
+            TestHost.Carry("Wood", 6);
+            TestHost.Carry("Plank");
+            // The party walks into a woodworking station's area, clicks its building and its menu's crafting button.
+            BuildingClass station = GameHost.AddStation(BuildingClass.BuildingType.Woodworking, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, new Vector3(9, 0, 3)).GetComponentInParent<BuildingClass>();
+            WorldJobTests.Step(KeyCode.W);
+            GameHost.ClickAt(station.transform.position + Vector3.up);
+            Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftMenuButton));
+            var plank = TestHost.Find<UIToolTipCrafting>(t => t.name == "Plank" && t.gameObject.activeInHierarchy);
+            // Picked, the recipe shows beside its result the station and tier it needs.
+            Assert.True(GameHost.Click(plank.GetComponent<UnityEngine.UI.Button>()));
+            GameHost.RunUntil(() => false, 3);
+            var location = TestHost.Find<UICraftingLocationDisplayInfo>();
+            Assert.Equal(("WoodworkingReq", "I"), (GameHost.Get<Image>(location, "currentSpriteForStation").name, GameHost.Get<TMPro.TextMeshProUGUI>(location, "tierText").text));
+
+            GameHost.MoveMouseTo((RectTransform)plank.transform);
+            GameObject tooltip = GameHost.Get<GameObject>(TooltipManager.Instance, "craftingTooltip");
+            Assert.True(GameHost.RunUntil(() => tooltip.activeSelf, 60));
+            GameHost.RunUntil(() => false, 2);
+
+            // A row a material, what the station holds and what the recipe needs; the plank carried in the backpack.
+            string Row(Component row) => string.Join(" ", row.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
+            Assert.Equal(new[] { "Wood 0 5", "Rock 0 2" }, tooltip.GetComponentsInChildren<UICraftingMaterialInstance>().Select(Row));
+            Assert.Equal(new[] { "Available in Inventory 1" }, tooltip.GetComponentsInChildren<UICraftingMaterialQuantityInstance>().Select(Row));
+            GameHost.MoveMouseAway();
+            Assert.False(tooltip.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void TheCraftingPanelsHelpToggleFadesItsOverlayInAndOut()
         {
             GameHost.PressKey(KeyCode.C);
