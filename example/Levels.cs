@@ -674,6 +674,30 @@ public static partial class GameHost
         return trap;
     }
 
+    /// <summary>Spikes in groups raised in turn [TrapSpikesMulti, a Gameplay keyed by its id, starting by itself: its
+    /// children tagged TrapGroup, each holding spikes tagged Trap; every trapDelay seconds it raises the next group's
+    /// spikes once (OverrideGamePlay), then starts again]: one group a tile, each BuildSpikeTrap's spikes, up for half
+    /// the delay and driven by the group alone.</summary>
+    public static TrapSpikesMulti BuildSpikeTrapsMulti(float trapDelay, LevelManager.AllLevels level, params Vector3[] tiles)
+    {
+        var go = LevelObject("TrapSpikesMulti", LevelRoot(level), tiles[0]);
+        var multi = go.AddComponent<TrapSpikesMulti>();
+        multi.autoStart = true;
+        multi.trapDelay = trapDelay;
+        foreach (var tile in tiles)
+        {
+            var group = Child("TrapGroup", go.transform);
+            group.tag = Tag(TagsList.TagsLists.TrapGroup);
+            var spikes = BuildSpikeTrap(tile, trapDelay / 2, 0, level);
+            spikes.autoStart = false;
+            spikes.isLooping = false;
+            spikes.tag = Tag(TagsList.TagsLists.Trap);
+            spikes.transform.SetParent(group.transform, true);
+        }
+        go.SetActive(true);
+        return multi;
+    }
+
     /// <summary>A dark area [DarkArea.OnTriggerEnter/Exit: the party's light dims to half inside, keyed
     /// by the area's id].</summary>
     public static DarkArea BuildDarkArea(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
@@ -755,6 +779,30 @@ public static partial class GameHost
         BlankArt(trap);
         go.SetActive(true);
         return trap;
+    }
+
+    /// <summary>Trap holes in groups that close in turn [TrapHoleMulti, a Gameplay keyed by its id: its children tagged
+    /// TrapGroup, each holding holes tagged Trap; once its lever is on (UpdateGamePlay, the requirement met), the flap
+    /// sequence closes a group for trapDelay seconds, then the next, and again]: one group a tile, each BuildTrapHole's
+    /// hole, open and driven by the group alone [isControlledByMultiGroup], and the lever the player clicks. Returns the
+    /// lever.</summary>
+    public static Lever BuildTrapHolesMulti(float trapDelay, Vector3 leverPosition, LevelManager.AllLevels level, params Vector3[] tiles)
+    {
+        var go = LevelObject("TrapHoleMulti", LevelRoot(level), tiles[0]);
+        var multi = go.AddComponent<TrapHoleMulti>();
+        Set(multi, "isTrapSetupFlap", true);
+        Set(multi, "trapDelay", trapDelay);
+        foreach (var tile in tiles)
+        {
+            var group = Child("TrapGroup", go.transform);
+            group.tag = Tag(TagsList.TagsLists.TrapGroup);
+            var hole = BuildTrapHole(tile, 3, level);
+            hole.isControlledByMultiGroup = true;
+            hole.tag = Tag(TagsList.TagsLists.Trap);
+            hole.transform.SetParent(group.transform, true);
+        }
+        go.SetActive(true);
+        return BuildLever(leverPosition, multi, level);
     }
 
     /// <summary>A travel point whose destinations the travel menu lists [the scene wires its click,
@@ -1178,12 +1226,18 @@ public static partial class GameHost
         platform.additionalPlatforms = new System.Collections.Generic.List<Transform>();
         BlankArt(platform);
         go.SetActive(true);
+        return BuildLever(leverPosition, platform, level);
+    }
 
-        var lever = LevelObject("PlatformLever", LevelRoot(level), leverPosition).AddComponent<Lever>();
+    // [Lever: its Down and Up clips, its rod and sound] a lever the player clicks (Gameplay.OnMouseDown, within reach),
+    // off at first, whose trigger turns its target on and off (Lever.Animate → UpdateBehaviour → UpdateGamePlay).
+    static Lever BuildLever(Vector3 position, Gameplay target, LevelManager.AllLevels level)
+    {
+        var lever = LevelObject(target.name + "Lever", LevelRoot(level), position).AddComponent<Lever>();
         lever.gameObject.AddComponent<BoxCollider>();
         lever.AudioSource = lever.gameObject.AddComponent<AudioSource>();
         lever.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
-        lever.objectToTrigger = new Gameplay[] { platform };
+        lever.objectToTrigger = new Gameplay[] { target };
         lever.animationItem = Clips(lever.gameObject, "Down", "Up");
         Set(lever, "rod", Child("Rod", lever.transform));
         lever.gameObject.SetActive(true);

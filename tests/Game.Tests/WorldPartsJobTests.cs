@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The traps, navigation pieces, teleports and map parts of the levels, each from its entry in the level the
+    /// player reaches through New Game (PrisonCells, the party at (3,0,3) facing +x): the part is added to the loaded
+    /// level through its builder; the party walks, throws or clicks from where it stands.
+    /// </summary>
+    public class WorldPartsJobTests : IDisposable
+    {
+        public WorldPartsJobTests()
+        {
+            TestHost.Boot();
+            Assert.True(GameHost.NewGame("Maelis"));
+        }
+
+        public void Dispose()
+        {
+            TestHost.Reset();
+        }
+
+        static Transform Party { get { return PlayerMovement.Instance.transform; } }
+
+        static readonly Vector3 Ahead = new Vector3(6, 0, 3), TwoAhead = new Vector3(9, 0, 3);
+
+        static bool Walkable(Vector3 tile)
+        {
+            return TileManager.instance.ReturnIfTileIsAvailable(tile);
+        }
+
+        // ---- traps ----
+
+        // Two groups of spikes, on the next two tiles, rise one after the other.
+        [Fact]
+        public void MultiSpikesRaiseTheirGroupsInTurn()
+        {
+            GameHost.BuildSpikeTrapsMulti(2, LevelManager.AllLevels.PrisonCells, Ahead, TwoAhead);
+
+            Assert.True(GameHost.RunUntil(() => !Walkable(Ahead)));
+            Assert.True(Walkable(TwoAhead));
+            Assert.True(GameHost.RunUntil(() => !Walkable(TwoAhead)));
+            Assert.True(Walkable(Ahead));
+            Assert.True(GameHost.RunUntil(() => !Walkable(Ahead)));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Two open trap holes on the next two tiles: once their lever is pulled they close one after the other.
+        [Fact]
+        public void ALeverStartsMultiTrapHolesClosingInTurn()
+        {
+            Lever lever = GameHost.BuildTrapHolesMulti(1, new Vector3(4.5f, 1, 3), LevelManager.AllLevels.PrisonCells, Ahead, TwoAhead);
+            TrapHoleSingle[] holes = UnityEngine.Object.FindObjectsByType<TrapHoleSingle>(FindObjectsSortMode.None).OrderBy(h => h.transform.position.x).ToArray();
+            GameHost.Wait(1.5f);
+            Assert.True(holes.All(h => h.IsTrapOpened));
+
+            GameHost.ClickAt(lever.transform.position);
+
+            Assert.True(GameHost.RunUntil(() => !holes[0].IsTrapOpened));
+            Assert.True(holes[1].IsTrapOpened);
+            Assert.True(GameHost.RunUntil(() => !holes[1].IsTrapOpened));
+            Assert.True(holes[0].IsTrapOpened);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
