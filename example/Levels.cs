@@ -590,6 +590,21 @@ public static partial class GameHost
         return hazard;
     }
 
+    /// <summary>A damage area (lava, a spray) with its relay, for the party's collider only [ColliderEvent →
+    /// TrapDamageOverTime.StartDamages / StopDamages: the damage to each member on entering, again every dmgEverySeconds
+    /// while the party stays inside, shouldTheDmgLoopOverTime].</summary>
+    public static TrapDamageOverTime BuildDamageArea(Vector3 position, int damage, float everySeconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("DamageArea", position, new Vector3(3, 3, 3), level, true);
+        var trap = go.AddComponent<TrapDamageOverTime>();
+        Set(trap, "damages", damage);
+        Set(trap, "dmgEverySeconds", everySeconds);
+        Set(trap, "shouldTheDmgLoopOverTime", true);
+        Relay(go, trap.StartDamages, trap.StopDamages);
+        Set(go.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        return trap;
+    }
+
     /// <summary>A navigation volume [NavigationSet.OnTriggerEnter/Exit: NavigationManager's current
     /// navigation while the party is inside].</summary>
     public static NavigationSet BuildNavigationSet(Vector3 position, NavigationManager.NavigationType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
@@ -696,6 +711,24 @@ public static partial class GameHost
         }
         go.SetActive(true);
         return multi;
+    }
+
+    /// <summary>A trap that a lever switches on and off [TrapGeneric, a Gameplay keyed by its id: UpdateGamePlay raises
+    /// StartRotating and plays its loop on its child's audio source, or raises StopRotating and stops it], its blade
+    /// [TrapRotate, wired to those events as the inspector wires them: it turns while the trap is on]. Returns the
+    /// lever.</summary>
+    public static Lever BuildTrapGeneric(Vector3 position, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("TrapGeneric", LevelRoot(level), position);
+        var trap = go.AddComponent<TrapGeneric>();
+        Add<AudioSource>("Audio", go.transform);
+        BlankArt(trap);
+        var blade = Add<TrapRotate>("Blade", go.transform);
+        Set(blade, "rotateOnStart", false);
+        PlayerLoop.AddPersistentListener(trap.StartRotating, blade, nameof(TrapRotate.StartRotation));
+        PlayerLoop.AddPersistentListener(trap.StopRotating, blade, nameof(TrapRotate.StopRotation));
+        go.SetActive(true);
+        return BuildLever(leverPosition, trap, level);
     }
 
     /// <summary>A dark area [DarkArea.OnTriggerEnter/Exit: the party's light dims to half inside, keyed

@@ -65,5 +65,45 @@ namespace Game.Tests
             Assert.True(holes[0].IsTrapOpened);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void ADamageAreaHurtsThePartyEachSecondInsideAndNoMoreOnceItLeaves()
+        {
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+            GameHost.BuildDamageArea(Ahead, 5, 1);
+
+            WorldJobTests.Step(KeyCode.W);
+            Assert.Equal(health - 5, maelis.attributes.currentHealth);
+            GameHost.Wait(1.1f);
+            Assert.Equal(health - 10, maelis.attributes.currentHealth);
+            WorldJobTests.Step(KeyCode.S);
+            GameHost.Wait(2);
+
+            Assert.Equal(health - 10, maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // A lever switches a blade trap on (the blade turns) and off (it stops).
+        [Fact]
+        public void ALeverSwitchesABladeTrapOnAndOff()
+        {
+            Lever lever = GameHost.BuildTrapGeneric(new Vector3(6, 1, 1.5f), new Vector3(4.5f, 1, 3));
+            Transform blade = UnityEngine.Object.FindAnyObjectByType<TrapRotate>().transform;
+            GameHost.Wait(0.5f);
+            Assert.Equal(Quaternion.identity, blade.localRotation);
+
+            GameHost.ClickAt(lever.transform.position);
+            GameHost.Wait(0.5f);
+            Quaternion turned = blade.localRotation;
+            Assert.NotEqual(Quaternion.identity, turned);
+            GameHost.ClickAt(lever.transform.position);
+            GameHost.Wait(0.5f);
+            turned = blade.localRotation;
+            GameHost.Wait(0.5f);
+
+            Assert.Equal(turned, blade.localRotation);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
