@@ -628,6 +628,40 @@ public static partial class GameHost
         return navigation;
     }
 
+    /// <summary>A slope from a floor tile (its foot) to the tile ahead, height above it (yaw its way up): its two ramps at
+    /// the border of the tiles [PlayerMovement.ValidatePath: a HeightModifier-tagged collider ahead with
+    /// PlayerHeightDirection lets the step through and lifts its end by the elevationOffset], the one going up on at
+    /// first; a trigger on each of the two tiles [PlayerHeightModifier: the party entering it sets the elevation of the
+    /// tiles its steps check, PlayerElevationOffset, the foot's tiles from the top, and turns on the ramp leaving it,
+    /// off the other]. Returns the ramp going up.</summary>
+    public static PlayerHeightDirection BuildSlope(Vector3 foot, float yaw, int height, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var rotation = Quaternion.Euler(0, yaw, 0);
+        var forward = rotation * Vector3.forward * 3;
+        var top = foot + forward + Vector3.up * height;
+        var up = Ramp("SlopeUp", foot + forward / 2, rotation, height, level);
+        var down = Ramp("SlopeDown", top - forward / 2, rotation, -height, level);
+        down.enabled = false;
+        foreach (var (tile, offset, on, off) in new[] { (foot, 0, up, down), (top, -height, down, up) })
+        {
+            var modifier = LevelVolume("SlopeEnd", tile + Vector3.up * 1.5f, new Vector3(3, 3, 3), level, true).AddComponent<PlayerHeightModifier>();
+            Set(modifier, "playerElevationOffset", offset);
+            Set(modifier, "myColliderToEnable", on);
+            Set(modifier, "oppositeColliderToDisable", off);
+        }
+        return up.GetComponent<PlayerHeightDirection>();
+    }
+
+    // A slope's ramp across the border of two tiles, at the party's eye height above the lower one, lifting a step by height.
+    static BoxCollider Ramp(string name, Vector3 border, Quaternion rotation, int height, LevelManager.AllLevels level)
+    {
+        var ramp = LevelVolume(name, border + Vector3.up * 1.5f, new Vector3(3, 3, 0.2f), level);
+        ramp.transform.rotation = rotation;
+        ramp.tag = Tag(TagsList.TagsLists.HeightModifier);
+        Set(ramp.AddComponent<PlayerHeightDirection>(), "elevationOffset", Vector3.up * height);
+        return ramp.GetComponent<BoxCollider>();
+    }
+
     /// <summary>An elevator: its parent with the id a save keys it by, the lever with its Up and Down clips
     /// that the player clicks [Elevator.OnMouseDown, within maxInteractionDistance], the platform and its
     /// roof, the start and end stops with their colliders, its sound and blank clips; the platform rides

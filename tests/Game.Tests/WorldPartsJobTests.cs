@@ -105,5 +105,38 @@ namespace Game.Tests
             Assert.Equal(turned, blade.localRotation);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // ---- navigation ----
+
+        // In a corridor's volume, over its two tiles, a step toward its piece carries the party along the corridor.
+        [Fact]
+        public void ACorridorCarriesThePartyAlongItToTheTileBeyond()
+        {
+            GameHost.BuildNavigationSet(Ahead, NavigationManager.NavigationType.Corridor);
+            GameHost.BuildNavigationSet(TwoAhead, NavigationManager.NavigationType.Corridor);
+            GameHost.BuildNavigation<Corridor>(TwoAhead, 270, NavigationGameplay.DirectionNav.Front, 0);
+            WorldJobTests.Step(KeyCode.W);
+
+            WorldJobTests.Step(KeyCode.W);
+
+            Assert.Equal(new Vector3(12, 0, 3), Party.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // A slope from the second tile ahead up to the floor above the third: walked up, then back down.
+        [Fact]
+        public void ASlopeIsWalkedUpToTheFloorAboveAndBackDown()
+        {
+            GameHost.BuildSlope(TwoAhead, 90, 3);
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.W);
+
+            WorldJobTests.Step(KeyCode.W);
+            Assert.Equal(new Vector3(12, 3, 3), Party.position);
+            WorldJobTests.Step(KeyCode.S);
+
+            Assert.Equal(TwoAhead, Party.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
