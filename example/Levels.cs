@@ -1296,6 +1296,27 @@ public static partial class GameHost
         return BuildLever(leverPosition, platform, level);
     }
 
+    /// <summary>A platform that a lever turns a quarter about its pivot [RotatingPlatform, a Gameplay keyed by its id: once
+    /// its lever is on (UpdateGamePlay → Animate) its rotatingPoint turns by defaultRotationAngle over rotationSpeed
+    /// seconds; its platformPositions, children of the pivot, are the tiles it makes walkable where they stand (TileManager,
+    /// its saved rotation in GamePlayController)], with its floor there, its sound and blank clips, and the lever the
+    /// player clicks. Returns the lever.</summary>
+    public static Lever BuildRotatingPlatform(Vector3 pivot, Vector3 tile, Vector3 leverPosition, float seconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("RotatingPlatform", LevelRoot(level), pivot);
+        var platform = go.AddComponent<RotatingPlatform>();
+        platform.rotatingPoint = Child("Pivot", go.transform).transform;
+        var position = Child("PlatformPosition", platform.rotatingPoint).transform;
+        position.position = tile;
+        BuildFloor(platform.rotatingPoint, tile);
+        Set(platform, "platformPositions", new[] { position });
+        Set(platform, "rotationSpeed", seconds);
+        Set(platform, "audioSource", go.AddComponent<AudioSource>());
+        BlankArt(platform);
+        go.SetActive(true);
+        return BuildLever(leverPosition, platform, level);
+    }
+
     // [Lever: its Down and Up clips, its rod and sound] a lever the player clicks (Gameplay.OnMouseDown, within reach),
     // off at first, whose trigger turns its target on and off (Lever.Animate → UpdateBehaviour → UpdateGamePlay).
     static Lever BuildLever(Vector3 position, Gameplay target, LevelManager.AllLevels level)

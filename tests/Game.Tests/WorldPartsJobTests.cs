@@ -138,5 +138,27 @@ namespace Game.Tests
             Assert.Equal(TwoAhead, Party.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // A lever turns a platform a quarter about its pivot: its tile leaves the one beside the tile ahead for the one
+        // beyond the tile to the left, where the party then walks.
+        [Fact]
+        public void ALeverTurnsAPlatformWhoseTileThePartyThenWalksOnto()
+        {
+            Vector3 before = new Vector3(6, 0, 6), after = new Vector3(3, 0, 9);
+            Lever lever = GameHost.BuildRotatingPlatform(new Vector3(6, 0, 9), before, new Vector3(4.5f, 1, 3), 1);
+            GameHost.RunUntil(() => false, 10);
+            Assert.True(Walkable(before));
+            Assert.False(Walkable(after));
+
+            GameHost.ClickAt(lever.transform.position);
+            GameHost.Wait(1.5f);
+            Assert.True(Walkable(after));
+            Assert.False(Walkable(before));
+            WorldJobTests.Step(KeyCode.A);
+            WorldJobTests.Step(KeyCode.A);
+
+            Assert.Equal(after, Party.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
