@@ -1317,6 +1317,69 @@ public static partial class GameHost
         return BuildLever(leverPosition, platform, level);
     }
 
+    /// <summary>A mine cart on its track, heading along -x from start [MovableCartTrack, keyed by its id: StartMineCart
+    /// (its lever's ItemActivation event, as the scene wires it) plays, after moveDelayOnLoad, the clip of its next
+    /// direction on its animated cart (the clips' curves move the cart a tile), then moves its root where the clip ended,
+    /// saved with MovingItemManager; MovableTrackDirection, the track's triggers, tell the MineCart-tagged collider on the
+    /// animated cart its next move as it enters them]: a straight piece, a junction [MovableTrackManager: only the branch
+    /// chosen, its right one, keeps its trigger], a straight piece past the turn and the stop after it [shoulStopCart: the
+    /// cart stops at the end of the clip that reaches it, before moving its root]; its blank sound and the lever
+    /// the player clicks. Returns the lever.</summary>
+    public static Lever BuildMineCart(Vector3 start, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("MineCart", LevelRoot(level), start);
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        var cart = go.AddComponent<MovableCartTrack>();
+        cart.MyNextTrackDirection = MovableCartTrack.TrackDirection.Straight;
+        var animated = Add<Animation>("Cart", go.transform);
+        foreach (var (field, z) in new[] { ("moveForward", 0f), ("turnRight", 3f), ("turnLeft", -3f) })
+        {
+            var clip = new AnimationClip { name = field, length = 1 };
+            clip.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, -3)));
+            clip.SetCurve("", typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, z)));
+            animated.AddClip(clip, field);
+            Set(cart, field, clip);
+        }
+        Set(cart, "animatedItem", animated);
+        animated.gameObject.AddComponent<BoxCollider>().tag = Tag(TagsList.TagsLists.MineCart);
+        Set(cart, "movingCartAudioSource", go.AddComponent<AudioSource>());
+        go.SetActive(true);
+
+        var track = Child("Track", LevelRoot(level)).transform;
+        TrackPiece(track, start + new Vector3(-3, 0, 0), MovableCartTrack.TrackDirection.Straight, 0);
+        var junction = Add<MovableTrackManager>("Junction", track);
+        junction.gameObject.SetActive(false);
+        junction.mySelectedTrackDirection = MovableCartTrack.TrackDirection.TurnRight;
+        junction.trackDirectionRight = TrackPiece(junction.transform, start + new Vector3(-6, 0, 0), MovableCartTrack.TrackDirection.TurnRight, 3).gameObject;
+        junction.trackDirectionLeft = TrackPiece(junction.transform, start + new Vector3(-6, 0, 0), MovableCartTrack.TrackDirection.TurnLeft, -3).gameObject;
+        junction.gameObject.SetActive(true);
+        TrackPiece(track, start + new Vector3(-9, 0, 3), MovableCartTrack.TrackDirection.Straight, 0);
+        TrackPiece(track, start + new Vector3(-9, 0, 6), MovableCartTrack.TrackDirection.Straight, 0).shoulStopCart = true;
+
+        var activation = LevelObject("MineCartStart", LevelRoot(level), start).AddComponent<ItemActivation>();
+        activation.eventsToExecute = new[] { new UnityEngine.Events.UnityEvent() };
+        PlayerLoop.AddPersistentListener(activation.eventsToExecute[0], cart, nameof(MovableCartTrack.StartMineCart));
+        activation.gameObject.SetActive(true);
+        return BuildLever(leverPosition, activation, level);
+    }
+
+    // A piece of a cart's track [MovableTrackDirection: a trigger, along the track, with its id], the move it gives and,
+    // for a turn, the distance it goes aside.
+    static MovableTrackDirection TrackPiece(Transform track, Vector3 position, MovableCartTrack.TrackDirection direction, float aside)
+    {
+        var piece = Add<BoxCollider>("Track" + direction, track);
+        piece.transform.position = position;
+        piece.transform.rotation = Quaternion.Euler(0, 90, 0);
+        piece.size = Vector3.one * 2;
+        piece.isTrigger = true;
+        piece.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var trackDirection = piece.gameObject.AddComponent<MovableTrackDirection>();
+        Set(trackDirection, "myGUID", piece.gameObject.AddComponent<GUIDGenerator>());
+        trackDirection.myTrackDirection = direction;
+        trackDirection.travelDistanceZ = aside;
+        return trackDirection;
+    }
+
     // [Lever: its Down and Up clips, its rod and sound] a lever the player clicks (Gameplay.OnMouseDown, within reach),
     // off at first, whose trigger turns its target on and off (Lever.Animate → UpdateBehaviour → UpdateGamePlay).
     static Lever BuildLever(Vector3 position, Gameplay target, LevelManager.AllLevels level)

@@ -1,7 +1,7 @@
 // Stand-in for Unity's legacy animation (Animation, AnimationState, AnimationClip) and the animation
 // data types (AnimationEvent, AnimationCurve, Keyframe, WrapMode). A played state runs for its clip's
 // length in game time. A clip holds its events, which a playing Animator sends, and its curves of a child's
-// local position, which a playing Animator and SampleAnimation set; no other pose is changed.
+// local position, which a playing Animation or Animator and SampleAnimation set; no other pose is changed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -129,6 +129,16 @@ namespace UnityEngine
             state.time = state.speed >= 0f ? 0f : state.length;
             state.m_Playing = true;
             return true;
+        }
+
+        // The animation step: each playing state's curves at its time, and its last frame once it ends.
+        internal void Sample()
+        {
+            foreach (var s in m_States.Values)
+            {
+                if (!s.m_Playing || s.clip == null) continue;
+                s.clip.SampleAnimation(gameObject, s.Running ? s.time : s.speed >= 0f ? s.length : 0f);
+            }
         }
 
         public void Stop(string name)

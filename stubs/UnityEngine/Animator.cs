@@ -106,11 +106,14 @@ namespace UnityEngine
             return new AnimatorStateInfo { fullPathHash = m_StateHash, normalizedTime = t };
         }
 
-        // The animation step of a frame (Lifecycle.RunFrame, after Update): each clip of an enabled animator whose
+        // The animation step of a frame (Lifecycle.RunFrame, after Update): the legacy Animations' curves; each clip of an enabled animator whose
         // bool is on sends, to the scripts beside the animator, the events its time passed since the last step,
         // once a pass (a looping clip passes again each length), and sets its curves at its time.
         internal static void Step()
         {
+            // A legacy Animation sets the curves of the clips it plays, at their time, its last frame when one ends.
+            foreach (Animation animation in Lifecycle.OfType(typeof(Animation)).ToArray())
+                if (animation.isActiveAndEnabled) animation.Sample();
             foreach (Animator animator in Lifecycle.OfType(typeof(Animator)).ToArray())
             {
                 if (!animator.isActiveAndEnabled || animator.runtimeAnimatorController == null) continue;

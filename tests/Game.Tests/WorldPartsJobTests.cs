@@ -160,5 +160,25 @@ namespace Game.Tests
             Assert.Equal(after, Party.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // The cart rolls along its track from its lever's pull, takes its junction's right branch and stops at the end of
+        // the track, where its saved state holds it.
+        [Fact]
+        public void ALeverSendsTheMineCartAlongItsTrackThroughTheJunctionsBranch()
+        {
+            Lever lever = GameHost.BuildMineCart(new Vector3(15, 0, 9), new Vector3(4.5f, 1, 3));
+            MovableCartTrack cart = UnityEngine.Object.FindAnyObjectByType<MovableCartTrack>();
+            Func<MovingItemManager.MovingItemProperties> saved = () => MovingItemManager.Instance.ReturnMovingItemProperties(cart.GetComponent<GUIDGenerator>()._id);
+            GameHost.Wait(0.5f);
+
+            GameHost.ClickAt(lever.transform.position);
+            Assert.True(GameHost.RunUntil(() => cart.transform.position == new Vector3(12, 0, 9)));
+            Assert.True(GameHost.RunUntil(() => !saved().isActivated));
+
+            Assert.Equal((new Vector3(6, 0, 12), 90f), (cart.transform.position, Mathf.Round(cart.transform.eulerAngles.y)));
+            Assert.InRange(Vector3.Distance(new Vector3(6, 0, 15), cart.GetComponentInChildren<Animation>().transform.position), 0, 0.01f);
+            Assert.Equal(cart.transform.position, saved().position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
