@@ -1277,15 +1277,26 @@ public static partial class GameHost
     /// <summary>A platform that a lever moves [MovingPlatform, a Gameplay keyed by its id: the lever's trigger
     /// (Lever.Animate → UpdateBehaviour → UpdateGamePlay) moves it from its start to its end over movingSpeed seconds,
     /// its tile leaving the start and walkable at the end (TileManager)], with its sound and blank clips, and the lever
-    /// [Lever: its Down and Up clips, its rod and sound] the player clicks (Gameplay.OnMouseDown, within reach). Returns
-    /// the lever.</summary>
+    /// [Lever: its Down and Up clips, its rod and sound] the player clicks (Gameplay.OnMouseDown, within reach). On the
+    /// moving part, its floor and the volume of the items dropped there [LootAutoParenting: an item entering it rides the
+    /// platform, its saved place updated when the platform stops]. Returns the lever.</summary>
     public static Lever BuildMovingPlatform(Vector3 start, Vector3 end, Vector3 leverPosition, float seconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelObject("MovingPlatform", LevelRoot(level), start);
         var platform = go.AddComponent<MovingPlatform>();
         var stops = new[] { Child("Start", go.transform).transform, Child("End", go.transform).transform };
         stops[1].position = end;
-        Set(platform, "platform", Child("Platform", go.transform).transform);
+        var moving = Child("Platform", go.transform).transform;
+        Set(platform, "platform", moving);
+        BuildFloor(moving, start);
+        var loot = Add<LootAutoParenting>("Loot", moving);
+        var volume = loot.gameObject.AddComponent<BoxCollider>();
+        volume.center = Vector3.up;
+        volume.size = new Vector3(3, 2, 3);
+        volume.isTrigger = true;
+        loot.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        Set(loot, "parentItem", moving);
+        Set(platform, "lootAutoParenting", loot);
         Set(platform, "startPosition", stops[0]);
         Set(platform, "endPosition", stops[1]);
         Set(platform, "movingSpeed", seconds);

@@ -161,6 +161,31 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A stone dropped on a platform rides it to the other end, and lies there again in the saved game.
+        [Fact]
+        public void AnItemDroppedOnAMovingPlatformRidesItAndKeepsItsPlaceInTheSave()
+        {
+            Vector3 start = new Vector3(6, 0, 6), end = new Vector3(3, 0, 9);
+            Lever lever = GameHost.BuildMovingPlatform(start, end, new Vector3(4.5f, 1, 3), 1);
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.Q);
+            Transform stone = TestHost.Drop("Stone", new Vector3(6, 0, 5)).transform;
+            Vector3 ridden = stone.position + end - start;
+            WorldJobTests.Step(KeyCode.E);
+            WorldJobTests.Step(KeyCode.S);
+
+            GameHost.ClickAt(lever.transform.position);
+            GameHost.Wait(1.5f);
+            Assert.InRange(Vector3.Distance(ridden, stone.position), 0, 0.01f);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+
+            stone = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).Single(d => d.name == "Stone").transform;
+            Assert.InRange(Vector3.Distance(ridden, stone.position), 0, 0.01f);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // The cart rolls along its track from its lever's pull, takes its junction's right branch and stops at the end of
         // the track, where its saved state holds it.
         [Fact]
