@@ -780,7 +780,10 @@ public static partial class GameHost
 
     /// <summary>A teleport pad on a tile, on from the start [TeleportPlayer, a Gameplay keyed by its id:
     /// its trigger child, TeleportTrigger.OnTriggerEnter, sends the party that stops on it to the
-    /// destination, facing its way], with its sounds.</summary>
+    /// destination, facing its way], with its sounds; the same trigger, tagged Teleport, sends a thrown item or a spell
+    /// entering it out of the destination at eye height, flying its way [TeleportProjectiles: redirectArrow, whose local
+    /// rotation it takes, under the pad's unturned root], and puts an item dropped in it on the destination
+    /// [spawnArrow].</summary>
     public static TeleportPlayer BuildTeleportPad(Vector3 tile, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelObject("TeleportPad", LevelRoot(level), tile);
@@ -799,6 +802,16 @@ public static partial class GameHost
         pad.teleportDestination.SetParent(go.transform, false);
         pad.teleportDestination.position = destination;
         pad.teleportDestination.rotation = Quaternion.Euler(0, yaw, 0);
+        trigger.tag = Tag(TagsList.TagsLists.Teleport);
+        var projectiles = trigger.gameObject.AddComponent<TeleportProjectiles>();
+        projectiles.isTeleportRedirectProjectiles = true;
+        foreach (var (arrow, height) in new[] { ("redirectArrow", 1.5f), ("spawnArrow", 0f) })
+        {
+            var point = Child(arrow, go.transform).transform;
+            point.position = destination + Vector3.up * height;
+            point.rotation = pad.teleportDestination.rotation;
+            Set(projectiles, arrow, point);
+        }
         go.SetActive(true);
         return pad;
     }

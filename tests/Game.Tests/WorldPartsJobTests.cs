@@ -205,5 +205,27 @@ namespace Game.Tests
             Assert.Equal(cart.transform.position, saved().position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // ---- teleports ----
+
+        // A stone thrown from the hand along the row flies into a pad on the tile ahead, out of its exit two tiles on
+        // toward a wall there, and falls on the exit's tile.
+        [Fact]
+        public void AStoneThrownIntoATeleportLandsAtItsExit()
+        {
+            TestHost.Carry("Stone");
+            GameHost.PutInHand("Stone", true);
+            GameHost.BuildTeleportPad(Ahead, new Vector3(12, 0, 3), 90);
+            GameHost.BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+            GameHost.Wait(1.5f);
+
+            GameHost.PressKey(KeyCode.Alpha2);
+            LootRandomInstantiate stone = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).Single(d => d.name == "Stone");
+            Assert.True(GameHost.RunUntil(() => stone.transform.position.y == 0, 600));
+
+            Assert.InRange(Vector3.Distance(new Vector3(12, 0, 3), stone.transform.position), 0, 1.5f);
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
