@@ -816,6 +816,55 @@ public static partial class GameHost
         return pad;
     }
 
+    /// <summary>BuildTeleportPad's pad moving from point to point once its lever is on [TeleportPlayer with
+    /// isTeleportMoving, off until its source turns it on: its trigger shown and TeleportMove, which moves the trigger
+    /// (teleport) to each child of teleportPointsLocation in turn, delayBetweenMoves seconds at each]. Returns the
+    /// lever.</summary>
+    public static Lever BuildMovingTeleport(Vector3[] points, Vector3 destination, float yaw, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var pad = BuildTeleportPad(points[0], destination, yaw, level);
+        pad.isTeleportEnabled = false;
+        pad.isTeleportMoving = true;
+        pad.teleportMoveScript = pad.gameObject.AddComponent<TeleportMove>();
+        pad.teleportMoveScript.teleport = pad.teleportTrigger;
+        pad.teleportMoveScript.teleportPointsLocation = Child("Points", pad.transform);
+        foreach (var point in points) Child("Point", pad.teleportMoveScript.teleportPointsLocation.transform).transform.position = point;
+        return BuildLever(leverPosition, pad, level);
+    }
+
+    /// <summary>A volume whose event teleports the party [ColliderEvent → PlayerTeleportEvent.TeleportPlayerOnCustomEvent,
+    /// for the party only, as the scene wires it: once the step ends, the resurrection's white flash
+    /// (ResurrectionManager), the party at the destination facing its way, then OnPostTeleportEvent].</summary>
+    public static PlayerTeleportEvent BuildTeleportEvent(Vector3 position, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("TeleportEvent", position, new Vector3(3, 3, 3), level, true);
+        var teleport = go.AddComponent<PlayerTeleportEvent>();
+        var point = Child("Destination", go.transform).transform;
+        point.position = destination;
+        point.rotation = Quaternion.Euler(0, yaw, 0);
+        Set(teleport, "teleportDestination", point);
+        Set(teleport, "shouldMatchDestinationOrientation", true);
+        Set(teleport, "isTriggeringFlash", true);
+        Relay(go, _ => teleport.TeleportPlayerOnCustomEvent(), null);
+        Set(go.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        return teleport;
+    }
+
+    /// <summary>A teleport the player clicks [CustomMouseEvents.onMouseDownEvent → TeleportGeneric.TeleportPlayer, as the
+    /// scene wires it: TeleportManager takes the party through a black fade to the destination, facing its way].</summary>
+    public static TeleportGeneric BuildTeleportGeneric(Vector3 position, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("TeleportGeneric", position, new Vector3(1, 2, 1), level);
+        var teleport = go.AddComponent<TeleportGeneric>();
+        var point = Child("Destination", go.transform).transform;
+        point.position = destination;
+        point.rotation = Quaternion.Euler(0, yaw, 0);
+        Set(teleport, "destinationPoint", point);
+        Set(teleport, "fadeColor", Color.black);
+        go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(teleport.TeleportPlayer);
+        return teleport;
+    }
+
     /// <summary>A hatch that takes the party to a destination where some levels are shown [the scene
     /// wires its click, CustomMouseEvents.onMouseDownEvent, to TeleportStreaming.TeleportPlayerToNewArea
     /// with its first destination].</summary>

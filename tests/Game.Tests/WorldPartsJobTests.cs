@@ -227,5 +227,48 @@ namespace Game.Tests
             Assert.Equal(new Vector3(3, 0, 3), Party.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // Its lever pulled, a pad moves between the next two tiles.
+        [Fact]
+        public void ALeverStartsATeleportPadMovingBetweenItsPoints()
+        {
+            Lever lever = GameHost.BuildMovingTeleport(new[] { Ahead, TwoAhead }, new Vector3(3, 0, 6), 0, new Vector3(4.5f, 1, 3));
+            TeleportTrigger pad = UnityEngine.Object.FindAnyObjectByType<TeleportTrigger>(FindObjectsInactive.Include);
+            GameHost.Wait(0.5f);
+            Assert.False(pad.gameObject.activeSelf);
+
+            GameHost.ClickAt(lever.transform.position);
+
+            Assert.True(GameHost.RunUntil(() => pad.gameObject.activeSelf && pad.transform.position == Ahead));
+            Assert.True(GameHost.RunUntil(() => pad.transform.position == TwoAhead));
+            Assert.True(GameHost.RunUntil(() => pad.transform.position == Ahead));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Stepping into a volume whose event teleports the party: a white flash, and the party stands at the destination.
+        [Fact]
+        public void AVolumesEventTeleportsThePartyThroughAFlash()
+        {
+            GameHost.BuildTeleportEvent(Ahead, new Vector3(3, 0, 6), 0);
+
+            WorldJobTests.Step(KeyCode.W);
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeleporting));
+
+            Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AClickOnATeleportTakesThePartyThroughAFadeToItsDestination()
+        {
+            TeleportGeneric teleport = GameHost.BuildTeleportGeneric(new Vector3(4.5f, 1, 3), new Vector3(3, 0, 6), 0);
+
+            GameHost.ClickAt(teleport.transform.position);
+            Assert.True(GameHost.RunUntil(() => TeleportManager.Instance.IsPlayerTeleporting));
+            Assert.True(GameHost.RunUntil(() => !TeleportManager.Instance.IsPlayerTeleporting));
+
+            Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
