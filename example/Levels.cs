@@ -150,6 +150,19 @@ public static partial class GameHost
         return door;
     }
 
+    /// <summary>The area in front of a door, over its tile [IsPlayerInsideDoorArea: the tiles it lists are kept from fire
+    /// camps in its level, TileManager.ForbiddenPositionsForCampFire, which FireCampManager checks; while the party is
+    /// inside, PlayerPositionManager.IsPlayerInsideDoorArea keeps creatures from teleporting or digging to it].</summary>
+    public static IsPlayerInsideDoorArea BuildDoorArea(Vector3 tile, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("DoorArea", tile + Vector3.up * 1.5f, new Vector3(3, 3, 3), level, true);
+        var area = go.AddComponent<IsPlayerInsideDoorArea>();
+        var forbidden = Child("ForbiddenTile", go.transform).transform;
+        forbidden.position = tile;
+        Get<System.Collections.Generic.List<Transform>>(area, "forbiddenPositionsInsideDoorArea").Add(forbidden);
+        return area;
+    }
+
     // An object of a level's prefab (or one the scene holds at its root, level null): built inactive under the level
     // at the position, keyed by its id [GUIDGenerator: Gameplay.Awake, what a save holds; a fixed id where the scene
     // holds one], its fields set by the caller, then woken as Unity instantiates a prefab.

@@ -270,5 +270,25 @@ namespace Game.Tests
             Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // ---- fire camps ----
+
+        // A camp kit used from the hand, facing a door's area on the tile ahead, is refused; the party then walks in.
+        [Fact]
+        public void ACampKitUsedAtADoorsAreaIsRefused()
+        {
+            GameHost.BuildDoorArea(Ahead);
+            TestHost.Carry("FireCamp");
+            GameHost.RunUntil(() => false, 3);
+
+            GameHost.PointerClick(GameHost.PutInHand("FireCamp", true).gameObject, UnityEngine.EventSystems.PointerEventData.InputButton.Right);
+            GameHost.RunUntil(() => false, 3);
+            Assert.Null(UnityEngine.Object.FindAnyObjectByType<FireCamp>());
+            Assert.Contains("Something nearby keeps you from placing a fire camp.", TestHost.Messages());
+            WorldJobTests.Step(KeyCode.W);
+
+            Assert.True(PlayerPositionManager.Instance.IsPlayerInsideDoorArea);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
