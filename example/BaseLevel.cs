@@ -572,6 +572,8 @@ public static partial class GameHost
         var tileMaps = Object.FindAnyObjectByType<TileMapManager>();
         var grid = tileMaps.GetComponentInChildren<Grid>();
         Set(tileMaps, "GridTransform", grid.transform);
+        // [TransformPan, on the map's menu, shown with it] a drag with the right button pans the map's grid
+        Set(menu.AddComponent<TransformPan>(), "panTransform", grid.transform);
         foreach (var layer in new[] { "environmentTileMap", "gameplayTileMap", "extraWallsTileMap", "notesTileMap" })
         {
             Get<GameObject>(tileMaps, layer).AddComponent<TilemapRenderer>();

@@ -108,6 +108,10 @@ public static partial class GameHost
         plate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         plate.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         plate.pressurePlate = Child("Plate", plate.transform);
+        // [TileVisibilityPressurePlate: the world map's plate icon on its tile, none for a hidden plate]
+        var plateIcon = plate.gameObject.AddComponent<TileVisibilityPressurePlate>();
+        plateIcon.tileType = TileVisibility.TileType.PressurePlate;
+        plateIcon.parentTransform = plate.transform;
         plate.gameObject.SetActive(true);
 
         var sockets = PuzzleTrigger<SocketItemGroup>("Sockets", level, new Vector3(3, 0, 2), "DoorSockets");
@@ -146,6 +150,10 @@ public static partial class GameHost
         door.animationItem = Clips(door.gameObject, "Open", "Close");
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
+        // [TileVisibilityDoor: the world map's door icon, turned the door's way] on the tile it opens onto
+        var icon = door.gameObject.AddComponent<TileVisibilityDoor>();
+        icon.parentTransform = Child("MapTile", door.transform).transform;
+        icon.parentTransform.localPosition = new Vector3(0, 0, 3);
         door.gameObject.SetActive(true);
         return door;
     }
@@ -518,11 +526,16 @@ public static partial class GameHost
     }
 
     /// <summary>A wall [PlayerMovement.ValidatePath, IsCharacterInFrontOfWall: an Environment collider
-    /// ahead refuses the step].</summary>
+    /// ahead refuses the step], on the world map a wall on the side of the tile before it, at its foot
+    /// [TileVisibilityFence, a Wall: its side from the wall's orientation].</summary>
     public static GameObject BuildWall(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var wall = LevelVolume("Wall", position, new Vector3(3, 3, 0.2f), level);
         wall.tag = Tag(TagsList.TagsLists.Environment);
+        var icon = wall.AddComponent<TileVisibilityFence>();
+        icon.fenceType = TileVisibility.FenceType.Wall;
+        icon.parentTransform = Child("MapTile", wall.transform).transform;
+        icon.parentTransform.localPosition = new Vector3(0, -1.5f, 1.5f);
         return wall;
     }
 
@@ -531,6 +544,16 @@ public static partial class GameHost
     public static GameObject BuildGround(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         return BuildFloor(LevelRoot(level), position);
+    }
+
+    /// <summary>BuildGround's floor on a tile of a secret room [TileVisibilitySecret, under it: the tile stays off the
+    /// world map until its secret is found, WorldMapManager.UpdateSpriteTileNameSecret; DoorSecret finds it among its
+    /// grounds].</summary>
+    public static GameObject BuildSecretGround(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var ground = BuildGround(position, level);
+        Add<TileVisibilitySecret>("MapTile", ground.transform).parentTransform = ground.transform;
+        return ground;
     }
 
     /// <summary>An area's trigger [AreaLocation.OnTriggerEnter, or OnEnable with the party inside: the banner, the
@@ -638,6 +661,14 @@ public static partial class GameHost
         var navigation = go.AddComponent<T>();
         navigation.direction = direction;
         navigation.offsetVertical = offsetVertical;
+        if (navigation is Ladder)
+        {
+            // [TileVisibilityLadder: the world map's ladder icon] on its tile
+            var icon = go.AddComponent<TileVisibilityLadder>();
+            icon.tileType = direction == NavigationGameplay.DirectionNav.Down ? TileVisibility.TileType.LadderDown : TileVisibility.TileType.LadderUp;
+            icon.parentTransform = Child("MapTile", go.transform).transform;
+            icon.parentTransform.position = position;
+        }
         return navigation;
     }
 

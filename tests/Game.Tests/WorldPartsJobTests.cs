@@ -290,5 +290,58 @@ namespace Game.Tests
             Assert.True(PlayerPositionManager.Instance.IsPlayerInsideDoorArea);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // ---- world map ----
+
+        // The sprite the open map shows at a cell of the level's layer (its field on TileMapManager).
+        static string MapSprite(string layer, int x, int y)
+        {
+            Sprite sprite = GameHost.Get<GameObject>(TileMapManager.Instance, layer).GetComponent<UnityEngine.Tilemaps.Tilemap>().GetSprite(new Vector3Int(x, y, 0));
+            return sprite != null ? sprite.name : null;
+        }
+
+        // A ladder on the tile ahead, the puzzle doors opening onto the next and a secret room's ground on the third (cells
+        // 2, 3 and 4 of the map's row 1): walked over, the map shows the ladder and the door, not the secret tile.
+        [Fact]
+        public void TheMapShowsALaddersAndADoorsIconOnceSeenButNotASecretTile()
+        {
+            GameHost.BuildNavigation<Ladder>(Ahead, 270, NavigationGameplay.DirectionNav.Up, 3);
+            GameHost.BuildSecretGround(new Vector3(12, 0, 3));
+            GameHost.RunUntil(() => false, 10);
+            Assert.Null(MapSprite("gameplayTileMap", 3, 1));
+
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.W);
+            GameHost.PressKey(KeyCode.Tab);
+
+            Assert.Equal(("LadderUp", "DoorUpDown"), (MapSprite("gameplayTileMap", 2, 1), MapSprite("gameplayTileMap", 3, 1)));
+            Assert.NotNull(MapSprite("environmentTileMap", 3, 1));
+            Assert.Null(MapSprite("environmentTileMap", 4, 1));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // On the open map, the right button held while the mouse moves drags the map along.
+        [Fact]
+        public void ADragWithTheRightButtonPansTheOpenMap()
+        {
+            GameHost.PressKey(KeyCode.Tab);
+            Transform grid = TileMapManager.Instance.GetComponentInChildren<Grid>().transform;
+            PlayerLoop.SetMousePosition(new Vector3(400, 300, 0));
+            PlayerLoop.RunFrame();
+            Vector3 centred = grid.position;
+
+            PlayerLoop.SetKey(KeyCode.Mouse1, true);
+            for (int i = 1; i <= 3; i++)
+            {
+                PlayerLoop.SetMousePosition(new Vector3(400 + 10 * i, 300 + 5 * i, 0));
+                PlayerLoop.RunFrame();
+            }
+            PlayerLoop.SetKey(KeyCode.Mouse1, false);
+
+            Assert.True(grid.position.x > centred.x && grid.position.y > centred.y);
+            Assert.True(WorldMapDisplay.instance.IsMapOpened);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
