@@ -143,32 +143,33 @@ public static partial class GameHost
         return trigger;
     }
 
-    // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source.
-    static Door PuzzleDoor(string name, Transform level)
+    // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source; on its tile, its
+    // world map icon [TileVisibilityDoor: turned the door's way] and its area [IsPlayerInsideDoorArea: a trigger over the
+    // tile, which it lists among those kept from fire camps in its level, TileManager.ForbiddenPositionsForCampFire, which
+    // FireCampManager checks; while the party is inside, PlayerPositionManager.IsPlayerInsideDoorArea keeps creatures
+    // from teleporting or digging to it].
+    static Door PuzzleDoor(string name, Transform level, Vector3? tile = null)
     {
-        var door = LevelObject(name, level, new Vector3(9, 0, 0), name).AddComponent<Door>();
+        var door = LevelObject(name, level, tile ?? new Vector3(9, 0, 0), name).AddComponent<Door>();
         door.animationItem = Clips(door.gameObject, "Open", "Close");
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
-        // [TileVisibilityDoor: the world map's door icon, turned the door's way] on the tile it opens onto
-        var icon = door.gameObject.AddComponent<TileVisibilityDoor>();
-        icon.parentTransform = Child("MapTile", door.transform).transform;
-        icon.parentTransform.localPosition = new Vector3(0, 0, 3);
+        door.gameObject.AddComponent<TileVisibilityDoor>().parentTransform = door.transform;
+        var area = Add<BoxCollider>("DoorArea", door.transform);
+        area.center = Vector3.up * 1.5f;
+        area.size = new Vector3(3, 3, 3);
+        area.isTrigger = true;
+        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        Get<System.Collections.Generic.List<Transform>>(area.gameObject.AddComponent<IsPlayerInsideDoorArea>(), "forbiddenPositionsInsideDoorArea").Add(door.transform);
         door.gameObject.SetActive(true);
         return door;
     }
 
-    /// <summary>The area in front of a door, over its tile [IsPlayerInsideDoorArea: the tiles it lists are kept from fire
-    /// camps in its level, TileManager.ForbiddenPositionsForCampFire, which FireCampManager checks; while the party is
-    /// inside, PlayerPositionManager.IsPlayerInsideDoorArea keeps creatures from teleporting or digging to it].</summary>
-    public static IsPlayerInsideDoorArea BuildDoorArea(Vector3 tile, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    /// <summary>A door on a tile of the loaded level, as the puzzles' doors are built (PuzzleDoor: its clips, gate, sound,
+    /// its map icon and its area), keyed by its place.</summary>
+    public static Door BuildDoor(Vector3 tile, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelVolume("DoorArea", tile + Vector3.up * 1.5f, new Vector3(3, 3, 3), level, true);
-        var area = go.AddComponent<IsPlayerInsideDoorArea>();
-        var forbidden = Child("ForbiddenTile", go.transform).transform;
-        forbidden.position = tile;
-        Get<System.Collections.Generic.List<Transform>>(area, "forbiddenPositionsInsideDoorArea").Add(forbidden);
-        return area;
+        return PuzzleDoor("Door" + tile, LevelRoot(level), tile);
     }
 
     // An object of a level's prefab (or one the scene holds at its root, level null): built inactive under the level

@@ -273,11 +273,11 @@ namespace Game.Tests
 
         // ---- fire camps ----
 
-        // A camp kit used from the hand, facing a door's area on the tile ahead, is refused; the party then walks in.
+        // A camp kit used from the hand, facing a door on the tile ahead, is refused; the party then walks into its area.
         [Fact]
-        public void ACampKitUsedAtADoorsAreaIsRefused()
+        public void ACampKitUsedAtADoorIsRefused()
         {
-            GameHost.BuildDoorArea(Ahead);
+            GameHost.BuildDoor(Ahead);
             TestHost.Carry("FireCamp");
             GameHost.RunUntil(() => false, 3);
 
@@ -300,12 +300,13 @@ namespace Game.Tests
             return sprite != null ? sprite.name : null;
         }
 
-        // A ladder on the tile ahead, the puzzle doors opening onto the next and a secret room's ground on the third (cells
-        // 2, 3 and 4 of the map's row 1): walked over, the map shows the ladder and the door, not the secret tile.
+        // A ladder on the tile ahead, a door on the next and a secret room's ground on the third (cells 2, 3 and 4 of the
+        // map's row 1): walked over, the map shows the ladder and the door, not the secret tile.
         [Fact]
         public void TheMapShowsALaddersAndADoorsIconOnceSeenButNotASecretTile()
         {
             GameHost.BuildNavigation<Ladder>(Ahead, 270, NavigationGameplay.DirectionNav.Up, 3);
+            GameHost.BuildDoor(TwoAhead);
             GameHost.BuildSecretGround(new Vector3(12, 0, 3));
             GameHost.RunUntil(() => false, 10);
             Assert.Null(MapSprite("gameplayTileMap", 3, 1));
