@@ -711,7 +711,7 @@ public static partial class GameHost
     /// that the player clicks [Elevator.OnMouseDown, within maxInteractionDistance], the platform and its
     /// roof, the start and end stops with their colliders, its sound and blank clips; the platform rides
     /// offsetVertical up. A lever at each stop [Elevator.levelIsDown]: the foot's (returned) and the top's,
-    /// which rides the platform back down.</summary>
+    /// which rides the platform back down; a transition area on each stop's landing.</summary>
     public static Elevator BuildElevator(Vector3 position, float offsetVertical, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var parent = LevelObject("Elevator", LevelRoot(level), position);
@@ -739,6 +739,18 @@ public static partial class GameHost
         top.transform.localPosition = lever.transform.localPosition + Vector3.up * offsetVertical;
         top.offsetVertical = -offsetVertical;
         elevator.levelIsDown = true;
+        // [ElevatorTransitionArea: NavigationManager.IsinElevatorTransitionArea while the party is inside, where a lever
+        // click starts no ride (Elevator.OnMouseDown) and a level transition waits for the party to leave it
+        // (NavigationGameplay.StreamLevel)] the landing before each stop, across from the lever
+        foreach (var height in new[] { 0, offsetVertical })
+        {
+            var area = Add<BoxCollider>("TransitionArea", parent.transform);
+            area.transform.localPosition = new Vector3(-3, height + 1.5f, 0);
+            area.size = new Vector3(3, 3, 3);
+            area.isTrigger = true;
+            area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+            area.gameObject.AddComponent<ElevatorTransitionArea>();
+        }
         parent.SetActive(true);
         return elevator;
     }

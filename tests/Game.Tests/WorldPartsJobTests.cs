@@ -139,6 +139,24 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The landing before the elevator's foot is its transition area, which the party crosses onto the platform; from
+        // there the lever takes it up.
+        [Fact]
+        public void ThePartyCrossesTheElevatorsTransitionAreaOntoItsPlatformAndRidesUp()
+        {
+            Elevator elevator = GameHost.BuildElevator(new Vector3(12, 0, 3), 3);
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.W);
+            Assert.True(NavigationManager.instance.IsinElevatorTransitionArea);
+            WorldJobTests.Step(KeyCode.W);
+            Assert.False(NavigationManager.instance.IsinElevatorTransitionArea);
+
+            GameHost.ClickAt(elevator.transform.position);
+
+            Assert.True(GameHost.RunUntil(() => Party.position == new Vector3(12, 3, 3) && !PlayerMovement.Instance.IsTeamDoingSomething()));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // A lever turns a platform a quarter about its pivot: its tile leaves the one beside the tile ahead for the one
         // beyond the tile to the left, where the party then walks.
         [Fact]
