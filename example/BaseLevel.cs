@@ -56,6 +56,7 @@ public static partial class GameHost
         BuildCameraSliders(gameCanvas.parent);
         BuildDebug();
         BuildAudioPool();
+        BuildCreatureProjectiles();
         BuildQuestLog();
         BuildCrafting(gameCanvas);
         BuildItems();
@@ -189,6 +190,9 @@ public static partial class GameHost
         body.height = 3;
         // [the engine's trigger contacts: the party's colliders belong to its body, moved by PlayerMovement]
         player.AddComponent<Rigidbody>().isKinematic = true;
+        // [CombatManager.OnTriggerEnter: a creature's or a trap's projectile reaching the party hurts it; SaveGameManager.Update:
+        // F5 is refused in combat]
+        player.AddComponent<CombatManager>();
         var holder = Child("CameraHolder", player.transform);
         // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
         holder.transform.localPosition = new Vector3(0, 1.5f, 0);
@@ -301,8 +305,6 @@ public static partial class GameHost
         // [UICraftingItemConfirmation.Start] the crafts in progress
         resources.gameObject.AddComponent<ResourceInProgress>();
         Add<InventoryManager>("InventoryManager");
-        // [SaveGameManager.Update: F5 is refused in combat]
-        Add<CombatManager>("CombatManager");
     }
 
     // The world map: [PlayerPositionManager.PlayerHasMoved] WorldMapManager marks the tiles the party
@@ -1121,6 +1123,33 @@ public static partial class GameHost
         pool.audioSourceInstance.AddComponent<AudioSource>();
         pool.audioSourceGroup = pool.transform;
         Add<AudioPitchModifier>("AudioPitchModifier");
+    }
+
+    // [ProjectileHole.InstantiateProjectile: a trap's shot takes a container from the pool,
+    // PoolManager.ReturnAvailableCreatureProjectiles, under its group, and clones into it the missile, its projectile's model
+    // among AssetsManager's mesh items (CreatureProjectiles)] the container: a body flying along its forward once enabled
+    // [Mover] and back to the pool after its lifetime, the missile destroyed [DestroyByTime]; the trap's wooden arrow: its
+    // ProjectileOwner [ProjectileHole.SetMissileAttributes: the trap's damage] on the Projectiles-tagged trigger that
+    // reaches the party [CombatManager.OnTriggerEnter].
+    static void BuildCreatureProjectiles()
+    {
+        var pool = Object.FindAnyObjectByType<PoolManager>();
+        var container = PlayerLoop.CreatePrefab("CreatureProjectile");
+        container.AddComponent<Rigidbody>();
+        var mover = container.AddComponent<Mover>();
+        mover.speed = 10;
+        Set(mover, "shouldTriggerOnEnable", true);
+        var timer = container.AddComponent<DestroyByTime>();
+        Set(timer, "recycleProjectile", true);
+        Set(timer, "shouldTriggerOnEnable", true);
+        timer.lifetime = 2;
+        pool.creatureProjectileInstance = container;
+        pool.creatureProjectileGroup = pool.transform;
+        var arrow = PlayerLoop.CreatePrefab("WoodenArrow");
+        arrow.tag = Tag(TagsList.TagsLists.Projectiles);
+        arrow.AddComponent<BoxCollider>().isTrigger = true;
+        arrow.AddComponent<ProjectileOwner>();
+        Object.FindAnyObjectByType<AssetsManager>().myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = "CreatureProjectiles", gameObjects = { arrow } });
     }
 
     // [GenerateThumbnails.TakeItemsScreenshot] the items placed in levels, by category (a blank torch

@@ -804,6 +804,47 @@ public static partial class GameHost
         return multi;
     }
 
+    /// <summary>A projectile trap in a wall, its hole at the position shooting along yaw [ProjectileSingleHole, a
+    /// Gameplay keyed by its id, starting by itself (autoStart): a wooden arrow every delayBeforeNextLoop seconds
+    /// (SingleProjectileLoop) from its child tagged ProjectileHole, offsetWall ahead; ProjectileHole: the projectile's item
+    /// and model, the pool's creature projectiles, BuildCreatureProjectiles].</summary>
+    public static ProjectileSingleHole BuildProjectileHole(Vector3 hole, float yaw, float seconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var trap = ProjectileTrap<ProjectileSingleHole>(yaw, seconds, ProjectileHole.Repeater.SingleProjectileLoop, level, new[] { hole });
+        trap.autoStart = true;
+        trap.gameObject.SetActive(true);
+        return trap;
+    }
+
+    /// <summary>A projectile trap with a hole at each position, shooting along yaw through its holes in turn,
+    /// delayBetweenProjectileInSerie apart, while its lever is on [ProjectileMultiHole: UpdateGamePlay, the requirement
+    /// met, starts MultiHoleSingleShot; the holes, its children tagged ProjectileHole, as BuildProjectileHole's]. Returns
+    /// the lever.</summary>
+    public static Lever BuildProjectileHolesMulti(float yaw, float seconds, Vector3 leverPosition, LevelManager.AllLevels level, params Vector3[] holes)
+    {
+        var trap = ProjectileTrap<ProjectileMultiHole>(yaw, seconds, ProjectileHole.Repeater.MultiHoleSingleShot, level, holes);
+        trap.gameObject.SetActive(true);
+        return BuildLever(leverPosition, trap, level);
+    }
+
+    // A projectile trap shooting wooden arrows every seconds, its holes tagged ProjectileHole and turned its way; inactive.
+    static T ProjectileTrap<T>(float yaw, float seconds, ProjectileHole.Repeater repeater, LevelManager.AllLevels level, Vector3[] holes) where T : ProjectileHole
+    {
+        var trap = LevelObject(typeof(T).Name, LevelRoot(level), holes[0]).AddComponent<T>();
+        Set(trap, "projectile", ResourcesEnum.ProjectileType.WoodenArrow);
+        trap.repeater = repeater;
+        trap.delayBeforeNextLoop = seconds;
+        trap.delayBetweenProjectileInSerie = seconds;
+        foreach (var position in holes)
+        {
+            var hole = Child("Hole", trap.transform);
+            hole.tag = Tag(TagsList.TagsLists.ProjectileHole);
+            hole.transform.position = position;
+            hole.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        }
+        return trap;
+    }
+
     /// <summary>A trap that a lever switches on and off [TrapGeneric, a Gameplay keyed by its id: UpdateGamePlay raises
     /// StartRotating and plays its loop on its child's audio source, or raises StopRotating and stops it], its blade
     /// [TrapRotate, wired to those events as the inspector wires them: it turns while the trap is on]. Returns the

@@ -1,7 +1,8 @@
 // Stand-in for Unity's physics queries and bodies (Physics, Ray, RaycastHit, Rigidbody):
-// rays are cast against the enabled colliders of the active objects; bodies keep their values and
-// forces change their velocity, but nothing is simulated; each physics step sends the trigger contacts
-// of the colliders that belong to a body, from their overlapping bounds.
+// rays are cast against the enabled colliders of the active objects; bodies keep their values, forces
+// change their velocity and a body that is not kinematic moves by it, but no gravity or collision is
+// simulated; each physics step sends the trigger contacts of the colliders that belong to a body, from
+// their overlapping bounds.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -79,8 +80,8 @@ namespace UnityEngine
 
         internal static void ResetContacts() { s_Touching.Clear(); }
 
-        // The physics step (Lifecycle.RunFrame): each enabled collider of a body (a Rigidbody on it or on a
-        // parent, kinematic too) against every other enabled collider not of the same body, one of the two a
+        // The physics step (Lifecycle.RunFrame): the bodies that are not kinematic move by their velocity; then each
+        // enabled collider of a body (a Rigidbody on it or on a parent, kinematic too) against every other enabled collider not of the same body, one of the two a
         // trigger: bounds that start to overlap send OnTriggerEnter, bounds that stop (or a collider disabled
         // or destroyed) OnTriggerExit, left ones first. Only the pairs with a body are checked.
         internal static void Step()
@@ -88,6 +89,8 @@ namespace UnityEngine
             var bodies = new Dictionary<Collider, Rigidbody>();
             foreach (var body in Object.FindObjectsOfType<Rigidbody>())
             {
+                // A body that is not kinematic first moves by its velocity over the step (no gravity or collision is simulated).
+                if (!body.isKinematic) body.transform.position += body.velocity * Time.fixedDeltaTime;
                 foreach (var c in body.GetComponentsInChildren<Collider>())
                     if (c.enabled && c.GetComponentInParent<Rigidbody>() == body) bodies[c] = body;
             }

@@ -66,6 +66,42 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A hole in the wall right of the tile ahead shoots an arrow across it every second: the party is hurt once it
+        // stands in the arrows' line, facing the hole (the member in front is hit).
+        [Fact]
+        public void AnArrowFromAWallHoleHurtsThePartyInItsLine()
+        {
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+            GameHost.BuildProjectileHole(new Vector3(6, 1.5f, 1.5f), 0, 1);
+            GameHost.Wait(2);
+            Assert.Equal(health, maelis.attributes.currentHealth);
+
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.E);
+
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.currentHealth < health, 200));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Its lever pulled, a trap with two holes, beside the next two tiles, shoots through one, then the other.
+        [Fact]
+        public void AMultiHoleTrapShootsThroughItsHolesInTurn()
+        {
+            Lever lever = GameHost.BuildProjectileHolesMulti(0, 0.5f, new Vector3(4.5f, 1, 3), LevelManager.AllLevels.PrisonCells, new Vector3(6, 1.5f, 1.5f), new Vector3(9, 1.5f, 1.5f));
+            Func<float[]> flying = () => UnityEngine.Object.FindObjectsByType<ProjectileOwner>(FindObjectsSortMode.None).Select(a => a.transform.position.x).ToArray();
+            GameHost.Wait(1);
+            Assert.Empty(flying());
+
+            GameHost.ClickAt(lever.transform.position);
+
+            Assert.True(GameHost.RunUntil(() => flying().Length == 1));
+            Assert.Equal(6, flying()[0], 2);
+            Assert.True(GameHost.RunUntil(() => flying().Length == 2));
+            Assert.Equal(new[] { 6f, 9f }, flying().OrderBy(x => x));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void ADamageAreaHurtsThePartyEachSecondInsideAndNoMoreOnceItLeaves()
         {
