@@ -65,6 +65,7 @@ public static partial class GameHost
         BuildCharacterStats();
         BuildSpellBook();
         BuildBankPanel();
+        BuildHideoutNetwork();
         BuildDeathAndResurrection();
         BuildCompanionBarks(party);
         BuildPartyTorch(party);
@@ -83,6 +84,7 @@ public static partial class GameHost
         Add<SettingsManager>("SettingsManager");
         // [PlayerMovement.IsTeamDoingSomething, each frame; LevelManager.InjectNightmareLevel]
         BuildNightmareRules(Add<NightmareManager>("NightmareManager"));
+        BuildNightmareTexts();
         // [LoadingScreen.Fade at the end of a fade to the game]
         Add<AreaManager>("AreaManager");
         // [LoadingScreen.Start at its end; AudioManager.OnEnable/Start use the mixers]
@@ -193,13 +195,14 @@ public static partial class GameHost
         // [CombatManager.OnTriggerEnter: a creature's or a trap's projectile reaching the party hurts it; SaveGameManager.Update:
         // F5 is refused in combat]
         player.AddComponent<CombatManager>();
+        // [SimpleSmoothMouseLook: the look's end sets the holder, the camera's parent, back to the party's place]
         var holder = Child("CameraHolder", player.transform);
-        // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
-        holder.transform.localPosition = new Vector3(0, 1.5f, 0);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
         var look = new GameObject("PlayerCamera", typeof(Camera), typeof(CameraSetup)) { tag = Tag(TagsList.TagsLists.MainCamera) };
         AddPostProcessVolume(look);
         look.transform.SetParent(holder.transform, false);
+        // [Throw: a click drops an item on the floor within reach of the eye] the eye above the floor
+        look.transform.localPosition = new Vector3(0, 1.5f, 0);
         var mouseLook = look.AddComponent<SimpleSmoothMouseLook>();
         Set(movement, "simpleSmoothMouseLook", mouseLook);
         Set(mouseLook, "CameraShaker", holder.AddComponent<EZCameraShake.CameraShaker>());
@@ -233,9 +236,12 @@ public static partial class GameHost
         Set(activation, "deathCanvas", Ui("DeathCanvas", mainCanvas.transform));
         Set(activation, "gridMap", Ui("GridMap", mainCanvas.transform));
         Set(activation, "characterInventoryRenderGroup", new GameObject("CharacterInventoryRenderGroup"));
-        Set(activation, "OptionsMenuBackgroundImage", Fade("OptionsMenuBackground", mainCanvas.transform).gameObject.AddComponent<Image>());
+        var background = Fade("OptionsMenuBackground", mainCanvas.transform).gameObject.AddComponent<Image>();
+        background.enabled = false; // off until the options show it, as each load leaves it [PlayerActivation.cs:102]
+        Set(activation, "OptionsMenuBackgroundImage", background);
         var windows = Ui("CanvasWindowsMain", mainCanvas.transform);
         var windowsMain = windows.AddComponent<UICanvasWindowsMain>();
+        windows.AddComponent<GraphicRaycaster>(); // the window's own canvas takes the pointer [UICanvasWindowsMain.DisableCanvas turns it off]
         windowsMain.uICharacter3DActivation = windows.AddComponent<UICharacter3DActivation>();
         Set(activation, "uICanvasWindowsMain", windowsMain);
         return gameCanvas.transform;
@@ -251,8 +257,11 @@ public static partial class GameHost
         mainCanvas.AddComponent<Canvas>();
         // [UICanvasManager.OnEnable: CanvasScaler, whose reference resolution the map's note tooltip reads]
         mainCanvas.AddComponent<CanvasScaler>();
+        // [EventSystem: the pointer's enter and exit (UIToolTip), UIUtils.IsCursorOverUserInterface] its graphics take the pointer
+        mainCanvas.AddComponent<GraphicRaycaster>();
         var canvasManager = mainCanvas.AddComponent<UICanvasManager>();
         var sign = Ui("SignPopupMessage", mainCanvas.transform);
+        sign.SetActive(false); // until a sign shows it [UICanvasManager.cs:111]
         Set(canvasManager, "signPopupMessage", sign);
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
         Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
@@ -344,9 +353,6 @@ public static partial class GameHost
         Add<BankManager>("BankManager");
         var hideouts = Add<HideoutManager>("HideoutManager");
         hideouts.hideoutsSO = Resources.Load<HideoutsSO>("Hideouts");
-        var hideoutList = Ui("HideoutList", hideouts.transform);
-        hideoutList.SetActive(false);
-        Set(hideouts, "uIHideoutInstantiate", hideoutList.AddComponent<UIHideoutInstantiate>());
         Add<HarvestingManager>("HarvestingManager");
         Add<NPCLocationManager>("NPCLocationManager");
         Add<LockedItemManager>("LockedItemManager");
@@ -498,7 +504,7 @@ public static partial class GameHost
         Set(newArea, "audioSource", banner.AddComponent<AudioSource>());
         Set(newArea, "uISetPosition", banner.AddComponent<UISetPosition>());
         Fade("Fade", banner.transform);
-        Ui("AreaName", banner.transform).AddComponent<TextMeshProUGUI>();
+        Ui("AreaName", banner.transform).AddComponent<TextMeshProUGUI>().raycastTarget = false; // a caption over the view takes no pointer
     }
 
     // [BindingStone.BindingStoneActivatedOpenMenu → UIBindingStoneWindow] the travel window, its panel
@@ -704,6 +710,7 @@ public static partial class GameHost
         window.windowPanel = windowsMain.gameObject;
         window.windowPanelCanvas = windowsMain.GetComponent<Canvas>();
         var tabs = Ui("Tabs", windowsMain.transform);
+        Place(tabs, 0, 400); // a row along the window's top
         var tooltip = TooltipPrefab();
         foreach (var key in new[] { "inventory", "skills", "spells", "journal", "crafting", "questLog" })
         {
@@ -711,7 +718,9 @@ public static partial class GameHost
             panel.SetActive(false);
             Set(window, key, panel);
             Set(window, key + "Canvas", panel.AddComponent<Canvas>());
+            panel.AddComponent<GraphicRaycaster>(); // its own canvas takes the pointer
             var tab = Ui(panel.name, tabs.transform);
+            Place(tab, -250 + 100 * tabs.transform.childCount, 0);
             tab.AddComponent<Image>();
             HudTooltip(tab, tooltip);
             Set(window, key + "QuickButton", tab.AddComponent<Toggle>());
@@ -743,6 +752,7 @@ public static partial class GameHost
         foreach (var button in new[] { "bank", "characters", "option" })
         {
             var quick = Ui(button + "QuickButton", gameCanvas);
+            Place(quick, 510 + 100 * System.Array.IndexOf(new[] { "bank", "characters", "option" }, button), 470); // along the screen's top right
             quick.AddComponent<Image>();
             Set(window, button + "QuickButton", quick.AddComponent<Button>());
         }
@@ -781,6 +791,7 @@ public static partial class GameHost
     static void BuildPartyPortraits(Transform gameCanvas)
     {
         var portraits = Ui("PartyPortraits", gameCanvas).AddComponent<UICharacterInGamePosition>();
+        Place(portraits.gameObject, 660, -210); // the 2x2 slots (UICharacterInGamePosition.characterPositions) in the screen's bottom right corner
         // [UICharacterWeaponUpdate finds the portraits by their tag]
         portraits.tag = Tag(TagsList.TagsLists.CharactersTeamGroup);
         Set(portraits, "characterInGamePrefab", CharacterInGamePrefab());
@@ -825,7 +836,8 @@ public static partial class GameHost
     // the line and the speaker's name] and the response buttons, each choosing its response on a click;
     // [DialogueSystemController.Announce, DialogueManager.RefreshQuestDisplays: OnConversationEnd and
     // OnQuestStateChange reach the manager's object] QuestAlertManager beside it; [Selector: the use key on
-    // the usable object under the mouse, NPCSelector reads it] the party's selector, used with a left click.
+    // the usable object under the mouse, NPCSelector reads it] the party's selector, used with a left click;
+    // [UIQuestDialogueClose: a level load or an F9 reload ends the conversation open] on the dialogue UI.
     static void BuildDialogueManager(GameObject party)
     {
         var manager = new GameObject("Dialogue Manager");
@@ -847,6 +859,7 @@ public static partial class GameHost
             dialogueUI.responseButtons[i] = response;
         }
         controller.dialogueUI = dialogueUI;
+        dialogueUI.gameObject.AddComponent<UIQuestDialogueClose>();
         manager.AddComponent<QuestAlertManager>();
         party.AddComponent<Selector>().useKey = KeyCode.Mouse0;
     }
@@ -894,7 +907,8 @@ public static partial class GameHost
         callBack.CanvasIsDisabled.AddListener(page.OnCanvasDisable);
         var empty = panel.AddComponent<JournalEmptyPanel>();
         Set(empty, "journalPanelToHide", chapters.gameObject);
-        var message = Add<TextMeshProUGUI>("NoEntry", panel.transform);
+        var message = Localized("NoEntry", panel.transform);
+        message.text = "Journal/NoEntry";
         message.gameObject.SetActive(false);
         Set(empty, "defaultTextMsg", message);
         callBack.CanvasIsEnabled.AddListener(empty.OnCanvasEnabled);
@@ -913,7 +927,9 @@ public static partial class GameHost
         {
             Add<Button>(direction.ToString(), prefab.transform).gameObject.AddComponent<UIButtonDirection>().currentButtonDirection = direction;
         }
-        Ui("CharacterSelector", window.transform).AddComponent<UICharacterIconCreation>().characterPrefab = prefab;
+        var selector = Ui("CharacterSelector", window.transform);
+        Place(selector, -860, 0); // at the screen's left edge
+        selector.AddComponent<UICharacterIconCreation>().characterPrefab = prefab;
     }
 
     // [HintManager.PlayHintBark: the hint conversation barked through its trigger, spoken by the party's
@@ -1017,6 +1033,7 @@ public static partial class GameHost
     static void BuildCameraSliders(Transform mainCanvas)
     {
         var sliders = Ui("CameraSliders", mainCanvas);
+        Place(sliders, -860, 440); // in the screen's top left corner
         var fov = sliders.AddComponent<FOVSlider>();
         Set(fov, "sliderFOV", CameraSlider("FOV", sliders.transform, 30, 120));
         Set(fov, "valueFOV", Add<TextMeshProUGUI>("FOVValue", sliders.transform));
@@ -1163,7 +1180,13 @@ public static partial class GameHost
 
     // [UIMainWindow: L shows the quest log panel and calls its canvas's UICanvasCallBack] the quest log
     // window in the main window's quest log panel, opened and closed by the callback as the inspector
-    // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones].
+    // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones, a row each cloned
+    // from its template]; a click on a row [QuestSetCurrent: QuestManager.CurrentSelectedQuest, the row's name]
+    // shows that quest's rewards [its onPointerClick wired to QuestDisplayReward.UpdateRewardListOnUIQuestUpdate:
+    // its canvas group, hidden until then, and a row a reward item (QuestReward: its name and count) cloned beside
+    // its template; no XP shown, as its tooltip says]; the Active and Completed tabs, each button showing its
+    // panel and its quests [UIQuestSetPanelType: the panel shown sets QuestManager.CurrentOpenedQuestPanel, then
+    // QuestDisplayReward.QuestPanelChanged hides the rewards of a quest chosen under the other tab].
     static void BuildQuestLog()
     {
         var panel = MainWindowPanel("QuestLog").gameObject;
@@ -1171,6 +1194,41 @@ public static partial class GameHost
         var callback = panel.AddComponent<UICanvasCallBack>();
         callback.CanvasIsEnabled.AddListener(window.Open);
         callback.CanvasIsDisabled.AddListener(window.Close);
+
+        var rewards = Ui("Rewards", panel.transform).AddComponent<QuestDisplayReward>();
+        var shown = rewards.GetComponent<CanvasGroup>();
+        shown.alpha = 0;
+        Set(rewards, "myCanvasGroup", shown);
+        var reward = Ui("Reward", rewards.transform);
+        reward.SetActive(false);
+        var row = reward.AddComponent<QuestReward>();
+        Set(row, "textReward", Add<TextMeshProUGUI>("Name", reward.transform));
+        Set(row, "textItemNbReward", Add<TextMeshProUGUI>("Count", reward.transform));
+        Set(rewards, "rewardTemplate", reward);
+
+        window.questContainer = Ui("Quests", panel.transform).transform;
+        window.questTemplate = PlayerLoop.CreatePrefab("Quest");
+        Add<TextMeshProUGUI>("Heading", window.questTemplate.transform);
+        var select = window.questTemplate.AddComponent<QuestSetCurrent>();
+        select.isDisplayQuest = true;
+        select.onPointerClick = new UnityEngine.Events.UnityEvent<bool>();
+        PlayerLoop.AddPersistentListener(select.onPointerClick, rewards, nameof(QuestDisplayReward.UpdateRewardListOnUIQuestUpdate));
+
+        var tabs = new[] { QuestManager.QuestPanels.ActiveQuestsPanel, QuestManager.QuestPanels.CompletedQuestsPanel }.Select(type =>
+        {
+            var tab = Ui(type.ToString(), panel.transform).AddComponent<UIQuestSetPanelType>();
+            tab.myQuestPanel = type;
+            tab.OnTransformEnabled = new UnityEngine.Events.UnityEvent();
+            tab.OnTransformEnabled.AddListener(rewards.QuestPanelChanged);
+            return tab.gameObject;
+        }).ToArray();
+        tabs[1].SetActive(false);
+        foreach (var (tab, other, show) in new[] { (tabs[0], tabs[1], (UnityEngine.Events.UnityAction)window.ClickShowActiveQuests), (tabs[1], tabs[0], window.ClickShowCompletedQuests) })
+        {
+            var button = Ui(tab.name + "Tab", panel.transform).AddComponent<Button>();
+            button.onClick.AddListener(() => { other.SetActive(false); tab.SetActive(true); });
+            button.onClick.AddListener(show);
+        }
     }
 
     // The building menu [UICraftingBuilding: BuildingClass.OnMouseDown opens it at the building's next
@@ -1242,6 +1300,23 @@ public static partial class GameHost
         cinematic.SetActive(false);
         Set(nightmare, "nightmareCinematicSequence", cinematic);
         Set(nightmare, "timelineAsset", new UnityEngine.Timeline.TimelineAsset { fixedDuration = 2 });
+    }
+
+    // [FireCampPlayerRest: the rest that enters a nightmare and the return from it, NightmareManager's progress:
+    // NightmareTexts.SetTextNightmareIntro shows a line of the entrance, progress, success or failure (Nightmare/ + its
+    // prefix and a number up to its count: one line each) and fades its canvas group in through its UIFade, FadeCanvas
+    // out] the nightmare's lines over the black screen, hidden until then.
+    static void BuildNightmareTexts()
+    {
+        var fade = Fade("NightmareTexts", null);
+        fade.GetComponent<CanvasGroup>().alpha = 0;
+        var texts = fade.gameObject.AddComponent<NightmareTexts>();
+        Set(texts, "TextMesh", Ui("Text", fade.transform).AddComponent<TextMeshProUGUI>());
+        Set(texts, "uIFade", fade);
+        foreach (var count in new[] { "nbOfEntranceLines", "nbOfProgressLines", "nbOfSuccessLines", "nbOfFailureLines" })
+        {
+            Set(texts, count, 1);
+        }
     }
 
     // The crafting family: the enum tables, the building menu and the camps' rest, the crafting panel,
@@ -1544,6 +1619,38 @@ public static partial class GameHost
         grid.SetActive(true);
     }
 
+    // The hideout network's list in the bank panel [UIHideoutInstantiate: once shown, with HideoutManager's dictionary
+    // complete, a group a network (UIHideoutNetwork) cloned from its prefab: its header (UIHideoutNetworkReferences: Areas/
+    // + the network, marked complete once each of its hideouts is unlocked in the network) and a line a hideout below it
+    // (UIHideoutLocationReferences: Areas/ + its name, marked found or not found, kept in step as hideouts are
+    // discovered); HideoutManager.ResetHideoutListOnLoad empties it on a load].
+    static void BuildHideoutNetwork()
+    {
+        var list = Ui("HideoutList", Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).bank.transform).AddComponent<UIHideoutInstantiate>();
+        var location = HideoutLine<UIHideoutLocationReferences>("HideoutLocation");
+        // [UIHideoutLocationReferences.OnEnable looks its id up] an empty string, as Unity serializes it
+        location.hideoutGUID = string.Empty;
+        var header = HideoutLine<UIHideoutNetworkReferences>("HideoutNetwork");
+        Set(header, "hideoutLocationInstance", location.gameObject);
+        var group = PlayerLoop.CreatePrefab("HideoutNetworkGroup");
+        group.AddComponent<RectTransform>();
+        Set(group.AddComponent<UIHideoutNetwork>(), "hideoutNetworkInstance", header.gameObject);
+        Set(list, "hideoutNetworkGroupInstance", group);
+        Set(Object.FindAnyObjectByType<HideoutManager>(), "uIHideoutInstantiate", list);
+    }
+
+    // A line of the hideout list: its name and its found and not-found marks.
+    static T HideoutLine<T>(string name) where T : Component
+    {
+        var line = PlayerLoop.CreatePrefab(name);
+        line.AddComponent<RectTransform>();
+        Add<TextMeshProUGUI>("Name", line.transform);
+        var marks = line.AddComponent<T>();
+        Set(marks, "spriteFoundGO", Child("Found", line.transform));
+        Set(marks, "spriteNotFoundGO", Child("NotFound", line.transform));
+        return marks;
+    }
+
     // [PlayerAllDeath: when the whole team is dead, the death screen (PlayerActivation's death canvas hides it again on
     // each load), the death voices, then the options]. The altar's revival and a second chance [ResurrectionManager,
     // FadeManager], the corpse's drop [ThrowManager, WaterManager: BuildItems] and its name [EnumStringManager:
@@ -1565,6 +1672,7 @@ public static partial class GameHost
         Set(setup, "DialogueDatabase", Resources.Load<DialogueDatabase>("DialogueDatabase"));
         setup.barkUI = Ui("CompanionBarkUI", Get<GameObject>(Object.FindAnyObjectByType<PlayerActivation>(), "gameCanvas").transform).AddComponent<StandardBarkUI>();
         setup.barkUI.barkText = Add<TextMeshProUGUI>("BarkText", setup.barkUI.transform);
+        setup.barkUI.barkText.raycastTarget = false; // a caption over the view takes no pointer
         foreach (var npc in Resources.LoadAll<NPCsSO>("NPCs"))
         {
             var bark = new GameObject(npc.myItem.npcName + "Barks");

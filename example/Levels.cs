@@ -66,9 +66,10 @@ public static partial class GameHost
         box.size = max - min;
         container.boxCollider = box;
         // [AreaLocation.OnEnable: the party at the spawn point stands in it, PlayerManager.AreaLocationName, which a save
-        // records] the cells' area over the whole level
-        if (level == LevelManager.AllLevels.PrisonCells)
-            BuildAreaLocation(box.transform.position, AreaLocation.AreaLocationName.PrisonCells, AreaLocation.AreaType.Interior).GetComponent<BoxCollider>().size = box.size;
+        // records; its banner names it] the level's area, of its name, over the whole level (the castle's outdoors)
+        var area = (AreaLocation.AreaLocationName)Enum.Parse(typeof(AreaLocation.AreaLocationName), level.ToString());
+        var type = level == LevelManager.AllLevels.CastleCourtyard ? AreaLocation.AreaType.Exterior : AreaLocation.AreaType.Interior;
+        BuildAreaLocation(box.transform.position, area, type, level).GetComponent<BoxCollider>().size = box.size;
         if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
@@ -89,12 +90,7 @@ public static partial class GameHost
     // clicks; the doors stand in a cell off the tiles.
     static void BuildPuzzles(Transform level)
     {
-        var lever = PuzzleTrigger<Lever>("Lever", level, new Vector3(3.5f, 0.5f, 2), "DoorLever");
-        lever.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
-        lever.AudioSource = lever.GetComponent<AudioSource>();
-        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
-        Set(lever, "rod", Child("Rod", lever.transform));
-        lever.gameObject.SetActive(true);
+        PuzzleLever("Lever", level, new Vector3(3.5f, 0.5f, 2), "DoorLever");
 
         var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0.5f, 2), "DoorKeyHole");
         keyHole.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
@@ -115,18 +111,24 @@ public static partial class GameHost
         plate.gameObject.SetActive(true);
 
         var sockets = PuzzleTrigger<SocketItemGroup>("Sockets", level, new Vector3(3, 0, 2), "DoorSockets");
-        foreach (var (key, x) in new[] { (ResourcesEnum.KeyType.SilverKey, 4.5f), (ResourcesEnum.KeyType.CopperKey, 5f) })
-        {
-            var socket = Add<GUIDGenerator>("Socket" + key, sockets.transform);
-            socket._id = socket.name;
-            socket.transform.position = new Vector3(x, 0.5f, 2);
-            socket.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
-            var item = socket.gameObject.AddComponent<SocketItem>();
-            item.challengeItem.keyType = key;
-            Set(item, "onCompleteRevealItem", Child("Revealed", socket.transform));
-            Set(item, "onCompleteRevealEffect", Child("Glow", socket.transform));
-        }
+        Socket(sockets, "SocketSilverKey", ResourcesEnum.KeyType.SilverKey, new Vector3(4.5f, 0.5f, 2));
+        Socket(sockets, "SocketCopperKey", ResourcesEnum.KeyType.CopperKey, new Vector3(5, 0.5f, 2));
         sockets.gameObject.SetActive(true);
+    }
+
+    // A socket of the group, keyed by its name, taking the key [SocketItem: its GUID, its collider, what it reveals once
+    // filled].
+    static SocketItem Socket(SocketItemGroup group, string name, ResourcesEnum.KeyType key, Vector3 position)
+    {
+        var socket = Add<GUIDGenerator>(name, group.transform);
+        socket._id = name;
+        socket.transform.position = position;
+        socket.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+        var item = socket.gameObject.AddComponent<SocketItem>();
+        item.challengeItem.keyType = key;
+        Set(item, "onCompleteRevealItem", Child("Revealed", socket.transform));
+        Set(item, "onCompleteRevealEffect", Child("Glow", socket.transform));
+        return item;
     }
 
     // A small prop on a wall: thin, so a click on its neighbour along the wall passes it by.
@@ -136,11 +138,29 @@ public static partial class GameHost
     // caller has set its fields and turns the trigger on.
     static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, string door) where T : GameplayTrigger
     {
+        return PuzzleTrigger<T>(name, level, position, PuzzleDoor(door, level));
+    }
+
+    // A trigger firing the targets given (a door, a validator, a spawner...).
+    static T PuzzleTrigger<T>(string name, Transform level, Vector3 position, params Gameplay[] targets) where T : GameplayTrigger
+    {
         var trigger = LevelObject(name, level, position, name).AddComponent<T>();
         trigger.gameObject.AddComponent<AudioSource>();
         trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
-        trigger.objectToTrigger = new Gameplay[] { PuzzleDoor(door, level) };
+        trigger.objectToTrigger = targets;
         return trigger;
+    }
+
+    // A lever on a wall, a small prop, with its Down and Up clips, its rod and its sound, switching its door or target.
+    static Lever PuzzleLever(string name, Transform level, Vector3 position, string door, Gameplay target = null)
+    {
+        var lever = PuzzleTrigger<Lever>(name, level, position, target ?? PuzzleDoor(door, level));
+        lever.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+        lever.AudioSource = lever.GetComponent<AudioSource>();
+        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
+        Set(lever, "rod", Child("Rod", lever.transform));
+        lever.gameObject.SetActive(true);
+        return lever;
     }
 
     // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source; on its tile, its
@@ -192,6 +212,243 @@ public static partial class GameHost
         return animation;
     }
 
+    // ---- puzzle parts a test adds to the loaded PrisonCells, each wired to its door or target as BuildPuzzles' are ----
+
+    static Transform Cells { get { return LevelRoot(LevelManager.AllLevels.PrisonCells); } }
+
+    /// <summary>A button sequence on a wall [PuzzleSequence, a GameplayTrigger keyed by its id, opening DoorSequence]: its
+    /// buttons [PuzzleSequenceIndex, children of the sequence, each on its own collider: a click within reach pushes it
+    /// (buttonPress) and reports its index, OnMouseClick → IsBehaviorUpdated; a pushed button waits for the next try,
+    /// disableButtonOnClick], button i at buttons[i]. The order given opens the door; a full wrong one
+    /// [isFailingGivesDamage: OnGameplayFail → PuzzleFail.InflictDamages] casts a firebolt at the party from in front of
+    /// it and resets the buttons.</summary>
+    public static PuzzleSequence BuildPuzzleSequence(Vector3[] buttons, params int[] order)
+    {
+        var sequence = PuzzleTrigger<PuzzleSequence>("PuzzleSequence", Cells, buttons[0], "DoorSequence");
+        Set(sequence, "puzzleSequenceIndexOrder", order.ToList());
+        Set(sequence, "buttonPress", sequence.GetComponent<AudioSource>());
+        Set(sequence, "isFailingGivesDamage", true);
+        var fail = sequence.gameObject.AddComponent<PuzzleFail>();
+        Set(fail, "spellName", ResourcesEnum.SpellName.FireBolt);
+        sequence.OnGameplayFail.AddListener(fail.InflictDamages);
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            var button = Add<BoxCollider>("SequenceButton" + i, sequence.transform);
+            button.size = WallPropSize;
+            button.transform.position = buttons[i];
+            var index = button.gameObject.AddComponent<PuzzleSequenceIndex>();
+            Set(index, "indexOrder", i);
+            Set(index, "disableButtonOnClick", true);
+            index.OnMouseClick.AddListener(sequence.IsBehaviorUpdated);
+        }
+        sequence.gameObject.SetActive(true);
+        return sequence;
+    }
+
+    /// <summary>A wall button opening its door [ButtonClick: a click within reach (Gameplay.OnMouseDown → Animate) fires its
+    /// targets, pushing its button and playing its sound]; with a validator, only once all the validator's sources are on
+    /// [isUsingGameplayValidator].</summary>
+    public static ButtonClick BuildButton(Vector3 position, string door, GameplayValidator validator = null)
+    {
+        var button = Button("Button" + door, position, PuzzleDoor(door, Cells));
+        button.isUsingGameplayValidator = validator != null;
+        button.gameplayValidator = validator;
+        button.gameObject.SetActive(true);
+        return button;
+    }
+
+    // A ButtonClick firing the targets: its collider, the button it pushes, its audio source and blank clips.
+    static ButtonClick Button(string name, Vector3 position, params Gameplay[] targets)
+    {
+        var button = PuzzleTrigger<ButtonClick>(name, Cells, position, targets);
+        button.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+        button.button = Child("Button", button.transform).transform;
+        Set(button, "AudioSource", button.GetComponent<AudioSource>());
+        BlankArt(button);
+        return button;
+    }
+
+    /// <summary>A pull chain opening its door [Chain: a click within reach (Gameplay.OnMouseDown → Animate) plays its pull
+    /// sound and clip and fires its targets].</summary>
+    public static Chain BuildChain(Vector3 position, string door)
+    {
+        var chain = PullChain("Chain" + door, position, PuzzleDoor(door, Cells));
+        chain.gameObject.SetActive(true);
+        return chain;
+    }
+
+    // A Chain firing the targets: its collider, audio source, blank pull clip and its animation playing its blank Pull clip.
+    static Chain PullChain(string name, Vector3 position, params Gameplay[] targets)
+    {
+        var chain = PuzzleTrigger<Chain>(name, Cells, position, targets);
+        chain.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+        Set(chain, "audioSource", chain.GetComponent<AudioSource>());
+        var pull = chain.gameObject.AddComponent<Animation>();
+        pull.clip = new AnimationClip { name = "Pull" };
+        Set(chain, "myAnimation", pull);
+        BlankArt(chain);
+        return chain;
+    }
+
+    /// <summary>A gate of several conditions [GameplayValidator, a Gameplay keyed by its id: complete once every source
+    /// registered to it in GamePlayController is on]: a pull chain at each source position feeding it, and a button
+    /// (BuildButton) that opens DoorValidator only while it is complete. Returns the validator.</summary>
+    public static GameplayValidator BuildGameplayValidator(Vector3 buttonPosition, params Vector3[] sources)
+    {
+        var validator = LevelObject("GameplayValidator", Cells, buttonPosition, "GameplayValidator").AddComponent<GameplayValidator>();
+        validator.gameObject.SetActive(true);
+        for (int i = 0; i < sources.Length; i++) PullChain("ValidatorChain" + i, sources[i], validator).gameObject.SetActive(true);
+        BuildButton(buttonPosition, "DoorValidator", validator);
+        return validator;
+    }
+
+    /// <summary>A receptacle that a spell of its type opens [SpellReceptacle, a GameplayTrigger keyed by its id, opening
+    /// DoorReceptacle + type: OnTriggerEnter of a spell's collider whose ProjectileOwner holds a spell of that type]: a
+    /// trigger at the height the party's spells fly (PlayerMovement.offsetSpellSpawnUp), on the Ignore Raycast layer,
+    /// with the kinematic body that lets a flying spell's trigger meet it.</summary>
+    public static SpellReceptacle BuildSpellReceptacle(Vector3 position, ResourcesEnum.SpellType type)
+    {
+        var receptacle = PuzzleTrigger<SpellReceptacle>("SpellReceptacle" + type, Cells, position, "DoorReceptacle" + type);
+        receptacle.spellType = type;
+        receptacle.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        receptacle.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        receptacle.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        receptacle.gameObject.SetActive(true);
+        return receptacle;
+    }
+
+    // A puzzle trigger standing as a walk-in volume over a tile (a trigger on the Ignore Raycast layer), firing the
+    // targets; the caller wires its relay and turns it on.
+    static T TileVolume<T>(string name, Vector3 tile, params Gameplay[] targets) where T : GameplayTrigger
+    {
+        var trigger = PuzzleTrigger<T>(name, Cells, tile + Vector3.up * 1.5f, targets);
+        var box = trigger.gameObject.AddComponent<BoxCollider>();
+        box.size = new Vector3(3, 3, 3);
+        box.isTrigger = true;
+        trigger.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        return trigger;
+    }
+
+    /// <summary>A weight plate on a tile opening DoorWeight [WeightTrigger: when the party steps on with empty hands, its
+    /// carried weight within [min, max] (PlayerManager.ReturnAllCharactersWeightInTeam) fires it after half a second; it
+    /// rechecks every 0.1 s while the party stands there, firing again once the weight leaves the range], with the relay
+    /// its scene wires [ColliderEvent → PlayerEntersTrigger / PlayerExitsTrigger].</summary>
+    public static Dravivan.Environment.Weight.WeightTrigger BuildWeightPlate(Vector3 tile, float minWeight, float maxWeight)
+    {
+        var plate = TileVolume<Dravivan.Environment.Weight.WeightTrigger>("WeightPlate", tile, PuzzleDoor("DoorWeight", Cells));
+        Set(plate, "minWeightAllowed", minWeight);
+        Set(plate, "maxWeightAllowed", maxWeight);
+        Set(plate, "delayBeforeActivation", 0.5f);
+        Relay(plate.gameObject, plate.PlayerEntersTrigger, plate.PlayerExitsTrigger);
+        plate.gameObject.SetActive(true);
+        return plate;
+    }
+
+    /// <summary>A volume on a tile that a creature of the type opens DoorCreature from [CreatureTrigger: the first such
+    /// creature to enter fires it, the last to leave fires it again], with the relay its scene wires [ColliderEvent →
+    /// EnteredTrigger / ExitedTrigger].</summary>
+    public static CreatureTrigger BuildCreatureTrigger(Vector3 tile, Creatures.CreatureType type)
+    {
+        var trigger = TileVolume<CreatureTrigger>("CreatureTrigger", tile, PuzzleDoor("DoorCreature", Cells));
+        Get<System.Collections.Generic.List<Creatures.CreatureType>>(trigger, "listOfCreatureTargetType").Add(type);
+        Relay(trigger.gameObject, trigger.EnteredTrigger, trigger.ExitedTrigger);
+        trigger.gameObject.SetActive(true);
+        return trigger;
+    }
+
+    /// <summary>A floor tile that gives way under the party [TileWalkabilityUpdate on the tile's floor, listed by an
+    /// ItemActivationToggle (a Gameplay keyed by its id) that follows its source both ways: walkable while the source is
+    /// on]. The source is the tile's walk-in volume [VolumeTrigger, on at the start, its relay ColliderEvent →
+    /// EnteredTrigger / ExitedTrigger]: delay seconds after the party steps in it turns off, the tile leaves TileManager,
+    /// its floor collider goes off and its hole's comes on [Hole for an invisible floor, with its navigation volume of
+    /// type Hole (HoleVolume), its trigger off while the floor stands]: the party on it falls depth below. The tile is one of the level's
+    /// (BuildFloor).</summary>
+    public static TileWalkabilityUpdate BuildCrumblingTile(Vector3 tile, float depth, float delay)
+    {
+        var hole = HoleVolume("CrumblingHole", Cells, tile, depth);
+        hole.GetComponent<BoxCollider>().enabled = false;
+        hole.isUsedForInvisibleFloorOnly = true;
+        var ground = Cells.Cast<Transform>().First(t => t.name == "Floor" && t.position.RoundPosition() == tile).gameObject;
+        ground.SetActive(false);
+        var floor = ground.AddComponent<TileWalkabilityUpdate>();
+        Set(floor, "holeForDisabledTile", hole);
+        hole.gameObject.SetActive(true);
+        ground.SetActive(true);
+
+        var activation = LevelObject("CrumblingTile", Cells, tile, "CrumblingTile").AddComponent<ItemActivationToggle>();
+        activation.tilesToActivate = new[] { floor };
+        var volume = TileVolume<VolumeTrigger>("CrumblingVolume", tile, activation);
+        volume.currentTriggerState = GameplayTrigger.TriggerStateCurrent.On;
+        Set(volume, "triggerType", VolumeTrigger.TriggerType.EnterOnly);
+        Set(volume, "delayTrigger", true);
+        Set(volume, "delayOnEnter", delay);
+        Relay(volume.gameObject, volume.EnteredTrigger, volume.ExitedTrigger);
+        activation.gameObject.SetActive(true);
+        volume.gameObject.SetActive(true);
+        return floor;
+    }
+
+    /// <summary>Sockets that one click tries the item on the mouse on [SocketItemMultiple: their own colliders off, the
+    /// click on its frame, CustomMouseEvents.onMouseDownEvent → CheckAllSockets, as the scene wires it], in a group opening
+    /// DoorSocketsMultiple once each holds its key [SocketItemGroup], side by side along the wall from the position.
+    /// Returns the frame.</summary>
+    public static SocketItemMultiple BuildSocketsMultiple(Vector3 position, params ResourcesEnum.KeyType[] keys)
+    {
+        var group = PuzzleTrigger<SocketItemGroup>("SocketsMultiple", Cells, position, "DoorSocketsMultiple");
+        var frame = Add<BoxCollider>("SocketsFrame", group.transform);
+        frame.transform.position = position + Vector3.right * 0.25f * (keys.Length - 1);
+        frame.size = new Vector3(0.5f * keys.Length, WallPropSize.y, WallPropSize.z);
+        var multiple = frame.gameObject.AddComponent<SocketItemMultiple>();
+        multiple.socketItems = keys.Select((key, i) => Socket(group, "MultipleSocket" + key, key, position + Vector3.right * 0.5f * i)).ToList();
+        frame.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(multiple.CheckAllSockets);
+        group.gameObject.SetActive(true);
+        return multiple;
+    }
+
+    /// <summary>A button that puts an item in the level [ButtonClick → SpawnItems, a Gameplay keyed by its id: each click
+    /// spawns its items at their points, under the level]: the item lying in the world [the world item prefab
+    /// (AssetsManager.itemProjectileContainer) as a level's prefab holds it, LootRandomInstantiate forcing the item] at
+    /// the point given.</summary>
+    public static SpawnItems BuildSpawnItems(Vector3 buttonPosition, Vector3 at, ResourcesEnum.LootableItems item)
+    {
+        var spawner = LevelObject("SpawnItems", Cells, at, "SpawnItems").AddComponent<SpawnItems>();
+        var prefab = WorldItemPrefab();
+        var loot = prefab.GetComponent<LootRandomInstantiate>();
+        loot.forceItemClassToSpawn = true;
+        loot.itemToSpawn = item;
+        Get<System.Collections.Generic.List<SpawnItems.ItemsProperties>>(spawner, "itemsToSpawn").Add(new SpawnItems.ItemsProperties { itemToSpawn = prefab, itemTransform = spawner.transform });
+        spawner.gameObject.SetActive(true);
+        Button("SpawnButton", buttonPosition, spawner).gameObject.SetActive(true);
+        return spawner;
+    }
+
+    /// <summary>A pull chain (BuildChain) whose targets run the events the scene wires to them: an EventActivation showing
+    /// Revealed on each pull [eventsToExecute: GameObject.SetActive(true)], and an EventActivationToggle [parentsTrigger:
+    /// the chain; its state kept by ActionMonitoringManager] showing Lit while the chain is on and hiding it when off.
+    /// Returns the chain.</summary>
+    public static Chain BuildEventActivations(Vector3 chainPosition)
+    {
+        var once = LevelObject("EventActivation", Cells, chainPosition, "EventActivation").AddComponent<EventActivation>();
+        once.eventsToExecute = new[] { ShowEvent(Child("Revealed", once.transform), true) };
+        var toggle = LevelObject("EventActivationToggle", Cells, chainPosition, "EventActivationToggle").AddComponent<EventActivationToggle>();
+        var lit = Child("Lit", toggle.transform);
+        toggle.eventsToExecuteOnGameplayTrue = new[] { ShowEvent(lit, true) };
+        toggle.eventsToExecuteOnGameplayFalse = new[] { ShowEvent(lit, false) };
+        var chain = PullChain("EventChain", chainPosition, once, toggle);
+        toggle.parentsTrigger = new Gameplay[] { chain };
+        foreach (var go in new Component[] { once, toggle, chain }) go.gameObject.SetActive(true);
+        return chain;
+    }
+
+    // A hidden object, and an event that shows or hides it as the inspector wires it [GameObject.SetActive].
+    static UnityEngine.Events.UnityEvent ShowEvent(GameObject target, bool show)
+    {
+        target.SetActive(false);
+        var shown = new UnityEngine.Events.UnityEvent();
+        PlayerLoop.AddPersistentListener(shown, target, nameof(GameObject.SetActive), show);
+        return shown;
+    }
+
     // The mini-puzzles' panels in the level's canvas, closed until the player clicks their terminal (a
     // prop whose CustomMouseEvents.onMouseDownEvent shows the panel, as the inspector wires it; on a wall
     // of the tile ahead, within its reach from the spawn point):
@@ -199,10 +456,13 @@ public static partial class GameHost
     // letter moves on a right click [QuickSetLetterPosition.OnPointerDown]); its timer labels, result
     // label, Exit and Force Hack buttons. [Sudoku.Start] clones its first cell (an input field with its
     // placeholder and text, children 0 and 1) into the grid of the GridLayoutGroup's constraint count;
-    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku].
+    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku]. The canvas's raycaster finds the panels under the mouse
+    // [UIUtils.IsCursorOverUserInterface: a right click there starts no camera look].
     static void BuildMiniPuzzles(Transform level)
     {
         var canvas = Ui("PuzzleCanvas", level);
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<GraphicRaycaster>();
         var findWord = Ui("FindWord", canvas.transform);
         findWord.SetActive(false);
         var puzzle = findWord.AddComponent<FindWord>();
@@ -248,11 +508,178 @@ public static partial class GameHost
         terminal.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => panel.SetActive(true));
     }
 
+    // ---- secrets, illusions, challenges and movable blocks: a test adds them to the loaded level ----
+
+    /// <summary>A secret door: a lever [as BuildPuzzles' lever] opens a puzzle door holding its DoorSecret [Door.Animate:
+    /// its gameplay complete, DoorSecret.SecretIsFound marks its grounds' tiles found on the world map (WorldMapManager.
+    /// UpdateSpriteTileNameSecret), shows their hidden tiles and counts CompleteSecret01 and CompleteSecret10]. Returns
+    /// the lever.</summary>
+    public static Lever BuildSecretDoor(Vector3 leverPosition, Vector3[] secretTiles, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var lever = PuzzleLever("SecretLever", LevelRoot(level), leverPosition, "DoorSecret");
+        Secret(lever.objectToTrigger[0].gameObject, secretTiles, LevelRoot(level));
+        return lever;
+    }
+
+    // [DoorSecret.groundsAccess, each with its TileVisibility child] the secret's grounds, one on each of its tiles, with
+    // their map icon [TileVisibilitySecret.AddSpriteTileName: the tile stays off the map until the secret is found].
+    static DoorSecret Secret(GameObject holder, Vector3[] tiles, Transform level)
+    {
+        var secret = holder.AddComponent<DoorSecret>();
+        var grounds = new Transform[tiles.Length];
+        for (int i = 0; i < tiles.Length; i++)
+        {
+            grounds[i] = Child("SecretGround", level).transform;
+            grounds[i].position = tiles[i];
+            var icon = Add<TileVisibilitySecret>("MapIcon", grounds[i]);
+            icon.tileType = TileVisibility.TileType.Secret;
+            icon.parentTransform = grounds[i];
+            icon.IsTileInSecretRoom = true;
+        }
+        Set(secret, "groundsAccess", grounds);
+        return secret;
+    }
+
+    /// <summary>An illusory wall between two tiles (at a wall's height, facing yaw) hiding secret tiles
+    /// [IllusionaryWall, a Gameplay keyed by its id, its own target: UpdateGamePlay fades it, then disables its wall
+    /// (an Environment collider, as BuildWall's) and finds its DoorSecret]; its trigger on the tile before it
+    /// [IllusionaryWallTrigger: with the party inside, a weapon swing facing the wall (PlayerUseWeapon.PlayerSwingsWeapon)
+    /// calls the wall's UpdateBehaviour], a volume on the Ignore Raycast layer.</summary>
+    public static IllusionaryWall BuildIllusionaryWall(Vector3 position, float yaw, Vector3[] secretTiles, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("IllusionaryWall", LevelRoot(level), position, "IllusionaryWall");
+        go.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        var wall = go.AddComponent<IllusionaryWall>();
+        wall.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        wall.objectToTrigger = new Gameplay[] { wall };
+        Set(wall, "audioSource", go.AddComponent<AudioSource>());
+        Set(wall, "fade", go.AddComponent<Fade>());
+        var body = Add<BoxCollider>("Wall", go.transform);
+        body.size = new Vector3(3, 3, 0.2f);
+        body.gameObject.tag = Tag(TagsList.TagsLists.Environment);
+        Set(wall, "wallToDisable", body.gameObject);
+        Set(wall, "doorSecret", Secret(go, secretTiles, LevelRoot(level)));
+        var volume = Add<BoxCollider>("Trigger", go.transform);
+        volume.transform.localPosition = new Vector3(0, 0, -1.5f);
+        volume.size = new Vector3(3, 3, 3);
+        volume.isTrigger = true;
+        volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        Set(volume.gameObject.AddComponent<IllusionaryWallTrigger>(), "illusionaryWall", wall);
+        go.SetActive(true);
+        return wall;
+    }
+
+    /// <summary>A fake item [IllusionItem, a Gameplay keyed by its id, its own target (off, operating when on): a click
+    /// within reach (Gameplay.OnMouseDown → Animate) turns its model's Fade on, which hides it (shouldFadeOnEnable,
+    /// startFaded); a load with its target reached hides the model, EnableGameplayOnReload], and its collider.</summary>
+    public static IllusionItem BuildIllusionItem(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("IllusionItem", LevelRoot(level), position, "IllusionItem");
+        go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        var item = go.AddComponent<IllusionItem>();
+        item.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
+        item.objectToTrigger = new Gameplay[] { item };
+        var model = Add<MeshRenderer>("Model", go.transform);
+        model.material = new Material(Shader.Find("Standard")) { color = Color.white };
+        var fade = model.gameObject.AddComponent<Fade>();
+        fade.shouldFadeOnEnable = fade.startFaded = true;
+        fade.enabled = false;
+        Set(item, "fadeEfect", fade);
+        go.SetActive(true);
+        return item;
+    }
+
+    /// <summary>A naked challenge on a tile [NakedChallenge, a Gameplay keyed by its id: the party entering its volume
+    /// (the relay its scene wires, ColliderEvent → EnteredTrigger) keeps and empties the team's inventories and hands its
+    /// drop point to InventoryManager.NakedChallengeUpdate; its source complete (UpdateGamePlay) gives them back], its
+    /// source a lever [as BuildPuzzles' lever].</summary>
+    public static NakedChallenge BuildNakedChallenge(Vector3 tile, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("NakedChallenge", tile, new Vector3(3, 3, 3), level, true);
+        go.AddComponent<GUIDGenerator>()._id = "NakedChallenge";
+        var challenge = go.AddComponent<NakedChallenge>();
+        Set(challenge, "dropppedItemsPosition", Child("DropPosition", go.transform).transform);
+        Relay(go, challenge.EnteredTrigger, null);
+        PuzzleLever("NakedLever", LevelRoot(level), leverPosition, null, challenge);
+        return challenge;
+    }
+
+    /// <summary>A pedestal and the item lying on it [PickUpItem, a GameplayTrigger on its trigger box (on, operating when
+    /// off): the item of itemsOnAltar leaving it (its model, named like the item, tagged Projectiles) fires its door];
+    /// the item is one the level holds [LootRandomInstantiate: isLoadedInScene, the item forced, keyed by its id].</summary>
+    public static PickUpItem BuildPickUpItem(Vector3 position, ResourcesEnum.LootableItems item, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var pedestal = PuzzleTrigger<PickUpItem>("Pedestal", LevelRoot(level), position, "DoorPedestal");
+        pedestal.GetComponent<BoxCollider>().isTrigger = true;
+        pedestal.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        pedestal.itemsOnAltar = item;
+        pedestal.currentTriggerState = GameplayTrigger.TriggerStateCurrent.On;
+        pedestal.triggerStateToOperate = GameplayTrigger.TriggerStateRequired.Off;
+        pedestal.gameObject.SetActive(true);
+        var loot = UnityEngine.Object.Instantiate(AssetsManager.Instance.itemProjectileContainer, position, Quaternion.identity, LevelRoot(level)).GetComponent<LootRandomInstantiate>();
+        Get<GUIDGenerator>(loot, "myGUIDGenerator")._id = "PedestalItem";
+        loot.isLoadedInScene = loot.forceItemClassToSpawn = true;
+        loot.itemToSpawn = item;
+        return pedestal;
+    }
+
+    /// <summary>
+    /// A movable block on a tile, facing yaw, and its receptacle on another tile of its row [Movable, tagged Movable
+    /// and keyed by its id: SerializationManager keeps its place (AddItemToMovableList, ItemMoved) and puts it back on a
+    /// load; a click on a handle of its back face (CustomMouseEvents → MovableState.TriggerMouseDown → OnMouseDownReady)
+    /// pushes or pulls it a tile within its area (movableAreaBounds) with the party, or turns it; its sounds; its tile
+    /// kept from the party, TileSetCustomTile]. Its rotate handle is locked until it stands in the rotation zone on the
+    /// receptacle [MovableRotationActivator, with the receptacle's turntable]. The receptacle [MovableReceptacle, a
+    /// GameplayTrigger with its MovableMatchType: a block of its match ending its move inside opens its door]. The
+    /// block's body is a kinematic Rigidbody, so the engine sends the receptacle and the zone its contacts.
+    /// </summary>
+    public static Movable BuildMovableBlock(Vector3 tile, float yaw, Vector3 receptacleTile, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("MovableBlock", LevelRoot(level), tile, "MovableBlock");
+        go.tag = Tag(TagsList.TagsLists.Movable);
+        go.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        var body = go.AddComponent<BoxCollider>();
+        body.center = new Vector3(0, 1.5f, 0);
+        body.size = new Vector3(2.8f, 2.8f, 2.8f);
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        go.AddComponent<TileSetCustomTile>();
+        go.AddComponent<MovableMatchType>().matchType = MovableMatchType.MatchType.Alpha;
+        var movable = go.AddComponent<Movable>();
+        Add<AudioSource>("Audio", go.transform);
+        Set(movable, "pushMovable", new[] { new AudioClip { name = "Push" } });
+        Set(movable, "rotateMovable", new[] { new AudioClip { name = "Rotate" } });
+        movable.disableRotationOnEnable = true;
+        // its area: the tiles from its own to the receptacle's
+        var area = Vector3.Max(tile - receptacleTile, receptacleTile - tile) + new Vector3(3, 3, 3);
+        movable.movableAreaBounds = LevelVolume("MovableArea", (tile + receptacleTile) / 2, area, level, true).GetComponent<BoxCollider>();
+        foreach (var (state, height) in new[] { (MovableState.MovableStates.Push, 1.8f), (MovableState.MovableStates.Pull, 1.2f), (MovableState.MovableStates.Rotate, 0.6f) })
+        {
+            var handle = Add<MovableState>(state.ToString(), go.transform);
+            handle.transform.localPosition = new Vector3(0, height, -1.5f);
+            handle.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
+            handle.movableStates = state;
+            handle.movableScript = movable;
+            handle.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(handle.TriggerMouseDown);
+        }
+
+        var receptacle = PuzzleTrigger<MovableReceptacle>("Receptacle", LevelRoot(level), receptacleTile, "DoorReceptacle");
+        receptacle.GetComponent<MovableMatchType>().matchType = MovableMatchType.MatchType.Alpha;
+        var zone = receptacle.gameObject.AddComponent<BoxCollider>();
+        zone.isTrigger = true;
+        receptacle.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        Set(receptacle.gameObject.AddComponent<MovableRotationActivator>(), "rotatingTransform", Child("Turntable", receptacle.transform).transform);
+        receptacle.gameObject.SetActive(true);
+        go.SetActive(true);
+        return movable;
+    }
+
     // Joymanda, who offers the quest FindTheKey [QuestNPCController, a controller on a non-team NPC: it
     // finds her quests by her name, gives her actor and the quest's conversation to her DialogueActor and
     // DialogueSystemTrigger and turns them and her Usable on; the party's Selector sends OnUse to her
-    // collider], and the quest's two volumes [ColliderEvent.OnTriggerEnter, for the party only, wired to
-    // QuestTriggerCustomEntry.FireQuestEntryOnEvent: an entry of FindTheKey succeeds].
+    // collider; its chat highlight (CustomEvents, turned on while her quest is offered or once its entries
+    // are done) shows the glow over her, as the inspector wires its events], and the quest's two volumes
+    // [ColliderEvent.OnTriggerEnter, for the party only, wired to QuestTriggerCustomEntry.FireQuestEntryOnEvent:
+    // an entry of FindTheKey succeeds].
     static void BuildQuestGiver(Transform level)
     {
         var npc = Child("Joymanda", level);
@@ -270,6 +697,15 @@ public static partial class GameHost
         Set(controller, "dialogueActor", npc.AddComponent<DialogueActor>());
         Set(controller, "dialogueSystemTrigger", npc.AddComponent<DialogueSystemTrigger>());
         Set(controller, "usable", npc.AddComponent<Usable>());
+        var glow = Child("ChatHighlight", npc.transform);
+        glow.SetActive(false);
+        var highlight = npc.AddComponent<CustomEvents>();
+        highlight.enabled = false;
+        highlight.OnEnableGameObject = new UnityEngine.Events.UnityEvent();
+        highlight.OnEnableGameObject.AddListener(() => glow.SetActive(true));
+        highlight.OnDisableGameObject = new UnityEngine.Events.UnityEvent();
+        highlight.OnDisableGameObject.AddListener(() => glow.SetActive(false));
+        Set(controller, "chatHightlightCustomEvent", highlight);
         npc.SetActive(true);
 
         foreach (var (name, entry) in new[] { ("OldCells", 1), ("KeyCell", 2) })
@@ -284,6 +720,43 @@ public static partial class GameHost
             Set(colliderEvent, "triggerForPlayerOnly", true);
             colliderEvent.TriggerEnter.AddListener(_ => questEntry.FireQuestEntryOnEvent());
         }
+    }
+
+    /// <summary>A place of PrisonCells where a quest's item is used, shown only while the quest is active
+    /// [QuestGameplayController]: in its volume [ColliderEvent, for the party only, → QuestItemIsUsed.
+    /// UpdatePlayerInsideTriggerVolumeEvent] the item used from a hand (a whispering item: UICharacterInGameUpdate.
+    /// GameplayItemIsUsed) while the quest is active flashes the screen and takes it [QuestItemIsUsed], and its event,
+    /// as the scene wires it, completes the quest's first entry [QuestTriggerCustomEntry], opens a door [QuestTriggerGameplay,
+    /// once] and lifts the creatures' tile weights off the passage [QuestUnlockPassage]. Returns the QuestItemIsUsed;
+    /// the door is its QuestTriggerGameplay's target.</summary>
+    public static QuestItemIsUsed BuildQuestItemPlace(Vector3 position, string quest, ResourcesEnum.QuestType item)
+    {
+        var level = LevelRoot(LevelManager.AllLevels.PrisonCells);
+        var place = Child("QuestItemPlace", level);
+        place.SetActive(false);
+        var volume = Add<BoxCollider>("Volume", place.transform);
+        volume.transform.position = position;
+        volume.size = new Vector3(3, 3, 3);
+        volume.isTrigger = true;
+        volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var used = volume.gameObject.AddComponent<QuestItemIsUsed>();
+        Relay(volume.gameObject, _ => used.UpdatePlayerInsideTriggerVolumeEvent(true), _ => used.UpdatePlayerInsideTriggerVolumeEvent(false));
+        Set(volume.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        var entry = volume.gameObject.AddComponent<QuestTriggerCustomEntry>();
+        entry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = quest, questEntry = 1, questState = QuestState.Success };
+        var door = PuzzleTrigger<QuestTriggerGameplay>("QuestTrigger", level, position, "DoorQuest");
+        door.isTriggerOnce = true;
+        door.gameObject.SetActive(true);
+        var passage = place.AddComponent<QuestUnlockPassage>();
+        Get<System.Collections.Generic.List<GameObject>>(passage, "creatureTileWeights").Add(Add<CreatureTilesWeight>("CreatureTilesWeight", place.transform).gameObject);
+        var requirement = new QuestItemIsUsed.QuestRequirement { requiredQuestName = quest, requiredQuestState = QuestState.Active, isItemRequired = true, requiredItemType = item, isTriggeringFlash = true, OnQuestItemUsed = new UnityEngine.Events.UnityEvent() };
+        requirement.OnQuestItemUsed.AddListener(entry.FireQuestEntryOnEvent);
+        requirement.OnQuestItemUsed.AddListener(door.ActivateGameplay);
+        requirement.OnQuestItemUsed.AddListener(passage.UnlockPassage);
+        used.questRequirements.Add(requirement);
+        place.AddComponent<QuestGameplayController>().questItemProperties.Add(new QuestGameplayController.QuestItemProperties { questName = quest, requestedQuestState = QuestState.Active, itemsToSpawns = { volume.gameObject } });
+        place.SetActive(true);
+        return used;
     }
 
     // ---- level objects of the combat jobs ----
@@ -312,7 +785,9 @@ public static partial class GameHost
     // the boss (the BossFight creature, with its stage list, its Pounce clip and the collider that breaks
     // columns), its floor tiles
     // [BossFightManager.OnEnable], the pool of columns, each breakable [FractureMesh.MeshIsFractured →
-    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], CreatureEndGame and its patrol group. Returns the boss.
+    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], CreatureEndGame, the way on past the arena, shown once
+    // this cycle's boss is recorded killed and until its New Game+ starts [NewGameTrigger.Awake], and its patrol
+    // group. Returns the boss.
     public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
     {
         var scene = SceneManager.GetSceneByName(level.ToString());
@@ -362,6 +837,9 @@ public static partial class GameHost
             pool.Add(raise.gameObject);
         }
         arena.AddComponent<CreatureEndGame>();
+        var wayOn = Child("WayOn", arena.transform);
+        wayOn.SetActive(false);
+        Child("NewGameTrigger", arena.transform).AddComponent<NewGameTrigger>().gameObjectsToActivate.Add(wayOn);
         AddPatrolGroup(arena.transform, bossPosition);
         SceneManager.MoveGameObjectToScene(arena, scene);
         arena.SetActive(true);
@@ -545,16 +1023,6 @@ public static partial class GameHost
     public static GameObject BuildGround(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         return BuildFloor(LevelRoot(level), position);
-    }
-
-    /// <summary>BuildGround's floor on a tile of a secret room [TileVisibilitySecret, under it: the tile stays off the
-    /// world map until its secret is found, WorldMapManager.UpdateSpriteTileNameSecret; DoorSecret finds it among its
-    /// grounds].</summary>
-    public static GameObject BuildSecretGround(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
-    {
-        var ground = BuildGround(position, level);
-        Add<TileVisibilitySecret>("MapTile", ground.transform).parentTransform = ground.transform;
-        return ground;
     }
 
     /// <summary>An area's trigger [AreaLocation.OnTriggerEnter, or OnEnable with the party inside: the banner, the
@@ -986,7 +1454,19 @@ public static partial class GameHost
     /// a Gameplay keyed by its id, with its Open and Close clips and its sound].</summary>
     public static TrapHoleSingle BuildTrapHole(Vector3 tile, float depth, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("TrapHole", LevelRoot(level), tile + Vector3.up * 1.5f);
+        var go = HoleVolume("TrapHole", LevelRoot(level), tile, depth).gameObject;
+        var trap = go.AddComponent<TrapHoleSingle>();
+        trap.animationItem = Clips(go, "Open", "Close");
+        Add<AudioSource>("Audio", go.transform);
+        BlankArt(trap);
+        go.SetActive(true);
+        return trap;
+    }
+
+    // A hole on a tile, built inactive, dropping to depth below: its navigation volume of type Hole and its box, the hole.
+    static Hole HoleVolume(string name, Transform level, Vector3 tile, float depth)
+    {
+        var go = LevelObject(name, level, tile + Vector3.up * 1.5f);
         var box = go.AddComponent<BoxCollider>();
         box.size = new Vector3(3, 3, 3);
         box.isTrigger = true;
@@ -995,17 +1475,12 @@ public static partial class GameHost
         hole.direction = NavigationGameplay.DirectionNav.Down;
         hole.offsetHorizontal = 0;
         hole.offsetVertical = -depth;
-        Set(hole, "navigationSetBoxCollider", go.GetComponent<BoxCollider>());
+        Set(hole, "navigationSetBoxCollider", box);
         // [Hole.AssignTransforms] its tile, where nothing may be placed [TagsList.ReturnForbiddenPlacement]
         var navigationTile = Add<BoxCollider>("NavigationTile", go.transform);
         navigationTile.tag = Tag(TagsList.TagsLists.NavigationTile);
         Set(hole, "navigationTile", navigationTile.gameObject);
-        var trap = go.AddComponent<TrapHoleSingle>();
-        trap.animationItem = Clips(go, "Open", "Close");
-        Add<AudioSource>("Audio", go.transform);
-        BlankArt(trap);
-        go.SetActive(true);
-        return trap;
+        return hole;
     }
 
     /// <summary>Trap holes in groups that close in turn [TrapHoleMulti, a Gameplay keyed by its id: its children tagged
@@ -1152,14 +1627,16 @@ public static partial class GameHost
 
     // [Throw: a click on the floor drops the item there; ProjectilePhysical.RayCastProjectile and
     // LootManager.RaycastLootPosition put items on the ground below them; PlayerMovement and HoleDetection look
-    // for it below the next cell] the level's floor under a tile, a Ground-tagged collider on the ground layer,
-    // its top at the tile's height.
+    // for it below the next cell; CreatureDeath: a dead spider settles at the height of the floor's object] the
+    // level's floor under a tile, a Ground-tagged collider on the ground layer, its object and its top at the tile's
+    // height.
     static GameObject BuildFloor(Transform level, Vector3 tile)
     {
         var floor = Add<BoxCollider>("Floor", level);
         floor.gameObject.tag = Tag(TagsList.TagsLists.Ground);
         floor.gameObject.layer = GroundLayer;
-        floor.transform.position = tile + new Vector3(0, -0.05f, 0);
+        floor.transform.position = tile;
+        floor.center = new Vector3(0, -0.05f, 0);
         floor.size = new Vector3(3, 0.1f, 3);
         return floor.gameObject;
     }
@@ -1272,7 +1749,9 @@ public static partial class GameHost
     /// The door of a hideout [BankHideout: the first click inside discovers it, HideoutManager.AddHideoutToDict under
     /// its id, the hideout of Resources/Hideouts]: its click [CustomMouseEvents.onMouseDownEvent wired to
     /// CallbackOnMouseDown(true), as the scene wires it], the places inside and outside and the hideout's bank
-    /// building [myBuildingBankClass: BuildingClass with its tier states].
+    /// building [myBuildingBankClass: BuildingClass with its tier states]; inside, what unlocks it in its network once
+    /// its level is loaded [HideoutNetworkUpdates, for this door] and the hideout's furnishings, whose tier follows the
+    /// hideout's [HideoutNetworkTierIncrease: HideoutManager.HideoutHasLevelledUp, which a bank's upgrade raises].
     /// </summary>
     public static BankHideout BuildHideoutDoor(Transform level, Vector3 position, string id, Vector3 inside, Vector3 outside)
     {
@@ -1291,6 +1770,8 @@ public static partial class GameHost
             Set(door, field, point);
         }
         Set(door, "myBuildingBankClass", Building(BuildingClass.BuildingType.Bank, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, go.transform));
+        Set(Add<HideoutNetworkUpdates>("HideoutNetworkUpdates", go.transform), "bankHideout", door);
+        Building(BuildingClass.BuildingType.Bank, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier2, go.transform, "", typeof(HideoutNetworkTierIncrease)).transform.position = inside;
         var click = go.AddComponent<CustomMouseEvents>();
         click.onMouseDownEvent.AddListener(() => door.CallbackOnMouseDown(true));
         go.SetActive(true);
@@ -1383,13 +1864,16 @@ public static partial class GameHost
     }
 
     /// <summary>A sign whose click shows its message [CustomMouseEvents.OnMouseDown → its OnMouseDownEvent, wired to
-    /// Sign.OnMouseClick as the scene wires it: the sign popup with the message's text, Messages/ + its id].</summary>
-    public static CustomMouseEvents BuildSign(string textMessageID, Vector3 position)
+    /// Sign.OnMouseClick as the scene wires it: the sign popup with the message's text, Messages/ + its id]; a quest's
+    /// sign starts its quest once read [Sign.isQuest: WaitForQuestTrigger].</summary>
+    public static CustomMouseEvents BuildSign(string textMessageID, Vector3 position, string quest = null)
     {
         var sign = Add<BoxCollider>("Sign_" + textMessageID);
         sign.gameObject.SetActive(false);
         sign.transform.position = position;
         var text = sign.gameObject.AddComponent<Sign>();
+        text.isQuest = quest != null;
+        text.questName = quest;
         Set(text, "textMessageID", textMessageID);
         Set(text, "textToDisplayMsg", Add<TMPro.TextMeshPro>("Text", sign.transform));
         var mouse = sign.gameObject.AddComponent<CustomMouseEvents>();
@@ -1551,19 +2035,11 @@ public static partial class GameHost
         return trackDirection;
     }
 
-    // [Lever: its Down and Up clips, its rod and sound] a lever the player clicks (Gameplay.OnMouseDown, within reach),
-    // off at first, whose trigger turns its target on and off (Lever.Animate → UpdateBehaviour → UpdateGamePlay).
+    // The lever the player clicks, off at first, its trigger turning its target on and off (Lever.Animate →
+    // UpdateBehaviour → UpdateGamePlay): a puzzle lever, keyed by its target's name.
     static Lever BuildLever(Vector3 position, Gameplay target, LevelManager.AllLevels level)
     {
-        var lever = LevelObject(target.name + "Lever", LevelRoot(level), position).AddComponent<Lever>();
-        lever.gameObject.AddComponent<BoxCollider>();
-        lever.AudioSource = lever.gameObject.AddComponent<AudioSource>();
-        lever.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
-        lever.objectToTrigger = new Gameplay[] { target };
-        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
-        Set(lever, "rod", Child("Rod", lever.transform));
-        lever.gameObject.SetActive(true);
-        return lever;
+        return PuzzleLever(target.name + "Lever", LevelRoot(level), position, null, target);
     }
 
     /// <summary>A grinder on its rail across a row of tiles, running by itself [TrapGrinder, a Gameplay keyed by its id:

@@ -118,6 +118,8 @@ public static partial class GameHost
         var parts = prefab.AddComponent<CreatureComponents>();
         parts.creatureAbility = prefab.AddComponent<CreatureAbility>();
         parts.creatureAbility.MyCreatureSO = Resources.Load<CreaturesSO>("Creatures/" + creature);
+        // [CreatureTrigger.ReturnCreatureType: the volumes that listen for this type]
+        parts.creatureAbility.MyCreatureType = parts.creatureAbility.MyCreatureSO.myItem.creatureType;
         parts.behaviorTree = prefab.GetComponent<BehaviorTree>();
         parts.astar = parts.behaviorTree;
         // [CreatureRotate.ShouldCreatureRotate: a creature facing the party attacks instead of turning]
@@ -271,6 +273,7 @@ public static partial class GameHost
         foreach (var hand in new[] { "Left", "Right" })
         {
             var button = Ui(hand + "Hand", portrait.transform);
+            Place(button, hand == "Left" ? -45 : 45, -80); // side by side below the picture
             var onClick = button.AddComponent<UICharacterOnClick>();
             onClick.isRightHandSlot = hand == "Right";
             Set(onClick, hand.ToLower() + "HandShortcut", Add<TextMeshProUGUI>("Shortcut", button.transform));
@@ -291,7 +294,10 @@ public static partial class GameHost
             twoHand.gameObject.SetActive(false);
             Set(update, "twoHand" + hand + "Panel", twoHand.gameObject);
             Set(update, "twoHand" + hand + "PanelImage", twoHand);
-            Set(update, "feedbackAttackText" + hand, Add<TextMeshProUGUI>("Feedback", button.transform).gameObject);
+            var feedback = Add<TextMeshProUGUI>("Feedback", button.transform);
+            Set(update, "feedbackAttackText" + hand, feedback.gameObject);
+            // The item's overlays take no pointer: hovering the hand hovers its item
+            foreach (var overlay in new Graphic[] { background, Get<Image>(update, hand.ToLower() + "HandUsePanel"), twoHand, feedback }) overlay.raycastTarget = false;
         }
         var bothHands = Add<Image>("BothHandUsePanel", portrait.transform);
         bothHands.gameObject.SetActive(false);
@@ -328,7 +334,9 @@ public static partial class GameHost
         var slashes = prefab.AddComponent<PlayerSlashes>();
         foreach (var slash in new[] { "slashLeft", "slashRight", "slashUp" })
         {
-            Set(slashes, slash, Add<Image>(slash, prefab.transform).gameObject);
+            var image = Add<Image>(slash, prefab.transform);
+            image.raycastTarget = false; // an effect over the view takes no pointer
+            Set(slashes, slash, image.gameObject);
         }
         foreach (var effect in new[] { "shieldEffect", "magicalEffect", "regularEffect", "fireEffect", "iceEffect", "poisonEffect", "lightEffect" })
         {
@@ -517,14 +525,14 @@ public static partial class GameHost
     // [BuildingClass: Awake sorts its tier visuals, footprints and busy tiles by their children named
     // after the tiers (SetStateGroup throws when the first two differ), FadeInNewState shows the reached
     // ones; GUIDGenerator (required) keys it in BuildingManager: a scene's building keeps its id] a building of
-    // the type, at the tier, with children Tier1 up to its top tier.
-    static BuildingClass Building(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Transform parent = null, string id = "")
+    // the type, at the tier, with children Tier1 up to its top tier; a BuildingClass or the kind given.
+    static BuildingClass Building(BuildingClass.BuildingType type, BuildingClass.BuildingLevel level, BuildingClass.BuildingLevel max, Transform parent = null, string id = "", System.Type kind = null)
     {
         var go = new GameObject(type + "Building");
         go.SetActive(false);
         go.transform.SetParent(parent, false);
         go.AddComponent<GUIDGenerator>()._id = id;
-        var building = go.AddComponent<BuildingClass>();
+        var building = (BuildingClass)go.AddComponent(kind ?? typeof(BuildingClass));
         building.buildingType = type;
         building.buildingLevel = level;
         building.buildingLevelMaxCapacity = max;

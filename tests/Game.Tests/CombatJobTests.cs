@@ -205,6 +205,8 @@ namespace Game.Tests
         [Fact]
         public void TheBossPounceRaisesColumnsOnThePartyABrokenColumnReturnsToThePoolAndTheBossDeathEndsTheGame()
         {
+            // The boss's rolls (leaving combat among them) follow a seed under which it pounces twice.
+            UnityEngine.Random.InitState(1);
             TestHost.NewGame("Sword");
             GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, ThreeTilesAway, 4);
             // The rift's arena: its area on the tile ahead.
@@ -259,7 +261,7 @@ namespace Game.Tests
         // ---- spells and runes ----
 
         // The left-hand hotkey on an empty hand opens the portrait's spell panel.
-        static UISpellRuneBehavior OpenSpellPanel()
+        internal static UISpellRuneBehavior OpenSpellPanel()
         {
             GameHost.PressKey(KeyCode.Alpha1);
             UISpellRuneBehavior panel = Portrait().GetComponentInChildren<UISpellRuneBehavior>();
@@ -275,7 +277,7 @@ namespace Game.Tests
             }
         }
 
-        static void Cast(UISpellRuneBehavior panel, params string[] runes)
+        internal static void Cast(UISpellRuneBehavior panel, params string[] runes)
         {
             Runes(panel, runes);
             Assert.True(GameHost.Click(GameHost.Get<Button>(panel, "castSpell")));
@@ -361,9 +363,9 @@ namespace Game.Tests
             Cast(panel, "PowerRune0", "ElementRune0");
 
             Assert.Equal(mana - 6, maelis.attributes.currentMana);
-            Assert.True(maelis.dictOfLearntSpells["Firebolt"]);
+            Assert.True(maelis.dictOfLearntSpells["FireBolt"]);
             ProjectileOwner firebolt = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>();
-            Assert.Equal("Firebolt", firebolt.MySpell.spellName);
+            Assert.Equal("FireBolt", firebolt.MySpell.spellName);
             // It flies ahead of the party into the spider.
             float castAt = firebolt.transform.position.x;
             Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 60));

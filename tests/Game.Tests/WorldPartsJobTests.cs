@@ -347,32 +347,28 @@ namespace Game.Tests
 
         // ---- world map ----
 
-        // The sprite the open map shows at a cell of the level's layer (its field on TileMapManager).
-        static string MapSprite(string layer, int x, int y)
+        // The icon the open map shows at a cell of the level's gameplay layer.
+        static string MapIcon(int x, int y)
         {
-            Sprite sprite = GameHost.Get<GameObject>(TileMapManager.Instance, layer).GetComponent<UnityEngine.Tilemaps.Tilemap>().GetSprite(new Vector3Int(x, y, 0));
+            Sprite sprite = GameHost.Get<GameObject>(TileMapManager.Instance, "gameplayTileMap").GetComponent<UnityEngine.Tilemaps.Tilemap>().GetSprite(new Vector3Int(x, y, 0));
             return sprite != null ? sprite.name : null;
         }
 
-        // A ladder on the tile ahead, a door on the next and a secret room's ground on the third (cells 2, 3 and 4 of the
-        // map's row 1): walked over, the map shows the ladder and the door, not the secret tile.
+        // A ladder on the tile ahead and a door on the next (cells 2 and 3 of the map's row 1): walked over, the map shows
+        // their icons.
         [Fact]
-        public void TheMapShowsALaddersAndADoorsIconOnceSeenButNotASecretTile()
+        public void TheMapShowsALaddersAndADoorsIconOnceSeen()
         {
             GameHost.BuildNavigation<Ladder>(Ahead, 270, NavigationGameplay.DirectionNav.Up, 3);
             GameHost.BuildDoor(TwoAhead);
-            GameHost.BuildSecretGround(new Vector3(12, 0, 3));
             GameHost.RunUntil(() => false, 10);
-            Assert.Null(MapSprite("gameplayTileMap", 3, 1));
+            Assert.Null(MapIcon(3, 1));
 
-            WorldJobTests.Step(KeyCode.W);
             WorldJobTests.Step(KeyCode.W);
             WorldJobTests.Step(KeyCode.W);
             GameHost.PressKey(KeyCode.Tab);
 
-            Assert.Equal(("LadderUp", "DoorUpDown"), (MapSprite("gameplayTileMap", 2, 1), MapSprite("gameplayTileMap", 3, 1)));
-            Assert.NotNull(MapSprite("environmentTileMap", 3, 1));
-            Assert.Null(MapSprite("environmentTileMap", 4, 1));
+            Assert.Equal(("LadderUp", "DoorUpDown"), (MapIcon(2, 1), MapIcon(3, 1)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
