@@ -579,6 +579,8 @@ public static partial class GameHost
         var tileMaps = Object.FindAnyObjectByType<TileMapManager>();
         var grid = tileMaps.GetComponentInChildren<Grid>();
         Set(tileMaps, "GridTransform", grid.transform);
+        // [TransformPan, on the map's menu, shown with it] a drag with the right button pans the map's grid
+        Set(menu.AddComponent<TransformPan>(), "panTransform", grid.transform);
         foreach (var layer in new[] { "environmentTileMap", "gameplayTileMap", "extraWallsTileMap", "notesTileMap" })
         {
             Get<GameObject>(tileMaps, layer).AddComponent<TilemapRenderer>();
@@ -1157,6 +1159,15 @@ public static partial class GameHost
             projectile.SetActive(false);
             pool.poolsOfCreatureProjectiles.Add(CreatureProjectile(projectile));
         }
+        // [ProjectileHole.InstantiateProjectile: a trap's shot clones into its container the missile, its projectile's model
+        // among AssetsManager's mesh items (CreatureProjectiles)] the trap's wooden arrow: its ProjectileOwner
+        // [ProjectileHole.SetMissileAttributes: the trap's damage] on the Projectiles-tagged trigger that reaches the party
+        // [CombatManager.OnTriggerEnter].
+        var arrow = PlayerLoop.CreatePrefab("WoodenArrow");
+        arrow.tag = Tag(TagsList.TagsLists.Projectiles);
+        arrow.AddComponent<BoxCollider>().isTrigger = true;
+        arrow.AddComponent<ProjectileOwner>();
+        Object.FindAnyObjectByType<AssetsManager>().myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = "CreatureProjectiles", gameObjects = { arrow } });
     }
 
     static GameObject CreatureProjectile(GameObject projectile)

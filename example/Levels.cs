@@ -104,6 +104,10 @@ public static partial class GameHost
         plate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         plate.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         plate.pressurePlate = Child("Plate", plate.transform);
+        // [TileVisibilityPressurePlate: the world map's plate icon on its tile, none for a hidden plate]
+        var plateIcon = plate.gameObject.AddComponent<TileVisibilityPressurePlate>();
+        plateIcon.tileType = TileVisibility.TileType.PressurePlate;
+        plateIcon.parentTransform = plate.transform;
         plate.gameObject.SetActive(true);
 
         var sockets = PuzzleTrigger<SocketItemGroup>("Sockets", level, new Vector3(3, 0, 2), "DoorSockets");
@@ -159,15 +163,33 @@ public static partial class GameHost
         return lever;
     }
 
-    // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source.
-    static Door PuzzleDoor(string name, Transform level)
+    // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source; on its tile, its
+    // world map icon [TileVisibilityDoor: turned the door's way] and its area [IsPlayerInsideDoorArea: a trigger over the
+    // tile, which it lists among those kept from fire camps in its level, TileManager.ForbiddenPositionsForCampFire, which
+    // FireCampManager checks; while the party is inside, PlayerPositionManager.IsPlayerInsideDoorArea keeps creatures
+    // from teleporting or digging to it].
+    static Door PuzzleDoor(string name, Transform level, Vector3? tile = null)
     {
-        var door = LevelObject(name, level, new Vector3(9, 0, 0), name).AddComponent<Door>();
+        var door = LevelObject(name, level, tile ?? new Vector3(9, 0, 0), name).AddComponent<Door>();
         door.animationItem = Clips(door.gameObject, "Open", "Close");
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
+        door.gameObject.AddComponent<TileVisibilityDoor>().parentTransform = door.transform;
+        var area = Add<BoxCollider>("DoorArea", door.transform);
+        area.center = Vector3.up * 1.5f;
+        area.size = new Vector3(3, 3, 3);
+        area.isTrigger = true;
+        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        Get<System.Collections.Generic.List<Transform>>(area.gameObject.AddComponent<IsPlayerInsideDoorArea>(), "forbiddenPositionsInsideDoorArea").Add(door.transform);
         door.gameObject.SetActive(true);
         return door;
+    }
+
+    /// <summary>A door on a tile of the loaded level, as the puzzles' doors are built (PuzzleDoor: its clips, gate, sound,
+    /// its map icon and its area), keyed by its place.</summary>
+    public static Door BuildDoor(Vector3 tile, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        return PuzzleDoor("Door" + tile, LevelRoot(level), tile);
     }
 
     // An object of a level's prefab (or one the scene holds at its root, level null): built inactive under the level
@@ -1041,11 +1063,16 @@ public static partial class GameHost
     }
 
     /// <summary>A wall [PlayerMovement.ValidatePath, IsCharacterInFrontOfWall: an Environment collider
-    /// ahead refuses the step].</summary>
+    /// ahead refuses the step], on the world map a wall on the side of the tile before it, at its foot
+    /// [TileVisibilityFence, a Wall: its side from the wall's orientation].</summary>
     public static GameObject BuildWall(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var wall = LevelVolume("Wall", position, new Vector3(3, 3, 0.2f), level);
         wall.tag = Tag(TagsList.TagsLists.Environment);
+        var icon = wall.AddComponent<TileVisibilityFence>();
+        icon.fenceType = TileVisibility.FenceType.Wall;
+        icon.parentTransform = Child("MapTile", wall.transform).transform;
+        icon.parentTransform.localPosition = new Vector3(0, -1.5f, 1.5f);
         return wall;
     }
 
@@ -1126,6 +1153,21 @@ public static partial class GameHost
         return hazard;
     }
 
+    /// <summary>A damage area (lava, a spray) with its relay, for the party's collider only [ColliderEvent →
+    /// TrapDamageOverTime.StartDamages / StopDamages: the damage to each member on entering, again every dmgEverySeconds
+    /// while the party stays inside, shouldTheDmgLoopOverTime].</summary>
+    public static TrapDamageOverTime BuildDamageArea(Vector3 position, int damage, float everySeconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("DamageArea", position, new Vector3(3, 3, 3), level, true);
+        var trap = go.AddComponent<TrapDamageOverTime>();
+        Set(trap, "damages", damage);
+        Set(trap, "dmgEverySeconds", everySeconds);
+        Set(trap, "shouldTheDmgLoopOverTime", true);
+        Relay(go, trap.StartDamages, trap.StopDamages);
+        Set(go.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        return trap;
+    }
+
     /// <summary>A navigation volume [NavigationSet.OnTriggerEnter/Exit: NavigationManager's current
     /// navigation while the party is inside].</summary>
     public static NavigationSet BuildNavigationSet(Vector3 position, NavigationManager.NavigationType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
@@ -1146,14 +1188,56 @@ public static partial class GameHost
         var navigation = go.AddComponent<T>();
         navigation.direction = direction;
         navigation.offsetVertical = offsetVertical;
+        if (navigation is Ladder)
+        {
+            // [TileVisibilityLadder: the world map's ladder icon] on its tile
+            var icon = go.AddComponent<TileVisibilityLadder>();
+            icon.tileType = direction == NavigationGameplay.DirectionNav.Down ? TileVisibility.TileType.LadderDown : TileVisibility.TileType.LadderUp;
+            icon.parentTransform = Child("MapTile", go.transform).transform;
+            icon.parentTransform.position = position;
+        }
         return navigation;
+    }
+
+    /// <summary>A slope from a floor tile (its foot) to the tile ahead, height above it (yaw its way up): its two ramps at
+    /// the border of the tiles [PlayerMovement.ValidatePath: a HeightModifier-tagged collider ahead with
+    /// PlayerHeightDirection lets the step through and lifts its end by the elevationOffset], the one going up on at
+    /// first; a trigger on each of the two tiles [PlayerHeightModifier: the party entering it sets the elevation of the
+    /// tiles its steps check, PlayerElevationOffset, the foot's tiles from the top, and turns on the ramp leaving it,
+    /// off the other]. Returns the ramp going up.</summary>
+    public static PlayerHeightDirection BuildSlope(Vector3 foot, float yaw, int height, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var rotation = Quaternion.Euler(0, yaw, 0);
+        var forward = rotation * Vector3.forward * 3;
+        var top = foot + forward + Vector3.up * height;
+        var up = Ramp("SlopeUp", foot + forward / 2, rotation, height, level);
+        var down = Ramp("SlopeDown", top - forward / 2, rotation, -height, level);
+        down.enabled = false;
+        foreach (var (tile, offset, on, off) in new[] { (foot, 0, up, down), (top, -height, down, up) })
+        {
+            var modifier = LevelVolume("SlopeEnd", tile + Vector3.up * 1.5f, new Vector3(3, 3, 3), level, true).AddComponent<PlayerHeightModifier>();
+            Set(modifier, "playerElevationOffset", offset);
+            Set(modifier, "myColliderToEnable", on);
+            Set(modifier, "oppositeColliderToDisable", off);
+        }
+        return up.GetComponent<PlayerHeightDirection>();
+    }
+
+    // A slope's ramp across the border of two tiles, at the party's eye height above the lower one, lifting a step by height.
+    static BoxCollider Ramp(string name, Vector3 border, Quaternion rotation, int height, LevelManager.AllLevels level)
+    {
+        var ramp = LevelVolume(name, border + Vector3.up * 1.5f, new Vector3(3, 3, 0.2f), level);
+        ramp.transform.rotation = rotation;
+        ramp.tag = Tag(TagsList.TagsLists.HeightModifier);
+        Set(ramp.AddComponent<PlayerHeightDirection>(), "elevationOffset", Vector3.up * height);
+        return ramp.GetComponent<BoxCollider>();
     }
 
     /// <summary>An elevator: its parent with the id a save keys it by, the lever with its Up and Down clips
     /// that the player clicks [Elevator.OnMouseDown, within maxInteractionDistance], the platform and its
     /// roof, the start and end stops with their colliders, its sound and blank clips; the platform rides
     /// offsetVertical up. A lever at each stop [Elevator.levelIsDown]: the foot's (returned) and the top's,
-    /// which rides the platform back down.</summary>
+    /// which rides the platform back down; a transition area on each stop's landing.</summary>
     public static Elevator BuildElevator(Vector3 position, float offsetVertical, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var parent = LevelObject("Elevator", LevelRoot(level), position);
@@ -1181,6 +1265,18 @@ public static partial class GameHost
         top.transform.localPosition = lever.transform.localPosition + Vector3.up * offsetVertical;
         top.offsetVertical = -offsetVertical;
         elevator.levelIsDown = true;
+        // [ElevatorTransitionArea: NavigationManager.IsinElevatorTransitionArea while the party is inside, where a lever
+        // click starts no ride (Elevator.OnMouseDown) and a level transition waits for the party to leave it
+        // (NavigationGameplay.StreamLevel)] the landing before each stop, across from the lever
+        foreach (var height in new[] { 0, offsetVertical })
+        {
+            var area = Add<BoxCollider>("TransitionArea", parent.transform);
+            area.transform.localPosition = new Vector3(-3, height + 1.5f, 0);
+            area.size = new Vector3(3, 3, 3);
+            area.isTrigger = true;
+            area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+            area.gameObject.AddComponent<ElevatorTransitionArea>();
+        }
         parent.SetActive(true);
         return elevator;
     }
@@ -1210,6 +1306,89 @@ public static partial class GameHost
         return trap;
     }
 
+    /// <summary>Spikes in groups raised in turn [TrapSpikesMulti, a Gameplay keyed by its id, starting by itself: its
+    /// children tagged TrapGroup, each holding spikes tagged Trap; every trapDelay seconds it raises the next group's
+    /// spikes once (OverrideGamePlay), then starts again]: one group a tile, each BuildSpikeTrap's spikes, up for half
+    /// the delay and driven by the group alone.</summary>
+    public static TrapSpikesMulti BuildSpikeTrapsMulti(float trapDelay, LevelManager.AllLevels level, params Vector3[] tiles)
+    {
+        var go = LevelObject("TrapSpikesMulti", LevelRoot(level), tiles[0]);
+        var multi = go.AddComponent<TrapSpikesMulti>();
+        multi.autoStart = true;
+        multi.trapDelay = trapDelay;
+        foreach (var tile in tiles)
+        {
+            var group = Child("TrapGroup", go.transform);
+            group.tag = Tag(TagsList.TagsLists.TrapGroup);
+            var spikes = BuildSpikeTrap(tile, trapDelay / 2, 0, level);
+            spikes.autoStart = false;
+            spikes.isLooping = false;
+            spikes.tag = Tag(TagsList.TagsLists.Trap);
+            spikes.transform.SetParent(group.transform, true);
+        }
+        go.SetActive(true);
+        return multi;
+    }
+
+    /// <summary>A projectile trap in a wall, its hole at the position shooting along yaw [ProjectileSingleHole, a
+    /// Gameplay keyed by its id, starting by itself (autoStart): a wooden arrow every delayBeforeNextLoop seconds
+    /// (SingleProjectileLoop) from its child tagged ProjectileHole, offsetWall ahead; ProjectileHole: the projectile's item
+    /// and model, the pool's creature projectiles, BuildCreatureProjectiles].</summary>
+    public static ProjectileSingleHole BuildProjectileHole(Vector3 hole, float yaw, float seconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var trap = ProjectileTrap<ProjectileSingleHole>(yaw, seconds, ProjectileHole.Repeater.SingleProjectileLoop, level, new[] { hole });
+        trap.autoStart = true;
+        trap.gameObject.SetActive(true);
+        return trap;
+    }
+
+    /// <summary>A projectile trap with a hole at each position, shooting along yaw through its holes in turn,
+    /// delayBetweenProjectileInSerie apart, while its lever is on [ProjectileMultiHole: UpdateGamePlay, the requirement
+    /// met, starts MultiHoleSingleShot; the holes, its children tagged ProjectileHole, as BuildProjectileHole's]. Returns
+    /// the lever.</summary>
+    public static Lever BuildProjectileHolesMulti(float yaw, float seconds, Vector3 leverPosition, LevelManager.AllLevels level, params Vector3[] holes)
+    {
+        var trap = ProjectileTrap<ProjectileMultiHole>(yaw, seconds, ProjectileHole.Repeater.MultiHoleSingleShot, level, holes);
+        trap.gameObject.SetActive(true);
+        return BuildLever(leverPosition, trap, level);
+    }
+
+    // A projectile trap shooting wooden arrows every seconds, its holes tagged ProjectileHole and turned its way; inactive.
+    static T ProjectileTrap<T>(float yaw, float seconds, ProjectileHole.Repeater repeater, LevelManager.AllLevels level, Vector3[] holes) where T : ProjectileHole
+    {
+        var trap = LevelObject(typeof(T).Name, LevelRoot(level), holes[0]).AddComponent<T>();
+        Set(trap, "projectile", ResourcesEnum.ProjectileType.WoodenArrow);
+        trap.repeater = repeater;
+        trap.delayBeforeNextLoop = seconds;
+        trap.delayBetweenProjectileInSerie = seconds;
+        foreach (var position in holes)
+        {
+            var hole = Child("Hole", trap.transform);
+            hole.tag = Tag(TagsList.TagsLists.ProjectileHole);
+            hole.transform.position = position;
+            hole.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        }
+        return trap;
+    }
+
+    /// <summary>A trap that a lever switches on and off [TrapGeneric, a Gameplay keyed by its id: UpdateGamePlay raises
+    /// StartRotating and plays its loop on its child's audio source, or raises StopRotating and stops it], its blade
+    /// [TrapRotate, wired to those events as the inspector wires them: it turns while the trap is on]. Returns the
+    /// lever.</summary>
+    public static Lever BuildTrapGeneric(Vector3 position, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("TrapGeneric", LevelRoot(level), position);
+        var trap = go.AddComponent<TrapGeneric>();
+        Add<AudioSource>("Audio", go.transform);
+        BlankArt(trap);
+        var blade = Add<TrapRotate>("Blade", go.transform);
+        Set(blade, "rotateOnStart", false);
+        PlayerLoop.AddPersistentListener(trap.StartRotating, blade, nameof(TrapRotate.StartRotation));
+        PlayerLoop.AddPersistentListener(trap.StopRotating, blade, nameof(TrapRotate.StopRotation));
+        go.SetActive(true);
+        return BuildLever(leverPosition, trap, level);
+    }
+
     /// <summary>A dark area [DarkArea.OnTriggerEnter/Exit: the party's light dims to half inside, keyed
     /// by the area's id].</summary>
     public static DarkArea BuildDarkArea(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
@@ -1225,7 +1404,10 @@ public static partial class GameHost
 
     /// <summary>A teleport pad on a tile, on from the start [TeleportPlayer, a Gameplay keyed by its id:
     /// its trigger child, TeleportTrigger.OnTriggerEnter, sends the party that stops on it to the
-    /// destination, facing its way], with its sounds.</summary>
+    /// destination, facing its way], with its sounds; the same trigger, tagged Teleport, sends a thrown item or a spell
+    /// entering it out of the destination at eye height, flying its way [TeleportProjectiles: redirectArrow, whose local
+    /// rotation it takes, under the pad's unturned root], and puts an item dropped in it on the destination
+    /// [spawnArrow].</summary>
     public static TeleportPlayer BuildTeleportPad(Vector3 tile, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelObject("TeleportPad", LevelRoot(level), tile);
@@ -1244,8 +1426,67 @@ public static partial class GameHost
         pad.teleportDestination.SetParent(go.transform, false);
         pad.teleportDestination.position = destination;
         pad.teleportDestination.rotation = Quaternion.Euler(0, yaw, 0);
+        trigger.tag = Tag(TagsList.TagsLists.Teleport);
+        var projectiles = trigger.gameObject.AddComponent<TeleportProjectiles>();
+        projectiles.isTeleportRedirectProjectiles = true;
+        foreach (var (arrow, height) in new[] { ("redirectArrow", 1.5f), ("spawnArrow", 0f) })
+        {
+            var point = Child(arrow, go.transform).transform;
+            point.position = destination + Vector3.up * height;
+            point.rotation = pad.teleportDestination.rotation;
+            Set(projectiles, arrow, point);
+        }
         go.SetActive(true);
         return pad;
+    }
+
+    /// <summary>BuildTeleportPad's pad moving from point to point once its lever is on [TeleportPlayer with
+    /// isTeleportMoving, off until its source turns it on: its trigger shown and TeleportMove, which moves the trigger
+    /// (teleport) to each child of teleportPointsLocation in turn, delayBetweenMoves seconds at each]. Returns the
+    /// lever.</summary>
+    public static Lever BuildMovingTeleport(Vector3[] points, Vector3 destination, float yaw, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var pad = BuildTeleportPad(points[0], destination, yaw, level);
+        pad.isTeleportEnabled = false;
+        pad.isTeleportMoving = true;
+        pad.teleportMoveScript = pad.gameObject.AddComponent<TeleportMove>();
+        pad.teleportMoveScript.teleport = pad.teleportTrigger;
+        pad.teleportMoveScript.teleportPointsLocation = Child("Points", pad.transform);
+        foreach (var point in points) Child("Point", pad.teleportMoveScript.teleportPointsLocation.transform).transform.position = point;
+        return BuildLever(leverPosition, pad, level);
+    }
+
+    /// <summary>A volume whose event teleports the party [ColliderEvent → PlayerTeleportEvent.TeleportPlayerOnCustomEvent,
+    /// for the party only, as the scene wires it: once the step ends, the resurrection's white flash
+    /// (ResurrectionManager), the party at the destination facing its way, then OnPostTeleportEvent].</summary>
+    public static PlayerTeleportEvent BuildTeleportEvent(Vector3 position, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("TeleportEvent", position, new Vector3(3, 3, 3), level, true);
+        var teleport = go.AddComponent<PlayerTeleportEvent>();
+        var point = Child("Destination", go.transform).transform;
+        point.position = destination;
+        point.rotation = Quaternion.Euler(0, yaw, 0);
+        Set(teleport, "teleportDestination", point);
+        Set(teleport, "shouldMatchDestinationOrientation", true);
+        Set(teleport, "isTriggeringFlash", true);
+        Relay(go, _ => teleport.TeleportPlayerOnCustomEvent(), null);
+        Set(go.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        return teleport;
+    }
+
+    /// <summary>A teleport the player clicks [CustomMouseEvents.onMouseDownEvent → TeleportGeneric.TeleportPlayer, as the
+    /// scene wires it: TeleportManager takes the party through a black fade to the destination, facing its way].</summary>
+    public static TeleportGeneric BuildTeleportGeneric(Vector3 position, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelVolume("TeleportGeneric", position, new Vector3(1, 2, 1), level);
+        var teleport = go.AddComponent<TeleportGeneric>();
+        var point = Child("Destination", go.transform).transform;
+        point.position = destination;
+        point.rotation = Quaternion.Euler(0, yaw, 0);
+        Set(teleport, "destinationPoint", point);
+        Set(teleport, "fadeColor", Color.black);
+        go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(teleport.TeleportPlayer);
+        return teleport;
     }
 
     /// <summary>A hatch that takes the party to a destination where some levels are shown [the scene
@@ -1298,6 +1539,30 @@ public static partial class GameHost
         navigationTile.tag = Tag(TagsList.TagsLists.NavigationTile);
         Set(hole, "navigationTile", navigationTile.gameObject);
         return hole;
+    }
+
+    /// <summary>Trap holes in groups that close in turn [TrapHoleMulti, a Gameplay keyed by its id: its children tagged
+    /// TrapGroup, each holding holes tagged Trap; once its lever is on (UpdateGamePlay, the requirement met), the flap
+    /// sequence closes a group for trapDelay seconds, then the next, and again]: one group a tile, each BuildTrapHole's
+    /// hole, open and driven by the group alone [isControlledByMultiGroup], and the lever the player clicks. Returns the
+    /// lever.</summary>
+    public static Lever BuildTrapHolesMulti(float trapDelay, Vector3 leverPosition, LevelManager.AllLevels level, params Vector3[] tiles)
+    {
+        var go = LevelObject("TrapHoleMulti", LevelRoot(level), tiles[0]);
+        var multi = go.AddComponent<TrapHoleMulti>();
+        Set(multi, "isTrapSetupFlap", true);
+        Set(multi, "trapDelay", trapDelay);
+        foreach (var tile in tiles)
+        {
+            var group = Child("TrapGroup", go.transform);
+            group.tag = Tag(TagsList.TagsLists.TrapGroup);
+            var hole = BuildTrapHole(tile, 3, level);
+            hole.isControlledByMultiGroup = true;
+            hole.tag = Tag(TagsList.TagsLists.Trap);
+            hole.transform.SetParent(group.transform, true);
+        }
+        go.SetActive(true);
+        return BuildLever(leverPosition, multi, level);
     }
 
     /// <summary>A travel point whose destinations the travel menu lists [the scene wires its click,
@@ -1730,15 +1995,26 @@ public static partial class GameHost
     /// <summary>A platform that a lever moves [MovingPlatform, a Gameplay keyed by its id: the lever's trigger
     /// (Lever.Animate → UpdateBehaviour → UpdateGamePlay) moves it from its start to its end over movingSpeed seconds,
     /// its tile leaving the start and walkable at the end (TileManager)], with its sound and blank clips, and the lever
-    /// [Lever: its Down and Up clips, its rod and sound] the player clicks (Gameplay.OnMouseDown, within reach). Returns
-    /// the lever.</summary>
+    /// [Lever: its Down and Up clips, its rod and sound] the player clicks (Gameplay.OnMouseDown, within reach). On the
+    /// moving part, its floor and the volume of the items dropped there [LootAutoParenting: an item entering it rides the
+    /// platform, its saved place updated when the platform stops]. Returns the lever.</summary>
     public static Lever BuildMovingPlatform(Vector3 start, Vector3 end, Vector3 leverPosition, float seconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelObject("MovingPlatform", LevelRoot(level), start);
         var platform = go.AddComponent<MovingPlatform>();
         var stops = new[] { Child("Start", go.transform).transform, Child("End", go.transform).transform };
         stops[1].position = end;
-        Set(platform, "platform", Child("Platform", go.transform).transform);
+        var moving = Child("Platform", go.transform).transform;
+        Set(platform, "platform", moving);
+        BuildFloor(moving, start);
+        var loot = Add<LootAutoParenting>("Loot", moving);
+        var volume = loot.gameObject.AddComponent<BoxCollider>();
+        volume.center = Vector3.up;
+        volume.size = new Vector3(3, 2, 3);
+        volume.isTrigger = true;
+        loot.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        Set(loot, "parentItem", moving);
+        Set(platform, "lootAutoParenting", loot);
         Set(platform, "startPosition", stops[0]);
         Set(platform, "endPosition", stops[1]);
         Set(platform, "movingSpeed", seconds);
@@ -1746,16 +2022,98 @@ public static partial class GameHost
         platform.additionalPlatforms = new System.Collections.Generic.List<Transform>();
         BlankArt(platform);
         go.SetActive(true);
+        return BuildLever(leverPosition, platform, level);
+    }
 
-        var lever = LevelObject("PlatformLever", LevelRoot(level), leverPosition).AddComponent<Lever>();
-        lever.gameObject.AddComponent<BoxCollider>();
-        lever.AudioSource = lever.gameObject.AddComponent<AudioSource>();
-        lever.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
-        lever.objectToTrigger = new Gameplay[] { platform };
-        lever.animationItem = Clips(lever.gameObject, "Down", "Up");
-        Set(lever, "rod", Child("Rod", lever.transform));
-        lever.gameObject.SetActive(true);
-        return lever;
+    /// <summary>A platform that a lever turns a quarter about its pivot [RotatingPlatform, a Gameplay keyed by its id: once
+    /// its lever is on (UpdateGamePlay → Animate) its rotatingPoint turns by defaultRotationAngle over rotationSpeed
+    /// seconds; its platformPositions, children of the pivot, are the tiles it makes walkable where they stand (TileManager,
+    /// its saved rotation in GamePlayController)], with its floor there, its sound and blank clips, and the lever the
+    /// player clicks. Returns the lever.</summary>
+    public static Lever BuildRotatingPlatform(Vector3 pivot, Vector3 tile, Vector3 leverPosition, float seconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("RotatingPlatform", LevelRoot(level), pivot);
+        var platform = go.AddComponent<RotatingPlatform>();
+        platform.rotatingPoint = Child("Pivot", go.transform).transform;
+        var position = Child("PlatformPosition", platform.rotatingPoint).transform;
+        position.position = tile;
+        BuildFloor(platform.rotatingPoint, tile);
+        Set(platform, "platformPositions", new[] { position });
+        Set(platform, "rotationSpeed", seconds);
+        Set(platform, "audioSource", go.AddComponent<AudioSource>());
+        BlankArt(platform);
+        go.SetActive(true);
+        return BuildLever(leverPosition, platform, level);
+    }
+
+    /// <summary>A mine cart on its track, heading along -x from start [MovableCartTrack, keyed by its id: StartMineCart
+    /// (its lever's ItemActivation event, as the scene wires it) plays, after moveDelayOnLoad, the clip of its next
+    /// direction on its animated cart (the clips' curves move the cart a tile), then moves its root where the clip ended,
+    /// saved with MovingItemManager; MovableTrackDirection, the track's triggers, tell the MineCart-tagged collider on the
+    /// animated cart its next move as it enters them]: a straight piece, a junction [MovableTrackManager: only the branch
+    /// chosen, its right one, keeps its trigger], a straight piece past the turn and the stop after it [shoulStopCart: the
+    /// cart stops at the end of the clip that reaches it, before moving its root]; its blank sound and the lever
+    /// the player clicks. Returns the lever.</summary>
+    public static Lever BuildMineCart(Vector3 start, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("MineCart", LevelRoot(level), start);
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        var cart = go.AddComponent<MovableCartTrack>();
+        cart.MyNextTrackDirection = MovableCartTrack.TrackDirection.Straight;
+        var animated = Add<Animation>("Cart", go.transform);
+        foreach (var (field, z) in new[] { ("moveForward", 0f), ("turnRight", 3f), ("turnLeft", -3f) })
+        {
+            var clip = new AnimationClip { name = field, length = 1 };
+            clip.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, -3)));
+            clip.SetCurve("", typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, z)));
+            animated.AddClip(clip, field);
+            Set(cart, field, clip);
+        }
+        Set(cart, "animatedItem", animated);
+        animated.gameObject.AddComponent<BoxCollider>().tag = Tag(TagsList.TagsLists.MineCart);
+        Set(cart, "movingCartAudioSource", go.AddComponent<AudioSource>());
+        go.SetActive(true);
+
+        var track = Child("Track", LevelRoot(level)).transform;
+        TrackPiece(track, start + new Vector3(-3, 0, 0), MovableCartTrack.TrackDirection.Straight, 0);
+        var junction = Add<MovableTrackManager>("Junction", track);
+        junction.gameObject.SetActive(false);
+        junction.mySelectedTrackDirection = MovableCartTrack.TrackDirection.TurnRight;
+        junction.trackDirectionRight = TrackPiece(junction.transform, start + new Vector3(-6, 0, 0), MovableCartTrack.TrackDirection.TurnRight, 3).gameObject;
+        junction.trackDirectionLeft = TrackPiece(junction.transform, start + new Vector3(-6, 0, 0), MovableCartTrack.TrackDirection.TurnLeft, -3).gameObject;
+        junction.gameObject.SetActive(true);
+        TrackPiece(track, start + new Vector3(-9, 0, 3), MovableCartTrack.TrackDirection.Straight, 0);
+        TrackPiece(track, start + new Vector3(-9, 0, 6), MovableCartTrack.TrackDirection.Straight, 0).shoulStopCart = true;
+
+        var activation = LevelObject("MineCartStart", LevelRoot(level), start).AddComponent<ItemActivation>();
+        activation.eventsToExecute = new[] { new UnityEngine.Events.UnityEvent() };
+        PlayerLoop.AddPersistentListener(activation.eventsToExecute[0], cart, nameof(MovableCartTrack.StartMineCart));
+        activation.gameObject.SetActive(true);
+        return BuildLever(leverPosition, activation, level);
+    }
+
+    // A piece of a cart's track [MovableTrackDirection: a trigger, along the track, with its id], the move it gives and,
+    // for a turn, the distance it goes aside.
+    static MovableTrackDirection TrackPiece(Transform track, Vector3 position, MovableCartTrack.TrackDirection direction, float aside)
+    {
+        var piece = Add<BoxCollider>("Track" + direction, track);
+        piece.transform.position = position;
+        piece.transform.rotation = Quaternion.Euler(0, 90, 0);
+        piece.size = Vector3.one * 2;
+        piece.isTrigger = true;
+        piece.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var trackDirection = piece.gameObject.AddComponent<MovableTrackDirection>();
+        Set(trackDirection, "myGUID", piece.gameObject.AddComponent<GUIDGenerator>());
+        trackDirection.myTrackDirection = direction;
+        trackDirection.travelDistanceZ = aside;
+        return trackDirection;
+    }
+
+    // The lever the player clicks, off at first, its trigger turning its target on and off (Lever.Animate →
+    // UpdateBehaviour → UpdateGamePlay): a puzzle lever, keyed by its target's name.
+    static Lever BuildLever(Vector3 position, Gameplay target, LevelManager.AllLevels level)
+    {
+        return PuzzleLever(target.name + "Lever", LevelRoot(level), position, null, target);
     }
 
     /// <summary>A grinder on its rail across a row of tiles, running by itself [TrapGrinder, a Gameplay keyed by its id:

@@ -80,8 +80,8 @@ namespace UnityEngine
 
         internal static void ResetContacts() { s_Touching.Clear(); }
 
-        // The physics step (Lifecycle.RunFrame): each enabled collider of a body (a Rigidbody on it or on a
-        // parent, kinematic too) against every other enabled collider not of the same body, one of the two a
+        // The physics step (Lifecycle.RunFrame): the bodies that are not kinematic move by their velocity; then each
+        // enabled collider of a body (a Rigidbody on it or on a parent, kinematic too) against every other enabled collider not of the same body, one of the two a
         // trigger: bounds that start to overlap send OnTriggerEnter, bounds that stop (or a collider disabled
         // or destroyed) OnTriggerExit, left ones first. Only the pairs with a body are checked.
         internal static void Step()
