@@ -1564,7 +1564,9 @@ public static partial class GameHost
     // A bow's shot [UICharacterInGameUpdate.ThrowItem: the portrait shoots its projectile prefab, the world item
     // (BuildItems), which shows the arrow's mesh, LootRandomInstantiate.SpawnItem: AssetsManager's mesh items by class
     // and name] the arrow's blank mesh: its ProjectileOwner [AssignOwner waits for it] on the Projectiles-tagged trigger
-    // that reaches the creature [CreatureHP.SetProjectileDamages]; the Stone's, thrown from the hand the same way.
+    // that reaches the creature [CreatureHP.SetProjectileDamages], which is the model's click and landing too
+    // [TriggerCallParent, as LootRandomInstantiate.SpawnItem reads it on the model]; the Stone's, thrown from the hand the
+    // same way.
     static void BuildArrows()
     {
         var assets = Object.FindAnyObjectByType<AssetsManager>();
@@ -1573,6 +1575,7 @@ public static partial class GameHost
             var model = PlayerLoop.CreatePrefab(name);
             model.tag = Tag(TagsList.TagsLists.Projectiles);
             model.AddComponent<BoxCollider>().isTrigger = true;
+            model.AddComponent<TriggerCallParent>();
             model.AddComponent<ProjectileOwner>();
             assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = category, gameObjects = { model } });
         }

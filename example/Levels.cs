@@ -73,6 +73,9 @@ public static partial class GameHost
         if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildQuestHint(root.transform);
+        // [TriggerCallParent.OnTriggerEnter: a thrown item stops at an Environment collider and falls on its side] the
+        // cells' wall past the row's last tile
+        if (level == LevelManager.AllLevels.PrisonCells) BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
         foreach (var tile in tiles) BuildFloor(root.transform, tile);
     }
 
@@ -109,6 +112,22 @@ public static partial class GameHost
         Socket(sockets, "SocketSilverKey", ResourcesEnum.KeyType.SilverKey, new Vector3(4.5f, 0.5f, 2));
         Socket(sockets, "SocketCopperKey", ResourcesEnum.KeyType.CopperKey, new Vector3(5, 0.5f, 2));
         sockets.gameObject.SetActive(true);
+
+        // The stretch of wall the key hole and the sockets hang on, right behind them (below the sight line over it to
+        // the cell beyond), that a click with the key on the cursor meets after them.
+        PropWall(level, new Vector3(4.6f, 0.375f, 1.9f), new Vector3(1.8f, 0.45f, 0.1f));
+    }
+
+    // [Throw.Update: a click with an item on the cursor meeting, on the ground layer within reach, a GamePlay-tagged
+    // collider (TagsList.ReturnIfCanThrowItem) leaves the item on the cursor, as the brasero does
+    // (BuildResurrectionAltar)] a wall behind props that take an item.
+    static void PropWall(Transform parent, Vector3 position, Vector3 size)
+    {
+        var wall = Add<BoxCollider>("Wall", parent);
+        wall.gameObject.tag = Tag(TagsList.TagsLists.GamePlay);
+        wall.gameObject.layer = GroundLayer;
+        wall.transform.position = position;
+        wall.size = size;
     }
 
     // A socket of the group, keyed by its name, taking the key [SocketItem: its GUID, its collider, what it reveals once
@@ -1659,11 +1678,12 @@ public static partial class GameHost
     /// <summary>A torch holder on a wall [TorchWall, a Gameplay keyed by its id: its first start registers its torch
     /// with TorchWallManager (isTorchOnHolder); a click within reach (Gameplay.OnMouseDown → Animate) takes the torch
     /// onto the cursor, or puts the torch on the cursor there], its plain and ornate torch models, its flame and its
-    /// three sounds.</summary>
+    /// three sounds, and the wall it hangs on at its back (its forward: turn the holder to face the party).</summary>
     public static TorchWall BuildTorchWall(Vector3 position, string id, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelObject("TorchWall", LevelRoot(level), position, id);
         go.AddComponent<BoxCollider>();
+        PropWall(go.transform, position + new Vector3(0, 0, 0.55f), new Vector3(1.2f, 1.2f, 0.1f));
         var holder = go.AddComponent<TorchWall>();
         holder.objectToTrigger = new Gameplay[0];
         foreach (var sound in new[] { "fireLoop", "putTorchOnHolder", "grabTorchFromHolder" }) Set(holder, sound, Add<AudioSource>(sound, go.transform));

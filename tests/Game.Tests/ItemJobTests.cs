@@ -291,26 +291,32 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AStoneThrownFromTheHandLandsAndOneThrownOffTheMapComesBackToTheSpawnPoint()
+        public void AStoneThrownFromTheHandLandsAndOneThrownOffTheMapComesBackToTheSpawnPointWhereItIsPickedUp()
         {
             TestHost.Carry("Stone", 2);
             GameHost.PutInHand("Stone", true);
 
-            // Thrown from the hand's hotkey at a wall across the row, the stone falls on the tile before it.
-            GameHost.BuildWall(new Vector3(10.5f, 0, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+            // Thrown from the hand's hotkey down the row, the stone meets the cells' wall and falls on the last tile.
             GameHost.PressKey(KeyCode.Alpha2);
-            LootRandomInstantiate stone = WorldItem("Stone");
-            Assert.True(GameHost.RunUntil(() => stone.transform.position.y == 0, 600));
-            LiesOn(stone, new Vector3(9, 0, 3), 1.5f);
+            LootRandomInstantiate first = WorldItem("Stone");
+            Assert.True(GameHost.RunUntil(() => first.transform.position.y == 0, 600));
+            LiesOn(first, new Vector3(12, 0, 3), 1.5f);
 
             // A tile ahead, turned to where no floor is, the second falls off the map: it is put back at the spawn point.
             WorldJobTests.Step(KeyCode.W);
             WorldJobTests.Step(KeyCode.E);
             GameHost.RunUntil(() => false, 62);
             GameHost.PressKey(KeyCode.Alpha2);
-            stone = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).First(d => d.name == "Stone" && d != stone);
+            LootRandomInstantiate stone = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).First(d => d.name == "Stone" && d != first);
             Assert.True(GameHost.RunUntil(() => stone.transform.position.y == 0, 1200));
             LiesOn(stone, Stand, 0.5f);
+
+            // Turned to it, the player clicks it up.
+            WorldJobTests.Step(KeyCode.E);
+            ClickOn(stone);
+            Assert.Equal("Stone", DragHandler.ItemBeingDragged.name);
+            Assert.True(stone == null);
+            Assert.Equal(new[] { "Stonex1" }, Dropped());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

@@ -49,18 +49,13 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 10);
         }
 
-        // The item on the mouse, as the inventory leaves it when the player picks it from a slot: its
-        // icon, named like the item, with its DragHandler holding it and its count label.
-        static GameObject Carry(string itemName, int count)
+        // The party carries the item (nb of them) and the player takes it from the backpack onto the cursor (the real
+        // icon, with its Throw), then closes the inventory.
+        static void Carry(string itemName, int count)
         {
-            ResourcesItem item = ResourceManager.Instance.ReturnResourcesItemNewSerialized(ResourceManager.Instance.ReturnItemInstance(itemName));
-            item.currentStackable = count;
-            var icon = new GameObject(itemName, typeof(RectTransform));
-            new GameObject("Count", typeof(TextMeshProUGUI)).transform.SetParent(icon.transform, false);
-            icon.AddComponent<DragHandler>().Item = new InventoryManager.Item { resourcesItem = item };
-            DragHandler.ItemBeingDragged = icon;
-            PlayerLoop.RunFrame();
-            return icon;
+            TestHost.Carry(itemName, count);
+            GameHost.TakeOnCursor(itemName);
+            GameHost.PressKey(KeyCode.I);
         }
 
         [Fact]
@@ -73,11 +68,16 @@ namespace Game.Tests
             ClickObject("Lever");
             Assert.True(IsOpen("DoorLever"));
 
-            Carry("IronKey", 2);
+            Carry("IronKey", 10);
             ClickObject("KeyHole");
             Assert.True(IsOpen("DoorKeyHole"));
-            Assert.Equal(1, DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem.currentStackable);
-            DragHandler.ItemBeingDragged = null;
+            // The rest of the stack stays on the cursor, and the player puts it back in the backpack.
+            Assert.Equal(9, DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem.currentStackable);
+            Assert.Empty(SerializationManager.Instance.itemsDroppedList);
+            GameHost.PressKey(KeyCode.I);
+            GameHost.PointerClick(GameHost.MainWindowPanel("Inventory").Cast<Transform>().First(t => t.name == "BackPack").GetChild(0).GetChild(0).gameObject);
+            GameHost.PressKey(KeyCode.I);
+            Assert.Null(DragHandler.ItemBeingDragged);
 
             // Turned to the plate, on the tile to the left, the party drops a stone on it.
             WorldJobTests.Step(KeyCode.Q);
@@ -116,6 +116,7 @@ namespace Game.Tests
             Assert.True(TestHost.Find<KeyHole>().isLocked);
             Assert.False(IsOpen("DoorKeyHole"));
             Assert.Equal("GoldKey", DragHandler.ItemBeingDragged.name);
+            Assert.Empty(SerializationManager.Instance.itemsDroppedList);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

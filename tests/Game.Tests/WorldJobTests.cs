@@ -709,6 +709,7 @@ namespace Game.Tests
         public void ATorchIsTakenFromItsWallHolderOntoTheCursorPutBackAndBurnsInAHand()
         {
             TorchWall holder = GameHost.BuildTorchWall(new Vector3(4.5f, 1, 3), "TorchWallCells");
+            holder.transform.eulerAngles = new Vector3(0, 90, 0);
             GameHost.RunUntil(() => false, 5);
             Assert.True(holder.HasTorch);
 
@@ -724,6 +725,7 @@ namespace Game.Tests
             Assert.True(holder.HasTorch);
             Assert.Equal("Torch", TorchWallManager.Instance.DictOfTorchesOnHolders["TorchWallCells"].itemName);
             Assert.Null(DragHandler.ItemBeingDragged);
+            Assert.Empty(SerializationManager.Instance.itemsDroppedList);
             Assert.True(GameHost.Get<GameObject>(holder, "torchVFX").activeSelf);
 
             // Taken again and put straight into the portrait's hand, the inventory closed: it burns.
