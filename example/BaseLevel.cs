@@ -265,6 +265,12 @@ public static partial class GameHost
         Set(description, "npcImage", Add<Image>("Picture", npcInformation.transform));
         // [UIShowFireCampButton → ShowFireCampRestButton shows it by the selected camp: UIFireCampButtons rests there]
         Set(Add<Button>("FireCampRestButton", Get<CanvasGroup>(canvasManager, "myFireCampRestCanvas").transform).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
+        // [UICanvasManager.SetItemUIInfoOnScreen: an item taken on the cursor, DragHandler, LootGrab, UICharacterInGame]
+        // the on-screen name of the item on the cursor [UINameInfoItem: its text, its count kept up, shown by its canvas
+        // group while the item is held]
+        var nameInfo = Ui("NameInfoItem", mainCanvas.transform).AddComponent<UINameInfoItem>();
+        Set(nameInfo, "nameInfoItemText", nameInfo.gameObject.AddComponent<TextMeshProUGUI>());
+        Set(nameInfo, "canvasGroup", nameInfo.GetComponent<CanvasGroup>()).GetComponent<CanvasGroup>().alpha = 0;
         return mainCanvas;
     }
 

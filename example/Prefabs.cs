@@ -237,6 +237,32 @@ public static partial class GameHost
         return prefab;
     }
 
+    // [UIToolTip.DisplayTooltip: an item's icon hands its item to the card, and InstantiateComparisonToolTip a copy a
+    // same-type item equipped, IsEquippedSection] an item's tooltip with its card [UIToolTipItemSet.Start: the title
+    // (the tooltip's text), the description, the image, the equipped mark and the attribute titles it shows, and the
+    // lines of armour, damage, cooldown, durability, properties and weight it adds to its content, each a copy of a
+    // plain line].
+    static GameObject ItemTooltipPrefab()
+    {
+        var prefab = TooltipPrefab();
+        var card = prefab.AddComponent<UIToolTipItemSet>();
+        Set(card, "titleText", prefab.GetComponentInChildren<TextMeshProUGUI>());
+        Set(card, "imageSkill", Add<Image>("Image", prefab.transform));
+        foreach (var title in new[] { "equippedSection", "itemAttributeTitle", "requirementTitle" })
+        {
+            var go = Add<TextMeshProUGUI>(title, prefab.transform).gameObject;
+            go.SetActive(false);
+            Set(card, title, go);
+        }
+        var content = Ui("Content", prefab.transform);
+        Set(card, "contentGroup", content);
+        Set(card, "contentText", Add<TextMeshProUGUI>("Description", content.transform));
+        var line = PlayerLoop.CreatePrefab("TooltipLine");
+        line.AddComponent<TextMeshProUGUI>();
+        foreach (var field in new[] { "propertyTitle", "propertyText", "attributeText", "weightText" }) Set(card, field, line);
+        return prefab;
+    }
+
     // ---- the party portraits ----
 
     // [UICharacterInGamePosition.CreateCharacter] one slot: the portrait [UICharacterInGame: its button and
@@ -568,7 +594,7 @@ public static partial class GameHost
         prefab.AddComponent<DragHandler>();
         Set(prefab.AddComponent<UISetImageBackground>(), "backgroundImage", Add<Image>("Background", prefab.transform));
         Add<TextMeshProUGUI>("Count", prefab.transform);
-        prefab.AddComponent<UIToolTip>();
+        Set(prefab.AddComponent<UIToolTip>(), "toolTip", ItemTooltipPrefab());
         prefab.AddComponent<Dravivan.Player.Throw>().enabled = false;
         prefab.AddComponent<UISetSlotIndex>();
         Add<UICraftingManualSlotIndex>("SlotIndex", prefab.transform);
@@ -625,6 +651,8 @@ public static partial class GameHost
         toss.projectileTemplate = worldItem;
         toss.enabled = false;
         Add<TextMeshProUGUI>("Count", prefab.transform);
+        // [UIToolTip: hovering the icon shows its item's card, and the cards of the same-type items equipped]
+        Set(prefab.AddComponent<UIToolTip>(), "toolTip", ItemTooltipPrefab());
         return prefab;
     }
 
