@@ -278,7 +278,9 @@ public static partial class GameHost
         // the on-screen name of the item on the cursor [UINameInfoItem: its text, its count kept up, shown by its canvas
         // group while the item is held]
         var nameInfo = Ui("NameInfoItem", mainCanvas.transform).AddComponent<UINameInfoItem>();
-        Set(nameInfo, "nameInfoItemText", nameInfo.gameObject.AddComponent<TextMeshProUGUI>());
+        var nameText = nameInfo.gameObject.AddComponent<TextMeshProUGUI>();
+        nameText.raycastTarget = false; // a caption over the view takes no pointer
+        Set(nameInfo, "nameInfoItemText", nameText);
         Set(nameInfo, "canvasGroup", nameInfo.GetComponent<CanvasGroup>()).GetComponent<CanvasGroup>().alpha = 0;
         return mainCanvas;
     }
@@ -1513,12 +1515,13 @@ public static partial class GameHost
         var icon = Resources.Load<GameObject>("InventorySlotIconFromGround");
         // [DragHandler.OnPointerClick: an icon in a hand slot is refused while that hand is busy]
         Add<UICharacterBusyHandManager>("UICharacterBusyHandManager");
-        ItemSlots("BackPack", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.BackPack, 12).ToArray());
-        ItemSlots("Pockets", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Pockets, 4).ToArray());
-        ItemSlots("Equipment", inventory, icon, false, InventoryManager.InventorySection.Helmet, InventoryManager.InventorySection.Necklace,
+        // The equipment above the character's stats, the backpack and the pockets below them
+        Place(ItemSlots("BackPack", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.BackPack, 12).ToArray()).gameObject, 0, -150);
+        Place(ItemSlots("Pockets", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Pockets, 4).ToArray()).gameObject, 0, -350);
+        Place(ItemSlots("Equipment", inventory, icon, false, InventoryManager.InventorySection.Helmet, InventoryManager.InventorySection.Necklace,
             InventoryManager.InventorySection.LeftHand, InventoryManager.InventorySection.Chest, InventoryManager.InventorySection.Bracers,
             InventoryManager.InventorySection.Gloves, InventoryManager.InventorySection.Ring, InventoryManager.InventorySection.RightHand,
-            InventoryManager.InventorySection.Trousers, InventoryManager.InventorySection.Boots);
+            InventoryManager.InventorySection.Trousers, InventoryManager.InventorySection.Boots).gameObject, 0, 250);
     }
 
     // A grid of item slots, one a section given: each cell tagged InventorySlotIcon (its sibling index is the slot's
@@ -1535,6 +1538,7 @@ public static partial class GameHost
         for (int i = 0; i < sections.Length; i++)
         {
             var cell = Ui("Cell" + i, grid.transform);
+            Place(cell, -250 + 100 * (i % 6), -100 * (i / 6)); // rows of six
             cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
             var slot = Ui("Slot", cell.transform);
             slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);

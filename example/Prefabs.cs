@@ -245,8 +245,9 @@ public static partial class GameHost
     static GameObject ItemTooltipPrefab()
     {
         var prefab = TooltipPrefab();
+        prefab.AddComponent<CanvasGroup>().blocksRaycasts = false; // shown over the icon, it takes no pointer
         var card = prefab.AddComponent<UIToolTipItemSet>();
-        Set(card, "titleText", prefab.GetComponentInChildren<TextMeshProUGUI>());
+        Set(card, "titleText", prefab.GetComponentInChildren<TextMeshProUGUI>(true));
         Set(card, "imageSkill", Add<Image>("Image", prefab.transform));
         foreach (var title in new[] { "equippedSection", "itemAttributeTitle", "requirementTitle" })
         {

@@ -158,6 +158,31 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The item cards shown on the main canvas: each one's equipped mark, then its title, description and lines (their
+        // colour tags left out).
+        static string[] Cards() => UICanvasManager.instance.GetComponentsInChildren<UIToolTipItemSet>().Select(c =>
+            (GameHost.Get<GameObject>(c, "equippedSection").activeSelf ? "(equipped) " : "") + string.Join("|", c.GetComponentsInChildren<TextMeshProUGUI>()
+                .Where(t => !string.IsNullOrEmpty(t.text)).Select(t => System.Text.RegularExpressions.Regex.Replace(t.text, "<.*?>", "")))).ToArray();
+
+        [Fact]
+        public void HoveringABackpackItemShowsItsCardAndTheCardOfTheSameTypeItemEquipped()
+        {
+            TestHost.Carry("ShortSword");
+            TestHost.Carry("Sword");
+            GameHost.PressKey(KeyCode.I);
+            Click("BackPack", 1, Button.Right);
+
+            GameHost.MoveMouseTo((RectTransform)Slots("BackPack").GetChild(0).GetComponentInChildren<DragHandler>().transform);
+            GameHost.RunUntil(() => false, 3);
+
+            // The short sword's damage is compared with the equipped sword's, whose card is marked equipped.
+            Assert.Equal(new[] { "Short sword|A short blade for quick strikes.|Damage: 2-5 (8-15)|Cooldown: 1s|Durability: 50/50|Weight: 3kg",
+                "(equipped) Sword|A plain soldier's sword.|Damage: 10-20|Cooldown: 1s|Durability: 100/100|Weight: 3kg" }, Cards());
+            GameHost.MoveMouseAway();
+            Assert.Empty(Cards());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 2. items used from the hands ----
 
         [Fact]

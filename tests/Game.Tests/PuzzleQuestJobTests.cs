@@ -71,8 +71,10 @@ namespace Game.Tests
             Carry("IronKey", 10);
             ClickObject("KeyHole");
             Assert.True(IsOpen("DoorKeyHole"));
-            // The rest of the stack stays on the cursor, and the player puts it back in the backpack.
+            // The rest of the stack stays on the cursor, named on the screen with its count, and the player puts it back in
+            // the backpack.
             Assert.Equal(9, DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem.currentStackable);
+            Assert.Equal("Iron key (9)", TestHost.Find<UINameInfoItem>().GetComponent<TextMeshProUGUI>().text);
             Assert.Empty(SerializationManager.Instance.itemsDroppedList);
             GameHost.PressKey(KeyCode.I);
             GameHost.PointerClick(GameHost.MainWindowPanel("Inventory").Cast<Transform>().First(t => t.name == "BackPack").GetChild(0).GetChild(0).gameObject);
