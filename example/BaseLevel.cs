@@ -277,6 +277,14 @@ public static partial class GameHost
         Set(description, "npcImage", Add<Image>("Picture", npcInformation.transform));
         // [UIShowFireCampButton → ShowFireCampRestButton shows it by the selected camp: UIFireCampButtons rests there]
         Set(Add<Button>("FireCampRestButton", Get<CanvasGroup>(canvasManager, "myFireCampRestCanvas").transform).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
+        // [UICanvasManager.SetItemUIInfoOnScreen: an item taken on the cursor, DragHandler, LootGrab, UICharacterInGame]
+        // the on-screen name of the item on the cursor [UINameInfoItem: its text, its count kept up, shown by its canvas
+        // group while the item is held]
+        var nameInfo = Ui("NameInfoItem", mainCanvas.transform).AddComponent<UINameInfoItem>();
+        var nameText = nameInfo.gameObject.AddComponent<TextMeshProUGUI>();
+        nameText.raycastTarget = false; // a caption over the view takes no pointer
+        Set(nameInfo, "nameInfoItemText", nameText);
+        Set(nameInfo, "canvasGroup", nameInfo.GetComponent<CanvasGroup>()).GetComponent<CanvasGroup>().alpha = 0;
         return mainCanvas;
     }
 
@@ -1624,20 +1632,22 @@ public static partial class GameHost
         var icon = Resources.Load<GameObject>("InventorySlotIconFromGround");
         // [DragHandler.OnPointerClick: an icon in a hand slot is refused while that hand is busy]
         Add<UICharacterBusyHandManager>("UICharacterBusyHandManager");
-        ItemSlots("BackPack", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.BackPack, 12).ToArray());
-        ItemSlots("Pockets", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Pockets, 4).ToArray());
+        // The equipment above the character's stats, the backpack and the pockets below them, the quest items beside them
+        Place(ItemSlots("BackPack", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.BackPack, 12).ToArray()).gameObject, 0, -150);
+        Place(ItemSlots("Pockets", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Pockets, 4).ToArray()).gameObject, 0, -350);
         // [UIPlayerInventoryQuest] the character player's quest items, a slot each of PlayerAttributes.maxQuestSlots, one
         // more cloned from its cell prefab when they are all taken
         var quests = ItemSlots("Quests", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Quests, 8).ToArray()).gameObject.AddComponent<UIPlayerInventoryQuest>();
+        Place(quests.gameObject, 650, -150);
         var questCell = PlayerLoop.CreatePrefab("QuestSlot");
         questCell.AddComponent<RectTransform>();
         CellSlot(questCell).inventorySection = InventoryManager.InventorySection.Quests;
         Set(quests, "inventorySlot", questCell);
         Set(quests, "inventoryParent", quests.transform);
-        ItemSlots("Equipment", inventory, icon, false, InventoryManager.InventorySection.Helmet, InventoryManager.InventorySection.Necklace,
+        Place(ItemSlots("Equipment", inventory, icon, false, InventoryManager.InventorySection.Helmet, InventoryManager.InventorySection.Necklace,
             InventoryManager.InventorySection.LeftHand, InventoryManager.InventorySection.Chest, InventoryManager.InventorySection.Bracers,
             InventoryManager.InventorySection.Gloves, InventoryManager.InventorySection.Ring, InventoryManager.InventorySection.RightHand,
-            InventoryManager.InventorySection.Trousers, InventoryManager.InventorySection.Boots);
+            InventoryManager.InventorySection.Trousers, InventoryManager.InventorySection.Boots).gameObject, 0, 250);
     }
 
     // A grid of item slots, one a section given: each cell tagged InventorySlotIcon (its sibling index is the slot's
@@ -1653,7 +1663,9 @@ public static partial class GameHost
         Set(panel, "iconSlotInstance", icon);
         for (int i = 0; i < sections.Length; i++)
         {
-            var itemSlot = CellSlot(Ui("Cell" + i, grid.transform));
+            var cell = Ui("Cell" + i, grid.transform);
+            Place(cell, -250 + 100 * (i % 6), -100 * (i / 6)); // rows of six
+            var itemSlot = CellSlot(cell);
             var slot = itemSlot.gameObject;
             itemSlot.inventorySection = itemSlot.inventorySectionPickedUp = sections[i];
             if (!oneSection) slot.AddComponent<UISetSlotIndex>().SlotIndex = i;
@@ -1806,8 +1818,9 @@ public static partial class GameHost
     // A bow's shot [UICharacterInGameUpdate.ThrowItem: the portrait shoots its projectile prefab, the world item
     // (BuildItems), which shows the arrow's mesh, LootRandomInstantiate.SpawnItem: AssetsManager's mesh items by class
     // and name] the arrow's blank mesh: its ProjectileOwner [AssignOwner waits for it] on the Projectiles-tagged trigger
-    // that reaches the creature [CreatureHP.SetProjectileDamages]; the Stone's, thrown from the hand the same way. A
-    // bomb's [AssignOwner, Throw.BombSetupDelay: BombBehavior.EnableBehavior gives its owner the item's spell; on its
+    // that reaches the creature [CreatureHP.SetProjectileDamages], which is the model's click and landing too
+    // [TriggerCallParent, as LootRandomInstantiate.SpawnItem reads it on the model]; the Stone's, thrown from the hand the
+    // same way. A bomb's [AssignOwner, Throw.BombSetupDelay: BombBehavior.EnableBehavior gives its owner the item's spell; on its
     // first contact it leaves its explosion and is gone] and a magic arrow's [ArrowBehavior: its spell, its effect while
     // it flies, its explosion where it lands, then a wooden arrow lying there, WoodenArrow's mesh], with blank effects.
     static void BuildArrows()

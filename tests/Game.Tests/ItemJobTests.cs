@@ -158,6 +158,31 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The item cards shown on the main canvas: each one's equipped mark, then its title, description and lines (their
+        // colour tags left out).
+        static string[] Cards() => UICanvasManager.instance.GetComponentsInChildren<UIToolTipItemSet>().Select(c =>
+            (GameHost.Get<GameObject>(c, "equippedSection").activeSelf ? "(equipped) " : "") + string.Join("|", c.GetComponentsInChildren<TextMeshProUGUI>()
+                .Where(t => !string.IsNullOrEmpty(t.text)).Select(t => System.Text.RegularExpressions.Regex.Replace(t.text, "<.*?>", "")))).ToArray();
+
+        [Fact]
+        public void HoveringABackpackItemShowsItsCardAndTheCardOfTheSameTypeItemEquipped()
+        {
+            TestHost.Carry("ShortSword");
+            TestHost.Carry("Sword");
+            GameHost.PressKey(KeyCode.I);
+            Click("BackPack", 1, Button.Right);
+
+            GameHost.MoveMouseTo((RectTransform)Slots("BackPack").GetChild(0).GetComponentInChildren<DragHandler>().transform);
+            GameHost.RunUntil(() => false, 3);
+
+            // The short sword's damage is compared with the equipped sword's, whose card is marked equipped.
+            Assert.Equal(new[] { "Short sword|A short blade for quick strikes.|Damage: 2-5 (8-15)|Cooldown: 1s|Durability: 50/50|Weight: 3kg",
+                "(equipped) Sword|A plain soldier's sword.|Damage: 10-20|Cooldown: 1s|Durability: 100/100|Weight: 3kg" }, Cards());
+            GameHost.MoveMouseAway();
+            Assert.Empty(Cards());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 2. items used from the hands ----
 
         [Fact]
@@ -291,26 +316,32 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AStoneThrownFromTheHandLandsAndOneThrownOffTheMapComesBackToTheSpawnPoint()
+        public void AStoneThrownFromTheHandLandsAndOneThrownOffTheMapComesBackToTheSpawnPointWhereItIsPickedUp()
         {
             TestHost.Carry("Stone", 2);
             GameHost.PutInHand("Stone", true);
 
-            // Thrown from the hand's hotkey at a wall across the row, the stone falls on the tile before it.
-            GameHost.BuildWall(new Vector3(10.5f, 0, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+            // Thrown from the hand's hotkey down the row, the stone meets the cells' wall and falls on the last tile.
             GameHost.PressKey(KeyCode.Alpha2);
-            LootRandomInstantiate stone = WorldItem("Stone");
-            Assert.True(GameHost.RunUntil(() => stone.transform.position.y == 0, 600));
-            LiesOn(stone, new Vector3(9, 0, 3), 1.5f);
+            LootRandomInstantiate first = WorldItem("Stone");
+            Assert.True(GameHost.RunUntil(() => first.transform.position.y == 0, 600));
+            LiesOn(first, new Vector3(12, 0, 3), 1.5f);
 
             // A tile ahead, turned to where no floor is, the second falls off the map: it is put back at the spawn point.
             WorldJobTests.Step(KeyCode.W);
             WorldJobTests.Step(KeyCode.E);
             GameHost.RunUntil(() => false, 62);
             GameHost.PressKey(KeyCode.Alpha2);
-            stone = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).First(d => d.name == "Stone" && d != stone);
+            LootRandomInstantiate stone = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).First(d => d.name == "Stone" && d != first);
             Assert.True(GameHost.RunUntil(() => stone.transform.position.y == 0, 1200));
             LiesOn(stone, Stand, 0.5f);
+
+            // Turned to it, the player clicks it up.
+            WorldJobTests.Step(KeyCode.E);
+            ClickOn(stone);
+            Assert.Equal("Stone", DragHandler.ItemBeingDragged.name);
+            Assert.True(stone == null);
+            Assert.Equal(new[] { "Stonex1" }, Dropped());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
