@@ -744,29 +744,171 @@ public static partial class GameHost
         }
     }
 
-    // The main window's skills panel (K): a slot per shipped skill [UISetCurrentSkill, named after its skill:
-    // the upgrade button, the level texts in their holders, the locked icon, the upgrade marker, the arrow,
-    // its CanvasGroup], the Validate and Cancel buttons [UISkillValidation.ValidateSkills / CancelSkills, as
-    // the inspector wires them; its button interactable while points are pending]; [UISetCurrentSkill.
-    // SetSkillLevel writes the level only with UIColorTemplate: BuildUiBasics].
+    // The main window's skills panel (K), which its canvas's UICanvasCallBack fills as the inspector wires it:
+    // [UICreateSkills: a title, then a category title a skill category (UIToggleSkillCategory: its name, the class's
+    // cost and the button that folds its list) with its list (UISetCategorySkill, named after its category: an entry a
+    // skill of the class, UIAssignSkillTemplate), regrouped on a selection or profession change; UISkillsPanelActivator
+    // builds them once the warm-up turns the panel on, UIResetSkills clears them on a load (PlayerActivation)], the
+    // points left [UIRemainingSkillPoints], the Validate and Cancel buttons [UISkillValidation.ValidateSkills /
+    // CancelSkills, as the inspector wires them; its button interactable while points are pending], the traits
+    // (BuildSkillTraits) and the toggle of the panel's helper tooltips [TooltipHelper: the category titles' UIToolTip].
     static void BuildSkillsPanel()
     {
-        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).skills.transform;
-        foreach (var skill in Resources.LoadAll<SkillsSO>("Skills"))
-        {
-            var slot = Ui(skill.myItem.skillName, panel).AddComponent<UISetCurrentSkill>();
-            slot.MySkill = skill.myItem;
-            Set(slot, "UpgradeButton", Ui("Upgrade", slot.transform).AddComponent<Button>());
-            Set(slot, "skillLevel", Ui("Level", Ui("LevelHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
-            Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
-            Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
-            foreach (var field in new[] { "lockedIcon", "updateSkill", "arrow" }) Set(slot, field, Ui(field, slot.transform));
-        }
+        var panel = MainWindowPanel("Skills");
+        var shown = CanvasCallBack(panel);
+        var list = Ui("SkillList", panel);
+        var skills = list.AddComponent<UICreateSkills>();
+        Set(skills, "RectTransform", list.GetComponent<RectTransform>());
+        shown.CanvasIsEnabled.AddListener(skills.EnableCanvas);
+        shown.CanvasIsDisabled.AddListener(skills.DisableCanvas);
+        var title = PlayerLoop.CreatePrefab("SkillTitle");
+        Localized("Title", title.transform).text = "Skills";
+        Set(skills, "skillTitle", title);
+        Set(skills, "spacer", PlayerLoop.CreatePrefab("Spacer"));
+        Set(skills, "skillCategoryTitle", SkillCategory(SkillTooltipPrefab()));
+        var traits = BuildSkillTraits(list, shown);
+        var reset = list.AddComponent<UIResetSkills>();
+        Set(reset, "uICreateSkills", skills);
+        Set(reset, "uICreateTraits", traits);
+        var activator = list.AddComponent<UISkillsPanelActivator>();
+        Set(activator, "uICreateSkills", skills);
+        Set(activator, "uICreateTraits", traits);
+
+        var points = Ui("SkillPoints", panel).AddComponent<UIRemainingSkillPoints>();
+        Set(points, "skillPointsText", Add<TextMeshProUGUI>("Value", points.transform));
         var validation = Ui("Validate", panel).AddComponent<UISkillValidation>();
         var validate = validation.gameObject.AddComponent<Button>();
         Set(validation, "myButton", validate);
         validate.onClick.AddListener(validation.ValidateSkills);
         Add<Button>("Cancel", panel).onClick.AddListener(validation.CancelSkills);
+        var helper = Ui("TooltipHelper", panel).AddComponent<Toggle>();
+        helper.isOn = true;
+        Set(helper.gameObject.AddComponent<TooltipHelper>(), "myPanel", UIPanelType.PanelType.Skills);
+    }
+
+    /// <summary>The panel's UICanvasCallBack, which UIMainWindow calls when its canvas shows or hides (one a panel:
+    /// the builders of its contents share it).</summary>
+    static UICanvasCallBack CanvasCallBack(Transform panel)
+    {
+        return panel.TryGetComponent(out UICanvasCallBack callBack) ? callBack : panel.gameObject.AddComponent<UICanvasCallBack>();
+    }
+
+    // A skill category's title [UIToggleSkillCategory: its name (the object's, a term), the cost's label and value, the
+    // button and image that fold its list, their blank sprites; UIToolTip: the panel's helper tooltip on the category's
+    // cost] and the list it clones beside itself [UISetCategorySkill: its first entry in place, the entry prefab cloned
+    // for the others].
+    static GameObject SkillCategory(GameObject skillTooltip)
+    {
+        var title = PlayerLoop.CreatePrefab("SkillCategory");
+        title.AddComponent<RectTransform>();
+        var toggle = title.AddComponent<UIToggleSkillCategory>();
+        Set(toggle, "title", Localized("Title", title.transform));
+        var cost = Localized("Cost", title.transform);
+        cost.text = "SkillCost";
+        Set(toggle, "costText", cost);
+        Set(toggle, "costValue", Add<TextMeshProUGUI>("CostValue", title.transform));
+        Set(toggle, "expandableButton", title.AddComponent<Button>());
+        Set(toggle, "buttonImage", title.AddComponent<Image>());
+        BlankArt(toggle);
+        var help = title.AddComponent<UIToolTip>();
+        Set(help, "toolTip", TooltipPrefab());
+        Set(help, "isResourceItem", false);
+        Set(help, "isSkillTitle", true);
+        Set(help, "isTooltipHelper", true);
+        Set(help, "myPanel", UIPanelType.PanelType.Skills);
+        var list = PlayerLoop.CreatePrefab("SkillCategoryList");
+        list.AddComponent<RectTransform>();
+        var category = list.AddComponent<UISetCategorySkill>();
+        Set(category, "skillTemplate", SkillEntry(null, skillTooltip));
+        Set(category, "availableSkill", SkillEntry(list.transform, skillTooltip));
+        Set(toggle, "toggleCategory", list);
+        return title;
+    }
+
+    // A skill's entry [UIAssignSkillTemplate: its name (a term) and its slot, named after the skill] and the slot
+    // [UISetCurrentSkill: the upgrade button, the level texts in their holders, the image, the locked icon, the upgrade
+    // marker, the arrow, its CanvasGroup; UIToolTip: hovering shows the skill's tooltip]: the entry prefab (no parent) or
+    // the list's first entry.
+    static GameObject SkillEntry(Transform parent, GameObject tooltip)
+    {
+        var entry = parent == null ? PlayerLoop.CreatePrefab("SkillEntry") : Child("SkillEntry", parent);
+        entry.AddComponent<RectTransform>();
+        var template = entry.AddComponent<UIAssignSkillTemplate>();
+        Set(template, "skillTitle", Localized("Title", entry.transform));
+        var slot = Ui("Skill", entry.transform).AddComponent<UISetCurrentSkill>();
+        Set(template, "skill", slot.gameObject);
+        Set(slot, "UpgradeButton", Ui("Upgrade", slot.transform).AddComponent<Button>());
+        Set(slot, "skillLevel", Ui("Level", Ui("LevelHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+        Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+        Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
+        foreach (var field in new[] { "lockedIcon", "updateSkill", "arrow" }) Set(slot, field, Ui(field, slot.transform));
+        var hover = slot.gameObject.AddComponent<UIToolTip>();
+        Set(hover, "toolTip", tooltip);
+        Set(hover, "isResourceItem", false);
+        Set(hover, "isSkillItem", true);
+        return entry;
+    }
+
+    // [UIToolTip on a skill's slot clones it named after the skill and writes the skill's name in its first text;
+    // UIToolTipSkillSet: the description with its bonuses, the skill's image, the max level and each unlock condition]
+    // the skill tooltip.
+    static GameObject SkillTooltipPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("SkillTooltip");
+        prefab.AddComponent<RectTransform>();
+        var set = prefab.AddComponent<UIToolTipSkillSet>();
+        Set(set, "titleText", Add<TextMeshProUGUI>("Title", prefab.transform));
+        Set(set, "contentText", Add<TextMeshProUGUI>("Description", prefab.transform));
+        Set(set, "imageSkill", Add<Image>("Image", prefab.transform));
+        var max = Ui("MaxLevel", prefab.transform);
+        Set(set, "maxLevels", max);
+        var label = Localized("Label", max.transform);
+        label.text = "MaxLevel";
+        Set(set, "maxLevelsText", label);
+        Set(set, "maxLevelsValue", Add<TextMeshProUGUI>("Value", max.transform));
+        var requirement = Ui("Requirement", prefab.transform);
+        Set(set, "requirement", requirement);
+        var condition = Add<TextMeshProUGUI>("Condition", requirement.transform);
+        condition.text = Get<string>(set, "defaultStringReplacement");
+        Set(set, "prequerisiteText", condition);
+        return prefab;
+    }
+
+    // The traits at the bottom of the skills panel, on the same list [UICreateTraits, its canvas's callback as the
+    // inspector wires it: clones the traits' title (UITraitTitle: the no-trait message while the character has none)
+    // and their category's button (UIToggleTraitCategory: its label, blank sprites; its Start clones beside it the list
+    // it folds, UISetCategoryTrait: a row a trait under the traits or the afflictions, shown when the selected
+    // character has it)].
+    static UICreateTraits BuildSkillTraits(GameObject list, UICanvasCallBack shown)
+    {
+        var traits = list.AddComponent<UICreateTraits>();
+        shown.CanvasIsEnabled.AddListener(traits.EnableCanvas);
+        shown.CanvasIsDisabled.AddListener(traits.DisableCanvas);
+        var title = PlayerLoop.CreatePrefab("TraitsTitle");
+        title.AddComponent<RectTransform>();
+        var noTrait = Localized("NoTrait", title.transform);
+        noTrait.text = "Traits/NoTrait";
+        Set(title.AddComponent<UITraitTitle>(), "traitMessageNoTrait", noTrait.gameObject);
+        var category = PlayerLoop.CreatePrefab("TraitsCategory");
+        category.AddComponent<RectTransform>();
+        Localized("Title", category.transform).text = "Traits";
+        var toggle = category.AddComponent<UIToggleTraitCategory>();
+        Set(toggle, "expandableButton", category.AddComponent<Button>());
+        Set(toggle, "buttonImage", category.AddComponent<Image>());
+        BlankArt(toggle);
+        var traitList = PlayerLoop.CreatePrefab("TraitsList");
+        traitList.AddComponent<RectTransform>();
+        var rows = traitList.AddComponent<UISetCategoryTrait>();
+        Set(rows, "positiveTraits", Ui("Traits", traitList.transform).transform);
+        Set(rows, "negativeTraits", Ui("Afflictions", traitList.transform).transform);
+        var row = PlayerLoop.CreatePrefab("Trait");
+        row.AddComponent<RectTransform>();
+        Add<TextMeshProUGUI>("Name", row.transform);
+        Set(rows, "traitTemplate", row);
+        Set(toggle, "toggleCategory", traitList);
+        Set(traits, "traitsTitle", title);
+        Set(traits, "traitsCategoryTitle", category);
+        return traits;
     }
 
     // [UICharacterInGamePosition.SceneIsLoaded: on a level load, one slot a team member and an empty slot
