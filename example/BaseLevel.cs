@@ -62,8 +62,11 @@ public static partial class GameHost
         BuildArrows();
         BuildInventoryPanel();
         BuildCharacterStats();
+        BuildCharacterVitals();
         BuildSpellBook();
         BuildBankPanel();
+        BuildCharactersPanel();
+        BuildPanelTutorials();
         BuildDeathAndResurrection();
         BuildCompanionBarks(party);
         BuildPartyTorch(party);
@@ -1655,6 +1658,98 @@ public static partial class GameHost
         grid.SetActive(true);
     }
 
+    // The Characters panel (N) [UICharactersInWorld: an entry a companion found and left at a camp or a village, or
+    // dead, cloned from its entry prefab (UICharacterInWorldAssignPlayer: the name, class, level, place, camp and
+    // portrait; a click selects the companion, UIEnableOutlineOnButton outlines it), rebuilt on each group change; the
+    // message in its place while none is listed; the selector (UICharacterIconCreation) found under the main canvas]; on
+    // the crafting panel [UICraftingNPCRemote, on its canvas's callback as the inspector wires it: with a companion
+    // outside the team selected, the recipe list is locked, the Craft and Clear buttons hidden and a notice shown].
+    static void BuildCharactersPanel()
+    {
+        var characters = MainWindowPanel("Characters");
+        var list = Ui("CharacterList", characters).AddComponent<UICharactersInWorld>();
+        var none = Localized("NoCharacter", characters);
+        none.text = "NoCharacterInWorld";
+        Set(list, "defaultText", none.gameObject);
+        var entry = PlayerLoop.CreatePrefab("CharacterInWorld");
+        entry.AddComponent<RectTransform>();
+        var character = entry.AddComponent<UICharacterInWorldAssignPlayer>();
+        foreach (var field in new[] { "characterName", "characterProfession", "characterLocation", "CharacterCampLocation", "characterLevel" })
+            Set(character, field, Add<TextMeshProUGUI>(field, entry.transform));
+        Set(character, "characterImage", entry.AddComponent<Image>());
+        Set(character, "uIEnableOutlineOnButton", entry.AddComponent<UIEnableOutlineOnButton>());
+        Set(list, "characterPrefab", entry);
+
+        var crafting = MainWindowPanel("Crafting");
+        var remote = crafting.gameObject.AddComponent<UICraftingNPCRemote>();
+        var notice = Localized("RemoteCharacter", crafting);
+        notice.text = "CraftingRemoteCharacter";
+        var noticeGroup = notice.gameObject.AddComponent<CanvasGroup>();
+        noticeGroup.alpha = 0;
+        noticeGroup.blocksRaycasts = false;
+        var creation = crafting.GetComponentInChildren<UICraftingItemCreation>(true);
+        Set(remote, "canvasGroupsToDisable", new List<CanvasGroup> { crafting.GetComponentInChildren<UICraftingTabManager>(true).GetComponent<CanvasGroup>() });
+        Set(remote, "canvasGroupsToHide", new List<CanvasGroup> { Get<Button>(creation, "myCraftingButton").GetComponent<CanvasGroup>(), Get<Button>(creation, "myClearButton").GetComponent<CanvasGroup>() });
+        Set(remote, "canvasGroupsToEnable", new List<CanvasGroup> { noticeGroup });
+        PlayerLoop.AddPersistentListener(CanvasCallBack(crafting).CanvasIsEnabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), true);
+        PlayerLoop.AddPersistentListener(CanvasCallBack(crafting).CanvasIsDisabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), false);
+    }
+
+    // Each panel's tutorial, shown the first time it opens [UIShowTutorialOnEnable: a panel of the window shows its own
+    // from its canvas's callback and closes it when hidden, as the inspector wires them; the Bank and Characters panels
+    // when shown and hidden; the crafting one once a recipe is known]; the spells panel's [UIShowTutorialSpellRune, on its
+    // canvas's callback: once the selected character has found runes, its SpellRuneFound shows the spells' and the
+    // runes' tutorial]; the window's help "?" [UIShowTutorialOnEvent: a left click shows the tutorial of the window's
+    // tabs, a right click closes it]; the sections they name, in TutorialManager's list.
+    static void BuildPanelTutorials()
+    {
+        var window = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include);
+        foreach (var (panel, section) in new[] { (window.skills, TutorialManager.TutorialSection.Skills), (window.questLog, TutorialManager.TutorialSection.QuestLog),
+                     (window.journal, TutorialManager.TutorialSection.Journal) })
+        {
+            PanelTutorial(panel, CanvasCallBack(panel.transform).CanvasIsEnabled, section);
+        }
+        Set(PanelTutorial(window.crafting, CanvasCallBack(window.crafting.transform).CanvasIsEnabled, TutorialManager.TutorialSection.CraftingRecipeList,
+            TutorialManager.TutorialSection.CraftingResult, TutorialManager.TutorialSection.CraftingInventory), "isTutorialForRecipe", true);
+        PanelTutorial(window.bank, null, TutorialManager.TutorialSection.Bank);
+        PanelTutorial(window.characters, null, TutorialManager.TutorialSection.NPCCharacters);
+        var runes = window.spells.AddComponent<UIShowTutorialSpellRune>();
+        PanelTutorial(window.spells, runes.SpellRuneFound, TutorialManager.TutorialSection.Spells, TutorialManager.TutorialSection.AccessingRunes);
+        var shown = CanvasCallBack(window.spells.transform);
+        PlayerLoop.AddPersistentListener(shown.CanvasIsEnabled, runes, nameof(UIShowTutorialSpellRune.EnableTutorial));
+        PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, runes, nameof(UIShowTutorialSpellRune.DisableTutorial));
+
+        var help = Ui("Help", window.windowPanel.transform);
+        help.AddComponent<Image>();
+        var onEvent = help.AddComponent<UIShowTutorialOnEvent>();
+        TutorialSections(onEvent.tutorialToDisplay, TutorialManager.TutorialSection.PlayerCategoryMenus);
+        PlayerLoop.AddPersistentListener(onEvent.OnLeftClick, onEvent, nameof(UIShowTutorialOnEvent.ShowTutorialEvent));
+        PlayerLoop.AddPersistentListener(onEvent.OnRightClick, onEvent, nameof(UIShowTutorialOnEvent.CloseTutorialEvent));
+    }
+
+    // [UIShowTutorialOnEnable] a panel's tutorial: shown when the panel is, or on the event given (linked to its canvas,
+    // whose callback then closes it when the panel hides).
+    static UIShowTutorialOnEnable PanelTutorial(GameObject panel, UnityEngine.Events.UnityEvent showOn, params TutorialManager.TutorialSection[] sections)
+    {
+        var tutorial = panel.AddComponent<UIShowTutorialOnEnable>();
+        TutorialSections(tutorial.tutorialToDisplay, sections);
+        Set(tutorial, "isLinkedToCanvas", showOn != null);
+        if (showOn != null)
+        {
+            PlayerLoop.AddPersistentListener(showOn, tutorial, nameof(UIShowTutorialOnEnable.ShowTutorial));
+            PlayerLoop.AddPersistentListener(CanvasCallBack(panel.transform).CanvasIsDisabled, tutorial, nameof(UIShowTutorialOnEnable.CloseTutorial));
+        }
+        return tutorial;
+    }
+
+    // The sections a tutorial trigger shows, each also in TutorialManager's list of tutorials.
+    static void TutorialSections(List<TutorialManager.TutorialSection> trigger, params TutorialManager.TutorialSection[] sections)
+    {
+        trigger.AddRange(sections);
+        var known = Get<List<TutorialManager.Tutorials>>(Object.FindAnyObjectByType<TutorialManager>(), "myCurrentTutorials");
+        foreach (var section in sections) known.Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
+    }
+
     // [PlayerAllDeath: when the whole team is dead, the death screen (PlayerActivation's death canvas hides it again on
     // each load), the death voices, then the options]. The altar's revival and a second chance [ResurrectionManager,
     // FadeManager], the corpse's drop [ThrowManager, WaterManager: BuildItems] and its name [EnumStringManager:
@@ -1771,6 +1866,19 @@ public static partial class GameHost
         var shown = inventory.gameObject.AddComponent<UICanvasCallBack>();
         PlayerLoop.AddPersistentListener(shown.CanvasIsEnabled, stats, nameof(UICharacterStats.UpdateUIVisibilityState), true);
         PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, stats, nameof(UICharacterStats.UpdateUIVisibilityState), false);
+    }
+
+    // [UICharacterVitals: the selected character's name, class and level, and HP, MP and XP bars with their values,
+    // refreshed on a selection, the vitals, XP, stats, inventory and a reload, and when the inventory panel shows, as
+    // its canvas's UICanvasCallBack tells it (wired as the inspector wires it)] the vitals beside the stats.
+    static void BuildCharacterVitals()
+    {
+        var inventory = MainWindowPanel("Inventory");
+        var vitals = Ui("CharacterVitals", inventory).AddComponent<UICharacterVitals>();
+        foreach (var field in new[] { "characterName", "characterProfession", "characterLevel", "textHP", "textMP", "textXP" })
+            Set(vitals, field, Add<TextMeshProUGUI>(field, vitals.transform));
+        foreach (var field in new[] { "sliderHP", "sliderMP", "sliderXP" }) Set(vitals, field, Ui(field, vitals.transform).AddComponent<Slider>());
+        PlayerLoop.AddPersistentListener(CanvasCallBack(inventory).CanvasIsEnabled, vitals, nameof(UICharacterVitals.UpdateUIVisibilityState));
     }
 
     // The main window's spells panel (P): its canvas's UICanvasCallBack, wired as the inspector wires it, fills its

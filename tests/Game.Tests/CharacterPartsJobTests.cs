@@ -48,5 +48,97 @@ namespace Game.Tests
             Assert.Equal("1", points.text);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void TheTraitsChosenInTheCreatorShowInK()
+        {
+            Button startGame = GameHost.OpenCreator("Maelis");
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterTraitManager.Instance, "randomTraitButton")));
+            string[] chosen = UICharacterTraitManager.Instance.CharacterTraits.Select(t => t.traitName).OrderBy(n => n).ToArray();
+            Assert.True(GameHost.Click(startGame) && GameHost.WaitForLevel());
+
+            GameHost.PressKey(KeyCode.K);
+            UISetCategoryTrait traits = TestHost.Find<UISetCategoryTrait>();
+            Assert.Equal(chosen, traits.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).OrderBy(n => n));
+            Assert.Equal("Cyclops", GameHost.Get<Transform>(traits, "negativeTraits").GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.False(GameHost.Get<GameObject>(TestHost.Find<UITraitTitle>(), "traitMessageNoTrait").activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheInventoryShowsTheSelectedCharactersVitalsAndItsXPBarMovesWithXP()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.I);
+            UICharacterVitals vitals = TestHost.Find<UICharacterVitals>();
+            Slider xp = GameHost.Get<Slider>(vitals, "sliderXP");
+            Assert.Equal(("Maelis", "Ranger", "1"), (Text(vitals, "characterName"), Text(vitals, "characterProfession"), Text(vitals, "characterLevel")));
+            float before = xp.value;
+
+            TestHost.Console("XPAdd 10");
+            GameHost.RunUntil(() => false, 3);
+            Assert.Equal(before + 10, xp.value);
+            Assert.Equal($"{before + 10} / {xp.maxValue}", Text(vitals, "textXP"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ACompanionLeftAtACampIsListedInNAndAClickSelectsItWhoseCraftingIsLocked()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player bran = PartyJobTests.Recruit("Bran");
+            GameHost.PressKey(KeyCode.N);
+            GameObject none = GameHost.Get<GameObject>(TestHost.Find<UICharactersInWorld>(), "defaultText");
+            Assert.True(none.activeSelf);
+            GameHost.PressKey(KeyCode.N);
+            // The camp kit used from the right hand places the camp ahead; the companion selected is left there.
+            TestHost.Carry("FireCamp");
+            GameHost.PointerClick(GameHost.PutInHand("FireCamp", true).gameObject, PointerEventData.InputButton.Right);
+            GameHost.RunUntil(() => false, 3);
+            GameHost.PressKey(KeyCode.F2);
+            UICharacterInGame portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Select(c => c.uICharacterInGame).First(c => c != null && c.MyPlayer == bran);
+            GameHost.PointerClick(portrait.gameObject, PointerEventData.InputButton.Right);
+            PlayerLoop.RunFrame();
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
+            GameHost.Wait(1f);
+
+            GameHost.PressKey(KeyCode.N);
+            UICharacterInWorldAssignPlayer entry = Assert.Single(UnityEngine.Object.FindObjectsByType<UICharacterInWorldAssignPlayer>(FindObjectsSortMode.None));
+            Assert.Equal((bran.attributes.name, "At a fire camp"), (Text(entry, "characterName"), Text(entry, "CharacterCampLocation")));
+            Assert.False(none.activeSelf);
+            GameHost.PointerClick(entry.gameObject);
+            Assert.Same(bran, PlayerManager.Instance.ReturnCurrentSelectedCharacter());
+
+            GameHost.PressKey(KeyCode.C);
+            Assert.Equal(0, TestHost.Find<UICraftingItemConfirmation>().GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(1, TestHost.Find<TextMeshProUGUI>(t => t.name == "RemoteCharacter").GetComponent<CanvasGroup>().alpha);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void APanelsTutorialShowsTheFirstTimeItOpensAndTheWindowsHelpShowsItsTabs()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            Canvas window = GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate");
+            string Title() => GameHost.Get<TextMeshProUGUI>(TutorialManager.Instance, "titleTutorial").text;
+
+            GameHost.PressKey(KeyCode.K);
+            Assert.True(GameHost.RunUntil(() => window.enabled, 10));
+            Assert.Equal("Skills", Title());
+            GameHost.PressKey(KeyCode.I);
+            Assert.False(window.enabled);
+            GameHost.PressKey(KeyCode.K);
+            GameHost.RunUntil(() => false, 5);
+            Assert.False(window.enabled);
+
+            // The window's "?": a left click shows the tabs' tutorial, a right click closes it.
+            GameObject help = TestHost.Find<UIShowTutorialOnEvent>().gameObject;
+            GameHost.PointerClick(help);
+            Assert.True(GameHost.RunUntil(() => window.enabled, 10));
+            Assert.Equal("Tabs", Title());
+            GameHost.PointerClick(help, PointerEventData.InputButton.Right);
+            Assert.False(window.enabled);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
