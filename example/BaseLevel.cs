@@ -1899,7 +1899,12 @@ public static partial class GameHost
         foreach (var field in new[] { "spellMessageNotFound", "spellCasterMessageNotAvailable" }) Set(spellTitle, field, Add<TextMeshProUGUI>(field, spellTitle.transform).gameObject);
         var spell = PlayerLoop.CreatePrefab("Spell").AddComponent<UIAssignSpellTemplate>();
         Set(spell, "spellTitle", Localized("Title", spell.transform));
-        Set(spell, "spellImage", Add<Image>("Image", spell.transform));
+        var spellImage = Add<Image>("Image", spell.transform);
+        Set(spell, "spellImage", spellImage);
+        var hover = spellImage.gameObject.AddComponent<UIToolTip>();
+        Set(hover, "toolTip", SpellTooltipPrefab());
+        Set(hover, "isResourceItem", false);
+        Set(hover, "isSpellItem", true);
         Set(spell, "lockedSpellPanel", Ui("Locked", spell.transform));
         Set(spells, "spellTitle", spellTitle.gameObject);
         Set(spells, "spellCategoryTitle", BookCategory<UIToggleSpellCategory, UISetCategorySpell>("SpellCategory", "spellTemplate", spell.gameObject));
@@ -1916,6 +1921,34 @@ public static partial class GameHost
         Set(runes, "runeTitle", runeTitle.gameObject);
         Set(runes, "runeCategoryTitle", BookCategory<UIToggleRuneCategory, UISetCategoryRune>("RuneCategory", "runeTemplate", rune.gameObject));
         Set(runes, "spacer", spacer);
+    }
+
+    // [UIToolTip on a spell's image (named after the spell by UIAssignSpellTemplate) clones it named after the spell and
+    // writes the spell's name in its first text; UITooltipSpells: the description, the image, a line a stat from the
+    // stat template (its effect, duration, mana cost and cooldown), the skills it requires and the level to inscribe it,
+    // and the runes that cast it, an image tagged UIRuneImage a rune, cloned from the rune prefab] the spell tooltip.
+    static GameObject SpellTooltipPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("SpellTooltip");
+        prefab.AddComponent<RectTransform>();
+        var set = prefab.AddComponent<UITooltipSpells>();
+        Set(set, "titleText", Add<TextMeshProUGUI>("Title", prefab.transform));
+        Set(set, "contentText", Add<TextMeshProUGUI>("Description", prefab.transform));
+        Set(set, "imageSkill", Add<Image>("Image", prefab.transform));
+        var stats = Ui("Stats", prefab.transform).transform;
+        var requirements = Ui("Requirements", prefab.transform).transform;
+        foreach (var (group, field) in new[] { (stats, "spellStatsText"), (requirements, "prequerisiteText"), (requirements, "prequerisiteInscribeText") })
+        {
+            var line = Add<TextMeshProUGUI>(field, group);
+            line.text = "UNSET UNSET_LEVEL UNSET_LEVELREQ";
+            Set(set, field, line);
+        }
+        Set(set, "runeGroup", Ui("Runes", prefab.transform).transform);
+        var rune = PlayerLoop.CreatePrefab("TooltipRune");
+        rune.AddComponent<RectTransform>();
+        Add<Image>("Image", rune.transform).gameObject.tag = Tag(TagsList.TagsLists.UIRuneImage);
+        Set(set, "runePrefab", rune);
+        return prefab;
     }
 
     // A label that the script writes a term into [UIAssignSpellTemplate, UIAssignRuneTemplate, UIToggleSpellCategory,

@@ -157,6 +157,26 @@ public static partial class GameHost
         Set(gate, "Button", start.GetComponent<Button>());
         Set(gate, "nameField", name);
         Set(gate, "tooltipInfo", start.AddComponent<UIToolTip>());
+        BuildCreatorHelpers(name, start);
+    }
+
+    // The name's random button [PlayerNameGenerator.GenerateCharacterName on its click, as the inspector wires it: a
+    // prefix and a suffix drawn at random in the name field], and the tooltip the Start Game gate shows while the button
+    // is off [UIToolTip clones it named after the button and writes its title; UICharacterValidateStartGame: what is
+    // missing, the name (the field tagged PlayerNameCreateGame), ability points or balanced traits].
+    static void BuildCreatorHelpers(TMP_InputField name, GameObject start)
+    {
+        var random = Ui("RandomName", name.transform.parent).AddComponent<Button>();
+        var generator = random.gameObject.AddComponent<PlayerNameGenerator>();
+        Set(generator, "inputField", name);
+        PlayerLoop.AddPersistentListener(random.onClick, generator, nameof(PlayerNameGenerator.GenerateCharacterName));
+        var tooltip = PlayerLoop.CreatePrefab("StartGameTooltip");
+        tooltip.AddComponent<RectTransform>();
+        Add<TextMeshProUGUI>("Title", tooltip.transform);
+        Set(tooltip.AddComponent<UICharacterValidateStartGame>(), "description", Add<TextMeshProUGUI>("Description", tooltip.transform));
+        var gateTooltip = start.GetComponent<UIToolTip>();
+        Set(gateTooltip, "toolTip", tooltip);
+        Set(gateTooltip, "isResourceItem", false);
     }
 
     // The creator's trait step [UICharacterTraitManager.AddTrait, RandomizeTraits, UpdateSelectedTraits]: the
@@ -424,6 +444,7 @@ public static partial class GameHost
             preset.AddComponent<Button>();
             Set(preset.AddComponent<UICharacterColorPicker>(), "cUIColorPicker", colorPicker);
         }
+        BuildColorPresets(colorPicker);
         foreach (var section in new[] { PlayerManager.PlayerBodyType.Hair, PlayerManager.PlayerBodyType.Beard, PlayerManager.PlayerBodyType.Eyes,
                      PlayerManager.PlayerBodyType.EyeBrows, PlayerManager.PlayerBodyType.Ears, PlayerManager.PlayerBodyType.Head, PlayerManager.PlayerBodyType.BodyPaint })
         {
@@ -434,6 +455,30 @@ public static partial class GameHost
             colors.colorSection = section;
             Set(colors, "character", model);
             Set(colors, "colorPickerGO", picker);
+        }
+    }
+
+    // The picker's saved colour: the colour picked last, shown by a preset's click [UICharacterColorPickerSaveColor: its
+    // first child image's colour into that image], the Save button that copies it into the saved swatch
+    // [UICharacterColorPickerAssignColor], and the saved swatch, a preset of its own [UICharacterColorPicker: a click sets
+    // the picker to its image's colour at the time].
+    static void BuildColorPresets(CUIColorPicker colorPicker)
+    {
+        var picked = Add<Image>("Picked", colorPicker.transform);
+        var saved = Ui("Saved", colorPicker.transform);
+        saved.AddComponent<Button>();
+        var savedColor = Add<Image>("Color", saved.transform);
+        var savedPreset = saved.AddComponent<UICharacterColorPicker>();
+        Set(savedPreset, "cUIColorPicker", colorPicker);
+        Set(savedPreset, "imageColorReference", savedColor);
+        var save = Ui("Save", colorPicker.transform);
+        save.AddComponent<Button>();
+        var assign = save.AddComponent<UICharacterColorPickerAssignColor>();
+        Set(assign, "myImageColorReference", picked);
+        Set(assign, "myImageColorToSave", savedColor);
+        foreach (var preset in colorPicker.GetComponentsInChildren<UICharacterColorPicker>(true))
+        {
+            if (preset != savedPreset) Set(preset.gameObject.AddComponent<UICharacterColorPickerSaveColor>(), "myImageColorToSave", picked);
         }
     }
 

@@ -140,5 +140,45 @@ namespace Game.Tests
             Assert.False(window.enabled);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void TheRandomNameFillsTheNameFieldAndLetsTheGameStart()
+        {
+            Button startGame = GameHost.OpenCreator("");
+            Assert.False(GameHost.Click(startGame));
+            UIButtonsCustomization steps = TestHost.Find<UIButtonsCustomization>();
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(steps, "buttonBack").GetComponent<Button>()));
+
+            Assert.True(GameHost.Click(TestHost.Find<PlayerNameGenerator>().GetComponent<Button>()));
+            string name = GameHost.Get<TMP_InputField>(UICharacterPointsManager.Instance, "characterNameText").text;
+            Assert.True(name.Length > 2 && char.IsUpper(name[0]));
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(steps, "buttonNext").GetComponent<Button>()));
+            PlayerLoop.RunFrame();
+            Assert.True(GameHost.Click(startGame));
+            Assert.Equal(name, PlayerManager.Instance.ReturnCharacterPlayer().attributes.name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AColourSavedInThePickerRecoloursAPartWhenItsSwatchIsClicked()
+        {
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
+            GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
+            PlayerLoop.RunFrame();
+            bool Click(string button) => GameHost.Click(TestHost.Find<Button>(b => b.name == button));
+            UICharacterColorCustomization hair = TestHost.Find<UICharacterColorCustomization>(c => c.colorSection == PlayerManager.PlayerBodyType.Hair);
+            Color Hair() => GameHost.Get<GameObject>(hair, "character").GetComponentInChildren<Renderer>(true).sharedMaterial.GetColor("_Color_Hair");
+            Color orange = new Color(1f, 0.5f, 0f);
+
+            // The hair's swatch opens the picker; the orange preset colours the hair and Save keeps it.
+            Assert.True(Click("HairColor") && Click("Color1") && Click("Save"));
+            Assert.Equal(orange, Hair());
+            Assert.True(Click("Color0"));
+            Assert.Equal(Color.black, Hair());
+
+            Assert.True(Click("Saved"));
+            Assert.Equal(orange, Hair());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
