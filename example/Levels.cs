@@ -66,9 +66,10 @@ public static partial class GameHost
         box.size = max - min;
         container.boxCollider = box;
         // [AreaLocation.OnEnable: the party at the spawn point stands in it, PlayerManager.AreaLocationName, which a save
-        // records] the cells' area over the whole level
-        if (level == LevelManager.AllLevels.PrisonCells)
-            BuildAreaLocation(box.transform.position, AreaLocation.AreaLocationName.PrisonCells, AreaLocation.AreaType.Interior).GetComponent<BoxCollider>().size = box.size;
+        // records; its banner names it] the level's area, of its name, over the whole level (the castle's outdoors)
+        var area = (AreaLocation.AreaLocationName)Enum.Parse(typeof(AreaLocation.AreaLocationName), level.ToString());
+        var type = level == LevelManager.AllLevels.CastleCourtyard ? AreaLocation.AreaType.Exterior : AreaLocation.AreaType.Interior;
+        BuildAreaLocation(box.transform.position, area, type, level).GetComponent<BoxCollider>().size = box.size;
         if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
         if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
@@ -433,10 +434,13 @@ public static partial class GameHost
     // letter moves on a right click [QuickSetLetterPosition.OnPointerDown]); its timer labels, result
     // label, Exit and Force Hack buttons. [Sudoku.Start] clones its first cell (an input field with its
     // placeholder and text, children 0 and 1) into the grid of the GridLayoutGroup's constraint count;
-    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku].
+    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku]. The canvas's raycaster finds the panels under the mouse
+    // [UIUtils.IsCursorOverUserInterface: a right click there starts no camera look].
     static void BuildMiniPuzzles(Transform level)
     {
         var canvas = Ui("PuzzleCanvas", level);
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<GraphicRaycaster>();
         var findWord = Ui("FindWord", canvas.transform);
         findWord.SetActive(false);
         var puzzle = findWord.AddComponent<FindWord>();
@@ -650,8 +654,10 @@ public static partial class GameHost
     // Joymanda, who offers the quest FindTheKey [QuestNPCController, a controller on a non-team NPC: it
     // finds her quests by her name, gives her actor and the quest's conversation to her DialogueActor and
     // DialogueSystemTrigger and turns them and her Usable on; the party's Selector sends OnUse to her
-    // collider], and the quest's two volumes [ColliderEvent.OnTriggerEnter, for the party only, wired to
-    // QuestTriggerCustomEntry.FireQuestEntryOnEvent: an entry of FindTheKey succeeds].
+    // collider; its chat highlight (CustomEvents, turned on while her quest is offered or once its entries
+    // are done) shows the glow over her, as the inspector wires its events], and the quest's two volumes
+    // [ColliderEvent.OnTriggerEnter, for the party only, wired to QuestTriggerCustomEntry.FireQuestEntryOnEvent:
+    // an entry of FindTheKey succeeds].
     static void BuildQuestGiver(Transform level)
     {
         var npc = Child("Joymanda", level);
@@ -669,6 +675,15 @@ public static partial class GameHost
         Set(controller, "dialogueActor", npc.AddComponent<DialogueActor>());
         Set(controller, "dialogueSystemTrigger", npc.AddComponent<DialogueSystemTrigger>());
         Set(controller, "usable", npc.AddComponent<Usable>());
+        var glow = Child("ChatHighlight", npc.transform);
+        glow.SetActive(false);
+        var highlight = npc.AddComponent<CustomEvents>();
+        highlight.enabled = false;
+        highlight.OnEnableGameObject = new UnityEngine.Events.UnityEvent();
+        highlight.OnEnableGameObject.AddListener(() => glow.SetActive(true));
+        highlight.OnDisableGameObject = new UnityEngine.Events.UnityEvent();
+        highlight.OnDisableGameObject.AddListener(() => glow.SetActive(false));
+        Set(controller, "chatHightlightCustomEvent", highlight);
         npc.SetActive(true);
 
         foreach (var (name, entry) in new[] { ("OldCells", 1), ("KeyCell", 2) })
@@ -683,6 +698,43 @@ public static partial class GameHost
             Set(colliderEvent, "triggerForPlayerOnly", true);
             colliderEvent.TriggerEnter.AddListener(_ => questEntry.FireQuestEntryOnEvent());
         }
+    }
+
+    /// <summary>A place of PrisonCells where a quest's item is used, shown only while the quest is active
+    /// [QuestGameplayController]: in its volume [ColliderEvent, for the party only, → QuestItemIsUsed.
+    /// UpdatePlayerInsideTriggerVolumeEvent] the item used from a hand (a whispering item: UICharacterInGameUpdate.
+    /// GameplayItemIsUsed) while the quest is active flashes the screen and takes it [QuestItemIsUsed], and its event,
+    /// as the scene wires it, completes the quest's first entry [QuestTriggerCustomEntry], opens a door [QuestTriggerGameplay,
+    /// once] and lifts the creatures' tile weights off the passage [QuestUnlockPassage]. Returns the QuestItemIsUsed;
+    /// the door is its QuestTriggerGameplay's target.</summary>
+    public static QuestItemIsUsed BuildQuestItemPlace(Vector3 position, string quest, ResourcesEnum.QuestType item)
+    {
+        var level = LevelRoot(LevelManager.AllLevels.PrisonCells);
+        var place = Child("QuestItemPlace", level);
+        place.SetActive(false);
+        var volume = Add<BoxCollider>("Volume", place.transform);
+        volume.transform.position = position;
+        volume.size = new Vector3(3, 3, 3);
+        volume.isTrigger = true;
+        volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var used = volume.gameObject.AddComponent<QuestItemIsUsed>();
+        Relay(volume.gameObject, _ => used.UpdatePlayerInsideTriggerVolumeEvent(true), _ => used.UpdatePlayerInsideTriggerVolumeEvent(false));
+        Set(volume.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        var entry = volume.gameObject.AddComponent<QuestTriggerCustomEntry>();
+        entry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = quest, questEntry = 1, questState = QuestState.Success };
+        var door = PuzzleTrigger<QuestTriggerGameplay>("QuestTrigger", level, position, "DoorQuest");
+        door.isTriggerOnce = true;
+        door.gameObject.SetActive(true);
+        var passage = place.AddComponent<QuestUnlockPassage>();
+        Get<System.Collections.Generic.List<GameObject>>(passage, "creatureTileWeights").Add(Add<CreatureTilesWeight>("CreatureTilesWeight", place.transform).gameObject);
+        var requirement = new QuestItemIsUsed.QuestRequirement { requiredQuestName = quest, requiredQuestState = QuestState.Active, isItemRequired = true, requiredItemType = item, isTriggeringFlash = true, OnQuestItemUsed = new UnityEngine.Events.UnityEvent() };
+        requirement.OnQuestItemUsed.AddListener(entry.FireQuestEntryOnEvent);
+        requirement.OnQuestItemUsed.AddListener(door.ActivateGameplay);
+        requirement.OnQuestItemUsed.AddListener(passage.UnlockPassage);
+        used.questRequirements.Add(requirement);
+        place.AddComponent<QuestGameplayController>().questItemProperties.Add(new QuestGameplayController.QuestItemProperties { questName = quest, requestedQuestState = QuestState.Active, itemsToSpawns = { volume.gameObject } });
+        place.SetActive(true);
+        return used;
     }
 
     // ---- level objects of the combat jobs ----
@@ -711,7 +763,9 @@ public static partial class GameHost
     // the boss (the BossFight creature, with its stage list, its Pounce clip and the collider that breaks
     // columns), its floor tiles
     // [BossFightManager.OnEnable], the pool of columns, each breakable [FractureMesh.MeshIsFractured →
-    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], CreatureEndGame and its patrol group. Returns the boss.
+    // RaiseColumn.ColumnIsDestroyed, as the scene wires it], CreatureEndGame, the way on past the arena, shown once
+    // this cycle's boss is recorded killed and until its New Game+ starts [NewGameTrigger.Awake], and its patrol
+    // group. Returns the boss.
     public static GameObject AddBossArena(LevelManager.AllLevels level, Vector3 bossPosition, int columns)
     {
         var scene = SceneManager.GetSceneByName(level.ToString());
@@ -761,6 +815,9 @@ public static partial class GameHost
             pool.Add(raise.gameObject);
         }
         arena.AddComponent<CreatureEndGame>();
+        var wayOn = Child("WayOn", arena.transform);
+        wayOn.SetActive(false);
+        Child("NewGameTrigger", arena.transform).AddComponent<NewGameTrigger>().gameObjectsToActivate.Add(wayOn);
         AddPatrolGroup(arena.transform, bossPosition);
         SceneManager.MoveGameObjectToScene(arena, scene);
         arena.SetActive(true);
@@ -1427,7 +1484,9 @@ public static partial class GameHost
     /// The door of a hideout [BankHideout: the first click inside discovers it, HideoutManager.AddHideoutToDict under
     /// its id, the hideout of Resources/Hideouts]: its click [CustomMouseEvents.onMouseDownEvent wired to
     /// CallbackOnMouseDown(true), as the scene wires it], the places inside and outside and the hideout's bank
-    /// building [myBuildingBankClass: BuildingClass with its tier states].
+    /// building [myBuildingBankClass: BuildingClass with its tier states]; inside, what unlocks it in its network once
+    /// its level is loaded [HideoutNetworkUpdates, for this door] and the hideout's furnishings, whose tier follows the
+    /// hideout's [HideoutNetworkTierIncrease: HideoutManager.HideoutHasLevelledUp, which a bank's upgrade raises].
     /// </summary>
     public static BankHideout BuildHideoutDoor(Transform level, Vector3 position, string id, Vector3 inside, Vector3 outside)
     {
@@ -1446,6 +1505,8 @@ public static partial class GameHost
             Set(door, field, point);
         }
         Set(door, "myBuildingBankClass", Building(BuildingClass.BuildingType.Bank, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, go.transform));
+        Set(Add<HideoutNetworkUpdates>("HideoutNetworkUpdates", go.transform), "bankHideout", door);
+        Building(BuildingClass.BuildingType.Bank, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier2, go.transform, "", typeof(HideoutNetworkTierIncrease)).transform.position = inside;
         var click = go.AddComponent<CustomMouseEvents>();
         click.onMouseDownEvent.AddListener(() => door.CallbackOnMouseDown(true));
         go.SetActive(true);
@@ -1538,13 +1599,16 @@ public static partial class GameHost
     }
 
     /// <summary>A sign whose click shows its message [CustomMouseEvents.OnMouseDown → its OnMouseDownEvent, wired to
-    /// Sign.OnMouseClick as the scene wires it: the sign popup with the message's text, Messages/ + its id].</summary>
-    public static CustomMouseEvents BuildSign(string textMessageID, Vector3 position)
+    /// Sign.OnMouseClick as the scene wires it: the sign popup with the message's text, Messages/ + its id]; a quest's
+    /// sign starts its quest once read [Sign.isQuest: WaitForQuestTrigger].</summary>
+    public static CustomMouseEvents BuildSign(string textMessageID, Vector3 position, string quest = null)
     {
         var sign = Add<BoxCollider>("Sign_" + textMessageID);
         sign.gameObject.SetActive(false);
         sign.transform.position = position;
         var text = sign.gameObject.AddComponent<Sign>();
+        text.isQuest = quest != null;
+        text.questName = quest;
         Set(text, "textMessageID", textMessageID);
         Set(text, "textToDisplayMsg", Add<TMPro.TextMeshPro>("Text", sign.transform));
         var mouse = sign.gameObject.AddComponent<CustomMouseEvents>();

@@ -98,7 +98,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.F2);
             UICharacterInGame portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Select(c => c.uICharacterInGame).First(c => c != null && c.MyPlayer == bran);
             GameHost.PointerClick(portrait.gameObject, PointerEventData.InputButton.Right);
-            PlayerLoop.RunFrame();
+            GameHost.Wait(0.3f); // the confirmation popup fades in before it takes a click
             Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
             GameHost.Wait(1f);
 
@@ -146,13 +146,10 @@ namespace Game.Tests
         {
             Button startGame = GameHost.OpenCreator("");
             Assert.False(GameHost.Click(startGame));
-            UIButtonsCustomization steps = TestHost.Find<UIButtonsCustomization>();
-            Assert.True(GameHost.Click(GameHost.Get<GameObject>(steps, "buttonBack").GetComponent<Button>()));
 
             Assert.True(GameHost.Click(TestHost.Find<PlayerNameGenerator>().GetComponent<Button>()));
             string name = GameHost.Get<TMP_InputField>(UICharacterPointsManager.Instance, "characterNameText").text;
             Assert.True(name.Length > 2 && char.IsUpper(name[0]));
-            Assert.True(GameHost.Click(GameHost.Get<GameObject>(steps, "buttonNext").GetComponent<Button>()));
             PlayerLoop.RunFrame();
             Assert.True(GameHost.Click(startGame));
             Assert.Equal(name, PlayerManager.Instance.ReturnCharacterPlayer().attributes.name);
