@@ -1835,6 +1835,7 @@ public static partial class GameHost
         PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, runes, nameof(UIShowTutorialSpellRune.DisableTutorial));
 
         var help = Ui("Help", window.windowPanel.transform);
+        Place(help, 450, 400); // after the tabs
         help.AddComponent<Image>();
         var onEvent = help.AddComponent<UIShowTutorialOnEvent>();
         TutorialSections(onEvent.tutorialToDisplay, TutorialManager.TutorialSection.PlayerCategoryMenus);
@@ -2027,6 +2028,7 @@ public static partial class GameHost
         Set(spells, "spacer", spacer);
 
         var runes = Ui("RuneBook", panel).AddComponent<UICreateRunes>();
+        Place(runes.gameObject, 400, 0); // beside the spell book
         shown.CanvasIsEnabled.AddListener(runes.EnableCanvas);
         shown.CanvasIsDisabled.AddListener(runes.DisableCanvas);
         var runeTitle = PlayerLoop.CreatePrefab("RuneTitle").AddComponent<UIRuneTitle>();

@@ -176,6 +176,8 @@ public static partial class GameHost
         tooltip.AddComponent<RectTransform>();
         Add<TextMeshProUGUI>("Title", tooltip.transform);
         Set(tooltip.AddComponent<UICharacterValidateStartGame>(), "description", Add<TextMeshProUGUI>("Description", tooltip.transform));
+        start.AddComponent<Image>();
+        Place(start, 700, -450); // in the screen's bottom right corner
         var gateTooltip = start.GetComponent<UIToolTip>();
         Set(gateTooltip, "toolTip", tooltip);
         Set(gateTooltip, "isResourceItem", false);

@@ -29,6 +29,16 @@ namespace Game.Tests
             return GameHost.Get<TextMeshProUGUI>(owner, field).text;
         }
 
+        // The player moves the mouse over the UI object; the tooltip it shows once the tooltip's own Start has run.
+        static T Hover<T>(Component target) where T : Component
+        {
+            GameHost.MoveMouseTo((RectTransform)target.transform);
+            T tooltip = null;
+            Assert.True(GameHost.RunUntil(() => (tooltip = UnityEngine.Object.FindAnyObjectByType<T>()) != null, 10));
+            PlayerLoop.RunFrame();
+            return tooltip;
+        }
+
         [Fact]
         public void KListsTheClassSkillsByCategoryWithTheirCostAndThePointsLeftThatAnUpgradeLowers()
         {
@@ -46,6 +56,23 @@ namespace Game.Tests
 
             Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISetCurrentSkill>(s => s.name == "Archery"), "UpgradeButton")));
             Assert.Equal("1", points.text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void HoveringASkillInKShowsItsTooltipUntilTheMouseLeaves()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.K);
+
+            // The lists' entries are not laid out one below the other: the one drawn on top, the Common list's last, is hovered.
+            UIToolTipSkillSet tooltip = Hover<UIToolTipSkillSet>(TestHost.Find<UISetCurrentSkill>(s => s.name == "RuneExtracting"));
+            Assert.Equal(("Rune extracting", "5"), (Text(tooltip, "titleText"), Text(tooltip, "maxLevelsValue")));
+            Assert.StartsWith("Take the runes back out", Text(tooltip, "contentText"));
+            Assert.False(GameHost.Get<GameObject>(tooltip, "requirement").activeSelf);
+            GameHost.MoveMouseAway();
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(UnityEngine.Object.FindAnyObjectByType<UIToolTipSkillSet>() == null);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -142,6 +169,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSkillsPanelsHelperTooltipShowsOnlyWhileItsToggleIsOn()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.K);
+            RectTransform common = (RectTransform)TestHost.Find<UIToggleSkillCategory>(c => c.name == "CommonSkills").transform;
+            string[] Help() => UICanvasManager.instance.GetComponentsInChildren<Transform>().Where(t => t.name == "CommonSkills" && t.parent == UICanvasManager.instance.transform)
+                .Select(t => t.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
+
+            GameHost.MoveMouseTo(common);
+            GameHost.RunUntil(() => Help().Any(), 10);
+            Assert.Equal(new[] { "Skills any class can learn." }, Help());
+            GameHost.MoveMouseAway();
+            TestHost.Find<TooltipHelper>().GetComponent<Toggle>().isOn = false;
+            GameHost.MoveMouseTo(common);
+            GameHost.RunUntil(() => false, 5);
+            Assert.Empty(Help());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void TheRandomNameFillsTheNameFieldAndLetsTheGameStart()
         {
             Button startGame = GameHost.OpenCreator("");
@@ -175,6 +222,37 @@ namespace Game.Tests
 
             Assert.True(Click("Saved"));
             Assert.Equal(orange, Hair());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void HoveringASpellInTheSpellBookShowsTheRunesThatCastIt()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.P);
+            GameHost.RunUntil(() => false, 3);
+
+            UIAssignSpellTemplate heal = TestHost.Find<UIAssignSpellTemplate>(e => e.name == "Heal");
+            UITooltipSpells tooltip = Hover<UITooltipSpells>(GameHost.Get<Image>(heal, "spellImage"));
+            Assert.Equal("Heal", Text(tooltip, "titleText"));
+            Image[] runes = GameHost.Get<Transform>(tooltip, "runeGroup").GetComponentsInChildren<Image>();
+            Assert.Equal(new[] { "PowerRune0", "ElementRune1" }, runes.Select(r => r.sprite.name));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void HoveringTheRefusedStartGameNamesWhatIsMissing()
+        {
+            Button startGame = GameHost.OpenCreator("");
+            PlayerLoop.RunFrame();
+            Assert.False(startGame.interactable);
+
+            UICharacterValidateStartGame tooltip = Hover<UICharacterValidateStartGame>(startGame);
+            Assert.Equal("Type a name.\n", Text(tooltip, "description"));
+            Assert.Equal("Start the game", tooltip.GetComponentInChildren<TextMeshProUGUI>().text);
+            GameHost.MoveMouseAway();
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(UnityEngine.Object.FindAnyObjectByType<UICharacterValidateStartGame>() == null);
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }
