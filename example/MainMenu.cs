@@ -99,7 +99,7 @@ public static partial class GameHost
     // The character creator [UIMainMenuNewGame.custoScreen, shown once the camera has zoomed in]: the
     // steps UIButtonsCustomization walks through with Back / Next / Start Game (appearance; class and
     // abilities [UICharacterSelectProfession, UICharacterPointsManager]; traits [UICharacterTraitManager]),
-    // the portrait camera, and the Start Game gate [UICharacterEnableStartGameButton].
+    // the name field over every step, the portrait camera, and the Start Game gate [UICharacterEnableStartGameButton].
     static void BuildCharacterCreator(UIMainMenu menu)
     {
         var newGame = menu.gameObject.AddComponent<UIMainMenuNewGame>();
@@ -116,7 +116,7 @@ public static partial class GameHost
         Set(profession, "next", Ui("NextClass", stats.transform).AddComponent<Button>());
         Set(profession, "text", Ui("ClassName", stats.transform).AddComponent<TextMeshProUGUI>());
         Set(profession, "professionGroupName", Ui("ClassDesc", stats.transform));
-        var name = Ui("Name", creator.transform).AddComponent<TMP_InputField>(); // shown on every step [UICharacterValidateStartGame finds it on the last]
+        var name = Ui("Name", creator.transform).AddComponent<TMP_InputField>(); // [UICharacterValidateStartGame finds it on the last step]
         name.gameObject.tag = Tag(TagsList.TagsLists.PlayerNameCreateGame);
         var points = Ui("Points", stats.transform).AddComponent<UICharacterPointsManager>();
         foreach (var field in new[] { "textPoints", "hpText", "mpText", "weightText" })
