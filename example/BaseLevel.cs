@@ -828,9 +828,7 @@ public static partial class GameHost
         Set(toggle, "expandableButton", title.AddComponent<Button>());
         Set(toggle, "buttonImage", title.AddComponent<Image>());
         BlankArt(toggle);
-        var help = title.AddComponent<UIToolTip>();
-        Set(help, "toolTip", TooltipPrefab());
-        Set(help, "isResourceItem", false);
+        var help = HudTooltip(title, TooltipPrefab());
         Set(help, "isSkillTitle", true);
         Set(help, "isTooltipHelper", true);
         Set(help, "myPanel", UIPanelType.PanelType.Skills);
@@ -860,10 +858,7 @@ public static partial class GameHost
         Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
         Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
         foreach (var field in new[] { "lockedIcon", "updateSkill", "arrow" }) Set(slot, field, Ui(field, slot.transform));
-        var hover = slot.gameObject.AddComponent<UIToolTip>();
-        Set(hover, "toolTip", tooltip);
-        Set(hover, "isResourceItem", false);
-        Set(hover, "isSkillItem", true);
+        Set(HudTooltip(slot.gameObject, tooltip), "isSkillItem", true);
         return entry;
     }
 
@@ -956,11 +951,11 @@ public static partial class GameHost
 
     // [UIToolTip: hovering shows the tooltip prefab on the main canvas with the translation of the object's
     // name] a tooltip that is no item's.
-    static void HudTooltip(GameObject target, GameObject prefab)
+    static UIToolTip HudTooltip(GameObject target, GameObject prefab)
     {
         var tooltip = target.AddComponent<UIToolTip>();
         Set(tooltip, "toolTip", prefab);
-        Set(tooltip, "isResourceItem", false);
+        return Set(tooltip, "isResourceItem", false);
     }
 
     /// <summary>Gives each serialized sound and sprite field of the component that the scene leaves empty a
@@ -2018,10 +2013,7 @@ public static partial class GameHost
         Set(spell, "spellTitle", Localized("Title", spell.transform));
         var spellImage = Add<Image>("Image", spell.transform);
         Set(spell, "spellImage", spellImage);
-        var hover = spellImage.gameObject.AddComponent<UIToolTip>();
-        Set(hover, "toolTip", SpellTooltipPrefab());
-        Set(hover, "isResourceItem", false);
-        Set(hover, "isSpellItem", true);
+        Set(HudTooltip(spellImage.gameObject, SpellTooltipPrefab()), "isSpellItem", true);
         Set(spell, "lockedSpellPanel", Ui("Locked", spell.transform));
         Set(spells, "spellTitle", spellTitle.gameObject);
         Set(spells, "spellCategoryTitle", BookCategory<UIToggleSpellCategory, UISetCategorySpell>("SpellCategory", "spellTemplate", spell.gameObject));

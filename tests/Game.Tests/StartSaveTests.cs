@@ -64,6 +64,9 @@ namespace Game.Tests
             LevelManager.LevelIsReadyToLoad += ready;
             LevelManager.LevelIsLoaded += loaded;
             LevelManager.LevelsWillBeUnloaded += unloading;
+            // A level is entered with its party, as a new game or a save makes it (the skills panel lists its traits once it
+            // warms up; the nightmare of a level 1 party is the easy one).
+            PlayerManager.Instance.SetCurrentSelectedCharacter(PlayerManager.Instance.CreateRandomCharacter("Maelis", true, true, isCharacterPlayer: true));
             try
             {
                 LevelManager.Instance.UpdateLevelsInGame(LevelManager.AllLevels.PrisonCells, LoadSceneMode.Additive, LevelManager.AllLevels.MainMenu, false, true, false);
@@ -82,7 +85,7 @@ namespace Game.Tests
             }
 
             Assert.Equal(new[] { "ready", "unload MainMenu", "loaded" }, events);
-            Assert.Equal(new[] { "BaseLevel", "PrisonCells", "GuardWards", "PrisonCave", "Nightmare_Normal" }, TestHost.LoadedScenes());
+            Assert.Equal(new[] { "BaseLevel", "PrisonCells", "GuardWards", "PrisonCave", "Nightmare_Easy" }, TestHost.LoadedScenes());
             Assert.True(SceneManager.GetSceneByName("GuardWards").GetRootGameObjects().Single().activeSelf);
             Assert.False(SceneManager.GetSceneByName("PrisonCave").GetRootGameObjects().Single().activeSelf);
             LoadingScreen loading = TestHost.Find<LoadingScreen>();
