@@ -194,6 +194,9 @@ public static partial class GameHost
         body.height = 3;
         // [the engine's trigger contacts: the party's colliders belong to its body, moved by PlayerMovement]
         player.AddComponent<Rigidbody>().isKinematic = true;
+        // [CombatManager.OnTriggerEnter: a creature's or a trap's projectile or spell reaching the party's collider hurts it;
+        // SaveGameManager.Update: F5 is refused in combat]
+        player.AddComponent<CombatManager>();
         // [SimpleSmoothMouseLook: the look's end sets the holder, the camera's parent, back to the party's place]
         var holder = Child("CameraHolder", player.transform);
         // [PlayerMovement, PlayerFall] the main camera's CameraSetup
@@ -313,8 +316,6 @@ public static partial class GameHost
         // [UICraftingItemConfirmation.Start] the crafts in progress
         resources.gameObject.AddComponent<ResourceInProgress>();
         Add<InventoryManager>("InventoryManager");
-        // [SaveGameManager.Update: F5 is refused in combat]
-        Add<CombatManager>("CombatManager");
     }
 
     // The world map: [PlayerPositionManager.PlayerHasMoved] WorldMapManager marks the tiles the party
@@ -675,6 +676,8 @@ public static partial class GameHost
         var distortion = Child("DistortionPlane", effects.transform);
         distortion.SetActive(false);
         Set(effects.AddComponent<CameraEffects>(), "distortionPlane", distortion);
+        // [CameraEffects.TriggerStunEffect: the stun's depth of field starts from the level's current volume, none here]
+        Add<PostProcessManager>("PostProcessManager");
     }
 
     /// <summary>A panel of the main window, by the name UIMainWindow matches (UpdatePanel, UpdateExternalPanel):
@@ -731,7 +734,7 @@ public static partial class GameHost
         foreach (var field in new[] { "noRecipeFoundGO", "noRepairItemsGO", "noRecipeForThisTierGO" })
         {
             var message = Ui(field, craftingList.transform);
-            message.AddComponent<TextMeshProUGUI>();
+            message.AddComponent<TextMeshProUGUI>().raycastTarget = false; // a caption over the list takes no pointer
             Set(craftingList, field, message);
         }
 
@@ -1284,6 +1287,38 @@ public static partial class GameHost
         pool.audioSourceInstance.AddComponent<AudioSource>();
         pool.audioSourceGroup = pool.transform;
         Add<AudioPitchModifier>("AudioPitchModifier");
+        BuildCreatureProjectiles(pool);
+    }
+
+    // [CreatureAttackRangeEvents.AttackRangeEvent: PoolManager.ReturnAvailableCreatureProjectiles] the pool of the creatures'
+    // projectiles, a few waiting inactive in the scene (one is placed and turned before it flies) and their prefab for more:
+    // each carries the creature's projectile or spell [LaunchMissile instantiates it inside], flies ahead at its speed
+    // [Mover, on each enable: its body's velocity] and goes back to the pool after its lifetime [DestroyByTime]; a contact
+    // leaves it to the time [DestroyByContact, autoDestroy off: the level's volumes it starts in would take it back at once].
+    static void BuildCreatureProjectiles(PoolManager pool)
+    {
+        pool.creatureProjectileGroup = Child("CreatureProjectiles", pool.transform).transform;
+        pool.creatureProjectileInstance = CreatureProjectile(PlayerLoop.CreatePrefab("CreatureProjectile"));
+        for (int i = 0; i < 3; i++)
+        {
+            var projectile = Child("CreatureProjectile", pool.creatureProjectileGroup);
+            projectile.SetActive(false);
+            pool.poolsOfCreatureProjectiles.Add(CreatureProjectile(projectile));
+        }
+    }
+
+    static GameObject CreatureProjectile(GameObject projectile)
+    {
+        projectile.AddComponent<Rigidbody>();
+        var mover = projectile.AddComponent<Mover>();
+        mover.speed = 10;
+        Set(mover, "shouldTriggerOnEnable", true);
+        Set(projectile.AddComponent<DestroyByContact>(), "recycleProjectile", true);
+        var lifetime = projectile.AddComponent<DestroyByTime>();
+        Set(lifetime, "recycleProjectile", true);
+        Set(lifetime, "shouldTriggerOnEnable", true);
+        lifetime.lifetime = 2;
+        return projectile;
     }
 
     // [GenerateThumbnails.TakeItemsScreenshot] the items placed in levels, by category (a blank torch
@@ -1442,6 +1477,9 @@ public static partial class GameHost
     {
         // [UICraftingEnchanting.RefreshSkillPoints: EnumToString's bonus names] the enum string tables
         Add<EnumStringManager>("EnumStringManager");
+        // [InventoryManager.ConsumeItem: a recipe read from a hand; Recipes (a recipe book); ResourceInProgress: a salvage
+        // that teaches its recipe] the recipes learnt, with the "new recipe" message and the recipe list refreshed
+        Add<RecipesManager>("RecipesManager");
         BuildCraftingBuilding(gameCanvas);
         BuildCraftingPanel(MainWindowPanel("Crafting"));
     }
@@ -1507,6 +1545,11 @@ public static partial class GameHost
         Set(resultSlot, "defaultQuestionMarkSprite", new Sprite { name = "QuestionMark" });
         Set(resultSlots, "resultSlot", resultSlot.gameObject);
         Set(resultSlots, "parentForSlots", resultSlots.transform);
+        // [UICraftingLocationDisplayInfo] beside the result, the station and tier the recipe shown needs and the help text of
+        // the crafting mode
+        var location = Add<UICraftingLocationDisplayInfo>("Location", root);
+        foreach (var field in new[] { "currentSpriteForStation", "defaultNoTierIcon" }) Set(location, field, Add<Image>(field, location.transform));
+        foreach (var field in new[] { "tierText", "ingredientDescriptionText" }) Set(location, field, Add<TextMeshProUGUI>(field, location.transform));
 
         var craft = Ui("Craft", root).AddComponent<Button>();
         Add<TextMeshProUGUI>("Label", craft.transform);
@@ -1574,6 +1617,7 @@ public static partial class GameHost
         }
 
         var list = crafting.GetComponentInChildren<UICraftingTabManager>(true);
+        Place(list.gameObject, -500, 0); // the recipe list along the panel's left, clear of its slots and result
         Set(list, "myScrollbar", Ui("Scrollbar", crafting).AddComponent<Scrollbar>());
         var entry = PlayerLoop.CreatePrefab("RecipeEntry");
         entry.AddComponent<RectTransform>();
@@ -1592,6 +1636,8 @@ public static partial class GameHost
         Set(info, "lockedRecipe", locked.gameObject);
         Set(info, "lockedRecipeTooltip", locked.gameObject.AddComponent<UIToolTip>());
         Set(list, "craftingInstanceGO", entry);
+        BuildCraftingTooltip(entry, crafting);
+        BuildCraftingOverlay(root);
 
         // [UICraftingPlayersInventory, with the UIDisableNPCItem it requires: while the crafting panel is
         // open, the selected character's items in slots cloned from its slot prefab, each a Slot of the
@@ -1622,6 +1668,66 @@ public static partial class GameHost
         shown.CanvasIsEnabled.AddListener(inventory.EnableCraftingInventory);
     }
 
+    // [UIToolTipCrafting: hovering a recipe entry, named after its item, shows TooltipManager's crafting tooltip at the
+    // entry's corner] the tooltip, hidden until then: [UICraftingItemResource] a row a material of the recipe, what the
+    // station holds of it and what the recipe needs [StationManager] with its check mark [UICraftingMaterialInstance]; and
+    // [UICraftingItemQuantity] a row for the recipe's item carried in the backpack and one in the bank, under its heading
+    // [UICraftingMaterialQuantityInstance]; each row's label translated [I2 Localize].
+    static void BuildCraftingTooltip(GameObject entry, Transform parent)
+    {
+        entry.AddComponent<UIToolTipCrafting>();
+        Add<StationManager>("StationManager");
+        var tooltip = Ui("CraftingTooltip", parent);
+        tooltip.SetActive(false);
+        tooltip.GetComponent<CanvasGroup>().blocksRaycasts = false; // a tooltip takes no pointer: the entry stays hovered
+        Set(Object.FindAnyObjectByType<TooltipManager>(), "craftingTooltip", tooltip);
+        var row = TooltipRow<UICraftingMaterialInstance>("CraftingMaterial");
+        row.description = Localized("Description", row.transform);
+        row.spriteImage = Add<Image>("Icon", row.transform);
+        row.currentRequiredText = Add<TextMeshProUGUI>("Current", row.transform);
+        row.maxRequiredText = Add<TextMeshProUGUI>("Needed", row.transform);
+        row.checkMarkStatus = Add<Image>("CheckMark", row.transform);
+        BlankArt(row);
+        Set(Ui("Materials", tooltip.transform).AddComponent<UICraftingItemResource>(), "craftingMaterialInstance", row.gameObject);
+        var place = TooltipRow<UICraftingMaterialQuantityInstance>("CraftingQuantity");
+        place.descriptionLocation = Localized("Location", place.transform);
+        place.spriteImage = Add<Image>("Icon", place.transform);
+        place.ingredientQuantity = Add<TextMeshProUGUI>("Quantity", place.transform);
+        var quantities = Ui("Quantities", tooltip.transform).AddComponent<UICraftingItemQuantity>();
+        Set(quantities, "craftingMaterialInstance", place.gameObject);
+        Set(quantities, "subMenuText", Add<TextMeshProUGUI>("Heading", quantities.transform).gameObject);
+        Set(quantities, "spriteImages", new[] { new Sprite { name = "Inventory" }, new Sprite { name = "Bank" } });
+    }
+
+    // A row prefab of the crafting tooltip, holding its component.
+    static T TooltipRow<T>(string name) where T : Component
+    {
+        var row = PlayerLoop.CreatePrefab(name);
+        row.AddComponent<RectTransform>();
+        return row.AddComponent<T>();
+    }
+
+    // [UITutorialOverlay: the crafting panel's "?" toggle; TutorialManager.ResetUITutorialOverlayOnLoad turns it off on a
+    // load] the toggle with its check mark, and the help overlay it shows and hides [UITutorialCraftingOverlay: its canvas
+    // group, hidden and not interactable at first, faded by its UIFade; the labels of the panel's regions, the tiers' one hidden
+    // in a manual mode].
+    static void BuildCraftingOverlay(Transform root)
+    {
+        var fade = Fade("HelpOverlay", root);
+        var group = fade.GetComponent<CanvasGroup>();
+        group.alpha = 0;
+        group.interactable = group.blocksRaycasts = false;
+        var overlay = fade.gameObject.AddComponent<UITutorialCraftingOverlay>();
+        Set(overlay, "tutorialCanvasGroup", group);
+        Set(overlay, "uIFade", fade);
+        foreach (var region in new[] { "stationFilterPanel", "tierFilterPanel", "craftingReqPanel", "resultPanel", "inventoryPanel" }) Set(overlay, region, Ui(region, fade.transform));
+        var toggle = Ui("Help", root).AddComponent<Toggle>();
+        toggle.graphic = Add<Image>("Checkmark", toggle.transform);
+        var help = toggle.gameObject.AddComponent<UITutorialOverlay>();
+        Set(help, "uITutorialCraftingOverlay", overlay);
+        Object.FindAnyObjectByType<TutorialManager>().myUITutorialOverlay.Add(help);
+    }
+
     // The items in the world and on the cursor: the world item [AssetsManager.itemProjectileContainer,
     // InventoryManager.playerDropLootPrefab] and the icon picked up from the ground [UIUtils.CreateIconFromLoot:
     // Resources "InventorySlotIconFromGround"]; the throw offsets [ThrowManager: Throw, ProjectileThrow] and the
@@ -1646,7 +1752,7 @@ public static partial class GameHost
     }
 
     // The inventory panel's contents [UIPlayerInventory: draws the selected character's items into its tagged
-    // slots, icons from iconSlotInstance]: the backpack and the pockets (their section set on their slots) and the
+    // slots, icons from iconSlotInstance]: the backpack, the pockets and the quest items (their section set on their slots) and the
     // equipment (shouldSetInventorySection off: each slot has its own section, and InventoryManager.Start lists
     // them by UISetSlotIndex as characterEquipmentItemSlots, the hands at 2 and 7, ReturnIndexSlotForHands).
     static void BuildInventoryPanel()
@@ -1657,6 +1763,14 @@ public static partial class GameHost
         Add<UICharacterBusyHandManager>("UICharacterBusyHandManager");
         ItemSlots("BackPack", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.BackPack, 12).ToArray());
         ItemSlots("Pockets", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Pockets, 4).ToArray());
+        // [UIPlayerInventoryQuest] the character player's quest items, a slot each of PlayerAttributes.maxQuestSlots, one
+        // more cloned from its cell prefab when they are all taken
+        var quests = ItemSlots("Quests", inventory, icon, true, Enumerable.Repeat(InventoryManager.InventorySection.Quests, 8).ToArray()).gameObject.AddComponent<UIPlayerInventoryQuest>();
+        var questCell = PlayerLoop.CreatePrefab("QuestSlot");
+        questCell.AddComponent<RectTransform>();
+        CellSlot(questCell).inventorySection = InventoryManager.InventorySection.Quests;
+        Set(quests, "inventorySlot", questCell);
+        Set(quests, "inventoryParent", quests.transform);
         ItemSlots("Equipment", inventory, icon, false, InventoryManager.InventorySection.Helmet, InventoryManager.InventorySection.Necklace,
             InventoryManager.InventorySection.LeftHand, InventoryManager.InventorySection.Chest, InventoryManager.InventorySection.Bracers,
             InventoryManager.InventorySection.Gloves, InventoryManager.InventorySection.Ring, InventoryManager.InventorySection.RightHand,
@@ -1676,13 +1790,8 @@ public static partial class GameHost
         Set(panel, "iconSlotInstance", icon);
         for (int i = 0; i < sections.Length; i++)
         {
-            var cell = Ui("Cell" + i, grid.transform);
-            cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
-            var slot = Ui("Slot", cell.transform);
-            slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
-            slot.AddComponent<Button>();
-            slot.AddComponent<UIButtonPlayAudio>();
-            var itemSlot = slot.AddComponent<Slot>();
+            var itemSlot = CellSlot(Ui("Cell" + i, grid.transform));
+            var slot = itemSlot.gameObject;
             itemSlot.inventorySection = itemSlot.inventorySectionPickedUp = sections[i];
             if (!oneSection) slot.AddComponent<UISetSlotIndex>().SlotIndex = i;
             if (sections[i] == InventoryManager.InventorySection.LeftHand || sections[i] == InventoryManager.InventorySection.RightHand) HandSlot(slot);
@@ -1692,10 +1801,22 @@ public static partial class GameHost
         return panel;
     }
 
-    // [UICharacterWeaponUpdate] an equipment hand slot keeps the portrait's hand in step with it (the item placed on
+    // A cell of an item grid, tagged InventorySlotIcon, and the slot in it tagged InventoryIconParent [Slot; its Button's
+    // click sound, UIButtonPlayAudio]. Returns the slot.
+    static Slot CellSlot(GameObject cell)
+    {
+        cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
+        var slot = Ui("Slot", cell.transform);
+        slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
+        slot.AddComponent<Button>();
+        slot.AddComponent<UIButtonPlayAudio>();
+        return slot.AddComponent<Slot>();
+    }
+
+    // [UICharacterWeaponUpdate, UICharacterSetHandBusy] an equipment hand slot keeps the portrait's hand in step with it (the item placed on
     // the portrait's hand moves into the slot, CharacterAddItem; an icon put in the slot shows on the hand,
     // OnTransformChildrenChanged) and shows the weapon's damage, with its blank sprites, two-hand marker and tooltip
-    // holder.
+    // holder, and while the hand cools down its busy image.
     static void HandSlot(GameObject slot)
     {
         var weapon = slot.AddComponent<UICharacterWeaponUpdate>();
@@ -1707,6 +1828,13 @@ public static partial class GameHost
         Set(weapon, "disableTwoHandSlot", twoHands);
         Set(weapon, "disabledTwoHandSlotSprite", twoHands.AddComponent<Image>());
         BlankArt(weapon);
+        // [UICharacterSetHandBusy: told by the portraits' busy panels which hand cools down, it keeps UICharacterBusyHandManager
+        // up to date and shows its image on the slot of the selected member's busy hand]
+        var busy = slot.AddComponent<UICharacterSetHandBusy>();
+        Set(busy, "myHand", slot.GetComponent<Slot>().inventorySection == InventoryManager.InventorySection.RightHand ? UICharacterInGameUpdate.PlayerUsingHands.RightHand : UICharacterInGameUpdate.PlayerUsingHands.LeftHand);
+        var busyImage = Add<Image>("Busy", slot.transform.parent);
+        busyImage.enabled = false;
+        Set(busy, "imageFeedback", busyImage);
     }
 
     // The bank panel's contents [UIBankInventory: once a hideout is found, one slot a bank slot (BankManager.MaxBankSlots)
@@ -1725,13 +1853,8 @@ public static partial class GameHost
         Set(bank, "defaultTextEmptyList", empty);
         Set(bank, "iconSlotInstance", Resources.Load<GameObject>("InventorySlotIconFromGround"));
         var cell = PlayerLoop.CreatePrefab("BankSlot");
-        cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
         cell.AddComponent<RectTransform>();
-        var slot = Ui("Slot", cell.transform);
-        slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
-        slot.AddComponent<Button>();
-        slot.AddComponent<UIButtonPlayAudio>();
-        slot.AddComponent<Slot>().inventorySection = InventoryManager.InventorySection.Bank;
+        CellSlot(cell).inventorySection = InventoryManager.InventorySection.Bank;
         Set(bank, "slotInstance", cell);
         grid.SetActive(true);
     }
@@ -1913,20 +2036,41 @@ public static partial class GameHost
     // A bow's shot [UICharacterInGameUpdate.ThrowItem: the portrait shoots its projectile prefab, the world item
     // (BuildItems), which shows the arrow's mesh, LootRandomInstantiate.SpawnItem: AssetsManager's mesh items by class
     // and name] the arrow's blank mesh: its ProjectileOwner [AssignOwner waits for it] on the Projectiles-tagged trigger
-    // that reaches the creature [CreatureHP.SetProjectileDamages]; the Stone's, thrown from the hand the same way.
+    // that reaches the creature [CreatureHP.SetProjectileDamages]; the Stone's, thrown from the hand the same way. A
+    // bomb's [AssignOwner, Throw.BombSetupDelay: BombBehavior.EnableBehavior gives its owner the item's spell; on its
+    // first contact it leaves its explosion and is gone] and a magic arrow's [ArrowBehavior: its spell, its effect while
+    // it flies, its explosion where it lands, then a wooden arrow lying there, WoodenArrow's mesh], with blank effects.
     static void BuildArrows()
     {
         var assets = Object.FindAnyObjectByType<AssetsManager>();
-        foreach (var (name, category) in new[] { ("Arrow", nameof(Projectile)), ("Stone", nameof(ThrowingWeapon)) })
+        foreach (var (name, category) in new[] { ("Arrow", nameof(Projectile)), ("WoodenArrow", nameof(Projectile)), ("Stone", nameof(ThrowingWeapon)) })
         {
-            var model = PlayerLoop.CreatePrefab(name);
-            model.tag = Tag(TagsList.TagsLists.Projectiles);
-            model.AddComponent<BoxCollider>().isTrigger = true;
-            model.AddComponent<ProjectileOwner>();
-            assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = category, gameObjects = { model } });
+            ItemModel(assets, name, category);
         }
+        var bomb = ItemModel(assets, "FireBomb", nameof(ThrowingWeapon)).AddComponent<BombBehavior>();
+        Set(bomb, "owner", bomb.GetComponent<ProjectileOwner>());
+        Set(bomb, "triggerCallParent", bomb.GetComponent<TriggerCallParent>());
+        Set(bomb, "explosionVfx", PlayerLoop.CreatePrefab("FireBombExplosion"));
+        Set(bomb, "explosionVfxMultiItems", PlayerLoop.CreatePrefab("FireBombsExplosion"));
+        var arrow = ItemModel(assets, "FireArrow", nameof(Projectile)).AddComponent<ArrowBehavior>();
+        Set(arrow, "owner", arrow.GetComponent<ProjectileOwner>());
+        Set(arrow, "explosionVfx", PlayerLoop.CreatePrefab("FireArrowExplosion"));
+        Set(arrow, "vfxEffect", PlayerLoop.CreatePrefab("FireArrowEffect"));
         var portrait = Get<GameObject>(Object.FindAnyObjectByType<UICharacterInGamePosition>(FindObjectsInactive.Include), "characterInGamePrefab");
         Set(portrait.GetComponentInChildren<UICharacterInGameUpdate>(true), "projectile", assets.itemProjectileContainer);
+    }
+
+    static GameObject ItemModel(AssetsManager assets, string name, string category)
+    {
+        var model = PlayerLoop.CreatePrefab(name);
+        model.tag = Tag(TagsList.TagsLists.Projectiles);
+        model.AddComponent<BoxCollider>().isTrigger = true;
+        model.AddComponent<ProjectileOwner>();
+        // [LootRandomInstantiate.SpawnItem: an item the game lays down (IsPushableOnSpawn) can be taken at once; a click on
+        // the mesh picks the item up, TriggerCallParent.OnMouseDown]
+        model.AddComponent<TriggerCallParent>();
+        assets.myMeshItemsAssets.Add(new AssetsManager.gameObjectsAssets { category = category, gameObjects = { model } });
+        return model;
     }
 
     // [UIOptionButtonsManager.OnEnable: in game, Tutorials, Settings and Save hide while the whole team is dead, Load shows

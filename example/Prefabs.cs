@@ -115,9 +115,21 @@ public static partial class GameHost
         box.size = new Vector3(2, 3, 2);
         // [CreatureHP.OnTriggerEnter: what reaches the body, whose moves CreatureMove makes]
         prefab.AddComponent<Rigidbody>().isKinematic = true;
+        // [CreaturePlayerFall.OnTriggerEnter: the party falling onto the creature kills it] the trigger on its head, above the
+        // flight of what is shot at its body
+        var head = Add<BoxCollider>("Head", prefab.transform);
+        head.center = new Vector3(0, 3.25f, 0);
+        head.size = new Vector3(2, 0.5f, 2);
+        head.isTrigger = true;
+        prefab.AddComponent<CreaturePlayerFall>();
         var parts = prefab.AddComponent<CreatureComponents>();
+        var data = Resources.Load<CreaturesSO>("Creatures/" + creature);
+        // [BehaviorTree.Start, CreatureSpecialAbility's required CreatureAttack: a creature that shoots (its data's
+        // attackCenter) attacks through CreatureAttackRange, its attack clip launching its projectiles (below)]
+        bool ranged = data.myItem.attackCenter != null && data.myItem.attackCenter.Length > 0;
+        if (ranged) prefab.AddComponent<CreatureAttackRange>();
         parts.creatureAbility = prefab.AddComponent<CreatureAbility>();
-        parts.creatureAbility.MyCreatureSO = Resources.Load<CreaturesSO>("Creatures/" + creature);
+        parts.creatureAbility.MyCreatureSO = data;
         // [CreatureTrigger.ReturnCreatureType: the volumes that listen for this type]
         parts.creatureAbility.MyCreatureType = parts.creatureAbility.MyCreatureSO.myItem.creatureType;
         parts.behaviorTree = prefab.GetComponent<BehaviorTree>();
@@ -139,16 +151,22 @@ public static partial class GameHost
         var death = prefab.AddComponent<CreatureDeath>();
         // [CreatureDeath.SpawnLoot (CreatureDeath.cs:222)] its loot table, empty unless the prefab lists drops
         prefab.AddComponent<CreatureLoot>();
+        // [CreatureDeath.StartDeath: a kamikaze creature bursts into its kamikazeDmgEffect spell as it dies]
+        if (data.myItem.isKamikaze) prefab.AddComponent<CreatureKamikaze>();
+        // [CreatureForbiddenTiles.Start: the tiles of the level's traps (tagged Trap) and ForbiddenCreatureTile objects are kept
+        // off its paths, AStar.restrictedFloorTiles]
+        prefab.AddComponent<CreatureForbiddenTiles>();
         prefab.AddComponent<CreaturePatrol>();
         prefab.AddComponent<HideChildrenOnAwake>().hideAll = false;
         Set(parts.creatureHP, "creatureDmgInfo", DamageTextPrefab());
 
         var model = Child("Model", prefab.transform);
         parts.animator = model.AddComponent<Animator>();
-        var clips = CreatureClips(moves);
+        var clips = CreatureClips(ranged ? moves.Append(CreatureAnimController.AnimationType.AttackRange).ToArray() : moves);
         parts.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips,
             parameters = System.Array.ConvertAll(clips, c => new AnimatorControllerParameter { name = c.name, type = AnimatorControllerParameterType.Bool }) };
         model.AddComponent<CreatureAttackEvent>();
+        if (ranged) parts.creatureAttackRangeEvents = RangedAttack(model);
         model.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
         model.AddComponent<Fade>();
         var root = new GameObject("Root") { tag = Tag(TagsList.TagsLists.RootJoint) };
@@ -178,6 +196,7 @@ public static partial class GameHost
             creatureBase.CreatureBloodEffect = parts.creatureBloodEffect;
             creatureBase.CreatureAudioEvent = parts.creatureAudioEvent;
             creatureBase.CreatureAttack = parts.creatureAttack;
+            creatureBase.CreatureAttackRangeEvents = parts.creatureAttackRangeEvents;
             creatureBase.AStar = parts.astar;
         }
         foreach (var field in new[] { "creatureComponents" })
@@ -192,24 +211,52 @@ public static partial class GameHost
 
     // The creature's animation clips, named as CreatureAnimController.AnimationType names them (art is
     // missing: blank clips of a second), each played through the controller's bool of its name; halfway
-    // through, the attack's clip strikes [CreatureAttackEvent.CreatureAttackCloseRange] and the boss's
+    // through, the attack's clip strikes [CreatureAttackEvent.CreatureAttackCloseRange], the ranged attack's
+    // launches its projectile ahead [CreatureAttackRangeEvents.AttackRangeEvent, "center"] and the boss's
     // pounce raises its columns [CreatureAttackEvent.CreatureAttackPounce], then lunges: its root joint
-    // [CreatureBase.RootJointTr, "Root"] goes a tile ahead and back [CreatureAnimController.StartAnimation].
+    // [CreatureBase.RootJointTr, "Root"] goes a tile ahead and back [CreatureAnimController.StartAnimation]; the
+    // boss's spin, from start to end [CreatureAttackEvent.CreatureAttackClose360], sweeps its tail (AddBossArena)
+    // from its back to the tile ahead and back.
     static AnimationClip[] CreatureClips(CreatureAnimController.AnimationType[] moves)
     {
         var names = new[] { CreatureAnimController.AnimationType.Idle, CreatureAnimController.AnimationType.Walk,
             CreatureAnimController.AnimationType.AttackPhysicalShort, CreatureAnimController.AnimationType.TurnLeft,
             CreatureAnimController.AnimationType.TurnRight, CreatureAnimController.AnimationType.Hit, CreatureAnimController.AnimationType.Death };
-        var events = new System.Collections.Generic.Dictionary<CreatureAnimController.AnimationType, string>
+        var events = new System.Collections.Generic.Dictionary<CreatureAnimController.AnimationType, AnimationEvent[]>
         {
-            [CreatureAnimController.AnimationType.AttackPhysicalShort] = nameof(CreatureAttackEvent.CreatureAttackCloseRange),
-            [CreatureAnimController.AnimationType.Pounce] = nameof(CreatureAttackEvent.CreatureAttackPounce),
+            [CreatureAnimController.AnimationType.AttackPhysicalShort] = new[] { ClipEvent(0.5f, nameof(CreatureAttackEvent.CreatureAttackCloseRange)) },
+            [CreatureAnimController.AnimationType.AttackRange] = new[] { ClipEvent(0.5f, nameof(CreatureAttackRangeEvents.AttackRangeEvent), "center") },
+            [CreatureAnimController.AnimationType.Pounce] = new[] { ClipEvent(0.5f, nameof(CreatureAttackEvent.CreatureAttackPounce)) },
+            [CreatureAnimController.AnimationType.Spin] = new[] { ClipEvent(0.1f, nameof(CreatureAttackEvent.CreatureAttackClose360), "start"),
+                ClipEvent(0.9f, nameof(CreatureAttackEvent.CreatureAttackClose360), "end") },
         };
         var clips = System.Array.ConvertAll(names.Concat(moves).ToArray(), n => new AnimationClip { name = n.ToString(), length = 1,
-            events = events.TryGetValue(n, out var hit) ? new[] { new AnimationEvent { time = 0.5f, functionName = hit } } : new AnimationEvent[0] });
+            events = events.TryGetValue(n, out var hits) ? hits : new AnimationEvent[0] });
         foreach (var clip in clips.Where(c => c.name == nameof(CreatureAnimController.AnimationType.Pounce)))
             clip.SetCurve("Root", typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 0), new Keyframe(0.75f, 3), new Keyframe(1, 0)));
+        foreach (var clip in clips.Where(c => c.name == nameof(CreatureAnimController.AnimationType.Spin)))
+            clip.SetCurve("Root/Tail", typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, -3), new Keyframe(0.5f, 3), new Keyframe(1, -3)));
         return clips;
+    }
+
+    static AnimationEvent ClipEvent(float time, string function, string parameter = null)
+    {
+        return new AnimationEvent { time = time, functionName = function, stringParameter = parameter };
+    }
+
+    // [CreatureAttackRangeEvents.AttackRangeEvent, on the model the clip's events reach] a ranged creature's launcher:
+    // the point its projectile leaves from, two metres ahead of its body [addOffset], and the projectiles of its data
+    // [CreatureWeaponLaunchType, required beside it], each flying in a projectile of PoolManager's pool
+    // (BuildCreatureProjectiles).
+    static CreatureAttackRangeEvents RangedAttack(GameObject model)
+    {
+        var launcher = model.AddComponent<CreatureAttackRangeEvents>();
+        var missile = Child("Missile", model.transform);
+        missile.transform.localPosition = new Vector3(0, 1.5f, 0);
+        Set(launcher, "missileTransform", missile.transform);
+        Set(launcher, "addOffset", true);
+        Set(launcher, "offsetSpawnMissile", 2f);
+        return launcher;
     }
 
     // [CreatureHP.DisplayDamage...: instantiated over the creature hit] the floating damage text:
@@ -242,8 +289,9 @@ public static partial class GameHost
     // [UICharacterInGamePosition.CreateCharacter] one slot: the portrait [UICharacterInGame: its button and
     // image; UICharacterInGameVitals: HP and MP; UICharacterInGameUpdate, with PlayerAttack, PlayerHarvest and
     // PlayerUseWeapon (its slashes prefab), reads each hand's images, texts and panels, the death overlay, the
-    // feedback texts, the spell and projectile panels], the two hand buttons [UICharacterOnClick: a click
-    // uses or takes the hand's item; UISetImageBackground colours the hand's background], the sibling empty
+    // feedback texts, the spell and projectile panels, the hands' busy panels (BusyHand)], the two hand buttons
+    // [UICharacterOnClick: a click uses or takes the hand's item; UISetImageBackground colours the hand's background;
+    // UICharacterInGameRemoveItem: the hand shows what its section holds], the sibling empty
     // slot [UICharacterInGameEmpty, UICharacterInGameEmptyLoot] and the chat bubble [UIcharacterChat].
     static GameObject CharacterInGamePrefab()
     {
@@ -289,7 +337,12 @@ public static partial class GameHost
             Set(setBackground, "backgroundImage", background);
             BlankArt(setBackground);
             Set(update, "uISetImageBackground" + hand, setBackground);
-            Set(update, hand.ToLower() + "HandUsePanel", Add<Image>("UsePanel", button.transform));
+            Set(update, hand.ToLower() + "HandUsePanel", BusyHand("UsePanel", button.transform, character, hand == "Right" ? UICharacterInGameUpdate.PlayerUsingHands.RightHand : UICharacterInGameUpdate.PlayerUsingHands.LeftHand));
+            // [UICharacterInGame.RefreshPlayerHands and InventoryManager's nightmare, quest and naked challenge events: the hand
+            // shows what its section holds now]
+            var removeItem = button.AddComponent<UICharacterInGameRemoveItem>();
+            Set(removeItem, "inventorySection", hand == "Right" ? InventoryManager.InventorySection.RightHand : InventoryManager.InventorySection.LeftHand);
+            Set(removeItem, "uICharacterInGameUpdate", update);
             var twoHand = Add<Image>("TwoHand", button.transform);
             twoHand.gameObject.SetActive(false);
             Set(update, "twoHand" + hand + "Panel", twoHand.gameObject);
@@ -299,9 +352,7 @@ public static partial class GameHost
             // The item's overlays take no pointer: hovering the hand hovers its item
             foreach (var overlay in new Graphic[] { background, Get<Image>(update, hand.ToLower() + "HandUsePanel"), twoHand, feedback }) overlay.raycastTarget = false;
         }
-        var bothHands = Add<Image>("BothHandUsePanel", portrait.transform);
-        bothHands.gameObject.SetActive(false);
-        Set(update, "bothHandUsePanel", bothHands);
+        Set(update, "bothHandUsePanel", BusyHand("BothHandUsePanel", portrait.transform, character, UICharacterInGameUpdate.PlayerUsingHands.Both));
         Set(update, "deathPlayerUIOverlay", Add<Image>("DeathOverlay", portrait.transform));
         Set(update, "feedbackAttackText", Add<TextMeshProUGUI>("Feedback", portrait.transform).gameObject);
         foreach (var panel in new[] { "spellPanel", "projectilePanel" })
@@ -311,18 +362,64 @@ public static partial class GameHost
             Set(update, panel, go);
         }
         BuildSpellPanel(Get<GameObject>(update, "spellPanel"), character);
+        BuildProjectilePanel(Get<GameObject>(update, "projectilePanel"), character);
         // [HandButtonPressed: a scroll in hand casts through the spell panel's runes]
         Set(update, "uISpellRuneBehavior", Get<GameObject>(update, "spellPanel").GetComponent<UISpellRuneBehavior>());
         // [WaterBreathingLevel: PlayerHazardDetection, WaterDetection and BreathingArea fill and empty its gauge, empty at first]
         var gauge = Add<Image>("HazardGauge", portrait.transform);
         gauge.fillAmount = 0;
         Set(portrait.AddComponent<WaterBreathingLevel>(), "waterLevel", gauge);
+        // [PlayerSecondaryEffect: a poison or ice spell the member doesn't resist (PlayerFormulas.SpellDoesSecondaryEffects)
+        // poisons it over time or freezes it, the frozen image shown until it thaws]
+        var frozen = Add<Image>("Frozen", portrait.transform).gameObject;
+        frozen.SetActive(false);
+        Set(portrait.AddComponent<PlayerSecondaryEffect>(), "frozenImage", frozen);
         CharacterRemove(portrait);
         CharacterDeath(character);
         var chat = Ui("Chat", slot.transform).AddComponent<UIcharacterChat>();
         Set(chat, "UICharacterInGame", character);
         Set(chat, "chatIcon", Ui("ChatIcon", chat.transform));
         return slot;
+    }
+
+    // [UICharacterInGameUpdate.SwitchPanel shows it while a hand (or both) cools down] a hand's busy panel, hidden at first:
+    // [UICharacterHandBusyFeedback] while it shows, that hand of the portrait's member is busy (UICharacterSetHandBusy
+    // tells UICharacterBusyHandManager, which then refuses the hand's item to the inventory).
+    static Image BusyHand(string name, Transform parent, UICharacterInGame character, UICharacterInGameUpdate.PlayerUsingHands hands)
+    {
+        var panel = Add<Image>(name, parent);
+        panel.gameObject.SetActive(false);
+        var busy = panel.gameObject.AddComponent<UICharacterHandBusyFeedback>();
+        Set(busy, "playerUsingHands", hands);
+        Set(busy, "uICharacterInGame", character);
+        return panel;
+    }
+
+    // [UICharacterInGameUpdate.UpdateSelectedHandForProjectilePanel opens it when an arrow or bolt in a hand is used] the
+    // portrait's projectile panel [UIDisplayInvProjectile: a button for each stack of the member's backpack that fits the
+    // hand, from its template under its group]; a button [UIProjectileSelection: its image, count, tooltip, canvas group and
+    // blank default sprite; its Button's click, OnButtonPressed as the prefab wires it, puts its stack in the hand].
+    static void BuildProjectilePanel(GameObject panel, UICharacterInGame character)
+    {
+        var template = PlayerLoop.CreatePrefab("ProjectileSelection");
+        template.AddComponent<RectTransform>();
+        var selection = template.AddComponent<UIProjectileSelection>();
+        var button = template.AddComponent<Button>();
+        Set(selection, "myButton", button);
+        PlayerLoop.AddPersistentListener(button.onClick, selection, nameof(UIProjectileSelection.OnButtonPressed));
+        Set(selection, "myCanvasGroup", template.AddComponent<CanvasGroup>());
+        Set(selection, "projectileImage", template.AddComponent<Image>());
+        Set(selection, "projectileCnt", Add<TextMeshProUGUI>("Count", template.transform));
+        Set(selection, "toolTip", template.AddComponent<UIToolTip>());
+        BlankArt(selection);
+        var display = panel.AddComponent<UIDisplayInvProjectile>();
+        Set(display, "uICharacterInGame", character);
+        Set(display, "uICharacterInGameUpdate", character.GetComponent<UICharacterInGameUpdate>());
+        Set(display, "projectileQuickSelectTemplate", template);
+        Set(display, "parentGroupForItems", Ui("Projectiles", panel.transform).transform);
+        var none = Ui("NoProjectile", panel.transform);
+        none.SetActive(false);
+        Set(display, "noProjectileAvailableInfo", none);
     }
 
     // [PlayerUseWeapon.Start] cloned under the PlayersSlashes root for each portrait: [PlayerSlashes] the
@@ -394,7 +491,9 @@ public static partial class GameHost
     // .InstantiateSpell clones the spell's prefab from mySpellsAssets] the blank rune sprites and, for
     // each spell the catalogue holds, its prefab: a Spell-tagged trigger carrying its ProjectileOwner
     // [CreatureHP.SetProjectileDamages reads the spell from it when it reaches a creature], flying ahead
-    // [MoveProjectile] until its spell's duration ends [SpellController].
+    // [MoveProjectile] until its spell's duration ends [SpellController] or it meets a wall, where it stops
+    // [SpellDestroy; its kinematic body: the engine's contacts of a moving trigger with the walls]; or an area, or a
+    // volley.
     static void BuildSpellAssets(AssetsManager assets)
     {
         var sprites = new AssetsManager.SpriteAssets { category = "SpellRune" };
@@ -404,16 +503,47 @@ public static partial class GameHost
             sprites.sprites.Add(new Sprite { name = rune + "sel" });
         }
         assets.mySpriteAssets.Add(sprites);
+        var volleys = new System.Collections.Generic.List<SpellEffect>();
         foreach (var spell in Resources.LoadAll<SpellsSO>("Spells"))
         {
             var prefab = PlayerLoop.CreatePrefab(spell.myItem.spellName);
             prefab.tag = Tag(TagsList.TagsLists.Spell);
-            prefab.AddComponent<SphereCollider>().isTrigger = true;
             prefab.AddComponent<ProjectileOwner>();
-            prefab.AddComponent<MoveProjectile>();
             prefab.AddComponent<SpellController>();
             assets.mySpellsAssets.Add(prefab);
+            if (spell.myItem.spellName.EndsWith("Triple"))
+            {
+                // A volley (FireBallTriple, IceBoltTriple...) casts three of its spell side by side, a quarter of a
+                // second apart, each carrying the caster and the spell [SpellEffect, multi-projectile; its positions]
+                var volley = prefab.AddComponent<SpellEffect>();
+                Set(volley, "isMultiProjectile", true);
+                Set(volley, "positions", new[] { 0f, -1.5f, 1.5f }.Select(x =>
+                {
+                    var at = Child("Position", prefab.transform).transform;
+                    at.localPosition = new Vector3(x, 0, 0);
+                    return at;
+                }).ToArray());
+                volleys.Add(volley);
+                continue;
+            }
+            var volume = prefab.AddComponent<SphereCollider>();
+            volume.isTrigger = true;
+            if (spell.myItem.spellName.EndsWith("_AOE"))
+            {
+                // An area (FireExplosion_AOE, PoisonExplosion_AOE...) lingers where it bursts over the tiles around
+                // [SpellDamages: who enters it is hit, a poison keeps hurting the party inside, creatures burn or
+                // sicken over time]
+                volume.radius = 4;
+                prefab.AddComponent<SpellDamages>();
+            }
+            else
+            {
+                prefab.AddComponent<MoveProjectile>();
+                prefab.AddComponent<Rigidbody>().isKinematic = true;
+                prefab.AddComponent<SpellDestroy>();
+            }
         }
+        foreach (var volley in volleys) Set(volley, "projectilePrefab", assets.mySpellsAssets.Find(p => p.name + "Triple" == volley.name));
     }
 
     // ---- the fire camp ----
@@ -613,8 +743,8 @@ public static partial class GameHost
     // [UIUtils.CreateIconFromLoot: Resources "InventorySlotIconFromGround"; UIPlayerInventory.iconSlotInstance] an
     // item's icon: the click that picks it up or puts it down [DragHandler; its slot's index, UISetSlotIndex], the
     // item it shows [UIGrabLoot, UISetImageIcon and its Image, the tint of UISetImageBackground, the stack count's
-    // text] and, while it is on the cursor, the throw or drop of a
-    // click in the world [Throw on the icon's root: the world item takes its name].
+    // text], while it is on the cursor, the throw or drop of a click in the world [Throw on the icon's root: the world
+    // item takes its name] and its durability bar [UIDurability: its length and colour, hidden for an item without].
     static GameObject ItemIconPrefab(GameObject worldItem)
     {
         var prefab = PlayerLoop.CreatePrefab("InventorySlotIconFromGround");
@@ -631,6 +761,12 @@ public static partial class GameHost
         toss.projectileTemplate = worldItem;
         toss.enabled = false;
         Add<TextMeshProUGUI>("Count", prefab.transform);
+        var durability = Ui("Durability", prefab.transform).AddComponent<UIDurability>();
+        Set(durability, "draggedItem", prefab.GetComponent<DragHandler>());
+        var bar = Add<Image>("Bar", durability.transform);
+        bar.enabled = false;
+        Set(durability, "durabilityProgressBar", bar);
+        Set(durability, "progressBarRectTr", bar.rectTransform);
         return prefab;
     }
 
