@@ -62,9 +62,12 @@ public static partial class GameHost
         BuildArrows();
         BuildInventoryPanel();
         BuildCharacterStats();
+        BuildCharacterVitals();
         BuildSpellBook();
         BuildBankPanel();
         BuildHideoutNetwork();
+        BuildCharactersPanel();
+        BuildPanelTutorials();
         BuildDeathAndResurrection();
         BuildCompanionBarks(party);
         BuildPartyTorch(party);
@@ -767,29 +770,174 @@ public static partial class GameHost
         }
     }
 
-    // The main window's skills panel (K): a slot per shipped skill [UISetCurrentSkill, named after its skill:
-    // the upgrade button, the level texts in their holders, the locked icon, the upgrade marker, the arrow,
-    // its CanvasGroup], the Validate and Cancel buttons [UISkillValidation.ValidateSkills / CancelSkills, as
-    // the inspector wires them; its button interactable while points are pending]; [UISetCurrentSkill.
-    // SetSkillLevel writes the level only with UIColorTemplate: BuildUiBasics].
+    // The main window's skills panel (K), which its canvas's UICanvasCallBack fills as the inspector wires it:
+    // [UICreateSkills: a title, then a category title a skill category (UIToggleSkillCategory: its name, the class's
+    // cost and the button that folds its list) with its list (UISetCategorySkill, named after its category: an entry a
+    // skill of the class, UIAssignSkillTemplate), regrouped on a selection or profession change; UISkillsPanelActivator
+    // builds them once the warm-up turns the panel on, UIResetSkills clears them on a load (PlayerActivation)], the
+    // points left [UIRemainingSkillPoints], the Validate and Cancel buttons [UISkillValidation.ValidateSkills /
+    // CancelSkills, as the inspector wires them; its button interactable while points are pending], the traits
+    // (BuildSkillTraits) and the toggle of the panel's helper tooltips [TooltipHelper: the category titles' UIToolTip].
     static void BuildSkillsPanel()
     {
-        var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).skills.transform;
-        foreach (var skill in Resources.LoadAll<SkillsSO>("Skills"))
-        {
-            var slot = Ui(skill.myItem.skillName, panel).AddComponent<UISetCurrentSkill>();
-            slot.MySkill = skill.myItem;
-            Set(slot, "UpgradeButton", Ui("Upgrade", slot.transform).AddComponent<Button>());
-            Set(slot, "skillLevel", Ui("Level", Ui("LevelHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
-            Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
-            Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
-            foreach (var field in new[] { "lockedIcon", "updateSkill", "arrow" }) Set(slot, field, Ui(field, slot.transform));
-        }
+        var panel = MainWindowPanel("Skills");
+        var shown = CanvasCallBack(panel);
+        var list = Ui("SkillList", panel);
+        Place(list, -200, 0); // the lists on the panel's left, their entries at its middle
+        var skills = list.AddComponent<UICreateSkills>();
+        Set(skills, "RectTransform", list.GetComponent<RectTransform>());
+        shown.CanvasIsEnabled.AddListener(skills.EnableCanvas);
+        shown.CanvasIsDisabled.AddListener(skills.DisableCanvas);
+        var title = PlayerLoop.CreatePrefab("SkillTitle");
+        title.AddComponent<RectTransform>();
+        Localized("Title", title.transform).text = "Skills";
+        Place(title, 0, 300);
+        Set(skills, "skillTitle", title);
+        Set(skills, "spacer", PlayerLoop.CreatePrefab("Spacer"));
+        Set(skills, "skillCategoryTitle", SkillCategory(SkillTooltipPrefab()));
+        var traits = BuildSkillTraits(list, shown);
+        var reset = list.AddComponent<UIResetSkills>();
+        Set(reset, "uICreateSkills", skills);
+        Set(reset, "uICreateTraits", traits);
+        var activator = list.AddComponent<UISkillsPanelActivator>();
+        Set(activator, "uICreateSkills", skills);
+        Set(activator, "uICreateTraits", traits);
+
+        var points = Ui("SkillPoints", panel).AddComponent<UIRemainingSkillPoints>();
+        Place(points.gameObject, 300, -350);
+        Set(points, "skillPointsText", Add<TextMeshProUGUI>("Value", points.transform));
         var validation = Ui("Validate", panel).AddComponent<UISkillValidation>();
         var validate = validation.gameObject.AddComponent<Button>();
         Set(validation, "myButton", validate);
         validate.onClick.AddListener(validation.ValidateSkills);
         Add<Button>("Cancel", panel).onClick.AddListener(validation.CancelSkills);
+        var helper = Ui("TooltipHelper", panel).AddComponent<Toggle>();
+        helper.isOn = true;
+        Set(helper.gameObject.AddComponent<TooltipHelper>(), "myPanel", UIPanelType.PanelType.Skills);
+    }
+
+    /// <summary>The panel's UICanvasCallBack, which UIMainWindow calls when its canvas shows or hides (one a panel:
+    /// the builders of its contents share it).</summary>
+    static UICanvasCallBack CanvasCallBack(Transform panel)
+    {
+        return panel.TryGetComponent(out UICanvasCallBack callBack) ? callBack : panel.gameObject.AddComponent<UICanvasCallBack>();
+    }
+
+    // A skill category's title [UIToggleSkillCategory: its name (the object's, a term), the cost's label and value, the
+    // button and image that fold its list, their blank sprites; UIToolTip: the panel's helper tooltip on the category's
+    // cost] and the list it clones beside itself [UISetCategorySkill: its first entry in place, the entry prefab cloned
+    // for the others].
+    static GameObject SkillCategory(GameObject skillTooltip)
+    {
+        var title = PlayerLoop.CreatePrefab("SkillCategory");
+        title.AddComponent<RectTransform>();
+        Place(title, 0, 150); // above the entries
+        var toggle = title.AddComponent<UIToggleSkillCategory>();
+        Set(toggle, "title", Localized("Title", title.transform));
+        var cost = Localized("Cost", title.transform);
+        cost.text = "SkillCost";
+        Set(toggle, "costText", cost);
+        Set(toggle, "costValue", Add<TextMeshProUGUI>("CostValue", title.transform));
+        Set(toggle, "expandableButton", title.AddComponent<Button>());
+        Set(toggle, "buttonImage", title.AddComponent<Image>());
+        BlankArt(toggle);
+        var help = HudTooltip(title, TooltipPrefab());
+        Set(help, "isSkillTitle", true);
+        Set(help, "isTooltipHelper", true);
+        Set(help, "myPanel", UIPanelType.PanelType.Skills);
+        var list = PlayerLoop.CreatePrefab("SkillCategoryList");
+        list.AddComponent<RectTransform>();
+        var category = list.AddComponent<UISetCategorySkill>();
+        Set(category, "skillTemplate", SkillEntry(null, skillTooltip));
+        Set(category, "availableSkill", SkillEntry(list.transform, skillTooltip));
+        Set(toggle, "toggleCategory", list);
+        return title;
+    }
+
+    // A skill's entry [UIAssignSkillTemplate: its name (a term) and its slot, named after the skill] and the slot
+    // [UISetCurrentSkill: the upgrade button, the level texts in their holders, the image, the locked icon, the upgrade
+    // marker, the arrow, its CanvasGroup; UIToolTip: hovering shows the skill's tooltip]: the entry prefab (no parent) or
+    // the list's first entry.
+    static GameObject SkillEntry(Transform parent, GameObject tooltip)
+    {
+        var entry = parent == null ? PlayerLoop.CreatePrefab("SkillEntry") : Child("SkillEntry", parent);
+        entry.AddComponent<RectTransform>();
+        var template = entry.AddComponent<UIAssignSkillTemplate>();
+        Set(template, "skillTitle", Localized("Title", entry.transform));
+        var slot = Ui("Skill", entry.transform).AddComponent<UISetCurrentSkill>();
+        Set(template, "skill", slot.gameObject);
+        Set(slot, "UpgradeButton", Ui("Upgrade", slot.transform).AddComponent<Button>());
+        Set(slot, "skillLevel", Ui("Level", Ui("LevelHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+        Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
+        Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
+        foreach (var field in new[] { "lockedIcon", "updateSkill", "arrow" }) Set(slot, field, Ui(field, slot.transform));
+        Set(HudTooltip(slot.gameObject, tooltip), "isSkillItem", true);
+        return entry;
+    }
+
+    // [UIToolTip on a skill's slot clones it named after the skill and writes the skill's name in its first text;
+    // UIToolTipSkillSet: the description with its bonuses, the skill's image, the max level and each unlock condition]
+    // the skill tooltip.
+    static GameObject SkillTooltipPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("SkillTooltip");
+        prefab.AddComponent<RectTransform>();
+        var set = prefab.AddComponent<UIToolTipSkillSet>();
+        Set(set, "titleText", Add<TextMeshProUGUI>("Title", prefab.transform));
+        Set(set, "contentText", Add<TextMeshProUGUI>("Description", prefab.transform));
+        Set(set, "imageSkill", Add<Image>("Image", prefab.transform));
+        var max = Ui("MaxLevel", prefab.transform);
+        Set(set, "maxLevels", max);
+        var label = Localized("Label", max.transform);
+        label.text = "MaxLevel";
+        Set(set, "maxLevelsText", label);
+        Set(set, "maxLevelsValue", Add<TextMeshProUGUI>("Value", max.transform));
+        var requirement = Ui("Requirement", prefab.transform);
+        Set(set, "requirement", requirement);
+        var condition = Add<TextMeshProUGUI>("Condition", requirement.transform);
+        condition.text = Get<string>(set, "defaultStringReplacement");
+        Set(set, "prequerisiteText", condition);
+        return prefab;
+    }
+
+    // The traits at the bottom of the skills panel, on the same list [UICreateTraits, its canvas's callback as the
+    // inspector wires it: clones the traits' title (UITraitTitle: the no-trait message while the character has none)
+    // and their category's button (UIToggleTraitCategory: its label, blank sprites; its Start clones beside it the list
+    // it folds, UISetCategoryTrait: a row a trait under the traits or the afflictions, shown when the selected
+    // character has it)].
+    static UICreateTraits BuildSkillTraits(GameObject list, UICanvasCallBack shown)
+    {
+        var traits = list.AddComponent<UICreateTraits>();
+        shown.CanvasIsEnabled.AddListener(traits.EnableCanvas);
+        shown.CanvasIsDisabled.AddListener(traits.DisableCanvas);
+        var title = PlayerLoop.CreatePrefab("TraitsTitle");
+        title.AddComponent<RectTransform>();
+        Place(title, 400, 150); // on the panel's right
+        var noTrait = Localized("NoTrait", title.transform);
+        noTrait.text = "Traits/NoTrait";
+        Set(title.AddComponent<UITraitTitle>(), "traitMessageNoTrait", noTrait.gameObject);
+        var category = PlayerLoop.CreatePrefab("TraitsCategory");
+        category.AddComponent<RectTransform>();
+        Place(category, 400, 50);
+        Localized("Title", category.transform).text = "Traits";
+        var toggle = category.AddComponent<UIToggleTraitCategory>();
+        Set(toggle, "expandableButton", category.AddComponent<Button>());
+        Set(toggle, "buttonImage", category.AddComponent<Image>());
+        BlankArt(toggle);
+        var traitList = PlayerLoop.CreatePrefab("TraitsList");
+        traitList.AddComponent<RectTransform>();
+        Place(traitList, 400, -100);
+        var rows = traitList.AddComponent<UISetCategoryTrait>();
+        Set(rows, "positiveTraits", Ui("Traits", traitList.transform).transform);
+        Set(rows, "negativeTraits", Ui("Afflictions", traitList.transform).transform);
+        var row = PlayerLoop.CreatePrefab("Trait");
+        row.AddComponent<RectTransform>();
+        Add<TextMeshProUGUI>("Name", row.transform);
+        Set(rows, "traitTemplate", row);
+        Set(toggle, "toggleCategory", traitList);
+        Set(traits, "traitsTitle", title);
+        Set(traits, "traitsCategoryTitle", category);
+        return traits;
     }
 
     // [UICharacterInGamePosition.SceneIsLoaded: on a level load, one slot a team member and an empty slot
@@ -816,11 +964,11 @@ public static partial class GameHost
 
     // [UIToolTip: hovering shows the tooltip prefab on the main canvas with the translation of the object's
     // name] a tooltip that is no item's.
-    static void HudTooltip(GameObject target, GameObject prefab)
+    static UIToolTip HudTooltip(GameObject target, GameObject prefab)
     {
         var tooltip = target.AddComponent<UIToolTip>();
         Set(tooltip, "toolTip", prefab);
-        Set(tooltip, "isResourceItem", false);
+        return Set(tooltip, "isResourceItem", false);
     }
 
     /// <summary>Gives each serialized sound and sprite field of the component that the scene leaves empty a
@@ -1766,6 +1914,99 @@ public static partial class GameHost
         return marks;
     }
 
+    // The Characters panel (N) [UICharactersInWorld: an entry a companion found and left at a camp or a village, or
+    // dead, cloned from its entry prefab (UICharacterInWorldAssignPlayer: the name, class, level, place, camp and
+    // portrait; a click selects the companion, UIEnableOutlineOnButton outlines it), rebuilt on each group change; the
+    // message in its place while none is listed; the selector (UICharacterIconCreation) found under the main canvas]; on
+    // the crafting panel [UICraftingNPCRemote, on its canvas's callback as the inspector wires it: with a companion
+    // outside the team selected, the recipe list is locked, the Craft and Clear buttons hidden and a notice shown].
+    static void BuildCharactersPanel()
+    {
+        var characters = MainWindowPanel("Characters");
+        var list = Ui("CharacterList", characters).AddComponent<UICharactersInWorld>();
+        var none = Localized("NoCharacter", characters);
+        none.text = "NoCharacterInWorld";
+        Set(list, "defaultText", none.gameObject);
+        var entry = PlayerLoop.CreatePrefab("CharacterInWorld");
+        entry.AddComponent<RectTransform>();
+        var character = entry.AddComponent<UICharacterInWorldAssignPlayer>();
+        foreach (var field in new[] { "characterName", "characterProfession", "characterLocation", "CharacterCampLocation", "characterLevel" })
+            Set(character, field, Add<TextMeshProUGUI>(field, entry.transform));
+        Set(character, "characterImage", entry.AddComponent<Image>());
+        Set(character, "uIEnableOutlineOnButton", entry.AddComponent<UIEnableOutlineOnButton>());
+        Set(list, "characterPrefab", entry);
+
+        var crafting = MainWindowPanel("Crafting");
+        var remote = crafting.gameObject.AddComponent<UICraftingNPCRemote>();
+        var notice = Localized("RemoteCharacter", crafting);
+        notice.text = "CraftingRemoteCharacter";
+        var noticeGroup = notice.gameObject.AddComponent<CanvasGroup>();
+        noticeGroup.alpha = 0;
+        noticeGroup.blocksRaycasts = false;
+        var creation = crafting.GetComponentInChildren<UICraftingItemCreation>(true);
+        Set(remote, "canvasGroupsToDisable", new List<CanvasGroup> { crafting.GetComponentInChildren<UICraftingTabManager>(true).GetComponent<CanvasGroup>() });
+        Set(remote, "canvasGroupsToHide", new List<CanvasGroup> { Get<Button>(creation, "myCraftingButton").GetComponent<CanvasGroup>(), Get<Button>(creation, "myClearButton").GetComponent<CanvasGroup>() });
+        Set(remote, "canvasGroupsToEnable", new List<CanvasGroup> { noticeGroup });
+        PlayerLoop.AddPersistentListener(CanvasCallBack(crafting).CanvasIsEnabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), true);
+        PlayerLoop.AddPersistentListener(CanvasCallBack(crafting).CanvasIsDisabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), false);
+    }
+
+    // Each panel's tutorial, shown the first time it opens [UIShowTutorialOnEnable: a panel of the window shows its own
+    // from its canvas's callback and closes it when hidden, as the inspector wires them; the Bank and Characters panels
+    // when shown and hidden; the crafting one once a recipe is known]; the spells panel's [UIShowTutorialSpellRune, on its
+    // canvas's callback: once the selected character has found runes, its SpellRuneFound shows the spells' and the
+    // runes' tutorial]; the window's help "?" [UIShowTutorialOnEvent: a left click shows the tutorial of the window's
+    // tabs, a right click closes it]; the sections they name, in TutorialManager's list.
+    static void BuildPanelTutorials()
+    {
+        var window = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include);
+        foreach (var (panel, section) in new[] { (window.skills, TutorialManager.TutorialSection.Skills), (window.questLog, TutorialManager.TutorialSection.QuestLog),
+                     (window.journal, TutorialManager.TutorialSection.Journal) })
+        {
+            PanelTutorial(panel, CanvasCallBack(panel.transform).CanvasIsEnabled, section);
+        }
+        Set(PanelTutorial(window.crafting, CanvasCallBack(window.crafting.transform).CanvasIsEnabled, TutorialManager.TutorialSection.CraftingRecipeList,
+            TutorialManager.TutorialSection.CraftingResult, TutorialManager.TutorialSection.CraftingInventory), "isTutorialForRecipe", true);
+        PanelTutorial(window.bank, null, TutorialManager.TutorialSection.Bank);
+        PanelTutorial(window.characters, null, TutorialManager.TutorialSection.NPCCharacters);
+        var runes = window.spells.AddComponent<UIShowTutorialSpellRune>();
+        PanelTutorial(window.spells, runes.SpellRuneFound, TutorialManager.TutorialSection.Spells, TutorialManager.TutorialSection.AccessingRunes);
+        var shown = CanvasCallBack(window.spells.transform);
+        PlayerLoop.AddPersistentListener(shown.CanvasIsEnabled, runes, nameof(UIShowTutorialSpellRune.EnableTutorial));
+        PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, runes, nameof(UIShowTutorialSpellRune.DisableTutorial));
+
+        var help = Ui("Help", window.windowPanel.transform);
+        Place(help, 450, 400); // after the tabs
+        help.AddComponent<Image>();
+        var onEvent = help.AddComponent<UIShowTutorialOnEvent>();
+        TutorialSections(onEvent.tutorialToDisplay, TutorialManager.TutorialSection.PlayerCategoryMenus);
+        PlayerLoop.AddPersistentListener(onEvent.OnLeftClick, onEvent, nameof(UIShowTutorialOnEvent.ShowTutorialEvent));
+        PlayerLoop.AddPersistentListener(onEvent.OnRightClick, onEvent, nameof(UIShowTutorialOnEvent.CloseTutorialEvent));
+    }
+
+    // [UIShowTutorialOnEnable] a panel's tutorial: shown when the panel is, or on the event given (linked to its canvas,
+    // whose callback then closes it when the panel hides).
+    static UIShowTutorialOnEnable PanelTutorial(GameObject panel, UnityEngine.Events.UnityEvent showOn, params TutorialManager.TutorialSection[] sections)
+    {
+        var tutorial = panel.AddComponent<UIShowTutorialOnEnable>();
+        TutorialSections(tutorial.tutorialToDisplay, sections);
+        Set(tutorial, "isLinkedToCanvas", showOn != null);
+        if (showOn != null)
+        {
+            PlayerLoop.AddPersistentListener(showOn, tutorial, nameof(UIShowTutorialOnEnable.ShowTutorial));
+            PlayerLoop.AddPersistentListener(CanvasCallBack(panel.transform).CanvasIsDisabled, tutorial, nameof(UIShowTutorialOnEnable.CloseTutorial));
+        }
+        return tutorial;
+    }
+
+    // The sections a tutorial trigger shows, each also in TutorialManager's list of tutorials.
+    static void TutorialSections(List<TutorialManager.TutorialSection> trigger, params TutorialManager.TutorialSection[] sections)
+    {
+        trigger.AddRange(sections);
+        var known = Get<List<TutorialManager.Tutorials>>(Object.FindAnyObjectByType<TutorialManager>(), "myCurrentTutorials");
+        foreach (var section in sections) known.Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
+    }
+
     // [PlayerAllDeath: when the whole team is dead, the death screen (PlayerActivation's death canvas hides it again on
     // each load), the death voices, then the options]. The altar's revival and a second chance [ResurrectionManager,
     // FadeManager], the corpse's drop [ThrowManager, WaterManager: BuildItems] and its name [EnumStringManager:
@@ -1907,6 +2148,19 @@ public static partial class GameHost
         PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, stats, nameof(UICharacterStats.UpdateUIVisibilityState), false);
     }
 
+    // [UICharacterVitals: the selected character's name, class and level, and HP, MP and XP bars with their values,
+    // refreshed on a selection, the vitals, XP, stats, inventory and a reload, and when the inventory panel shows, as
+    // its canvas's UICanvasCallBack tells it (wired as the inspector wires it)] the vitals beside the stats.
+    static void BuildCharacterVitals()
+    {
+        var inventory = MainWindowPanel("Inventory");
+        var vitals = Ui("CharacterVitals", inventory).AddComponent<UICharacterVitals>();
+        foreach (var field in new[] { "characterName", "characterProfession", "characterLevel", "textHP", "textMP", "textXP" })
+            Set(vitals, field, Add<TextMeshProUGUI>(field, vitals.transform));
+        foreach (var field in new[] { "sliderHP", "sliderMP", "sliderXP" }) Set(vitals, field, Ui(field, vitals.transform).AddComponent<Slider>());
+        PlayerLoop.AddPersistentListener(CanvasCallBack(inventory).CanvasIsEnabled, vitals, nameof(UICharacterVitals.UpdateUIVisibilityState));
+    }
+
     // The main window's spells panel (P): its canvas's UICanvasCallBack, wired as the inspector wires it, fills its
     // books when it shows [PlayerActivation empties them on a reload]: the spell book [UICreateSpells: its title
     // (UISpellTitle: the no-spell and not-a-caster messages), a title a school of magic (UIToggleSpellCategory) with
@@ -1925,13 +2179,16 @@ public static partial class GameHost
         foreach (var field in new[] { "spellMessageNotFound", "spellCasterMessageNotAvailable" }) Set(spellTitle, field, Add<TextMeshProUGUI>(field, spellTitle.transform).gameObject);
         var spell = PlayerLoop.CreatePrefab("Spell").AddComponent<UIAssignSpellTemplate>();
         Set(spell, "spellTitle", Localized("Title", spell.transform));
-        Set(spell, "spellImage", Add<Image>("Image", spell.transform));
+        var spellImage = Add<Image>("Image", spell.transform);
+        Set(spell, "spellImage", spellImage);
+        Set(HudTooltip(spellImage.gameObject, SpellTooltipPrefab()), "isSpellItem", true);
         Set(spell, "lockedSpellPanel", Ui("Locked", spell.transform));
         Set(spells, "spellTitle", spellTitle.gameObject);
         Set(spells, "spellCategoryTitle", BookCategory<UIToggleSpellCategory, UISetCategorySpell>("SpellCategory", "spellTemplate", spell.gameObject));
         Set(spells, "spacer", spacer);
 
         var runes = Ui("RuneBook", panel).AddComponent<UICreateRunes>();
+        Place(runes.gameObject, 400, 0); // beside the spell book
         shown.CanvasIsEnabled.AddListener(runes.EnableCanvas);
         shown.CanvasIsDisabled.AddListener(runes.DisableCanvas);
         var runeTitle = PlayerLoop.CreatePrefab("RuneTitle").AddComponent<UIRuneTitle>();
@@ -1942,6 +2199,34 @@ public static partial class GameHost
         Set(runes, "runeTitle", runeTitle.gameObject);
         Set(runes, "runeCategoryTitle", BookCategory<UIToggleRuneCategory, UISetCategoryRune>("RuneCategory", "runeTemplate", rune.gameObject));
         Set(runes, "spacer", spacer);
+    }
+
+    // [UIToolTip on a spell's image (named after the spell by UIAssignSpellTemplate) clones it named after the spell and
+    // writes the spell's name in its first text; UITooltipSpells: the description, the image, a line a stat from the
+    // stat template (its effect, duration, mana cost and cooldown), the skills it requires and the level to inscribe it,
+    // and the runes that cast it, an image tagged UIRuneImage a rune, cloned from the rune prefab] the spell tooltip.
+    static GameObject SpellTooltipPrefab()
+    {
+        var prefab = PlayerLoop.CreatePrefab("SpellTooltip");
+        prefab.AddComponent<RectTransform>();
+        var set = prefab.AddComponent<UITooltipSpells>();
+        Set(set, "titleText", Add<TextMeshProUGUI>("Title", prefab.transform));
+        Set(set, "contentText", Add<TextMeshProUGUI>("Description", prefab.transform));
+        Set(set, "imageSkill", Add<Image>("Image", prefab.transform));
+        var stats = Ui("Stats", prefab.transform).transform;
+        var requirements = Ui("Requirements", prefab.transform).transform;
+        foreach (var (group, field) in new[] { (stats, "spellStatsText"), (requirements, "prequerisiteText"), (requirements, "prequerisiteInscribeText") })
+        {
+            var line = Add<TextMeshProUGUI>(field, group);
+            line.text = "UNSET UNSET_LEVEL UNSET_LEVELREQ";
+            Set(set, field, line);
+        }
+        Set(set, "runeGroup", Ui("Runes", prefab.transform).transform);
+        var rune = PlayerLoop.CreatePrefab("TooltipRune");
+        rune.AddComponent<RectTransform>();
+        Add<Image>("Image", rune.transform).gameObject.tag = Tag(TagsList.TagsLists.UIRuneImage);
+        Set(set, "runePrefab", rune);
+        return prefab;
     }
 
     // A label that the script writes a term into [UIAssignSpellTemplate, UIAssignRuneTemplate, UIToggleSpellCategory,
