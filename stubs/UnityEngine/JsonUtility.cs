@@ -97,6 +97,16 @@ namespace UnityEngine
 
         sealed class ObjectRefConverter : JsonConverter
         {
+            // The first loaded class of that name that the field can hold, found once for each name and field type.
+            static readonly Dictionary<(string, Type), Type> s_Scripts = new Dictionary<(string, Type), Type>();
+
+            static Type ScriptClass(string name, Type objectType)
+            {
+                if (s_Scripts.TryGetValue((name, objectType), out var script)) return script;
+                script = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == name && objectType.IsAssignableFrom(t));
+                return s_Scripts[(name, objectType)] = script;
+            }
+
             public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
@@ -114,7 +124,7 @@ namespace UnityEngine
                 // an asset written in place names its script class, as a Unity asset file does (m_Script)
                 if (token is JObject asset && asset["m_Script"] != null)
                 {
-                    var script = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == (string)asset["m_Script"] && objectType.IsAssignableFrom(t));
+                    var script = ScriptClass((string)asset["m_Script"], objectType);
                     return Resources.CreateAsset(script, asset.ToString(), (string)asset["m_Name"] ?? script.Name);
                 }
                 if (token is JObject jo && jo["instanceID"] != null)
