@@ -173,6 +173,7 @@ namespace UnityEngine
             if (parent != null)
             {
                 t.m_Parent = parent;
+                Transform.Changed();
                 parent.m_Children.Add(t);
                 clone.m_Scene = null;
                 if (worldStays && !pose.HasValue)
@@ -213,6 +214,7 @@ namespace UnityEngine
             if (parent != null)
             {
                 t.m_Parent = parent;
+                Transform.Changed();
                 parent.m_Children.Add(t);
                 go.m_Scene = null;
             }

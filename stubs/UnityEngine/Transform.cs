@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Transform: position, rotation and scale in a parent/child tree.
+// Stand-in for UnityEngine.Transform: position, rotation and scale in a parent/child tree (world values composed
+// as they are read, kept until a transform changes).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,24 +17,67 @@ namespace UnityEngine
         protected internal Transform() { }
 
 
-        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.Normalized(); } }
-        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+        public Vector3 localPosition
+        {
+            get { return m_LocalPosition; }
+            set { if (!Same(m_LocalPosition, value)) Changed(); m_LocalPosition = value; }
+        }
+        public Quaternion localRotation
+        {
+            get { return m_LocalRotation; }
+            set { value = value.Normalized(); if (!Same(m_LocalRotation, value)) Changed(); m_LocalRotation = value; }
+        }
+        public Vector3 localScale
+        {
+            get { return m_LocalScale; }
+            set { if (!Same(m_LocalScale, value)) Changed(); m_LocalScale = value; }
+        }
 
         public Vector3 position
         {
-            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            get { UpdateWorld(); return m_WorldPosition; }
             set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
         }
         public Quaternion rotation
         {
-            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            get { UpdateWorld(); return m_WorldRotation; }
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
         public Vector3 lossyScale
         {
-            get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+            get { UpdateWorld(); return m_WorldScale; }
         }
+
+        // ---- world values: composed from the parent's as they are read, and kept until a transform changes ----
+        static int s_Changes = 1; // counts the changes of any transform's local values or parent
+        int m_WorldAt;            // s_Changes when the world values below were composed
+        Vector3 m_WorldPosition, m_WorldScale;
+        Quaternion m_WorldRotation;
+
+        internal static void Changed() { s_Changes++; }
+
+        void UpdateWorld()
+        {
+            if (m_WorldAt == s_Changes) return;
+            if (m_Parent == null)
+            {
+                m_WorldPosition = m_LocalPosition;
+                m_WorldRotation = m_LocalRotation;
+                m_WorldScale = m_LocalScale;
+            }
+            else
+            {
+                m_WorldPosition = m_Parent.TransformPoint(m_LocalPosition);
+                m_WorldRotation = m_Parent.rotation * m_LocalRotation;
+                m_WorldScale = Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+            }
+            m_WorldAt = s_Changes;
+        }
+
+        // The same bits: a value set again changes nothing.
+        static bool Same(float a, float b) { return BitConverter.SingleToInt32Bits(a) == BitConverter.SingleToInt32Bits(b); }
+        static bool Same(Vector3 a, Vector3 b) { return Same(a.x, b.x) && Same(a.y, b.y) && Same(a.z, b.z); }
+        static bool Same(Quaternion a, Quaternion b) { return Same(a.x, b.x) && Same(a.y, b.y) && Same(a.z, b.z) && Same(a.w, b.w); }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
@@ -104,6 +148,7 @@ namespace UnityEngine
             var old = m_Parent;
             if (m_Parent != null) m_Parent.m_Children.Remove(this);
             m_Parent = p;
+            Changed();
             if (p != null)
             {
                 m_GameObject.m_Scene = null;
@@ -153,6 +198,7 @@ namespace UnityEngine
             m_LocalPosition = other.m_LocalPosition;
             m_LocalRotation = other.m_LocalRotation;
             m_LocalScale = other.m_LocalScale;
+            Changed();
         }
 
         // AddComponent of a Transform subclass (RectTransform): a new instance takes this one's place.
@@ -165,6 +211,7 @@ namespace UnityEngine
             t.m_Parent = m_Parent;
             if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = t;
             foreach (var c in m_Children) { c.m_Parent = t; t.m_Children.Add(c); }
+            Changed();
             m_Children.Clear();
             m_Parent = null;
             go.m_Components[go.m_Components.IndexOf(this)] = t;
