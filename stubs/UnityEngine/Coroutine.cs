@@ -36,6 +36,7 @@ namespace UnityEngine
         {
             if (m_Done) return;
             m_Done = true;
+            Lifecycle.s_AnyCoroutineEnded = true;
             m_Stack.Clear();
             if (m_Owner != null) m_Owner.m_Coroutines.Remove(this);
         }

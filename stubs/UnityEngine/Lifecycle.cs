@@ -11,7 +11,6 @@ namespace UnityEngine
     internal static class Lifecycle
     {
         static readonly List<Object> s_All = new List<Object>();
-        static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<MonoBehaviour> s_Unstarted = new List<MonoBehaviour>();
         static readonly List<Object> s_PendingDestroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> s_TimedDestroy = new List<KeyValuePair<Object, float>>();
@@ -19,6 +18,9 @@ namespace UnityEngine
         internal static readonly HashSet<MonoBehaviour> Invokers = new HashSet<MonoBehaviour>();
         internal static readonly List<Exception> Exceptions = new List<Exception>();
         static int s_Suspended; // > 0 while a scene is being built: Awake/OnEnable wait for its end
+        // What the end of the frame has to clear from the lists: an object destroyed, a script started, a coroutine ended.
+        static bool s_AnyDestroyed, s_AnyStarted;
+        internal static bool s_AnyCoroutineEnded;
 
         internal static void Register(Object o)
         {
@@ -26,9 +28,10 @@ namespace UnityEngine
             foreach (var list in ListsOf(o.GetType())) list.Add(o);
             if (o is MonoBehaviour mb)
             {
-                s_Behaviours.Add(mb);
                 s_Unstarted.Add(mb);
                 mb.m_FrameMessages = FrameMessages(mb.GetType());
+                for (int i = 0; i < s_WithMessage.Length; i++)
+                    if (mb.m_FrameMessages[i] != null) s_WithMessage[i].Add(mb);
             }
         }
 
@@ -85,6 +88,8 @@ namespace UnityEngine
         enum FrameMessage { Start, FixedUpdate, Update, LateUpdate, OnGUI }
         static readonly string[] s_FrameMessageNames = Enum.GetNames(typeof(FrameMessage));
         static readonly Dictionary<Type, MethodInfo[]> s_FrameMessages = new Dictionary<Type, MethodInfo[]>();
+        // For each message, the scripts that have it, in registration order.
+        static readonly List<MonoBehaviour>[] s_WithMessage = Array.ConvertAll(s_FrameMessageNames, _ => new List<MonoBehaviour>());
 
         static MethodInfo[] FrameMessages(Type type)
         {
@@ -287,6 +292,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb) EndBehaviour(mb);
                 if (c.m_GameObject != null) c.m_GameObject.m_Components.Remove(c);
                 c.m_Destroyed = true;
+                s_AnyDestroyed = true;
             }
             else
             {
@@ -296,6 +302,7 @@ namespace UnityEngine
                     Call(o, "OnDestroy");
                 }
                 o.m_Destroyed = true;
+                s_AnyDestroyed = true;
             }
         }
 
@@ -329,6 +336,7 @@ namespace UnityEngine
                 foreach (var c in g.m_Components) c.m_Destroyed = true;
                 g.m_Destroyed = true;
             }
+            s_AnyDestroyed = true;
             ChildrenChanged(parent);
         }
 
@@ -347,25 +355,36 @@ namespace UnityEngine
                 s_PendingDestroy.Clear();
                 foreach (var o in batch) DestroyNow(o);
             }
-            s_All.RemoveAll(o => o.m_Destroyed);
-            foreach (var list in s_ByType.Values) list.RemoveAll(o => o.m_Destroyed);
-            s_Behaviours.RemoveAll(o => o.m_Destroyed);
-            s_Unstarted.RemoveAll(o => o.m_Destroyed || o.m_Started);
-            Coroutines.RemoveAll(c => c.m_Done);
+            // the lists skip what is destroyed or done as they are read, so they are only cleared when something was
+            if (s_AnyDestroyed)
+            {
+                s_All.RemoveAll(o => o.m_Destroyed);
+                foreach (var list in s_ByType.Values) list.RemoveAll(o => o.m_Destroyed);
+                foreach (var list in s_WithMessage) list.RemoveAll(o => o.m_Destroyed);
+            }
+            if (s_AnyDestroyed || s_AnyStarted) s_Unstarted.RemoveAll(o => o.m_Destroyed || o.m_Started);
+            if (s_AnyCoroutineEnded) Coroutines.RemoveAll(c => c.m_Done);
+            s_AnyDestroyed = s_AnyStarted = s_AnyCoroutineEnded = false;
             Invokers.RemoveWhere(mb => mb.m_Destroyed || mb.m_Invokes.Count == 0);
         }
 
         // ---- the frame ----
-        // The running scripts that have the message, in registration order.
-        static MonoBehaviour[] Running(List<MonoBehaviour> scripts, FrameMessage message)
-        {
-            return scripts.Where(mb => mb.m_FrameMessages[(int)message] != null && mb.m_Awoken && mb.isActiveAndEnabled).ToArray();
-        }
+        // Lists the frame's passes reuse for what they run (a pass run inside another takes a new one).
+        static readonly Stack<List<MonoBehaviour>> s_FreeScripts = new Stack<List<MonoBehaviour>>();
+        static readonly Stack<List<Coroutine>> s_FreeCoroutines = new Stack<List<Coroutine>>();
+
+        static List<T> Take<T>(Stack<List<T>> free) { return free.Count > 0 ? free.Pop() : new List<T>(); }
+        static void Give<T>(Stack<List<T>> free, List<T> list) { list.Clear(); free.Push(list); }
 
         static void CallEach(FrameMessage message)
         {
-            foreach (var mb in Running(s_Behaviours, message))
+            // the running scripts that have the message, in registration order, as the pass starts
+            var running = Take(s_FreeScripts);
+            foreach (var mb in s_WithMessage[(int)message])
+                if (mb.m_Awoken && mb.isActiveAndEnabled) running.Add(mb);
+            foreach (var mb in running)
                 if (mb.isActiveAndEnabled && mb.m_Started) Invoke(mb, mb.m_FrameMessages[(int)message]);
+            Give(s_FreeScripts, running);
         }
 
         internal static void RunFrame()
@@ -399,12 +418,17 @@ namespace UnityEngine
         // Every script is started once, whether or not it has a Start: the frame's other messages wait for it.
         static void RunStarts()
         {
-            foreach (var mb in s_Unstarted.Where(mb => mb.m_Awoken && mb.isActiveAndEnabled).ToArray())
+            var starting = Take(s_FreeScripts);
+            foreach (var mb in s_Unstarted)
+                if (!mb.m_Started && mb.m_Awoken && mb.isActiveAndEnabled) starting.Add(mb);
+            foreach (var mb in starting)
             {
                 if (mb.m_Started || !mb.isActiveAndEnabled) continue;
                 mb.m_Started = true;
+                s_AnyStarted = true;
                 if (Invoke(mb, mb.m_FrameMessages[(int)FrameMessage.Start]) is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
             }
+            Give(s_FreeScripts, starting);
         }
 
         // Each enabled camera renders (nothing is drawn): the scripts on its object hear OnPreRender and OnPostRender.
@@ -448,8 +472,11 @@ namespace UnityEngine
 
         static void ResumeCoroutines(Coroutine.Wait phase)
         {
-            foreach (var co in Coroutines.ToArray())
+            var coroutines = Take(s_FreeCoroutines);
+            coroutines.AddRange(Coroutines);
+            foreach (var co in coroutines)
                 if (!co.m_Done && co.ReadyIn(phase)) co.Step();
+            Give(s_FreeCoroutines, coroutines);
         }
 
         internal static void Reset()
@@ -463,7 +490,7 @@ namespace UnityEngine
             s_All.Clear();
             s_ByType.Clear();
             s_ListsOf.Clear();
-            s_Behaviours.Clear();
+            foreach (var list in s_WithMessage) list.Clear();
             s_Unstarted.Clear();
             s_PendingDestroy.Clear();
             s_TimedDestroy.Clear();
@@ -473,6 +500,7 @@ namespace UnityEngine
             Physics.ResetContacts();
             MouseEvents.Reset();
             s_Suspended = 0;
+            s_AnyDestroyed = s_AnyStarted = s_AnyCoroutineEnded = false;
             DropDestroyedListeners();
         }
 
