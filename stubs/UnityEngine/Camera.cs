@@ -13,7 +13,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var c in FindObjectsOfType<Camera>())
+                foreach (Camera c in FindAll(typeof(Camera), false))
                     if (c.enabled && c.CompareTag("MainCamera")) return c;
                 return null;
             }

@@ -87,7 +87,7 @@ namespace UnityEngine
         }
 
         // ---- Find ----
-        static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
         {
             var objects = Lifecycle.OfType(type);
             for (int i = 0; i < objects.Count; i++)

@@ -37,7 +37,7 @@ namespace UnityEngine
         static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();
-            foreach (var c in Object.FindObjectsOfType<Collider>())
+            foreach (Collider c in Object.FindAll(typeof(Collider), false))
             {
                 if (!c.enabled || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 if (c.IntersectRay(ray, out float d, out Vector3 n) && d <= maxDistance)

@@ -24,7 +24,7 @@ namespace UnityEngine.UI
         internal static GameObject Raycast(Vector2 screenPoint)
         {
             GameObject top = null;
-            foreach (var canvas in FindObjectsOfType<Canvas>())
+            foreach (Canvas canvas in FindAll(typeof(Canvas), false))
             {
                 if (!canvas.CoverScreen() || Blocked(canvas.transform.parent)) continue;
                 Camera cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
