@@ -35,9 +35,10 @@ namespace UnityEngine
         {
             if (source == null || source.width == 0 || source.height == 0) return;
             var src = source.Pixels; var dst = Pixels;
-            for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                    dst[y * width + x] = src[(y * source.height / height) * source.width + x * source.width / width];
+            int w = m_Width, h = m_Height, sw = source.m_Width, sh = source.m_Height;
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                    dst[y * w + x] = src[(y * sh / h) * sw + x * sw / w];
         }
 
         internal void Fill(Color32 c)
@@ -64,12 +65,13 @@ namespace UnityEngine
             if (rt == null) return;
             var src = rt.Pixels; var dst = Pixels;
             int sx0 = (int)source.x, sy0 = (int)source.y, w = (int)source.width, h = (int)source.height;
+            int srcWidth = rt.width, srcHeight = rt.height, dstWidth = width, dstHeight = height;
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
                 {
                     int sx = sx0 + x, sy = sy0 + y, dx = destX + x, dy = destY + y;
-                    if (sx < 0 || sy < 0 || sx >= rt.width || sy >= rt.height || dx < 0 || dy < 0 || dx >= width || dy >= height) continue;
-                    dst[dy * width + dx] = src[sy * rt.width + sx];
+                    if (sx < 0 || sy < 0 || sx >= srcWidth || sy >= srcHeight || dx < 0 || dy < 0 || dx >= dstWidth || dy >= dstHeight) continue;
+                    dst[dy * dstWidth + dx] = src[sy * srcWidth + sx];
                 }
         }
 
@@ -145,18 +147,19 @@ namespace UnityEngine
         public byte[] EncodeToPNG()
         {
             var pixels = Pixels;
-            var raw = new MemoryStream();
-            for (int y = height - 1; y >= 0; y--)
+            int w = width, h = height, at = 0;
+            var raw = new byte[h * (1 + 4 * w)];
+            for (int y = h - 1; y >= 0; y--)
             {
-                raw.WriteByte(0); // filter: none
-                for (int x = 0; x < width; x++)
+                raw[at++] = 0; // filter: none
+                for (int x = 0; x < w; x++)
                 {
-                    var c = pixels[y * width + x];
-                    raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a);
+                    var c = pixels[y * w + x];
+                    raw[at++] = c.r; raw[at++] = c.g; raw[at++] = c.b; raw[at++] = c.a;
                 }
             }
             var packed = new MemoryStream();
-            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
+            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true)) z.Write(raw, 0, raw.Length);
 
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
