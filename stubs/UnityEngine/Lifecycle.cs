@@ -371,7 +371,6 @@ namespace UnityEngine
         // ---- the frame ----
         // Lists the frame's passes reuse for what they run (a pass run inside another takes a new one).
         static readonly Stack<List<MonoBehaviour>> s_FreeScripts = new Stack<List<MonoBehaviour>>();
-        static readonly Stack<List<Coroutine>> s_FreeCoroutines = new Stack<List<Coroutine>>();
 
         static List<T> Take<T>(Stack<List<T>> free) { return free.Count > 0 ? free.Pop() : new List<T>(); }
         static void Give<T>(Stack<List<T>> free, List<T> list) { list.Clear(); free.Push(list); }
@@ -472,11 +471,13 @@ namespace UnityEngine
 
         static void ResumeCoroutines(Coroutine.Wait phase)
         {
-            var coroutines = Take(s_FreeCoroutines);
-            coroutines.AddRange(Coroutines);
-            foreach (var co in coroutines)
+            // the coroutines running as the pass starts: those started during it are added after them, and the list
+            // is only cleared at the end of the frame
+            for (int i = 0, count = Coroutines.Count; i < count; i++)
+            {
+                var co = Coroutines[i];
                 if (!co.m_Done && co.ReadyIn(phase)) co.Step();
-            Give(s_FreeCoroutines, coroutines);
+            }
         }
 
         internal static void Reset()
