@@ -77,6 +77,10 @@ namespace UnityEngine
 
         // ---- trigger contacts ----
         static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+        // The step's working sets, emptied and reused at each step.
+        static HashSet<(Collider, Collider)> s_WasTouching = new HashSet<(Collider, Collider)>();
+        static readonly Dictionary<Collider, Rigidbody> s_Bodies = new Dictionary<Collider, Rigidbody>();
+        static readonly Dictionary<Collider, Bounds> s_Bounds = new Dictionary<Collider, Bounds>();
 
         internal static void ResetContacts() { s_Touching.Clear(); }
 
@@ -86,18 +90,21 @@ namespace UnityEngine
         // or destroyed) OnTriggerExit, left ones first. Only the pairs with a body are checked.
         internal static void Step()
         {
-            var bodies = new Dictionary<Collider, Rigidbody>();
-            foreach (var body in Object.FindObjectsOfType<Rigidbody>())
+            var bodies = s_Bodies;
+            bodies.Clear();
+            foreach (Rigidbody body in Object.FindAll(typeof(Rigidbody), false))
             {
                 if (!body.isKinematic) body.transform.position += body.velocity * Time.fixedDeltaTime;
                 foreach (var c in body.GetComponentsInChildren<Collider>())
                     if (c.enabled && c.GetComponentInParent<Rigidbody>() == body) bodies[c] = body;
             }
-            var touching = new HashSet<(Collider, Collider)>();
-            var bounds = new Dictionary<Collider, Bounds>();
+            var touching = s_WasTouching;
+            touching.Clear();
+            var bounds = s_Bounds;
+            bounds.Clear();
             Bounds Of(Collider c) { if (!bounds.TryGetValue(c, out var b)) bounds[c] = b = c.bounds; return b; }
             if (bodies.Count > 0)
-                foreach (var b in Object.FindObjectsOfType<Collider>())
+                foreach (Collider b in Object.FindAll(typeof(Collider), false))
                 {
                     if (!b.enabled) continue;
                     bool bHasBody = bodies.TryGetValue(b, out var other);
@@ -109,11 +116,13 @@ namespace UnityEngine
             s_Touching = touching;
             foreach (var pair in was) if (!touching.Contains(pair)) Contact(pair, "OnTriggerExit");
             foreach (var pair in touching) if (!was.Contains(pair)) Contact(pair, "OnTriggerEnter");
+            s_WasTouching = was;
         }
 
         static bool Overlap(Bounds a, Bounds b)
         {
-            for (int i = 0; i < 3; i++) if (a.min[i] >= b.max[i] || b.min[i] >= a.max[i]) return false;
+            Vector3 aMin = a.min, aMax = a.max, bMin = b.min, bMax = b.max;
+            for (int i = 0; i < 3; i++) if (aMin[i] >= bMax[i] || bMin[i] >= aMax[i]) return false;
             return true;
         }
 
