@@ -22,12 +22,13 @@ namespace UnityEngine
         internal virtual bool IntersectRay(Ray ray, out float distance, out Vector3 normal)
         {
             var b = bounds;
+            Vector3 min = b.min, max = b.max;
             distance = 0f; normal = Vector3.zero;
             float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
             int axis = -1;
             for (int i = 0; i < 3; i++)
             {
-                float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
+                float o = ray.origin[i], d = ray.direction[i], lo = min[i], hi = max[i];
                 if (Math.Abs(d) < 1e-9f)
                 {
                     if (o < lo || o > hi) return false;

@@ -42,6 +42,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && m_GameObject != null && m_GameObject.activeInHierarchy; } }
+        public bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && IsAlive(m_GameObject) && m_GameObject.activeInHierarchy; } }
     }
 }

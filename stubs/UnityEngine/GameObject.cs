@@ -74,7 +74,7 @@ namespace UnityEngine
             get
             {
                 if (m_IsAsset || m_Destroyed) return false;
-                for (var t = m_Transform; t != null; t = t.m_Parent)
+                for (var t = m_Transform; IsAlive(t); t = t.m_Parent)
                     if (!t.m_GameObject.m_ActiveSelf) return false;
                 return true;
             }
