@@ -173,7 +173,7 @@ namespace UnityEngine
             if (parent != null)
             {
                 t.m_Parent = parent;
-                Transform.Changed();
+                t.Changed();
                 parent.m_Children.Add(t);
                 clone.m_Scene = null;
                 if (worldStays && !pose.HasValue)
@@ -214,7 +214,7 @@ namespace UnityEngine
             if (parent != null)
             {
                 t.m_Parent = parent;
-                Transform.Changed();
+                t.Changed();
                 parent.m_Children.Add(t);
                 go.m_Scene = null;
             }

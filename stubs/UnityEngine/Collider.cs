@@ -10,8 +10,26 @@ namespace UnityEngine
         // The host's part, as the inspector sets it: a trigger's overlaps are sent as contacts.
         public bool isTrigger { get; set; }
 
-        // World-space axis-aligned box around the shape.
-        public Bounds bounds { get { return BoundsUtil.ToWorld(transform, LocalBounds()); } }
+        // World-space axis-aligned box around the shape, carried again only when the shape or the transform's world
+        // values changed.
+        public Bounds bounds
+        {
+            get
+            {
+                var t = transform;
+                var local = LocalBounds();
+                t.UpdateWorld();
+                if (m_BoundsFrom != t.m_WorldId || !BoundsUtil.Same(local, m_LocalBounds))
+                {
+                    m_Bounds = BoundsUtil.ToWorld(t, local);
+                    m_LocalBounds = local;
+                    m_BoundsFrom = t.m_WorldId;
+                }
+                return m_Bounds;
+            }
+        }
+        [NonSerialized] int m_BoundsFrom; // the transform's world values (Transform.m_WorldId) m_Bounds was carried through
+        [NonSerialized] Bounds m_LocalBounds, m_Bounds;
 
         internal virtual Bounds LocalBounds() { return new Bounds(Vector3.zero, Vector3.zero); }
 

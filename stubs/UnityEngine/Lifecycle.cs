@@ -336,6 +336,7 @@ namespace UnityEngine
                 foreach (var c in g.m_Components) c.m_Destroyed = true;
                 g.m_Destroyed = true;
             }
+            go.m_Transform.Changed(); // below a destroyed transform, the world is the local one (its parent is null)
             s_AnyDestroyed = true;
             ChildrenChanged(parent);
         }
@@ -488,6 +489,7 @@ namespace UnityEngine
                     try { DestroyNow(go); } catch (Exception e) { Debug.LogException(e); }
                 }
             foreach (var o in s_All) o.m_Destroyed = true;
+            Transform.ForgetAll();
             s_All.Clear();
             s_ByType.Clear();
             s_ListsOf.Clear();

@@ -113,6 +113,9 @@ namespace UnityEngine
 
     internal static class BoundsUtil
     {
+        // The same bits (a box set again is the same box).
+        internal static bool Same(Bounds a, Bounds b) { return Transform.Same(a.center, b.center) && Transform.Same(a.extents, b.extents); }
+
         // The axis-aligned world box around a local box carried through a transform.
         internal static Bounds ToWorld(Transform t, Bounds local)
         {

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Transform: position, rotation and scale in a parent/child tree (world values composed
-// as they are read, kept until a transform changes).
+// as they are read, kept until the transform or one above it changes).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,17 +48,29 @@ namespace UnityEngine
             get { UpdateWorld(); return m_WorldScale; }
         }
 
-        // ---- world values: composed from the parent's as they are read, and kept until a transform changes ----
-        static int s_Changes = 1; // counts the changes of any transform's local values or parent
-        int m_WorldAt;            // s_Changes when the world values below were composed
+        // ---- world values: composed from the parent's as they are read, and kept until this transform or one above
+        // it changes (local values, parent, destroyed) ----
+        static int s_Epoch = 1;   // a new epoch forgets every transform's world values (ForgetAll)
+        static int s_Composed;    // counts the compositions, each numbered (m_WorldId)
+        int m_WorldEpoch;         // s_Epoch when the world values below were composed; 0 once they are forgotten
+        internal int m_WorldId;
         Vector3 m_WorldPosition, m_WorldScale;
         Quaternion m_WorldRotation;
 
-        internal static void Changed() { s_Changes++; }
+        internal static void ForgetAll() { s_Epoch++; }
 
-        void UpdateWorld()
+        // Forgets the world values of this transform and of those below it. None below a transform whose values are
+        // not known is known either: a child's are composed from its parent's, made known first.
+        internal void Changed()
         {
-            if (m_WorldAt == s_Changes) return;
+            if (m_WorldEpoch != s_Epoch) return;
+            m_WorldEpoch = 0;
+            foreach (var child in m_Children) child.Changed();
+        }
+
+        internal void UpdateWorld()
+        {
+            if (m_WorldEpoch == s_Epoch) return;
             if (m_Parent == null)
             {
                 m_WorldPosition = m_LocalPosition;
@@ -71,12 +83,13 @@ namespace UnityEngine
                 m_WorldRotation = m_Parent.rotation * m_LocalRotation;
                 m_WorldScale = Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
             }
-            m_WorldAt = s_Changes;
+            m_WorldEpoch = s_Epoch;
+            m_WorldId = ++s_Composed;
         }
 
         // The same bits: a value set again changes nothing.
         static bool Same(float a, float b) { return BitConverter.SingleToInt32Bits(a) == BitConverter.SingleToInt32Bits(b); }
-        static bool Same(Vector3 a, Vector3 b) { return Same(a.x, b.x) && Same(a.y, b.y) && Same(a.z, b.z); }
+        internal static bool Same(Vector3 a, Vector3 b) { return Same(a.x, b.x) && Same(a.y, b.y) && Same(a.z, b.z); }
         static bool Same(Quaternion a, Quaternion b) { return Same(a.x, b.x) && Same(a.y, b.y) && Same(a.z, b.z) && Same(a.w, b.w); }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
@@ -210,10 +223,10 @@ namespace UnityEngine
             t.CopyLocalFrom(this);
             t.m_Parent = m_Parent;
             if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = t;
-            foreach (var c in m_Children) { c.m_Parent = t; t.m_Children.Add(c); }
-            Changed();
+            foreach (var c in m_Children) { c.m_Parent = t; c.Changed(); t.m_Children.Add(c); }
             m_Children.Clear();
             m_Parent = null;
+            Changed();
             go.m_Components[go.m_Components.IndexOf(this)] = t;
             go.m_Transform = t;
             m_Destroyed = true;
