@@ -131,12 +131,21 @@ namespace UnityEngine
         }
         public T[] GetComponents<T>() { return m_Components.Where(c => Matches(c, typeof(T))).Cast<T>().ToArray(); }
 
-        internal IEnumerable<Component> InChildren(Type type, bool includeInactive)
+        // The matching components of this object, then of each child's subtree in turn, into the list; an inactive
+        // object and what is below it are left out unless includeInactive. Returns true at the first one if first is set.
+        // Below an object found active in the hierarchy, a child is active in it when active itself.
+        internal bool InChildren(Type type, bool includeInactive, List<Component> into, bool first, bool parentActive = false)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
-            foreach (var c in m_Components) if (Matches(c, type)) yield return c;
-            foreach (var child in m_Transform.m_Children.ToArray())
-                foreach (var c in child.m_GameObject.InChildren(type, includeInactive)) yield return c;
+            if (!includeInactive && !(parentActive ? !m_IsAsset && !m_Destroyed && (!IsAlive(m_Transform) || m_ActiveSelf) : activeInHierarchy)) return false;
+            foreach (var c in m_Components)
+                if (Matches(c, type))
+                {
+                    into.Add(c);
+                    if (first) return true;
+                }
+            foreach (var child in m_Transform.m_Children)
+                if (child.m_GameObject.InChildren(type, includeInactive, into, first, true)) return true;
+            return false;
         }
         internal IEnumerable<Component> InParents(Type type, bool includeInactive)
         {
@@ -149,9 +158,23 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         // The object it is called on is searched even when inactive; its children only when active or includeInactive.
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)(m_Components.FirstOrDefault(c => Matches(c, typeof(T))) ?? InChildren(typeof(T), includeInactive).FirstOrDefault()); }
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            var found = GetComponent(typeof(T));
+            if (found != null) return (T)(object)found;
+            var list = new List<Component>(1);
+            InChildren(typeof(T), includeInactive, list, true);
+            return (T)(object)(list.Count > 0 ? list[0] : null);
+        }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return InChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var list = new List<Component>();
+            InChildren(typeof(T), includeInactive, list, false);
+            var found = new T[list.Count];
+            for (int i = 0; i < found.Length; i++) found[i] = (T)(object)list[i];
+            return found;
+        }
         public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)InParents(typeof(T), includeInactive).FirstOrDefault(); }
 
