@@ -112,10 +112,14 @@ namespace UnityEngine
         internal static void Step()
         {
             // A legacy Animation sets the curves of the clips it plays, at their time, its last frame when one ends.
-            foreach (Animation animation in Lifecycle.OfType(typeof(Animation)).ToArray())
-                if (animation.isActiveAndEnabled) animation.Sample();
-            foreach (Animator animator in Lifecycle.OfType(typeof(Animator)).ToArray())
+            // (Both passes take the objects there as they start: those made during a pass are added after them.)
+            var animations = Lifecycle.OfType(typeof(Animation));
+            for (int i = 0, count = animations.Count; i < count; i++)
+                if (((Animation)animations[i]).isActiveAndEnabled) ((Animation)animations[i]).Sample();
+            var animators = Lifecycle.OfType(typeof(Animator));
+            for (int i = 0, count = animators.Count; i < count; i++)
             {
+                var animator = (Animator)animators[i];
                 if (!animator.isActiveAndEnabled || animator.runtimeAnimatorController == null) continue;
                 foreach (var clip in animator.runtimeAnimatorController.animationClips)
                 {

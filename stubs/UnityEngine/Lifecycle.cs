@@ -432,10 +432,15 @@ namespace UnityEngine
         }
 
         // Each enabled camera renders (nothing is drawn): the scripts on its object hear OnPreRender and OnPostRender.
+        static readonly string[] s_RenderMessages = { "OnPreRender", "OnPostRender" };
         static void RenderCameras()
         {
-            foreach (var camera in OfType(typeof(Camera)).Cast<Camera>().Where(c => c.isActiveAndEnabled).ToArray())
-                foreach (var method in new[] { "OnPreRender", "OnPostRender" })
+            var cameras = OfType(typeof(Camera));
+            var rendering = new List<Camera>();
+            for (int i = 0; i < cameras.Count; i++)
+                if (((Camera)cameras[i]).isActiveAndEnabled) rendering.Add((Camera)cameras[i]);
+            foreach (var camera in rendering)
+                foreach (var method in s_RenderMessages)
                     foreach (var mb in camera.GetComponents<MonoBehaviour>())
                         if (mb.m_Awoken && mb.isActiveAndEnabled) Call(mb, method);
         }
