@@ -129,7 +129,12 @@ namespace UnityEngine
             component = GetComponent<T>();
             return component != null && !(component is Object o && !o);
         }
-        public T[] GetComponents<T>() { return m_Components.Where(c => Matches(c, typeof(T))).Cast<T>().ToArray(); }
+        public T[] GetComponents<T>()
+        {
+            var found = new List<T>();
+            foreach (var c in m_Components) if (Matches(c, typeof(T))) found.Add((T)(object)c);
+            return found.ToArray();
+        }
 
         // The matching components of this object, then of each child's subtree in turn, into the list; an inactive
         // object and what is below it are left out unless includeInactive. Returns true at the first one if first is set.
