@@ -85,6 +85,7 @@ namespace UnityEngine
             if (m_ActiveSelf == value) return;
             bool wasActive = activeInHierarchy;
             m_ActiveSelf = value;
+            Lifecycle.StartStateChanged();
             bool nowActive = activeInHierarchy;
             if (wasActive != nowActive) Lifecycle.HierarchyActiveChanged(this, nowActive);
         }

@@ -22,8 +22,15 @@ namespace UnityEngine
         static bool s_AnyDestroyed, s_AnyStarted;
         internal static bool s_AnyCoroutineEnded;
 
+        // Counts what can make a script ready to start: a script registered or awoken, a script enabled, an object
+        // activated, a parent changed, an object destroyed. A pass of RunStarts that found none ready is not done again
+        // until one of them happens.
+        static int s_StartChanges, s_NoneToStartAt = -1;
+        internal static void StartStateChanged() { s_StartChanges++; }
+
         internal static void Register(Object o)
         {
+            s_StartChanges++;
             s_All.Add(o);
             foreach (var list in ListsOf(o.GetType())) list.Add(o);
             if (o is MonoBehaviour mb)
@@ -173,6 +180,7 @@ namespace UnityEngine
         {
             if (mb.m_Awoken) return;
             mb.m_Awoken = true;
+            s_StartChanges++;
             Call(mb, "Awake");
         }
 
@@ -205,6 +213,7 @@ namespace UnityEngine
 
         internal static void EnabledChanged(Behaviour b)
         {
+            s_StartChanges++;
             if (!(b is MonoBehaviour mb) || !mb.m_Awoken || mb.m_Destroyed || !mb.m_GameObject.activeInHierarchy) return;
             if (mb.m_Enabled) Enable(mb);
             else Disable(mb);
@@ -293,6 +302,7 @@ namespace UnityEngine
                 if (c.m_GameObject != null) c.m_GameObject.m_Components.Remove(c);
                 c.m_Destroyed = true;
                 s_AnyDestroyed = true;
+                s_StartChanges++;
             }
             else
             {
@@ -338,6 +348,7 @@ namespace UnityEngine
             }
             go.m_Transform.Changed(); // below a destroyed transform, the world is the local one (its parent is null)
             s_AnyDestroyed = true;
+            s_StartChanges++;
             ChildrenChanged(parent);
         }
 
@@ -418,9 +429,11 @@ namespace UnityEngine
         // Every script is started once, whether or not it has a Start: the frame's other messages wait for it.
         static void RunStarts()
         {
+            if (s_NoneToStartAt == s_StartChanges) return;
             var starting = Take(s_FreeScripts);
             foreach (var mb in s_Unstarted)
                 if (!mb.m_Started && mb.m_Awoken && mb.isActiveAndEnabled) starting.Add(mb);
+            if (starting.Count == 0) s_NoneToStartAt = s_StartChanges;
             foreach (var mb in starting)
             {
                 if (mb.m_Started || !mb.isActiveAndEnabled) continue;
@@ -509,6 +522,7 @@ namespace UnityEngine
             MouseEvents.Reset();
             s_Suspended = 0;
             s_AnyDestroyed = s_AnyStarted = s_AnyCoroutineEnded = false;
+            s_StartChanges++;
             DropDestroyedListeners();
         }
 

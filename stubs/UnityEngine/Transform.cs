@@ -162,6 +162,7 @@ namespace UnityEngine
             if (m_Parent != null) m_Parent.m_Children.Remove(this);
             m_Parent = p;
             Changed();
+            Lifecycle.StartStateChanged();
             if (p != null)
             {
                 m_GameObject.m_Scene = null;
