@@ -101,12 +101,12 @@ namespace UnityEngine
                 if (componentType.IsInstanceOfType(m_Transform)) return componentType == typeof(Transform) ? null : m_Transform;
                 return m_Transform.ReplaceWith(componentType); // e.g. a RectTransform takes the Transform's place
             }
-            if (Attribute.IsDefined(componentType, typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
+            var rules = RulesOf(componentType);
+            if (rules.disallowMultiple && GetComponent(componentType) != null)
                 return null;
             m_Adding.Add(componentType);
-            foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && !rt.IsAbstract && GetComponent(rt) == null && !m_Adding.Contains(rt)) AddComponent(rt);
+            foreach (var rt in rules.required)
+                if (!rt.IsAbstract && GetComponent(rt) == null && !m_Adding.Contains(rt)) AddComponent(rt);
             m_Adding.Remove(componentType);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
@@ -115,6 +115,19 @@ namespace UnityEngine
             Lifecycle.Register(c);
             Lifecycle.ComponentAdded(c);
             return c;
+        }
+
+        // A component type's [DisallowMultipleComponent] and the types its [RequireComponent]s name, in order, read once.
+        static readonly Dictionary<Type, (bool disallowMultiple, Type[] required)> s_Rules = new Dictionary<Type, (bool, Type[])>();
+
+        static (bool disallowMultiple, Type[] required) RulesOf(Type componentType)
+        {
+            if (s_Rules.TryGetValue(componentType, out var rules)) return rules;
+            var required = new List<Type>();
+            foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                    if (rt != null) required.Add(rt);
+            return s_Rules[componentType] = (Attribute.IsDefined(componentType, typeof(DisallowMultipleComponent), true), required.ToArray());
         }
 
         internal static bool Matches(Component c, Type type) { return c != null && !c.m_Destroyed && type.IsInstanceOfType(c); }
