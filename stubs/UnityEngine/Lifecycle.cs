@@ -509,8 +509,8 @@ namespace UnityEngine
             foreach (var o in s_All) o.m_Destroyed = true;
             Transform.ForgetAll();
             s_All.Clear();
-            s_ByType.Clear();
-            s_ListsOf.Clear();
+            // the lists by type stay, emptied, for the types asked for and the types registered before
+            foreach (var list in s_ByType.Values) list.Clear();
             foreach (var list in s_WithMessage) list.Clear();
             s_Unstarted.Clear();
             s_PendingDestroy.Clear();
