@@ -239,7 +239,7 @@ public static partial class GameHost
     /// buttons [PuzzleSequenceIndex, children of the sequence, each on its own collider: a click within reach pushes it
     /// (buttonPress) and reports its index, OnMouseClick → IsBehaviorUpdated; a pushed button waits for the next try,
     /// disableButtonOnClick], button i at buttons[i]. The order given opens the door; a full wrong one
-    /// [isFailingGivesDamage: OnGameplayFail → PuzzleFail.InflictDamages] casts a firebolt at the party from in front of
+    /// [isFailingGivesDamage: OnGameplayFail → PuzzleFail.InflictDamages] casts a poison cloud on the party from in front of
     /// it and resets the buttons.</summary>
     public static PuzzleSequence BuildPuzzleSequence(Vector3[] buttons, params int[] order)
     {
@@ -248,7 +248,7 @@ public static partial class GameHost
         Set(sequence, "buttonPress", sequence.GetComponent<AudioSource>());
         Set(sequence, "isFailingGivesDamage", true);
         var fail = sequence.gameObject.AddComponent<PuzzleFail>();
-        Set(fail, "spellName", ResourcesEnum.SpellName.FireBolt);
+        Set(fail, "spellName", ResourcesEnum.SpellName.PoisonExplosion_AOE);
         sequence.OnGameplayFail.AddListener(fail.InflictDamages);
         for (int i = 0; i < buttons.Length; i++)
         {

@@ -37,15 +37,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheButtonsInTheirOrderOpenTheDoorAndAWrongOrderCastsAFireboltAtTheParty()
+        public void TheButtonsInTheirOrderOpenTheDoorAndAWrongOrderCastsAPoisonCloudOnTheParty()
         {
             GameHost.BuildPuzzleSequence(LeftWall, 2, 0, 1);
             GameHost.Wait(0.5f);
+            var maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
 
             foreach (int i in new[] { 0, 1, 2 }) Click(LeftWall[i]);
-            ProjectileOwner spell = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>();
-            Assert.True(spell.IsTrap);
-            Assert.Equal("FireBolt", spell.MySpell.spellName);
+            GameHost.Wait(1f);
+            Assert.True(maelis.attributes.currentHealth < health);
             Assert.False(IsOpen("DoorSequence"));
 
             foreach (int i in new[] { 2, 0, 1 }) Click(LeftWall[i]);
