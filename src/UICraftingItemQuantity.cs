@@ -42,6 +42,11 @@ public class UICraftingItemQuantity : MonoBehaviour
     private void OnDisable()
     {
         PlayerManager.LocationHasChanged -= LocationHasChanged;
+
+        // The rows are built anew at the next show.
+        foreach (KeyValuePair<string, GameObject> child in dictOfChildToolTip)
+            Destroy(child.Value);
+        dictOfChildToolTip.Clear();
     }
 
     private void LocationHasChanged(CraftingToolRequirement craftingLocation, bool isAreaLevelChange)

@@ -47,6 +47,13 @@ public class UICraftingItemResource : MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        // The rows are built anew at the next show.
+        foreach (UICraftingMaterialInstance row in GetComponentsInChildren<UICraftingMaterialInstance>(true))
+            Destroy(row.gameObject);
+    }
+
     //*****[ UTILS ]*****
     private void UpdateMaterialInstance(string iconName, int index)
     {
