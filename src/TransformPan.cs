@@ -30,10 +30,8 @@ public class TransformPan : MonoBehaviour
             var targetMouseDelta = new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y"));
 
             currentMouseDelta = Vector2.SmoothDamp(currentMouseDelta, targetMouseDelta, ref currentMouseDeltaVelocity, mouseSmoothTime);
-            // The velocity is scaled after smoothing and then kept, so the next SmoothDamp starts
-            // from the already scaled value.
-            currentMouseDelta *= mouseSensitivity;
-            panTransform.position += new Vector3(currentMouseDelta.x, currentMouseDelta.y, 0);
+            // The smoothed delta is kept as it is for the next SmoothDamp; the sensitivity scales the pan alone.
+            panTransform.position += new Vector3(currentMouseDelta.x, currentMouseDelta.y, 0) * mouseSensitivity;
         }
     }
 #pragma warning restore IDE1006 // Styles d'affectation de noms

@@ -382,15 +382,20 @@ namespace Game.Tests
             PlayerLoop.RunFrame();
             Vector3 centred = grid.position;
 
+            // A steady drag pans the map at a steady pace: 10 px a frame across is 1 on the mouse's axis, times the sensitivity.
             PlayerLoop.SetKey(KeyCode.Mouse1, true);
-            for (int i = 1; i <= 3; i++)
+            float step = 0;
+            for (int i = 1; i <= 20; i++)
             {
+                float before = grid.position.x;
                 PlayerLoop.SetMousePosition(new Vector3(400 + 10 * i, 300 + 5 * i, 0));
                 PlayerLoop.RunFrame();
+                step = grid.position.x - before;
             }
             PlayerLoop.SetKey(KeyCode.Mouse1, false);
 
             Assert.True(grid.position.x > centred.x && grid.position.y > centred.y);
+            Assert.InRange(step, 3.4f, 3.6f);
             Assert.True(WorldMapDisplay.instance.IsMapOpened);
             Assert.Empty(PlayerLoop.Exceptions);
         }
