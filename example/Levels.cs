@@ -759,8 +759,7 @@ public static partial class GameHost
         volume.isTrigger = true;
         volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         var used = volume.gameObject.AddComponent<QuestItemIsUsed>();
-        Relay(volume.gameObject, _ => used.UpdatePlayerInsideTriggerVolumeEvent(true), _ => used.UpdatePlayerInsideTriggerVolumeEvent(false));
-        Set(volume.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        Relay(volume.gameObject, _ => used.UpdatePlayerInsideTriggerVolumeEvent(true), _ => used.UpdatePlayerInsideTriggerVolumeEvent(false), true);
         var entry = volume.gameObject.AddComponent<QuestTriggerCustomEntry>();
         entry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = quest, questEntry = 1, questState = QuestState.Success };
         var door = PuzzleTrigger<QuestTriggerGameplay>("QuestTrigger", level, position, "DoorQuest");
@@ -1125,8 +1124,7 @@ public static partial class GameHost
         var volume = go.AddComponent<StreamingVolume>();
         volume.levelToStream.AddRange(toStream);
         volume.levelToUnstream.AddRange(toUnstream);
-        Relay(go, volume.TriggerEnterCalled, null);
-        Set(go.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        Relay(go, volume.TriggerEnterCalled, null, true);
         return volume;
     }
 
@@ -1151,10 +1149,12 @@ public static partial class GameHost
         return stone;
     }
 
-    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events.
-    static void Relay(GameObject go, UnityEngine.Events.UnityAction<Collider> enter, UnityEngine.Events.UnityAction<Collider> exit)
+    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events, for the party's
+    // collider only if playerOnly [triggerForPlayerOnly].
+    static void Relay(GameObject go, UnityEngine.Events.UnityAction<Collider> enter, UnityEngine.Events.UnityAction<Collider> exit, bool playerOnly = false)
     {
         var relay = go.AddComponent<ColliderEvent>();
+        if (playerOnly) Set(relay, "triggerForPlayerOnly", true);
         relay.TriggerEnter = new MyColliderEvent();
         relay.TriggerEnter.AddListener(enter);
         relay.TriggerExit = new MyColliderEvent();
@@ -1182,8 +1182,7 @@ public static partial class GameHost
         Set(trap, "damages", damage);
         Set(trap, "dmgEverySeconds", everySeconds);
         Set(trap, "shouldTheDmgLoopOverTime", true);
-        Relay(go, trap.StartDamages, trap.StopDamages);
-        Set(go.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        Relay(go, trap.StartDamages, trap.StopDamages, true);
         return trap;
     }
 
@@ -1488,8 +1487,7 @@ public static partial class GameHost
         Set(teleport, "teleportDestination", point);
         Set(teleport, "shouldMatchDestinationOrientation", true);
         Set(teleport, "isTriggeringFlash", true);
-        Relay(go, _ => teleport.TeleportPlayerOnCustomEvent(), null);
-        Set(go.GetComponent<ColliderEvent>(), "triggerForPlayerOnly", true);
+        Relay(go, _ => teleport.TeleportPlayerOnCustomEvent(), null, true);
         return teleport;
     }
 
