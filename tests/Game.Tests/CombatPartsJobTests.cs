@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -30,9 +29,7 @@ namespace Game.Tests
         static void Cast(params string[] runes)
         {
             GameHost.PressKey(KeyCode.Alpha1);
-            UISpellRuneBehavior panel = UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGame.GetComponentInChildren<UISpellRuneBehavior>();
-            foreach (string rune in runes) Assert.True(GameHost.Click(panel.GetComponentsInChildren<UISpellRuneID>().First(r => r.name == rune).GetComponent<Button>()));
-            Assert.True(GameHost.Click(GameHost.Get<Button>(panel, "castSpell")));
+            CombatJobTests.Cast(UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGame.GetComponentInChildren<UISpellRuneBehavior>(), runes);
         }
 
         // ---- creatures ----

@@ -309,7 +309,7 @@ namespace Game.Tests
         }
 
         // Waits for the responses, then clicks the one with that text.
-        static void Answer(StandardDialogueUI dialogueUI, string text)
+        internal static void Answer(StandardDialogueUI dialogueUI, string text)
         {
             Assert.True(GameHost.RunUntil(() => dialogueUI.responses.Length > 0, 600));
             Assert.True(GameHost.Click(dialogueUI.responseButtons.First(b => b.label.text == text).GetComponent<Button>()));

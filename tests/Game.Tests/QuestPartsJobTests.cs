@@ -29,9 +29,7 @@ namespace Game.Tests
         static void Answer(Component npc, string text)
         {
             GameHost.ClickAt(npc.transform.position + Vector3.up * 0.5f);
-            StandardDialogueUI dialogueUI = TestHost.Find<StandardDialogueUI>();
-            Assert.True(GameHost.RunUntil(() => dialogueUI.responses.Length > 0, 600));
-            Assert.True(GameHost.Click(dialogueUI.responseButtons.First(b => b.label.text == text).GetComponent<Button>()));
+            PuzzleQuestJobTests.Answer(TestHost.Find<StandardDialogueUI>(), text);
             Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
         }
 

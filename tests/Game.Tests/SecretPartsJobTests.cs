@@ -26,16 +26,6 @@ namespace Game.Tests
 
         static Transform Party { get { return PlayerMovement.Instance.transform; } }
 
-        static bool IsOpen(string door)
-        {
-            return !TestHost.Find<Door>(x => x.name == door).gateCollider.gameObject.activeSelf;
-        }
-
-        static bool Visited(int x, int z)
-        {
-            return WorldMapManager.Instance.visitedTilesAttributes[new Vector3Int(x, 0, z)].hasBeenVisited;
-        }
-
         // The player clicks the object from where the party stands.
         static void Click(Component target)
         {
@@ -52,15 +42,15 @@ namespace Game.Tests
 
             // Its tile, behind the party, stays off the map while the secret is hidden.
             WorldJobTests.Step(KeyCode.S);
-            Assert.False(Visited(0, 3));
+            Assert.False(WorldJobTests.Visited(0, 0, 3));
             WorldJobTests.Step(KeyCode.W);
             Click(lever);
 
-            Assert.True(IsOpen("DoorSecret"));
+            Assert.True(PuzzleQuestJobTests.IsOpen("DoorSecret"));
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret10"));
             WorldJobTests.Step(KeyCode.S);
-            Assert.True(Visited(0, 3));
+            Assert.True(WorldJobTests.Visited(0, 0, 3));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -78,7 +68,7 @@ namespace Game.Tests
 
             Assert.False(GameHost.Get<GameObject>(wall, "wallToDisable").activeSelf);
             Assert.Equal(new Vector3(9, 0, 3), Party.position);
-            Assert.True(Visited(9, 3));
+            Assert.True(WorldJobTests.Visited(9, 0, 3));
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -120,13 +110,13 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             GameHost.BuildPickUpItem(new Vector3(4.5f, 0.5f, 4), new ResourcesEnum.LootableItems { ThrowingWeaponType = ResourcesEnum.ThrowingWeaponType.Stone });
             GameHost.Wait(0.5f);
-            Assert.False(IsOpen("DoorPedestal"));
+            Assert.False(PuzzleQuestJobTests.IsOpen("DoorPedestal"));
 
             GameHost.ClickAt(new Vector3(4.5f, 0.5f, 4));
             GameHost.RunUntil(() => false, 10);
 
             Assert.Equal("Stone", DragHandler.ItemBeingDragged.name);
-            Assert.True(IsOpen("DoorPedestal"));
+            Assert.True(PuzzleQuestJobTests.IsOpen("DoorPedestal"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -152,7 +142,7 @@ namespace Game.Tests
 
             Handle(block, "Push");
             Assert.Equal((new Vector3Int(6, 0, 3), new Vector3Int(9, 0, 3)), (Utils.RoundPositionInt(Party.position), Utils.RoundPositionInt(block.transform.position)));
-            Assert.True(IsOpen("DoorReceptacle"));
+            Assert.True(PuzzleQuestJobTests.IsOpen("DoorReceptacle"));
             // On the receptacle its rotate handle turns it.
             Handle(block, "Rotate");
             Assert.Equal(180f, Mathf.Round(block.transform.eulerAngles.y));
@@ -168,7 +158,7 @@ namespace Game.Tests
 
             Assert.Equal(new Vector3Int(9, 0, 3), Utils.RoundPositionInt(block.transform.position));
             Assert.Equal(180f, Mathf.Round(block.transform.eulerAngles.y));
-            Assert.True(IsOpen("DoorReceptacle"));
+            Assert.True(PuzzleQuestJobTests.IsOpen("DoorReceptacle"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }

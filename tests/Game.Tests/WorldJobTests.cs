@@ -42,7 +42,7 @@ namespace Game.Tests
             GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamDoingSomething());
         }
 
-        static bool Visited(int x, int y, int z)
+        internal static bool Visited(int x, int y, int z)
         {
             return WorldMapManager.Instance.visitedTilesAttributes[new Vector3Int(x, y, z)].hasBeenVisited;
         }
