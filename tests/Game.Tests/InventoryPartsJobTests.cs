@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Button = UnityEngine.EventSystems.PointerEventData.InputButton;
+using static Game.Tests.ItemJobTests;
 
 namespace Game.Tests
 {
@@ -31,21 +32,12 @@ namespace Game.Tests
 
         static UICharacterInGameUpdate Portrait => UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGameUpdate;
 
-        static Transform Slots(string panel) => GameHost.MainWindowPanel("Inventory").Cast<Transform>().First(t => t.name == panel);
-
         static InventoryManager.Item Carried(string item) => Hero.inventory.FirstOrDefault(i => i.resourcesItem.itemName == item);
 
         // A click on the item's icon in a cell of an inventory panel, as the event system sends it.
         static void ClickIcon(string panel, int cell, Button button = Button.Left)
         {
             GameHost.PointerClick(Slots(panel).GetChild(cell).GetComponentInChildren<DragHandler>().gameObject, button);
-            GameHost.RunUntil(() => false, 3);
-        }
-
-        // A click (or a right click, which uses it) on a hand of the portrait.
-        static void ClickHand(bool right, Button button)
-        {
-            GameHost.PointerClick(GameHost.Hand(right).gameObject, button);
             GameHost.RunUntil(() => false, 3);
         }
 

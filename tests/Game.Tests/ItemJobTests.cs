@@ -36,7 +36,7 @@ namespace Game.Tests
 
         static string[] Inventory() => Hero.inventory.Select(x => $"{x.resourcesItem.itemName}x{x.resourcesItem.currentStackable}@{x.inventorySection}[{x.slotIndex}]").OrderBy(x => x).ToArray();
 
-        static Transform Slots(string panel) => GameHost.MainWindowPanel("Inventory").Cast<Transform>().First(t => t.name == panel);
+        internal static Transform Slots(string panel) => GameHost.MainWindowPanel("Inventory").Cast<Transform>().First(t => t.name == panel);
 
         static string[] Icons(string panel) => Slots(panel).GetComponentsInChildren<DragHandler>()
             .Select(d => $"{d.name}({d.GetComponentInChildren<TextMeshProUGUI>().text})@{d.transform.parent.parent.GetSiblingIndex()}").ToArray();
@@ -62,7 +62,8 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.I);
         }
 
-        static void ClickHand(bool right, Button button)
+        // A click (or a right click, which uses it) on a hand of the portrait.
+        internal static void ClickHand(bool right, Button button)
         {
             GameHost.PointerClick(GameHost.Hand(right).gameObject, button);
             GameHost.RunUntil(() => false, 3);
