@@ -26,12 +26,14 @@ namespace Game.Tests
         {
             PlayerLoop.Reset();
             // Statics the game keeps for the whole run: a fresh start has no characters yet, no save loaded and the
-            // console closed, and no crafting station entered yet.
+            // console closed, no crafting station entered yet and nothing on the cursor.
             PlayerManager.AreCharactersCreated = false;
             PlayerCraftingLocation.instance = null;
             SaveGameManager.CurrentSaveGameStats.Clear();
             SaveGameManager.CurrentSaveGameName = string.Empty;
             ConsoleCommandUI.IsConsoleCommandOpened = false;
+            DragHandler.ResourcesInstanceItemDragged = null;
+            DragHandler.ItemDraggedToSave = null;
             if (Directory.Exists(s_Folder))
             {
                 Directory.Delete(s_Folder, true);
