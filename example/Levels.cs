@@ -194,11 +194,8 @@ public static partial class GameHost
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
         door.gameObject.AddComponent<TileVisibilityDoor>().parentTransform = door.transform;
-        var area = Add<BoxCollider>("DoorArea", door.transform);
+        var area = TriggerBox("DoorArea", door.transform, new Vector3(3, 3, 3));
         area.center = Vector3.up * 1.5f;
-        area.size = new Vector3(3, 3, 3);
-        area.isTrigger = true;
-        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         Get<System.Collections.Generic.List<Transform>>(area.gameObject.AddComponent<IsPlayerInsideDoorArea>(), "forbiddenPositionsInsideDoorArea").Add(door.transform);
         door.gameObject.SetActive(true);
         return door;
@@ -578,11 +575,8 @@ public static partial class GameHost
         body.gameObject.tag = Tag(TagsList.TagsLists.Environment);
         Set(wall, "wallToDisable", body.gameObject);
         Set(wall, "doorSecret", Secret(go, secretTiles, LevelRoot(level)));
-        var volume = Add<BoxCollider>("Trigger", go.transform);
+        var volume = TriggerBox("Trigger", go.transform, new Vector3(3, 3, 3));
         volume.transform.localPosition = new Vector3(0, 0, -1.5f);
-        volume.size = new Vector3(3, 3, 3);
-        volume.isTrigger = true;
-        volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         Set(volume.gameObject.AddComponent<IllusionaryWallTrigger>(), "illusionaryWall", wall);
         go.SetActive(true);
         return wall;
@@ -753,11 +747,8 @@ public static partial class GameHost
         var level = LevelRoot(LevelManager.AllLevels.PrisonCells);
         var place = Child("QuestItemPlace", level);
         place.SetActive(false);
-        var volume = Add<BoxCollider>("Volume", place.transform);
+        var volume = TriggerBox("Volume", place.transform, new Vector3(3, 3, 3));
         volume.transform.position = position;
-        volume.size = new Vector3(3, 3, 3);
-        volume.isTrigger = true;
-        volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         var used = volume.gameObject.AddComponent<QuestItemIsUsed>();
         Relay(volume.gameObject, _ => used.UpdatePlayerInsideTriggerVolumeEvent(true), _ => used.UpdatePlayerInsideTriggerVolumeEvent(false), true);
         var entry = volume.gameObject.AddComponent<QuestTriggerCustomEntry>();
@@ -1072,12 +1063,21 @@ public static partial class GameHost
     // A box of the level (a wall, a floor slab, a trigger volume on the Ignore Raycast layer) at the position, of the size.
     static GameObject LevelVolume(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level, bool isTrigger = false)
     {
-        var box = Add<BoxCollider>(name, LevelRoot(level));
+        var box = isTrigger ? TriggerBox(name, LevelRoot(level), size) : Add<BoxCollider>(name, LevelRoot(level));
         box.transform.position = position;
         box.size = size;
-        box.isTrigger = isTrigger;
-        if (isTrigger) box.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         return box.gameObject;
+    }
+
+    // A trigger box under the parent, of the size, on the Ignore Raycast layer (a volume that clicks and rays pass through);
+    // the caller places it.
+    static BoxCollider TriggerBox(string name, Transform parent, Vector3 size)
+    {
+        var box = Add<BoxCollider>(name, parent);
+        box.size = size;
+        box.isTrigger = true;
+        box.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        return box;
     }
 
     /// <summary>A wall [PlayerMovement.ValidatePath, IsCharacterInFrontOfWall: an Environment collider
@@ -1288,11 +1288,8 @@ public static partial class GameHost
         // (NavigationGameplay.StreamLevel)] the landing before each stop, across from the lever
         foreach (var height in new[] { 0, offsetVertical })
         {
-            var area = Add<BoxCollider>("TransitionArea", parent.transform);
+            var area = TriggerBox("TransitionArea", parent.transform, new Vector3(3, 3, 3));
             area.transform.localPosition = new Vector3(-3, height + 1.5f, 0);
-            area.size = new Vector3(3, 3, 3);
-            area.isTrigger = true;
-            area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
             area.gameObject.AddComponent<ElevatorTransitionArea>();
         }
         parent.SetActive(true);
@@ -1673,10 +1670,7 @@ public static partial class GameHost
         var body = building.gameObject.AddComponent<BoxCollider>();
         body.center = Vector3.up;
         body.size = Vector3.one * 2;
-        var area = Add<BoxCollider>(type + "Area", building.transform);
-        area.size = new Vector3(9, 3, 9);
-        area.isTrigger = true;
-        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var area = TriggerBox(type + "Area", building.transform, new Vector3(9, 3, 9));
         return CraftingArea(area, building, (ResourcesEnum.CraftingToolRequirement)System.Enum.Parse(typeof(ResourcesEnum.CraftingToolRequirement), type.ToString()));
     }
 
@@ -2024,12 +2018,9 @@ public static partial class GameHost
         var moving = Child("Platform", go.transform).transform;
         Set(platform, "platform", moving);
         BuildFloor(moving, start);
-        var loot = Add<LootAutoParenting>("Loot", moving);
-        var volume = loot.gameObject.AddComponent<BoxCollider>();
+        var volume = TriggerBox("Loot", moving, new Vector3(3, 2, 3));
         volume.center = Vector3.up;
-        volume.size = new Vector3(3, 2, 3);
-        volume.isTrigger = true;
-        loot.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var loot = volume.gameObject.AddComponent<LootAutoParenting>();
         Set(loot, "parentItem", moving);
         Set(platform, "lootAutoParenting", loot);
         Set(platform, "startPosition", stops[0]);
@@ -2113,12 +2104,9 @@ public static partial class GameHost
     // for a turn, the distance it goes aside.
     static MovableTrackDirection TrackPiece(Transform track, Vector3 position, MovableCartTrack.TrackDirection direction, float aside)
     {
-        var piece = Add<BoxCollider>("Track" + direction, track);
+        var piece = TriggerBox("Track" + direction, track, Vector3.one * 2);
         piece.transform.position = position;
         piece.transform.rotation = Quaternion.Euler(0, 90, 0);
-        piece.size = Vector3.one * 2;
-        piece.isTrigger = true;
-        piece.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         var trackDirection = piece.gameObject.AddComponent<MovableTrackDirection>();
         Set(trackDirection, "myGUID", piece.gameObject.AddComponent<GUIDGenerator>());
         trackDirection.myTrackDirection = direction;

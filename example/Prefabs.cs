@@ -642,11 +642,8 @@ public static partial class GameHost
         }
         Set(rest, "defaultCharactersSetup", seats);
 
-        var area = Add<BoxCollider>("CampArea", camp.transform);
-        area.size = new Vector3(9, 3, 9);
-        area.isTrigger = true;
         // [FireCampManager.ReturnIfSpaceForFireCamp: the kit's rays ahead and down pass through a volume]
-        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var area = TriggerBox("CampArea", camp.transform, new Vector3(9, 3, 9));
         area.gameObject.AddComponent<PlayerLocation>().currentPlayerLocation = PlayerLocation.PlayerLocationEnum.CampFire;
         CraftingArea(area, building, ResourcesEnum.CraftingToolRequirement.CampFire);
         // [UIShowFireCampButton.ShowRestButton, no caller in src: the party entering the area selects the camp and
