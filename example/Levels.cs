@@ -881,11 +881,7 @@ public static partial class GameHost
         Set(detection, "creatureTransform", boss.transform);
         Set(detection, "pushPlayer", tail.gameObject.AddComponent<PushPlayer>());
         Set(boss.GetComponentInChildren<CreatureAttackEvent>(true), "myCreatureSpinDetection", detection);
-        var relay = tail.gameObject.AddComponent<ColliderEvent>();
-        Set(relay, "triggerForPlayerOnly", true);
-        relay.TriggerEnter = new MyColliderEvent();
-        relay.TriggerExit = new MyColliderEvent();
-        PlayerLoop.AddPersistentListener(relay.TriggerEnter, detection, nameof(CreatureSpinDetection.TriggerEntered));
+        PlayerLoop.AddPersistentListener(Relay(tail.gameObject, null, null, true).TriggerEnter, detection, nameof(CreatureSpinDetection.TriggerEntered));
     }
 
     /// <summary>[CreatureArenas: a source starts the challenge, the team is put in combat and its door closes; its rounds'
@@ -1149,16 +1145,17 @@ public static partial class GameHost
         return stone;
     }
 
-    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events, for the party's
-    // collider only if playerOnly [triggerForPlayerOnly].
-    static void Relay(GameObject go, UnityEngine.Events.UnityAction<Collider> enter, UnityEngine.Events.UnityAction<Collider> exit, bool playerOnly = false)
+    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events (each listener given,
+    // or none for a caller adding persistent ones), for the party's collider only if playerOnly [triggerForPlayerOnly].
+    static ColliderEvent Relay(GameObject go, UnityEngine.Events.UnityAction<Collider> enter, UnityEngine.Events.UnityAction<Collider> exit, bool playerOnly = false)
     {
         var relay = go.AddComponent<ColliderEvent>();
         if (playerOnly) Set(relay, "triggerForPlayerOnly", true);
         relay.TriggerEnter = new MyColliderEvent();
-        relay.TriggerEnter.AddListener(enter);
+        if (enter != null) relay.TriggerEnter.AddListener(enter);
         relay.TriggerExit = new MyColliderEvent();
         if (exit != null) relay.TriggerExit.AddListener(exit);
+        return relay;
     }
 
     /// <summary>A hazard cloud (poison, lava, snow) with its relay [ColliderEvent → PlayerHazardDetection

@@ -650,10 +650,7 @@ public static partial class GameHost
         // shows the rest button, leaving hides it] the area's relay, its listeners persistent as the scene's are
         var show = camp.AddComponent<UIShowFireCampButton>();
         Set(show, "myFireCamp", fireCamp);
-        var relay = area.gameObject.AddComponent<ColliderEvent>();
-        Set(relay, "triggerForPlayerOnly", true);
-        relay.TriggerEnter = new MyColliderEvent();
-        relay.TriggerExit = new MyColliderEvent();
+        var relay = Relay(area.gameObject, null, null, true);
         PlayerLoop.AddPersistentListener(relay.TriggerEnter, show, nameof(UIShowFireCampButton.ShowRestButton), true);
         PlayerLoop.AddPersistentListener(relay.TriggerExit, show, nameof(UIShowFireCampButton.ShowRestButton), false);
         return camp;
