@@ -93,7 +93,7 @@ public static partial class GameHost
     // clicks; the doors stand in a cell off the tiles.
     static void BuildPuzzles(Transform level)
     {
-        PuzzleLever("Lever", level, new Vector3(3.5f, 0.5f, 2), "DoorLever");
+        PuzzleLever("Lever", level, new Vector3(3.5f, 0.5f, 2), PuzzleDoor("DoorLever", level));
 
         var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0.5f, 2), "DoorKeyHole");
         keyHole.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
@@ -170,10 +170,10 @@ public static partial class GameHost
         return trigger;
     }
 
-    // A lever on a wall, a small prop, with its Down and Up clips, its rod and its sound, switching its door or target.
-    static Lever PuzzleLever(string name, Transform level, Vector3 position, string door, Gameplay target = null)
+    // A lever on a wall, a small prop, with its Down and Up clips, its rod and its sound, switching its target (a door...).
+    static Lever PuzzleLever(string name, Transform level, Vector3 position, Gameplay target)
     {
-        var lever = PuzzleTrigger<Lever>(name, level, position, target ?? PuzzleDoor(door, level));
+        var lever = PuzzleTrigger<Lever>(name, level, position, target);
         lever.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
         lever.AudioSource = lever.GetComponent<AudioSource>();
         lever.animationItem = Clips(lever.gameObject, "Down", "Up");
@@ -532,8 +532,10 @@ public static partial class GameHost
     /// the lever.</summary>
     public static Lever BuildSecretDoor(Vector3 leverPosition, Vector3[] secretTiles, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var lever = PuzzleLever("SecretLever", LevelRoot(level), leverPosition, "DoorSecret");
-        Secret(lever.objectToTrigger[0].gameObject, secretTiles, LevelRoot(level));
+        var root = LevelRoot(level);
+        var door = PuzzleDoor("DoorSecret", root);
+        var lever = PuzzleLever("SecretLever", root, leverPosition, door);
+        Secret(door.gameObject, secretTiles, root);
         return lever;
     }
 
@@ -613,7 +615,7 @@ public static partial class GameHost
         var challenge = go.AddComponent<NakedChallenge>();
         Set(challenge, "dropppedItemsPosition", Child("DropPosition", go.transform).transform);
         Relay(go, challenge.EnteredTrigger, null);
-        PuzzleLever("NakedLever", LevelRoot(level), leverPosition, null, challenge);
+        PuzzleLever("NakedLever", LevelRoot(level), leverPosition, challenge);
         return challenge;
     }
 
@@ -905,7 +907,7 @@ public static partial class GameHost
         }
         AddPatrolGroup(arena.transform, rounds[0]);
         arena.gameObject.SetActive(true);
-        PuzzleLever("ArenaLever", root, new Vector3(5, 0.5f, 4), null, arena);
+        BuildLever(new Vector3(5, 0.5f, 4), arena, level);
         return arena;
     }
 
@@ -2115,7 +2117,7 @@ public static partial class GameHost
     // UpdateBehaviour → UpdateGamePlay): a puzzle lever, keyed by its target's name.
     static Lever BuildLever(Vector3 position, Gameplay target, LevelManager.AllLevels level)
     {
-        return PuzzleLever(target.name + "Lever", LevelRoot(level), position, null, target);
+        return PuzzleLever(target.name + "Lever", LevelRoot(level), position, target);
     }
 
     /// <summary>A grinder on its rail across a row of tiles, running by itself [TrapGrinder, a Gameplay keyed by its id:
