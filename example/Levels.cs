@@ -1477,14 +1477,20 @@ public static partial class GameHost
     {
         var go = LevelVolume("TeleportEvent", position, new Vector3(3, 3, 3), level, true);
         var teleport = go.AddComponent<PlayerTeleportEvent>();
-        var point = Child("Destination", go.transform).transform;
-        point.position = destination;
-        point.rotation = Quaternion.Euler(0, yaw, 0);
-        Set(teleport, "teleportDestination", point);
+        Set(teleport, "teleportDestination", Destination(go, destination, yaw));
         Set(teleport, "shouldMatchDestinationOrientation", true);
         Set(teleport, "isTriggeringFlash", true);
         Relay(go, _ => teleport.TeleportPlayerOnCustomEvent(), null, true);
         return teleport;
+    }
+
+    // A teleport's destination, a child of the teleport at the point, facing yaw.
+    static Transform Destination(GameObject teleport, Vector3 point, float yaw)
+    {
+        var destination = Child("Destination", teleport.transform).transform;
+        destination.position = point;
+        destination.rotation = Quaternion.Euler(0, yaw, 0);
+        return destination;
     }
 
     /// <summary>A teleport the player clicks [CustomMouseEvents.onMouseDownEvent → TeleportGeneric.TeleportPlayer, as the
@@ -1493,10 +1499,7 @@ public static partial class GameHost
     {
         var go = LevelVolume("TeleportGeneric", position, new Vector3(1, 2, 1), level);
         var teleport = go.AddComponent<TeleportGeneric>();
-        var point = Child("Destination", go.transform).transform;
-        point.position = destination;
-        point.rotation = Quaternion.Euler(0, yaw, 0);
-        Set(teleport, "destinationPoint", point);
+        Set(teleport, "destinationPoint", Destination(go, destination, yaw));
         Set(teleport, "fadeColor", Color.black);
         go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(teleport.TeleportPlayer);
         return teleport;
@@ -1509,11 +1512,7 @@ public static partial class GameHost
     {
         var go = LevelVolume("Hatch", position, new Vector3(1, 1, 1), level);
         var hatch = go.AddComponent<TeleportStreaming>();
-        var point = new GameObject("Destination").transform;
-        point.SetParent(go.transform, false);
-        point.position = destination;
-        point.rotation = Quaternion.Euler(0, yaw, 0);
-        Set(hatch, "destinationPoint01", point);
+        Set(hatch, "destinationPoint01", Destination(go, destination, yaw));
         Get<TeleportStreaming.TeleportDestination>(hatch, "teleportDestination01").levelsToUnhide.AddRange(levelsToShow);
         go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => hatch.TeleportPlayerToNewArea(true));
         return hatch;
