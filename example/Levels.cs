@@ -70,13 +70,16 @@ public static partial class GameHost
         var area = (AreaLocation.AreaLocationName)Enum.Parse(typeof(AreaLocation.AreaLocationName), level.ToString());
         var type = level == LevelManager.AllLevels.CastleCourtyard ? AreaLocation.AreaType.Exterior : AreaLocation.AreaType.Interior;
         BuildAreaLocation(box.transform.position, area, type, level).GetComponent<BoxCollider>().size = box.size;
-        if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
-        if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
-        if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
-        if (level == LevelManager.AllLevels.PrisonCells) BuildQuestHint(root.transform);
-        // [TriggerCallParent.OnTriggerEnter: a thrown item stops at an Environment collider and falls on its side] the
-        // cells' wall past the row's last tile
-        if (level == LevelManager.AllLevels.PrisonCells) BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+        if (level == LevelManager.AllLevels.PrisonCells)
+        {
+            BuildPuzzles(root.transform);
+            BuildMiniPuzzles(root.transform);
+            BuildQuestGiver(root.transform);
+            BuildQuestHint(root.transform);
+            // [TriggerCallParent.OnTriggerEnter: a thrown item stops at an Environment collider and falls on its side] the
+            // cells' wall past the row's last tile
+            BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+        }
         foreach (var tile in tiles) BuildFloor(root.transform, tile);
     }
 
@@ -381,17 +384,18 @@ public static partial class GameHost
     /// (BuildFloor).</summary>
     public static TileWalkabilityUpdate BuildCrumblingTile(Vector3 tile, float depth, float delay)
     {
-        var hole = HoleVolume("CrumblingHole", Cells, tile, depth);
+        var root = Cells;
+        var hole = HoleVolume("CrumblingHole", root, tile, depth);
         hole.GetComponent<BoxCollider>().enabled = false;
         hole.isUsedForInvisibleFloorOnly = true;
-        var ground = Cells.Cast<Transform>().First(t => t.name == "Floor" && t.position.RoundPosition() == tile).gameObject;
+        var ground = root.Cast<Transform>().First(t => t.name == "Floor" && t.position.RoundPosition() == tile).gameObject;
         ground.SetActive(false);
         var floor = ground.AddComponent<TileWalkabilityUpdate>();
         Set(floor, "holeForDisabledTile", hole);
         hole.gameObject.SetActive(true);
         ground.SetActive(true);
 
-        var activation = LevelObject("CrumblingTile", Cells, tile, "CrumblingTile").AddComponent<ItemActivationToggle>();
+        var activation = LevelObject("CrumblingTile", root, tile, "CrumblingTile").AddComponent<ItemActivationToggle>();
         activation.tilesToActivate = new[] { floor };
         var volume = TileVolume<VolumeTrigger>("CrumblingVolume", tile, activation);
         volume.currentTriggerState = GameplayTrigger.TriggerStateCurrent.On;
@@ -565,7 +569,8 @@ public static partial class GameHost
     /// calls the wall's UpdateBehaviour], a volume on the Ignore Raycast layer.</summary>
     public static IllusionaryWall BuildIllusionaryWall(Vector3 position, float yaw, Vector3[] secretTiles, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("IllusionaryWall", LevelRoot(level), position, "IllusionaryWall");
+        var root = LevelRoot(level);
+        var go = LevelObject("IllusionaryWall", root, position, "IllusionaryWall");
         go.transform.rotation = Quaternion.Euler(0, yaw, 0);
         var wall = go.AddComponent<IllusionaryWall>();
         wall.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
@@ -576,7 +581,7 @@ public static partial class GameHost
         body.size = new Vector3(3, 3, 0.2f);
         body.gameObject.tag = Tag(TagsList.TagsLists.Environment);
         Set(wall, "wallToDisable", body.gameObject);
-        Set(wall, "doorSecret", Secret(go, secretTiles, LevelRoot(level)));
+        Set(wall, "doorSecret", Secret(go, secretTiles, root));
         var volume = TriggerBox("Trigger", go.transform, new Vector3(3, 3, 3));
         volume.transform.localPosition = new Vector3(0, 0, -1.5f);
         Set(volume.gameObject.AddComponent<IllusionaryWallTrigger>(), "illusionaryWall", wall);
@@ -624,14 +629,15 @@ public static partial class GameHost
     /// the item is one the level holds [LootRandomInstantiate: isLoadedInScene, the item forced, keyed by its id].</summary>
     public static PickUpItem BuildPickUpItem(Vector3 position, ResourcesEnum.LootableItems item, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var pedestal = PuzzleTrigger<PickUpItem>("Pedestal", LevelRoot(level), position, "DoorPedestal");
+        var root = LevelRoot(level);
+        var pedestal = PuzzleTrigger<PickUpItem>("Pedestal", root, position, "DoorPedestal");
         pedestal.GetComponent<BoxCollider>().isTrigger = true;
         pedestal.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         pedestal.itemsOnAltar = item;
         pedestal.currentTriggerState = GameplayTrigger.TriggerStateCurrent.On;
         pedestal.triggerStateToOperate = GameplayTrigger.TriggerStateRequired.Off;
         pedestal.gameObject.SetActive(true);
-        var loot = UnityEngine.Object.Instantiate(AssetsManager.Instance.itemProjectileContainer, position, Quaternion.identity, LevelRoot(level)).GetComponent<LootRandomInstantiate>();
+        var loot = UnityEngine.Object.Instantiate(AssetsManager.Instance.itemProjectileContainer, position, Quaternion.identity, root).GetComponent<LootRandomInstantiate>();
         Get<GUIDGenerator>(loot, "myGUIDGenerator")._id = "PedestalItem";
         loot.isLoadedInScene = loot.forceItemClassToSpawn = true;
         loot.itemToSpawn = item;
@@ -650,7 +656,8 @@ public static partial class GameHost
     /// </summary>
     public static Movable BuildMovableBlock(Vector3 tile, float yaw, Vector3 receptacleTile, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("MovableBlock", LevelRoot(level), tile, "MovableBlock");
+        var root = LevelRoot(level);
+        var go = LevelObject("MovableBlock", root, tile, "MovableBlock");
         go.tag = Tag(TagsList.TagsLists.Movable);
         go.transform.rotation = Quaternion.Euler(0, yaw, 0);
         var body = go.AddComponent<BoxCollider>();
@@ -677,7 +684,7 @@ public static partial class GameHost
             handle.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(handle.TriggerMouseDown);
         }
 
-        var receptacle = PuzzleTrigger<MovableReceptacle>("Receptacle", LevelRoot(level), receptacleTile, "DoorReceptacle");
+        var receptacle = PuzzleTrigger<MovableReceptacle>("Receptacle", root, receptacleTile, "DoorReceptacle");
         receptacle.GetComponent<MovableMatchType>().matchType = MovableMatchType.MatchType.Alpha;
         var zone = receptacle.gameObject.AddComponent<BoxCollider>();
         zone.isTrigger = true;
@@ -2062,7 +2069,8 @@ public static partial class GameHost
     /// the player clicks. Returns the lever.</summary>
     public static Lever BuildMineCart(Vector3 start, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("MineCart", LevelRoot(level), start);
+        var root = LevelRoot(level);
+        var go = LevelObject("MineCart", root, start);
         go.AddComponent<Rigidbody>().isKinematic = true;
         var cart = go.AddComponent<MovableCartTrack>();
         cart.MyNextTrackDirection = MovableCartTrack.TrackDirection.Straight;
@@ -2080,7 +2088,7 @@ public static partial class GameHost
         Set(cart, "movingCartAudioSource", go.AddComponent<AudioSource>());
         go.SetActive(true);
 
-        var track = Child("Track", LevelRoot(level)).transform;
+        var track = Child("Track", root).transform;
         TrackPiece(track, start + new Vector3(-3, 0, 0), MovableCartTrack.TrackDirection.Straight, 0);
         var junction = Add<MovableTrackManager>("Junction", track);
         junction.gameObject.SetActive(false);
@@ -2091,7 +2099,7 @@ public static partial class GameHost
         TrackPiece(track, start + new Vector3(-9, 0, 3), MovableCartTrack.TrackDirection.Straight, 0);
         TrackPiece(track, start + new Vector3(-9, 0, 6), MovableCartTrack.TrackDirection.Straight, 0).shoulStopCart = true;
 
-        var activation = LevelObject("MineCartStart", LevelRoot(level), start).AddComponent<ItemActivation>();
+        var activation = LevelObject("MineCartStart", root, start).AddComponent<ItemActivation>();
         activation.eventsToExecute = new[] { new UnityEngine.Events.UnityEvent() };
         PlayerLoop.AddPersistentListener(activation.eventsToExecute[0], cart, nameof(MovableCartTrack.StartMineCart));
         activation.gameObject.SetActive(true);
