@@ -70,13 +70,16 @@ public static partial class GameHost
         var area = (AreaLocation.AreaLocationName)Enum.Parse(typeof(AreaLocation.AreaLocationName), level.ToString());
         var type = level == LevelManager.AllLevels.CastleCourtyard ? AreaLocation.AreaType.Exterior : AreaLocation.AreaType.Interior;
         BuildAreaLocation(box.transform.position, area, type, level).GetComponent<BoxCollider>().size = box.size;
-        if (level == LevelManager.AllLevels.PrisonCells) BuildPuzzles(root.transform);
-        if (level == LevelManager.AllLevels.PrisonCells) BuildMiniPuzzles(root.transform);
-        if (level == LevelManager.AllLevels.PrisonCells) BuildQuestGiver(root.transform);
-        if (level == LevelManager.AllLevels.PrisonCells) BuildQuestHint(root.transform);
-        // [TriggerCallParent.OnTriggerEnter: a thrown item stops at an Environment collider and falls on its side] the
-        // cells' wall past the row's last tile
-        if (level == LevelManager.AllLevels.PrisonCells) BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+        if (level == LevelManager.AllLevels.PrisonCells)
+        {
+            BuildPuzzles(root.transform);
+            BuildMiniPuzzles(root.transform);
+            BuildQuestGiver(root.transform);
+            BuildQuestHint(root.transform);
+            // [TriggerCallParent.OnTriggerEnter: a thrown item stops at an Environment collider and falls on its side] the
+            // cells' wall past the row's last tile
+            BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+        }
         foreach (var tile in tiles) BuildFloor(root.transform, tile);
     }
 
@@ -93,7 +96,7 @@ public static partial class GameHost
     // clicks; the doors stand in a cell off the tiles.
     static void BuildPuzzles(Transform level)
     {
-        PuzzleLever("Lever", level, new Vector3(3.5f, 0.5f, 2), "DoorLever");
+        PuzzleLever("Lever", level, new Vector3(3.5f, 0.5f, 2), PuzzleDoor("DoorLever", level));
 
         var keyHole = PuzzleTrigger<KeyHole>("KeyHole", level, new Vector3(4, 0.5f, 2), "DoorKeyHole");
         keyHole.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
@@ -170,10 +173,10 @@ public static partial class GameHost
         return trigger;
     }
 
-    // A lever on a wall, a small prop, with its Down and Up clips, its rod and its sound, switching its door or target.
-    static Lever PuzzleLever(string name, Transform level, Vector3 position, string door, Gameplay target = null)
+    // A lever on a wall, a small prop, with its Down and Up clips, its rod and its sound, switching its target (a door...).
+    static Lever PuzzleLever(string name, Transform level, Vector3 position, Gameplay target)
     {
-        var lever = PuzzleTrigger<Lever>(name, level, position, target ?? PuzzleDoor(door, level));
+        var lever = PuzzleTrigger<Lever>(name, level, position, target);
         lever.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
         lever.AudioSource = lever.GetComponent<AudioSource>();
         lever.animationItem = Clips(lever.gameObject, "Down", "Up");
@@ -194,11 +197,8 @@ public static partial class GameHost
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
         door.gameObject.AddComponent<TileVisibilityDoor>().parentTransform = door.transform;
-        var area = Add<BoxCollider>("DoorArea", door.transform);
+        var area = TriggerBox("DoorArea", door.transform, new Vector3(3, 3, 3));
         area.center = Vector3.up * 1.5f;
-        area.size = new Vector3(3, 3, 3);
-        area.isTrigger = true;
-        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         Get<System.Collections.Generic.List<Transform>>(area.gameObject.AddComponent<IsPlayerInsideDoorArea>(), "forbiddenPositionsInsideDoorArea").Add(door.transform);
         door.gameObject.SetActive(true);
         return door;
@@ -384,17 +384,18 @@ public static partial class GameHost
     /// (BuildFloor).</summary>
     public static TileWalkabilityUpdate BuildCrumblingTile(Vector3 tile, float depth, float delay)
     {
-        var hole = HoleVolume("CrumblingHole", Cells, tile, depth);
+        var root = Cells;
+        var hole = HoleVolume("CrumblingHole", root, tile, depth);
         hole.GetComponent<BoxCollider>().enabled = false;
         hole.isUsedForInvisibleFloorOnly = true;
-        var ground = Cells.Cast<Transform>().First(t => t.name == "Floor" && t.position.RoundPosition() == tile).gameObject;
+        var ground = root.Cast<Transform>().First(t => t.name == "Floor" && t.position.RoundPosition() == tile).gameObject;
         ground.SetActive(false);
         var floor = ground.AddComponent<TileWalkabilityUpdate>();
         Set(floor, "holeForDisabledTile", hole);
         hole.gameObject.SetActive(true);
         ground.SetActive(true);
 
-        var activation = LevelObject("CrumblingTile", Cells, tile, "CrumblingTile").AddComponent<ItemActivationToggle>();
+        var activation = LevelObject("CrumblingTile", root, tile, "CrumblingTile").AddComponent<ItemActivationToggle>();
         activation.tilesToActivate = new[] { floor };
         var volume = TileVolume<VolumeTrigger>("CrumblingVolume", tile, activation);
         volume.currentTriggerState = GameplayTrigger.TriggerStateCurrent.On;
@@ -535,8 +536,10 @@ public static partial class GameHost
     /// the lever.</summary>
     public static Lever BuildSecretDoor(Vector3 leverPosition, Vector3[] secretTiles, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var lever = PuzzleLever("SecretLever", LevelRoot(level), leverPosition, "DoorSecret");
-        Secret(lever.objectToTrigger[0].gameObject, secretTiles, LevelRoot(level));
+        var root = LevelRoot(level);
+        var door = PuzzleDoor("DoorSecret", root);
+        var lever = PuzzleLever("SecretLever", root, leverPosition, door);
+        Secret(door.gameObject, secretTiles, root);
         return lever;
     }
 
@@ -566,7 +569,8 @@ public static partial class GameHost
     /// calls the wall's UpdateBehaviour], a volume on the Ignore Raycast layer.</summary>
     public static IllusionaryWall BuildIllusionaryWall(Vector3 position, float yaw, Vector3[] secretTiles, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("IllusionaryWall", LevelRoot(level), position, "IllusionaryWall");
+        var root = LevelRoot(level);
+        var go = LevelObject("IllusionaryWall", root, position, "IllusionaryWall");
         go.transform.rotation = Quaternion.Euler(0, yaw, 0);
         var wall = go.AddComponent<IllusionaryWall>();
         wall.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
@@ -577,12 +581,9 @@ public static partial class GameHost
         body.size = new Vector3(3, 3, 0.2f);
         body.gameObject.tag = Tag(TagsList.TagsLists.Environment);
         Set(wall, "wallToDisable", body.gameObject);
-        Set(wall, "doorSecret", Secret(go, secretTiles, LevelRoot(level)));
-        var volume = Add<BoxCollider>("Trigger", go.transform);
+        Set(wall, "doorSecret", Secret(go, secretTiles, root));
+        var volume = TriggerBox("Trigger", go.transform, new Vector3(3, 3, 3));
         volume.transform.localPosition = new Vector3(0, 0, -1.5f);
-        volume.size = new Vector3(3, 3, 3);
-        volume.isTrigger = true;
-        volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         Set(volume.gameObject.AddComponent<IllusionaryWallTrigger>(), "illusionaryWall", wall);
         go.SetActive(true);
         return wall;
@@ -619,7 +620,7 @@ public static partial class GameHost
         var challenge = go.AddComponent<NakedChallenge>();
         Set(challenge, "dropppedItemsPosition", Child("DropPosition", go.transform).transform);
         Relay(go, challenge.EnteredTrigger, null);
-        PuzzleLever("NakedLever", LevelRoot(level), leverPosition, null, challenge);
+        PuzzleLever("NakedLever", LevelRoot(level), leverPosition, challenge);
         return challenge;
     }
 
@@ -628,14 +629,15 @@ public static partial class GameHost
     /// the item is one the level holds [LootRandomInstantiate: isLoadedInScene, the item forced, keyed by its id].</summary>
     public static PickUpItem BuildPickUpItem(Vector3 position, ResourcesEnum.LootableItems item, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var pedestal = PuzzleTrigger<PickUpItem>("Pedestal", LevelRoot(level), position, "DoorPedestal");
+        var root = LevelRoot(level);
+        var pedestal = PuzzleTrigger<PickUpItem>("Pedestal", root, position, "DoorPedestal");
         pedestal.GetComponent<BoxCollider>().isTrigger = true;
         pedestal.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         pedestal.itemsOnAltar = item;
         pedestal.currentTriggerState = GameplayTrigger.TriggerStateCurrent.On;
         pedestal.triggerStateToOperate = GameplayTrigger.TriggerStateRequired.Off;
         pedestal.gameObject.SetActive(true);
-        var loot = UnityEngine.Object.Instantiate(AssetsManager.Instance.itemProjectileContainer, position, Quaternion.identity, LevelRoot(level)).GetComponent<LootRandomInstantiate>();
+        var loot = UnityEngine.Object.Instantiate(AssetsManager.Instance.itemProjectileContainer, position, Quaternion.identity, root).GetComponent<LootRandomInstantiate>();
         Get<GUIDGenerator>(loot, "myGUIDGenerator")._id = "PedestalItem";
         loot.isLoadedInScene = loot.forceItemClassToSpawn = true;
         loot.itemToSpawn = item;
@@ -654,7 +656,8 @@ public static partial class GameHost
     /// </summary>
     public static Movable BuildMovableBlock(Vector3 tile, float yaw, Vector3 receptacleTile, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("MovableBlock", LevelRoot(level), tile, "MovableBlock");
+        var root = LevelRoot(level);
+        var go = LevelObject("MovableBlock", root, tile, "MovableBlock");
         go.tag = Tag(TagsList.TagsLists.Movable);
         go.transform.rotation = Quaternion.Euler(0, yaw, 0);
         var body = go.AddComponent<BoxCollider>();
@@ -681,7 +684,7 @@ public static partial class GameHost
             handle.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(handle.TriggerMouseDown);
         }
 
-        var receptacle = PuzzleTrigger<MovableReceptacle>("Receptacle", LevelRoot(level), receptacleTile, "DoorReceptacle");
+        var receptacle = PuzzleTrigger<MovableReceptacle>("Receptacle", root, receptacleTile, "DoorReceptacle");
         receptacle.GetComponent<MovableMatchType>().matchType = MovableMatchType.MatchType.Alpha;
         var zone = receptacle.gameObject.AddComponent<BoxCollider>();
         zone.isTrigger = true;
@@ -753,11 +756,8 @@ public static partial class GameHost
         var level = LevelRoot(LevelManager.AllLevels.PrisonCells);
         var place = Child("QuestItemPlace", level);
         place.SetActive(false);
-        var volume = Add<BoxCollider>("Volume", place.transform);
+        var volume = TriggerBox("Volume", place.transform, new Vector3(3, 3, 3));
         volume.transform.position = position;
-        volume.size = new Vector3(3, 3, 3);
-        volume.isTrigger = true;
-        volume.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         var used = volume.gameObject.AddComponent<QuestItemIsUsed>();
         Relay(volume.gameObject, _ => used.UpdatePlayerInsideTriggerVolumeEvent(true), _ => used.UpdatePlayerInsideTriggerVolumeEvent(false), true);
         var entry = volume.gameObject.AddComponent<QuestTriggerCustomEntry>();
@@ -890,11 +890,7 @@ public static partial class GameHost
         Set(detection, "creatureTransform", boss.transform);
         Set(detection, "pushPlayer", tail.gameObject.AddComponent<PushPlayer>());
         Set(boss.GetComponentInChildren<CreatureAttackEvent>(true), "myCreatureSpinDetection", detection);
-        var relay = tail.gameObject.AddComponent<ColliderEvent>();
-        Set(relay, "triggerForPlayerOnly", true);
-        relay.TriggerEnter = new MyColliderEvent();
-        relay.TriggerExit = new MyColliderEvent();
-        PlayerLoop.AddPersistentListener(relay.TriggerEnter, detection, nameof(CreatureSpinDetection.TriggerEntered));
+        PlayerLoop.AddPersistentListener(Relay(tail.gameObject, null, null, true).TriggerEnter, detection, nameof(CreatureSpinDetection.TriggerEntered));
     }
 
     /// <summary>[CreatureArenas: a source starts the challenge, the team is put in combat and its door closes; its rounds'
@@ -918,7 +914,7 @@ public static partial class GameHost
         }
         AddPatrolGroup(arena.transform, rounds[0]);
         arena.gameObject.SetActive(true);
-        PuzzleLever("ArenaLever", root, new Vector3(5, 0.5f, 4), null, arena);
+        BuildLever(new Vector3(5, 0.5f, 4), arena, level);
         return arena;
     }
 
@@ -1072,12 +1068,21 @@ public static partial class GameHost
     // A box of the level (a wall, a floor slab, a trigger volume on the Ignore Raycast layer) at the position, of the size.
     static GameObject LevelVolume(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level, bool isTrigger = false)
     {
-        var box = Add<BoxCollider>(name, LevelRoot(level));
+        var box = isTrigger ? TriggerBox(name, LevelRoot(level), size) : Add<BoxCollider>(name, LevelRoot(level));
         box.transform.position = position;
         box.size = size;
-        box.isTrigger = isTrigger;
-        if (isTrigger) box.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         return box.gameObject;
+    }
+
+    // A trigger box under the parent, of the size, on the Ignore Raycast layer (a volume that clicks and rays pass through);
+    // the caller places it.
+    static BoxCollider TriggerBox(string name, Transform parent, Vector3 size)
+    {
+        var box = Add<BoxCollider>(name, parent);
+        box.size = size;
+        box.isTrigger = true;
+        box.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        return box;
     }
 
     /// <summary>A wall [PlayerMovement.ValidatePath, IsCharacterInFrontOfWall: an Environment collider
@@ -1149,16 +1154,17 @@ public static partial class GameHost
         return stone;
     }
 
-    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events, for the party's
-    // collider only if playerOnly [triggerForPlayerOnly].
-    static void Relay(GameObject go, UnityEngine.Events.UnityAction<Collider> enter, UnityEngine.Events.UnityAction<Collider> exit, bool playerOnly = false)
+    // The trigger relay a level scene wires in the inspector: ColliderEvent's enter and exit events (each listener given,
+    // or none for a caller adding persistent ones), for the party's collider only if playerOnly [triggerForPlayerOnly].
+    static ColliderEvent Relay(GameObject go, UnityEngine.Events.UnityAction<Collider> enter, UnityEngine.Events.UnityAction<Collider> exit, bool playerOnly = false)
     {
         var relay = go.AddComponent<ColliderEvent>();
         if (playerOnly) Set(relay, "triggerForPlayerOnly", true);
         relay.TriggerEnter = new MyColliderEvent();
-        relay.TriggerEnter.AddListener(enter);
+        if (enter != null) relay.TriggerEnter.AddListener(enter);
         relay.TriggerExit = new MyColliderEvent();
         if (exit != null) relay.TriggerExit.AddListener(exit);
+        return relay;
     }
 
     /// <summary>A hazard cloud (poison, lava, snow) with its relay [ColliderEvent → PlayerHazardDetection
@@ -1288,11 +1294,8 @@ public static partial class GameHost
         // (NavigationGameplay.StreamLevel)] the landing before each stop, across from the lever
         foreach (var height in new[] { 0, offsetVertical })
         {
-            var area = Add<BoxCollider>("TransitionArea", parent.transform);
+            var area = TriggerBox("TransitionArea", parent.transform, new Vector3(3, 3, 3));
             area.transform.localPosition = new Vector3(-3, height + 1.5f, 0);
-            area.size = new Vector3(3, 3, 3);
-            area.isTrigger = true;
-            area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
             area.gameObject.AddComponent<ElevatorTransitionArea>();
         }
         parent.SetActive(true);
@@ -1481,14 +1484,20 @@ public static partial class GameHost
     {
         var go = LevelVolume("TeleportEvent", position, new Vector3(3, 3, 3), level, true);
         var teleport = go.AddComponent<PlayerTeleportEvent>();
-        var point = Child("Destination", go.transform).transform;
-        point.position = destination;
-        point.rotation = Quaternion.Euler(0, yaw, 0);
-        Set(teleport, "teleportDestination", point);
+        Set(teleport, "teleportDestination", Destination(go, destination, yaw));
         Set(teleport, "shouldMatchDestinationOrientation", true);
         Set(teleport, "isTriggeringFlash", true);
         Relay(go, _ => teleport.TeleportPlayerOnCustomEvent(), null, true);
         return teleport;
+    }
+
+    // A teleport's destination, a child of the teleport at the point, facing yaw.
+    static Transform Destination(GameObject teleport, Vector3 point, float yaw)
+    {
+        var destination = Child("Destination", teleport.transform).transform;
+        destination.position = point;
+        destination.rotation = Quaternion.Euler(0, yaw, 0);
+        return destination;
     }
 
     /// <summary>A teleport the player clicks [CustomMouseEvents.onMouseDownEvent → TeleportGeneric.TeleportPlayer, as the
@@ -1497,10 +1506,7 @@ public static partial class GameHost
     {
         var go = LevelVolume("TeleportGeneric", position, new Vector3(1, 2, 1), level);
         var teleport = go.AddComponent<TeleportGeneric>();
-        var point = Child("Destination", go.transform).transform;
-        point.position = destination;
-        point.rotation = Quaternion.Euler(0, yaw, 0);
-        Set(teleport, "destinationPoint", point);
+        Set(teleport, "destinationPoint", Destination(go, destination, yaw));
         Set(teleport, "fadeColor", Color.black);
         go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(teleport.TeleportPlayer);
         return teleport;
@@ -1513,11 +1519,7 @@ public static partial class GameHost
     {
         var go = LevelVolume("Hatch", position, new Vector3(1, 1, 1), level);
         var hatch = go.AddComponent<TeleportStreaming>();
-        var point = new GameObject("Destination").transform;
-        point.SetParent(go.transform, false);
-        point.position = destination;
-        point.rotation = Quaternion.Euler(0, yaw, 0);
-        Set(hatch, "destinationPoint01", point);
+        Set(hatch, "destinationPoint01", Destination(go, destination, yaw));
         Get<TeleportStreaming.TeleportDestination>(hatch, "teleportDestination01").levelsToUnhide.AddRange(levelsToShow);
         go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => hatch.TeleportPlayerToNewArea(true));
         return hatch;
@@ -1673,10 +1675,7 @@ public static partial class GameHost
         var body = building.gameObject.AddComponent<BoxCollider>();
         body.center = Vector3.up;
         body.size = Vector3.one * 2;
-        var area = Add<BoxCollider>(type + "Area", building.transform);
-        area.size = new Vector3(9, 3, 9);
-        area.isTrigger = true;
-        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var area = TriggerBox(type + "Area", building.transform, new Vector3(9, 3, 9));
         return CraftingArea(area, building, (ResourcesEnum.CraftingToolRequirement)System.Enum.Parse(typeof(ResourcesEnum.CraftingToolRequirement), type.ToString()));
     }
 
@@ -2024,12 +2023,9 @@ public static partial class GameHost
         var moving = Child("Platform", go.transform).transform;
         Set(platform, "platform", moving);
         BuildFloor(moving, start);
-        var loot = Add<LootAutoParenting>("Loot", moving);
-        var volume = loot.gameObject.AddComponent<BoxCollider>();
+        var volume = TriggerBox("Loot", moving, new Vector3(3, 2, 3));
         volume.center = Vector3.up;
-        volume.size = new Vector3(3, 2, 3);
-        volume.isTrigger = true;
-        loot.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var loot = volume.gameObject.AddComponent<LootAutoParenting>();
         Set(loot, "parentItem", moving);
         Set(platform, "lootAutoParenting", loot);
         Set(platform, "startPosition", stops[0]);
@@ -2073,7 +2069,8 @@ public static partial class GameHost
     /// the player clicks. Returns the lever.</summary>
     public static Lever BuildMineCart(Vector3 start, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var go = LevelObject("MineCart", LevelRoot(level), start);
+        var root = LevelRoot(level);
+        var go = LevelObject("MineCart", root, start);
         go.AddComponent<Rigidbody>().isKinematic = true;
         var cart = go.AddComponent<MovableCartTrack>();
         cart.MyNextTrackDirection = MovableCartTrack.TrackDirection.Straight;
@@ -2091,7 +2088,7 @@ public static partial class GameHost
         Set(cart, "movingCartAudioSource", go.AddComponent<AudioSource>());
         go.SetActive(true);
 
-        var track = Child("Track", LevelRoot(level)).transform;
+        var track = Child("Track", root).transform;
         TrackPiece(track, start + new Vector3(-3, 0, 0), MovableCartTrack.TrackDirection.Straight, 0);
         var junction = Add<MovableTrackManager>("Junction", track);
         junction.gameObject.SetActive(false);
@@ -2102,7 +2099,7 @@ public static partial class GameHost
         TrackPiece(track, start + new Vector3(-9, 0, 3), MovableCartTrack.TrackDirection.Straight, 0);
         TrackPiece(track, start + new Vector3(-9, 0, 6), MovableCartTrack.TrackDirection.Straight, 0).shoulStopCart = true;
 
-        var activation = LevelObject("MineCartStart", LevelRoot(level), start).AddComponent<ItemActivation>();
+        var activation = LevelObject("MineCartStart", root, start).AddComponent<ItemActivation>();
         activation.eventsToExecute = new[] { new UnityEngine.Events.UnityEvent() };
         PlayerLoop.AddPersistentListener(activation.eventsToExecute[0], cart, nameof(MovableCartTrack.StartMineCart));
         activation.gameObject.SetActive(true);
@@ -2113,12 +2110,9 @@ public static partial class GameHost
     // for a turn, the distance it goes aside.
     static MovableTrackDirection TrackPiece(Transform track, Vector3 position, MovableCartTrack.TrackDirection direction, float aside)
     {
-        var piece = Add<BoxCollider>("Track" + direction, track);
+        var piece = TriggerBox("Track" + direction, track, Vector3.one * 2);
         piece.transform.position = position;
         piece.transform.rotation = Quaternion.Euler(0, 90, 0);
-        piece.size = Vector3.one * 2;
-        piece.isTrigger = true;
-        piece.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         var trackDirection = piece.gameObject.AddComponent<MovableTrackDirection>();
         Set(trackDirection, "myGUID", piece.gameObject.AddComponent<GUIDGenerator>());
         trackDirection.myTrackDirection = direction;
@@ -2130,7 +2124,7 @@ public static partial class GameHost
     // UpdateBehaviour → UpdateGamePlay): a puzzle lever, keyed by its target's name.
     static Lever BuildLever(Vector3 position, Gameplay target, LevelManager.AllLevels level)
     {
-        return PuzzleLever(target.name + "Lever", LevelRoot(level), position, null, target);
+        return PuzzleLever(target.name + "Lever", LevelRoot(level), position, target);
     }
 
     /// <summary>A grinder on its rail across a row of tiles, running by itself [TrapGrinder, a Gameplay keyed by its id:

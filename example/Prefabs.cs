@@ -642,21 +642,15 @@ public static partial class GameHost
         }
         Set(rest, "defaultCharactersSetup", seats);
 
-        var area = Add<BoxCollider>("CampArea", camp.transform);
-        area.size = new Vector3(9, 3, 9);
-        area.isTrigger = true;
         // [FireCampManager.ReturnIfSpaceForFireCamp: the kit's rays ahead and down pass through a volume]
-        area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var area = TriggerBox("CampArea", camp.transform, new Vector3(9, 3, 9));
         area.gameObject.AddComponent<PlayerLocation>().currentPlayerLocation = PlayerLocation.PlayerLocationEnum.CampFire;
         CraftingArea(area, building, ResourcesEnum.CraftingToolRequirement.CampFire);
         // [UIShowFireCampButton.ShowRestButton, no caller in src: the party entering the area selects the camp and
         // shows the rest button, leaving hides it] the area's relay, its listeners persistent as the scene's are
         var show = camp.AddComponent<UIShowFireCampButton>();
         Set(show, "myFireCamp", fireCamp);
-        var relay = area.gameObject.AddComponent<ColliderEvent>();
-        Set(relay, "triggerForPlayerOnly", true);
-        relay.TriggerEnter = new MyColliderEvent();
-        relay.TriggerExit = new MyColliderEvent();
+        var relay = Relay(area.gameObject, null, null, true);
         PlayerLoop.AddPersistentListener(relay.TriggerEnter, show, nameof(UIShowFireCampButton.ShowRestButton), true);
         PlayerLoop.AddPersistentListener(relay.TriggerExit, show, nameof(UIShowFireCampButton.ShowRestButton), false);
         return camp;
