@@ -125,14 +125,6 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // The selected character picks the item up and takes it from the backpack onto the cursor; the inventory closed.
-        static void OnCursor(string item)
-        {
-            TestHost.Carry(item);
-            GameHost.TakeOnCursor(item);
-            GameHost.PressKey(KeyCode.I);
-        }
-
         [Fact]
         public void OneClickOnTheSocketsTriesTheKeyOnEachAndTheLastKeyOpensTheDoor()
         {
@@ -140,11 +132,11 @@ namespace Game.Tests
             GameHost.Wait(0.5f);
             Vector3 frame = sockets.GetComponent<Collider>().bounds.center;
 
-            OnCursor("CopperKey");
+            Carry("CopperKey", 1);
             Click(frame);
             Assert.Equal(new[] { false, true }, sockets.socketItems.Select(s => s.IsSocketAdded));
             Assert.False(IsOpen("DoorSocketsMultiple"));
-            OnCursor("SilverKey");
+            Carry("SilverKey", 1);
             Click(frame);
             Assert.True(IsOpen("DoorSocketsMultiple"));
             Assert.Empty(PlayerLoop.Exceptions);

@@ -51,7 +51,7 @@ namespace Game.Tests
 
         // The party carries the item (nb of them) and the player takes it from the backpack onto the cursor (the real
         // icon, with its Throw), then closes the inventory.
-        static void Carry(string itemName, int count)
+        internal static void Carry(string itemName, int count)
         {
             TestHost.Carry(itemName, count);
             GameHost.TakeOnCursor(itemName);
@@ -77,7 +77,7 @@ namespace Game.Tests
             Assert.Equal("Iron key (9)", TestHost.Find<UINameInfoItem>().GetComponent<TextMeshProUGUI>().text);
             Assert.Empty(SerializationManager.Instance.itemsDroppedList);
             GameHost.PressKey(KeyCode.I);
-            GameHost.PointerClick(GameHost.MainWindowPanel("Inventory").Cast<Transform>().First(t => t.name == "BackPack").GetChild(0).GetChild(0).gameObject);
+            GameHost.PointerClick(ItemJobTests.Slots("BackPack").GetChild(0).GetChild(0).gameObject);
             GameHost.PressKey(KeyCode.I);
             Assert.Null(DragHandler.ItemBeingDragged);
 
