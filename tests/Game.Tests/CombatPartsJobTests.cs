@@ -25,13 +25,6 @@ namespace Game.Tests
             TestHost.Reset();
         }
 
-        // The left-hand hotkey on an empty hand opens the spell panel; a click on each rune, then on Cast.
-        static void Cast(params string[] runes)
-        {
-            GameHost.PressKey(KeyCode.Alpha1);
-            CombatJobTests.Cast(UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGame.GetComponentInChildren<UISpellRuneBehavior>(), runes);
-        }
-
         // ---- creatures ----
 
         // A poison skull beside the party, killed by sword swings, bursts into its poison cloud: the party inside is hit
@@ -123,7 +116,7 @@ namespace Game.Tests
             for (int i = 0; i < 80 && !spiders.All(s => s.IsDead); i++)
             {
                 // Maelis heals herself while her mana lasts.
-                if (maelis.attributes.currentHealth < 20 && maelis.attributes.currentMana >= 6) Cast("PowerRune0", "ElementRune1");
+                if (maelis.attributes.currentHealth < 20 && maelis.attributes.currentMana >= 6) CombatJobTests.Cast(CombatJobTests.OpenSpellPanel(), "PowerRune0", "ElementRune1");
                 CombatJobTests.Swing();
             }
             Assert.True(spiders.All(s => s.IsDead));
@@ -206,7 +199,7 @@ namespace Game.Tests
             TestHost.NewGame(null);
             GameHost.BuildWall(new Vector3(7.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
 
-            Cast("PowerRune0", "ElementRune0");
+            CombatJobTests.Cast(CombatJobTests.OpenSpellPanel(), "PowerRune0", "ElementRune0");
             ProjectileOwner firebolt = UnityEngine.Object.FindAnyObjectByType<ProjectileOwner>();
             GameHost.RunUntil(() => false, 60);
 
