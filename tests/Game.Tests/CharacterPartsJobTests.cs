@@ -123,9 +123,7 @@ namespace Game.Tests
             GameHost.PointerClick(GameHost.PutInHand("FireCamp", true).gameObject, PointerEventData.InputButton.Right);
             GameHost.RunUntil(() => false, 3);
             GameHost.PressKey(KeyCode.F2);
-            UICharacterInGame portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Select(c => c.uICharacterInGame).First(c => c != null && c.MyPlayer == bran);
-            GameHost.PointerClick(portrait.gameObject, PointerEventData.InputButton.Right);
-            GameHost.Wait(0.3f); // the confirmation popup fades in before it takes a click
+            PartyJobTests.RightClickPortrait(bran);
             Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
             GameHost.Wait(1f);
 

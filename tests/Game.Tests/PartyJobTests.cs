@@ -278,7 +278,7 @@ namespace Game.Tests
         }
 
         // A right click on a member's portrait, as the event system hands it on.
-        static void RightClickPortrait(PlayerManager.Player member)
+        internal static void RightClickPortrait(PlayerManager.Player member)
         {
             UICharacterInGame portrait = UICharacterInGamePosition.Instance.charactersPlayerOrder.Select(c => c.uICharacterInGame).First(c => c != null && c.MyPlayer == member);
             GameHost.PointerClick(portrait.gameObject, PointerEventData.InputButton.Right);
