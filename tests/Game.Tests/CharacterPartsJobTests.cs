@@ -119,9 +119,7 @@ namespace Game.Tests
             Assert.True(none.activeSelf);
             GameHost.PressKey(KeyCode.N);
             // The camp kit used from the right hand places the camp ahead; the companion selected is left there.
-            TestHost.Carry("FireCamp");
-            GameHost.PointerClick(GameHost.PutInHand("FireCamp", true).gameObject, PointerEventData.InputButton.Right);
-            GameHost.RunUntil(() => false, 3);
+            CraftingJobTests.UseFireCampFromTheHand();
             GameHost.PressKey(KeyCode.F2);
             PartyJobTests.RightClickPortrait(bran);
             Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));

@@ -52,7 +52,7 @@ namespace Game.Tests
         }
 
         // The party walks into the area of a station of the level, the tile before it, then clicks its building.
-        static BuildingClass EnterStation(Station type, Level max = Level.Tier1)
+        internal static BuildingClass EnterStation(Station type, Level max = Level.Tier1)
         {
             var station = GameHost.AddStation(type, Level.Tier1, max, new Vector3(9, 0, 3));
             WorldJobTests.Step(KeyCode.W);
@@ -63,7 +63,7 @@ namespace Game.Tests
         }
 
         // The building menu's crafting button opens the station's recipes in the crafting panel.
-        static void OpenRecipes()
+        internal static void OpenRecipes()
         {
             Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftMenuButton));
             GameHost.RunUntil(() => false, 2);
@@ -77,7 +77,7 @@ namespace Game.Tests
         }
 
         // The debug panel's button wears every item the party carries.
-        static void WearTheParty()
+        internal static void WearTheParty()
         {
             var debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.decreaseDurability) && GameHost.Click(debug.openPanel));
@@ -93,7 +93,7 @@ namespace Game.Tests
         }
 
         // The camp kit picked up, put in the right hand through the inventory and used from it.
-        static void UseFireCampFromTheHand()
+        internal static void UseFireCampFromTheHand()
         {
             TestHost.Carry("FireCamp");
             GameHost.RunUntil(() => false, 3);

@@ -102,8 +102,7 @@ namespace Game.Tests
         {
             TestHost.Carry("ShortSword");
             TestHost.Carry("Wood", 3);
-            var debug = TestHost.Find<DebugMethods>();
-            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.decreaseDurability) && GameHost.Click(debug.openPanel));
+            CraftingJobTests.WearTheParty();
             ResourcesItem sword = Carried("ShortSword").resourcesItem;
             Assert.True(sword.currentDurability < sword.maxDurability);
 
@@ -168,10 +167,8 @@ namespace Game.Tests
             TestHost.Carry("Wood", 6);
             TestHost.Carry("Plank");
             // The party walks into a woodworking station's area, clicks its building and its menu's crafting button.
-            BuildingClass station = GameHost.AddStation(BuildingClass.BuildingType.Woodworking, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, new Vector3(9, 0, 3)).GetComponentInParent<BuildingClass>();
-            WorldJobTests.Step(KeyCode.W);
-            GameHost.ClickAt(station.transform.position + Vector3.up);
-            Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftMenuButton));
+            CraftingJobTests.EnterStation(BuildingClass.BuildingType.Woodworking);
+            CraftingJobTests.OpenRecipes();
             var plank = TestHost.Find<UIToolTipCrafting>(t => t.name == "Plank" && t.gameObject.activeInHierarchy);
             // Picked, the recipe shows beside its result the station and tier it needs.
             Assert.True(GameHost.Click(plank.GetComponent<UnityEngine.UI.Button>()));

@@ -332,11 +332,7 @@ namespace Game.Tests
         public void ACampKitUsedAtADoorIsRefused()
         {
             GameHost.BuildDoor(Ahead);
-            TestHost.Carry("FireCamp");
-            GameHost.RunUntil(() => false, 3);
-
-            GameHost.PointerClick(GameHost.PutInHand("FireCamp", true).gameObject, UnityEngine.EventSystems.PointerEventData.InputButton.Right);
-            GameHost.RunUntil(() => false, 3);
+            CraftingJobTests.UseFireCampFromTheHand();
             Assert.Null(UnityEngine.Object.FindAnyObjectByType<FireCamp>());
             Assert.Contains("Something nearby keeps you from placing a fire camp.", TestHost.Messages());
             WorldJobTests.Step(KeyCode.W);
