@@ -84,10 +84,7 @@ namespace Game.Tests
         public void TheTorchJoymandaGivesForHerQuestShowsInTheQuestsGrid()
         {
             Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
-            GameHost.ClickAt(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells).Cast<Transform>().First(t => t.name == "Joymanda").position + Vector3.up);
-            var dialogue = TestHost.Find<StandardDialogueUI>();
-            Assert.True(GameHost.RunUntil(() => dialogue.responses.Length > 0, 600));
-            GameHost.Click(dialogue.responseButtons.First(b => b.label.text == "I will find it.").GetComponent<UnityEngine.UI.Button>());
+            PuzzleQuestJobTests.Answer(PuzzleQuestJobTests.TalkToJoymanda(), "I will find it.");
             Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
 
             GameHost.PressKey(KeyCode.I);

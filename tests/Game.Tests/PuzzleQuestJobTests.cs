@@ -301,7 +301,7 @@ namespace Game.Tests
         // ---- quests and dialogue ----
 
         // The player points at Joymanda (beside the tile ahead) and clicks: the Selector uses her.
-        static StandardDialogueUI TalkToJoymanda()
+        internal static StandardDialogueUI TalkToJoymanda()
         {
             GameHost.ClickAt(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells).Cast<Transform>().First(t => t.name == "Joymanda").position + Vector3.up);
             Assert.True(DialogueManager.isConversationActive);
