@@ -34,13 +34,6 @@ namespace Game.Tests
 
         static InventoryManager.Item Carried(string item) => Hero.inventory.FirstOrDefault(i => i.resourcesItem.itemName == item);
 
-        // A click on the item's icon in a cell of an inventory panel, as the event system sends it.
-        static void ClickIcon(string panel, int cell, Button button = Button.Left)
-        {
-            GameHost.PointerClick(Slots(panel).GetChild(cell).GetComponentInChildren<DragHandler>().gameObject, button);
-            GameHost.RunUntil(() => false, 3);
-        }
-
         [Fact]
         public void AHandCoolingDownAfterASwingRefusesItsSwordToTheInventoryUntilItIsFree()
         {
@@ -52,12 +45,12 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.I);
             Image busy = Slots("Equipment").GetChild(7).GetComponentsInChildren<Image>().Single(i => i.name == "Busy");
             Assert.True(busy.enabled);
-            ClickIcon("Equipment", 7);
+            Click("Equipment", 7);
             Assert.Null(DragHandler.ItemBeingDragged);
             Assert.Equal(InventoryManager.InventorySection.RightHand, Carried("ShortSword").inventorySection);
 
             Assert.True(GameHost.RunUntil(() => !busy.enabled, 120));
-            ClickIcon("Equipment", 7);
+            Click("Equipment", 7);
             Assert.Equal("ShortSword", DragHandler.ItemBeingDragged.name);
             Assert.Empty(PlayerLoop.Exceptions);
         }

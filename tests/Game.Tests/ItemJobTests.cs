@@ -52,7 +52,7 @@ namespace Game.Tests
 
         static string ArmourShown() => GameHost.Get<TextMeshProUGUI>(GameHost.MainWindowPanel("Inventory").GetComponentInChildren<UICharacterStats>(), "armorClassStat").text;
 
-        static void Click(string panel, int cell, Button button = Button.Left) => ClickSlot(Slots(panel).GetChild(cell), button);
+        internal static void Click(string panel, int cell, Button button = Button.Left) => ClickSlot(Slots(panel).GetChild(cell), button);
 
         // From the backpack onto the cursor, the inventory opened and closed with its key.
         static void TakeFromBackpack(string item)
@@ -74,7 +74,7 @@ namespace Game.Tests
         static string[] Dropped() => SerializationManager.Instance.itemsDroppedList.Select(d => $"{d.ResourceItemDropped.itemName}x{d.ResourceItemDropped.currentStackable}").OrderBy(x => x).ToArray();
 
         // The player clicks the place of the world where the item lies (GameHost.ClickAt), after it can be taken.
-        static void ClickOn(LootRandomInstantiate item)
+        internal static void ClickOn(LootRandomInstantiate item)
         {
             GameHost.RunUntil(() => item.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
             GameHost.ClickAt(item.transform.position);

@@ -95,16 +95,13 @@ namespace Game.Tests
             // The chalice lies before the party: the player picks it up and puts it in a hand.
             LootSpawn.SpawnItem(new ResourcesEnum.LootableItems { questType = ResourcesEnum.QuestType.ChaliceBronze }, new Vector3(4.5f, 0.5f, 3), out _);
             LootRandomInstantiate chalice = UnityEngine.Object.FindAnyObjectByType<LootRandomInstantiate>();
-            GameHost.RunUntil(() => chalice.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
-            GameHost.ClickAt(chalice.transform.position);
+            ItemJobTests.ClickOn(chalice);
             Assert.Equal("ChaliceBronze", DragHandler.ItemBeingDragged.name);
-            UICharacterOnClick hand = GameHost.Hand(true);
-            GameHost.PointerClick(hand.gameObject);
-            GameHost.RunUntil(() => false, 3);
+            ItemJobTests.ClickHand(true, PointerEventData.InputButton.Left);
 
             // The party steps back into the altar's place and uses the chalice there: after the flash it lies on the altar.
             WorldJobTests.Step(KeyCode.S);
-            GameHost.PointerClick(hand.gameObject, PointerEventData.InputButton.Right);
+            ItemJobTests.ClickHand(true, PointerEventData.InputButton.Right);
             Assert.True(GameHost.RunUntil(() => !PlayerManager.Instance.ReturnCharacterPlayer().inventory.Any(i => i.resourcesItem.itemName == "ChaliceBronze"), 600));
 
             Assert.Equal(QuestState.Success, QuestLog.GetQuestEntryState("BronzeChalice", 1));
