@@ -459,9 +459,14 @@ namespace Game.Tests
             var campSide = PlayerMovement.Instance.transform.position;
 
             CampMenu();
+            // The nightmare's entrance line shows, and fades out as the party wakes in the nightmare.
+            NightmareTexts line = TestHost.Find<NightmareTexts>();
+            Assert.True(GameHost.RunUntil(() => line.GetComponent<CanvasGroup>().alpha == 1, 600));
+            Assert.Equal("The dark closes in.", line.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
             Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamNightMare && !PlayerMovement.Instance.IsLoadingScreen, 3000));
             Assert.Equal(new Vector3(30, 0, 30), PlayerMovement.Instance.transform.position);
             Assert.Equal(0, Count(party, "BoneShard"));
+            Assert.True(GameHost.RunUntil(() => line.GetComponent<CanvasGroup>().alpha == 0, 600));
 
             var exit = UnityEngine.Object.FindAnyObjectByType<NightmareEndLevel>();
             Assert.Equal("Nightmare_Easy", exit.gameObject.scene.name);

@@ -10,8 +10,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The quest log's rows, rewards and tabs, a quest's item used in the world, the hideout network's list, the
-    /// nightmares' lines and the New Game+ trophies, each from the player's entry on the game the start builds.
+    /// The quest log's rows, rewards and tabs, a quest's item used in the world, the hideout network's list and the
+    /// New Game+ trophies, each from the player's entry on the game the start builds.
     /// </summary>
     public class QuestPartsJobTests : IDisposable
     {
@@ -132,30 +132,6 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.B);
 
             Assert.Equal(new[] { "The Castle", "The cells' hideout (found)" }, HideoutList());
-            Assert.Empty(PlayerLoop.Exceptions);
-        }
-
-        [Fact]
-        public void ANightmaresEntranceLineShowsAtARestThatEntersIt()
-        {
-            Assert.True(GameHost.NewGame("Maelis"));
-            TestHost.Carry("FireCamp");
-            TestHost.Carry("BoneShard");
-            GameHost.RunUntil(() => false, 3);
-            // The camp kit used from the right hand sets the camp up ahead; the bone shard in the left hand leads the rest
-            // into a nightmare.
-            GameHost.PointerClick(GameHost.PutInHand("FireCamp", true).gameObject, PointerEventData.InputButton.Right);
-            GameHost.PutInHand("BoneShard", false);
-            GameHost.ClickAt(UnityEngine.Object.FindAnyObjectByType<FireCamp>().transform.position + Vector3.up);
-            GameHost.RunUntil(() => false, 2);
-            Assert.True(GameHost.Click(TestHost.Find<UIFireCampButtons>(b => b.name == "Rest").GetComponent<Button>()));
-
-            NightmareTexts line = TestHost.Find<NightmareTexts>();
-            Assert.True(GameHost.RunUntil(() => line.GetComponent<CanvasGroup>().alpha == 1, 600));
-            Assert.Equal("The dark closes in.", line.GetComponentInChildren<TextMeshProUGUI>().text);
-            // It fades out as the party wakes in the nightmare.
-            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamNightMare && !PlayerMovement.Instance.IsLoadingScreen, 3000));
-            Assert.True(GameHost.RunUntil(() => line.GetComponent<CanvasGroup>().alpha == 0, 600));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
