@@ -166,22 +166,15 @@ namespace Game.Tests
             var location = TestHost.Find<UICraftingLocationDisplayInfo>();
             Assert.Equal(("WoodworkingReq", "I"), (GameHost.Get<Image>(location, "currentSpriteForStation").name, GameHost.Get<TMPro.TextMeshProUGUI>(location, "tierText").text));
 
-            GameHost.MoveMouseTo((RectTransform)plank.transform);
             GameObject tooltip = GameHost.Get<GameObject>(TooltipManager.Instance, "craftingTooltip");
-            Assert.True(GameHost.RunUntil(() => tooltip.activeSelf, 60));
-            GameHost.RunUntil(() => false, 2);
-
             // A row a material, what the station holds and what the recipe needs; the plank carried in the backpack.
             string Row(Component row) => string.Join(" ", row.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
-            // Hovered again, it shows the same rows, built anew.
+            // Hovered, then hovered again, it shows the same rows, built anew.
             for (int hover = 0; hover < 2; hover++)
             {
-                if (hover > 0)
-                {
-                    GameHost.MoveMouseTo((RectTransform)plank.transform);
-                    Assert.True(GameHost.RunUntil(() => tooltip.activeSelf, 60));
-                    GameHost.RunUntil(() => false, 2);
-                }
+                GameHost.MoveMouseTo((RectTransform)plank.transform);
+                Assert.True(GameHost.RunUntil(() => tooltip.activeSelf, 60));
+                GameHost.RunUntil(() => false, 2);
                 Assert.Equal(new[] { "Wood 0 5", "Rock 0 2" }, tooltip.GetComponentsInChildren<UICraftingMaterialInstance>().Select(Row));
                 Assert.Equal(new[] { "Available in Inventory 1" }, tooltip.GetComponentsInChildren<UICraftingMaterialQuantityInstance>().Select(Row));
                 GameHost.MoveMouseAway();
