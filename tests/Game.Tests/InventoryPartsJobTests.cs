@@ -34,13 +34,6 @@ namespace Game.Tests
 
         static InventoryManager.Item Carried(string item) => Hero.inventory.FirstOrDefault(i => i.resourcesItem.itemName == item);
 
-        // A click on the item's icon in a cell of an inventory panel, as the event system sends it.
-        static void ClickIcon(string panel, int cell, Button button = Button.Left)
-        {
-            GameHost.PointerClick(Slots(panel).GetChild(cell).GetComponentInChildren<DragHandler>().gameObject, button);
-            GameHost.RunUntil(() => false, 3);
-        }
-
         [Fact]
         public void AHandCoolingDownAfterASwingRefusesItsSwordToTheInventoryUntilItIsFree()
         {
@@ -52,12 +45,12 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.I);
             Image busy = Slots("Equipment").GetChild(7).GetComponentsInChildren<Image>().Single(i => i.name == "Busy");
             Assert.True(busy.enabled);
-            ClickIcon("Equipment", 7);
+            Click("Equipment", 7);
             Assert.Null(DragHandler.ItemBeingDragged);
             Assert.Equal(InventoryManager.InventorySection.RightHand, Carried("ShortSword").inventorySection);
 
             Assert.True(GameHost.RunUntil(() => !busy.enabled, 120));
-            ClickIcon("Equipment", 7);
+            Click("Equipment", 7);
             Assert.Equal("ShortSword", DragHandler.ItemBeingDragged.name);
             Assert.Empty(PlayerLoop.Exceptions);
         }
@@ -84,10 +77,7 @@ namespace Game.Tests
         public void TheTorchJoymandaGivesForHerQuestShowsInTheQuestsGrid()
         {
             Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
-            GameHost.ClickAt(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells).Cast<Transform>().First(t => t.name == "Joymanda").position + Vector3.up);
-            var dialogue = TestHost.Find<StandardDialogueUI>();
-            Assert.True(GameHost.RunUntil(() => dialogue.responses.Length > 0, 600));
-            GameHost.Click(dialogue.responseButtons.First(b => b.label.text == "I will find it.").GetComponent<UnityEngine.UI.Button>());
+            PuzzleQuestJobTests.Answer(PuzzleQuestJobTests.TalkToJoymanda(), "I will find it.");
             Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
 
             GameHost.PressKey(KeyCode.I);
@@ -102,8 +92,7 @@ namespace Game.Tests
         {
             TestHost.Carry("ShortSword");
             TestHost.Carry("Wood", 3);
-            var debug = TestHost.Find<DebugMethods>();
-            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.decreaseDurability) && GameHost.Click(debug.openPanel));
+            CraftingJobTests.WearTheParty();
             ResourcesItem sword = Carried("ShortSword").resourcesItem;
             Assert.True(sword.currentDurability < sword.maxDurability);
 
@@ -168,10 +157,8 @@ namespace Game.Tests
             TestHost.Carry("Wood", 6);
             TestHost.Carry("Plank");
             // The party walks into a woodworking station's area, clicks its building and its menu's crafting button.
-            BuildingClass station = GameHost.AddStation(BuildingClass.BuildingType.Woodworking, BuildingClass.BuildingLevel.Tier1, BuildingClass.BuildingLevel.Tier1, new Vector3(9, 0, 3)).GetComponentInParent<BuildingClass>();
-            WorldJobTests.Step(KeyCode.W);
-            GameHost.ClickAt(station.transform.position + Vector3.up);
-            Assert.True(GameHost.Click(UICraftingBuilding.Instance.craftMenuButton));
+            CraftingJobTests.EnterStation(BuildingClass.BuildingType.Woodworking);
+            CraftingJobTests.OpenRecipes();
             var plank = TestHost.Find<UIToolTipCrafting>(t => t.name == "Plank" && t.gameObject.activeInHierarchy);
             // Picked, the recipe shows beside its result the station and tier it needs.
             Assert.True(GameHost.Click(plank.GetComponent<UnityEngine.UI.Button>()));
@@ -179,22 +166,15 @@ namespace Game.Tests
             var location = TestHost.Find<UICraftingLocationDisplayInfo>();
             Assert.Equal(("WoodworkingReq", "I"), (GameHost.Get<Image>(location, "currentSpriteForStation").name, GameHost.Get<TMPro.TextMeshProUGUI>(location, "tierText").text));
 
-            GameHost.MoveMouseTo((RectTransform)plank.transform);
             GameObject tooltip = GameHost.Get<GameObject>(TooltipManager.Instance, "craftingTooltip");
-            Assert.True(GameHost.RunUntil(() => tooltip.activeSelf, 60));
-            GameHost.RunUntil(() => false, 2);
-
             // A row a material, what the station holds and what the recipe needs; the plank carried in the backpack.
             string Row(Component row) => string.Join(" ", row.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
-            // Hovered again, it shows the same rows, built anew.
+            // Hovered, then hovered again, it shows the same rows, built anew.
             for (int hover = 0; hover < 2; hover++)
             {
-                if (hover > 0)
-                {
-                    GameHost.MoveMouseTo((RectTransform)plank.transform);
-                    Assert.True(GameHost.RunUntil(() => tooltip.activeSelf, 60));
-                    GameHost.RunUntil(() => false, 2);
-                }
+                GameHost.MoveMouseTo((RectTransform)plank.transform);
+                Assert.True(GameHost.RunUntil(() => tooltip.activeSelf, 60));
+                GameHost.RunUntil(() => false, 2);
                 Assert.Equal(new[] { "Wood 0 5", "Rock 0 2" }, tooltip.GetComponentsInChildren<UICraftingMaterialInstance>().Select(Row));
                 Assert.Equal(new[] { "Available in Inventory 1" }, tooltip.GetComponentsInChildren<UICraftingMaterialQuantityInstance>().Select(Row));
                 GameHost.MoveMouseAway();
