@@ -158,15 +158,14 @@ public static partial class GameHost
         var gate = start.AddComponent<UICharacterEnableStartGameButton>();
         Set(gate, "Button", start.GetComponent<Button>());
         Set(gate, "nameField", name);
-        Set(gate, "tooltipInfo", start.AddComponent<UIToolTip>());
-        BuildCreatorHelpers(name, start);
+        Set(gate, "tooltipInfo", HudTooltip(start, BuildCreatorHelpers(name, start)));
     }
 
     // The name's random button [PlayerNameGenerator.GenerateCharacterName on its click, as the inspector wires it: a
     // prefix and a suffix drawn at random in the name field], and the tooltip the Start Game gate shows while the button
-    // is off [UIToolTip clones it named after the button and writes its title; UICharacterValidateStartGame: what is
-    // missing, the name (the field tagged PlayerNameCreateGame), ability points or balanced traits].
-    static void BuildCreatorHelpers(TMP_InputField name, GameObject start)
+    // is off, returned [UIToolTip clones it named after the button and writes its title; UICharacterValidateStartGame: what
+    // is missing, the name (the field tagged PlayerNameCreateGame), ability points or balanced traits].
+    static GameObject BuildCreatorHelpers(TMP_InputField name, GameObject start)
     {
         var random = Ui("RandomName", name.transform.parent).AddComponent<Button>();
         var generator = random.gameObject.AddComponent<PlayerNameGenerator>();
@@ -178,9 +177,7 @@ public static partial class GameHost
         Set(tooltip.AddComponent<UICharacterValidateStartGame>(), "description", Add<TextMeshProUGUI>("Description", tooltip.transform));
         start.AddComponent<Image>();
         Place(start, 700, -450); // in the screen's bottom right corner
-        var gateTooltip = start.GetComponent<UIToolTip>();
-        Set(gateTooltip, "toolTip", tooltip);
-        Set(gateTooltip, "isResourceItem", false);
+        return tooltip;
     }
 
     // The creator's trait step [UICharacterTraitManager.AddTrait, RandomizeTraits, UpdateSelectedTraits]: the
