@@ -1131,13 +1131,10 @@ public static partial class GameHost
         }
         // [the game triggers the others: UICharacterInGamePosition, UICharacterWeaponUpdate, PlayerUseWeapon, UISpellRuneBehavior,
         // TriggerLootGrabTutorial, the world map; PlayerDeath: the portrait's DisplayTutorial, CharacterInGamePrefab]
-        foreach (var section in new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus,
-                     TutorialManager.TutorialSection.CharacterMovePosition, TutorialManager.TutorialSection.QuickArrowButton,
-                     TutorialManager.TutorialSection.HarvestingResources, TutorialManager.TutorialSection.MemorizeSpellButton,
-                     TutorialManager.TutorialSection.SplitItems, TutorialManager.TutorialSection.WorldMap, TutorialManager.TutorialSection.PlayerDeath })
-        {
-            Get<System.Collections.Generic.List<TutorialManager.Tutorials>>(tutorials, "myCurrentTutorials").Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
-        }
+        TutorialSections(null, TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus,
+            TutorialManager.TutorialSection.CharacterMovePosition, TutorialManager.TutorialSection.QuickArrowButton,
+            TutorialManager.TutorialSection.HarvestingResources, TutorialManager.TutorialSection.MemorizeSpellButton,
+            TutorialManager.TutorialSection.SplitItems, TutorialManager.TutorialSection.WorldMap, TutorialManager.TutorialSection.PlayerDeath);
     }
 
     // [SteamworksManager.Awake] Steam on, as in a released build: the client starts and, each frame,
@@ -1999,10 +1996,11 @@ public static partial class GameHost
         return tutorial;
     }
 
-    // The sections a tutorial trigger shows, each also in TutorialManager's list of tutorials.
+    // The sections a tutorial trigger shows (none given: the game's scripts show them), each also in TutorialManager's list
+    // of tutorials.
     static void TutorialSections(List<TutorialManager.TutorialSection> trigger, params TutorialManager.TutorialSection[] sections)
     {
-        trigger.AddRange(sections);
+        trigger?.AddRange(sections);
         var known = Get<List<TutorialManager.Tutorials>>(Object.FindAnyObjectByType<TutorialManager>(), "myCurrentTutorials");
         foreach (var section in sections) known.Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
     }
