@@ -1039,11 +1039,11 @@ public static partial class GameHost
         var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).journal;
         panel.SetActive(true);
         var chapters = Ui("Chapters", panel.transform).AddComponent<JournalAddChapter>();
-        var callBack = panel.AddComponent<UICanvasCallBack>();
+        var callBack = CanvasCallBack(panel.transform);
         callBack.CanvasIsEnabled.AddListener(chapters.OnCanvasEnabled);
         callBack.CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
         // [UIMainWindow.SetMainCanvasVisibility: J or Escape closing the window calls the window's callback]
-        panel.transform.parent.gameObject.AddComponent<UICanvasCallBack>().CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
+        CanvasCallBack(panel.transform.parent).CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
         var chapter = Ui("ChapterTemplate", panel.transform);
         chapter.SetActive(false);
         var index = chapter.AddComponent<JournalChapterIndex>();
@@ -1359,7 +1359,7 @@ public static partial class GameHost
     {
         var panel = MainWindowPanel("QuestLog").gameObject;
         var window = panel.AddComponent<StandardUIQuestLogWindowOverride>();
-        var callback = panel.AddComponent<UICanvasCallBack>();
+        var callback = CanvasCallBack(panel.transform);
         callback.CanvasIsEnabled.AddListener(window.Open);
         callback.CanvasIsDisabled.AddListener(window.Close);
 
@@ -1679,9 +1679,7 @@ public static partial class GameHost
         Set(inventory, "slotInstance", cell);
         // [UIMainWindow.UpdatePanel: the panel's canvas callback when C or a station shows it] the
         // inventory redraws its items and repair entries [UICraftingPlayersInventory.EnableCraftingInventory].
-        var shown = crafting.gameObject.AddComponent<UICanvasCallBack>();
-        shown.CanvasIsEnabled = new UnityEngine.Events.UnityEvent();
-        shown.CanvasIsEnabled.AddListener(inventory.EnableCraftingInventory);
+        CanvasCallBack(crafting).CanvasIsEnabled.AddListener(inventory.EnableCraftingInventory);
     }
 
     // [UIToolTipCrafting: hovering a recipe entry, named after its item, shows TooltipManager's crafting tooltip at the
@@ -1944,8 +1942,9 @@ public static partial class GameHost
         Set(remote, "canvasGroupsToDisable", new List<CanvasGroup> { crafting.GetComponentInChildren<UICraftingTabManager>(true).GetComponent<CanvasGroup>() });
         Set(remote, "canvasGroupsToHide", new List<CanvasGroup> { Get<Button>(creation, "myCraftingButton").GetComponent<CanvasGroup>(), Get<Button>(creation, "myClearButton").GetComponent<CanvasGroup>() });
         Set(remote, "canvasGroupsToEnable", new List<CanvasGroup> { noticeGroup });
-        PlayerLoop.AddPersistentListener(CanvasCallBack(crafting).CanvasIsEnabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), true);
-        PlayerLoop.AddPersistentListener(CanvasCallBack(crafting).CanvasIsDisabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), false);
+        var shown = CanvasCallBack(crafting);
+        PlayerLoop.AddPersistentListener(shown.CanvasIsEnabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), true);
+        PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), false);
     }
 
     // Each panel's tutorial, shown the first time it opens [UIShowTutorialOnEnable: a panel of the window shows its own
@@ -2141,7 +2140,7 @@ public static partial class GameHost
         var weight = Ui("Weight", stats.transform);
         Set(stats, "weightTextGroup", weight);
         foreach (var field in new[] { "weightCurrentText", "weightMaxText" }) Set(stats, field, Add<TextMeshProUGUI>(field, weight.transform));
-        var shown = inventory.gameObject.AddComponent<UICanvasCallBack>();
+        var shown = CanvasCallBack(inventory);
         PlayerLoop.AddPersistentListener(shown.CanvasIsEnabled, stats, nameof(UICharacterStats.UpdateUIVisibilityState), true);
         PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, stats, nameof(UICharacterStats.UpdateUIVisibilityState), false);
     }
@@ -2168,7 +2167,7 @@ public static partial class GameHost
     static void BuildSpellBook()
     {
         var panel = MainWindowPanel("Spells");
-        var shown = panel.gameObject.AddComponent<UICanvasCallBack>();
+        var shown = CanvasCallBack(panel);
         var spacer = PlayerLoop.CreatePrefab("Spacer");
         var spells = Ui("SpellBook", panel).AddComponent<UICreateSpells>();
         shown.CanvasIsEnabled.AddListener(spells.EnableCanvas);
