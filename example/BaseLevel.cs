@@ -1884,7 +1884,7 @@ public static partial class GameHost
     // discovered); HideoutManager.ResetHideoutListOnLoad empties it on a load].
     static void BuildHideoutNetwork()
     {
-        var list = Ui("HideoutList", Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).bank.transform).AddComponent<UIHideoutInstantiate>();
+        var list = Ui("HideoutList", MainWindowPanel("Bank")).AddComponent<UIHideoutInstantiate>();
         var location = HideoutLine<UIHideoutLocationReferences>("HideoutLocation");
         // [UIHideoutLocationReferences.OnEnable looks its id up] an empty string, as Unity serializes it
         location.hideoutGUID = string.Empty;
