@@ -829,28 +829,21 @@ public static partial class GameHost
     // for the others].
     static GameObject SkillCategory(GameObject skillTooltip)
     {
-        var title = PlayerLoop.CreatePrefab("SkillCategory");
+        var title = BookCategory<UIToggleSkillCategory, UISetCategorySkill>("SkillCategory", "skillTemplate", SkillEntry(null, skillTooltip));
         title.AddComponent<RectTransform>();
         Place(title, 0, 150); // above the entries
-        var toggle = title.AddComponent<UIToggleSkillCategory>();
-        Set(toggle, "title", Localized("Title", title.transform));
+        var toggle = title.GetComponent<UIToggleSkillCategory>();
         var cost = Localized("Cost", title.transform);
         cost.text = "SkillCost";
         Set(toggle, "costText", cost);
         Set(toggle, "costValue", Add<TextMeshProUGUI>("CostValue", title.transform));
-        Set(toggle, "expandableButton", title.AddComponent<Button>());
-        Set(toggle, "buttonImage", title.AddComponent<Image>());
-        BlankArt(toggle);
         var help = HudTooltip(title, TooltipPrefab());
         Set(help, "isSkillTitle", true);
         Set(help, "isTooltipHelper", true);
         Set(help, "myPanel", UIPanelType.PanelType.Skills);
-        var list = PlayerLoop.CreatePrefab("SkillCategoryList");
+        var list = Get<GameObject>(toggle, "toggleCategory");
         list.AddComponent<RectTransform>();
-        var category = list.AddComponent<UISetCategorySkill>();
-        Set(category, "skillTemplate", SkillEntry(null, skillTooltip));
-        Set(category, "availableSkill", SkillEntry(list.transform, skillTooltip));
-        Set(toggle, "toggleCategory", list);
+        Set(list.GetComponent<UISetCategorySkill>(), "availableSkill", SkillEntry(list.transform, skillTooltip));
         return title;
     }
 
