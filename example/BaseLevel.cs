@@ -761,12 +761,13 @@ public static partial class GameHost
         window.tutorials = Ui("Tutorials", options.transform);
         foreach (var panel in new[] { window.bank, window.characters, window.settings, window.tutorials }) panel.SetActive(false);
         window.optionBackgroundImage = Get<Image>(Object.FindAnyObjectByType<PlayerActivation>(), "OptionsMenuBackgroundImage");
-        foreach (var button in new[] { "bank", "characters", "option" })
+        var buttons = new[] { "bank", "characters", "option" };
+        for (var i = 0; i < buttons.Length; i++)
         {
-            var quick = Ui(button + "QuickButton", gameCanvas);
-            Place(quick, 510 + 100 * System.Array.IndexOf(new[] { "bank", "characters", "option" }, button), 470); // along the screen's top right
+            var quick = Ui(buttons[i] + "QuickButton", gameCanvas);
+            Place(quick, 510 + 100 * i, 470); // along the screen's top right
             quick.AddComponent<Image>();
-            Set(window, button + "QuickButton", quick.AddComponent<Button>());
+            Set(window, buttons[i] + "QuickButton", quick.AddComponent<Button>());
         }
     }
 

@@ -347,10 +347,11 @@ public static partial class GameHost
         var tooltip = TooltipPrefab();
         foreach (var hand in new[] { "Left", "Right" })
         {
+            var right = hand == "Right";
             var button = Ui(hand + "Hand", portrait.transform);
-            Place(button, hand == "Left" ? -45 : 45, -80); // side by side below the picture
+            Place(button, right ? 45 : -45, -80); // side by side below the picture
             var onClick = button.AddComponent<UICharacterOnClick>();
-            onClick.isRightHandSlot = hand == "Right";
+            onClick.isRightHandSlot = right;
             Set(onClick, hand.ToLower() + "HandShortcut", Add<TextMeshProUGUI>("Shortcut", button.transform));
             Set(update, "default" + hand + "HandSprite", Add<Image>("Default", button.transform));
             var sprite = Add<Image>("item", button.transform);
@@ -364,11 +365,12 @@ public static partial class GameHost
             Set(setBackground, "backgroundImage", background);
             BlankArt(setBackground);
             Set(update, "uISetImageBackground" + hand, setBackground);
-            Set(update, hand.ToLower() + "HandUsePanel", BusyHand("UsePanel", button.transform, character, hand == "Right" ? UICharacterInGameUpdate.PlayerUsingHands.RightHand : UICharacterInGameUpdate.PlayerUsingHands.LeftHand));
+            var usePanel = BusyHand("UsePanel", button.transform, character, right ? UICharacterInGameUpdate.PlayerUsingHands.RightHand : UICharacterInGameUpdate.PlayerUsingHands.LeftHand);
+            Set(update, hand.ToLower() + "HandUsePanel", usePanel);
             // [UICharacterInGame.RefreshPlayerHands and InventoryManager's nightmare, quest and naked challenge events: the hand
             // shows what its section holds now]
             var removeItem = button.AddComponent<UICharacterInGameRemoveItem>();
-            Set(removeItem, "inventorySection", hand == "Right" ? InventoryManager.InventorySection.RightHand : InventoryManager.InventorySection.LeftHand);
+            Set(removeItem, "inventorySection", right ? InventoryManager.InventorySection.RightHand : InventoryManager.InventorySection.LeftHand);
             Set(removeItem, "uICharacterInGameUpdate", update);
             var twoHand = Add<Image>("TwoHand", button.transform);
             twoHand.gameObject.SetActive(false);
@@ -377,7 +379,7 @@ public static partial class GameHost
             var feedback = Add<TextMeshProUGUI>("Feedback", button.transform);
             Set(update, "feedbackAttackText" + hand, feedback.gameObject);
             // The item's overlays take no pointer: hovering the hand hovers its item
-            foreach (var overlay in new Graphic[] { background, Get<Image>(update, hand.ToLower() + "HandUsePanel"), twoHand, feedback }) overlay.raycastTarget = false;
+            foreach (var overlay in new Graphic[] { background, usePanel, twoHand, feedback }) overlay.raycastTarget = false;
         }
         Set(update, "bothHandUsePanel", BusyHand("BothHandUsePanel", portrait.transform, character, UICharacterInGameUpdate.PlayerUsingHands.Both));
         Set(update, "deathPlayerUIOverlay", Add<Image>("DeathOverlay", portrait.transform));
