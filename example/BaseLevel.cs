@@ -761,12 +761,13 @@ public static partial class GameHost
         window.tutorials = Ui("Tutorials", options.transform);
         foreach (var panel in new[] { window.bank, window.characters, window.settings, window.tutorials }) panel.SetActive(false);
         window.optionBackgroundImage = Get<Image>(Object.FindAnyObjectByType<PlayerActivation>(), "OptionsMenuBackgroundImage");
-        foreach (var button in new[] { "bank", "characters", "option" })
+        var buttons = new[] { "bank", "characters", "option" };
+        for (var i = 0; i < buttons.Length; i++)
         {
-            var quick = Ui(button + "QuickButton", gameCanvas);
-            Place(quick, 510 + 100 * System.Array.IndexOf(new[] { "bank", "characters", "option" }, button), 470); // along the screen's top right
+            var quick = Ui(buttons[i] + "QuickButton", gameCanvas);
+            Place(quick, 510 + 100 * i, 470); // along the screen's top right
             quick.AddComponent<Image>();
-            Set(window, button + "QuickButton", quick.AddComponent<Button>());
+            Set(window, buttons[i] + "QuickButton", quick.AddComponent<Button>());
         }
     }
 
@@ -829,28 +830,21 @@ public static partial class GameHost
     // for the others].
     static GameObject SkillCategory(GameObject skillTooltip)
     {
-        var title = PlayerLoop.CreatePrefab("SkillCategory");
+        var title = BookCategory<UIToggleSkillCategory, UISetCategorySkill>("SkillCategory", "skillTemplate", SkillEntry(null, skillTooltip));
         title.AddComponent<RectTransform>();
         Place(title, 0, 150); // above the entries
-        var toggle = title.AddComponent<UIToggleSkillCategory>();
-        Set(toggle, "title", Localized("Title", title.transform));
+        var toggle = title.GetComponent<UIToggleSkillCategory>();
         var cost = Localized("Cost", title.transform);
         cost.text = "SkillCost";
         Set(toggle, "costText", cost);
         Set(toggle, "costValue", Add<TextMeshProUGUI>("CostValue", title.transform));
-        Set(toggle, "expandableButton", title.AddComponent<Button>());
-        Set(toggle, "buttonImage", title.AddComponent<Image>());
-        BlankArt(toggle);
         var help = HudTooltip(title, TooltipPrefab());
         Set(help, "isSkillTitle", true);
         Set(help, "isTooltipHelper", true);
         Set(help, "myPanel", UIPanelType.PanelType.Skills);
-        var list = PlayerLoop.CreatePrefab("SkillCategoryList");
+        var list = Get<GameObject>(toggle, "toggleCategory");
         list.AddComponent<RectTransform>();
-        var category = list.AddComponent<UISetCategorySkill>();
-        Set(category, "skillTemplate", SkillEntry(null, skillTooltip));
-        Set(category, "availableSkill", SkillEntry(list.transform, skillTooltip));
-        Set(toggle, "toggleCategory", list);
+        Set(list.GetComponent<UISetCategorySkill>(), "availableSkill", SkillEntry(list.transform, skillTooltip));
         return title;
     }
 
@@ -1039,11 +1033,11 @@ public static partial class GameHost
         var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).journal;
         panel.SetActive(true);
         var chapters = Ui("Chapters", panel.transform).AddComponent<JournalAddChapter>();
-        var callBack = panel.AddComponent<UICanvasCallBack>();
+        var callBack = CanvasCallBack(panel.transform);
         callBack.CanvasIsEnabled.AddListener(chapters.OnCanvasEnabled);
         callBack.CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
         // [UIMainWindow.SetMainCanvasVisibility: J or Escape closing the window calls the window's callback]
-        panel.transform.parent.gameObject.AddComponent<UICanvasCallBack>().CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
+        CanvasCallBack(panel.transform.parent).CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
         var chapter = Ui("ChapterTemplate", panel.transform);
         chapter.SetActive(false);
         var index = chapter.AddComponent<JournalChapterIndex>();
@@ -1131,13 +1125,10 @@ public static partial class GameHost
         }
         // [the game triggers the others: UICharacterInGamePosition, UICharacterWeaponUpdate, PlayerUseWeapon, UISpellRuneBehavior,
         // TriggerLootGrabTutorial, the world map; PlayerDeath: the portrait's DisplayTutorial, CharacterInGamePrefab]
-        foreach (var section in new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus,
-                     TutorialManager.TutorialSection.CharacterMovePosition, TutorialManager.TutorialSection.QuickArrowButton,
-                     TutorialManager.TutorialSection.HarvestingResources, TutorialManager.TutorialSection.MemorizeSpellButton,
-                     TutorialManager.TutorialSection.SplitItems, TutorialManager.TutorialSection.WorldMap, TutorialManager.TutorialSection.PlayerDeath })
-        {
-            Get<System.Collections.Generic.List<TutorialManager.Tutorials>>(tutorials, "myCurrentTutorials").Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
-        }
+        TutorialSections(null, TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus,
+            TutorialManager.TutorialSection.CharacterMovePosition, TutorialManager.TutorialSection.QuickArrowButton,
+            TutorialManager.TutorialSection.HarvestingResources, TutorialManager.TutorialSection.MemorizeSpellButton,
+            TutorialManager.TutorialSection.SplitItems, TutorialManager.TutorialSection.WorldMap, TutorialManager.TutorialSection.PlayerDeath);
     }
 
     // [SteamworksManager.Awake] Steam on, as in a released build: the client starts and, each frame,
@@ -1362,7 +1353,7 @@ public static partial class GameHost
     {
         var panel = MainWindowPanel("QuestLog").gameObject;
         var window = panel.AddComponent<StandardUIQuestLogWindowOverride>();
-        var callback = panel.AddComponent<UICanvasCallBack>();
+        var callback = CanvasCallBack(panel.transform);
         callback.CanvasIsEnabled.AddListener(window.Open);
         callback.CanvasIsDisabled.AddListener(window.Close);
 
@@ -1682,9 +1673,7 @@ public static partial class GameHost
         Set(inventory, "slotInstance", cell);
         // [UIMainWindow.UpdatePanel: the panel's canvas callback when C or a station shows it] the
         // inventory redraws its items and repair entries [UICraftingPlayersInventory.EnableCraftingInventory].
-        var shown = crafting.gameObject.AddComponent<UICanvasCallBack>();
-        shown.CanvasIsEnabled = new UnityEngine.Events.UnityEvent();
-        shown.CanvasIsEnabled.AddListener(inventory.EnableCraftingInventory);
+        CanvasCallBack(crafting).CanvasIsEnabled.AddListener(inventory.EnableCraftingInventory);
     }
 
     // [UIToolTipCrafting: hovering a recipe entry, named after its item, shows TooltipManager's crafting tooltip at the
@@ -1889,7 +1878,7 @@ public static partial class GameHost
     // discovered); HideoutManager.ResetHideoutListOnLoad empties it on a load].
     static void BuildHideoutNetwork()
     {
-        var list = Ui("HideoutList", Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).bank.transform).AddComponent<UIHideoutInstantiate>();
+        var list = Ui("HideoutList", MainWindowPanel("Bank")).AddComponent<UIHideoutInstantiate>();
         var location = HideoutLine<UIHideoutLocationReferences>("HideoutLocation");
         // [UIHideoutLocationReferences.OnEnable looks its id up] an empty string, as Unity serializes it
         location.hideoutGUID = string.Empty;
@@ -1947,8 +1936,9 @@ public static partial class GameHost
         Set(remote, "canvasGroupsToDisable", new List<CanvasGroup> { crafting.GetComponentInChildren<UICraftingTabManager>(true).GetComponent<CanvasGroup>() });
         Set(remote, "canvasGroupsToHide", new List<CanvasGroup> { Get<Button>(creation, "myCraftingButton").GetComponent<CanvasGroup>(), Get<Button>(creation, "myClearButton").GetComponent<CanvasGroup>() });
         Set(remote, "canvasGroupsToEnable", new List<CanvasGroup> { noticeGroup });
-        PlayerLoop.AddPersistentListener(CanvasCallBack(crafting).CanvasIsEnabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), true);
-        PlayerLoop.AddPersistentListener(CanvasCallBack(crafting).CanvasIsDisabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), false);
+        var shown = CanvasCallBack(crafting);
+        PlayerLoop.AddPersistentListener(shown.CanvasIsEnabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), true);
+        PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, remote, nameof(UICraftingNPCRemote.SetCanvasAvailabilityForRemoteNPC), false);
     }
 
     // Each panel's tutorial, shown the first time it opens [UIShowTutorialOnEnable: a panel of the window shows its own
@@ -1999,10 +1989,11 @@ public static partial class GameHost
         return tutorial;
     }
 
-    // The sections a tutorial trigger shows, each also in TutorialManager's list of tutorials.
+    // The sections a tutorial trigger shows (none given: the game's scripts show them), each also in TutorialManager's list
+    // of tutorials.
     static void TutorialSections(List<TutorialManager.TutorialSection> trigger, params TutorialManager.TutorialSection[] sections)
     {
-        trigger.AddRange(sections);
+        trigger?.AddRange(sections);
         var known = Get<List<TutorialManager.Tutorials>>(Object.FindAnyObjectByType<TutorialManager>(), "myCurrentTutorials");
         foreach (var section in sections) known.Add(new TutorialManager.Tutorials { name = section.ToString(), tutorialSection = section });
     }
@@ -2143,7 +2134,7 @@ public static partial class GameHost
         var weight = Ui("Weight", stats.transform);
         Set(stats, "weightTextGroup", weight);
         foreach (var field in new[] { "weightCurrentText", "weightMaxText" }) Set(stats, field, Add<TextMeshProUGUI>(field, weight.transform));
-        var shown = inventory.gameObject.AddComponent<UICanvasCallBack>();
+        var shown = CanvasCallBack(inventory);
         PlayerLoop.AddPersistentListener(shown.CanvasIsEnabled, stats, nameof(UICharacterStats.UpdateUIVisibilityState), true);
         PlayerLoop.AddPersistentListener(shown.CanvasIsDisabled, stats, nameof(UICharacterStats.UpdateUIVisibilityState), false);
     }
@@ -2170,7 +2161,7 @@ public static partial class GameHost
     static void BuildSpellBook()
     {
         var panel = MainWindowPanel("Spells");
-        var shown = panel.gameObject.AddComponent<UICanvasCallBack>();
+        var shown = CanvasCallBack(panel);
         var spacer = PlayerLoop.CreatePrefab("Spacer");
         var spells = Ui("SpellBook", panel).AddComponent<UICreateSpells>();
         shown.CanvasIsEnabled.AddListener(spells.EnableCanvas);
