@@ -37,7 +37,7 @@ namespace UnityEngine
             {
                 s_Unstarted.Add(mb);
                 mb.m_FrameMessages = FrameMessages(mb.GetType());
-                for (int i = 0; i < s_WithMessage.Length; i++)
+                for (int i = (int)FrameMessage.FixedUpdate; i < s_WithMessage.Length; i++)
                     if (mb.m_FrameMessages[i] != null) s_WithMessage[i].Add(mb);
             }
         }
@@ -95,7 +95,7 @@ namespace UnityEngine
         enum FrameMessage { Start, FixedUpdate, Update, LateUpdate, OnGUI }
         static readonly string[] s_FrameMessageNames = Enum.GetNames(typeof(FrameMessage));
         static readonly Dictionary<Type, MethodInfo[]> s_FrameMessages = new Dictionary<Type, MethodInfo[]>();
-        // For each message, the scripts that have it, in registration order.
+        // For each message but Start (RunStarts reads s_Unstarted), the scripts that have it, in registration order.
         static readonly List<MonoBehaviour>[] s_WithMessage = Array.ConvertAll(s_FrameMessageNames, _ => new List<MonoBehaviour>());
 
         static MethodInfo[] FrameMessages(Type type)
