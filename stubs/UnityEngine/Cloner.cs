@@ -173,7 +173,6 @@ namespace UnityEngine
             if (parent != null)
             {
                 t.m_Parent = parent;
-                t.Changed();
                 parent.m_Children.Add(t);
                 clone.m_Scene = null;
                 if (worldStays && !pose.HasValue)
@@ -214,7 +213,6 @@ namespace UnityEngine
             if (parent != null)
             {
                 t.m_Parent = parent;
-                t.Changed();
                 parent.m_Children.Add(t);
                 go.m_Scene = null;
             }

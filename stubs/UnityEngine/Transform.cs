@@ -207,12 +207,12 @@ namespace UnityEngine
                 foreach (var d in c.SelfAndDescendants()) yield return d;
         }
 
+        // A transform just made takes another's local values (it has no world values composed yet to forget).
         internal void CopyLocalFrom(Transform other)
         {
             m_LocalPosition = other.m_LocalPosition;
             m_LocalRotation = other.m_LocalRotation;
             m_LocalScale = other.m_LocalScale;
-            Changed();
         }
 
         // AddComponent of a Transform subclass (RectTransform): a new instance takes this one's place.
