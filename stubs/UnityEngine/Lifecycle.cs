@@ -23,8 +23,8 @@ namespace UnityEngine
         internal static bool s_AnyCoroutineEnded;
 
         // Counts what can make a script ready to start: a script registered or awoken, a script enabled, an object
-        // activated, a parent changed, an object destroyed. A pass of RunStarts that found none ready is not done again
-        // until one of them happens.
+        // activated, a parent changed (a destroy only makes scripts not ready). A pass of RunStarts that found none
+        // ready is not done again until one of them happens.
         static int s_StartChanges, s_NoneToStartAt = -1;
         internal static void StartStateChanged() { s_StartChanges++; }
 
@@ -302,7 +302,6 @@ namespace UnityEngine
                 if (c.m_GameObject != null) c.m_GameObject.m_Components.Remove(c);
                 c.m_Destroyed = true;
                 s_AnyDestroyed = true;
-                s_StartChanges++;
             }
             else
             {
@@ -348,7 +347,6 @@ namespace UnityEngine
             }
             go.m_Transform.Changed(); // below a destroyed transform, the world is the local one (its parent is null)
             s_AnyDestroyed = true;
-            s_StartChanges++;
             ChildrenChanged(parent);
         }
 
