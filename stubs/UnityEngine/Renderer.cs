@@ -120,12 +120,11 @@ namespace UnityEngine
         internal static Bounds ToWorld(Transform t, Bounds local)
         {
             Vector3 min = Vector3.zero, max = Vector3.zero;
-            Vector3 position = t.position, scale = t.lossyScale, center = local.center, extents = local.extents;
-            Quaternion rotation = t.rotation;
+            Vector3 center = local.center, extents = local.extents;
             for (int i = 0; i < 8; i++)
             {
                 var c = center + Vector3.Scale(extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-                var w = position + rotation * Vector3.Scale(scale, c); // t.TransformPoint(c)
+                var w = t.TransformPoint(c);
                 min = i == 0 ? w : Vector3.Min(min, w);
                 max = i == 0 ? w : Vector3.Max(max, w);
             }
