@@ -23,8 +23,8 @@ namespace UnityEngine
         internal static bool s_AnyCoroutineEnded;
 
         // Counts what can make a script ready to start: a script registered or awoken, a script enabled, an object
-        // activated, a parent changed, an object destroyed. A pass of RunStarts that found none ready is not done again
-        // until one of them happens.
+        // activated, a parent changed (a destroy only makes scripts not ready). A pass of RunStarts that found none
+        // ready is not done again until one of them happens.
         static int s_StartChanges, s_NoneToStartAt = -1;
         internal static void StartStateChanged() { s_StartChanges++; }
 
@@ -37,7 +37,7 @@ namespace UnityEngine
             {
                 s_Unstarted.Add(mb);
                 mb.m_FrameMessages = FrameMessages(mb.GetType());
-                for (int i = 0; i < s_WithMessage.Length; i++)
+                for (int i = (int)FrameMessage.FixedUpdate; i < s_WithMessage.Length; i++)
                     if (mb.m_FrameMessages[i] != null) s_WithMessage[i].Add(mb);
             }
         }
@@ -95,7 +95,7 @@ namespace UnityEngine
         enum FrameMessage { Start, FixedUpdate, Update, LateUpdate, OnGUI }
         static readonly string[] s_FrameMessageNames = Enum.GetNames(typeof(FrameMessage));
         static readonly Dictionary<Type, MethodInfo[]> s_FrameMessages = new Dictionary<Type, MethodInfo[]>();
-        // For each message, the scripts that have it, in registration order.
+        // For each message but Start (RunStarts reads s_Unstarted), the scripts that have it, in registration order.
         static readonly List<MonoBehaviour>[] s_WithMessage = Array.ConvertAll(s_FrameMessageNames, _ => new List<MonoBehaviour>());
 
         static MethodInfo[] FrameMessages(Type type)
@@ -302,7 +302,6 @@ namespace UnityEngine
                 if (c.m_GameObject != null) c.m_GameObject.m_Components.Remove(c);
                 c.m_Destroyed = true;
                 s_AnyDestroyed = true;
-                s_StartChanges++;
             }
             else
             {
@@ -348,7 +347,6 @@ namespace UnityEngine
             }
             go.m_Transform.Changed(); // below a destroyed transform, the world is the local one (its parent is null)
             s_AnyDestroyed = true;
-            s_StartChanges++;
             ChildrenChanged(parent);
         }
 
