@@ -1343,9 +1343,10 @@ public static partial class GameHost
     // [UIMainWindow: L shows the quest log panel and calls its canvas's UICanvasCallBack] the quest log
     // window in the main window's quest log panel, opened and closed by the callback as the inspector
     // wires it [StandardUIQuestLogWindowOverride: the active quests, or the completed ones, a row each cloned
-    // from its template]; a click on a row [QuestSetCurrent: QuestManager.CurrentSelectedQuest, the row's name]
+    // from its template]; a click on a row [its button: the window shows the quest's heading, description and
+    // entries, each entry's details where it has them; QuestSetCurrent: QuestManager.CurrentSelectedQuest, the row's name]
     // shows that quest's rewards [its onPointerClick wired to QuestDisplayReward.UpdateRewardListOnUIQuestUpdate:
-    // its canvas group, hidden until then, and a row a reward item (QuestReward: its name and count) cloned beside
+    // its canvas group, hidden until then, and a row a reward item (QuestReward: its name, icon and count) cloned beside
     // its template; no XP shown, as its tooltip says]; the Active and Completed tabs, each button showing its
     // panel and its quests [UIQuestSetPanelType: the panel shown sets QuestManager.CurrentOpenedQuestPanel, then
     // QuestDisplayReward.QuestPanelChanged hides the rewards of a quest chosen under the other tab].
@@ -1365,12 +1366,18 @@ public static partial class GameHost
         reward.SetActive(false);
         var row = reward.AddComponent<QuestReward>();
         Set(row, "textReward", Add<TextMeshProUGUI>("Name", reward.transform));
+        Set(row, "rewardImage", Add<Image>("Icon", reward.transform));
         Set(row, "textItemNbReward", Add<TextMeshProUGUI>("Count", reward.transform));
         Set(rewards, "rewardTemplate", reward);
 
         window.questContainer = Ui("Quests", panel.transform).transform;
         window.questTemplate = PlayerLoop.CreatePrefab("Quest");
+        window.questTemplate.AddComponent<Button>();
         Add<TextMeshProUGUI>("Heading", window.questTemplate.transform);
+        var details = Ui("Details", panel.transform).transform;
+        window.questHeadingText = Add<TextMeshProUGUI>("Heading", details);
+        window.questDescriptionText = Add<TextMeshProUGUI>("Description", details);
+        window.questEntriesText = Add<TextMeshProUGUI>("Entries", details);
         var select = window.questTemplate.AddComponent<QuestSetCurrent>();
         select.isDisplayQuest = true;
         select.onPointerClick = new UnityEngine.Events.UnityEvent<bool>();

@@ -747,10 +747,12 @@ public static partial class GameHost
     /// <summary>A place of PrisonCells where a quest's item is used, shown only while the quest is active
     /// [QuestGameplayController]: in its volume [ColliderEvent, for the party only, → QuestItemIsUsed.
     /// UpdatePlayerInsideTriggerVolumeEvent] the item used from a hand (a whispering item: UICharacterInGameUpdate.
-    /// GameplayItemIsUsed) while the quest is active flashes the screen and takes it [QuestItemIsUsed], and its event,
-    /// as the scene wires it, completes the quest's first entry [QuestTriggerCustomEntry], opens a door [QuestTriggerGameplay,
-    /// once] and lifts the creatures' tile weights off the passage [QuestUnlockPassage]. Returns the QuestItemIsUsed;
-    /// the door is its QuestTriggerGameplay's target.</summary>
+    /// GameplayItemIsUsed) while the quest is active flashes the screen and takes it [QuestItemIsUsed]; its event, as the
+    /// scene wires it, opens a door [QuestTriggerGameplay, once] and lifts the creatures' tile weights off the passage
+    /// [QuestUnlockPassage], again when the place is built with the quest done [triggerEventsOnQuestCompleted: a load];
+    /// after the flash the quest's first entry succeeds and, its entries done, the quest [IncrementOnDestroyGeneric,
+    /// shouldCompleteQuestAutomatically: QuestManager.SetQuestCompleted, its alert and rewards]. Returns the
+    /// QuestItemIsUsed; the door is its QuestTriggerGameplay's target.</summary>
     public static QuestItemIsUsed BuildQuestItemPlace(Vector3 position, string quest, ResourcesEnum.QuestType item)
     {
         var level = LevelRoot(LevelManager.AllLevels.PrisonCells);
@@ -760,15 +762,15 @@ public static partial class GameHost
         volume.transform.position = position;
         var used = volume.gameObject.AddComponent<QuestItemIsUsed>();
         Relay(volume.gameObject, _ => used.UpdatePlayerInsideTriggerVolumeEvent(true), _ => used.UpdatePlayerInsideTriggerVolumeEvent(false), true);
-        var entry = volume.gameObject.AddComponent<QuestTriggerCustomEntry>();
-        entry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = quest, questEntry = 1, questState = QuestState.Success };
+        var step = volume.gameObject.AddComponent<IncrementOnDestroyGeneric>();
+        step.questAttributes.Add(new IncrementOnDestroyGeneric.QuestAttributes { questName = quest, shouldUpdateQuestManagerOnActiveQuestOnly = true, shouldCompleteQuestAutomatically = true, questEntry = 1 });
         var door = PuzzleTrigger<QuestTriggerGameplay>("QuestTrigger", level, position, "DoorQuest");
         door.isTriggerOnce = true;
         door.gameObject.SetActive(true);
         var passage = place.AddComponent<QuestUnlockPassage>();
         Get<System.Collections.Generic.List<GameObject>>(passage, "creatureTileWeights").Add(Add<CreatureTilesWeight>("CreatureTilesWeight", place.transform).gameObject);
-        var requirement = new QuestItemIsUsed.QuestRequirement { requiredQuestName = quest, requiredQuestState = QuestState.Active, isItemRequired = true, requiredItemType = item, isTriggeringFlash = true, OnQuestItemUsed = new UnityEngine.Events.UnityEvent() };
-        requirement.OnQuestItemUsed.AddListener(entry.FireQuestEntryOnEvent);
+        var requirement = new QuestItemIsUsed.QuestRequirement { requiredQuestName = quest, requiredQuestState = QuestState.Active, isItemRequired = true, requiredItemType = item, isTriggeringFlash = true, OnQuestItemUsed = new UnityEngine.Events.UnityEvent(), triggerEventsOnQuestCompleted = true, OnPostFlashEvent = new UnityEngine.Events.UnityEvent() };
+        requirement.OnPostFlashEvent.AddListener(step.IncrementOnCustomGameplayEvent);
         requirement.OnQuestItemUsed.AddListener(door.ActivateGameplay);
         requirement.OnQuestItemUsed.AddListener(passage.UnlockPassage);
         used.questRequirements.Add(requirement);

@@ -116,23 +116,12 @@ public class UICharacterInGameRemoveItem : MonoBehaviour
             return;
         }
 
-        // Passes null as the player, unlike the other handlers, which pass MyPlayer.
-        var itemResource = InventoryManager.Instance.ReturnItemFromHandPosition(null, inventorySection);
-        // The panel is only cleared when the hand is empty; if an item is still held, the display
-        // is left as it is.
+        var itemResource = InventoryManager.Instance.ReturnItemFromHandPosition(uICharacterInGameUpdate.UICharacterInGame.MyPlayer, inventorySection);
+        // The hand is only reset when it is empty; if an item is still held, the display is left
+        // as it is.
         if (itemResource == null)
         {
-            InventorySection section = inventorySection;
-            switch (section)
-            {
-                case InventorySection.RightHand:
-                    uICharacterInGameUpdate.UpdateRightHandItem(false, null, string.Empty);
-                    break;
-
-                case InventorySection.LeftHand:
-                    uICharacterInGameUpdate.UpdateLeftHandItem(false, null, string.Empty);
-                    break;
-            }
+            uICharacterInGameUpdate.ResetHand(inventorySection);
         }
     }
 }

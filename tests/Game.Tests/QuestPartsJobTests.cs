@@ -3,7 +3,9 @@ using System.Linq;
 using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -56,9 +58,22 @@ namespace Game.Tests
             GameHost.PointerClick(TestHost.Find<QuestSetCurrent>().gameObject);
             PlayerLoop.RunFrame();
 
+            // The window shows the quest, its first entry by its details.
+            Assert.Equal(new[] { "The lost key", "Joymanda lost the key to the old cells.", "Search the old cells, past the guard wards.\nFind the key." }, Details());
             Assert.Equal(1f, rewards.GetComponent<CanvasGroup>().alpha);
-            Assert.Equal(new[] { "IronKey: Iron key" }, rewards.GetComponentsInChildren<QuestReward>().Select(r => r.name + ": " + r.GetComponentInChildren<TextMeshProUGUI>().text));
+            QuestReward reward = rewards.GetComponentsInChildren<QuestReward>().Single();
+            Assert.Equal("IronKey: Iron key", reward.name + ": " + reward.GetComponentInChildren<TextMeshProUGUI>().text);
+            Image icon = reward.GetComponentInChildren<Image>();
+            Assert.NotNull(icon?.sprite);
+            Assert.Same(ResourceManager.Instance.GetSprite("IronKey"), icon.sprite);
             Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // The quest log window's details: the selected quest's heading, description and entries.
+        static string[] Details()
+        {
+            StandardUIQuestLogWindow window = TestHost.Find<StandardUIQuestLogWindow>();
+            return new[] { window.questHeadingText.text, window.questDescriptionText.text, window.questEntriesText.text };
         }
 
         [Fact]
@@ -84,11 +99,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AQuestItemUsedInItsVolumeCompletesItsStep()
+        public void AQuestItemUsedInItsVolumeCompletesItsQuest()
         {
             Assert.True(GameHost.NewGame("Maelis"));
             CustomMouseEvents sign = GameHost.BuildSign("AltarChalice", new Vector3(4.5f, 0.5f, 4), "BronzeChalice");
-            GameHost.BuildQuestItemPlace(new Vector3(0, 0, 3), "BronzeChalice", ResourcesEnum.QuestType.ChaliceBronze);
+            QuestItemIsUsed place = GameHost.BuildQuestItemPlace(new Vector3(0, 0, 3), "BronzeChalice", ResourcesEnum.QuestType.ChaliceBronze);
             GameHost.ClickAt(sign.transform.position);
             Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("BronzeChalice") == QuestState.Active, 300));
 
@@ -105,7 +120,30 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => !PlayerManager.Instance.ReturnCharacterPlayer().inventory.Any(i => i.resourcesItem.itemName == "ChaliceBronze"), 600));
 
             Assert.Equal(QuestState.Success, QuestLog.GetQuestEntryState("BronzeChalice", 1));
-            Assert.False(TestHost.Find<Door>(d => d.name == "DoorQuest").gateCollider.gameObject.activeSelf);
+            Assert.True(PuzzleQuestJobTests.IsOpen("DoorQuest"));
+            // Its step done, the quest is complete and gives its reward.
+            Assert.Equal(QuestState.Success, QuestLog.GetQuestState("BronzeChalice"));
+            Assert.True(GameHost.RunUntil(() => PlayerManager.Instance.ReturnCharacterPlayer().inventory.Any(i => i.resourcesItem.itemName == "MinorPotionHealing"), 600));
+            // The emptied hand holds nothing: a click on it takes nothing onto the mouse.
+            ItemJobTests.ClickHand(true, PointerEventData.InputButton.Left);
+            Assert.Null(DragHandler.ItemBeingDragged);
+            // The quest log's Completed tab shows it with its description.
+            GameHost.PressKey(KeyCode.L);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "CompletedQuestsPanelTab")));
+            GameHost.PointerClick(TestHost.Find<QuestSetCurrent>(q => q.name == "BronzeChalice").gameObject);
+            Assert.Equal(new[] { "The bronze chalice", "The chalice belongs on the altar.", "Lay the chalice on the altar." }, Details());
+            GameHost.PressKey(KeyCode.L);
+
+            // The level scene holds the place: the load builds it again with PrisonCells; the quest done, its passage stays open.
+            GameHost.PressKey(KeyCode.F5);
+            UnityAction<Scene, LoadSceneMode> rebuild = (scene, mode) => { if (scene.name == "PrisonCells") place = GameHost.BuildQuestItemPlace(new Vector3(0, 0, 3), "BronzeChalice", ResourcesEnum.QuestType.ChaliceBronze); };
+            SceneManager.sceneLoaded += rebuild;
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            SceneManager.sceneLoaded -= rebuild;
+            GameHost.RunUntil(() => false, 10);
+            Assert.True(PuzzleQuestJobTests.IsOpen("DoorQuest"));
+            Assert.False(place.transform.parent.GetComponentInChildren<CreatureTilesWeight>(true).gameObject.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

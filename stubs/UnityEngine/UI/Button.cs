@@ -1,10 +1,12 @@
-// Stand-in for Unity UI's UnityEngine.UI.Button: a control whose onClick the host invokes.
+// Stand-in for Unity UI's UnityEngine.UI.Button: a control whose onClick the host invokes, or a left click on it
+// (OnPointerClick) while it is active and interactable.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -12,5 +14,10 @@ namespace UnityEngine.UI
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left && isActiveAndEnabled && IsInteractable()) onClick.Invoke();
+        }
     }
 }

@@ -1,11 +1,13 @@
 // Stand-in for the Dialogue System's quest displays (QuestInfo, StandardUIQuestLogWindow, StandardUIQuestTracker,
 // StandardUIQuestTrackTemplate, QuestStateListener, QuestStateIndicator): they read the quest log and show it; the
-// quest log window keeps its list and a row a quest cloned from its template (nothing is drawn).
+// quest log window keeps its list and a row a quest cloned from its template, and the selected quest's details
+// (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace PixelCrushers.DialogueSystem
 {
@@ -21,7 +23,8 @@ namespace PixelCrushers.DialogueSystem
 
     /// <summary>The quest journal: while open it lists the active quests, or the completed ones (success or failure),
     /// each as GetQuestInfo gives it, and shows each as a row cloned from its template under its container, named
-    /// after the quest, its label (a TextMeshProUGUI in it) showing the quest's heading.</summary>
+    /// after the quest, its label (a TextMeshProUGUI in it) showing the quest's heading. A click on a row's button
+    /// selects its quest: while it is listed, the details texts show its heading, description and assigned entries.</summary>
     public class StandardUIQuestLogWindow : MonoBehaviour
     {
         public bool isOpen { get; private set; }
@@ -29,8 +32,12 @@ namespace PixelCrushers.DialogueSystem
         public QuestInfo[] quests { get; private set; } = new QuestInfo[0];
         public GameObject questTemplate;
         public Transform questContainer;
+        public TextMeshProUGUI questHeadingText;
+        public TextMeshProUGUI questDescriptionText;
+        public TextMeshProUGUI questEntriesText;
 
         readonly List<GameObject> rows = new List<GameObject>();
+        string selectedQuest = string.Empty;
 
         public virtual void Open()
         {
@@ -59,6 +66,10 @@ namespace PixelCrushers.DialogueSystem
         {
             var states = isShowingActiveQuests ? QuestState.Active : QuestState.Success | QuestState.Failure;
             quests = QuestLog.GetAllQuests(states).Select(quest => GetQuestInfo(string.Empty, quest)).ToArray();
+            var selected = quests.FirstOrDefault(quest => quest.Title == selectedQuest);
+            questHeadingText.text = selected == null ? string.Empty : selected.Heading.text;
+            questDescriptionText.text = selected == null ? string.Empty : selected.Description.text;
+            questEntriesText.text = selected == null ? string.Empty : string.Join("\n", selected.Entries.Where((entry, i) => selected.EntryStates[i] != QuestState.Unassigned).Select(entry => entry.text));
             foreach (var row in rows) Destroy(row);
             rows.Clear();
             if (questTemplate == null) return;
@@ -69,6 +80,7 @@ namespace PixelCrushers.DialogueSystem
                 row.SetActive(true);
                 var label = row.GetComponentInChildren<TextMeshProUGUI>(true);
                 if (label != null) label.text = quest.Heading.text;
+                row.GetComponent<Button>().onClick.AddListener(() => { selectedQuest = quest.Title; Repaint(); });
                 rows.Add(row);
             }
         }
