@@ -724,12 +724,16 @@ public static partial class GameHost
         var tabs = Ui("Tabs", windowsMain.transform);
         Place(tabs, 0, 400); // a row along the window's top
         var tooltip = TooltipPrefab();
+        // [UIMainWindow.SetMainCanvasVisibility: closing the window calls its canvas's UICanvasCallBack] which hands the
+        // close on to each panel's own callback, as the inspector wires it
+        var closed = windowsMain.gameObject.AddComponent<UICanvasCallBack>();
         foreach (var key in new[] { "inventory", "skills", "spells", "journal", "crafting", "questLog" })
         {
             var panel = Ui(char.ToUpper(key[0]) + key.Substring(1), windowsMain.transform);
             panel.SetActive(false);
             Set(window, key, panel);
             Set(window, key + "Canvas", panel.AddComponent<Canvas>());
+            PlayerLoop.AddPersistentListener(closed.CanvasIsDisabled, CanvasCallBack(panel.transform), nameof(UICanvasCallBack.OnCanvasDisabled));
             panel.AddComponent<GraphicRaycaster>(); // its own canvas takes the pointer
             var tab = Ui(panel.name, tabs.transform);
             Place(tab, -250 + 100 * tabs.transform.childCount, 0);

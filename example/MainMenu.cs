@@ -331,10 +331,15 @@ public static partial class GameHost
         return keys.gameObject;
     }
 
-    // [UILanguageSelection] the language picker, showing each language's own name.
+    // [UILanguageSelection] the language picker, showing each language's own name; [UISettingsLanguage: outside the main
+    // menu its CanvasGroup fades and locks the row and its overlay covers it] the row's lock.
     static GameObject BuildLanguageSettings(Transform settings)
     {
-        return Picker<UILanguageSelection>("Language", settings).gameObject;
+        var row = Picker<UILanguageSelection>("Language", settings).gameObject;
+        var language = row.AddComponent<UISettingsLanguage>();
+        Set(language, "languageCanvas", row.GetComponent<CanvasGroup>());
+        Set(language, "languageOverlayPanel", Ui("Overlay", row.transform));
+        return row;
     }
 
     // The New Game+ prop [UISettingsNewGamePlus: shown, with its collider on, only when the last save

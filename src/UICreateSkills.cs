@@ -332,12 +332,13 @@ public class UICreateSkills : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits for the frame's Destroy calls and new children to settle before gathering the category
-    /// and skill components.
+    /// Waits for the frame's Destroy calls and new children to settle, then a frame for the lists'
+    /// Start to clone their entries, before gathering the category and skill components.
     /// </summary>
     IEnumerator StoreAllSkills()
     {
         yield return new WaitForEndOfFrame();
+        yield return null;
 
         UISetCategorySkill = this.GetComponentsInChildren<UISetCategorySkill>(true).ToList();
         UIAssignSkillTemplate = this.GetComponentsInChildren<UIAssignSkillTemplate>(true).ToList();

@@ -47,8 +47,6 @@ namespace Game.Tests
 
             UIToggleSkillCategory[] categories = UnityEngine.Object.FindObjectsByType<UIToggleSkillCategory>(FindObjectsSortMode.None);
             Assert.Equal(new[] { ("Class skills", "1"), ("Common skills", "1") }, categories.Select(c => (Text(c, "title"), Text(c, "costValue"))));
-            string[] Skills(string category) => TestHost.Find<UISetCategorySkill>(l => l.name == category).GetComponentsInChildren<UIAssignSkillTemplate>()
-                .Select(e => GameHost.Get<TextMeshProUGUI>(e, "skillTitle").text).ToArray();
             Assert.Equal(new[] { "Archery", "Lore", "Memorization" }, Skills("Primary"));
             Assert.Equal(new[] { "Rune embedding", "Rune extracting" }, Skills("Common"));
             TextMeshProUGUI points = GameHost.Get<TextMeshProUGUI>(TestHost.Find<UIRemainingSkillPoints>(), "skillPointsText");
@@ -56,6 +54,84 @@ namespace Game.Tests
 
             Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISetCurrentSkill>(s => s.name == "Archery"), "UpgradeButton")));
             Assert.Equal("1", points.text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // From the main menu, a new game through the creator for a Warrior (the class before the Ranger), whose abilities are
+        // rolled again for the class.
+        static void NewWarriorGame(string name)
+        {
+            Button startGame = GameHost.OpenCreator(name);
+            UIButtonsCustomization steps = TestHost.Find<UIButtonsCustomization>();
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(steps, "buttonBack").GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "PreviousClass")));
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterPointsManager.Instance, "randomStatsButton")));
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(steps, "buttonNext").GetComponent<Button>()));
+            PlayerLoop.RunFrame();
+            Assert.True(GameHost.Click(startGame) && GameHost.WaitForLevel());
+        }
+
+        // The skills shown in K's list of the category, by their names.
+        static string[] Skills(string category) => TestHost.Find<UISetCategorySkill>(l => l.name == category).GetComponentsInChildren<UIAssignSkillTemplate>()
+            .Select(e => GameHost.Get<TextMeshProUGUI>(e, "skillTitle").text).ToArray();
+
+        [Fact]
+        public void WithKOpenEachCompanionSelectedShowsItsClassSkillsAndTheirTooltipsAndSpendsItsPointsOnThem()
+        {
+            NewWarriorGame("Brom");
+            PartyJobTests.Recruit("Vesk");
+            PlayerManager.Player joymanda = PartyJobTests.Recruit("Joymanda");
+            // Level 2 gives each member two skill points.
+            TestHost.Console("XPAdd 400");
+            GameHost.PressKey(KeyCode.Quote);
+            GameHost.PressKey(KeyCode.K);
+            Assert.Equal(new[] { "Swordsmanship" }, Skills("Primary"));
+            Assert.Equal(new[] { "Rune embedding", "Rune extracting" }, Skills("Common"));
+            // With the common list folded (its title's button), the class skill is hovered: its tooltip names it and tells what it
+            // does; it has no requirement.
+            Button fold = GameHost.Get<Button>(TestHost.Find<UIToggleSkillCategory>(c => c.name == "CommonSkills"), "expandableButton");
+            Assert.True(GameHost.Click(fold));
+            UIToolTipSkillSet tooltip = Hover<UIToolTipSkillSet>(TestHost.Find<UISetCurrentSkill>(s => s.name == "Swordsmanship"));
+            Assert.Equal(("Swordsmanship", "One-handed swords deal more damage."), (Text(tooltip, "titleText"), Text(tooltip, "contentText")));
+            Assert.False(GameHost.Get<GameObject>(tooltip, "requirement").activeSelf);
+            GameHost.MoveMouseAway();
+            Assert.True(GameHost.Click(fold));
+
+            GameHost.PressKey(KeyCode.F2);
+            Assert.Empty(Skills("Primary"));
+            Assert.Equal(new[] { "Rune embedding", "Rune extracting" }, Skills("Common"));
+            GameHost.PressKey(KeyCode.F3);
+            Assert.Equal(new[] { "Archery", "Lore", "Memorization" }, Skills("Primary"));
+            Assert.Equal(new[] { "Rune embedding", "Rune extracting" }, Skills("Common"));
+            Assert.True(GameHost.Click(fold));
+            tooltip = Hover<UIToolTipSkillSet>(TestHost.Find<UISetCurrentSkill>(s => s.name == "Memorization" && s.isActiveAndEnabled));
+            Assert.Equal(("Memorization", "Memorize more spells."), (Text(tooltip, "titleText"), Text(tooltip, "contentText")));
+            Assert.False(GameHost.Get<GameObject>(tooltip, "requirement").activeSelf);
+            GameHost.MoveMouseAway();
+            Button archery = GameHost.Get<Button>(TestHost.Find<UISetCurrentSkill>(s => s.name == "Archery" && s.isActiveAndEnabled), "UpgradeButton");
+            Assert.True(GameHost.Click(archery) && GameHost.Click(archery));
+            Assert.True(GameHost.Click(TestHost.Find<UISkillValidation>().GetComponent<Button>()));
+            Assert.Equal(3, joymanda.playerSkills.Single(s => s.skillName == "Archery").currentLevel);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AfterAGameWhoseSkillsPanelWasOpenedAndClosedTheCreatorsClassButtonsSetTheClassWithoutAnError()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.K);
+            GameHost.PressKey(KeyCode.K);
+            GameHost.PressKey(KeyCode.O);
+            foreach (bool confirm in new[] { false, true })
+            {
+                Assert.True(GameHost.Click(TestHost.Find<UIButtonReturnMainMenu>(b => b.isConfirmQuittingMainMenu == confirm).GetComponent<Button>()));
+            }
+            Assert.True(GameHost.RunUntil(() => LevelManager.Instance.IsMainMenuAvailable, 6000, true));
+
+            GameHost.OpenCreator("Brom");
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(TestHost.Find<UIButtonsCustomization>(), "buttonBack").GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "PreviousClass")));
+            Assert.Equal("Warrior", SkillsManager.CurrentSelectedProfession);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

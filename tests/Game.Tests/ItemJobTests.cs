@@ -184,6 +184,28 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void TheCardsOfACapASwordATorchAndAQuestItemShowTheirArmourCooldownWeightAndKind()
+        {
+            foreach (string item in new[] { "LeatherAdventurerCap", "IronSword", "Torch", "SeraphielCovenant" }) TestHost.Carry(item);
+            GameHost.PressKey(KeyCode.I);
+            string[] Hover(int cell)
+            {
+                GameHost.MoveMouseTo((RectTransform)Slots("BackPack").GetChild(cell).GetComponentInChildren<DragHandler>().transform);
+                GameHost.RunUntil(() => false, 3);
+                string[] cards = Cards();
+                GameHost.MoveMouseAway();
+                return cards;
+            }
+
+            // The cards' lines (the items have no description of their own).
+            Assert.Equal(new[] { "Leather adventurer cap|Missing Description|Armor class: +1|Durability: 50/50|Weight: 1kg",
+                "Iron sword|Missing Description|Damage: 10-20|Cooldown: 1s|Durability: 100/100|Weight: 3kg",
+                "Torch|Missing Description|Damage: 1-2|Cooldown: 1s|Durability: 4/4|Weight: 1kg",
+                "Seraphiel's covenant (Quest item)|Missing Description|Weight: 0.1kg" }, Enumerable.Range(0, 4).SelectMany(Hover));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 2. items used from the hands ----
 
         [Fact]

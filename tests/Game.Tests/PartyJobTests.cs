@@ -319,6 +319,10 @@ namespace Game.Tests
             Assert.True(UICharacterRemove.UIPopupConfirmation == null);
             PlayerNPC villager = TestHost.Find<PlayerNPC>(n => n.CurrentPlayer == companion && n.name.StartsWith("PlayerNPCVillage"));
             Assert.Equal("PrisonCells", villager.gameObject.scene.name);
+            // N lists where it waits.
+            GameHost.PressKey(KeyCode.N);
+            Assert.Equal("At a village", GameHost.Get<TextMeshProUGUI>(TestHost.Find<UICharacterInWorldAssignPlayer>(), "CharacterCampLocation").text);
+            GameHost.PressKey(KeyCode.N);
 
             // Back with the party, clicked above the door tile's gates; it can be left again.
             GameHost.Wait(2.5f);

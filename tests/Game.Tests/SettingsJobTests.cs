@@ -225,6 +225,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InGameTheLanguageRowIsFadedAndLocked()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.O);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "SettingsButton" && b.isActiveAndEnabled)));
+            Assert.True(Category(SettingsManager.SettingCategory.Language));
+
+            UILanguageSelection language = TestHost.Find<UILanguageSelection>(l => l.isActiveAndEnabled);
+            Assert.Equal((0.25f, false), (language.GetComponent<CanvasGroup>().alpha, GameHost.Click(language.next)));
+            Assert.Equal("English", LocalizationManager.CurrentLanguage);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void ClosingTheSettingsWithALanguagePendingAsksAndSaveWritesIt()
         {
             OpenSettings(SettingsManager.SettingCategory.Language);
