@@ -724,16 +724,12 @@ public static partial class GameHost
         var tabs = Ui("Tabs", windowsMain.transform);
         Place(tabs, 0, 400); // a row along the window's top
         var tooltip = TooltipPrefab();
-        // [UIMainWindow.SetMainCanvasVisibility: closing the window calls its canvas's UICanvasCallBack] which hands the
-        // close on to each panel's own callback, as the inspector wires it
-        var closed = windowsMain.gameObject.AddComponent<UICanvasCallBack>();
         foreach (var key in new[] { "inventory", "skills", "spells", "journal", "crafting", "questLog" })
         {
             var panel = Ui(char.ToUpper(key[0]) + key.Substring(1), windowsMain.transform);
             panel.SetActive(false);
             Set(window, key, panel);
             Set(window, key + "Canvas", panel.AddComponent<Canvas>());
-            PlayerLoop.AddPersistentListener(closed.CanvasIsDisabled, CanvasCallBack(panel.transform), nameof(UICanvasCallBack.OnCanvasDisabled));
             panel.AddComponent<GraphicRaycaster>(); // its own canvas takes the pointer
             var tab = Ui(panel.name, tabs.transform);
             Place(tab, -250 + 100 * tabs.transform.childCount, 0);
@@ -793,6 +789,10 @@ public static partial class GameHost
         Set(skills, "RectTransform", list.GetComponent<RectTransform>());
         shown.CanvasIsEnabled.AddListener(skills.EnableCanvas);
         shown.CanvasIsDisabled.AddListener(skills.DisableCanvas);
+        // [UIMainWindow.SetMainCanvasVisibility: closing the window calls its canvas's UICanvasCallBack] closing the window
+        // reaches the lists as the panel's own hiding does
+        var closed = CanvasCallBack(panel.parent);
+        closed.CanvasIsDisabled.AddListener(skills.DisableCanvas);
         var title = PlayerLoop.CreatePrefab("SkillTitle");
         title.AddComponent<RectTransform>();
         Localized("Title", title.transform).text = "Skills";
@@ -801,6 +801,7 @@ public static partial class GameHost
         Set(skills, "spacer", PlayerLoop.CreatePrefab("Spacer"));
         Set(skills, "skillCategoryTitle", SkillCategory(SkillTooltipPrefab()));
         var traits = BuildSkillTraits(list, shown);
+        closed.CanvasIsDisabled.AddListener(traits.DisableCanvas);
         var reset = list.AddComponent<UIResetSkills>();
         Set(reset, "uICreateSkills", skills);
         Set(reset, "uICreateTraits", traits);
@@ -1600,6 +1601,14 @@ public static partial class GameHost
             var category = toggle.gameObject.AddComponent<UICraftingCategory>();
             category.craftingToolRequirement = station;
             Set(category, "isRepair", station == ResourcesEnum.CraftingToolRequirement.Repair);
+            if (station != ResourcesEnum.CraftingToolRequirement.Repair && station != ResourcesEnum.CraftingToolRequirement.Enchanting)
+            {
+                // [EventTrigger, on the recipe list's tabs as the inspector wires it: their click sets the recipe mode,
+                // UICraftingManager.TriggerCraftingManualRecipeChangeEvent; UICraftingRecipeTabs.SetDefaultToggle sends it too]
+                var click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+                PlayerLoop.AddPersistentListener(click.callback, manager, nameof(UICraftingManager.TriggerCraftingManualRecipeChangeEvent));
+                toggle.gameObject.AddComponent<EventTrigger>().triggers.Add(click);
+            }
             if (station == ResourcesEnum.CraftingToolRequirement.Repair) Set(toggle.gameObject.AddComponent<UIRepairCrafting>(), "uICraftingResultSlot", resultSlots);
             if (station != ResourcesEnum.CraftingToolRequirement.Enchanting) continue;
             Set(toggle.gameObject.AddComponent<UIEnchantCrafting>(), "uICraftingResultSlot", resultSlots);

@@ -493,13 +493,14 @@ public static partial class GameHost
         }
     }
 
-    // The picker's saved colour: the colour picked last, shown by a preset's click [UICharacterColorPickerSaveColor: its
-    // first child image's colour into that image], the Save button that copies it into the saved swatch
-    // [UICharacterColorPickerAssignColor], and the saved swatch, a preset of its own [UICharacterColorPicker: a click sets
-    // the picker to its image's colour at the time].
+    // The picker's saved colour: the colour the picker shows [CUIColorPicker's result image], which a preset's click writes
+    // too [UICharacterColorPickerSaveColor: its first child image's colour into that image], the Save button that copies
+    // it into the saved swatch [UICharacterColorPickerAssignColor], and the saved swatch, a preset of its own
+    // [UICharacterColorPicker: a click sets the picker to its image's colour at the time].
     static void BuildColorPresets(CUIColorPicker colorPicker)
     {
         var picked = Add<Image>("Picked", colorPicker.transform);
+        Set(colorPicker, "result", picked);
         var saved = Ui("Saved", colorPicker.transform);
         saved.AddComponent<Button>();
         var savedColor = Add<Image>("Color", saved.transform);

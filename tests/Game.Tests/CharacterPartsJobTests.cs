@@ -294,6 +294,9 @@ namespace Game.Tests
 
             Assert.True(Click("Saved"));
             Assert.Equal(orange, Hair());
+            // Save keeps the colour the picker shows, the saved swatch's orange.
+            Assert.True(Click("Save") && Click("Color0") && Click("Saved"));
+            Assert.Equal(orange, Hair());
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

@@ -271,6 +271,25 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void AfterTheManualTabAClickOnTheAllTabBringsBackTheRecipeListWhosePlankIsCrafted()
+        {
+            TestHost.Carry("Wood", 5);
+            TestHost.Carry("Rock", 2);
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+            UICraftingRecipeTabs.Instance.customCrafting.isOn = true;
+            GameHost.RunUntil(() => false, 3);
+
+            LeftClick(UICraftingRecipeTabs.Instance.reset.gameObject);
+            Assert.False(UIManualCrafting.IsOneOfManualRecipeMode);
+            Select("Plank");
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+            Assert.Equal(1, Count(hero, "Plank"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // The manual tab, open with the items dropped in its slots one after the other.
         static void InManualSlots(params string[] items)
         {

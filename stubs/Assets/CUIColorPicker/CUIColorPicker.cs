@@ -1,7 +1,8 @@
 // Stand-in for the CUIColorPicker asset: the colour picker panel of the character customization.
-// The picking widgets are not drawn; the picker holds the chosen colour and the swatch it serves,
-// which reads Color each frame while the picker is shown.
+// The picking widgets are not drawn; the picker holds the chosen colour, shows it in its result image,
+// and the swatch it serves, which reads Color each frame while the picker is shown.
 using UnityEngine;
+using UnityEngine.UI;
 
 public class CUIColorPicker : MonoBehaviour
 {
@@ -11,9 +12,17 @@ public class CUIColorPicker : MonoBehaviour
     /// <summary>The swatch (a UICharacterColorCustomization) that the picker currently edits.</summary>
     public MonoBehaviour UICharacterColorCustomization;
 
+    /// <summary>The image that shows the colour the picker holds.</summary>
+    [SerializeField]
+    private Image result;
+
     public Color Color
     {
         get => color;
-        set => color = value;
+        set
+        {
+            color = value;
+            result.color = value;
+        }
     }
 }
