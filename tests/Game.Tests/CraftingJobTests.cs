@@ -281,6 +281,7 @@ namespace Game.Tests
             UICraftingRecipeTabs.Instance.customCrafting.isOn = true;
             GameHost.RunUntil(() => false, 3);
 
+            // A click on the "all" tab of the recipe list leaves the manual mode: the plank's recipe is picked and crafted.
             LeftClick(UICraftingRecipeTabs.Instance.reset.gameObject);
             Assert.False(UIManualCrafting.IsOneOfManualRecipeMode);
             Select("Plank");
