@@ -789,6 +789,10 @@ public static partial class GameHost
         Set(skills, "RectTransform", list.GetComponent<RectTransform>());
         shown.CanvasIsEnabled.AddListener(skills.EnableCanvas);
         shown.CanvasIsDisabled.AddListener(skills.DisableCanvas);
+        // [UIMainWindow.SetMainCanvasVisibility: closing the window calls its canvas's UICanvasCallBack] closing the window
+        // reaches the lists as the panel's own hiding does
+        var closed = CanvasCallBack(panel.parent);
+        closed.CanvasIsDisabled.AddListener(skills.DisableCanvas);
         var title = PlayerLoop.CreatePrefab("SkillTitle");
         title.AddComponent<RectTransform>();
         Localized("Title", title.transform).text = "Skills";
@@ -797,6 +801,7 @@ public static partial class GameHost
         Set(skills, "spacer", PlayerLoop.CreatePrefab("Spacer"));
         Set(skills, "skillCategoryTitle", SkillCategory(SkillTooltipPrefab()));
         var traits = BuildSkillTraits(list, shown);
+        closed.CanvasIsDisabled.AddListener(traits.DisableCanvas);
         var reset = list.AddComponent<UIResetSkills>();
         Set(reset, "uICreateSkills", skills);
         Set(reset, "uICreateTraits", traits);
@@ -1603,6 +1608,14 @@ public static partial class GameHost
             var category = toggle.gameObject.AddComponent<UICraftingCategory>();
             category.craftingToolRequirement = station;
             Set(category, "isRepair", station == ResourcesEnum.CraftingToolRequirement.Repair);
+            if (station != ResourcesEnum.CraftingToolRequirement.Repair && station != ResourcesEnum.CraftingToolRequirement.Enchanting)
+            {
+                // [EventTrigger, on the recipe list's tabs as the inspector wires it: their click sets the recipe mode,
+                // UICraftingManager.TriggerCraftingManualRecipeChangeEvent; UICraftingRecipeTabs.SetDefaultToggle sends it too]
+                var click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+                PlayerLoop.AddPersistentListener(click.callback, manager, nameof(UICraftingManager.TriggerCraftingManualRecipeChangeEvent));
+                toggle.gameObject.AddComponent<EventTrigger>().triggers.Add(click);
+            }
             if (station == ResourcesEnum.CraftingToolRequirement.Repair) Set(toggle.gameObject.AddComponent<UIRepairCrafting>(), "uICraftingResultSlot", resultSlots);
             if (station != ResourcesEnum.CraftingToolRequirement.Enchanting) continue;
             Set(toggle.gameObject.AddComponent<UIEnchantCrafting>(), "uICraftingResultSlot", resultSlots);

@@ -331,10 +331,15 @@ public static partial class GameHost
         return keys.gameObject;
     }
 
-    // [UILanguageSelection] the language picker, showing each language's own name.
+    // [UILanguageSelection] the language picker, showing each language's own name; [UISettingsLanguage: outside the main
+    // menu its CanvasGroup fades and locks the row and its overlay covers it] the row's lock.
     static GameObject BuildLanguageSettings(Transform settings)
     {
-        return Picker<UILanguageSelection>("Language", settings).gameObject;
+        var row = Picker<UILanguageSelection>("Language", settings).gameObject;
+        var language = row.AddComponent<UISettingsLanguage>();
+        Set(language, "languageCanvas", row.GetComponent<CanvasGroup>());
+        Set(language, "languageOverlayPanel", Ui("Overlay", row.transform));
+        return row;
     }
 
     // The New Game+ prop [UISettingsNewGamePlus: shown, with its collider on, only when the last save
@@ -488,13 +493,14 @@ public static partial class GameHost
         }
     }
 
-    // The picker's saved colour: the colour picked last, shown by a preset's click [UICharacterColorPickerSaveColor: its
-    // first child image's colour into that image], the Save button that copies it into the saved swatch
-    // [UICharacterColorPickerAssignColor], and the saved swatch, a preset of its own [UICharacterColorPicker: a click sets
-    // the picker to its image's colour at the time].
+    // The picker's saved colour: the colour the picker shows [CUIColorPicker's result image], which a preset's click writes
+    // too [UICharacterColorPickerSaveColor: its first child image's colour into that image], the Save button that copies
+    // it into the saved swatch [UICharacterColorPickerAssignColor], and the saved swatch, a preset of its own
+    // [UICharacterColorPicker: a click sets the picker to its image's colour at the time].
     static void BuildColorPresets(CUIColorPicker colorPicker)
     {
         var picked = Add<Image>("Picked", colorPicker.transform);
+        Set(colorPicker, "result", picked);
         var saved = Ui("Saved", colorPicker.transform);
         saved.AddComponent<Button>();
         var savedColor = Add<Image>("Color", saved.transform);
