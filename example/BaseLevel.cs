@@ -1129,7 +1129,8 @@ public static partial class GameHost
             Set(tutorials, field, Ui(field, window.transform).GetComponent<RectTransform>());
         }
         // [the game triggers the others: UICharacterInGamePosition, UICharacterWeaponUpdate, PlayerUseWeapon, UISpellRuneBehavior,
-        // TriggerLootGrabTutorial, the world map; PlayerDeath: the portrait's DisplayTutorial, CharacterInGamePrefab]
+        // TriggerLootGrabTutorial; WorldMap: a level's tutorial volume, dropped once the map has been opened (TutorialManager.
+        // AddTutorialSilentlyIfAlreadyKnown); PlayerDeath: the portrait's DisplayTutorial, CharacterInGamePrefab]
         TutorialSections(null, TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus,
             TutorialManager.TutorialSection.CharacterMovePosition, TutorialManager.TutorialSection.QuickArrowButton,
             TutorialManager.TutorialSection.HarvestingResources, TutorialManager.TutorialSection.MemorizeSpellButton,
