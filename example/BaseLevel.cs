@@ -309,11 +309,13 @@ public static partial class GameHost
     // AssetsManager holds (category "Traits"); [ClassesManager, SkillsManager, SpellsManager] the classes
     // the creator offers [UICharacterPointsManager, UICharacterSelectProfession] and the skills and spells
     // a new character gets [PlayerManager.CreateCharacter]; [ResourceManager.Start] one item database row
-    // per item class; [PlayerManager.CreateCharacter] InventoryManager takes the starting gear.
+    // per item class; [PlayerManager.CreateCharacter] InventoryManager takes the starting gear; [SerializationManager:
+    // a saved live creature that no object holds, DebugMethods.InstantiateCreature] a creature's prefab by its type's name.
     static void BuildGameDataManagers()
     {
         var assets = Add<AssetsManager>("AssetsManager");
         assets.myTextAssets.Add(new AssetsManager.TextAssets { category = nameof(Traits), textAsset = Resources.Load<TextAsset>("Traits") });
+        assets.myCreaturesAssets.AddRange(Resources.LoadAll<CreaturesSO>("Creatures").Select(c => CreaturePrefab(c.myItem.creatureType.ToString())));
         BuildMeshItems(assets);
         Add<TraitsManager>("TraitsManager");
         Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));

@@ -206,6 +206,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASpiderAliveInTheQuickSaveIsBackAfterF9()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(12, 0, 3));
+            Vector3 at = spider.transform.position;
+            GameHost.PressKey(KeyCode.F5);
+            Assert.Contains("Game saved.", TestHost.Messages());
+
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+
+            CreatureHP loaded = TestHost.Find<CreatureHP>();
+            Assert.Equal(("Spider", at), (loaded.name, loaded.transform.position));
+            Assert.Equal("PrisonCells", loaded.gameObject.scene.name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void ASlotOfTheLoadListAndResumeOnTheMenuReloadASave()
         {
             Assert.True(GameHost.NewGame("Maelis"));
