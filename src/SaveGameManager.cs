@@ -432,8 +432,7 @@ public class SaveGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Copies a header with fresh play time and timestamp. The boss list is assigned by reference,
-    /// so changes through the copy also reach the source entry.
+    /// Copies a header with fresh play time and timestamp.
     /// </summary>
     private SaveGameStats DuplicateSaveGameStatesForNG(SaveGameStats saveGameStats, bool isForNGPlus)
     {
@@ -458,7 +457,7 @@ public class SaveGameManager : MonoBehaviour
         saveGameStats1.levels = isForNGPlus == true ? new List<int>() { saveGameStats.levels[0] } : saveGameStats.levels.ToList();
         saveGameStats1.pictureName = saveGameStats.pictureName;
         saveGameStats1.currentNewGamePlusValue = saveGameStats.currentNewGamePlusValue;
-        saveGameStats1.currentBossKilledInNewGamePlus = saveGameStats.currentBossKilledInNewGamePlus;
+        saveGameStats1.currentBossKilledInNewGamePlus = saveGameStats.currentBossKilledInNewGamePlus.ToList();
         saveGameStats1.currentVersion = saveGameStats.currentVersion;
         saveGameStats1.isNewGamePlusReadyToStart = isForNGPlus;
 

@@ -386,7 +386,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheEndOfTheGamePlaysTheOutroThenReturnsToTheMenuWithANewGamePlusSave()
+        public void TheEndOfTheGamePlaysTheOutroThenReturnsToTheMenuWithANewGamePlusSaveAndTheStartSaveKeepsItsBoss()
         {
             Assert.True(GameHost.NewGame("Maelis"));
 
@@ -399,6 +399,15 @@ namespace Game.Tests
             SaveGameManager.SaveGameStats plus = SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav");
             Assert.True(plus.isNewGamePlusReadyToStart);
             Assert.Equal(1, plus.currentNewGamePlusValue);
+
+            // The start save, from before the boss, loaded from the menu's list: its cycle's boss is alive, the way past the
+            // arena stays closed.
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.Options);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Load")));
+            Assert.True(GameHost.Click(ButtonOf<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled)));
+            Assert.True(GameHost.WaitForLevel());
+            GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, new Vector3(12, 0, 3), 1);
+            Assert.False(TestHost.Find<NewGameTrigger>().gameObjectsToActivate.Single().activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
