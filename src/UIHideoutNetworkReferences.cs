@@ -74,7 +74,7 @@ public class UIHideoutNetworkReferences : MonoBehaviour
 			var _hideoutRef = _hideout.GetComponentInChildren<UIHideoutLocationReferences>();
 
 			_hideoutRef.hideoutGUID = hideoutProperties[i].guid;
-			_hideoutRef.SetHideoutSprite(hideoutProperties[i].isDiscovered);
+			_hideoutRef.SetHideoutSprite(HideoutManager.Instance.ReturnIfHideoutAlreadyActivated(hideoutProperties[i].guid));
 			_hideout.GetComponentInChildren<TextMeshProUGUI>().text = I2.Loc.LocalizationManager.GetTranslation("Areas/" + hideoutProperties[i].hideoutName);
 
 			hideouts.Add(_hideout);

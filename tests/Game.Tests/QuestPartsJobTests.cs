@@ -119,7 +119,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AHideoutFoundIsListedAsFound()
+        public void AHideoutFoundIsListedAsFoundAlsoAfterAQuickLoad()
         {
             Assert.True(GameHost.NewGame("Maelis"));
             BankHideout door = GameHost.BuildHideoutDoor(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells), new Vector3(4.5f, 0, 3), "HideoutPrisonCells01", new Vector3(6, 0, 3), new Vector3(3, 0, 3));
@@ -131,6 +131,14 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => HideoutManager.Instance.ReturnIfHideoutAlreadyActivated("HideoutPrisonCells01"), 2000));
             GameHost.PressKey(KeyCode.B);
 
+            Assert.Equal(new[] { "The Castle", "The cells' hideout (found)" }, HideoutList());
+
+            // Quick-saved and loaded, the list built anew reads the loaded hideout found at its first opening.
+            GameHost.PressKey(KeyCode.B);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            GameHost.PressKey(KeyCode.B);
             Assert.Equal(new[] { "The Castle", "The cells' hideout (found)" }, HideoutList());
             Assert.Empty(PlayerLoop.Exceptions);
         }
