@@ -58,6 +58,12 @@ public class WorldMapManager : MonoBehaviour
         /// </summary>
         [ProtoMember(8)]
         public int currentMapGroupInt;
+
+        /// <summary>
+        /// The tile's secret has been found: a load does not hide it again.
+        /// </summary>
+        [ProtoMember(9)]
+        public bool isSecretFound;
     }
 
     /// <summary>
@@ -104,7 +110,7 @@ public class WorldMapManager : MonoBehaviour
     /// <summary>
     /// Builds the map tiles from the level data. Without isReloading the map starts over, every
     /// tile unvisited; with it the tiles just read from a save are kept as they are and only the
-    /// tiles the save lacks are added. The secret tiles of the level data are hidden again.
+    /// tiles the save lacks are added. The secret tiles of the level data not found yet are hidden.
     /// </summary>
     public void UpdateTilesFromSO(bool isReloading)
     {
@@ -121,7 +127,7 @@ public class WorldMapManager : MonoBehaviour
             {
                 foreach (TileManagerSO.TileProperties tile in level.myTileProperties)
                 {
-                    if (tile.isTileSecret)
+                    if (tile.isTileSecret && !(visitedTilesAttributes.TryGetValue(tile.tilePositionInWorld, out VisitedTilesAttributes saved) && saved.isSecretFound))
                     {
                         SecretTiles.Add(tile.tilePositionInWorld);
                     }
@@ -273,12 +279,17 @@ public class WorldMapManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The secret of the tile is found: it can be revealed, and it and its neighbours get their
-    /// sprite names again with the new opening; those already on the map are redrawn.
+    /// The secret of the tile is found: it can be revealed, after a load too, and it and its
+    /// neighbours get their sprite names again with the new opening; those already on the map are
+    /// redrawn.
     /// </summary>
     public void UpdateSpriteTileNameSecret(Vector3Int tilePosition)
     {
         SecretTiles.Remove(tilePosition);
+        if (visitedTilesAttributes.TryGetValue(tilePosition, out VisitedTilesAttributes attributes))
+        {
+            attributes.isSecretFound = true;
+        }
         UpdateSpriteNamesAround(tilePosition, true);
     }
 

@@ -34,7 +34,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASecretDoorOpenedByItsLeverShowsItsTileOnTheMapAndCountsTheSecret()
+        public void ASecretDoorOpenedByItsLeverShowsItsTileOnTheMapAfterALoadTooAndCountsTheSecret()
         {
             Assert.True(GameHost.NewGame("Maelis"));
             Lever lever = GameHost.BuildSecretDoor(new Vector3(4.5f, 1, 4), new[] { new Vector3(0, 0, 3) });
@@ -49,6 +49,10 @@ namespace Game.Tests
             Assert.True(PuzzleQuestJobTests.IsOpen("DoorSecret"));
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret10"));
+            // Found, quick-saved and loaded: the level data's secret tile stays found.
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
             WorldJobTests.Step(KeyCode.S);
             Assert.True(WorldJobTests.Visited(0, 0, 3));
             Assert.Empty(PlayerLoop.Exceptions);
