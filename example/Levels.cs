@@ -2059,18 +2059,18 @@ public static partial class GameHost
         return BuildLever(leverPosition, platform, level);
     }
 
-    /// <summary>A mine cart on its track, heading along -x from start [MovableCartTrack, keyed by its id: StartMineCart
+    /// <summary>A mine cart on its track, heading along -x from start [MovableCartTrack, keyed by its fixed id: StartMineCart
     /// (its lever's ItemActivation event, as the scene wires it) plays, after moveDelayOnLoad, the clip of its next
     /// direction on its animated cart (the clips' curves move the cart a tile), then moves its root where the clip ended,
     /// saved with MovingItemManager; MovableTrackDirection, the track's triggers, tell the MineCart-tagged collider on the
     /// animated cart its next move as it enters them]: a straight piece, a junction [MovableTrackManager: only the branch
     /// chosen, its right one, keeps its trigger], a straight piece past the turn and the stop after it [shoulStopCart: the
-    /// cart stops at the end of the clip that reaches it, before moving its root]; its blank sound and the lever
+    /// cart stops at the end of the clip that reaches it, once its root is moved]; its blank sound and the lever
     /// the player clicks. Returns the lever.</summary>
     public static Lever BuildMineCart(Vector3 start, Vector3 leverPosition, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var root = LevelRoot(level);
-        var go = LevelObject("MineCart", root, start);
+        var go = LevelObject("MineCart", root, start, "MineCart");
         go.AddComponent<Rigidbody>().isKinematic = true;
         var cart = go.AddComponent<MovableCartTrack>();
         cart.MyNextTrackDirection = MovableCartTrack.TrackDirection.Straight;

@@ -291,7 +291,7 @@ public class MovableCartTrack : MonoBehaviour
     }
 
     /// <summary>
-    /// One clip per recursion: play it, then either stop or commit the offset and start the next
+    /// One clip per recursion: play it and commit the offset, then either stop or start the next
     /// tracker with whatever direction the latest trigger set.
     /// </summary>
     private IEnumerator CartTracker()
@@ -306,6 +306,10 @@ public class MovableCartTrack : MonoBehaviour
         }
 
         yield return StartCoroutine(MoveCart(nextClip));
+
+        // The offset is baked into the root only after the clip finishes, then the animated child
+        // is reset to zero; this order keeps the cart from jumping back.
+        SetCartPosition(nextClip);
 
         if (ShouldStopCart)
         {
@@ -336,10 +340,6 @@ public class MovableCartTrack : MonoBehaviour
 
             yield break;
         }
-
-        // The offset is baked into the root only after the clip finishes, then the animated child
-        // is reset to zero; this order keeps the cart from jumping back.
-        SetCartPosition(nextClip);
 
         StartCoroutine(CartTracker());
     }

@@ -241,9 +241,9 @@ namespace Game.Tests
         }
 
         // The cart rolls along its track from its lever's pull, takes its junction's right branch and stops at the end of
-        // the track, where its saved state holds it.
+        // the track, where its saved state holds it: quick-saved and loaded, the level's cart stands there.
         [Fact]
-        public void ALeverSendsTheMineCartAlongItsTrackThroughTheJunctionsBranch()
+        public void ALeverSendsTheMineCartAlongItsTrackThroughTheJunctionsBranchAndALoadFindsItWhereItStopped()
         {
             Lever lever = GameHost.BuildMineCart(new Vector3(15, 0, 9), new Vector3(4.5f, 1, 3));
             MovableCartTrack cart = UnityEngine.Object.FindAnyObjectByType<MovableCartTrack>();
@@ -254,10 +254,24 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => cart.transform.position == new Vector3(12, 0, 9)));
             Assert.True(GameHost.RunUntil(() => !saved().isActivated));
 
-            Assert.Equal((new Vector3(6, 0, 12), 90f), (cart.transform.position, Mathf.Round(cart.transform.eulerAngles.y)));
-            Assert.InRange(Vector3.Distance(new Vector3(6, 0, 15), cart.GetComponentInChildren<Animation>().transform.position), 0, 0.01f);
+            StoppedAtTheTracksEnd(cart);
+            Assert.Equal(cart.transform.position, cart.GetComponentInChildren<Animation>().transform.position);
             Assert.Equal(cart.transform.position, saved().position);
+
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            GameHost.BuildMineCart(new Vector3(15, 0, 9), new Vector3(4.5f, 1, 3));
+            cart = UnityEngine.Object.FindAnyObjectByType<MovableCartTrack>();
+            GameHost.Wait(0.5f);
+            StoppedAtTheTracksEnd(cart);
             Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        static void StoppedAtTheTracksEnd(MovableCartTrack cart)
+        {
+            Assert.InRange(Vector3.Distance(new Vector3(6, 0, 15), cart.transform.position), 0, 0.01f);
+            Assert.Equal(90f, Mathf.Round(cart.transform.eulerAngles.y));
         }
 
         // ---- teleports ----
