@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -245,6 +246,30 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
             Assert.Contains("PrisonCells", TestHost.LoadedScenes());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Fails: the first load after a start finds no UICraftingManualSlots.Instance (SaveGameManager.cs:1220), its window
+        // asleep until a level; see the report of issue 54, point 1.
+        [Fact(Skip = "issue 54 point 1: the first load after a start loses the records after the crafting slots")]
+        public void AQuestActiveInASaveIsActiveWhenResumedAfterARestart()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            PuzzleQuestJobTests.Answer(PuzzleQuestJobTests.TalkToJoymanda(), "I will find it.");
+            Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
+            // Saves are ordered by the second of the wall clock they were played at: the player plays on.
+            System.Threading.Thread.Sleep(1100);
+            GameHost.PressKey(KeyCode.F5);
+
+            TestHost.Restart();
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.ResumeGame);
+            Assert.True(GameHost.WaitForLevel());
+
+            // The dialogue records, loaded after the crafting slots, hold her quest active and its torch once.
+            Assert.Equal(QuestState.Active, QuestLog.GetQuestState("FindTheKey"));
+            GameHost.PressKey(KeyCode.I);
+            Assert.Equal(new[] { "Torch" }, ItemJobTests.Slots("Quests").GetComponentsInChildren<DragHandler>().Select(d => d.name));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

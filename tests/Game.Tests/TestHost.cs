@@ -21,20 +21,22 @@ namespace Game.Tests
         // folder, emptied at each Reset.
         static readonly string s_Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-        /// <summary>Destroys every object, resets time and input, and empties the persistent-data folder.</summary>
-        public static string Reset()
+        /// <summary>Destroys every object, resets time and input, and empties the persistent-data folder (unless the
+        /// saves are kept, as for a restart).</summary>
+        public static string Reset(bool keepSaves = false)
         {
             PlayerLoop.Reset();
             // Statics the game keeps for the whole run: a fresh start has no characters yet, no save loaded and the
-            // console closed, no crafting station entered yet and nothing on the cursor.
+            // console closed, no crafting station entered yet, no crafting slots awake and nothing on the cursor.
             PlayerManager.AreCharactersCreated = false;
             PlayerCraftingLocation.instance = null;
+            UICraftingManualSlots.Instance = null;
             SaveGameManager.CurrentSaveGameStats.Clear();
             SaveGameManager.CurrentSaveGameName = string.Empty;
             ConsoleCommandUI.IsConsoleCommandOpened = false;
             DragHandler.ResourcesInstanceItemDragged = null;
             DragHandler.ItemDraggedToSave = null;
-            if (Directory.Exists(s_Folder))
+            if (!keepSaves && Directory.Exists(s_Folder))
             {
                 Directory.Delete(s_Folder, true);
             }
@@ -51,6 +53,13 @@ namespace Game.Tests
             File.WriteAllText(Path.Combine(folder, "cinematicIntro.set"), "");
             Assert.True(GameHost.Boot(folder, 20000));
             return folder;
+        }
+
+        /// <summary>The game quits and starts again on the same folder: a fresh engine and statics (Reset), the saves
+        /// kept, booted to the main menu.</summary>
+        public static void Restart()
+        {
+            Assert.True(GameHost.Boot(Reset(true), 20000));
         }
 
         /// <summary>From the main menu, a new game through the creator for Maelis (a Ranger); once PrisonCells is
