@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -206,6 +207,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASpiderAliveInTheQuickSaveIsBackAfterF9()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(12, 0, 3));
+            Vector3 at = spider.transform.position;
+            GameHost.PressKey(KeyCode.F5);
+            Assert.Contains("Game saved.", TestHost.Messages());
+
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+
+            CreatureHP loaded = TestHost.Find<CreatureHP>();
+            Assert.Equal(("Spider", at), (loaded.name, loaded.transform.position));
+            Assert.Equal("PrisonCells", loaded.gameObject.scene.name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void ASlotOfTheLoadListAndResumeOnTheMenuReloadASave()
         {
             Assert.True(GameHost.NewGame("Maelis"));
@@ -227,6 +246,30 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
             Assert.Contains("PrisonCells", TestHost.LoadedScenes());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Fails: the first load after a start finds no UICraftingManualSlots.Instance (SaveGameManager.cs:1220), its window
+        // asleep until a level; see the report of issue 54, point 1.
+        [Fact(Skip = "issue 54 point 1: the first load after a start loses the records after the crafting slots")]
+        public void AQuestActiveInASaveIsActiveWhenResumedAfterARestart()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("FindTheKey") == QuestState.Offered, 300));
+            PuzzleQuestJobTests.Answer(PuzzleQuestJobTests.TalkToJoymanda(), "I will find it.");
+            Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
+            // Saves are ordered by the second of the wall clock they were played at: the player plays on.
+            System.Threading.Thread.Sleep(1100);
+            GameHost.PressKey(KeyCode.F5);
+
+            TestHost.Restart();
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.ResumeGame);
+            Assert.True(GameHost.WaitForLevel());
+
+            // The dialogue records, loaded after the crafting slots, hold her quest active and its torch once.
+            Assert.Equal(QuestState.Active, QuestLog.GetQuestState("FindTheKey"));
+            GameHost.PressKey(KeyCode.I);
+            Assert.Equal(new[] { "Torch" }, ItemJobTests.Slots("Quests").GetComponentsInChildren<DragHandler>().Select(d => d.name));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -368,7 +411,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheEndOfTheGamePlaysTheOutroThenReturnsToTheMenuWithANewGamePlusSave()
+        public void TheEndOfTheGamePlaysTheOutroThenReturnsToTheMenuWithANewGamePlusSaveAndTheStartSaveKeepsItsBoss()
         {
             Assert.True(GameHost.NewGame("Maelis"));
 
@@ -381,6 +424,15 @@ namespace Game.Tests
             SaveGameManager.SaveGameStats plus = SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav");
             Assert.True(plus.isNewGamePlusReadyToStart);
             Assert.Equal(1, plus.currentNewGamePlusValue);
+
+            // The start save, from before the boss, loaded from the menu's list: its cycle's boss is alive, the way past the
+            // arena stays closed.
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.Options);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Load")));
+            Assert.True(GameHost.Click(ButtonOf<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled)));
+            Assert.True(GameHost.WaitForLevel());
+            GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, new Vector3(12, 0, 3), 1);
+            Assert.False(TestHost.Find<NewGameTrigger>().gameObjectsToActivate.Single().activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
