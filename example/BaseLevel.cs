@@ -784,7 +784,9 @@ public static partial class GameHost
         var panel = MainWindowPanel("Skills");
         var shown = CanvasCallBack(panel);
         var list = Ui("SkillList", panel);
-        Place(list, -200, 0); // the lists on the panel's left, their entries at its middle
+        Place(list, -200, 0); // on the panel's left, its title, then each category's title above its entries, then the traits
+        ((RectTransform)list.transform).sizeDelta = new Vector2(300, 1000);
+        list.AddComponent<VerticalLayoutGroup>();
         var skills = list.AddComponent<UICreateSkills>();
         Set(skills, "RectTransform", list.GetComponent<RectTransform>());
         shown.CanvasIsEnabled.AddListener(skills.EnableCanvas);
@@ -792,7 +794,6 @@ public static partial class GameHost
         var title = PlayerLoop.CreatePrefab("SkillTitle");
         title.AddComponent<RectTransform>();
         Localized("Title", title.transform).text = "Skills";
-        Place(title, 0, 300);
         Set(skills, "skillTitle", title);
         Set(skills, "spacer", PlayerLoop.CreatePrefab("Spacer"));
         Set(skills, "skillCategoryTitle", SkillCategory(SkillTooltipPrefab()));
@@ -832,7 +833,6 @@ public static partial class GameHost
     {
         var title = BookCategory<UIToggleSkillCategory, UISetCategorySkill>("SkillCategory", "skillTemplate", SkillEntry(null, skillTooltip));
         title.AddComponent<RectTransform>();
-        Place(title, 0, 150); // above the entries
         var toggle = title.GetComponent<UIToggleSkillCategory>();
         var cost = Localized("Cost", title.transform);
         cost.text = "SkillCost";
@@ -844,6 +844,8 @@ public static partial class GameHost
         Set(help, "myPanel", UIPanelType.PanelType.Skills);
         var list = Get<GameObject>(toggle, "toggleCategory");
         list.AddComponent<RectTransform>();
+        list.AddComponent<VerticalLayoutGroup>();
+        list.AddComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
         Set(list.GetComponent<UISetCategorySkill>(), "availableSkill", SkillEntry(list.transform, skillTooltip));
         return title;
     }
@@ -906,13 +908,11 @@ public static partial class GameHost
         shown.CanvasIsDisabled.AddListener(traits.DisableCanvas);
         var title = PlayerLoop.CreatePrefab("TraitsTitle");
         title.AddComponent<RectTransform>();
-        Place(title, 400, 150); // on the panel's right
         var noTrait = Localized("NoTrait", title.transform);
         noTrait.text = "Traits/NoTrait";
         Set(title.AddComponent<UITraitTitle>(), "traitMessageNoTrait", noTrait.gameObject);
         var category = PlayerLoop.CreatePrefab("TraitsCategory");
         category.AddComponent<RectTransform>();
-        Place(category, 400, 50);
         Localized("Title", category.transform).text = "Traits";
         var toggle = category.AddComponent<UIToggleTraitCategory>();
         Set(toggle, "expandableButton", category.AddComponent<Button>());
@@ -920,7 +920,6 @@ public static partial class GameHost
         BlankArt(toggle);
         var traitList = PlayerLoop.CreatePrefab("TraitsList");
         traitList.AddComponent<RectTransform>();
-        Place(traitList, 400, -100);
         var rows = traitList.AddComponent<UISetCategoryTrait>();
         Set(rows, "positiveTraits", Ui("Traits", traitList.transform).transform);
         Set(rows, "negativeTraits", Ui("Afflictions", traitList.transform).transform);
@@ -1033,6 +1032,8 @@ public static partial class GameHost
         var panel = Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).journal;
         panel.SetActive(true);
         var chapters = Ui("Chapters", panel.transform).AddComponent<JournalAddChapter>();
+        Place(chapters.gameObject, -300, 300); // the chapters one below the other on the panel's left, each above its entries
+        chapters.gameObject.AddComponent<VerticalLayoutGroup>();
         var callBack = CanvasCallBack(panel.transform);
         callBack.CanvasIsEnabled.AddListener(chapters.OnCanvasEnabled);
         callBack.CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
@@ -1043,6 +1044,11 @@ public static partial class GameHost
         var index = chapter.AddComponent<JournalChapterIndex>();
         Set(index, "chapterTitle", Ui("Title", chapter.transform).AddComponent<TextMeshProUGUI>());
         var entries = Ui("Entries", chapter.transform).AddComponent<JournalAddEntry>();
+        foreach (var list in new[] { chapter, entries.gameObject })
+        {
+            list.AddComponent<VerticalLayoutGroup>();
+            list.AddComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+        }
         Set(index, "journalAddEntry", entries);
         var entry = Ui("EntryTemplate", panel.transform);
         entry.SetActive(false);
@@ -1052,6 +1058,7 @@ public static partial class GameHost
         // [JournalEntrySelection.OnPointerClick → JournalEntryDescription: the clicked entry's title and text] the entry's
         // page; [JournalEmptyPanel] the message shown in place of the chapters while the journal holds no entry
         var page = Ui("EntryPage", panel.transform).AddComponent<JournalEntryDescription>();
+        Place(page.gameObject, 300, 0); // on the panel's right
         Set(page, "entryTitle", Add<TextMeshProUGUI>("Title", page.transform));
         Set(page, "entryDescription", Add<TextMeshProUGUI>("Description", page.transform));
         callBack.CanvasIsEnabled.AddListener(page.OnCanvasEnable);
@@ -1147,6 +1154,10 @@ public static partial class GameHost
         // [UICharacterWeaponUpdate: a hand's damage in the colour of the weapon's durability, one a step of
         // PlayerFormulas.ItemDurability.warningPercent]
         colours.colorRangeDurabilityWarning = new[] { Color.red, Color.yellow, Color.white };
+        // [UIToolTipItemSet.ReturnValueComparison: an item card's difference with the item equipped, in the colour of a
+        // better value or of a worse one; UICharacterStats, UICharacterWeaponUpdate: a value a buff raises]
+        colours.colorTextIncreaseStat = Color.green;
+        colours.colorTextDecreaseStat = Color.red;
     }
 
     // [SettingsManager.ApplyQualitySettings: without it, it stops before VSync] the main camera's
@@ -1369,7 +1380,9 @@ public static partial class GameHost
         Set(rewards, "rewardTemplate", reward);
 
         window.questContainer = Ui("Quests", panel.transform).transform;
+        window.questContainer.gameObject.AddComponent<VerticalLayoutGroup>(); // the rows one below the other
         window.questTemplate = PlayerLoop.CreatePrefab("Quest");
+        window.questTemplate.AddComponent<RectTransform>();
         Add<TextMeshProUGUI>("Heading", window.questTemplate.transform);
         var select = window.questTemplate.AddComponent<QuestSetCurrent>();
         select.isDisplayQuest = true;
@@ -1517,6 +1530,8 @@ public static partial class GameHost
 
         var slotRow = new GameObject("Slots", typeof(RectTransform));
         slotRow.transform.SetParent(root, false);
+        Place(slotRow, -300, 300); // the slots side by side above the panel's middle
+        slotRow.AddComponent<HorizontalLayoutGroup>();
         var slots = slotRow.AddComponent<UICraftingSlots>();
         slotRow.AddComponent<UICraftingManualSlots>();
         var slotGroups = new List<CanvasGroup>();
@@ -1655,6 +1670,10 @@ public static partial class GameHost
         // (CraftingIconPrefab); the damaged items' copies become the repair tab's entries
         // (UICraftingTabManager.AddRepairItems)]
         var inventory = Ui("CraftingInventory", root).AddComponent<UICraftingPlayersInventory>();
+        Place(inventory.gameObject, -300, -100); // the cells in rows of six below the panel's middle
+        var cells = inventory.gameObject.AddComponent<GridLayoutGroup>();
+        cells.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        cells.constraintCount = 6;
         inventory.inventorySection = InventoryManager.InventorySection.Crafting;
         Set(inventory, "uICraftingTabManager", list);
         Set(inventory, "iconSlotInstance", CraftingIconPrefab());
@@ -1820,6 +1839,7 @@ public static partial class GameHost
         cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);
         var slot = Ui("Slot", cell.transform);
         slot.tag = Tag(TagsList.TagsLists.InventoryIconParent);
+        slot.AddComponent<Image>(); // what the pointer meets on an empty slot
         slot.AddComponent<Button>();
         slot.AddComponent<UIButtonPlayAudio>();
         return slot.AddComponent<Slot>();
@@ -1832,8 +1852,12 @@ public static partial class GameHost
     static void HandSlot(GameObject slot)
     {
         var weapon = slot.AddComponent<UICharacterWeaponUpdate>();
-        Set(weapon, "itemImage", Add<Image>("WeaponStat", slot.transform.parent));
-        Set(weapon, "weaponDmgText", Add<TextMeshProUGUI>("Damage", slot.transform.parent));
+        // The weapon's image and damage, drawn over the slot, take no pointer: hovering the slot hovers its icon
+        var image = Add<Image>("WeaponStat", slot.transform.parent);
+        var damage = Add<TextMeshProUGUI>("Damage", slot.transform.parent);
+        image.raycastTarget = damage.raycastTarget = false;
+        Set(weapon, "itemImage", image);
+        Set(weapon, "weaponDmgText", damage);
         Set(weapon, "iconWeaponParent", Ui("DmgRange", slot.transform.parent));
         var twoHands = Ui("TwoHands", slot.transform.parent);
         twoHands.SetActive(false);
@@ -1856,6 +1880,10 @@ public static partial class GameHost
     {
         var grid = Ui("BankSlots", Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).bank.transform);
         grid.SetActive(false);
+        Place(grid, -500, 300); // the slots in rows of six from the panel's top left, the hideout list on its right
+        var cells = grid.AddComponent<GridLayoutGroup>();
+        cells.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        cells.constraintCount = 6;
         var bank = grid.AddComponent<UIBankInventory>();
         bank.inventorySection = InventoryManager.InventorySection.Bank;
         Set(bank, "inventoryParentTag", Tag(TagsList.TagsLists.InventoryIconParent));
@@ -1879,6 +1907,8 @@ public static partial class GameHost
     static void BuildHideoutNetwork()
     {
         var list = Ui("HideoutList", MainWindowPanel("Bank")).AddComponent<UIHideoutInstantiate>();
+        Place(list.gameObject, 400, 300); // the groups one below the other, a group's header above its lines
+        list.gameObject.AddComponent<VerticalLayoutGroup>();
         var location = HideoutLine<UIHideoutLocationReferences>("HideoutLocation");
         // [UIHideoutLocationReferences.OnEnable looks its id up] an empty string, as Unity serializes it
         location.hideoutGUID = string.Empty;
@@ -1886,6 +1916,8 @@ public static partial class GameHost
         Set(header, "hideoutLocationInstance", location.gameObject);
         var group = PlayerLoop.CreatePrefab("HideoutNetworkGroup");
         group.AddComponent<RectTransform>();
+        group.AddComponent<VerticalLayoutGroup>();
+        group.AddComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
         Set(group.AddComponent<UIHideoutNetwork>(), "hideoutNetworkInstance", header.gameObject);
         Set(list, "hideoutNetworkGroupInstance", group);
         Set(Object.FindAnyObjectByType<HideoutManager>(), "uIHideoutInstantiate", list);

@@ -490,12 +490,25 @@ public static partial class GameHost
         {
             Set(puzzle, field, Ui(field, findWord.transform).AddComponent<TextMeshProUGUI>());
         }
-        Set(puzzle, "parentWord", Ui("Word", findWord.transform));
-        Set(puzzle, "parentLetter", Ui("Letters", findWord.transform));
+        // The word's slots in a row above the panel's labels, the letters in a row below it, each slot's letter in its
+        // slot (a letter moved keeps its place until its new slot lays it out)
+        foreach (var (field, name, y) in new[] { ("parentWord", "Word", 300), ("parentLetter", "Letters", 150) })
+        {
+            var slots = Ui(name, findWord.transform);
+            Place(slots, -400, y);
+            slots.AddComponent<HorizontalLayoutGroup>();
+            Set(puzzle, field, slots);
+        }
         var wordSlot = PlayerLoop.CreatePrefab("WordSlot");
+        wordSlot.AddComponent<RectTransform>();
+        wordSlot.AddComponent<Image>(); // the slot's button, under its letter
+        wordSlot.AddComponent<HorizontalLayoutGroup>();
         Ui("Letter", wordSlot.transform).AddComponent<TextMeshProUGUI>();
         Set(puzzle, "wordInstanceButton", wordSlot);
         var letterSlot = PlayerLoop.CreatePrefab("LetterSlot");
+        letterSlot.AddComponent<RectTransform>();
+        letterSlot.AddComponent<Image>();
+        letterSlot.AddComponent<HorizontalLayoutGroup>();
         var letter = Ui("Letter", letterSlot.transform);
         letter.AddComponent<TextMeshProUGUI>();
         letter.AddComponent<QuickSetLetterPosition>();
@@ -507,7 +520,10 @@ public static partial class GameHost
         var sudokuPanel = Ui("Sudoku", canvas.transform);
         sudokuPanel.SetActive(false);
         var grid = Ui("Grid", sudokuPanel.transform);
-        grid.AddComponent<GridLayoutGroup>().constraintCount = 4;
+        Place(grid, -150, 350); // the cells in rows of four from the screen's upper middle
+        var cells = grid.AddComponent<GridLayoutGroup>();
+        cells.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        cells.constraintCount = 4;
         var sudoku = grid.AddComponent<Sudoku>();
         sudoku.lerpTime = 0.05f;
         var cell = Ui("Cell", grid.transform);
@@ -979,7 +995,7 @@ public static partial class GameHost
         Set(controller, "questEvents", events);
         go.AddComponent<NPCReturnGroupCallbacks>().dialogueActor = actor;
         body.isPartOfQuestRecruitment = true;
-        Add<CapsuleCollider>("Usable", go.transform);
+        Add<CapsuleCollider>("Usable", go.transform).center = Vector3.up; // her body, standing on the floor
         return body;
     }
 

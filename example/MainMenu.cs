@@ -318,11 +318,13 @@ public static partial class GameHost
     static GameObject BuildKeySettings(Transform settings)
     {
         var keys = Ui("Keys", settings).AddComponent<UISettingsKeys>();
+        keys.gameObject.AddComponent<VerticalLayoutGroup>(); // the rows one below the other
         var row = PlayerLoop.CreatePrefab("KeyRow");
+        row.AddComponent<RectTransform>();
         var keySet = row.AddComponent<UISettingsKeySet>();
         Set(keySet, "keyText", Add<TextMeshProUGUI>("Action", row.transform));
         Set(keySet, "playerKeyText", Add<TextMeshProUGUI>("Key", row.transform));
-        var field = Add<TMP_InputField>("Field", row.transform);
+        var field = Add<Image>("Field", row.transform).gameObject.AddComponent<TMP_InputField>(); // over the row's texts
         Set(keySet, "inputField", field);
         PlayerLoop.AddPersistentListener(field.onSelect, keySet, nameof(UISettingsKeySet.OnClick));
         PlayerLoop.AddPersistentListener(field.onValueChanged, keySet, nameof(UISettingsKeySet.OnValueChanged));

@@ -355,6 +355,7 @@ public static partial class GameHost
             Set(onClick, hand.ToLower() + "HandShortcut", Add<TextMeshProUGUI>("Shortcut", button.transform));
             Set(update, "default" + hand + "HandSprite", Add<Image>("Default", button.transform));
             var sprite = Add<Image>("item", button.transform);
+            sprite.gameObject.SetActive(false); // shown while the hand holds an item [UICharacterInGameUpdate]
             // [UIToolTip: hovering the hand's item, its image named after it (UICharacterInGameUpdate), shows its name]
             Set(sprite.gameObject.AddComponent<UIToolTip>(), "toolTip", tooltip);
             Add<TextMeshProUGUI>("Count", sprite.transform);
@@ -387,6 +388,7 @@ public static partial class GameHost
         foreach (var panel in new[] { "spellPanel", "projectilePanel" })
         {
             var go = Ui(panel, portrait.transform);
+            Place(go, -700, 0); // left of the portraits, clear of the portrait's images
             go.SetActive(false);
             Set(update, panel, go);
         }
@@ -439,13 +441,17 @@ public static partial class GameHost
         Set(selection, "myCanvasGroup", template.AddComponent<CanvasGroup>());
         Set(selection, "projectileImage", template.AddComponent<Image>());
         Set(selection, "projectileCnt", Add<TextMeshProUGUI>("Count", template.transform));
-        Set(selection, "toolTip", template.AddComponent<UIToolTip>());
+        var tooltip = template.AddComponent<UIToolTip>();
+        Set(tooltip, "toolTip", TooltipPrefab());
+        Set(selection, "toolTip", tooltip);
         BlankArt(selection);
         var display = panel.AddComponent<UIDisplayInvProjectile>();
         Set(display, "uICharacterInGame", character);
         Set(display, "uICharacterInGameUpdate", character.GetComponent<UICharacterInGameUpdate>());
         Set(display, "projectileQuickSelectTemplate", template);
-        Set(display, "parentGroupForItems", Ui("Projectiles", panel.transform).transform);
+        var projectiles = Ui("Projectiles", panel.transform);
+        projectiles.AddComponent<HorizontalLayoutGroup>(); // the buttons side by side
+        Set(display, "parentGroupForItems", projectiles.transform);
         var none = Ui("NoProjectile", panel.transform);
         none.SetActive(false);
         Set(display, "noProjectileAvailableInfo", none);
@@ -871,7 +877,9 @@ public static partial class GameHost
         Set(display, "uICharacterInGame", character);
         Set(display, "uICharacterInGameUpdate", character.GetComponent<UICharacterInGameUpdate>());
         Set(display, "spellQuickSelectTemplate", slot);
-        Set(display, "parentGroupForItems", Ui("Slots", memorized.transform).transform);
+        var slots = Ui("Slots", memorized.transform);
+        slots.AddComponent<HorizontalLayoutGroup>(); // the slots side by side
+        Set(display, "parentGroupForItems", slots.transform);
         Set(display, "noMemorizedSlotAvailable", Ui("NoSlot", memorized.transform));
         display.uICloseMenu = CloseButton("Close", memorized);
     }

@@ -96,7 +96,7 @@ public class UIDisplayInvProjectile : MonoBehaviour
 
         bool isRanged;
         Items = InventoryManager.Instance.ReturnSelectedInventoryItems(uICharacterInGame.MyPlayer, weaponType, true, out isRanged);
-        ProjectilesAvailable();
+        if (Items.Count == 0) NoProjectileAvailable(); else ProjectilesAvailable();
     }
 
     private void NoProjectileAvailable()

@@ -418,6 +418,7 @@ namespace UnityEngine
             ResumeCoroutines(Coroutine.Wait.Frame);
             Animator.Step();
             CallEach(FrameMessage.LateUpdate);
+            UI.LayoutGroup.LayOutAll();
             RenderCameras();
             RunOnGUI();
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);

@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class PlayerLoop
     {
         // ---- frames and time ----
-        /// <summary>Runs one frame: input, scene loads, Start, FixedUpdate and the physics step (trigger contacts), the mouse's hover (OnMouseEnter/Over/Exit), Update (the event system's pointer enter/exit), Invoke, coroutines, the animation step (clip events), LateUpdate, camera renders, OnGUI, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: input, scene loads, Start, FixedUpdate and the physics step (trigger contacts), the mouse's hover (OnMouseEnter/Over/Exit), Update (the event system's pointer enter/exit and a mouse button's down/up/click), Invoke, coroutines, the animation step (clip events), LateUpdate, the UI layout, camera renders, OnGUI, end of frame, destroys.</summary>
         public static void RunFrame() { Lifecycle.RunFrame(); }
 
         /// <summary>Runs frames until the condition holds (checked before each frame); false if maxFrames ran out first.</summary>

@@ -65,8 +65,16 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             GameHost.PressKey(KeyCode.K);
 
-            // The lists' entries are not laid out one below the other: the one drawn on top, the Common list's last, is hovered.
-            UIToolTipSkillSet tooltip = Hover<UIToolTipSkillSet>(TestHost.Find<UISetCurrentSkill>(s => s.name == "RuneExtracting"));
+            // The second skill of the first category's list.
+            UIToolTipSkillSet tooltip = Hover<UIToolTipSkillSet>(TestHost.Find<UISetCurrentSkill>(s => s.name == "Lore"));
+            Assert.Equal(("Lore", "3"), (Text(tooltip, "titleText"), Text(tooltip, "maxLevelsValue")));
+            // Locked until level 5, it shows its unlock condition.
+            Assert.True(GameHost.Get<GameObject>(tooltip, "requirement").activeSelf);
+            GameHost.MoveMouseAway();
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(UnityEngine.Object.FindAnyObjectByType<UIToolTipSkillSet>() == null);
+
+            tooltip = Hover<UIToolTipSkillSet>(TestHost.Find<UISetCurrentSkill>(s => s.name == "RuneExtracting"));
             Assert.Equal(("Rune extracting", "5"), (Text(tooltip, "titleText"), Text(tooltip, "maxLevelsValue")));
             Assert.StartsWith("Take the runes back out", Text(tooltip, "contentText"));
             Assert.False(GameHost.Get<GameObject>(tooltip, "requirement").activeSelf);
@@ -169,16 +177,16 @@ namespace Game.Tests
         {
             Assert.True(GameHost.NewGame("Maelis"));
             GameHost.PressKey(KeyCode.K);
-            RectTransform common = (RectTransform)TestHost.Find<UIToggleSkillCategory>(c => c.name == "CommonSkills").transform;
-            string[] Help() => UICanvasManager.instance.GetComponentsInChildren<Transform>().Where(t => t.name == "CommonSkills" && t.parent == UICanvasManager.instance.transform)
+            RectTransform primary = (RectTransform)TestHost.Find<UIToggleSkillCategory>(c => c.name == "PrimarySkills").transform;
+            string[] Help() => UICanvasManager.instance.GetComponentsInChildren<Transform>().Where(t => t.name == "PrimarySkills" && t.parent == UICanvasManager.instance.transform)
                 .Select(t => t.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
 
-            GameHost.MoveMouseTo(common);
+            GameHost.MoveMouseTo(primary);
             GameHost.RunUntil(() => Help().Any(), 10);
-            Assert.Equal(new[] { "Skills any class can learn." }, Help());
+            Assert.Equal(new[] { "Skills of your own class." }, Help());
             GameHost.MoveMouseAway();
             TestHost.Find<TooltipHelper>().GetComponent<Toggle>().isOn = false;
-            GameHost.MoveMouseTo(common);
+            GameHost.MoveMouseTo(primary);
             GameHost.RunUntil(() => false, 5);
             Assert.Empty(Help());
             Assert.Empty(PlayerLoop.Exceptions);

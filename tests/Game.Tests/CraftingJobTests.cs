@@ -287,6 +287,11 @@ namespace Game.Tests
             TestHost.Carry("Rock", 2);
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
+            // Hovered in the panel's inventory, the wood's icon shows its own card, not the rock's drawn after it.
+            GameHost.MoveMouseTo((RectTransform)TestHost.Find<DragHandler>(d => d.name == "Wood" && d.GetComponentInParent<UICraftingPlayersInventory>() != null).transform);
+            GameHost.RunUntil(() => false, 3);
+            Assert.Equal(new[] { "Wood|Missing Description|Weight: 0kg" }, ItemJobTests.Cards());
+            GameHost.MoveMouseAway();
             InManualSlots("Wood", "Rock");
 
             Assert.Equal("Craft", CraftButton.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);

@@ -127,6 +127,11 @@ namespace Game.Tests
             Assert.Empty(Tooltips());
             GameHost.PressKey(KeyCode.I);
 
+            // An empty hand shows no tooltip.
+            GameHost.MoveMouseTo((RectTransform)GameHost.Hand(false).transform);
+            PlayerLoop.RunFrame();
+            Assert.Empty(Tooltips("item"));
+            GameHost.MoveMouseAway();
             // The item in a hand names itself (its term under the path of its class, Weapon/Sword).
             TestHost.Carry("Sword");
             Transform sword = GameHost.PutInHand("Sword", true).GetComponentInChildren<UIToolTip>().transform;

@@ -115,14 +115,23 @@ namespace Game.Tests
             GameHost.PutInHand("Bow", true);
             TestHost.Carry("Arrow", 5);
             GameHost.PutInHand("Arrow", false);
-            TestHost.Carry("Arrow", 20);
 
+            // With no arrow in the backpack, the panel shows its notice and no button.
             GameHost.PressKey(KeyCode.Alpha1);
             GameObject panel = GameHost.Get<GameObject>(Portrait, "projectilePanel");
             Assert.True(panel.activeSelf);
             GameHost.RunUntil(() => false, 3);
+            Assert.True(GameHost.Get<GameObject>(panel.GetComponent<UIDisplayInvProjectile>(), "noProjectileAvailableInfo").activeSelf);
+            Assert.Empty(panel.GetComponentsInChildren<UIProjectileSelection>());
+
+            TestHost.Carry("Arrow", 20);
+            GameHost.RunUntil(() => false, 3);
             var stack = panel.GetComponentsInChildren<UIProjectileSelection>().Single(p => p.MyItem != null);
             Assert.Equal(("Arrow", "20"), (stack.name, stack.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
+            // Hovered, its button names its arrows.
+            GameHost.MoveMouseTo((RectTransform)stack.transform);
+            PlayerLoop.RunFrame();
+            Assert.Equal(new[] { "Arrow" }, UICanvasManager.instance.transform.Cast<Transform>().Where(t => t.name == "Arrow").Select(t => t.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
 
             Assert.True(GameHost.Click(stack.GetComponent<UnityEngine.UI.Button>()));
 

@@ -159,11 +159,11 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // The item cards shown on the main canvas: each one's equipped mark, then its title, description and lines (their
-        // colour tags left out).
-        static string[] Cards() => UICanvasManager.instance.GetComponentsInChildren<UIToolTipItemSet>().Select(c =>
+        // The item cards shown on the main canvas: each one's equipped mark, then its title, description and lines (with
+        // their colour tags).
+        internal static string[] Cards() => UICanvasManager.instance.GetComponentsInChildren<UIToolTipItemSet>().Select(c =>
             (GameHost.Get<GameObject>(c, "equippedSection").activeSelf ? "(equipped) " : "") + string.Join("|", c.GetComponentsInChildren<TextMeshProUGUI>()
-                .Where(t => !string.IsNullOrEmpty(t.text)).Select(t => System.Text.RegularExpressions.Regex.Replace(t.text, "<.*?>", "")))).ToArray();
+                .Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.text))).ToArray();
 
         [Fact]
         public void HoveringABackpackItemShowsItsCardAndTheCardOfTheSameTypeItemEquipped()
@@ -176,9 +176,20 @@ namespace Game.Tests
             GameHost.MoveMouseTo((RectTransform)Slots("BackPack").GetChild(0).GetComponentInChildren<DragHandler>().transform);
             GameHost.RunUntil(() => false, 3);
 
-            // The short sword's damage is compared with the equipped sword's, whose card is marked equipped.
-            Assert.Equal(new[] { "Short sword|A short blade for quick strikes.|Damage: 2-5 (8-15)|Cooldown: 1s|Durability: 50/50|Weight: 3kg",
+            // The short sword's damage is compared with the equipped sword's, whose card is marked equipped: less is worse,
+            // in red.
+            Assert.Equal(new[] { "Short sword|A short blade for quick strikes.|Damage: 2-5<color=#FF0000> (8-</color><color=#FF0000>15)</color>|Cooldown: 1s|Durability: 50/50|Weight: 3kg",
                 "(equipped) Sword|A plain soldier's sword.|Damage: 10-20|Cooldown: 1s|Durability: 100/100|Weight: 3kg" }, Cards());
+            // The sword's icon in the right hand's slot shows its card.
+            GameHost.MoveMouseTo((RectTransform)Slots("Equipment").GetChild(7).GetComponentInChildren<DragHandler>().transform);
+            GameHost.RunUntil(() => false, 3);
+            Assert.Equal(new[] { "Sword|A plain soldier's sword.|Damage: 10-20|Cooldown: 1s|Durability: 100/100|Weight: 3kg" }, Cards());
+            // The short sword equipped in its place, the sword's more damage is better, in green.
+            Click("BackPack", 0, Button.Right);
+            GameHost.MoveMouseTo((RectTransform)Slots("BackPack").GetChild(0).GetComponentInChildren<DragHandler>().transform);
+            GameHost.RunUntil(() => false, 3);
+            Assert.Equal(new[] { "Sword|A plain soldier's sword.|Damage: 10-20<color=#00FF00> (8-</color><color=#00FF00>15)</color>|Cooldown: 1s|Durability: 100/100|Weight: 3kg",
+                "(equipped) Short sword|A short blade for quick strikes.|Damage: 2-5|Cooldown: 1s|Durability: 50/50|Weight: 3kg" }, Cards());
             GameHost.MoveMouseAway();
             Assert.Empty(Cards());
             Assert.Empty(PlayerLoop.Exceptions);
@@ -381,6 +392,11 @@ namespace Game.Tests
             ClickSlot(bank.GetChild(2));
             Assert.Equal(("ShortSword", 2), (BankManager.instance.bankItems.Single().resourcesItem.itemName, BankManager.instance.bankItems.Single().slotIndex));
             Assert.Equal("ShortSword", bank.GetChild(2).GetComponentInChildren<DragHandler>().name);
+            // Hovered, its icon in the bank shows its card.
+            GameHost.MoveMouseTo((RectTransform)bank.GetChild(2).GetComponentInChildren<DragHandler>().transform);
+            GameHost.RunUntil(() => false, 3);
+            Assert.Equal(new[] { "Short sword|A short blade for quick strikes.|Damage: 2-5|Cooldown: 1s|Durability: 50/50|Weight: 3kg" }, Cards());
+            GameHost.MoveMouseAway();
 
             ClickSlot(bank.GetChild(2));
             Assert.Empty(BankManager.instance.bankItems);

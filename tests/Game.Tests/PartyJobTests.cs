@@ -381,10 +381,11 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             NPCReturnGroup joymanda = GameHost.BuildStoryRecruit("Joymanda", "JoymandaJoins", new Vector3(6, 0, 1));
             GameHost.Wait(2.5f);
-            // The player clicks on her and, once her line is shown, on the answer.
+            // The player clicks on her (above the portraits drawn over her feet) and, once her line is shown, on the
+            // answer.
             void Answer(string text)
             {
-                GameHost.ClickAt(joymanda.transform.position + Vector3.up * 0.5f);
+                GameHost.ClickAt(joymanda.transform.position + Vector3.up);
                 var dialogueUI = TestHost.Find<PixelCrushers.DialogueSystem.StandardDialogueUI>();
                 Assert.True(GameHost.RunUntil(() => dialogueUI.responses.Length > 0, 600));
                 Assert.True(GameHost.Click(dialogueUI.responseButtons.First(b => b.label.text == text).GetComponent<Button>()));

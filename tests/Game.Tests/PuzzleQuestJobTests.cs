@@ -5,7 +5,6 @@ using System.Linq;
 using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -181,16 +180,14 @@ namespace Game.Tests
             return TestHost.Find<FindWord>();
         }
 
-        // A right click on a letter, the mouse over it (moving a little while the button is held), delivered as the
-        // event system does in the frame the button goes down.
+        // A right click on a letter, the mouse over it (moving a little while the button is held): the event system
+        // sends OnPointerDown to what is drawn there in the frame the button goes down.
         static void RightClick(QuickSetLetterPosition letter)
         {
-            PlayerLoop.SetMousePosition(letter.transform.position);
-            PlayerLoop.RunFrame();
+            GameHost.MoveMouseTo((RectTransform)letter.transform);
             PlayerLoop.SetKey(KeyCode.Mouse1, true);
             PlayerLoop.RunFrame();
-            letter.OnPointerDown(new PointerEventData(EventSystem.current));
-            PlayerLoop.SetMousePosition(letter.transform.position + new Vector3(10, 5, 0));
+            PlayerLoop.SetMousePosition(Input.mousePosition + new Vector3(10, 5, 0));
             PlayerLoop.RunFrame();
             PlayerLoop.SetKey(KeyCode.Mouse1, false);
             PlayerLoop.RunFrame();

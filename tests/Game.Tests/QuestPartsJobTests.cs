@@ -25,10 +25,11 @@ namespace Game.Tests
             TestHost.Reset();
         }
 
-        // The player clicks the NPC and, once its line is shown, the answer; then the conversation ends.
+        // The player clicks the NPC (above the portraits drawn over its feet) and, once its line is shown, the answer;
+        // then the conversation ends.
         static void Answer(Component npc, string text)
         {
-            GameHost.ClickAt(npc.transform.position + Vector3.up * 0.5f);
+            GameHost.ClickAt(npc.transform.position + Vector3.up);
             PuzzleQuestJobTests.Answer(TestHost.Find<StandardDialogueUI>(), text);
             Assert.True(GameHost.RunUntil(() => !DialogueManager.isConversationActive, 600));
         }

@@ -8,7 +8,6 @@ using Steamworks;
 using Steamworks.Data;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 using Xunit;
@@ -128,11 +127,11 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // Selecting a row's field, as a click does, starts the capture; the key pressed then fills it.
+        // A click on a row's field selects it and starts the capture; the key pressed then fills it.
         static UISettingsKeySet Rebind(string action, KeyCode key)
         {
             UISettingsKeySet row = TestHost.Find<UISettingsKeySet>(k => k.name == action);
-            GameHost.Get<TMP_InputField>(row, "inputField").OnPointerClick(new PointerEventData(EventSystem.current));
+            GameHost.PointerClick(GameHost.Get<TMP_InputField>(row, "inputField").gameObject);
             GameHost.PressKey(key);
             return row;
         }

@@ -1,5 +1,5 @@
 // Stand-in for Unity UI's UnityEngine.EventSystems event data: what a pointer or selection event
-// carries to its handlers. The host fills a PointerEventData when it drives a pointer event.
+// carries to its handlers. The event system fills a PointerEventData as the pointer moves and its buttons go down and up.
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData

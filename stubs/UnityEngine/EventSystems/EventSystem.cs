@@ -1,7 +1,8 @@
-// Stand-in for Unity UI's UnityEngine.EventSystems.EventSystem: keeps the selected GameObject, sends
-// the deselect and select events when the selection moves, answers whether the pointer
+// Stand-in for Unity UI's UnityEngine.EventSystems.EventSystem and its input module: keeps the selected
+// GameObject, sends the deselect and select events when the selection moves, answers whether the pointer
 // (Input.mousePosition) is over a raycast-target graphic of an enabled GraphicRaycaster's canvas, and
-// each frame sends the pointer's exit and enter events as the graphic under it changes.
+// each frame sends the pointer's exit and enter events as the graphic under it changes, and a mouse
+// button's down, up and click events to the handlers under it.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -18,6 +19,7 @@ namespace UnityEngine.EventSystems
         GameObject m_CurrentSelected;
         PointerEventData m_Pointer;
         readonly List<GameObject> m_Hovered = new List<GameObject>();
+        readonly PointerEventData[] m_Buttons = new PointerEventData[3]; // each mouse button's, its press kept from down to up
 
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public bool alreadySelecting { get; private set; }
@@ -52,9 +54,7 @@ namespace UnityEngine.EventSystems
         }
 
         // The input module's pointer pass, each frame: the raycast target drawn on top under the mouse becomes the
-        // pointer's enter object. The objects left, from the old one up to the parent it shares with the new one,
-        // hear OnPointerExit (all of them when the pointer meets nothing or its old object is gone), then the
-        // objects entered, from the new one up to that parent, OnPointerEnter.
+        // pointer's enter object (Hover), then the mouse buttons that went down or up act on it (Press).
         void Update()
         {
             if (current != this) return;
@@ -63,6 +63,15 @@ namespace UnityEngine.EventSystems
             pointer.delta = position - pointer.position;
             pointer.position = position;
             var target = GraphicRaycaster.Raycast(position);
+            Hover(pointer, target);
+            Press(target, position);
+        }
+
+        // The objects left, from the old enter object up to the parent it shares with the new one, hear OnPointerExit
+        // (all of them when the pointer meets nothing or its old object is gone), then the objects entered, from the
+        // new one up to that parent, OnPointerEnter.
+        void Hover(PointerEventData pointer, GameObject target)
+        {
             if (target == null || pointer.pointerEnter == null)
             {
                 foreach (var left in m_Hovered.ToArray()) Send<IPointerExitHandler>(left, h => h.OnPointerExit(pointer));
@@ -84,6 +93,41 @@ namespace UnityEngine.EventSystems
                 Send<IPointerEnterHandler>(t.gameObject, h => h.OnPointerEnter(pointer));
                 m_Hovered.Add(t.gameObject);
             }
+        }
+
+        // Each mouse button that went down this frame sends OnPointerDown to the first handler from the target up its
+        // parents, which becomes its press (else the first click handler there does); one that went up sends
+        // OnPointerUp to its press and, when the first click handler from the target under the mouse is that press,
+        // OnPointerClick. Each button has its own event data, naming it.
+        void Press(GameObject target, Vector2 position)
+        {
+            for (int b = 0; b < m_Buttons.Length; b++)
+            {
+                var data = m_Buttons[b] ?? (m_Buttons[b] = new PointerEventData(this) { button = (PointerEventData.InputButton)b });
+                data.position = position;
+                if (Input.GetMouseButtonDown(b))
+                {
+                    var down = Handler<IPointerDownHandler>(target);
+                    Send<IPointerDownHandler>(down, h => h.OnPointerDown(data));
+                    data.pointerPress = down ?? Handler<IPointerClickHandler>(target);
+                }
+                if (Input.GetMouseButtonUp(b))
+                {
+                    var pressed = data.pointerPress;
+                    Send<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
+                    if (pressed != null && Handler<IPointerClickHandler>(target) == pressed) Send<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
+                    data.pointerPress = null;
+                }
+            }
+        }
+
+        // The first GameObject from the target up its parents with an active, enabled handler of the event.
+        static GameObject Handler<T>(GameObject target) where T : IEventSystemHandler
+        {
+            for (var t = target != null ? target.transform : null; t != null; t = t.parent)
+                foreach (var component in t.gameObject.GetComponents<T>())
+                    if (!(component is Behaviour b) || b.isActiveAndEnabled) return t.gameObject;
+            return null;
         }
 
         static bool Under(Transform t, Transform parent)

@@ -3,6 +3,7 @@
 // barks.
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace PixelCrushers.DialogueSystem
 {
@@ -60,8 +61,9 @@ namespace PixelCrushers.DialogueSystem
         }
     }
 
-    /// <summary>The player's pointer on usable objects: each frame the object under the mouse, if usable, is selected;
-    /// the use key sends the selected object OnUse with this transform (the player) as the actor.</summary>
+    /// <summary>The player's pointer on usable objects: each frame the object under the mouse, if usable and not behind
+    /// the UI under the pointer, is selected; the use key sends the selected object OnUse with this transform (the
+    /// player) as the actor.</summary>
     public class Selector : MonoBehaviour
     {
         public event Action<Usable> SelectedUsableObject;
@@ -75,7 +77,8 @@ namespace PixelCrushers.DialogueSystem
         {
             Usable usable = null;
             Camera cam = Camera.main;
-            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, maxSelectionDistance))
+            bool overUI = EventSystem.current != null && EventSystem.current.IsPointerOverGameObject();
+            if (cam != null && !overUI && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, maxSelectionDistance))
             {
                 usable = hit.collider.GetComponentInParent<Usable>();
                 if (usable != null && !usable.enabled) usable = null;
