@@ -78,7 +78,7 @@ public class PushPlayer : MonoBehaviour
             List<Vector3> playerAroundDirection = new List<Vector3>() { Vector3.back, Vector3.right, Vector3.left, Vector3.forward };            
             for(int i = 0; i < playerAroundDirection.Count; i++)
             {
-                bool pathCleared = IsPathCleared(playerAroundDirection[i], out newPos);
+                bool pathCleared = IsPathCleared(PlayerMovement.Instance.playerTr.InverseTransformDirection(playerAroundDirection[i]), out newPos);
                 isAbleToBePushed = PlayerMovement.Instance.ReturnIfPlayerCanBePushed(playerAroundDirection[i], distance);
                 if (pathCleared && isAbleToBePushed)
                 {

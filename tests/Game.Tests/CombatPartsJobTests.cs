@@ -128,7 +128,7 @@ namespace Game.Tests
         // ---- the boss's spin ----
 
         // The console puts the boss beside the party in its last stage, where it spins: its tail sweeping round meets the
-        // party, which is stunned and pushed a tile back along the grid.
+        // party, which is stunned and pushed a tile back along the grid; with a wall behind it, to a free tile beside it.
         [Fact]
         public void TheBossSpinInItsLastStagePushesThePartyATileBack()
         {
@@ -142,6 +142,13 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 120));
             Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamStunned, 600));
             Assert.Equal(new Vector3(0, 0, 3), PlayerMovement.Instance.transform.position);
+
+            // Back beside it, a wall behind the party: the push finds the free side tile, not the one past the wall.
+            WorldJobTests.Step(KeyCode.W);
+            GameHost.BuildWall(new Vector3(1.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 600));
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamStunned, 600));
+            Assert.Equal(new Vector3(3, 0, 6), PlayerMovement.Instance.transform.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
