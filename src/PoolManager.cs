@@ -70,14 +70,13 @@ public class PoolManager : MonoBehaviour
 
         if (itemFound != null)
         {
-            // A reused projectile is left inactive unless shouldActive is set, whereas a newly
-            // created one is always returned active.
+            // A reused projectile, as a newly created one, is left inactive unless shouldActive is set.
             itemFound.SetActive(shouldActive);
             return itemFound;
         }
 
         GameObject newItem = Instantiate(creatureProjectileInstance, creatureProjectileGroup);
-        newItem.SetActive(true);
+        newItem.SetActive(shouldActive);
 
         poolsOfCreatureProjectiles.Add(newItem);
         return newItem;

@@ -66,19 +66,21 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // A hole in the wall right of the tile ahead shoots an arrow across it every second: the party is hurt once it
-        // stands in the arrows' line, facing the hole (the member in front is hit).
+        // A hole in the wall left of the tile ahead shoots an arrow across it, away from the wall, every half second: each
+        // flies that way, the pool's few and the ones made past them; the party is hurt once it stands in the arrows' line,
+        // facing the hole (the member in front is hit).
         [Fact]
         public void AnArrowFromAWallHoleHurtsThePartyInItsLine()
         {
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int health = maelis.attributes.currentHealth;
-            GameHost.BuildProjectileHole(new Vector3(6, 1.5f, 1.5f), 0, 1);
-            GameHost.Wait(2);
+            GameHost.BuildProjectileHole(new Vector3(6, 1.5f, 4.5f), 180, 0.5f);
+            GameHost.Wait(2.2f);
             Assert.Equal(health, maelis.attributes.currentHealth);
+            Assert.All(UnityEngine.Object.FindObjectsByType<ProjectileOwner>(FindObjectsSortMode.None), a => Assert.True(a.transform.position.z < 4.5f));
 
             WorldJobTests.Step(KeyCode.W);
-            WorldJobTests.Step(KeyCode.E);
+            WorldJobTests.Step(KeyCode.Q);
 
             Assert.True(GameHost.RunUntil(() => maelis.attributes.currentHealth < health, 200));
             Assert.Empty(PlayerLoop.Exceptions);
