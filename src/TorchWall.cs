@@ -83,11 +83,12 @@ public class TorchWall : GameplayTrigger
 		//Player has Torch and wants to change it.
 		if (DragHandler.ItemBeingDragged != null)
 		{
-			TorchItem = ResourceManager.Instance.ReturnResourcesItemNewSerialized(DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem);
+			ResourcesItem draggedItem = ResourceManager.Instance.ReturnResourcesItemNewSerialized(DragHandler.ItemBeingDragged.GetComponent<DragHandler>().Item.resourcesItem);
 
 			//Ok to modify the torch
-			if (TorchItem != null && TorchItem.ReturnIfTorchItem())
+			if (draggedItem != null && draggedItem.ReturnIfTorchItem())
 			{
+				TorchItem = draggedItem;
 				Utils.MoveBeforeDestroy(DragHandler.ItemBeingDragged);
 
 				DragHandler.ItemBeingDragged = null;

@@ -717,6 +717,17 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 5);
             Assert.True(holder.HasTorch);
 
+            // A rope tried on it is refused and dropped on the floor; the holder keeps its torch.
+            TestHost.Carry("Rope");
+            GameHost.TakeOnCursor("Rope");
+            GameHost.PressKey(KeyCode.I);
+            GameHost.ClickAt(holder.transform.position);
+            GameHost.RunUntil(() => false, 5);
+            Assert.Equal("Rope", DragHandler.ItemBeingDragged.name);
+            GameHost.ClickAt(new Vector3(3, 0, 4));
+            GameHost.RunUntil(() => false, 10);
+            Assert.Null(DragHandler.ItemBeingDragged);
+
             GameHost.ClickAt(holder.transform.position);
             GameHost.RunUntil(() => false, 5);
             Assert.False(holder.HasTorch);
@@ -729,7 +740,7 @@ namespace Game.Tests
             Assert.True(holder.HasTorch);
             Assert.Equal("Torch", TorchWallManager.Instance.DictOfTorchesOnHolders["TorchWallCells"].itemName);
             Assert.Null(DragHandler.ItemBeingDragged);
-            Assert.Empty(SerializationManager.Instance.itemsDroppedList);
+            Assert.Equal("Rope", SerializationManager.Instance.itemsDroppedList.Single().ResourceItemDropped.itemName);
             Assert.True(GameHost.Get<GameObject>(holder, "torchVFX").activeSelf);
 
             // Taken again and put straight into the portrait's hand, the inventory closed: it burns.
