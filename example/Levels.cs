@@ -62,6 +62,7 @@ public static partial class GameHost
         var max = tiles.Aggregate(Vector3.Max) + new Vector3(4.5f, 3, 4.5f);
         var box = Add<BoxCollider>("Container", root.transform);
         box.gameObject.tag = Tag(TagsList.TagsLists.SceneContainerCollider);
+        box.gameObject.layer = VolumeLayer;
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
@@ -69,7 +70,9 @@ public static partial class GameHost
         // records; its banner names it] the level's area, of its name, over the whole level (the castle's outdoors)
         var area = (AreaLocation.AreaLocationName)Enum.Parse(typeof(AreaLocation.AreaLocationName), level.ToString());
         var type = level == LevelManager.AllLevels.CastleCourtyard ? AreaLocation.AreaType.Exterior : AreaLocation.AreaType.Interior;
-        BuildAreaLocation(box.transform.position, area, type, level).GetComponent<BoxCollider>().size = box.size;
+        var areaBox = BuildAreaLocation(box.transform.position, area, type, level).GetComponent<BoxCollider>();
+        areaBox.size = box.size;
+        areaBox.gameObject.layer = VolumeLayer;
         if (level == LevelManager.AllLevels.PrisonCells)
         {
             BuildPuzzles(root.transform);
@@ -1056,8 +1059,9 @@ public static partial class GameHost
     // scene holds them; a test adds the few it needs to the loaded level through these builders ----
 
     /// <summary>User layers of the level's floors (the game's ground layer, 8: LootManager.creatureLootSpawnLayerMask,
-    /// Throw.layerMask) and navigation objects [PlayerMovement.groundLayerMask, navigationLayerMask].</summary>
-    public const int GroundLayer = 8, NavigationLayer = 11;
+    /// Throw.layerMask), navigation objects [PlayerMovement.groundLayerMask, navigationLayerMask] and the level-wide
+    /// volumes (its SceneContainer box and area), which thrown items on the default layer don't meet (LoadBaseLevel).</summary>
+    public const int GroundLayer = 8, NavigationLayer = 11, VolumeLayer = 12;
 
     /// <summary>The root of a loaded level, where its objects live.</summary>
     public static Transform LevelRoot(LevelManager.AllLevels level)
@@ -1111,6 +1115,7 @@ public static partial class GameHost
     public static AreaLocation BuildAreaLocation(Vector3 position, AreaLocation.AreaLocationName area, AreaLocation.AreaType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("Area" + area, position, new Vector3(3, 3, 3), level, true);
+        go.tag = Tag(TagsList.TagsLists.AreaLocation);
         go.SetActive(false);
         var location = go.AddComponent<AreaLocation>();
         location.currentAreaLocationName = area;

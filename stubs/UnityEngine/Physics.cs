@@ -2,7 +2,7 @@
 // rays are cast against the enabled colliders of the active objects; bodies keep their values and
 // forces change their velocity, and a body that is not kinematic moves by its velocity at each physics step
 // (no gravity, no collisions); each physics step sends the trigger contacts of the colliders that belong to a
-// body, from their overlapping bounds.
+// body, from their overlapping bounds, for the layers that the layer collision matrix lets meet.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -75,6 +75,23 @@ namespace UnityEngine
             return Cast(new Ray(origin, direction), maxDistance, layerMask).ToArray();
         }
 
+        // ---- the layer collision matrix (the project's physics settings) ----
+        static readonly HashSet<(int, int)> s_IgnoredLayers = new HashSet<(int, int)>();
+
+        /// <summary>Colliders of the two layers no longer meet (or meet again): their trigger contacts are not sent.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var pair = layer1 < layer2 ? (layer1, layer2) : (layer2, layer1);
+            if (ignore) s_IgnoredLayers.Add(pair);
+            else s_IgnoredLayers.Remove(pair);
+        }
+
+        static bool Meet(Collider a, Collider b)
+        {
+            int la = a.gameObject.layer, lb = b.gameObject.layer;
+            return s_IgnoredLayers.Count == 0 || !s_IgnoredLayers.Contains(la < lb ? (la, lb) : (lb, la));
+        }
+
         // ---- trigger contacts ----
         static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
         // The step's working sets, emptied and reused at each step.
@@ -87,7 +104,7 @@ namespace UnityEngine
         // The physics step (Lifecycle.RunFrame): the bodies that are not kinematic move by their velocity; then each
         // enabled collider of a body (a Rigidbody on it or on a parent, kinematic too) against every other enabled collider not of the same body, one of the two a
         // trigger: bounds that start to overlap send OnTriggerEnter, bounds that stop (or a collider disabled
-        // or destroyed) OnTriggerExit, left ones first. Only the pairs with a body are checked.
+        // or destroyed) OnTriggerExit, left ones first. Only the pairs with a body are checked, and only of layers that meet.
         internal static void Step()
         {
             var bodies = s_Bodies;
@@ -110,7 +127,7 @@ namespace UnityEngine
                     bool bHasBody = bodies.TryGetValue(b, out var other);
                     foreach (var a in bodies)
                         if ((a.Key.isTrigger || b.isTrigger) && other != a.Value && (!bHasBody || a.Key.GetHashCode() < b.GetHashCode())
-                            && Overlap(Of(a.Key), Of(b))) touching.Add((a.Key, b));
+                            && Overlap(Of(a.Key), Of(b)) && Meet(a.Key, b)) touching.Add((a.Key, b));
                 }
             var was = s_Touching;
             s_Touching = touching;

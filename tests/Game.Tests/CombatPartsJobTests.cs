@@ -154,13 +154,14 @@ namespace Game.Tests
 
         // ---- bombs and magic arrows ----
 
+        // Thrown at a spider two tiles ahead, the bomb flies out of the level's volumes it starts in and goes off on the spider.
         [Fact]
         public void AFireBombThrownFromTheHandBurnsTheSpiderItMeetsAndExplodes()
         {
             TestHost.NewGame(null);
             TestHost.Carry("FireBomb", 2);
             GameHost.PutInHand("FireBomb", true);
-            CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(9, 0, 3));
             float fullHP = spider.MyCreature.hp;
 
             GameHost.PressKey(KeyCode.Alpha2);
@@ -171,30 +172,30 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // Two fire arrows shot at a spider three tiles ahead, the second once it has come up to the party: each flies out of
+        // the level's volumes it starts in (its area among them), burns the spider and falls as a wooden arrow on the floor.
         [Fact]
-        public void AFireArrowsSpellBurnsTheSpiderAndTheArrowFallsAsAWoodenArrowToPickUp()
+        public void FireArrowsShotFromABowBurnTheSpiderAndFallAsWoodenArrows()
         {
             TestHost.NewGame(null);
             TestHost.Carry("Bow");
-            TestHost.Carry("FireArrow");
+            TestHost.Carry("FireArrow", 2);
             GameHost.PutInHand("Bow", true);
             GameHost.PutInHand("FireArrow", false);
-            CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
-            float fullHP = spider.MyCreature.hp;
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(12, 0, 3));
+            float hp = spider.MyCreature.hp;
 
-            GameHost.PressKey(KeyCode.Alpha2);
-
-            // The arrow's wound and its spell's.
-            Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 120));
-            Assert.True(spider.MyCreature.hp <= fullHP - 15, $"{fullHP} -> {spider.MyCreature.hp}");
-            LootRandomInstantiate wooden = null;
-            Assert.True(GameHost.RunUntil(() => (wooden = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).FirstOrDefault(l => l.name == "WoodenArrow")) != null, 60));
-            GameHost.RunUntil(() => false, 10);
-            Assert.DoesNotContain(UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None), l => l.name == "FireArrow");
-            // It fell short of the spider, on the party's tile: a step back and it lies ahead, within reach.
-            WorldJobTests.Step(KeyCode.S);
-            GameHost.ClickAt(wooden.transform.position);
-            Assert.Equal("WoodenArrow", DragHandler.ItemBeingDragged.name);
+            for (int shot = 1; shot <= 2; shot++)
+            {
+                GameHost.PressKey(KeyCode.Alpha2);
+                GameHost.Wait(3);
+                // The arrow's wound and its spell's.
+                Assert.True(spider.MyCreature.hp <= hp - 15, $"shot {shot}: {hp} -> {spider.MyCreature.hp}");
+                hp = spider.MyCreature.hp;
+            }
+            LootRandomInstantiate[] lying = UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None);
+            Assert.Equal(2, lying.Length);
+            Assert.All(lying, l => Assert.Equal(("WoodenArrow", 0f), (l.name, l.transform.position.y)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
