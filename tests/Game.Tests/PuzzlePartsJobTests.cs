@@ -139,6 +139,12 @@ namespace Game.Tests
             Carry("SilverKey", 1);
             Click(frame);
             Assert.True(IsOpen("DoorSocketsMultiple"));
+
+            // A stack of keys tried on the full sockets is refused and stays on the cursor, against the wall behind them.
+            Carry("SilverKey", 3);
+            Click(frame);
+            Assert.Equal("SilverKey", DragHandler.ItemBeingDragged.name);
+            Assert.Empty(UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
