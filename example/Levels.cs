@@ -354,14 +354,14 @@ public static partial class GameHost
     /// <summary>A weight plate on a tile opening DoorWeight [WeightTrigger: when the party steps on with empty hands, its
     /// carried weight within [min, max] (PlayerManager.ReturnAllCharactersWeightInTeam) fires it after half a second; it
     /// rechecks every 0.1 s while the party stands there, firing again once the weight leaves the range], with the relay
-    /// its scene wires [ColliderEvent → PlayerEntersTrigger / PlayerExitsTrigger].</summary>
+    /// its scene wires [ColliderEvent → PlayerEntersTrigger / PlayerExitsTrigger, for the party only: not an item].</summary>
     public static Dravivan.Environment.Weight.WeightTrigger BuildWeightPlate(Vector3 tile, float minWeight, float maxWeight)
     {
         var plate = TileVolume<Dravivan.Environment.Weight.WeightTrigger>("WeightPlate", tile, PuzzleDoor("DoorWeight", Cells));
         Set(plate, "minWeightAllowed", minWeight);
         Set(plate, "maxWeightAllowed", maxWeight);
         Set(plate, "delayBeforeActivation", 0.5f);
-        Relay(plate.gameObject, plate.PlayerEntersTrigger, plate.PlayerExitsTrigger);
+        Relay(plate.gameObject, plate.PlayerEntersTrigger, plate.PlayerExitsTrigger, true);
         plate.gameObject.SetActive(true);
         return plate;
     }

@@ -89,11 +89,17 @@ namespace Game.Tests
             float weight = PlayerManager.Instance.ReturnAllCharactersWeightInTeam();
             GameHost.BuildWeightPlate(Ahead, weight + 1, weight + 3);
             WorldJobTests.Step(KeyCode.W);
+            // A sword dropped on the plate, ahead of the party.
+            LootRandomInstantiate sword = TestHost.Drop("Sword", Ahead + new Vector3(1, 0, 0));
             GameHost.Wait(1);
             Assert.False(IsOpen("DoorWeight"));
 
             TestHost.Carry("Stone", 4);
             Assert.True(GameHost.RunUntil(() => IsOpen("DoorWeight"), 60));
+            // The sword picked up again from the plate: the plate goes on checking the party's weight.
+            GameHost.ClickAt(sword.transform.position);
+            GameHost.RunUntil(() => false, 10);
+            Assert.Equal("Sword", DragHandler.ItemBeingDragged.name);
             TestHost.Carry("Sword");
             Assert.True(GameHost.RunUntil(() => !IsOpen("DoorWeight"), 30));
             Assert.Empty(PlayerLoop.Exceptions);
