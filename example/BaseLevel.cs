@@ -2073,6 +2073,14 @@ public static partial class GameHost
         Set(arrow, "vfxEffect", PlayerLoop.CreatePrefab("FireArrowEffect"));
         var portrait = Get<GameObject>(Object.FindAnyObjectByType<UICharacterInGamePosition>(FindObjectsInactive.Include), "characterInGamePrefab");
         Set(portrait.GetComponentInChildren<UICharacterInGameUpdate>(true), "projectile", assets.itemProjectileContainer);
+        // [PickUpItem.OnTriggerExit: the item's model leaving the pedestal] every other item of the database its blank model,
+        // in its class's category, as these have (the meshes are missing art).
+        foreach (var row in Object.FindAnyObjectByType<ResourceManager>().myItemsDatabase)
+            foreach (var data in row.myScriptableObjects)
+            {
+                var item = (ResourcesItem)data.GetType().GetField("myItem").GetValue(data);
+                if (assets.ReturnSelectedGameObject(item.itemName, row.itemCategory, assets.myMeshItemsAssets) == null) ItemModel(assets, item.itemName, row.itemCategory);
+            }
     }
 
     static GameObject ItemModel(AssetsManager assets, string name, string category)

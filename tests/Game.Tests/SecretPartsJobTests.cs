@@ -108,14 +108,14 @@ namespace Game.Tests
         public void TakingTheItemOffItsPedestalOpensItsDoor()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            GameHost.BuildPickUpItem(new Vector3(4.5f, 0.5f, 4), new ResourcesEnum.LootableItems { ThrowingWeaponType = ResourcesEnum.ThrowingWeaponType.Stone });
+            GameHost.BuildPickUpItem(new Vector3(4.5f, 0.5f, 4), new ResourcesEnum.LootableItems { keyType = ResourcesEnum.KeyType.GoldKey });
             GameHost.Wait(0.5f);
             Assert.False(PuzzleQuestJobTests.IsOpen("DoorPedestal"));
 
             GameHost.ClickAt(new Vector3(4.5f, 0.5f, 4));
             GameHost.RunUntil(() => false, 10);
 
-            Assert.Equal("Stone", DragHandler.ItemBeingDragged.name);
+            Assert.Equal("GoldKey", DragHandler.ItemBeingDragged.name);
             Assert.True(PuzzleQuestJobTests.IsOpen("DoorPedestal"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
