@@ -652,7 +652,7 @@ public static partial class GameHost
     /// <summary>
     /// A movable block on a tile, facing yaw, and its receptacle on another tile of its row [Movable, tagged Movable
     /// and keyed by its id: SerializationManager keeps its place (AddItemToMovableList, ItemMoved) and puts it back on a
-    /// load; a click on a handle of its back face (CustomMouseEvents → MovableState.TriggerMouseDown → OnMouseDownReady)
+    /// load; a click on a handle of the face before the party (CustomMouseEvents → MovableState.TriggerMouseDown → OnMouseDownReady)
     /// pushes or pulls it a tile within its area (movableAreaBounds) with the party, or turns it; its sounds; its tile
     /// kept from the party, TileSetCustomTile]. Its rotate handle is locked until it stands in the rotation zone on the
     /// receptacle [MovableRotationActivator, with the receptacle's turntable]. The receptacle [MovableReceptacle, a
@@ -679,10 +679,15 @@ public static partial class GameHost
         // its area: the tiles from its own to the receptacle's
         var area = Vector3.Max(tile - receptacleTile, receptacleTile - tile) + new Vector3(3, 3, 3);
         movable.movableAreaBounds = LevelVolume("MovableArea", (tile + receptacleTile) / 2, area, level, true).GetComponent<BoxCollider>();
+        // its push and pull handles on each of its four faces, found from whichever side the party stands; its one rotate
+        // handle [MovableRotationActivator unlocks the block's first] on its back face
+        foreach (var face in new[] { 0f, 90f, 180f, 270f })
         foreach (var (state, height) in new[] { (MovableState.MovableStates.Push, 1.8f), (MovableState.MovableStates.Pull, 1.2f), (MovableState.MovableStates.Rotate, 0.6f) })
         {
+            if (state == MovableState.MovableStates.Rotate && face != 0) continue;
             var handle = Add<MovableState>(state.ToString(), go.transform);
-            handle.transform.localPosition = new Vector3(0, height, -1.5f);
+            handle.transform.localRotation = Quaternion.Euler(0, face, 0);
+            handle.transform.localPosition = handle.transform.localRotation * new Vector3(0, height, -1.5f);
             handle.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
             handle.movableStates = state;
             handle.movableScript = movable;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.Events;
@@ -120,10 +121,10 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // The player clicks a handle of the block and the party finishes the move.
+        // The player clicks a handle of the block, on the face before the party, and the party finishes the move.
         static void Handle(Movable block, string name)
         {
-            Click(TestHost.Find<MovableState>(x => x.name == name && x.movableScript == block));
+            Click(UnityEngine.Object.FindObjectsByType<MovableState>(FindObjectsSortMode.None).Where(x => x.name == name && x.movableScript == block).OrderBy(x => Vector3.Distance(x.transform.position, Party.position)).First());
             GameHost.RunUntil(() => !PlayerMovement.Instance.IsMoving);
             GameHost.RunUntil(() => false, 5);
         }
@@ -159,6 +160,10 @@ namespace Game.Tests
             Assert.Equal(new Vector3Int(9, 0, 3), Utils.RoundPositionInt(block.transform.position));
             Assert.Equal(180f, Mathf.Round(block.transform.eulerAngles.y));
             Assert.True(PuzzleQuestJobTests.IsOpen("DoorReceptacle"));
+
+            // Turned, it shows the party another face, whose pull handle pulls it back a tile.
+            Handle(block, "Pull");
+            Assert.Equal((new Vector3Int(3, 0, 3), new Vector3Int(6, 0, 3)), (Utils.RoundPositionInt(Party.position), Utils.RoundPositionInt(block.transform.position)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }
