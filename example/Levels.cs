@@ -80,8 +80,8 @@ public static partial class GameHost
             BuildQuestGiver(root.transform);
             BuildQuestHint(root.transform);
             // [TriggerCallParent.OnTriggerEnter: a thrown item stops at an Environment collider and falls on its side] the
-            // cells' wall past the row's last tile
-            BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+            // cells' wall past the row's last tile, facing the row (its map side on that tile)
+            BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 270, 0);
         }
         foreach (var tile in tiles) BuildFloor(root.transform, tile);
     }
@@ -1495,11 +1495,13 @@ public static partial class GameHost
     public static PlayerTeleportEvent BuildTeleportEvent(Vector3 position, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("TeleportEvent", position, new Vector3(3, 3, 3), level, true);
+        go.SetActive(false);
         var teleport = go.AddComponent<PlayerTeleportEvent>();
         Set(teleport, "teleportDestination", Destination(go, destination, yaw));
         Set(teleport, "shouldMatchDestinationOrientation", true);
         Set(teleport, "isTriggeringFlash", true);
         Relay(go, _ => teleport.TeleportPlayerOnCustomEvent(), null, true);
+        go.SetActive(true);
         return teleport;
     }
 

@@ -334,6 +334,19 @@ namespace Game.Tests
             return UIMapNotesManager.Instance.ReturnIfNoteExists(MapGenerator.instance.CurrentMapGroupInt, cell);
         }
 
+        // Walking the row to its last tile: the map shows the cells' end wall on that tile's side.
+        [Fact]
+        public void TheMapShowsTheCellsEndWallOnTheRowsLastTile()
+        {
+            for (int i = 0; i < 3; i++) Step(KeyCode.W);
+            GameHost.PressKey(KeyCode.Tab);
+
+            Assert.True(Visited(12, 0, 3));
+            WorldMapManager.VisitedTilesAttributes last = WorldMapManager.Instance.visitedTilesAttributes[new Vector3Int(12, 0, 3)];
+            Assert.Equal(TileVisibility.FenceType.Wall, last.fenceType);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void TabOpensTheMapAClickOnACellWritesANoteASecondClickRemovesIt()
         {

@@ -301,14 +301,25 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // Stepping into a volume whose event teleports the party: a white flash, and the party stands at the destination.
+        // Stepping into a volume whose event teleports the party: a white flash, and the party stands at the destination;
+        // no error is logged on the way (its destination is set before it wakes).
         [Fact]
         public void AVolumesEventTeleportsThePartyThroughAFlash()
         {
-            GameHost.BuildTeleportEvent(Ahead, new Vector3(3, 0, 6), 0);
-
-            WorldJobTests.Step(KeyCode.W);
-            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeleporting));
+            var log = new System.IO.StringWriter();
+            System.IO.TextWriter console = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                GameHost.BuildTeleportEvent(Ahead, new Vector3(3, 0, 6), 0);
+                WorldJobTests.Step(KeyCode.W);
+                Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeleporting));
+            }
+            finally
+            {
+                Console.SetError(console);
+            }
+            Assert.DoesNotContain("Error", log.ToString());
 
             Assert.Equal((new Vector3(3, 0, 6), 0f), (Party.position, Mathf.Round(Party.eulerAngles.y)));
             Assert.Empty(PlayerLoop.Exceptions);
