@@ -62,6 +62,7 @@ public static partial class GameHost
         var max = tiles.Aggregate(Vector3.Max) + new Vector3(4.5f, 3, 4.5f);
         var box = Add<BoxCollider>("Container", root.transform);
         box.gameObject.tag = Tag(TagsList.TagsLists.SceneContainerCollider);
+        box.gameObject.layer = VolumeLayer;
         box.transform.position = (min + max) / 2;
         box.size = max - min;
         container.boxCollider = box;
@@ -69,7 +70,9 @@ public static partial class GameHost
         // records; its banner names it] the level's area, of its name, over the whole level (the castle's outdoors)
         var area = (AreaLocation.AreaLocationName)Enum.Parse(typeof(AreaLocation.AreaLocationName), level.ToString());
         var type = level == LevelManager.AllLevels.CastleCourtyard ? AreaLocation.AreaType.Exterior : AreaLocation.AreaType.Interior;
-        BuildAreaLocation(box.transform.position, area, type, level).GetComponent<BoxCollider>().size = box.size;
+        var areaBox = BuildAreaLocation(box.transform.position, area, type, level).GetComponent<BoxCollider>();
+        areaBox.size = box.size;
+        areaBox.gameObject.layer = VolumeLayer;
         if (level == LevelManager.AllLevels.PrisonCells)
         {
             BuildPuzzles(root.transform);
@@ -77,8 +80,8 @@ public static partial class GameHost
             BuildQuestGiver(root.transform);
             BuildQuestHint(root.transform);
             // [TriggerCallParent.OnTriggerEnter: a thrown item stops at an Environment collider and falls on its side] the
-            // cells' wall past the row's last tile
-            BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 90, 0);
+            // cells' wall past the row's last tile, facing the row (its map side on that tile)
+            BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 270, 0);
         }
         foreach (var tile in tiles) BuildFloor(root.transform, tile);
     }
@@ -351,14 +354,14 @@ public static partial class GameHost
     /// <summary>A weight plate on a tile opening DoorWeight [WeightTrigger: when the party steps on with empty hands, its
     /// carried weight within [min, max] (PlayerManager.ReturnAllCharactersWeightInTeam) fires it after half a second; it
     /// rechecks every 0.1 s while the party stands there, firing again once the weight leaves the range], with the relay
-    /// its scene wires [ColliderEvent → PlayerEntersTrigger / PlayerExitsTrigger].</summary>
+    /// its scene wires [ColliderEvent → PlayerEntersTrigger / PlayerExitsTrigger, for the party only: not an item].</summary>
     public static Dravivan.Environment.Weight.WeightTrigger BuildWeightPlate(Vector3 tile, float minWeight, float maxWeight)
     {
         var plate = TileVolume<Dravivan.Environment.Weight.WeightTrigger>("WeightPlate", tile, PuzzleDoor("DoorWeight", Cells));
         Set(plate, "minWeightAllowed", minWeight);
         Set(plate, "maxWeightAllowed", maxWeight);
         Set(plate, "delayBeforeActivation", 0.5f);
-        Relay(plate.gameObject, plate.PlayerEntersTrigger, plate.PlayerExitsTrigger);
+        Relay(plate.gameObject, plate.PlayerEntersTrigger, plate.PlayerExitsTrigger, true);
         plate.gameObject.SetActive(true);
         return plate;
     }
@@ -410,8 +413,8 @@ public static partial class GameHost
 
     /// <summary>Sockets that one click tries the item on the mouse on [SocketItemMultiple: their own colliders off, the
     /// click on its frame, CustomMouseEvents.onMouseDownEvent → CheckAllSockets, as the scene wires it], in a group opening
-    /// DoorSocketsMultiple once each holds its key [SocketItemGroup], side by side along the wall from the position.
-    /// Returns the frame.</summary>
+    /// DoorSocketsMultiple once each holds its key [SocketItemGroup], side by side along the wall from the position, the
+    /// wall (PropWall) behind them on the +z side. Returns the frame.</summary>
     public static SocketItemMultiple BuildSocketsMultiple(Vector3 position, params ResourcesEnum.KeyType[] keys)
     {
         var group = PuzzleTrigger<SocketItemGroup>("SocketsMultiple", Cells, position, "DoorSocketsMultiple");
@@ -421,6 +424,8 @@ public static partial class GameHost
         var multiple = frame.gameObject.AddComponent<SocketItemMultiple>();
         multiple.socketItems = keys.Select((key, i) => Socket(group, "MultipleSocket" + key, key, position + Vector3.right * 0.5f * i)).ToList();
         frame.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(multiple.CheckAllSockets);
+        // The stretch of wall right behind the frame, as the key hole's and the sockets' (BuildPuzzles).
+        PropWall(Cells, frame.transform.position + new Vector3(0, -0.125f, 0.1f), new Vector3(0.5f * keys.Length, 0.45f, 0.1f));
         group.gameObject.SetActive(true);
         return multiple;
     }
@@ -663,7 +668,7 @@ public static partial class GameHost
     /// <summary>
     /// A movable block on a tile, facing yaw, and its receptacle on another tile of its row [Movable, tagged Movable
     /// and keyed by its id: SerializationManager keeps its place (AddItemToMovableList, ItemMoved) and puts it back on a
-    /// load; a click on a handle of its back face (CustomMouseEvents → MovableState.TriggerMouseDown → OnMouseDownReady)
+    /// load; a click on a handle of the face before the party (CustomMouseEvents → MovableState.TriggerMouseDown → OnMouseDownReady)
     /// pushes or pulls it a tile within its area (movableAreaBounds) with the party, or turns it; its sounds; its tile
     /// kept from the party, TileSetCustomTile]. Its rotate handle is locked until it stands in the rotation zone on the
     /// receptacle [MovableRotationActivator, with the receptacle's turntable]. The receptacle [MovableReceptacle, a
@@ -690,10 +695,15 @@ public static partial class GameHost
         // its area: the tiles from its own to the receptacle's
         var area = Vector3.Max(tile - receptacleTile, receptacleTile - tile) + new Vector3(3, 3, 3);
         movable.movableAreaBounds = LevelVolume("MovableArea", (tile + receptacleTile) / 2, area, level, true).GetComponent<BoxCollider>();
+        // its push and pull handles on each of its four faces, found from whichever side the party stands; its one rotate
+        // handle [MovableRotationActivator unlocks the block's first] on its back face
+        foreach (var face in new[] { 0f, 90f, 180f, 270f })
         foreach (var (state, height) in new[] { (MovableState.MovableStates.Push, 1.8f), (MovableState.MovableStates.Pull, 1.2f), (MovableState.MovableStates.Rotate, 0.6f) })
         {
+            if (state == MovableState.MovableStates.Rotate && face != 0) continue;
             var handle = Add<MovableState>(state.ToString(), go.transform);
-            handle.transform.localPosition = new Vector3(0, height, -1.5f);
+            handle.transform.localRotation = Quaternion.Euler(0, face, 0);
+            handle.transform.localPosition = handle.transform.localRotation * new Vector3(0, height, -1.5f);
             handle.gameObject.AddComponent<BoxCollider>().size = WallPropSize;
             handle.movableStates = state;
             handle.movableScript = movable;
@@ -1074,8 +1084,9 @@ public static partial class GameHost
     // scene holds them; a test adds the few it needs to the loaded level through these builders ----
 
     /// <summary>User layers of the level's floors (the game's ground layer, 8: LootManager.creatureLootSpawnLayerMask,
-    /// Throw.layerMask) and navigation objects [PlayerMovement.groundLayerMask, navigationLayerMask].</summary>
-    public const int GroundLayer = 8, NavigationLayer = 11;
+    /// Throw.layerMask), navigation objects [PlayerMovement.groundLayerMask, navigationLayerMask] and the level-wide
+    /// volumes (its SceneContainer box and area), which thrown items on the default layer don't meet (LoadBaseLevel).</summary>
+    public const int GroundLayer = 8, NavigationLayer = 11, VolumeLayer = 12;
 
     /// <summary>The root of a loaded level, where its objects live.</summary>
     public static Transform LevelRoot(LevelManager.AllLevels level)
@@ -1129,6 +1140,7 @@ public static partial class GameHost
     public static AreaLocation BuildAreaLocation(Vector3 position, AreaLocation.AreaLocationName area, AreaLocation.AreaType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("Area" + area, position, new Vector3(3, 3, 3), level, true);
+        go.tag = Tag(TagsList.TagsLists.AreaLocation);
         go.SetActive(false);
         var location = go.AddComponent<AreaLocation>();
         location.currentAreaLocationName = area;
@@ -1501,11 +1513,13 @@ public static partial class GameHost
     public static PlayerTeleportEvent BuildTeleportEvent(Vector3 position, Vector3 destination, float yaw, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("TeleportEvent", position, new Vector3(3, 3, 3), level, true);
+        go.SetActive(false);
         var teleport = go.AddComponent<PlayerTeleportEvent>();
         Set(teleport, "teleportDestination", Destination(go, destination, yaw));
         Set(teleport, "shouldMatchDestinationOrientation", true);
         Set(teleport, "isTriggeringFlash", true);
         Relay(go, _ => teleport.TeleportPlayerOnCustomEvent(), null, true);
+        go.SetActive(true);
         return teleport;
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.Events;
@@ -112,22 +113,22 @@ namespace Game.Tests
         public void TakingTheItemOffItsPedestalOpensItsDoor()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            GameHost.BuildPickUpItem(new Vector3(4.5f, 0.5f, 4), new ResourcesEnum.LootableItems { ThrowingWeaponType = ResourcesEnum.ThrowingWeaponType.Stone });
+            GameHost.BuildPickUpItem(new Vector3(4.5f, 0.5f, 4), new ResourcesEnum.LootableItems { keyType = ResourcesEnum.KeyType.GoldKey });
             GameHost.Wait(0.5f);
             Assert.False(PuzzleQuestJobTests.IsOpen("DoorPedestal"));
 
             GameHost.ClickAt(new Vector3(4.5f, 0.5f, 4));
             GameHost.RunUntil(() => false, 10);
 
-            Assert.Equal("Stone", DragHandler.ItemBeingDragged.name);
+            Assert.Equal("GoldKey", DragHandler.ItemBeingDragged.name);
             Assert.True(PuzzleQuestJobTests.IsOpen("DoorPedestal"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // The player clicks a handle of the block and the party finishes the move.
+        // The player clicks a handle of the block, on the face before the party, and the party finishes the move.
         static void Handle(Movable block, string name)
         {
-            Click(TestHost.Find<MovableState>(x => x.name == name && x.movableScript == block));
+            Click(UnityEngine.Object.FindObjectsByType<MovableState>(FindObjectsSortMode.None).Where(x => x.name == name && x.movableScript == block).OrderBy(x => Vector3.Distance(x.transform.position, Party.position)).First());
             GameHost.RunUntil(() => !PlayerMovement.Instance.IsMoving);
             GameHost.RunUntil(() => false, 5);
         }
@@ -163,6 +164,10 @@ namespace Game.Tests
             Assert.Equal(new Vector3Int(9, 0, 3), Utils.RoundPositionInt(block.transform.position));
             Assert.Equal(180f, Mathf.Round(block.transform.eulerAngles.y));
             Assert.True(PuzzleQuestJobTests.IsOpen("DoorReceptacle"));
+
+            // Turned, it shows the party another face, whose pull handle pulls it back a tile.
+            Handle(block, "Pull");
+            Assert.Equal((new Vector3Int(3, 0, 3), new Vector3Int(6, 0, 3)), (Utils.RoundPositionInt(Party.position), Utils.RoundPositionInt(block.transform.position)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }

@@ -334,6 +334,19 @@ namespace Game.Tests
             return UIMapNotesManager.Instance.ReturnIfNoteExists(MapGenerator.instance.CurrentMapGroupInt, cell);
         }
 
+        // Walking the row to its last tile: the map shows the cells' end wall on that tile's side.
+        [Fact]
+        public void TheMapShowsTheCellsEndWallOnTheRowsLastTile()
+        {
+            for (int i = 0; i < 3; i++) Step(KeyCode.W);
+            GameHost.PressKey(KeyCode.Tab);
+
+            Assert.True(Visited(12, 0, 3));
+            WorldMapManager.VisitedTilesAttributes last = WorldMapManager.Instance.visitedTilesAttributes[new Vector3Int(12, 0, 3)];
+            Assert.Equal(TileVisibility.FenceType.Wall, last.fenceType);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void TabOpensTheMapAClickOnACellWritesANoteASecondClickRemovesIt()
         {
@@ -717,6 +730,17 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 5);
             Assert.True(holder.HasTorch);
 
+            // A rope tried on it is refused and dropped on the floor; the holder keeps its torch.
+            TestHost.Carry("Rope");
+            GameHost.TakeOnCursor("Rope");
+            GameHost.PressKey(KeyCode.I);
+            GameHost.ClickAt(holder.transform.position);
+            GameHost.RunUntil(() => false, 5);
+            Assert.Equal("Rope", DragHandler.ItemBeingDragged.name);
+            GameHost.ClickAt(new Vector3(3, 0, 4));
+            GameHost.RunUntil(() => false, 10);
+            Assert.Null(DragHandler.ItemBeingDragged);
+
             GameHost.ClickAt(holder.transform.position);
             GameHost.RunUntil(() => false, 5);
             Assert.False(holder.HasTorch);
@@ -729,7 +753,7 @@ namespace Game.Tests
             Assert.True(holder.HasTorch);
             Assert.Equal("Torch", TorchWallManager.Instance.DictOfTorchesOnHolders["TorchWallCells"].itemName);
             Assert.Null(DragHandler.ItemBeingDragged);
-            Assert.Empty(SerializationManager.Instance.itemsDroppedList);
+            Assert.Equal("Rope", SerializationManager.Instance.itemsDroppedList.Single().ResourceItemDropped.itemName);
             Assert.True(GameHost.Get<GameObject>(holder, "torchVFX").activeSelf);
 
             // Taken again and put straight into the portrait's hand, the inventory closed: it burns.
