@@ -121,6 +121,7 @@ public static partial class GameHost
         head.center = new Vector3(0, 3.25f, 0);
         head.size = new Vector3(2, 0.5f, 2);
         head.isTrigger = true;
+        head.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast"); // a volume, as the host's others
         prefab.AddComponent<CreaturePlayerFall>();
         var parts = prefab.AddComponent<CreatureComponents>();
         var data = Resources.Load<CreaturesSO>("Creatures/" + creature);
