@@ -218,7 +218,9 @@ public static partial class GameHost
 
     // [LevelManager.OnEnable/UpdateLevel] the level loader, with the splash screen [DisplaySplashScreen],
     // its loading bar and the canvases it shows; PlayerActivation (required beside it) turns the party
-    // and the game canvas on and off. Returns the game canvas.
+    // and the game canvas on and off. The game canvas is also its mainCanvas, woken on a reload before the
+    // save is read [LevelManager.cs:880], so that what the load writes into under it (the crafting slots,
+    // SaveGameManager.cs:1220) is awake at the first load after the start. Returns the game canvas.
     static Transform BuildLevelManager(GameObject party)
     {
         var levelManager = Add<LevelManager>("LevelManager");
@@ -229,11 +231,11 @@ public static partial class GameHost
         Set(levelManager, "loadingBarUIFade", bar);
         Set(levelManager, "loadingBarSlider", Ui("Slider", bar.transform).AddComponent<Slider>());
         var mainCanvas = BuildMainCanvas();
-        Set(levelManager, "mainCanvas", mainCanvas);
 
         var activation = levelManager.GetComponent<PlayerActivation>();
         Set(activation, "character", party);
         var gameCanvas = Ui("GameCanvas", mainCanvas.transform);
+        Set(levelManager, "mainCanvas", gameCanvas);
         Set(activation, "gameCanvas", gameCanvas);
         Set(activation, "deathCanvas", Ui("DeathCanvas", mainCanvas.transform));
         Set(activation, "gridMap", Ui("GridMap", mainCanvas.transform));
@@ -249,7 +251,7 @@ public static partial class GameHost
         return gameCanvas.transform;
     }
 
-    // The game's main canvas [LevelManager.mainCanvas, shown on a reload], with UICanvasManager
+    // The game's main canvas, with UICanvasManager
     // [PlayerActivation.ResetUIComponents on every load: the sign popup, the level-up panel and the fire
     // camp rest button; InventoryManager.RefreshUIPlayerInventoryOnReload: its Canvas].
     static GameObject BuildMainCanvas()
@@ -708,8 +710,9 @@ public static partial class GameHost
     // [UIMainWindow: Awake reads every quick button's Image and panel canvas; Start warms up the panels and
     // needs a UICraftingTabManager under it; Update's keys I/K/P/C/L/J switch the panels in the window,
     // N/B toggle the characters and bank panels, O and Escape the options] the window on the game canvas,
-    // which the scene holds hidden until a level turns it on [PlayerActivation.Activation]: LoadingScreen
-    // waits for an awake window's panels (ArePanelsCreated), which a level's serialization lets it build.
+    // which the scene holds hidden until a level or a reload turns it on [PlayerActivation.Activation,
+    // LevelManager.UpdateLevel's mainCanvas]: LoadingScreen waits for an awake window's panels
+    // (ArePanelsCreated), which a level's serialization lets it build.
     // In it, the canvas PlayerActivation hides on each load (UICanvasWindowsMain, with its
     // UICharacter3DActivation), one plain panel a key, each with its canvas and quick button (a tab with its
     // tooltip); the options of BuildOptionsPanel with their close button first [UIMainWindow.SwitchOptionPanel

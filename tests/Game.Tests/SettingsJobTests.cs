@@ -52,11 +52,10 @@ namespace Game.Tests
         }
 
         // The game quits and starts again on the same folder.
-        void Restart()
+        static void Restart()
         {
-            PlayerLoop.Reset();
             NewProcess();
-            Assert.True(GameHost.Boot(folder, 20000));
+            TestHost.Restart();
         }
 
         // The settings, opened from their prop on the Game page, then the category's button.

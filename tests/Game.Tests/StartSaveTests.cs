@@ -227,8 +227,9 @@ namespace Game.Tests
         [Fact]
         public void ASlotOfTheLoadListAndResumeOnTheMenuReloadASave()
         {
+            // Companions of the NPC catalogue, as a level's recruits name them (the list of characters keeps its length).
             Assert.True(GameHost.NewGame("Maelis"));
-            PartyJobTests.Recruit("Wynne");
+            PartyJobTests.Recruit("Vesk");
 
             Options(true);
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.LoadGame)));
@@ -236,7 +237,7 @@ namespace Game.Tests
             Assert.True(GameHost.WaitForLevel());
             Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
 
-            PartyJobTests.Recruit("Bran");
+            PartyJobTests.Recruit("Joymanda");
             Options(true);
             Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => !b.isConfirmQuittingMainMenu)));
             Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => b.isConfirmQuittingMainMenu)));
@@ -249,9 +250,8 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // Fails: the first load after a start finds no UICraftingManualSlots.Instance (SaveGameManager.cs:1220), its window
-        // asleep until a level; see the report of issue 54, point 1.
-        [Fact(Skip = "issue 54 point 1: the first load after a start loses the records after the crafting slots")]
+        // The first load after a start writes into the crafting slots (SaveGameManager.cs:1220) before the later records.
+        [Fact]
         public void AQuestActiveInASaveIsActiveWhenResumedAfterARestart()
         {
             Assert.True(GameHost.NewGame("Maelis"));
