@@ -78,12 +78,10 @@ namespace UnityEngine
         // ---- the layer collision matrix (the project's physics settings) ----
         static readonly HashSet<(int, int)> s_IgnoredLayers = new HashSet<(int, int)>();
 
-        /// <summary>Colliders of the two layers no longer meet (or meet again): their trigger contacts are not sent.</summary>
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        /// <summary>Colliders of the two layers no longer meet: their trigger contacts are not sent.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2)
         {
-            var pair = layer1 < layer2 ? (layer1, layer2) : (layer2, layer1);
-            if (ignore) s_IgnoredLayers.Add(pair);
-            else s_IgnoredLayers.Remove(pair);
+            s_IgnoredLayers.Add(layer1 < layer2 ? (layer1, layer2) : (layer2, layer1));
         }
 
         static bool Meet(Collider a, Collider b)

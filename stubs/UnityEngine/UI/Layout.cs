@@ -2,7 +2,7 @@
 // HorizontalLayoutGroup, GridLayoutGroup, ContentSizeFitter). Before a frame is drawn (and when a rebuild is
 // forced) each active layout group places its active children by their order, from its rectangle's top left
 // corner: a vertical group one below the other and a horizontal one side by side, each at its own size, a grid
-// in rows of its cells, each child sized to the cell, with the spacing between them. A child that is a group
+// in rows of its cells (Unity's default cell), each child sized to the cell. A child that is a group
 // itself then lays out its own children; with a content size fitter it first takes, in the axes fitted, the
 // size of what it holds. Nothing is measured: a child's own size is its rectangle's.
 using System.Collections.Generic;
@@ -73,23 +73,17 @@ namespace UnityEngine.UI
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-        [SerializeField] float m_Spacing;
-
-        public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-
         protected abstract bool vertical { get; }
 
         internal override Vector2 ContentSize()
         {
             float along = 0f, across = 0f;
-            var children = Children();
-            foreach (var child in children)
+            foreach (var child in Children())
             {
                 Vector2 size = SizeOf(child);
                 along += vertical ? size.y : size.x;
                 across = Mathf.Max(across, vertical ? size.x : size.y);
             }
-            along += m_Spacing * Mathf.Max(0, children.Count - 1);
             return vertical ? new Vector2(across, along) : new Vector2(along, across);
         }
 
@@ -101,7 +95,7 @@ namespace UnityEngine.UI
                 Vector2 size = SizeOf(child);
                 if (vertical) Put(child, size, 0f, at);
                 else Put(child, size, at, 0f);
-                at += (vertical ? size.y : size.x) + m_Spacing;
+                at += vertical ? size.y : size.x;
             }
         }
     }
@@ -121,12 +115,9 @@ namespace UnityEngine.UI
         public enum Constraint { Flexible, FixedColumnCount }
 
         [SerializeField] Vector2 m_CellSize = new Vector2(100f, 100f);
-        [SerializeField] Vector2 m_Spacing = Vector2.zero;
         [SerializeField] Constraint m_Constraint = Constraint.Flexible;
         [SerializeField] int m_ConstraintCount = 2;
 
-        public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
-        public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
         public Constraint constraint { get { return m_Constraint; } set { m_Constraint = value; } }
         public int constraintCount { get { return m_ConstraintCount; } set { m_ConstraintCount = Mathf.Max(1, value); } }
 
@@ -135,14 +126,14 @@ namespace UnityEngine.UI
         {
             if (m_Constraint == Constraint.FixedColumnCount) return m_ConstraintCount;
             float width = ((RectTransform)transform).sizeDelta.x;
-            return Mathf.Max(1, Mathf.FloorToInt((width + m_Spacing.x) / (m_CellSize.x + m_Spacing.x)));
+            return Mathf.Max(1, Mathf.FloorToInt(width / m_CellSize.x));
         }
 
         internal override Vector2 ContentSize()
         {
             int count = Children().Count, columns = Mathf.Min(Columns(), Mathf.Max(1, count));
             int rows = (count + columns - 1) / columns;
-            return new Vector2(columns * m_CellSize.x + (columns - 1) * m_Spacing.x, Mathf.Max(0, rows * m_CellSize.y + (rows - 1) * m_Spacing.y));
+            return new Vector2(columns * m_CellSize.x, rows * m_CellSize.y);
         }
 
         internal override void LayOut()
@@ -150,7 +141,7 @@ namespace UnityEngine.UI
             var children = Children();
             int columns = Columns();
             for (int i = 0; i < children.Count; i++)
-                Put(children[i], m_CellSize, (i % columns) * (m_CellSize.x + m_Spacing.x), (i / columns) * (m_CellSize.y + m_Spacing.y));
+                Put(children[i], m_CellSize, (i % columns) * m_CellSize.x, (i / columns) * m_CellSize.y);
         }
     }
 
