@@ -854,8 +854,7 @@ public static partial class GameHost
         Set(help, "myPanel", UIPanelType.PanelType.Skills);
         var list = Get<GameObject>(toggle, "toggleCategory");
         list.AddComponent<RectTransform>();
-        list.AddComponent<VerticalLayoutGroup>();
-        list.AddComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+        FittedColumn(list);
         Set(list.GetComponent<UISetCategorySkill>(), "availableSkill", SkillEntry(list.transform, skillTooltip));
         return title;
     }
@@ -1054,11 +1053,8 @@ public static partial class GameHost
         var index = chapter.AddComponent<JournalChapterIndex>();
         Set(index, "chapterTitle", Ui("Title", chapter.transform).AddComponent<TextMeshProUGUI>());
         var entries = Ui("Entries", chapter.transform).AddComponent<JournalAddEntry>();
-        foreach (var list in new[] { chapter, entries.gameObject })
-        {
-            list.AddComponent<VerticalLayoutGroup>();
-            list.AddComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
-        }
+        FittedColumn(chapter);
+        FittedColumn(entries.gameObject);
         Set(index, "journalAddEntry", entries);
         var entry = Ui("EntryTemplate", panel.transform);
         entry.SetActive(false);
@@ -1699,9 +1695,7 @@ public static partial class GameHost
         // (UICraftingTabManager.AddRepairItems)]
         var inventory = Ui("CraftingInventory", root).AddComponent<UICraftingPlayersInventory>();
         Place(inventory.gameObject, -300, -100); // the cells in rows of six below the panel's middle
-        var cells = inventory.gameObject.AddComponent<GridLayoutGroup>();
-        cells.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
-        cells.constraintCount = 6;
+        Rows(inventory.gameObject, 6);
         inventory.inventorySection = InventoryManager.InventorySection.Crafting;
         Set(inventory, "uICraftingTabManager", list);
         Set(inventory, "iconSlotInstance", CraftingIconPrefab());
@@ -1909,9 +1903,7 @@ public static partial class GameHost
         var grid = Ui("BankSlots", Object.FindAnyObjectByType<UIMainWindow>(FindObjectsInactive.Include).bank.transform);
         grid.SetActive(false);
         Place(grid, -500, 300); // the slots in rows of six from the panel's top left, the hideout list on its right
-        var cells = grid.AddComponent<GridLayoutGroup>();
-        cells.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
-        cells.constraintCount = 6;
+        Rows(grid, 6);
         var bank = grid.AddComponent<UIBankInventory>();
         bank.inventorySection = InventoryManager.InventorySection.Bank;
         Set(bank, "inventoryParentTag", Tag(TagsList.TagsLists.InventoryIconParent));
@@ -1944,8 +1936,7 @@ public static partial class GameHost
         Set(header, "hideoutLocationInstance", location.gameObject);
         var group = PlayerLoop.CreatePrefab("HideoutNetworkGroup");
         group.AddComponent<RectTransform>();
-        group.AddComponent<VerticalLayoutGroup>();
-        group.AddComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+        FittedColumn(group);
         Set(group.AddComponent<UIHideoutNetwork>(), "hideoutNetworkInstance", header.gameObject);
         Set(list, "hideoutNetworkGroupInstance", group);
         Set(Object.FindAnyObjectByType<HideoutManager>(), "uIHideoutInstantiate", list);

@@ -526,9 +526,7 @@ public static partial class GameHost
         sudokuPanel.SetActive(false);
         var grid = Ui("Grid", sudokuPanel.transform);
         Place(grid, -150, 350); // the cells in rows of four from the screen's upper middle
-        var cells = grid.AddComponent<GridLayoutGroup>();
-        cells.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
-        cells.constraintCount = 4;
+        Rows(grid, 4);
         var sudoku = grid.AddComponent<Sudoku>();
         sudoku.lerpTime = 0.05f;
         var cell = Ui("Cell", grid.transform);

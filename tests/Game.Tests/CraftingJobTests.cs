@@ -278,8 +278,7 @@ namespace Game.Tests
             TestHost.Carry("Rock", 2);
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
-            UICraftingRecipeTabs.Instance.customCrafting.isOn = true;
-            GameHost.RunUntil(() => false, 3);
+            InManualSlots();
 
             // A click on the "all" tab of the recipe list leaves the manual mode: the plank's recipe is picked and crafted.
             LeftClick(UICraftingRecipeTabs.Instance.reset.gameObject);
