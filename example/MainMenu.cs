@@ -60,17 +60,16 @@ public static partial class GameHost
     static GameObject BuildSettingsPage(Transform parent)
     {
         var settings = Ui("Settings", parent);
-        var close = Add<Button>("Close", settings.transform).gameObject.AddComponent<UISettingsCloseMenu>();
+        var close = Drawn(Add<Button>("Close", settings.transform), 860, 380).gameObject.AddComponent<UISettingsCloseMenu>();
         close.menuToClose = settings;
         Set(close, "isSettingsMenu", true);
         var graphics = Ui("Graphics", settings.transform);
         graphics.SetActive(false);
-        var vsync = Ui("VSync", graphics.transform);
-        vsync.AddComponent<Toggle>();
-        vsync.AddComponent<UISettingsVSync>();
+        var vsync = Drawn(Ui("VSync", graphics.transform).AddComponent<Toggle>(), 0, 0);
+        vsync.gameObject.AddComponent<UISettingsVSync>();
         var confirm = Ui("Confirm", settings.transform).AddComponent<UISettingsConfirm>();
-        Set(confirm, "applyButton", Ui("Apply", confirm.transform).AddComponent<Button>());
-        Set(confirm, "cancelButton", Ui("Cancel", confirm.transform).AddComponent<Button>());
+        Set(confirm, "applyButton", Drawn(Ui("Apply", confirm.transform).AddComponent<Button>(), 600, -450));
+        Set(confirm, "cancelButton", Drawn(Ui("Cancel", confirm.transform).AddComponent<Button>(), 740, -450));
         BuildSettingsMenu(settings, graphics);
         return settings;
     }
@@ -124,7 +123,7 @@ public static partial class GameHost
             Set(points, field, Ui(field, points.transform).AddComponent<TextMeshProUGUI>());
         }
         Set(points, "resistances", new[] { Ui("Resistance", points.transform).AddComponent<TextMeshProUGUI>() });
-        Set(points, "randomStatsButton", Ui("RandomStats", points.transform).AddComponent<Button>());
+        Set(points, "randomStatsButton", Drawn(Ui("RandomStats", points.transform).AddComponent<Button>(), 300, 200));
         Set(points, "uICharacterSelectProfession", profession);
         Set(points, "characterNameText", name);
         BuildPointRows(points);
@@ -145,6 +144,8 @@ public static partial class GameHost
         {
             Get<GameObject>(buttons, button).AddComponent<Button>();
         }
+        Drawn(Get<GameObject>(buttons, "buttonBack").transform, -700, -450); // in the screen's bottom corners, Start Game at Next's right
+        Drawn(Get<GameObject>(buttons, "buttonNext").transform, 560, -450);
         // [UIButtonsCustomization.SetCaptureCharacterPortrait] the portrait camera, off until Start Game,
         // renders the character into its texture [CapturePNG.OnPostRender].
         var portraitCamera = new GameObject("PortraitCamera", typeof(Camera));
@@ -244,11 +245,14 @@ public static partial class GameHost
             (SettingsManager.SettingCategory.Keys, BuildKeySettings(settings.transform)),
             (SettingsManager.SettingCategory.Language, BuildLanguageSettings(settings.transform)),
         };
+        float x = -600;
         foreach (var (category, section) in sections)
         {
             section.SetActive(section == sections[0].Item2); // the page opens on its first section [UISettingsMenu: currentSelectedSettingsSection 0]
             section.AddComponent<UISettingsRefreshSection>().settings = category;
-            var button = Add<Button>(category + "Button", settings.transform).gameObject.AddComponent<UISettingsButton>();
+            Place(section, 0, 350); // its rows one below the other, from the top of the screen
+            if (!section.TryGetComponent(out LayoutGroup _)) section.AddComponent<VerticalLayoutGroup>();
+            var button = Drawn(Add<Button>(category + "Button", settings.transform), x += 120, 460).gameObject.AddComponent<UISettingsButton>();
             button.settings = category;
             Set(button, "settingsSection", section);
         }
@@ -260,8 +264,8 @@ public static partial class GameHost
     static T Picker<T>(string name, Transform parent) where T : UISettingsSelect
     {
         var picker = Ui(name, parent).AddComponent<T>();
-        picker.previous = Ui("Previous", picker.transform).AddComponent<Button>();
-        picker.next = Ui("Next", picker.transform).AddComponent<Button>();
+        picker.previous = Drawn(Ui("Previous", picker.transform).AddComponent<Button>(), -110, 0); // either side of the value
+        picker.next = Drawn(Ui("Next", picker.transform).AddComponent<Button>(), 110, 0);
         picker.text = Ui("Value", picker.transform).AddComponent<TextMeshProUGUI>();
         return picker;
     }
@@ -276,9 +280,8 @@ public static partial class GameHost
         Picker<UISettingsShadowDistance>("ShadowDistance", graphics);
         Picker<UISettingsRenderingDetails>("RenderingDetails", graphics);
         Picker<UISettingsAntiAliasing>("AntiAliasing", graphics);
-        var ssao = Ui("SSAO", graphics);
-        ssao.AddComponent<Toggle>();
-        ssao.AddComponent<UISettingsSSAO>();
+        var ssao = Drawn(Ui("SSAO", graphics).AddComponent<Toggle>(), 0, 0);
+        ssao.gameObject.AddComponent<UISettingsSSAO>();
     }
 
     // [UISettingsGame] the difficulty picker (Nightmare only once the game is completed) and the camera,
@@ -288,7 +291,7 @@ public static partial class GameHost
         var game = Picker<UISettingsGame>("Game", settings);
         foreach (var toggle in new[] { "cameraHorizontal", "cameraVertical", "disableMap", "disableTooltip" })
         {
-            Set(game, toggle, Ui(toggle, game.transform).AddComponent<Toggle>());
+            Set(game, toggle, Drawn(Ui(toggle, game.transform).AddComponent<Toggle>(), 0, 0));
         }
         return game.gameObject;
     }
@@ -383,8 +386,9 @@ public static partial class GameHost
     {
         var capture = Object.FindAnyObjectByType<CameraCinematic>().gameObject.AddComponent<CapturePNG>();
         capture.isUsedForNPCPortrait = false;
-        Ui("Screenshot", creator).AddComponent<Button>().onClick.AddListener(capture.CaptureScreenShot);
+        Drawn(Ui("Screenshot", creator).AddComponent<Button>(), -840, 460).onClick.AddListener(capture.CaptureScreenShot); // in the top left corner
         var trigger = Ui("Capture", creator).AddComponent<CapturePNGTrigger>();
+        Place(trigger.gameObject, -720, 460);
         Set(trigger, "capturePNG", capture);
         var spriteName = Ui("SpriteName", trigger.transform).AddComponent<TextMeshProUGUI>();
         trigger.gameObject.AddComponent<Button>().onClick.AddListener(() => trigger.CapturePNG(spriteName));

@@ -1,5 +1,5 @@
-// Stand-in for Unity UI's UnityEngine.UI.Button: a control whose onClick the host invokes, or a left click on it
-// (OnPointerClick) while it is active and interactable.
+// Stand-in for Unity UI's UnityEngine.UI.Button: a control whose onClick a left click on it (OnPointerClick) invokes
+// while it is active and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

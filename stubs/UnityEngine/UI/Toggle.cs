@@ -1,5 +1,5 @@
 // Stand-in for Unity UI's UnityEngine.UI.Toggle and ToggleGroup: an on/off control that raises
-// onValueChanged when its state changes; toggles of an active group turn the others off, and a
+// onValueChanged when its state changes, and that a left click flips while it is active and interactable; toggles of an active group turn the others off, and a
 // group that does not allow switching off keeps one toggle on.
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
@@ -53,6 +53,11 @@ namespace UnityEngine.UI
                 }
             }
             if (sendCallback) onValueChanged.Invoke(m_IsOn);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left && isActiveAndEnabled && IsInteractable()) isOn = !isOn;
         }
 
         void OnEnable() { if (m_Group != null) m_Group.Register(this); }
