@@ -1003,15 +1003,18 @@ public static partial class GameHost
         var controller = manager.AddComponent<DialogueSystemController>();
         controller.initialDatabase = Resources.Load<DialogueDatabase>("DialogueDatabase");
         var dialogueUI = Ui("Dialogue UI", manager.transform).AddComponent<StandardDialogueUI>();
+        dialogueUI.gameObject.AddComponent<Canvas>();
+        dialogueUI.gameObject.AddComponent<GraphicRaycaster>(); // its answers take the pointer
         var subtitle = Ui("Subtitle Panel", dialogueUI.transform).AddComponent<StandardUISubtitlePanelOverride>();
         subtitle.subtitleText = Add<TextMeshProUGUI>("Subtitle Text", subtitle.transform);
         subtitle.portraitName = Add<TextMeshProUGUI>("Portrait Name", subtitle.transform);
         subtitle.portraitImage = Add<Image>("Portrait Image", subtitle.transform);
         dialogueUI.subtitlePanel = subtitle;
+        foreach (var graphic in subtitle.GetComponentsInChildren<Graphic>()) graphic.raycastTarget = false; // the lines shown take no pointer
         dialogueUI.responseButtons = new StandardUIResponseButton[4];
         for (int i = 0; i < dialogueUI.responseButtons.Length; i++)
         {
-            var response = Ui("Response Button " + (i + 1), dialogueUI.transform).AddComponent<StandardUIResponseButton>();
+            var response = Drawn(Ui("Response Button " + (i + 1), dialogueUI.transform).AddComponent<StandardUIResponseButton>(), 0, -200 - 110 * i); // below the subtitle
             response.label = Add<TextMeshProUGUI>("Label", response.transform);
             response.gameObject.AddComponent<Button>().onClick.AddListener(response.OnClick);
             response.gameObject.SetActive(false);
@@ -1251,15 +1254,20 @@ public static partial class GameHost
     {
         var canvas = Ui("DebugCanvas", null);
         canvas.SetActive(false);
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<GraphicRaycaster>(); // its buttons and the console's field take the pointer
         var debug = canvas.AddComponent<DebugMethods>();
         var panel = Ui("DebugPanel", canvas.transform);
         panel.SetActive(false);
+        Place(panel, -850, 490); // its buttons in rows from the top left corner
+        Rows(panel, 16);
         debug.panelsToSwitch = new[] { panel };
         foreach (var field in typeof(DebugMethods).GetFields())
         {
             if (field.FieldType != typeof(Button)) continue;
             var button = Ui(field.Name, (field.Name == nameof(DebugMethods.openPanel) ? canvas : panel).transform);
             button.AddComponent<Image>();
+            if (field.Name == nameof(DebugMethods.openPanel)) Place(button, 880, -480); // in the bottom right corner
             Ui("Label", button.transform).AddComponent<TextMeshProUGUI>();
             field.SetValue(debug, button.AddComponent<Button>());
         }
@@ -1275,7 +1283,7 @@ public static partial class GameHost
         var consolePanel = Ui("Console", canvas.transform);
         consolePanel.SetActive(false);
         Set(console, "console", consolePanel);
-        var input = Ui("Input", consolePanel.transform).AddComponent<InputField>();
+        var input = Drawn(Ui("Input", consolePanel.transform).AddComponent<InputField>(), 0, -450); // along the bottom
         input.textComponent = Ui("Text", input.transform).AddComponent<Text>();
         input.onValueChanged.AddListener(_ => console.OnValueChanged());
         input.onEndEdit.AddListener(_ => console.OnEndEdit());
