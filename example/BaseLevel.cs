@@ -819,11 +819,11 @@ public static partial class GameHost
         Place(points.gameObject, 300, -350);
         Set(points, "skillPointsText", Add<TextMeshProUGUI>("Value", points.transform));
         var validation = Ui("Validate", panel).AddComponent<UISkillValidation>();
-        var validate = validation.gameObject.AddComponent<Button>();
+        var validate = Drawn(validation.gameObject.AddComponent<Button>(), 150, -450); // below the points, Cancel beside it
         Set(validation, "myButton", validate);
         validate.onClick.AddListener(validation.ValidateSkills);
-        Add<Button>("Cancel", panel).onClick.AddListener(validation.CancelSkills);
-        var helper = Ui("TooltipHelper", panel).AddComponent<Toggle>();
+        Drawn(Ui("Cancel", panel).AddComponent<Button>(), 300, -450).onClick.AddListener(validation.CancelSkills);
+        var helper = Drawn(Ui("TooltipHelper", panel).AddComponent<Toggle>(), 450, -450);
         helper.isOn = true;
         Set(helper.gameObject.AddComponent<TooltipHelper>(), "myPanel", UIPanelType.PanelType.Skills);
     }
@@ -871,7 +871,7 @@ public static partial class GameHost
         Set(template, "skillTitle", Localized("Title", entry.transform));
         var slot = Ui("Skill", entry.transform).AddComponent<UISetCurrentSkill>();
         Set(template, "skill", slot.gameObject);
-        Set(slot, "UpgradeButton", Ui("Upgrade", slot.transform).AddComponent<Button>());
+        Set(slot, "UpgradeButton", Drawn(Ui("Upgrade", slot.transform).AddComponent<Button>(), 100, 0)); // right of the skill's image
         Set(slot, "skillLevel", Ui("Level", Ui("LevelHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
         Set(slot, "skillLevelMax", Ui("LevelMax", Ui("LevelMaxHolder", slot.transform).transform).AddComponent<TextMeshProUGUI>());
         Set(slot, "skillImage", Ui("Image", slot.transform).AddComponent<Image>());
@@ -1067,7 +1067,8 @@ public static partial class GameHost
         // [JournalEntrySelection.OnPointerClick → JournalEntryDescription: the clicked entry's title and text] the entry's
         // page; [JournalEmptyPanel] the message shown in place of the chapters while the journal holds no entry
         var page = Ui("EntryPage", panel.transform).AddComponent<JournalEntryDescription>();
-        Place(page.gameObject, 300, 0); // on the panel's right
+        Place(page.gameObject, 300, 0); // on the panel's right, the title above the text
+        page.gameObject.AddComponent<VerticalLayoutGroup>();
         Set(page, "entryTitle", Add<TextMeshProUGUI>("Title", page.transform));
         Set(page, "entryDescription", Add<TextMeshProUGUI>("Description", page.transform));
         callBack.CanvasIsEnabled.AddListener(page.OnCanvasEnable);
@@ -1092,7 +1093,9 @@ public static partial class GameHost
         prefab.AddComponent<UICharacterPic>().characterPic = prefab.AddComponent<Image>();
         foreach (var direction in new[] { UIButtonDirection.ButtonDirection.Back, UIButtonDirection.ButtonDirection.Forward })
         {
-            Add<Button>(direction.ToString(), prefab.transform).gameObject.AddComponent<UIButtonDirection>().currentButtonDirection = direction;
+            // above and below the picture
+            var arrow = Drawn(Ui(direction.ToString(), prefab.transform).AddComponent<Button>(), 0, direction == UIButtonDirection.ButtonDirection.Back ? 100 : -100);
+            arrow.gameObject.AddComponent<UIButtonDirection>().currentButtonDirection = direction;
         }
         var selector = Ui("CharacterSelector", window.transform);
         Place(selector, -860, 0); // at the screen's left edge
@@ -1972,6 +1975,7 @@ public static partial class GameHost
     {
         var characters = MainWindowPanel("Characters");
         var list = Ui("CharacterList", characters).AddComponent<UICharactersInWorld>();
+        list.gameObject.AddComponent<VerticalLayoutGroup>(); // the entries one below the other
         var none = Localized("NoCharacter", characters);
         none.text = "NoCharacterInWorld";
         Set(list, "defaultText", none.gameObject);

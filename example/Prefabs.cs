@@ -495,12 +495,16 @@ public static partial class GameHost
         runePrefab.AddComponent<Button>();
         Set(runePrefab.AddComponent<UISpellRuneID>(), "runeImage", runePrefab.AddComponent<Image>());
         Set(runes, "runePrefab", runePrefab);
-        Set(runes, "runeGroup", Ui("Runes", panel.transform).transform);
+        var runeGroup = Ui("Runes", panel.transform);
+        Place(runeGroup, 0, 100); // the runes in a row above Revert, Cast and Memorize
+        ((RectTransform)runeGroup.transform).sizeDelta = new Vector2(400, 100);
+        runeGroup.AddComponent<HorizontalLayoutGroup>();
+        Set(runes, "runeGroup", runeGroup.transform);
         Set(runes, "runeGroupCategory", new System.Collections.Generic.List<UISpellRuneBehavior.RuneCategory> {
             new UISpellRuneBehavior.RuneCategory { runeType = ResourcesEnum.RuneType.PowerRune, nbOfRunes = 1 },
             new UISpellRuneBehavior.RuneCategory { runeType = ResourcesEnum.RuneType.ElementRune, nbOfRunes = 2 },
             new UISpellRuneBehavior.RuneCategory { runeType = ResourcesEnum.RuneType.ClassRune, nbOfRunes = 1 } });
-        Set(runes, "revertRuneButton", Ui("Revert", panel.transform).AddComponent<Button>());
+        Set(runes, "revertRuneButton", Drawn(Ui("Revert", panel.transform).AddComponent<Button>(), -150, 0)); // left of Cast
         var cast = Ui("Cast", panel.transform);
         cast.AddComponent<Image>();
         Add<UIToolTip>("Tooltip", cast.transform);
@@ -510,6 +514,7 @@ public static partial class GameHost
         Set(runes, "defaultCastSpellButtonSprite", new Sprite { name = "CastSpell" });
         Set(runes, "uICharacterInGame", character);
         var effects = Ui("SpellEffects", panel.transform).AddComponent<UISpellEffectOnCharacter>();
+        Place(effects.gameObject, 0, -100); // below Cast
         Set(effects, "UICharacterInGame", character);
         Set(runes, "uISpellEffectOnCharacter", effects);
         var feedback = Ui("Feedback", panel.transform);
@@ -519,7 +524,9 @@ public static partial class GameHost
         var noRune = Ui("NoRune", panel.transform);
         Add<TextMeshProUGUI>("Text", noRune.transform);
         Set(runes, "noRuneFoundMessage", noRune);
-        CloseButton("Close", panel);
+        // the messages over the panel take no pointer
+        foreach (var message in new[] { feedback, noRune }) message.GetComponentInChildren<TextMeshProUGUI>(true).raycastTarget = false;
+        Drawn(CloseButton("Close", panel), 250, 100); // right of the runes
         BuildMemorizedSpells(panel, runes, character);
     }
 
@@ -859,8 +866,9 @@ public static partial class GameHost
         var memorized = Ui("Memorized", spellPanel.transform);
         memorized.SetActive(false);
         Set(runes, "memorizedPanel", memorized);
+        Place(memorized, 0, 250); // above the spell panel's runes
         var memorize = Ui("Memorize", spellPanel.transform);
-        memorize.AddComponent<Button>();
+        Drawn(memorize.AddComponent<Button>(), 150, 0); // right of Cast
         Set(memorize.AddComponent<UIButtonOpenWindow>(), "customWindow", memorized);
         var slot = PlayerLoop.CreatePrefab("MemorizedSpell");
         slot.AddComponent<RectTransform>();
@@ -882,6 +890,6 @@ public static partial class GameHost
         slots.AddComponent<HorizontalLayoutGroup>(); // the slots side by side
         Set(display, "parentGroupForItems", slots.transform);
         Set(display, "noMemorizedSlotAvailable", Ui("NoSlot", memorized.transform));
-        display.uICloseMenu = CloseButton("Close", memorized);
+        display.uICloseMenu = Drawn(CloseButton("Close", memorized), -150, 0); // left of the slots
     }
 }

@@ -195,24 +195,28 @@ namespace Game.Tests
         public void ACompanionLeftAtACampIsListedInNAndAClickSelectsItWhoseCraftingIsLocked()
         {
             Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player joymanda = PartyJobTests.Recruit("Joymanda");
             PlayerManager.Player bran = PartyJobTests.Recruit("Bran");
             GameHost.PressKey(KeyCode.N);
             GameObject none = GameHost.Get<GameObject>(TestHost.Find<UICharactersInWorld>(), "defaultText");
             Assert.True(none.activeSelf);
             GameHost.PressKey(KeyCode.N);
-            // The camp kit used from the right hand places the camp ahead; the companion selected is left there.
+            // The camp kit used from the right hand places the camp ahead; the companions are left there.
             CraftingJobTests.UseFireCampFromTheHand();
             GameHost.PressKey(KeyCode.F2);
-            PartyJobTests.RightClickPortrait(bran);
-            Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
-            GameHost.Wait(1f);
+            foreach (PlayerManager.Player companion in new[] { bran, joymanda })
+            {
+                PartyJobTests.RightClickPortrait(companion);
+                Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
+                GameHost.Wait(1f);
+            }
 
             GameHost.PressKey(KeyCode.N);
-            UICharacterInWorldAssignPlayer entry = Assert.Single(UnityEngine.Object.FindObjectsByType<UICharacterInWorldAssignPlayer>(FindObjectsSortMode.None));
-            Assert.Equal((bran.attributes.name, "At a fire camp"), (Text(entry, "characterName"), Text(entry, "CharacterCampLocation")));
+            UICharacterInWorldAssignPlayer[] entries = TestHost.Find<UICharactersInWorld>().GetComponentsInChildren<UICharacterInWorldAssignPlayer>();
+            Assert.Equal(new[] { (joymanda.attributes.name, "At a fire camp"), (bran.attributes.name, "At a fire camp") }, entries.Select(e => (Text(e, "characterName"), Text(e, "CharacterCampLocation"))));
             Assert.False(none.activeSelf);
-            GameHost.PointerClick(entry.gameObject);
-            Assert.Same(bran, PlayerManager.Instance.ReturnCurrentSelectedCharacter());
+            GameHost.PointerClick(entries[0].gameObject);
+            Assert.Same(joymanda, PlayerManager.Instance.ReturnCurrentSelectedCharacter());
 
             GameHost.PressKey(KeyCode.C);
             Assert.Equal(0, TestHost.Find<UICraftingItemConfirmation>().GetComponent<CanvasGroup>().alpha);
@@ -259,7 +263,7 @@ namespace Game.Tests
             GameHost.RunUntil(() => Help().Any(), 10);
             Assert.Equal(new[] { "Skills of your own class." }, Help());
             GameHost.MoveMouseAway();
-            TestHost.Find<TooltipHelper>().GetComponent<Toggle>().isOn = false;
+            Assert.True(GameHost.Click(TestHost.Find<TooltipHelper>().GetComponent<Toggle>()));
             GameHost.MoveMouseTo(primary);
             GameHost.RunUntil(() => false, 5);
             Assert.Empty(Help());
