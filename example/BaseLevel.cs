@@ -401,7 +401,8 @@ public static partial class GameHost
     }
 
     // The confirmation popups, each a tagged holder that stays active (the buttons that open them find
-    // it by tag) around a hidden popup [UIPopupSetPosition shows it]: delete a save
+    // it by tag) around a hidden popup [UIPopupSetPosition shows it where it was opened from], on the holder's
+    // canvas over the game's, its No and Yes on the right of that place: delete a save
     // [UIConfirmPopupDeleteSaveGame → UIButtonDeleteSaveFile], overwrite one [UISaveGameInstance →
     // UIButtonOverwriteSaveFile], return to the menu [UIButtonReturnMainMenu]; and the quit
     // popup [QuitGame.WantsToQuit shows BaseLevel's in game].
@@ -422,16 +423,18 @@ public static partial class GameHost
     {
         var holder = Ui(tag.ToString(), null);
         holder.tag = Tag(tag);
+        holder.AddComponent<Canvas>();
+        holder.AddComponent<GraphicRaycaster>();
         var popup = Ui("Popup", holder.transform);
         popup.AddComponent<UIPopupSetPosition>();
         popup.SetActive(false);
-        CloseButton("No", popup);
+        Drawn(CloseButton("No", popup), 520, 0);
         return holder;
     }
 
     static T ConfirmButton<T>(GameObject popup) where T : Component
     {
-        var yes = Add<Button>("Yes", popup.transform.GetChild(0));
+        var yes = Drawn(Add<Button>("Yes", popup.transform.GetChild(0)), 400, 0);
         return yes.gameObject.AddComponent<T>();
     }
 
@@ -439,7 +442,7 @@ public static partial class GameHost
     // Escape show it; UIPauseGame pauses the game while it is open], with the buttons the jobs use: Save
     // and Load open the save list [UIButtonSaveGameController SaveGame / LoadGame → UISaveGamePanel],
     // whose new-save popup saves under the name typed [UIButtonSaveNewFile, enabled by its name field];
-    // Main Menu asks to return [UIButtonReturnMainMenu].
+    // Main Menu asks to return [UIButtonReturnMainMenu]; they stand in a column on the screen's left.
     static void BuildOptionsPanel(Transform gameCanvas)
     {
         var options = Ui("Options", gameCanvas);
@@ -454,13 +457,14 @@ public static partial class GameHost
         Set(saveNew, "closeUIOnSave", newSave.GetComponentInChildren<UICloseMenu>(true));
         var saveList = BuildSaveGamePanel("SaveGames", options.transform, newSave);
         saveList.SetActive(false);
+        float y = 420;
         foreach (var mode in new[] { UIButtonSaveGameController.StartGame.SaveGame, UIButtonSaveGameController.StartGame.LoadGame })
         {
-            var button = Add<Button>(mode.ToString(), options.transform).gameObject.AddComponent<UIButtonSaveGameController>();
+            var button = Drawn(Add<Button>(mode.ToString(), options.transform), -850, y -= 120).gameObject.AddComponent<UIButtonSaveGameController>();
             button.startGameMode = mode;
             Set(button, "linkedMenu", saveList);
         }
-        Add<Button>("MainMenu", options.transform).gameObject.AddComponent<UIButtonReturnMainMenu>();
+        Drawn(Add<Button>("MainMenu", options.transform), -850, y - 120).gameObject.AddComponent<UIButtonReturnMainMenu>();
     }
 
     // [SingletonLoader.OnEnable] instantiates both prefabs when their singletons are missing.
@@ -2173,6 +2177,7 @@ public static partial class GameHost
             Set(buttons, field, options.GetComponentsInChildren<UIButtonSaveGameController>(true).First(b => b.startGameMode == mode).gameObject);
         }
         Set(buttons, "buttonMainMenu", options.GetComponentInChildren<UIButtonReturnMainMenu>(true).gameObject);
+        Drawn(options.GetComponentInChildren<UICloseMenu>(true), 880, 480); // the options' close, in the top right corner
     }
 
     // [PlayerNPCFireCampAnimation: a member seated at a camp (the menu's, BuildMenuEnvironment) plays one of its camp

@@ -543,23 +543,25 @@ public static partial class GameHost
     // newest save's environment is shown (UIMainMenuEnvManager), Tutorials clickable once a tutorial is seen], wired as
     // the scene wires them: Load opens the save list [UIMainMenu.OpenSaveGameMenu], New Game sets the menu up for a new
     // character [UIButtonSaveGameController StartNewGame], Tutorials the list of the tutorials seen (BuildTutorialMenu),
-    // Settings the settings [UIMainMenu.OpenSettingsMenu], Credits the credits [UIButtonOpenWindow].
+    // Settings the settings [UIMainMenu.OpenSettingsMenu], Credits the credits [UIButtonOpenWindow]; in a column on the
+    // screen's left, the options' close button in the top right corner.
     static void BuildMenuOptionButtons(UIMainMenu menu)
     {
         var options = Get<GameObject>(menu, "options").transform;
         var buttons = options.gameObject.AddComponent<UIOptionButtonsManager>();
-        var load = Add<Button>("Load", options);
+        Drawn(options.GetComponentInChildren<UICloseMenu>(true), 880, 480);
+        var load = Drawn(Add<Button>("Load", options), -850, 300);
         PlayerLoop.AddPersistentListener(load.onClick, menu, nameof(UIMainMenu.OpenSaveGameMenu));
-        var newGame = Add<Button>("NewGame", options).gameObject.AddComponent<UIButtonSaveGameController>();
+        var newGame = Drawn(Add<Button>("NewGame", options), -850, 180).gameObject.AddComponent<UIButtonSaveGameController>();
         newGame.startGameMode = UIButtonSaveGameController.StartGame.StartNewGame;
         var tutorials = Ui("Tutorials", options);
         tutorials.SetActive(false);
         BuildTutorialMenu(tutorials);
-        var tutorial = Add<Button>("TutorialsButton", options).gameObject.AddComponent<UIButtonOpenWindow>();
+        var tutorial = Drawn(Add<Button>("TutorialsButton", options), -850, 60).gameObject.AddComponent<UIButtonOpenWindow>();
         Set(tutorial, "customWindow", tutorials);
-        var settings = Add<Button>("SettingsButton", options);
+        var settings = Drawn(Add<Button>("SettingsButton", options), -850, -60);
         PlayerLoop.AddPersistentListener(settings.onClick, menu, nameof(UIMainMenu.OpenSettingsMenu));
-        var credits = Add<Button>("CreditsButton", options).gameObject.AddComponent<UIButtonOpenWindow>();
+        var credits = Drawn(Add<Button>("CreditsButton", options), -850, -180).gameObject.AddComponent<UIButtonOpenWindow>();
         Set(credits, "customWindow", Get<GameObject>(menu, "credits"));
         Set(buttons, "buttonLoad", load.gameObject);
         Set(buttons, "buttonCreateNewGame", newGame.gameObject);

@@ -49,45 +49,52 @@ public static partial class GameHost
 
     // ---- the quit popup, one in BaseLevel and one in MainMenu ----
 
-    // [QuitGame.WantsToQuit] the scene's popup tagged ConfirmQuitMessage: Yes quits [UIQuitGame.Quit
-    // confirming], No closes it.
+    // [QuitGame.WantsToQuit] the scene's popup tagged ConfirmQuitMessage, on its own canvas over the scene's others, its
+    // buttons taking the pointer: Yes quits [UIQuitGame.Quit confirming], No closes it.
     static void BuildQuitPopup()
     {
         var quit = Ui("QuitPopup", null);
         quit.tag = Tag(TagsList.TagsLists.ConfirmQuitMessage);
+        quit.AddComponent<Canvas>();
+        quit.AddComponent<GraphicRaycaster>();
         quit.AddComponent<UIPopupSetPosition>();
         quit.SetActive(false);
-        var yes = Add<Button>("Yes", quit.transform);
+        var yes = Drawn(Add<Button>("Yes", quit.transform), -80, 0);
         var quitGame = yes.gameObject.AddComponent<UIQuitGame>();
         quitGame.isConfirmQuitting = true;
         yes.onClick.AddListener(quitGame.Quit);
-        CloseButton("No", quit);
+        Drawn(CloseButton("No", quit), 80, 0);
     }
 
     // ---- the save list, held by the menu (load) and the in-game options (save, load) ----
 
-    // [UISaveGamePanel.SetMenuForSaveGame] a slot per save, cloned from the slot prefab: the slot
-    // [UISaveGameInstance: a click loads it or opens the overwrite popup] and its delete button
-    // [UIConfirmPopupDeleteSaveGame: opens the delete popup]; its close button; and, where the list
-    // saves, the button that opens the new-save popup [UIButtonSaveGameController CreateNewSave, shown
-    // only when saving].
+    // [UISaveGamePanel.SetMenuForSaveGame] a slot per save, cloned from the slot prefab into the list, one below the
+    // other from the screen's top: the slot [UISaveGameInstance: a click loads it or opens the overwrite popup] and, on
+    // its right end, its delete button [UIConfirmPopupDeleteSaveGame: opens the delete popup]; its close button in the
+    // top right corner; and, where the list saves, below it the button that opens the new-save popup
+    // [UIButtonSaveGameController CreateNewSave, shown only when saving].
     static GameObject BuildSaveGamePanel(string name, Transform parent, GameObject newSavePopup)
     {
         var panel = Ui(name, parent);
         var list = panel.AddComponent<UISaveGamePanel>();
         var slot = PlayerLoop.CreatePrefab("SaveGameSlot");
+        slot.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(600, 100);
         slot.AddComponent<Button>();
         var slotInstance = slot.AddComponent<UISaveGameInstance>();
-        var delete = new GameObject("Delete", typeof(Button));
-        delete.transform.SetParent(slot.transform, false);
-        Set(delete.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
+        var delete = Drawn(Add<Button>("Delete", slot.transform), 250, 0);
+        delete.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
+        Set(delete.gameObject.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
+        var slots = Ui("Slots", panel.transform);
+        Place(slots, 0, 100);
+        ((RectTransform)slots.transform).sizeDelta = new Vector2(600, 600);
+        slots.AddComponent<VerticalLayoutGroup>();
         Set(list, "saveGameInstancePrefab", slotInstance);
-        Set(list, "saveGameListParent", panel.transform);
+        Set(list, "saveGameListParent", slots.transform);
         // [UIMainMenu.OpenSaveGameMenu closes an open list through it]
-        CloseButton("Close", panel);
+        Drawn(CloseButton("Close", panel), 700, 380);
         if (newSavePopup == null) return panel;
         var createNew = Ui("CreateNewSave", panel.transform);
-        createNew.AddComponent<Button>();
+        Drawn(createNew.AddComponent<Button>(), 0, -400);
         var controller = createNew.AddComponent<UIButtonSaveGameController>();
         controller.startGameMode = UIButtonSaveGameController.StartGame.CreateNewSave;
         Set(controller, "linkedMenu", newSavePopup);

@@ -18,8 +18,6 @@ namespace Game.Tests
     {
         string folder;
         UISaveGamePanel panel;
-        Button confirmDelete;
-        GameObject createNewButton;
 
         // SaveGameManager keeps the save headers in statics that its Awake only adds to.
         public void Dispose()
@@ -27,41 +25,28 @@ namespace Game.Tests
             TestHost.Reset();
         }
 
-        // Writes the save headers (name, lastTimePlayed), wakes SaveGameManager on them, and builds
-        // the slot list as the menu scene holds it: the shared delete popup and the slot panel.
-        void BuildSaveMenu(params (string name, int lastTimePlayed)[] saves)
+        // The start save of a new game, copied under each name with its last time played (its header, the first record of
+        // a save file, rewritten), read at a new start of the game (SaveGameManager wakes on them); the player opens the
+        // menu's save list: the options, then Load.
+        void OpenSaveMenu(params (string name, int lastTimePlayed)[] saves)
         {
-            folder = TestHost.Reset() + PathsList.saveGameFolder;
-            Directory.CreateDirectory(folder);
+            folder = TestHost.Boot() + PathsList.saveGameFolder;
+            Assert.True(GameHost.NewGame("Maelis"));
+            byte[] start = File.ReadAllBytes(folder + "savegame1.sav");
+            File.Delete(folder + "savegame1.sav");
             foreach ((string name, int lastTimePlayed) in saves)
             {
-                // The header is the first record of a save file, written as SaveGameManager.SaveGame does.
-                using FileStream fileStream = new FileStream(folder + name, FileMode.Create, FileAccess.Write);
-                Serializer.SerializeWithLengthPrefix(fileStream, new SaveGameManager.SaveGameStats { saveGameName = name, saveGameDesc = name, lastTimePlayed = lastTimePlayed, spriteCharacterNames = new List<string> { "A" }, levels = new List<int> { 1 } }, PrefixStyle.Fixed32);
+                using MemoryStream input = new MemoryStream(start);
+                SaveGameManager.SaveGameStats header = Serializer.DeserializeWithLengthPrefix<SaveGameManager.SaveGameStats>(input, PrefixStyle.Fixed32);
+                (header.saveGameName, header.saveGameDesc, header.lastTimePlayed) = (name, name, lastTimePlayed);
+                using FileStream output = new FileStream(folder + name, FileMode.Create, FileAccess.Write);
+                Serializer.SerializeWithLengthPrefix(output, header, PrefixStyle.Fixed32);
+                input.CopyTo(output);
             }
-            TestHost.Make<DebugPrintManager>();
-            TestHost.Make<SaveGameManager>();
-
-            GameObject popup = new GameObject("DeletePopup") { tag = TagsList.ReturnSelectedTag(TagsList.TagsLists.DeletePopupMsg) };
-            popup.AddComponent<UIPopupSetPosition>();
-            confirmDelete = new GameObject("ConfirmDelete").AddComponent<Button>();
-            confirmDelete.gameObject.AddComponent<UIButtonDeleteSaveFile>();
-            confirmDelete.transform.SetParent(popup.transform);
-
-            GameObject slot = PlayerLoop.CreatePrefab("Slot");
-            UISaveGameInstance slotInstance = slot.AddComponent<UISaveGameInstance>();
-            GameObject deleteSlot = PlayerLoop.CreatePrefab("DeleteSlot");
-            deleteSlot.AddComponent<Button>();
-            GameHost.Set(deleteSlot.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
-            deleteSlot.transform.SetParent(slot.transform);
-
-            panel = TestHost.Make<UISaveGamePanel>();
-            GameHost.Set(panel, "saveGameInstancePrefab", slotInstance);
-            GameHost.Set(panel, "saveGameListParent", panel.transform);
-            createNewButton = new GameObject("CreateNewSave");
-            createNewButton.AddComponent<Button>();
-            createNewButton.AddComponent<UIButtonSaveGameController>().startGameMode = UIButtonSaveGameController.StartGame.CreateNewSave;
-            createNewButton.transform.SetParent(panel.transform);
+            TestHost.Restart();
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.Options);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Load")));
+            panel = GameHost.Get<GameObject>(UIMainMenu.Instance, "saveGames").GetComponent<UISaveGamePanel>();
         }
 
         string[] ShownSlots()
@@ -73,15 +58,14 @@ namespace Game.Tests
         void DeleteThroughPopup(string saveGameName)
         {
             UISaveGameInstance slot = panel.GetComponentsInChildren<UISaveGameInstance>().Single(s => s.SaveGameName == saveGameName);
-            slot.GetComponentInChildren<UIConfirmPopupDeleteSaveGame>().GetComponent<Button>().onClick.Invoke();
-            confirmDelete.onClick.Invoke();
+            Assert.True(GameHost.Click(slot.GetComponentInChildren<UIConfirmPopupDeleteSaveGame>().GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<UIButtonDeleteSaveFile>(b => b.isActiveAndEnabled).GetComponent<Button>()));
         }
 
         [Fact]
         public void DeletingASlotThroughItsPopupRemovesTheFileTheHeaderAndTheSlot()
         {
-            BuildSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200));
-            panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.LoadGame, true);
+            OpenSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200));
             Assert.Equal(new[] { "savegame2.sav", "savegame1.sav" }, ShownSlots());
 
             DeleteThroughPopup("savegame1.sav");
@@ -96,12 +80,17 @@ namespace Game.Tests
         [Fact]
         public void TheCreateNewSaveButtonShowsOnlyInSaveMode()
         {
-            BuildSaveMenu(("savegame1.sav", 100));
+            TestHost.Boot();
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.O);
+            Button Of(UIButtonSaveGameController.StartGame mode) => TestHost.Find<UIButtonSaveGameController>(b => b.startGameMode == mode).GetComponent<Button>();
+            GameObject createNewButton = Of(UIButtonSaveGameController.StartGame.CreateNewSave).gameObject;
 
-            panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.SaveGame);
-            Assert.True(createNewButton.activeSelf);
+            Assert.True(GameHost.Click(Of(UIButtonSaveGameController.StartGame.SaveGame)));
+            Assert.True(createNewButton.activeInHierarchy);
 
-            panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.LoadGame, true);
+            // Save again closes the list; Load opens it for loading.
+            Assert.True(GameHost.Click(Of(UIButtonSaveGameController.StartGame.SaveGame)) && GameHost.Click(Of(UIButtonSaveGameController.StartGame.LoadGame)));
             Assert.False(createNewButton.activeSelf);
         }
 
@@ -114,7 +103,7 @@ namespace Game.Tests
             try
             {
                 // In game the current save is the one being played, whatever its age.
-                BuildSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200), ("savegame3.sav", 300));
+                OpenSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200), ("savegame3.sav", 300));
                 SaveGameManager.CurrentSaveGameName = "savegame1.sav";
                 panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.SaveGame);
                 DeleteThroughPopup("savegame3.sav");
@@ -124,8 +113,7 @@ namespace Game.Tests
                 // On the main menu the newest save stands for the current one; once none is left
                 // there is none to go back to.
                 raised.Clear();
-                BuildSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200), ("savegame3.sav", 300));
-                panel.SetMenuForSaveGame(UIButtonSaveGameController.StartGame.LoadGame, true);
+                OpenSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200), ("savegame3.sav", 300));
                 DeleteThroughPopup("savegame1.sav");
                 DeleteThroughPopup("savegame3.sav");
                 DeleteThroughPopup("savegame2.sav");
