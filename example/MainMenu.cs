@@ -111,26 +111,29 @@ public static partial class GameHost
         BuildAppearanceRows(appearance);
         var stats = Ui("Stats", creator.transform);
         var profession = stats.AddComponent<UICharacterSelectProfession>();
-        Set(profession, "previous", Ui("PreviousClass", stats.transform).AddComponent<Button>());
-        Set(profession, "next", Ui("NextClass", stats.transform).AddComponent<Button>());
-        Set(profession, "text", Ui("ClassName", stats.transform).AddComponent<TextMeshProUGUI>());
+        // On the screen's left: the class row at the top, the ability rows below it (BuildPointRows), the points and
+        // vitals in a column at their right.
+        Set(profession, "previous", Drawn(Ui("PreviousClass", stats.transform).AddComponent<Button>(), -730, 330));
+        Set(profession, "next", Drawn(Ui("NextClass", stats.transform).AddComponent<Button>(), -510, 330));
+        Set(profession, "text", Drawn(Ui("ClassName", stats.transform).AddComponent<TextMeshProUGUI>(), -620, 330));
         Set(profession, "professionGroupName", Ui("ClassDesc", stats.transform));
-        var name = Ui("Name", creator.transform).AddComponent<TMP_InputField>(); // [UICharacterValidateStartGame finds it on the last step]
+        var name = Drawn(Ui("Name", creator.transform).AddComponent<TMP_InputField>(), -60, 440); // at the top [UICharacterValidateStartGame finds it on the last step]
         name.gameObject.tag = Tag(TagsList.TagsLists.PlayerNameCreateGame);
         var points = Ui("Points", stats.transform).AddComponent<UICharacterPointsManager>();
+        float y = 430;
         foreach (var field in new[] { "textPoints", "hpText", "mpText", "weightText" })
         {
-            Set(points, field, Ui(field, points.transform).AddComponent<TextMeshProUGUI>());
+            Set(points, field, Drawn(Ui(field, points.transform).AddComponent<TextMeshProUGUI>(), -280, y -= 100));
         }
-        Set(points, "resistances", new[] { Ui("Resistance", points.transform).AddComponent<TextMeshProUGUI>() });
+        Set(points, "resistances", new[] { Drawn(Ui("Resistance", points.transform).AddComponent<TextMeshProUGUI>(), -280, y - 100) });
         Set(points, "randomStatsButton", Drawn(Ui("RandomStats", points.transform).AddComponent<Button>(), 300, 200));
         Set(points, "uICharacterSelectProfession", profession);
         Set(points, "characterNameText", name);
         BuildPointRows(points);
         var traits = Ui("Traits", creator.transform);
         var traitManager = traits.AddComponent<UICharacterTraitManager>();
-        Set(traitManager, "addTraitButton", Ui("AddTrait", traits.transform).AddComponent<Button>());
-        Set(traitManager, "randomTraitButton", Ui("RandomTraits", traits.transform).AddComponent<Button>());
+        Set(traitManager, "addTraitButton", Drawn(Ui("AddTrait", traits.transform).AddComponent<Button>(), -500, 330)); // right of the counter
+        Set(traitManager, "randomTraitButton", Drawn(Ui("RandomTraits", traits.transform).AddComponent<Button>(), -380, 330));
         BuildTraitRows(traitManager, menu);
 
         var buttons = creator.AddComponent<UIButtonsCustomization>();
@@ -168,7 +171,7 @@ public static partial class GameHost
     // is missing, the name (the field tagged PlayerNameCreateGame), ability points or balanced traits].
     static GameObject BuildCreatorHelpers(TMP_InputField name, GameObject start)
     {
-        var random = Ui("RandomName", name.transform.parent).AddComponent<Button>();
+        var random = Drawn(Ui("RandomName", name.transform.parent).AddComponent<Button>(), 60, 440); // beside the name
         var generator = random.gameObject.AddComponent<PlayerNameGenerator>();
         Set(generator, "inputField", name);
         PlayerLoop.AddPersistentListener(random.onClick, generator, nameof(PlayerNameGenerator.GenerateCharacterName));
@@ -184,34 +187,41 @@ public static partial class GameHost
     // The creator's trait step [UICharacterTraitManager.AddTrait, RandomizeTraits, UpdateSelectedTraits]: the
     // balance counter, the marker rows are inserted above and the row prefab [UICharacterTraitSelection:
     // "-" removes it, its Start opens the trait popup under the canvas tagged Canvas, which is the menu's];
-    // the popup prefab [UICharacterTraitSelection.SelectTrait: UIPopupSetPosition, one UITraitList for the
-    // traits and one for the afflictions, each cloning its entry: UICharacterTraitUpdate's button, the
-    // name, the "owned" image].
+    // the popup prefab [UICharacterTraitSelection.SelectTrait: UIPopupSetPosition, at the row's right by its
+    // offset, one UITraitList for the traits and one for the afflictions side by side, each cloning its entry one
+    // below the other: UICharacterTraitUpdate's button, the name, the "owned" image].
     static void BuildTraitRows(UICharacterTraitManager traitManager, UIMainMenu menu)
     {
         menu.gameObject.AddComponent<Canvas>();
         menu.gameObject.AddComponent<GraphicRaycaster>(); // the menu's graphics take the pointer
         menu.gameObject.tag = Tag(TagsList.TagsLists.Canvas);
-        Set(traitManager, "counterTrait", Ui("Counter", traitManager.transform).AddComponent<TextMeshProUGUI>());
-        Set(traitManager, "insertTraitAboveTr", Ui("InsertAbove", traitManager.transform).transform);
+        Set(traitManager, "counterTrait", Drawn(Ui("Counter", traitManager.transform).AddComponent<TextMeshProUGUI>(), -620, 330));
+        var rows = Ui("Rows", traitManager.transform); // below the counter, one below the other
+        Place(rows, -620, 230);
+        rows.AddComponent<VerticalLayoutGroup>();
+        Set(traitManager, "insertTraitAboveTr", Ui("InsertAbove", rows.transform).transform);
 
         var entry = PlayerLoop.CreatePrefab("TraitEntry");
         entry.AddComponent<UICharacterTraitUpdate>();
+        entry.AddComponent<Image>(); // its button's graphic
         Add<TextMeshProUGUI>("Name", entry.transform);
         Add<Image>("Owned", entry.transform);
         var popup = PlayerLoop.CreatePrefab("TraitPopup");
-        popup.AddComponent<UIPopupSetPosition>();
+        Set(popup.AddComponent<UIPopupSetPosition>(), "offset", new Vector3(450, 0, 0));
+        popup.AddComponent<HorizontalLayoutGroup>();
         foreach (bool afflictions in new[] { false, true })
         {
             var list = Add<UITraitList>(afflictions ? "Afflictions" : "Traits", popup.transform);
+            FittedColumn(list.gameObject);
             Set(list, "traitTemplate", entry);
             Set(list, "isTraitAffliction", afflictions);
         }
 
         var row = PlayerLoop.CreatePrefab("TraitRow");
+        row.AddComponent<HorizontalLayoutGroup>(); // its buttons and texts side by side
         var selection = row.AddComponent<UICharacterTraitSelection>();
-        Set(selection, "minusButton", Add<Button>("Minus", row.transform));
-        Set(selection, "addTraitButton", Add<Button>("Pick", row.transform));
+        Set(selection, "minusButton", Drawn(Add<Button>("Minus", row.transform), 0, 0));
+        Set(selection, "addTraitButton", Drawn(Add<Button>("Pick", row.transform), 0, 0));
         Set(selection, "defaultText", Add<TextMeshProUGUI>("Default", row.transform));
         Set(selection, "traitName", Add<TextMeshProUGUI>("TraitName", row.transform));
         Set(selection, "traitWindowPopup", popup);
@@ -233,8 +243,8 @@ public static partial class GameHost
         popup.AddComponent<UIPopupSetPosition>();
         popup.SetActive(false);
         var window = popup.AddComponent<UISettingsWarningWindow>();
-        Set(window, "saveButton", Add<Button>("Save", popup.transform));
-        Set(window, "ignoreButton", Add<Button>("Ignore", popup.transform));
+        Set(window, "saveButton", Drawn(Add<Button>("Save", popup.transform), -60, 0));
+        Set(window, "ignoreButton", Drawn(Add<Button>("Ignore", popup.transform), 60, 0));
 
         BuildGraphicsSettings(graphics.transform);
         var sections = new[]
@@ -256,6 +266,7 @@ public static partial class GameHost
             button.settings = category;
             Set(button, "settingsSection", section);
         }
+        confirmChange.transform.SetAsLastSibling(); // drawn over the sections
         BuildSettingsRows(settings, graphics);
         settings.AddComponent<UISettingsMenu>();
     }
@@ -321,12 +332,15 @@ public static partial class GameHost
     static GameObject BuildKeySettings(Transform settings)
     {
         var keys = Ui("Keys", settings).AddComponent<UISettingsKeys>();
-        keys.gameObject.AddComponent<VerticalLayoutGroup>(); // the rows one below the other
+        Rows(keys.gameObject, 6); // the rows in a grid that the screen holds
         var row = PlayerLoop.CreatePrefab("KeyRow");
         row.AddComponent<RectTransform>();
         var keySet = row.AddComponent<UISettingsKeySet>();
-        Set(keySet, "keyText", Add<TextMeshProUGUI>("Action", row.transform));
-        Set(keySet, "playerKeyText", Add<TextMeshProUGUI>("Key", row.transform));
+        var action = Add<TextMeshProUGUI>("Action", row.transform);
+        var key = Add<TextMeshProUGUI>("Key", row.transform);
+        action.raycastTarget = key.raycastTarget = false; // under the field, which takes the pointer
+        Set(keySet, "keyText", action);
+        Set(keySet, "playerKeyText", key);
         var field = Add<Image>("Field", row.transform).gameObject.AddComponent<TMP_InputField>(); // over the row's texts
         Set(keySet, "inputField", field);
         PlayerLoop.AddPersistentListener(field.onSelect, keySet, nameof(UISettingsKeySet.OnClick));
@@ -336,15 +350,16 @@ public static partial class GameHost
         return keys.gameObject;
     }
 
-    // [UILanguageSelection] the language picker, showing each language's own name; [UISettingsLanguage: outside the main
-    // menu its CanvasGroup fades and locks the row and its overlay covers it] the row's lock.
+    // The language section, its row the language picker [UILanguageSelection], showing each language's own name;
+    // [UISettingsLanguage: outside the main menu its CanvasGroup fades and locks the row and its overlay covers it] the row's lock.
     static GameObject BuildLanguageSettings(Transform settings)
     {
-        var row = Picker<UILanguageSelection>("Language", settings).gameObject;
+        var section = Ui("Language", settings);
+        var row = Picker<UILanguageSelection>("LanguageRow", section.transform).gameObject;
         var language = row.AddComponent<UISettingsLanguage>();
         Set(language, "languageCanvas", row.GetComponent<CanvasGroup>());
         Set(language, "languageOverlayPanel", Ui("Overlay", row.transform));
-        return row;
+        return section;
     }
 
     // The New Game+ prop [UISettingsNewGamePlus: shown, with its collider on, only when the last save
@@ -428,6 +443,18 @@ public static partial class GameHost
         Picker<UICharacterSelectGloves>("Gloves", rows);
         Picker<UICharacterSelectShoulders>("Shoulders", rows);
         Picker<UICharacterSelectBodyPaint>("BodyPaint", rows);
+        // the rows in columns of seven from the screen's left [a VerticalLayoutGroup each]
+        var pickers = appearance.GetComponentsInChildren<UISettingsSelect>(true);
+        for (int i = 0; i < pickers.Length; i++)
+        {
+            if (i % 7 == 0)
+            {
+                rows = Ui("Rows", appearance.transform).transform;
+                Place(rows.gameObject, -620 + 340 * (i / 7), 330);
+                rows.gameObject.AddComponent<VerticalLayoutGroup>();
+            }
+            pickers[i].transform.SetParent(rows, false);
+        }
         BuildColorPicker(appearance, model);
     }
 
@@ -474,6 +501,8 @@ public static partial class GameHost
         var picker = Ui("ColorPicker", appearance.transform);
         var colorPicker = picker.AddComponent<CUIColorPicker>();
         picker.SetActive(false);
+        Place(picker, 600, 330); // at the screen's right, its presets, result, saved colour and Save one below the other
+        picker.AddComponent<VerticalLayoutGroup>();
         var close = appearance.transform.parent.gameObject.AddComponent<UIMainMenuCloseCustomization>();
         Set(close, "colorPicker", picker);
         Set(close, "uIButtonPlayAudio", close.gameObject.AddComponent<UIButtonPlayAudio>());
@@ -481,16 +510,16 @@ public static partial class GameHost
         for (int i = 0; i < presets.Length; i++)
         {
             var preset = Ui("Color" + i, picker.transform);
-            Add<Image>("Color", preset.transform).color = presets[i];
+            Add<Image>("Color", preset.transform).color = presets[i]; // its graphic [UICharacterColorPicker reads its first child image's colour]
             preset.AddComponent<Button>();
             Set(preset.AddComponent<UICharacterColorPicker>(), "cUIColorPicker", colorPicker);
         }
         BuildColorPresets(colorPicker);
+        float y = 430; // in a column left of the picker
         foreach (var section in new[] { PlayerManager.PlayerBodyType.Hair, PlayerManager.PlayerBodyType.Beard, PlayerManager.PlayerBodyType.Eyes,
                      PlayerManager.PlayerBodyType.EyeBrows, PlayerManager.PlayerBodyType.Ears, PlayerManager.PlayerBodyType.Head, PlayerManager.PlayerBodyType.BodyPaint })
         {
-            var swatch = Ui(section + "Color", appearance.transform);
-            swatch.AddComponent<Button>();
+            var swatch = Drawn(Ui(section + "Color", appearance.transform).AddComponent<Button>(), 430, y -= 100).gameObject;
             Add<Image>("Swatch", swatch.transform);
             var colors = swatch.AddComponent<UICharacterColorCustomization>();
             colors.colorSection = section;
@@ -513,8 +542,7 @@ public static partial class GameHost
         var savedPreset = saved.AddComponent<UICharacterColorPicker>();
         Set(savedPreset, "cUIColorPicker", colorPicker);
         Set(savedPreset, "imageColorReference", savedColor);
-        var save = Ui("Save", colorPicker.transform);
-        save.AddComponent<Button>();
+        var save = Drawn(Ui("Save", colorPicker.transform).AddComponent<Button>(), 0, 0).gameObject;
         var assign = save.AddComponent<UICharacterColorPickerAssignColor>();
         Set(assign, "myImageColorReference", picked);
         Set(assign, "myImageColorToSave", savedColor);
@@ -528,13 +556,15 @@ public static partial class GameHost
     // point between the ability and the pool, down to the class's minimum; the roll sets them].
     static void BuildPointRows(UICharacterPointsManager points)
     {
+        float y = 330; // below the class row, "-" and "+" either side of the value
         foreach (var ability in new[] { ResourcesEnum.AbilityType.Strength, ResourcesEnum.AbilityType.Dexterity, ResourcesEnum.AbilityType.Constitution,
                      ResourcesEnum.AbilityType.Wisdom, ResourcesEnum.AbilityType.Luck })
         {
             var row = Ui(ability.ToString(), points.transform).AddComponent<UICharacterDistributePoints>();
+            Place(row.gameObject, -620, y -= 100);
             row.characterPointType = ability;
-            Set(row, "buttonMinus", Add<Button>("Minus", row.transform));
-            Set(row, "buttonPlus", Add<Button>("Plus", row.transform));
+            Set(row, "buttonMinus", Drawn(Add<Button>("Minus", row.transform), -110, 0));
+            Set(row, "buttonPlus", Drawn(Add<Button>("Plus", row.transform), 110, 0));
             Set(row, "textPoint", Add<TextMeshProUGUI>("Value", row.transform));
         }
     }
@@ -630,6 +660,6 @@ public static partial class GameHost
         warning.SetActive(false);
         var language = settings.AddComponent<UILanguageWarningMessage>();
         Set(language, "warningMessage", warning);
-        Set(language, "buttonValidation", CloseButton("Ok", warning).GetComponent<Button>());
+        Set(language, "buttonValidation", Drawn(CloseButton("Ok", warning), 0, -100).GetComponent<Button>()); // in the warning, below its middle
     }
 }

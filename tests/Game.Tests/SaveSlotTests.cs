@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ProtoBuf;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -141,51 +140,19 @@ namespace Game.Tests
         [Fact]
         public void RevertToDefaultRestoresTheOpenSectionAndWritesTheSettings()
         {
-            TestHost.Reset();
-            TestHost.Make<SettingsManager>();
-
-            GameObject settings = new GameObject("Settings");
-            settings.SetActive(false);
-            UISettingsConfirm confirm = settings.AddComponent<UISettingsConfirm>();
-            Button apply = new GameObject("Apply").AddComponent<Button>();
-            Button revert = new GameObject("Revert").AddComponent<Button>();
-            GameHost.Set(confirm, "applyButton", apply);
-            GameHost.Set(confirm, "cancelButton", revert);
-
-            GameObject audio = Section(settings, "Audio", SettingsManager.SettingCategory.Audio);
-            audio.AddComponent<UISettingsAudio>();
-            Slider music = new GameObject("Music").AddComponent<Slider>();
-            music.gameObject.AddComponent<UIAudioSliderUpdate>().isMusic = true;
-            music.transform.SetParent(audio.transform);
-
-            // Every graphics control that the graphics revert looks up; the anti-aliasing arrows are the ones used.
-            GameObject graphics = Section(settings, "Graphics", SettingsManager.SettingCategory.Graphics);
-            graphics.SetActive(false);
-            graphics.AddComponent<Toggle>();
-            TextMeshProUGUI label = graphics.AddComponent<TextMeshProUGUI>();
-            graphics.AddComponent<UISettingsVSync>();
-            graphics.AddComponent<UISettingsSSAO>();
-            UISettingsAntiAliasing antiAliasing = graphics.AddComponent<UISettingsAntiAliasing>();
-            graphics.AddComponent<UISettingsDisplayMode>();
-            graphics.AddComponent<UISettingsResolution>();
-            graphics.AddComponent<UISettingsShadowQuality>();
-            graphics.AddComponent<UISettingsShadowDistance>();
-            graphics.AddComponent<UISettingsRenderingDetails>();
-            foreach (UISettingsSelect select in graphics.GetComponents<UISettingsSelect>())
-            {
-                select.text = label;
-            }
-            antiAliasing.next = new GameObject("Next").AddComponent<Button>();
-
-            settings.SetActive(true);
-            PlayerLoop.RunFrame();
+            TestHost.Boot();
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.GameSettings);
+            UISettingsConfirm confirm = TestHost.Find<UISettingsConfirm>();
+            Button apply = GameHost.Get<Button>(confirm, "applyButton"), revert = GameHost.Get<Button>(confirm, "cancelButton");
+            bool Category(SettingsManager.SettingCategory category) => GameHost.Click(TestHost.Find<UISettingsButton>(b => b.settings == category).GetComponent<Button>());
 
             // Audio: the player drags the music volume down and applies, then reverts.
+            Assert.True(Category(SettingsManager.SettingCategory.Audio));
+            Slider music = TestHost.Find<UIAudioSliderUpdate>(s => s.isMusic).GetComponent<Slider>();
             music.value = 0.25f;
-            Assert.True(apply.interactable);
-            apply.onClick.Invoke();
+            Assert.True(GameHost.Click(apply));
             Assert.Equal(0.25f, SettingsManager.CurrentPlayerGlobalSettings.musicVolume);
-            revert.onClick.Invoke();
+            Assert.True(GameHost.Click(revert));
             Assert.Equal(1f, music.value);
             Assert.Equal(1f, SettingsManager.CurrentPlayerGlobalSettings.musicVolume);
             using (FileStream fileStream = new FileStream(PathsList.ReturnSettingsFile(), FileMode.Open, FileAccess.Read))
@@ -194,14 +161,12 @@ namespace Game.Tests
             }
 
             // Graphics: anti-aliasing goes from Low (2 samples) to Medium (4) and back to default.
-            audio.SetActive(false);
-            graphics.SetActive(true);
-            PlayerLoop.RunFrame();
+            Assert.True(Category(SettingsManager.SettingCategory.Graphics));
+            UISettingsAntiAliasing antiAliasing = TestHost.Find<UISettingsAntiAliasing>();
             Assert.Equal(1, antiAliasing.currentIndex);
-            antiAliasing.next.onClick.Invoke();
-            apply.onClick.Invoke();
+            Assert.True(GameHost.Click(antiAliasing.next) && GameHost.Click(apply));
             Assert.Equal(4, QualitySettings.antiAliasing);
-            revert.onClick.Invoke();
+            Assert.True(GameHost.Click(revert));
             Assert.Equal(1, antiAliasing.currentIndex);
             Assert.Equal(2, QualitySettings.antiAliasing);
             Assert.Empty(PlayerLoop.Exceptions);
@@ -226,14 +191,6 @@ namespace Game.Tests
             Assert.Equal(8, SettingsManager.ModifiedPlayerGlobalSettings.antiAliasing);
             Assert.NotSame(SettingsManager.CurrentPlayerGlobalSettings, SettingsManager.ModifiedPlayerGlobalSettings);
             Assert.Empty(PlayerLoop.Exceptions);
-        }
-
-        static GameObject Section(GameObject settings, string name, SettingsManager.SettingCategory category)
-        {
-            GameObject section = new GameObject(name);
-            section.AddComponent<UISettingsRefreshSection>().settings = category;
-            section.transform.SetParent(settings.transform);
-            return section;
         }
     }
 }

@@ -84,7 +84,7 @@ namespace Game.Tests
             Next<UISettingsResolution>();
             Next<UISettingsAntiAliasing>();
             Next<UISettingsRenderingDetails>();
-            TestHost.Find<UISettingsSSAO>().GetComponent<Toggle>().isOn = false;
+            Assert.True(GameHost.Click(TestHost.Find<UISettingsSSAO>().GetComponent<Toggle>()));
             Assert.True(GameHost.Click(Apply));
 
             Assert.Equal((2560, 1440), (Screen.width, Screen.height));
@@ -111,7 +111,7 @@ namespace Game.Tests
         {
             OpenSettings(SettingsManager.SettingCategory.Game);
             Toggle invert = GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "cameraHorizontal");
-            invert.isOn = true;
+            Assert.True(GameHost.Click(invert));
 
             Assert.True(Category(SettingsManager.SettingCategory.Graphics));
             Assert.True(Popup("Ignore").gameObject.activeInHierarchy);
@@ -178,7 +178,7 @@ namespace Game.Tests
             Category(SettingsManager.SettingCategory.Game);
             Assert.True(GameHost.Click(Popup("Ignore")));
             Assert.Equal("I", KeyShown(inventory));
-            GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap").isOn = true;
+            Assert.True(GameHost.Click(GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap")));
             Assert.True(GameHost.Click(Apply));
 
             Assert.Equal(KeyCode.I, InputsList.kbInputInventory);
@@ -264,7 +264,7 @@ namespace Game.Tests
         public void EscapeWithAChangePendingAsksThenWithNothingPendingClosesTheSettings()
         {
             OpenSettings(SettingsManager.SettingCategory.Game);
-            GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "cameraHorizontal").isOn = true;
+            Assert.True(GameHost.Click(GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "cameraHorizontal")));
             GameObject settings = TestHost.Find<UISettingsCloseMenu>().menuToClose;
 
             GameHost.PressKey(KeyCode.Escape);
