@@ -1120,6 +1120,7 @@ public static partial class GameHost
     {
         var tutorials = Add<TutorialManager>("TutorialManager");
         var window = Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>();
+        window.gameObject.AddComponent<GraphicRaycaster>(); // its button takes the pointer
         window.enabled = false;
         Set(tutorials, "tutorialWindowTemplate", window);
         var title = Add<TextMeshProUGUI>("Title", window.transform);
@@ -1129,7 +1130,7 @@ public static partial class GameHost
         var keys = description.gameObject.AddComponent<KeyBindingsOverride>();
         keys.forceOverrideUpdate = true;
         Set(keys, "textDesc", description);
-        Add<TextMeshProUGUI>("Text", Add<Button>("Button", window.transform).transform);
+        Add<TextMeshProUGUI>("Text", Drawn(Add<Button>("Button", window.transform), 0, -300).transform); // below the text
         var frame = Ui("Frame", window.transform).AddComponent<TutorialFrame>();
         Set(frame, "frameImage", frame.gameObject.AddComponent<Image>());
         Set(frame, "frame", frame.GetComponent<RectTransform>());
