@@ -79,8 +79,8 @@ public class PushPlayer : MonoBehaviour
             for(int i = 0; i < playerAroundDirection.Count; i++)
             {
                 bool pathCleared = IsPathCleared(PlayerMovement.Instance.playerTr.InverseTransformDirection(playerAroundDirection[i]), out newPos);
-                isAbleToBePushed = PlayerMovement.Instance.ReturnIfPlayerCanBePushed(playerAroundDirection[i], distance);
-                if (pathCleared && isAbleToBePushed)
+                isAbleToBePushed = PlayerMovement.Instance.ReturnIfPlayerCanBePushed(playerAroundDirection[i], distance) && pathCleared;
+                if (isAbleToBePushed)
                 {
                     // If true, stop the loop. If not, repeat until there's no more corners.
                     break;
@@ -93,7 +93,7 @@ public class PushPlayer : MonoBehaviour
         PlayerAudio.Instance.PlayHitWall();
         // When no direction is available, the player keeps their position but still gets the stun
         // wait.
-        if (TileManager.instance.ReturnIfTileIsAvailable(newPos))
+        if (isAbleToBePushed && TileManager.instance.ReturnIfTileIsAvailable(newPos))
         {
             PlayerPositionManager.Instance.MyPlayer.PlayerMoveToPosition = newPos;
             if (shouldResetPlayerTileWalkability)

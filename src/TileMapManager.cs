@@ -277,19 +277,16 @@ public class TileMapManager : MonoBehaviour
                     {
                         Vector3Int positionInTileMap = WorldMapManager.Instance.ReturnPositionForMapTileSprite(csvCord.Value.vecIndexCoordinatesOnGrid);
                         tileMapEntry.Value.environmentTileMap.SetTile(positionInTileMap, ReturnTileFromName(csvCord.Value.spriteName));
-                        // A tile that is not None goes to the gameplay layer only without a
-                        // fence. Every fence or wall is drawn on the extra walls layer, using
-                        // the name of its fenceTileType.
+                        // A tile that is not None goes to the gameplay layer, and a fence or wall
+                        // to the extra walls layer, using the name of its fenceTileType: a tile
+                        // may hold both, as the live map draws them (SetGameplayTileSprite).
                         if (csvCord.Value.tileType != TileVisibility.TileType.None)
                         {
-                            if (csvCord.Value.fenceType == TileVisibility.FenceType.None)
-                            {
-                                tileMapEntry.Value.gameplayTileMap.SetTile(positionInTileMap, ReturnTileFromName(csvCord.Value.tileType.ToString()));
-                            }
-                            else
-                            {
-                                tileMapEntry.Value.extraWallsTileMap.SetTile(positionInTileMap, ReturnTileFromName(csvCord.Value.fenceTileType.ToString()));
-                            }
+                            tileMapEntry.Value.gameplayTileMap.SetTile(positionInTileMap, ReturnTileFromName(csvCord.Value.tileType.ToString()));
+                        }
+                        if (csvCord.Value.fenceType != TileVisibility.FenceType.None)
+                        {
+                            tileMapEntry.Value.extraWallsTileMap.SetTile(positionInTileMap, ReturnTileFromName(csvCord.Value.fenceTileType.ToString()));
                         }
                     }
                 }

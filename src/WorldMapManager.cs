@@ -267,7 +267,7 @@ public class WorldMapManager : MonoBehaviour
             attributes.tileType = tileType;
         }
 
-        if (isSecret && SecretTiles.Add(tilePosition))
+        if (isSecret && !attributes.isSecretFound && SecretTiles.Add(tilePosition))
         {
             UpdateSpriteNamesAround(tilePosition, false);
         }

@@ -417,6 +417,7 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(Coroutine.Wait.Frame);
             Animator.Step();
+            RunStarts(); // scripts made during Update start within the frame, before LateUpdate, as in Unity
             CallEach(FrameMessage.LateUpdate);
             UI.LayoutGroup.LayOutAll();
             RenderCameras();

@@ -149,22 +149,38 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 600));
             Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamStunned, 600));
             Assert.Equal(new Vector3(3, 0, 6), PlayerMovement.Instance.transform.position);
+
+            // Back beside it, walled in on that side too: no tile is free, the party keeps its place.
+            WorldJobTests.Step(KeyCode.D);
+            GameHost.BuildWall(new Vector3(3, 1.5f, 4.5f));
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 600));
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamStunned, 600));
+            Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
         // ---- bombs and magic arrows ----
 
-        // Thrown at a spider two tiles ahead, the bomb flies out of the level's volumes it starts in and goes off on the spider.
-        [Fact]
-        public void AFireBombThrownFromTheHandBurnsTheSpiderItMeetsAndExplodes()
+        // Thrown at a spider two tiles ahead, from the hand or by a click on the world with the bomb on the cursor, the bomb
+        // flies out of the level's volumes it starts in and goes off on the spider.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AFireBombThrownFromTheHandOrByAClickOnTheWorldBurnsTheSpiderItMeetsAndExplodes(bool fromTheHand)
         {
             TestHost.NewGame(null);
-            TestHost.Carry("FireBomb", 2);
-            GameHost.PutInHand("FireBomb", true);
+            TestHost.Carry("FireBomb", fromTheHand ? 2 : 1);
+            if (fromTheHand) GameHost.PutInHand("FireBomb", true);
+            else
+            {
+                GameHost.TakeOnCursor("FireBomb");
+                GameHost.PressKey(KeyCode.I);
+            }
             CreatureHP spider = CombatJobTests.Spider(new Vector3(9, 0, 3));
             float fullHP = spider.MyCreature.hp;
 
-            GameHost.PressKey(KeyCode.Alpha2);
+            if (fromTheHand) GameHost.PressKey(KeyCode.Alpha2);
+            else GameHost.ClickAt(spider.GetComponent<Collider>().bounds.center);
 
             Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 120));
             Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None).Length == 0, 30));

@@ -34,28 +34,39 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 10);
         }
 
+        static Lever BuildSecretDoor()
+        {
+            return GameHost.BuildSecretDoor(new Vector3(4.5f, 1, 4), new[] { new Vector3(9, 0, 3) });
+        }
+
         [Fact]
         public void ASecretDoorOpenedByItsLeverShowsItsTileOnTheMapAfterALoadTooAndCountsTheSecret()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            Lever lever = GameHost.BuildSecretDoor(new Vector3(4.5f, 1, 4), new[] { new Vector3(0, 0, 3) });
+            Lever lever = BuildSecretDoor();
             GameHost.RunUntil(() => false, 5);
 
-            // Its tile, behind the party, stays off the map while the secret is hidden.
-            WorldJobTests.Step(KeyCode.S);
-            Assert.False(WorldJobTests.Visited(0, 0, 3));
+            // Its tile, two ahead, stays off the map while the secret is hidden.
             WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.W);
+            Assert.False(WorldJobTests.Visited(9, 0, 3));
+            WorldJobTests.Step(KeyCode.S);
+            WorldJobTests.Step(KeyCode.S);
             Click(lever);
 
             Assert.True(PuzzleQuestJobTests.IsOpen("DoorSecret"));
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret01"));
             Assert.Equal(1, SteamUserStats.GetStatInt("STA_CompleteSecret10"));
-            // Found, quick-saved and loaded: the level data's secret tile stays found.
+            // Found, quick-saved and loaded, the level building its secret door again: the tile stays found.
             GameHost.PressKey(KeyCode.F5);
+            UnityAction<Scene, LoadSceneMode> rebuild = (scene, mode) => { if (scene.name == "PrisonCells") BuildSecretDoor(); };
+            SceneManager.sceneLoaded += rebuild;
             GameHost.PressKey(KeyCode.F9);
             Assert.True(GameHost.WaitForLevel());
-            WorldJobTests.Step(KeyCode.S);
-            Assert.True(WorldJobTests.Visited(0, 0, 3));
+            SceneManager.sceneLoaded -= rebuild;
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.W);
+            Assert.True(WorldJobTests.Visited(9, 0, 3));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

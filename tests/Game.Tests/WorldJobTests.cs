@@ -334,16 +334,24 @@ namespace Game.Tests
             return UIMapNotesManager.Instance.ReturnIfNoteExists(MapGenerator.instance.CurrentMapGroupInt, cell);
         }
 
-        // Walking the row to its last tile: the map shows the cells' end wall on that tile's side.
+        // Walking over the plate, then the row from the tile behind the spawn to its last tile: the map shows each tile
+        // walked, the cells' end wall on the last tile's side and the plate's icon, drawn again after a load.
         [Fact]
-        public void TheMapShowsTheCellsEndWallOnTheRowsLastTile()
+        public void TheMapShowsTheTilesWalkedThePlateAndTheCellsEndWallAlsoAfterALoad()
         {
-            for (int i = 0; i < 3; i++) Step(KeyCode.W);
+            Step(KeyCode.A);
+            Step(KeyCode.D);
+            Step(KeyCode.S);
+            for (int i = 0; i < 4; i++) Step(KeyCode.W);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
             GameHost.PressKey(KeyCode.Tab);
 
-            Assert.True(Visited(12, 0, 3));
+            Assert.True(Visited(0, 0, 3) && Visited(12, 0, 3));
             WorldMapManager.VisitedTilesAttributes last = WorldMapManager.Instance.visitedTilesAttributes[new Vector3Int(12, 0, 3)];
             Assert.Equal(TileVisibility.FenceType.Wall, last.fenceType);
+            Assert.Equal(("PressurePlate", last.fenceTileType.ToString()), (WorldPartsJobTests.MapIcon(1, 2), WorldPartsJobTests.MapIcon(4, 1, "extraWallsTileMap")));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

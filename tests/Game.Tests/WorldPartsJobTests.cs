@@ -370,10 +370,10 @@ namespace Game.Tests
 
         // ---- world map ----
 
-        // The icon the open map shows at a cell of the level's gameplay layer.
-        static string MapIcon(int x, int y)
+        // The icon the open map shows at a cell of the level's gameplay layer (or of another of its layers).
+        internal static string MapIcon(int x, int y, string layer = "gameplayTileMap")
         {
-            Sprite sprite = GameHost.Get<GameObject>(TileMapManager.Instance, "gameplayTileMap").GetComponent<UnityEngine.Tilemaps.Tilemap>().GetSprite(new Vector3Int(x, y, 0));
+            Sprite sprite = GameHost.Get<GameObject>(TileMapManager.Instance, layer).GetComponent<UnityEngine.Tilemaps.Tilemap>().GetSprite(new Vector3Int(x, y, 0));
             return sprite != null ? sprite.name : null;
         }
 
