@@ -2171,9 +2171,10 @@ public static partial class GameHost
     {
         var options = window.option.transform;
         var buttons = options.gameObject.AddComponent<UIOptionButtonsManager>();
+        float y = 60;
         foreach (var (field, panel) in new[] { ("buttonTutorial", window.tutorials), ("buttonSettings", window.settings) })
         {
-            var button = Add<Button>(panel.name + "Button", options).gameObject.AddComponent<UIButtonOpenWindow>();
+            var button = Drawn(Add<Button>(panel.name + "Button", options), -850, y -= 120).gameObject.AddComponent<UIButtonOpenWindow>(); // below Main Menu
             Set(button, "customWindow", panel);
             Set(buttons, field, button.gameObject);
         }
