@@ -349,8 +349,7 @@ namespace Game.Tests
             Assert.True(hpPlus > 1f);
 
             // The in-game options' load list, then the finished game's save.
-            TestHost.Find<UIPauseGame>().gameObject.SetActive(true);
-            PlayerLoop.RunFrame();
+            GameHost.PressKey(KeyCode.O);
             Assert.True(GameHost.Click(TestHost.Find<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.LoadGame).GetComponent<Button>()));
             Assert.True(GameHost.Click(TestHost.Find<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled).GetComponent<Button>()));
             Assert.True(GameHost.WaitForLevel());
