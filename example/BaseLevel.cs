@@ -741,6 +741,8 @@ public static partial class GameHost
             tab.AddComponent<Image>();
             HudTooltip(tab, tooltip);
             Set(window, key + "QuickButton", tab.AddComponent<Toggle>());
+            // [UIPanelButtonSwitch: a click on its Toggle opens its panel as the key does]
+            Set(tab.AddComponent<UIPanelButtonSwitch>(), "panelType", System.Enum.Parse<UIPanelType.PanelType>(panel.name));
         }
         window.characterDetail = Ui("CharacterDetail", windowsMain.transform);
         window.characterDetail.SetActive(false);
@@ -773,6 +775,8 @@ public static partial class GameHost
             Place(quick, 510 + 100 * i, 470); // along the screen's top right
             quick.AddComponent<Image>();
             Set(window, buttons[i] + "QuickButton", quick.AddComponent<Button>());
+            // [UIPanelButtonSwitch: a click on its Button toggles the bank or characters panel, or the options]
+            Set(quick.AddComponent<UIPanelButtonSwitch>(), "panelType", System.Enum.Parse<UIPanelType.PanelType>(buttons[i], true));
         }
     }
 

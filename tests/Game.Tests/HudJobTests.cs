@@ -45,21 +45,32 @@ namespace Game.Tests
                 Assert.True(canvas.enabled, key.ToString());
                 Assert.False(window.inventoryCanvas.enabled);
             }
-            GameHost.PressKey(KeyCode.J);
+            // A click on a tab opens its panel as its key does.
+            Assert.True(GameHost.Click(window.skillsQuickButton));
+            Assert.True(window.skillsCanvas.enabled);
+            Assert.False(window.journalCanvas.enabled);
+            GameHost.PressKey(KeyCode.K);
             Assert.False(window.IsMainUIPanelEnabled);
 
-            foreach ((KeyCode key, GameObject panel) in new[] { (KeyCode.N, window.characters), (KeyCode.B, window.bank) })
+            // N and B, and the bank and characters quick buttons, open and close their panels.
+            foreach ((KeyCode key, GameObject panel, Button quick) in new[] { (KeyCode.N, window.characters, window.charactersQuickButton), (KeyCode.B, window.bank, window.bankQuickButton) })
             {
                 GameHost.PressKey(key);
                 Assert.True(panel.activeSelf, key.ToString());
                 GameHost.PressKey(key);
                 Assert.False(panel.activeSelf, key.ToString());
+                Assert.True(GameHost.Click(quick));
+                Assert.True(panel.activeSelf, quick.name);
+                GameHost.Click(quick);
+                Assert.False(panel.activeSelf, quick.name);
             }
             GameHost.PressKey(KeyCode.O);
             Assert.True(window.option.activeSelf);
             Assert.True(PauseGame.GameIsPaused);
             GameHost.PressKey(KeyCode.Escape);
             Assert.False(window.option.activeSelf);
+            Assert.True(GameHost.Click(window.optionQuickButton));
+            Assert.True(window.option.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
