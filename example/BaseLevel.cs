@@ -1389,6 +1389,7 @@ public static partial class GameHost
         callback.CanvasIsDisabled.AddListener(window.Close);
 
         var rewards = Ui("Rewards", panel.transform).AddComponent<QuestDisplayReward>();
+        Place(rewards.gameObject, 300, -250); // below the details, beside the rows
         var shown = rewards.GetComponent<CanvasGroup>();
         shown.alpha = 0;
         Set(rewards, "myCanvasGroup", shown);
@@ -1425,9 +1426,9 @@ public static partial class GameHost
             return tab.gameObject;
         }).ToArray();
         tabs[1].SetActive(false);
-        foreach (var (tab, other, show) in new[] { (tabs[0], tabs[1], (UnityEngine.Events.UnityAction)window.ClickShowActiveQuests), (tabs[1], tabs[0], window.ClickShowCompletedQuests) })
+        foreach (var (tab, other, show, x) in new[] { (tabs[0], tabs[1], (UnityEngine.Events.UnityAction)window.ClickShowActiveQuests, -50), (tabs[1], tabs[0], window.ClickShowCompletedQuests, 50) })
         {
-            var button = Ui(tab.name + "Tab", panel.transform).AddComponent<Button>();
+            var button = Drawn(Ui(tab.name + "Tab", panel.transform).AddComponent<Button>(), x, 300); // side by side above the rows
             button.onClick.AddListener(() => { other.SetActive(false); tab.SetActive(true); });
             button.onClick.AddListener(show);
         }
