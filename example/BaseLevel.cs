@@ -532,16 +532,19 @@ public static partial class GameHost
         var panel = Ui("Panel", window.transform);
         panel.SetActive(false);
         Set(window, "bindingStonePanel", panel);
-        Set(window, "exitButton", CloseButton("Exit", panel).GetComponent<Button>());
-        var teleport = Add<Button>("Teleport", panel.transform);
+        Set(window, "exitButton", Drawn(CloseButton("Exit", panel).GetComponent<Button>(), 300, 300)); // in the panel's top right corner
+        var teleport = Drawn(Add<Button>("Teleport", panel.transform), 0, -300); // below the list
         teleport.onClick.AddListener(teleport.gameObject.AddComponent<UIBindingStoneValidation>().StartBindingStoneTravel);
         Set(window, "teleportButton", teleport);
         var entry = PlayerLoop.CreatePrefab("BindingStoneEntry");
-        var assign = entry.AddComponent<Button>().gameObject.AddComponent<UIBindingStoneAssign>();
+        var assign = Drawn(entry.AddComponent<Button>(), 0, 0).gameObject.AddComponent<UIBindingStoneAssign>();
         PlayerLoop.AddPersistentListener(entry.GetComponent<Button>().onClick, assign, nameof(UIBindingStoneAssign.SetDefaultBindingStoneOnClick));
         Set(assign, "bindingStoneLevelName", Add<TextMeshProUGUI>("LevelName", entry.transform));
         Set(assign, "bindingStoneLocationText", Ui("CurrentLocation", entry.transform));
-        Set(Ui("List", panel.transform).AddComponent<UIBindingStoneInWorld>(), "bindingStonePrefab", entry);
+        var list = Ui("List", panel.transform);
+        Place(list, 0, 200); // its entries one below the other
+        list.AddComponent<VerticalLayoutGroup>();
+        Set(list.AddComponent<UIBindingStoneInWorld>(), "bindingStonePrefab", entry);
     }
 
     // [TravelMenuActivation.EnableTravelMenuEvent → UITravelMenu] the travel menu, hidden until a travel
@@ -555,13 +558,16 @@ public static partial class GameHost
         panel.gameObject.SetActive(false);
         Set(menu, "travelMenuUIFade", panel);
         var entry = PlayerLoop.CreatePrefab("TravelDestination");
-        var destination = entry.AddComponent<Button>().gameObject.AddComponent<UITravelButtonInstance>();
+        var destination = Drawn(entry.AddComponent<Button>(), 0, 0).gameObject.AddComponent<UITravelButtonInstance>();
         Set(destination, "text", Add<TextMeshProUGUI>("Name", entry.transform));
         PlayerLoop.AddPersistentListener(entry.GetComponent<Button>().onClick, destination, nameof(UITravelButtonInstance.SetDefaultDestinationOnClick));
-        var list = Ui("List", panel.transform).AddComponent<UITravelButtonList>();
-        Set(list, "buttonListTemplate", entry);
-        Set(menu, "uITravelButtonList", list);
-        var travel = Add<Button>("Travel", panel.transform);
+        var list = Ui("List", panel.transform);
+        Place(list, 0, 200); // its destinations one below the other
+        list.AddComponent<VerticalLayoutGroup>();
+        var buttons = list.AddComponent<UITravelButtonList>();
+        Set(buttons, "buttonListTemplate", entry);
+        Set(menu, "uITravelButtonList", buttons);
+        var travel = Drawn(Add<Button>("Travel", panel.transform), 0, -300); // below the list
         travel.onClick.AddListener(travel.gameObject.AddComponent<UITravelButtonValidation>().StartTravel);
         Set(menu, "travelButton", travel);
     }
@@ -572,8 +578,9 @@ public static partial class GameHost
     // buttons' labels; [TileMapManager.SetCurrentTileMapLevel] each layer's renderer; [TileMapManager.Update,
     // over the open map] its orthographic camera, the player's
     // arrow tilemap, the layer materials, the zoom [TileMapScale] and the note tooltip [UIMapNoteToolTip,
-    // cloned onto the canvas: UINoteToolTipUpdate fits and shows it]; [UIMapNotesManager] the create-note popup (its text,
-    // a legend toggle whose icon is tagged NoteLegend, confirm and cancel) and the remove-note popup.
+    // cloned onto the canvas: UINoteToolTipUpdate fits and shows it]; [UIMapNotesManager, which clones its popups under
+    // itself, on a canvas taking the pointer] the create-note popup (its text, a legend toggle whose icon is tagged
+    // NoteLegend, confirm and cancel) and the remove-note popup.
     static void BuildWorldMapUi()
     {
         var assets = Object.FindAnyObjectByType<AssetsManager>();
@@ -618,6 +625,8 @@ public static partial class GameHost
         Set(Add<UIMapNoteToolTip>("NoteToolTip", tileMaps.transform), "toolTip", toolTip);
 
         var notes = Object.FindAnyObjectByType<UIMapNotesManager>();
+        notes.gameObject.AddComponent<Canvas>();
+        notes.gameObject.AddComponent<GraphicRaycaster>(); // the popups cloned under it take the pointer
         var createNote = PlayerLoop.CreatePrefab("PopupCreateNote");
         createNote.AddComponent<RectTransform>();
         var create = createNote.AddComponent<UIPopupCreateNote>();
@@ -636,8 +645,8 @@ public static partial class GameHost
         var remove = notes.popupConfirmation.AddComponent<UIPopup>();
         foreach (var popup in new[] { create, remove })
         {
-            popup.buttonConfirmation = Add<Button>("Confirm", popup.transform);
-            popup.buttonCancel = Add<Button>("Cancel", popup.transform);
+            popup.buttonConfirmation = Drawn(Ui("Confirm", popup.transform).AddComponent<Button>(), -60, -100); // side by side below the text
+            popup.buttonCancel = Drawn(Ui("Cancel", popup.transform).AddComponent<Button>(), 60, -100);
         }
     }
 

@@ -80,6 +80,7 @@ namespace Game.Tests
 
             // Holding the right button and moving the mouse turns the camera; letting go brings it back, at the eye's height.
             SimpleSmoothMouseLook look = Party.GetComponentInChildren<SimpleSmoothMouseLook>();
+            GameHost.MoveMouseAway(); // from where the last click left it
             PlayerLoop.SetKey(KeyCode.Mouse1, true);
             for (int i = 1; i <= 10; i++)
             {
@@ -388,7 +389,7 @@ namespace Game.Tests
             TestHost.Boot();
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.GameSettings);
             Assert.True(GameHost.Click(TestHost.Find<UISettingsButton>(b => b.settings == SettingsManager.SettingCategory.Game).GetComponent<Button>()));
-            GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap").isOn = true;
+            Assert.True(GameHost.Click(GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap")));
             Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISettingsConfirm>(), "applyButton")));
             Assert.True(GameHost.Click(TestHost.Find<UICloseMenu>(c => c.name == "Close" && c.menuToClose.name == "Settings").GetComponent<Button>()));
             GameHost.PressKey(KeyCode.Escape);
