@@ -412,7 +412,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnUnknownCommandDoesNothingAndAWrongArgumentIsReported()
+        public void AnUnknownCommandDoesNothingAWrongArgumentIsReportedAndAfterOneThatThrowsAClickIntoTheFieldTypesAgain()
         {
             Play();
             int xp = Hero.attributes.currentXp;
@@ -421,6 +421,15 @@ namespace Game.Tests
             Assert.Equal(xp, Hero.attributes.currentXp);
             Assert.Equal("Invalid XP Format!", console.textMeshInfoList.text);
             Assert.Empty(PlayerLoop.Exceptions);
+
+            // A count that is no number throws: the field loses its focus and a typed command runs only after a click into it.
+            TestHost.Console("InventoryRemoveItem IronKey some", "XPAdd 50");
+            Assert.IsType<FormatException>(Assert.Single(PlayerLoop.Exceptions));
+            Assert.Equal(xp, Hero.attributes.currentXp);
+            GameHost.PointerClick(GameHost.Get<InputField>(console, "inputField").gameObject);
+            TestHost.Console("XPAdd 50");
+            Assert.Equal(xp + 50, Hero.attributes.currentXp);
+            Assert.Single(PlayerLoop.Exceptions);
         }
 
         [Fact]
