@@ -1267,7 +1267,7 @@ public static partial class GameHost
     {
         var canvas = Ui("DebugCanvas", null);
         canvas.SetActive(false);
-        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<Canvas>().sortingOrder = 1; // drawn over the game's and the menu's canvases
         canvas.AddComponent<GraphicRaycaster>(); // its buttons and the console's field take the pointer
         var debug = canvas.AddComponent<DebugMethods>();
         var panel = Ui("DebugPanel", canvas.transform);

@@ -11,11 +11,13 @@ namespace UnityEngine
         [SerializeField] Camera m_Camera;
         [SerializeField] bool m_OverrideSorting;
         [SerializeField] string m_SortingLayerName = "Default";
+        [SerializeField] int m_SortingOrder;
 
         public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
         public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
         public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
+        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 
         // A root canvas (none above it) drawn over the screen covers it, its centre at the screen's centre, one unit a
         // pixel (the scaler's constant pixel size), as Unity lays it out; its elements' screen rectangles follow from

@@ -20,15 +20,19 @@ namespace UnityEngine.UI
         // graphic with raycastTarget whose nearest canvas has an enabled GraphicRaycaster, under no disabled
         // canvas and no enabled CanvasGroup that blocks raycasts, its rectangle holding the point. Drawn on top
         // is later in the hierarchy (children over their parents, later siblings over earlier ones), a root
-        // canvas made later over an earlier one. Root overlay canvases first cover the screen (Canvas.CoverScreen).
+        // canvas of a higher sortingOrder over a lower one, of the same order one made later over an earlier one.
+        // Root overlay canvases first cover the screen (Canvas.CoverScreen).
         internal static GameObject Raycast(Vector2 screenPoint)
         {
             GameObject top = null;
+            int topOrder = int.MinValue;
             foreach (Canvas canvas in FindAll(typeof(Canvas), false))
             {
-                if (!canvas.CoverScreen() || Blocked(canvas.transform.parent)) continue;
+                if (!canvas.CoverScreen() || Blocked(canvas.transform.parent) || canvas.sortingOrder < topOrder) continue;
                 Camera cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
-                Walk(canvas.transform, false, screenPoint, cam, ref top);
+                GameObject hit = null;
+                Walk(canvas.transform, false, screenPoint, cam, ref hit);
+                if (hit != null) (top, topOrder) = (hit, canvas.sortingOrder);
             }
             return top;
         }
