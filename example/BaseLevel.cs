@@ -1280,8 +1280,8 @@ public static partial class GameHost
         var debug = canvas.AddComponent<DebugMethods>();
         var panel = Ui("DebugPanel", canvas.transform);
         panel.SetActive(false);
-        Place(panel, -850, 490); // its buttons in rows from the top left corner
-        Rows(panel, 16);
+        Place(panel, -910, 80); // its buttons in rows across the screen, from its left edge below the middle's top
+        Rows(panel, 19);
         debug.panelsToSwitch = new[] { panel };
         foreach (var field in typeof(DebugMethods).GetFields())
         {
