@@ -1,6 +1,7 @@
 // Stand-in for Unity UI's UnityEngine.UI.Toggle and ToggleGroup: an on/off control that raises
-// onValueChanged when its state changes, and that a left click flips while it is active and interactable; toggles of an active group turn the others off, and a
-// group that does not allow switching off keeps one toggle on.
+// onValueChanged when its state changes, and that a left click flips while it is active and
+// interactable; toggles of an active group turn the others off, and a group that does not allow
+// switching off keeps one toggle on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
