@@ -746,9 +746,9 @@ public static partial class GameHost
     // [AssetsManager.itemProjectileContainer: ChestBox.SpawnItem, LootSpawn.SpawnItem, PlayerDeath.SpawnDeadBody; InventoryManager.playerDropLootPrefab:
     // DropItemOnGround; Throw.projectileTemplate] an item lying in the world: its id [GUIDGenerator], the item it holds
     // [LootRandomInstantiate, InventoryManager.SetItemOnGround], its flight or drop [ProjectileThrow with ProjectilePush],
-    // its pickup [LootGrab], its body, and the child trigger the player clicks [TriggerCallParent.OnMouseDown] that
-    // lands it on the floor it meets [TriggerCallParent.OnTriggerEnter] and that altars and exchanges feel enter
-    // [Altar/ExchangeItems.OnTriggerEnter: GetComponentInParent<LootRandomInstantiate>].
+    // its pickup [LootGrab] and its body; the item's model it spawns (BuildArrows, ItemModel) is the one trigger the player
+    // clicks [TriggerCallParent.OnMouseDown], that lands it on the floor it meets [TriggerCallParent.OnTriggerEnter] and that
+    // altars and exchanges feel enter [Altar/ExchangeItems.OnTriggerEnter: GetComponentInParent<LootRandomInstantiate>, once an item].
     static GameObject WorldItemPrefab()
     {
         var prefab = PlayerLoop.CreatePrefab("ItemProjectileContainer");
@@ -763,10 +763,6 @@ public static partial class GameHost
         loot.projectileThrow.enabled = false;
         prefab.AddComponent<LootGrab>();
         prefab.AddComponent<Rigidbody>().isKinematic = true;
-        var click = Add<BoxCollider>("Collider", prefab.transform);
-        click.isTrigger = true;
-        click.gameObject.tag = Tag(TagsList.TagsLists.Projectiles);
-        click.gameObject.AddComponent<TriggerCallParent>();
         return prefab;
     }
 

@@ -76,7 +76,7 @@ namespace Game.Tests
         // The player clicks the place of the world where the item lies (GameHost.ClickAt), after it can be taken.
         internal static void ClickOn(LootRandomInstantiate item)
         {
-            GameHost.RunUntil(() => item.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
+            GameHost.RunUntil(() => item.GetComponentInChildren<TriggerCallParent>()?.ItemIsThrown == true, 60);
             GameHost.ClickAt(item.transform.position);
             GameHost.RunUntil(() => false, 3);
         }
@@ -599,15 +599,19 @@ namespace Game.Tests
         [Fact]
         public void AnAltarFiresForItsOfferingButNotForAnotherItem()
         {
-            Altar altar = GameHost.BuildAltar(Level, new Vector3(5, 0.5f, 3), new[] { Raw(ResourcesEnum.RawType.Feather) });
+            Altar altar = GameHost.BuildAltar(Level, new Vector3(5, 0.5f, 3), new[] { Raw(ResourcesEnum.RawType.WoodLog, 2) });
             TestHost.Carry("BoneShard");
-            TestHost.Carry("Feather");
+            TestHost.Carry("WoodLog");
             GameHost.RunUntil(() => false, 3);
 
             Offer(altar, "BoneShard", 2.8f);
             Assert.False(altar.IsSetCompleted);
 
-            Offer(altar, "Feather", 3.2f);
+            // One log of the two is not the offering; the second completes it.
+            Offer(altar, "WoodLog", 3f);
+            Assert.False(altar.IsSetCompleted);
+            TestHost.Carry("WoodLog");
+            Offer(altar, "WoodLog", 3.2f);
             Assert.True(altar.IsSetCompleted);
             Assert.Equal(GameplayTrigger.TriggerStateCurrent.Off, altar.currentTriggerState);
             Assert.Empty(PlayerLoop.Exceptions);
