@@ -413,7 +413,7 @@ public static partial class GameHost
 
     /// <summary>Sockets that one click tries the item on the mouse on [SocketItemMultiple: their own colliders off, the
     /// click on its frame, CustomMouseEvents.onMouseDownEvent → CheckAllSockets, as the scene wires it], in a group opening
-    /// DoorSocketsMultiple once each holds its key [SocketItemGroup], side by side along the wall from the position, the
+    /// DoorSocketsMultiple once each holds its key [SocketItemGroup, each socket keyed by its own id], side by side along the wall from the position, the
     /// wall (PropWall) behind them on the +z side. Returns the frame.</summary>
     public static SocketItemMultiple BuildSocketsMultiple(Vector3 position, params ResourcesEnum.KeyType[] keys)
     {
@@ -422,7 +422,7 @@ public static partial class GameHost
         frame.transform.position = position + Vector3.right * 0.25f * (keys.Length - 1);
         frame.size = new Vector3(0.5f * keys.Length, WallPropSize.y, WallPropSize.z);
         var multiple = frame.gameObject.AddComponent<SocketItemMultiple>();
-        multiple.socketItems = keys.Select((key, i) => Socket(group, "MultipleSocket" + key, key, position + Vector3.right * 0.5f * i)).ToList();
+        multiple.socketItems = keys.Select((key, i) => Socket(group, "MultipleSocket" + key + i, key, position + Vector3.right * 0.5f * i)).ToList();
         frame.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(multiple.CheckAllSockets);
         // The stretch of wall right behind the frame, as the key hole's and the sockets' (BuildPuzzles).
         PropWall(Cells, frame.transform.position + new Vector3(0, -0.125f, 0.1f), new Vector3(0.5f * keys.Length, 0.45f, 0.1f));

@@ -134,13 +134,17 @@ namespace Game.Tests
         [Fact]
         public void OneClickOnTheSocketsTriesTheKeyOnEachAndTheLastKeyOpensTheDoor()
         {
-            SocketItemMultiple sockets = GameHost.BuildSocketsMultiple(LeftWall[0], ResourcesEnum.KeyType.SilverKey, ResourcesEnum.KeyType.CopperKey);
+            SocketItemMultiple sockets = GameHost.BuildSocketsMultiple(LeftWall[0], ResourcesEnum.KeyType.SilverKey, ResourcesEnum.KeyType.CopperKey, ResourcesEnum.KeyType.SilverKey);
             GameHost.Wait(0.5f);
             Vector3 frame = sockets.GetComponent<Collider>().bounds.center;
 
             Carry("CopperKey", 1);
             Click(frame);
-            Assert.Equal(new[] { false, true }, sockets.socketItems.Select(s => s.IsSocketAdded));
+            Assert.Equal(new[] { false, true, false }, sockets.socketItems.Select(s => s.IsSocketAdded));
+            Assert.False(IsOpen("DoorSocketsMultiple"));
+            Carry("SilverKey", 1);
+            Click(frame);
+            Assert.Equal(new[] { true, true, false }, sockets.socketItems.Select(s => s.IsSocketAdded));
             Assert.False(IsOpen("DoorSocketsMultiple"));
             Carry("SilverKey", 1);
             Click(frame);
