@@ -55,6 +55,7 @@ public class UICreateSkills : MonoBehaviour
     private void OnDisable()
     {
         Instance = null;
+        DisableCanvas();
     }
 
     public delegate void OnUICreateSkills();

@@ -121,6 +121,7 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             GameHost.PressKey(KeyCode.K);
             GameHost.PressKey(KeyCode.K);
+            GameHost.PressKey(KeyCode.K); // opened again, left open
             GameHost.PressKey(KeyCode.O);
             foreach (bool confirm in new[] { false, true })
             {
@@ -132,6 +133,8 @@ namespace Game.Tests
             Assert.True(GameHost.Click(GameHost.Get<GameObject>(TestHost.Find<UIButtonsCustomization>(), "buttonBack").GetComponent<Button>()));
             Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "PreviousClass")));
             Assert.Equal("Warrior", SkillsManager.CurrentSelectedProfession);
+            // The abilities start at the Warrior's minimums.
+            Assert.Equal(new[] { "10", "8", "10", "6", "6" }, TestHost.Find<UICharacterPointsManager>().GetComponentsInChildren<UICharacterDistributePoints>().Select(r => Text(r, "textPoint")));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
