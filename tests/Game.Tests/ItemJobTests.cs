@@ -196,9 +196,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCardsOfACapASwordATorchAndAQuestItemShowTheirArmourCooldownWeightAndKind()
+        public void TheCardsOfACapASwordATorchAQuestItemAndAPotionShowTheirArmourCooldownWeightKindAndEffect()
         {
-            foreach (string item in new[] { "LeatherAdventurerCap", "IronSword", "Torch", "SeraphielCovenant" }) TestHost.Carry(item);
+            foreach (string item in new[] { "LeatherAdventurerCap", "IronSword", "Torch", "SeraphielCovenant", "MinorPotionHealing" }) TestHost.Carry(item);
             GameHost.PressKey(KeyCode.I);
             string[] Hover(int cell)
             {
@@ -213,7 +213,8 @@ namespace Game.Tests
             Assert.Equal(new[] { "Leather adventurer cap|Missing Description|Armor class: +1|Durability: 50/50|Weight: 1kg",
                 "Iron sword|Missing Description|Damage: 10-20|Cooldown: 1s|Durability: 100/100|Weight: 3kg",
                 "Torch|Missing Description|Damage: 1-2|Cooldown: 1s|Durability: 4/4|Weight: 1kg",
-                "Seraphiel's covenant (Quest item)|Missing Description|Weight: 0.1kg" }, Enumerable.Range(0, 4).SelectMany(Hover));
+                "Seraphiel's covenant (Quest item)|Missing Description|Weight: 0.1kg",
+                "Minor healing potion|Missing Description|Healing: +30|(Right-click to drink)|Weight: 0.3kg" }, Enumerable.Range(0, 5).SelectMany(Hover));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
