@@ -82,6 +82,9 @@ public static partial class GameHost
             // [TriggerCallParent.OnTriggerEnter: a thrown item stops at an Environment collider and falls on its side] the
             // cells' wall past the row's last tile, facing the row (its map side on that tile)
             BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 270, 0);
+            // [NewAreaDiscovered.ShowAreaMessage: PlayerMenus early in PrisonCells] the first tutorials, on the tile left of the
+            // spawn point (off the row ahead, along which the party throws)
+            BuildTutorialVolume(new Vector3(3, 0, 6), new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus, TutorialManager.TutorialSection.WorldMap });
         }
         foreach (var tile in tiles) BuildFloor(root.transform, tile);
     }

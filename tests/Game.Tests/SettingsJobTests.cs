@@ -414,30 +414,27 @@ namespace Game.Tests
 
         static readonly TutorialManager.TutorialSection[] Tutorials = { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus };
 
-        // A tutorial volume of the level on the tile ahead of the party.
-        static void TutorialVolume()
-        {
-            GameHost.BuildTutorialVolume(new Vector3(6, 0, 3), Tutorials);
-        }
-
         static string Text(string name) { return TestHost.Find<TextMeshProUGUI>(t => t.name == name && t.GetComponentInParent<TutorialManager>() != null).text; }
 
         [Fact]
         public void ATutorialVolumeAndTheGamesCodeShowTheirPanelsOnceAndTheReplayMenuListsThemWithTheirKeys()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            TutorialVolume();
             Canvas window = GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate");
             Button button = window.GetComponentInChildren<Button>();
 
-            WorldJobTests.Step(KeyCode.W);
+            // A first step of a new game, to the left, enters PrisonCells' tutorial volume.
+            WorldJobTests.Step(KeyCode.A);
             Assert.True(GameHost.RunUntil(() => window.enabled, 300));
             GameHost.RunUntil(() => false, 5);
             Assert.Equal(("Moving", "Next"), (Text("Title"), Text("Text")));
             Assert.Contains("W,A,S,D", Text("Description"));
             Assert.True(GameHost.Click(button));
             GameHost.RunUntil(() => false, 5);
-            Assert.Equal(("Menus", "Close"), (Text("Title"), Text("Text")));
+            Assert.Equal(("Menus", "Next"), (Text("Title"), Text("Text")));
+            Assert.True(GameHost.Click(button));
+            GameHost.RunUntil(() => false, 5);
+            Assert.Equal(("World map", "Close"), (Text("Title"), Text("Text")));
             Assert.True(GameHost.Click(button));
             Assert.False(window.enabled);
             Assert.True(File.Exists(Path.Combine(folder, "extra.set")));
@@ -457,7 +454,7 @@ namespace Game.Tests
             Assert.True(replay.activeInHierarchy);
             GameHost.RunUntil(() => false, 5);
             UITutorialEntry[] entries = replay.GetComponentsInChildren<UITutorialEntry>();
-            Assert.Equal(new[] { "Moving", "Menus", "Arrows" }, entries.Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
+            Assert.Equal(new[] { "Moving", "Menus", "World map", "Arrows" }, entries.Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
             string description = GameHost.Get<TextMeshProUGUI>(entries[0], "descTextMesh").text;
             Assert.Contains("W,A,S,D", description);
             Assert.DoesNotContain("{[", description);
@@ -471,7 +468,7 @@ namespace Game.Tests
         public void SomethingElseThanThePartyEnteringATutorialVolumeShowsNothing()
         {
             Assert.True(GameHost.NewGame("Maelis"));
-            TutorialVolume();
+            GameHost.BuildTutorialVolume(new Vector3(6, 0, 3), Tutorials); // a tutorial volume of the level on the tile ahead
             TestHost.Drop("Stone", new Vector3(6, 0, 3));
             GameHost.RunUntil(() => false, 60);
 
