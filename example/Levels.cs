@@ -82,6 +82,9 @@ public static partial class GameHost
             // [TriggerCallParent.OnTriggerEnter: a thrown item stops at an Environment collider and falls on its side] the
             // cells' wall past the row's last tile, facing the row (its map side on that tile)
             BuildWall(new Vector3(13.5f, 1.5f, 3)).transform.eulerAngles = new Vector3(0, 270, 0);
+            // [NewAreaDiscovered.ShowAreaMessage: PlayerMenus early in PrisonCells] the first tutorials, on the tile left of the
+            // spawn point (off the row ahead, along which the party throws)
+            BuildTutorialVolume(new Vector3(3, 0, 6), new[] { TutorialManager.TutorialSection.PlayerMvt, TutorialManager.TutorialSection.PlayerMenus, TutorialManager.TutorialSection.WorldMap });
         }
         foreach (var tile in tiles) BuildFloor(root.transform, tile);
     }
@@ -413,7 +416,7 @@ public static partial class GameHost
 
     /// <summary>Sockets that one click tries the item on the mouse on [SocketItemMultiple: their own colliders off, the
     /// click on its frame, CustomMouseEvents.onMouseDownEvent → CheckAllSockets, as the scene wires it], in a group opening
-    /// DoorSocketsMultiple once each holds its key [SocketItemGroup], side by side along the wall from the position, the
+    /// DoorSocketsMultiple once each holds its key [SocketItemGroup, each socket keyed by its own id], side by side along the wall from the position, the
     /// wall (PropWall) behind them on the +z side. Returns the frame.</summary>
     public static SocketItemMultiple BuildSocketsMultiple(Vector3 position, params ResourcesEnum.KeyType[] keys)
     {
@@ -422,7 +425,7 @@ public static partial class GameHost
         frame.transform.position = position + Vector3.right * 0.25f * (keys.Length - 1);
         frame.size = new Vector3(0.5f * keys.Length, WallPropSize.y, WallPropSize.z);
         var multiple = frame.gameObject.AddComponent<SocketItemMultiple>();
-        multiple.socketItems = keys.Select((key, i) => Socket(group, "MultipleSocket" + key, key, position + Vector3.right * 0.5f * i)).ToList();
+        multiple.socketItems = keys.Select((key, i) => Socket(group, "MultipleSocket" + key + i, key, position + Vector3.right * 0.5f * i)).ToList();
         frame.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(multiple.CheckAllSockets);
         // The stretch of wall right behind the frame, as the key hole's and the sockets' (BuildPuzzles).
         PropWall(Cells, frame.transform.position + new Vector3(0, -0.125f, 0.1f), new Vector3(0.5f * keys.Length, 0.45f, 0.1f));

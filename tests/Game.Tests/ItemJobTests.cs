@@ -76,7 +76,7 @@ namespace Game.Tests
         // The player clicks the place of the world where the item lies (GameHost.ClickAt), after it can be taken.
         internal static void ClickOn(LootRandomInstantiate item)
         {
-            GameHost.RunUntil(() => item.GetComponentInChildren<TriggerCallParent>().ItemIsThrown, 60);
+            GameHost.RunUntil(() => item.GetComponentInChildren<TriggerCallParent>()?.ItemIsThrown == true, 60);
             GameHost.ClickAt(item.transform.position);
             GameHost.RunUntil(() => false, 3);
         }
@@ -196,9 +196,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCardsOfACapASwordATorchAndAQuestItemShowTheirArmourCooldownWeightAndKind()
+        public void TheCardsOfACapASwordATorchAQuestItemAndAPotionShowTheirArmourCooldownWeightKindAndEffect()
         {
-            foreach (string item in new[] { "LeatherAdventurerCap", "IronSword", "Torch", "SeraphielCovenant" }) TestHost.Carry(item);
+            foreach (string item in new[] { "LeatherAdventurerCap", "IronSword", "Torch", "SeraphielCovenant", "MinorPotionHealing" }) TestHost.Carry(item);
             GameHost.PressKey(KeyCode.I);
             string[] Hover(int cell)
             {
@@ -213,7 +213,8 @@ namespace Game.Tests
             Assert.Equal(new[] { "Leather adventurer cap|Missing Description|Armor class: +1|Durability: 50/50|Weight: 1kg",
                 "Iron sword|Missing Description|Damage: 10-20|Cooldown: 1s|Durability: 100/100|Weight: 3kg",
                 "Torch|Missing Description|Damage: 1-2|Cooldown: 1s|Durability: 4/4|Weight: 1kg",
-                "Seraphiel's covenant (Quest item)|Missing Description|Weight: 0.1kg" }, Enumerable.Range(0, 4).SelectMany(Hover));
+                "Seraphiel's covenant (Quest item)|Missing Description|Weight: 0.1kg",
+                "Minor healing potion|Missing Description|Healing: +30|(Right-click to drink)|Weight: 0.3kg" }, Enumerable.Range(0, 5).SelectMany(Hover));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -599,15 +600,19 @@ namespace Game.Tests
         [Fact]
         public void AnAltarFiresForItsOfferingButNotForAnotherItem()
         {
-            Altar altar = GameHost.BuildAltar(Level, new Vector3(5, 0.5f, 3), new[] { Raw(ResourcesEnum.RawType.Feather) });
+            Altar altar = GameHost.BuildAltar(Level, new Vector3(5, 0.5f, 3), new[] { Raw(ResourcesEnum.RawType.WoodLog, 2) });
             TestHost.Carry("BoneShard");
-            TestHost.Carry("Feather");
+            TestHost.Carry("WoodLog");
             GameHost.RunUntil(() => false, 3);
 
             Offer(altar, "BoneShard", 2.8f);
             Assert.False(altar.IsSetCompleted);
 
-            Offer(altar, "Feather", 3.2f);
+            // One log of the two is not the offering; the second completes it.
+            Offer(altar, "WoodLog", 3f);
+            Assert.False(altar.IsSetCompleted);
+            TestHost.Carry("WoodLog");
+            Offer(altar, "WoodLog", 3.2f);
             Assert.True(altar.IsSetCompleted);
             Assert.Equal(GameplayTrigger.TriggerStateCurrent.Off, altar.currentTriggerState);
             Assert.Empty(PlayerLoop.Exceptions);
