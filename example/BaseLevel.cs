@@ -281,7 +281,8 @@ public static partial class GameHost
             Set(description, field, Add<TextMeshProUGUI>(field, npcInformation.transform));
         Set(description, "npcImage", Add<Image>("Picture", npcInformation.transform));
         // [UIShowFireCampButton → ShowFireCampRestButton shows it by the selected camp: UIFireCampButtons rests there]
-        Set(Add<Button>("FireCampRestButton", Get<CanvasGroup>(canvasManager, "myFireCampRestCanvas").transform).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
+        var restButton = Drawn(Add<Button>("FireCampRestButton", Get<CanvasGroup>(canvasManager, "myFireCampRestCanvas").transform), -700, -400); // in the screen's bottom left part
+        Set(restButton.gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
         // [UICanvasManager.SetItemUIInfoOnScreen: an item taken on the cursor, DragHandler, LootGrab, UICharacterInGame]
         // the on-screen name of the item on the cursor [UINameInfoItem: its text, its count kept up, shown by its canvas
         // group while the item is held]
@@ -1459,10 +1460,12 @@ public static partial class GameHost
         }
         var result = Ui("Result", recipe.transform);
         Set(menu, "result", result);
-        menu.craftButton = Ui("Craft", recipe.transform).AddComponent<Button>();
+        menu.craftButton = Drawn(Ui("Craft", recipe.transform).AddComponent<Button>(), 350, 0); // right of the material rows
         var confirm = menu.craftButton.gameObject.AddComponent<UICraftingItemConfirmation>();
         Set(confirm, "isCraftingFromBuildingUIMenu", true);
-        Set(confirm, "progressBar", Ui("Progress", recipe.transform).AddComponent<Image>());
+        var progress = Ui("Progress", recipe.transform);
+        Place(progress, 350, -100); // below the Craft button
+        Set(confirm, "progressBar", progress.AddComponent<Image>());
         Set(confirm, "craftResult", result);
         Set(confirm, "bCraftInstance", menu.craftButton);
         var maxReached = Ui("MaxReached", panel.transform);
@@ -1470,11 +1473,12 @@ public static partial class GameHost
         Set(menu, "maxTierReachedMessage", maxReached.AddComponent<TextMeshProUGUI>());
         var campButtons = Ui("FireCampButtons", panel.transform);
         Set(menu, "fireCampButtonsOnMaxTier", campButtons);
-        Set(Add<Button>("Rest", campButtons.transform).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
-        var remove = Add<Button>("Remove", panel.transform).gameObject.AddComponent<UIFireCampButtons>();
+        // the camp's buttons above the Craft button's place, the crafting button below the progress bar
+        Set(Drawn(Add<Button>("Rest", campButtons.transform), 350, 250).gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
+        var remove = Drawn(Add<Button>("Remove", panel.transform), 350, 150).gameObject.AddComponent<UIFireCampButtons>();
         Set(remove, "isButtonDestroy", true);
         Set(menu, "fireCampDestroyButton", remove.gameObject);
-        menu.craftMenuButton = Ui("CraftMenu", panel.transform).AddComponent<Button>();
+        menu.craftMenuButton = Drawn(Ui("CraftMenu", panel.transform).AddComponent<Button>(), 350, -200);
         menu.craftMenuButton.gameObject.AddComponent<UIButtonOpenCraftStation>();
         Set(menu.craftMenuButton.gameObject.AddComponent<UIPanelButtonSwitch>(), "panelType", UIPanelButtonSwitch.PanelType.Crafting);
         menu.exitButton = CloseButton("Exit", panel).GetComponent<Button>();
@@ -1599,9 +1603,9 @@ public static partial class GameHost
         foreach (var field in new[] { "currentSpriteForStation", "defaultNoTierIcon" }) Set(location, field, Add<Image>(field, location.transform));
         foreach (var field in new[] { "tierText", "ingredientDescriptionText" }) Set(location, field, Add<TextMeshProUGUI>(field, location.transform));
 
-        var craft = Ui("Craft", root).AddComponent<Button>();
+        var craft = Drawn(Ui("Craft", root).AddComponent<Button>(), 400, -100); // right of the inventory's cells, Clear beside it
         Add<TextMeshProUGUI>("Label", craft.transform);
-        var clear = Ui("Clear", root).AddComponent<Button>();
+        var clear = Drawn(Ui("Clear", root).AddComponent<Button>(), 550, -100);
         // [the Clear button, as the inspector wires it: the slots' items go back to the inventory (UICraftingManager →
         // UICraftingSlots.ResetMaterials) and the result shown goes (UICraftingResultSlot.ClearIcons, forced)]
         PlayerLoop.AddPersistentListener(clear.onClick, manager, nameof(UICraftingManager.UpdateCraftingManualModeEvent));
@@ -1617,7 +1621,8 @@ public static partial class GameHost
         Set(root.gameObject.AddComponent<UICraftingButtonSwitchText>(), "buttonCraft", craft);
 
         var tabs = Ui("RecipeTabs", root).AddComponent<UICraftingRecipeTabs>();
-        tabs.gameObject.AddComponent<HorizontalLayoutGroup>(); // the tabs side by side
+        Place(tabs.gameObject, -350, 200); // the tabs side by side below the slots, right of the recipe list
+        tabs.gameObject.AddComponent<HorizontalLayoutGroup>();
         foreach (var (field, station) in new[] { ("none", ResourcesEnum.CraftingToolRequirement.None), ("fireCamp", ResourcesEnum.CraftingToolRequirement.CampFire),
                      ("blacksmith", ResourcesEnum.CraftingToolRequirement.Blacksmith), ("tailoring", ResourcesEnum.CraftingToolRequirement.Tailoring),
                      ("jeweller", ResourcesEnum.CraftingToolRequirement.Jeweller), ("woodworking", ResourcesEnum.CraftingToolRequirement.Woodworking),
@@ -1664,6 +1669,8 @@ public static partial class GameHost
         }
 
         var tiers = Ui("TierTabs", root).AddComponent<UICraftingTierTabs>();
+        Place(tiers.gameObject, -350, 100); // the tier tabs side by side below the station tabs
+        tiers.gameObject.AddComponent<HorizontalLayoutGroup>();
         foreach (var (field, tier) in new[] { ("toggleNone", ResourcesEnum.CraftingTier.None), ("toggleI", ResourcesEnum.CraftingTier.I), ("toggleII", ResourcesEnum.CraftingTier.II),
                      ("toggleIII", ResourcesEnum.CraftingTier.III), ("toggleIV", ResourcesEnum.CraftingTier.IV), ("toggleV", ResourcesEnum.CraftingTier.V), ("toggleAll", ResourcesEnum.CraftingTier.All) })
         {
@@ -1674,7 +1681,8 @@ public static partial class GameHost
         }
 
         var list = crafting.GetComponentInChildren<UICraftingTabManager>(true);
-        Place(list.gameObject, -500, 0); // the recipe list along the panel's left, clear of its slots and result
+        Place(list.gameObject, -500, 300); // the recipe list down the panel's left from its top, clear of its slots and result
+        list.gameObject.AddComponent<VerticalLayoutGroup>(); // its entries one below the other
         Set(list, "myScrollbar", Ui("Scrollbar", crafting).AddComponent<Scrollbar>());
         var entry = PlayerLoop.CreatePrefab("RecipeEntry");
         entry.AddComponent<RectTransform>();
@@ -1717,6 +1725,7 @@ public static partial class GameHost
         icons.transform.SetParent(frame.transform, false);
         // [UIDisableNPCItem.SetDragHandlderActivation: a slot's click sound, on while it holds an item]
         icons.AddComponent<Button>();
+        icons.AddComponent<Image>(); // an empty cell takes the pointer: an item on the cursor is put down there
         icons.AddComponent<UIButtonPlayAudio>();
         icons.AddComponent<Slot>();
         Set(inventory, "slotInstance", cell);
@@ -1778,7 +1787,7 @@ public static partial class GameHost
         Set(overlay, "tutorialCanvasGroup", group);
         Set(overlay, "uIFade", fade);
         foreach (var region in new[] { "stationFilterPanel", "tierFilterPanel", "craftingReqPanel", "resultPanel", "inventoryPanel" }) Set(overlay, region, Ui(region, fade.transform));
-        var toggle = Ui("Help", root).AddComponent<Toggle>();
+        var toggle = Drawn(Ui("Help", root).AddComponent<Toggle>(), 700, 300); // in the panel's top right corner
         toggle.graphic = Add<Image>("Checkmark", toggle.transform);
         var help = toggle.gameObject.AddComponent<UITutorialOverlay>();
         Set(help, "uITutorialCraftingOverlay", overlay);

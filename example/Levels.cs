@@ -481,8 +481,8 @@ public static partial class GameHost
     // letter moves on a right click [QuickSetLetterPosition.OnPointerDown]); its timer labels, result
     // label, Exit and Force Hack buttons. [Sudoku.Start] clones its first cell (an input field with its
     // placeholder and text, children 0 and 1) into the grid of the GridLayoutGroup's constraint count;
-    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku]. The canvas's raycaster finds the panels under the mouse
-    // [UIUtils.IsCursorOverUserInterface: a right click there starts no camera look].
+    // its Solve and Clear buttons [Sudoku.Solve, ClearSudoku] and its Exit [UICloseMenu]. The canvas's raycaster finds
+    // the panels under the mouse [UIUtils.IsCursorOverUserInterface: a right click there starts no camera look].
     static void BuildMiniPuzzles(Transform level)
     {
         var canvas = Ui("PuzzleCanvas", level);
@@ -518,14 +518,15 @@ public static partial class GameHost
         letter.AddComponent<TextMeshProUGUI>();
         letter.AddComponent<QuickSetLetterPosition>();
         Set(puzzle, "letterInstanceButton", letterSlot);
-        Set(puzzle, "exitButton", Ui("Exit", findWord.transform).AddComponent<Button>());
-        Set(puzzle, "forceHackButton", Ui("ForceHack", findWord.transform).AddComponent<Button>());
+        // Exit and Force Hack side by side below the letters, on the panel's left
+        Set(puzzle, "exitButton", Drawn(Ui("Exit", findWord.transform).AddComponent<Button>(), -700, -300));
+        Set(puzzle, "forceHackButton", Drawn(Ui("ForceHack", findWord.transform).AddComponent<Button>(), -550, -300));
         Terminal("FindWordTerminal", level, new Vector3(6, 0, 2), findWord);
 
         var sudokuPanel = Ui("Sudoku", canvas.transform);
         sudokuPanel.SetActive(false);
         var grid = Ui("Grid", sudokuPanel.transform);
-        Place(grid, -150, 350); // the cells in rows of four from the screen's upper middle
+        Place(grid, 400, -50); // the cells in rows of four from the screen's middle right, below FindWord's rows
         Rows(grid, 4);
         var sudoku = grid.AddComponent<Sudoku>();
         sudoku.lerpTime = 0.05f;
@@ -534,8 +535,10 @@ public static partial class GameHost
         sudoku.inputField = cell.AddComponent<InputField>();
         sudoku.inputField.contentType = InputField.ContentType.IntegerNumber;
         sudoku.inputField.textComponent = Ui("Text", cell.transform).AddComponent<Text>();
-        Ui("Solve", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.Solve);
-        Ui("Clear", sudokuPanel.transform).AddComponent<Button>().onClick.AddListener(sudoku.ClearSudoku);
+        // Solve, Clear and, apart, the panel's Exit one below the other right of the grid
+        Drawn(Ui("Solve", sudokuPanel.transform).AddComponent<Button>(), 850, -50).onClick.AddListener(sudoku.Solve);
+        Drawn(Ui("Clear", sudokuPanel.transform).AddComponent<Button>(), 850, -150).onClick.AddListener(sudoku.ClearSudoku);
+        Drawn(CloseButton("Exit", sudokuPanel), 850, -350);
         Terminal("SudokuTerminal", level, new Vector3(6, 0, 4), sudokuPanel);
     }
 

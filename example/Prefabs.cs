@@ -628,7 +628,7 @@ public static partial class GameHost
         Set(rest, "TierFootPrintSection", Get<GameObject>(building, "BuidingSizeGroup").transform);
         var exit = PlayerLoop.CreatePrefab("FireCampExit");
         exit.AddComponent<RectTransform>();
-        exit.AddComponent<Button>();
+        Drawn(exit.AddComponent<Button>(), 0, -400); // along the bottom of the main canvas, where the rest clones it
         Set(rest, "fireCampButton", exit);
         var seats = Child("Seats", rest.transform);
         seats.SetActive(false);
@@ -822,8 +822,8 @@ public static partial class GameHost
         popup.AddComponent<CanvasGroup>();
         var information = popup.AddComponent<UICharacterRemoveInformation>();
         Set(information, "characterTextName", Add<TextMeshProUGUI>("Name", popup.transform));
-        Set(information, "applyButton", Add<Button>("Apply", popup.transform));
-        Set(information, "cancelButton", Add<Button>("Cancel", popup.transform));
+        Set(information, "applyButton", Drawn(Add<Button>("Apply", popup.transform), -100, -120)); // side by side below the name
+        Set(information, "cancelButton", Drawn(Add<Button>("Cancel", popup.transform), 100, -120));
         Set(portrait.AddComponent<UICharacterRemove>(), "confirmationPopup", popup);
     }
 

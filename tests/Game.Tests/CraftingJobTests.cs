@@ -197,7 +197,7 @@ namespace Game.Tests
             EnterStation(Station.Blacksmith);
             OpenRecipes();
 
-            UICraftingRecipeTabs.Instance.repair.isOn = true;
+            Assert.True(GameHost.Click(UICraftingRecipeTabs.Instance.repair));
             GameHost.RunUntil(() => false, 3);
             Select("IronSword");
             Assert.True(GameHost.Click(CraftButton));
@@ -218,7 +218,7 @@ namespace Game.Tests
             TestHost.Carry("Wood", 3);
 
             GameHost.PressKey(KeyCode.C);
-            UICraftingRecipeTabs.Instance.repair.isOn = true;
+            Assert.True(GameHost.Click(UICraftingRecipeTabs.Instance.repair));
             GameHost.RunUntil(() => false, 3);
             Select("IronSword");
 
@@ -241,6 +241,12 @@ namespace Game.Tests
             InventoryManager.Item sword = Assert.Single(hero.inventory);
             Assert.Equal(("Sword", 0), (sword.resourcesItem.itemName, sword.slotIndex));
             Assert.Same(sword, Icon("Sword").GetComponent<DragHandler>().Item);
+            // Pressed on an empty cell, the plank is put down there.
+            Slot empty = TestHost.Find<Slot>(s => s.GetComponentInParent<UICraftingPlayersInventory>() != null && s.GetComponentInChildren<DragHandler>() == null);
+            LeftClick(empty.gameObject);
+            Assert.Null(DragHandler.ItemBeingDragged);
+            Assert.Same(Icon("Plank").transform.parent, empty.transform);
+            Assert.Equal(empty.transform.parent.parent.GetSiblingIndex(), hero.inventory.Single(i => i.resourcesItem.itemName == "Plank").slotIndex);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -251,7 +257,7 @@ namespace Game.Tests
             EnterStation(Station.Woodworking, Level.Tier2);
             OpenRecipes();
 
-            UICraftingRecipeTabs.Instance.customCrafting.isOn = true;
+            Assert.True(GameHost.Click(UICraftingRecipeTabs.Instance.customCrafting));
             GameHost.RunUntil(() => false, 3);
             // Clear takes the plank out of its slot, back to the inventory; put in again, it is salvaged.
             DropInSlot("Plank", 0);
@@ -293,7 +299,7 @@ namespace Game.Tests
         // The manual tab, open with the items dropped in its slots one after the other.
         static void InManualSlots(params string[] items)
         {
-            UICraftingRecipeTabs.Instance.customCrafting.isOn = true;
+            Assert.True(GameHost.Click(UICraftingRecipeTabs.Instance.customCrafting));
             GameHost.RunUntil(() => false, 3);
             for (int i = 0; i < items.Length; i++) DropInSlot(items[i], i);
             GameHost.RunUntil(() => false, 2);
@@ -512,6 +518,9 @@ namespace Game.Tests
             Assert.True(PlayerMovement.Instance.IsTeamResting);
             Assert.False(PlayerMovement.Instance.IsTeamNightMare);
             Assert.False(NightmareManager.Instance.ReturnPlayerNightmareDestination(false));
+            // The rest's Exit, over the camp's view, ends it.
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "FireCampExit(Clone)")));
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamResting, 600));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

@@ -165,9 +165,14 @@ namespace Game.Tests
         {
             TestHost.Carry("Wood", 6);
             TestHost.Carry("Plank");
-            // The party walks into a woodworking station's area, clicks its building and its menu's crafting button.
+            TestHost.Carry("ShortSwordRecipe");
+            ClickHand(GameHost.PutInHand("ShortSwordRecipe", true).isRightHandSlot, Button.Right);
+            GameHost.Wait(0.5f);
+            // The party walks into a woodworking station's area, clicks its building and its menu's crafting button; the all
+            // tab lists the short sword's recipe, just read, below the plank's.
             CraftingJobTests.EnterStation(BuildingClass.BuildingType.Woodworking);
             CraftingJobTests.OpenRecipes();
+            Assert.True(GameHost.Click(UICraftingRecipeTabs.Instance.reset));
             var plank = TestHost.Find<UIToolTipCrafting>(t => t.name == "Plank" && t.gameObject.activeInHierarchy);
             // Picked, the recipe shows beside its result the station and tier it needs.
             Assert.True(GameHost.Click(plank.GetComponent<UnityEngine.UI.Button>()));
@@ -200,11 +205,11 @@ namespace Game.Tests
             Toggle help = TestHost.Find<UITutorialOverlay>().GetComponent<Toggle>();
             Assert.Equal(0, overlay.alpha);
 
-            help.isOn = true;
+            Assert.True(GameHost.Click(help));
             Assert.True(GameHost.RunUntil(() => overlay.alpha == 1 && overlay.interactable, 120));
             Assert.True(overlay.blocksRaycasts);
 
-            help.isOn = false;
+            Assert.True(GameHost.Click(help));
             Assert.True(GameHost.RunUntil(() => overlay.alpha == 0, 120));
             Assert.False(overlay.blocksRaycasts || overlay.interactable);
             Assert.Empty(PlayerLoop.Exceptions);

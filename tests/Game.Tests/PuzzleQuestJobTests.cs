@@ -210,6 +210,8 @@ namespace Game.Tests
         public void FindWordFromItsTerminalIsCompletedWithTheRightLettersInOrder()
         {
             Play();
+            // The Sudoku's terminal clicked first, its grid stays open beside the letters.
+            ClickObject("SudokuTerminal");
             var states = new List<Puzzles.PuzzleState>();
             FindWord puzzle = OpenFindWord(states);
             Quaternion view = Camera.main.transform.rotation;
@@ -292,6 +294,8 @@ namespace Game.Tests
 
             Assert.True(GameHost.Click(buttons.First(b => b.name == "Clear")));
             Assert.All(cells, c => Assert.True(string.IsNullOrEmpty(c.text)));
+            Assert.True(GameHost.Click(buttons.First(b => b.name == "Exit")));
+            Assert.False(sudoku.transform.parent.gameObject.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
