@@ -416,8 +416,8 @@ public static partial class GameHost
 
     /// <summary>Sockets that one click tries the item on the mouse on [SocketItemMultiple: their own colliders off, the
     /// click on its frame, CustomMouseEvents.onMouseDownEvent → CheckAllSockets, as the scene wires it], in a group opening
-    /// DoorSocketsMultiple once each holds its key [SocketItemGroup, each socket keyed by its own id], side by side along the wall from the position, the
-    /// wall (PropWall) behind them on the +z side. Returns the frame.</summary>
+    /// DoorSocketsMultiple once each holds its key [SocketItemGroup, each socket keyed by its own id], side by side along
+    /// the wall from the position, the wall (PropWall) behind them on the +z side. Returns the frame.</summary>
     public static SocketItemMultiple BuildSocketsMultiple(Vector3 position, params ResourcesEnum.KeyType[] keys)
     {
         var group = PuzzleTrigger<SocketItemGroup>("SocketsMultiple", Cells, position, "DoorSocketsMultiple");
