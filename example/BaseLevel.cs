@@ -1287,9 +1287,10 @@ public static partial class GameHost
         foreach (var field in typeof(DebugMethods).GetFields())
         {
             if (field.FieldType != typeof(Button)) continue;
-            var button = Ui(field.Name, (field.Name == nameof(DebugMethods.openPanel) ? canvas : panel).transform);
+            bool open = field.Name == nameof(DebugMethods.openPanel);
+            var button = Ui(field.Name, (open ? canvas : panel).transform);
             button.AddComponent<Image>();
-            if (field.Name == nameof(DebugMethods.openPanel)) Place(button, 880, -480); // in the bottom right corner
+            if (open) Place(button, 880, -480); // in the bottom right corner
             Ui("Label", button.transform).AddComponent<TextMeshProUGUI>();
             field.SetValue(debug, button.AddComponent<Button>());
         }

@@ -132,10 +132,9 @@ namespace Game.Tests
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.GameSettings);
             UISettingsConfirm confirm = TestHost.Find<UISettingsConfirm>();
             Button apply = GameHost.Get<Button>(confirm, "applyButton"), revert = GameHost.Get<Button>(confirm, "cancelButton");
-            bool Category(SettingsManager.SettingCategory category) => GameHost.Click(TestHost.Find<UISettingsButton>(b => b.settings == category).GetComponent<Button>());
 
             // Audio: the player drags the music volume down and applies, then reverts.
-            Assert.True(Category(SettingsManager.SettingCategory.Audio));
+            Assert.True(SettingsJobTests.Category(SettingsManager.SettingCategory.Audio));
             Slider music = TestHost.Find<UIAudioSliderUpdate>(s => s.isMusic).GetComponent<Slider>();
             music.value = 0.25f;
             Assert.True(GameHost.Click(apply));
@@ -149,7 +148,7 @@ namespace Game.Tests
             }
 
             // Graphics: anti-aliasing goes from Low (2 samples) to Medium (4) and back to default.
-            Assert.True(Category(SettingsManager.SettingCategory.Graphics));
+            Assert.True(SettingsJobTests.Category(SettingsManager.SettingCategory.Graphics));
             UISettingsAntiAliasing antiAliasing = TestHost.Find<UISettingsAntiAliasing>();
             Assert.Equal(1, antiAliasing.currentIndex);
             Assert.True(GameHost.Click(antiAliasing.next) && GameHost.Click(apply));

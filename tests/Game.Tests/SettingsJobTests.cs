@@ -65,7 +65,8 @@ namespace Game.Tests
             return GameHost.Get<GameObject>(TestHost.Find<UISettingsButton>(b => b.settings == category), "settingsSection");
         }
 
-        static bool Category(SettingsManager.SettingCategory category)
+        // The player clicks a category's button of the open settings page; whether its click ran.
+        internal static bool Category(SettingsManager.SettingCategory category)
         {
             return GameHost.Click(TestHost.Find<UISettingsButton>(b => b.settings == category).GetComponent<Button>());
         }

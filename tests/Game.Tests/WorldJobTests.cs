@@ -396,7 +396,7 @@ namespace Game.Tests
             // A new start: the map turned off on the game page of the main menu's settings, then a new game.
             TestHost.Boot();
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.GameSettings);
-            Assert.True(GameHost.Click(TestHost.Find<UISettingsButton>(b => b.settings == SettingsManager.SettingCategory.Game).GetComponent<Button>()));
+            Assert.True(SettingsJobTests.Category(SettingsManager.SettingCategory.Game));
             Assert.True(GameHost.Click(GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "disableMap")));
             Assert.True(GameHost.Click(GameHost.Get<Button>(TestHost.Find<UISettingsConfirm>(), "applyButton")));
             Assert.True(GameHost.Click(TestHost.Find<UICloseMenu>(c => c.name == "Close" && c.menuToClose.name == "Settings").GetComponent<Button>()));
