@@ -554,8 +554,9 @@ public static partial class GameHost
 
     // [TravelMenuActivation.EnableTravelMenuEvent → UITravelMenu] the travel menu, hidden until a travel
     // point opens it: the list of available destinations [UITravelButtonList, one button cloned a
-    // destination: UITravelButtonInstance.SetDefaultDestinationOnClick on its click] and the travel button
-    // [UITravelButtonValidation.StartTravel on its click].
+    // destination: UITravelButtonInstance.SetDefaultDestinationOnClick on its click, its OnDeselect clearing the
+    // choice] and the travel button [UITravelButtonValidation.StartTravel on its click], off until
+    // UITravelMenu.WaitForValidation turns it on.
     static void BuildTravelMenu(Transform gameCanvas)
     {
         var menu = Ui("TravelMenu", gameCanvas).AddComponent<UITravelMenu>();
@@ -573,6 +574,7 @@ public static partial class GameHost
         Set(buttons, "buttonListTemplate", entry);
         Set(menu, "uITravelButtonList", buttons);
         var travel = Drawn(Add<Button>("Travel", panel.transform), 0, -300); // below the list
+        travel.interactable = false; // UITravelMenu turns it on once a destination is chosen
         travel.onClick.AddListener(travel.gameObject.AddComponent<UITravelButtonValidation>().StartTravel);
         Set(menu, "travelButton", travel);
     }

@@ -77,14 +77,17 @@ namespace Game.Tests
             return maelis;
         }
 
-        /// <summary>The quote key opens the console; each line is typed into its field and Enter runs it.</summary>
+        /// <summary>The quote key opens the console (a click on its field gives the field back the focus that a click
+        /// elsewhere took); each line is typed into its field and Enter runs it.</summary>
         public static ConsoleCommandUI Console(params string[] lines)
         {
             ConsoleCommandUI console = Find<ConsoleCommandUI>();
+            var field = GameHost.Get<UnityEngine.UI.InputField>(console, "inputField");
             if (!GameHost.Get<GameObject>(console, "console").activeSelf) GameHost.PressKey(KeyCode.Quote);
+            else if (UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject != field.gameObject) GameHost.PointerClick(field.gameObject);
             foreach (string line in lines)
             {
-                GameHost.Get<UnityEngine.UI.InputField>(console, "inputField").text = line;
+                field.text = line;
                 GameHost.PressKey(KeyCode.Return);
             }
             return console;

@@ -474,22 +474,34 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // Travel stays off until a destination is chosen, and the choice ends when the press on Travel deselects it: at
+        // the courtyard's point, which lists only the guard wards, Travel is off again.
         [Fact]
         public void TheTravelMenuListsTheAvailableDestinationsAndTravelsToTheOneChosen()
         {
             TravelMenuActivation point = GameHost.BuildTravelPoint(new Vector3(3, 0, 6), new[] { (LevelManager.AllLevels.CastleCourtyard, true), (LevelManager.AllLevels.GuardWards, false) });
+            Button travel = GameHost.Get<Button>(UITravelMenu.Instance, "travelButton");
 
             Step(KeyCode.Q);
             GameHost.ClickAt(point.transform.position);
+            GameHost.Wait(0.3f);
+            Assert.False(GameHost.Click(travel));
             UITravelButtonInstance destination = Assert.Single(UnityEngine.Object.FindObjectsByType<UITravelButtonInstance>(FindObjectsSortMode.None));
             Assert.Equal("Castle Courtyard", GameHost.Get<TextMeshProUGUI>(destination, "text").text);
             Assert.True(GameHost.Click(destination.GetComponent<Button>()));
             GameHost.Wait(0.3f);
-            Assert.True(GameHost.Click(GameHost.Get<Button>(UITravelMenu.Instance, "travelButton")));
+            Assert.True(GameHost.Click(travel));
             Assert.True(GameHost.WaitForLevel());
 
             Assert.True(Loaded(LevelManager.AllLevels.CastleCourtyard));
             Assert.Equal(new Vector3(30, 0, 30), Party.position);
+            Assert.Equal(LevelManager.AllLevels.CastleCourtyard, ScenesManager.Instance.ReturnPlayerCurrentLevel());
+            point = GameHost.BuildTravelPoint(new Vector3(30, 0, 33), new[] { (LevelManager.AllLevels.GuardWards, true) }, LevelManager.AllLevels.CastleCourtyard);
+            GameHost.ClickAt(point.transform.position);
+            GameHost.Wait(0.3f);
+            Assert.Equal("GuardWards", Assert.Single(UnityEngine.Object.FindObjectsByType<UITravelButtonInstance>(FindObjectsSortMode.None)).name);
+            Assert.False(GameHost.Click(travel));
+            GameHost.Wait(0.3f);
             Assert.Equal(LevelManager.AllLevels.CastleCourtyard, ScenesManager.Instance.ReturnPlayerCurrentLevel());
             Assert.Empty(PlayerLoop.Exceptions);
         }

@@ -2,7 +2,8 @@
 // GameObject, sends the deselect and select events when the selection moves, answers whether the pointer
 // (Input.mousePosition) is over a raycast-target graphic of an enabled GraphicRaycaster's canvas, and
 // each frame sends the pointer's exit and enter events as the graphic under it changes, and a mouse
-// button's down, up and click events to the handlers under it.
+// button's down, up and click events to the handlers under it; a press moves the selection to the control
+// pressed.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -95,10 +96,10 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        // Each mouse button that went down this frame sends OnPointerDown to the first handler from the target up its
-        // parents, which becomes its press (else the first click handler there does); one that went up sends
-        // OnPointerUp to its press and, when the first click handler from the target under the mouse is that press,
-        // OnPointerClick. Each button has its own event data, naming it.
+        // Each mouse button that went down this frame moves the selection (PressSelection), then sends OnPointerDown to
+        // the first handler from the target up its parents, which becomes its press (else the first click handler there
+        // does); one that went up sends OnPointerUp to its press and, when the first click handler from the target under
+        // the mouse is that press, OnPointerClick. Each button has its own event data, naming it.
         void Press(GameObject target, Vector2 position)
         {
             for (int b = 0; b < m_Buttons.Length; b++)
@@ -107,6 +108,7 @@ namespace UnityEngine.EventSystems
                 data.position = position;
                 if (Input.GetMouseButtonDown(b))
                 {
+                    PressSelection(target, b == 0);
                     var down = Handler<IPointerDownHandler>(target);
                     Send<IPointerDownHandler>(down, h => h.OnPointerDown(data));
                     data.pointerPress = down ?? Handler<IPointerClickHandler>(target);
@@ -119,6 +121,16 @@ namespace UnityEngine.EventSystems
                     data.pointerPress = null;
                 }
             }
+        }
+
+        // The selection is dropped when the nearest select handler from the target up its parents is another object
+        // (or there is none); then a left press selects that handler when it is an active, interactable Selectable.
+        void PressSelection(GameObject target, bool left)
+        {
+            var pressed = Handler<ISelectHandler>(target);
+            if (pressed != m_CurrentSelected) SetSelectedGameObject(null);
+            var selectable = pressed != null ? pressed.GetComponent<Selectable>() : null;
+            if (left && selectable != null && selectable.isActiveAndEnabled && selectable.IsInteractable()) SetSelectedGameObject(pressed);
         }
 
         // The first GameObject from the target up its parents with an active, enabled handler of the event.

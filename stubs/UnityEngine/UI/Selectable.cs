@@ -1,6 +1,6 @@
 // Stand-in for Unity UI's UnityEngine.UI.Selectable: the base of the controls, with the
 // interactable flag (and the CanvasGroups that lock it), the sprite and colour settings (kept, nothing drawn) and selection through
-// the current EventSystem.
+// the current EventSystem (Select(), or a left press on it while it is interactable).
 using System;
 using UnityEngine.EventSystems;
 
