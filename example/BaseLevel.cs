@@ -442,8 +442,8 @@ public static partial class GameHost
     // The in-game options panel, closed until the player opens it [UIMainWindow's option button and
     // Escape show it; UIPauseGame pauses the game while it is open], with the buttons the jobs use: Save
     // and Load open the save list [UIButtonSaveGameController SaveGame / LoadGame → UISaveGamePanel],
-    // whose new-save popup saves under the name typed [UIButtonSaveNewFile, enabled by its name field];
-    // Main Menu asks to return [UIButtonReturnMainMenu]; they stand in a column on the screen's left.
+    // whose new-save popup saves under the name typed into its field, left of its Yes [UIButtonSaveNewFile, enabled
+    // by its name field]; Main Menu asks to return [UIButtonReturnMainMenu]; they stand in a column on the screen's left.
     static void BuildOptionsPanel(Transform gameCanvas)
     {
         var options = Ui("Options", gameCanvas);
@@ -452,7 +452,7 @@ public static partial class GameHost
         var newSave = Popup(TagsList.TagsLists.NewSaveGamePopupMsg);
         newSave.transform.SetParent(options.transform, false);
         var saveNew = ConfirmButton<UIButtonSaveNewFile>(newSave);
-        var name = Ui("Name", saveNew.transform.parent).AddComponent<TMP_InputField>();
+        var name = Drawn(Ui("Name", saveNew.transform.parent).AddComponent<TMP_InputField>(), 200, 0); // left of Yes, clear of the opener under the popup's place
         name.onValueChanged.AddListener(_ => saveNew.OnValueChanged());
         Set(saveNew, "inputField", name);
         Set(saveNew, "closeUIOnSave", newSave.GetComponentInChildren<UICloseMenu>(true));
@@ -1457,7 +1457,8 @@ public static partial class GameHost
     // tier; a row per material (UICraftingBuildingUpdate, coloured by UICraftingVisualReference); its
     // Craft button upgrades the building (UICraftingItemConfirmation from the menu); at the top tier the
     // camp's rest and remove buttons (UIFireCampButtons); its crafting button opens the station's recipes
-    // (UIButtonOpenCraftStation, UIPanelButtonSwitch); UICraftingItemConfirmation.StartItem reads its GUID
+    // (UIButtonOpenCraftStation, UIPanelButtonSwitch); its Exit leaves it (BuildingClass.ExitFromBuildingMenu, then
+    // UICraftingBuilding.Exit's UICloseMenu); UICraftingItemConfirmation.StartItem reads its GUID
     // at a station, UIFireCampButtons and NightmareManager its selected camp]; WaterManager
     // [FireCampManager.SpawnFireCamp, FireCampPlayerRest: the party at the camp].
     static void BuildCraftingBuilding(Transform gameCanvas)
@@ -1504,7 +1505,7 @@ public static partial class GameHost
         menu.craftMenuButton = Drawn(Ui("CraftMenu", panel.transform).AddComponent<Button>(), 350, -200);
         menu.craftMenuButton.gameObject.AddComponent<UIButtonOpenCraftStation>();
         Set(menu.craftMenuButton.gameObject.AddComponent<UIPanelButtonSwitch>(), "panelType", UIPanelButtonSwitch.PanelType.Crafting);
-        menu.exitButton = CloseButton("Exit", panel).GetComponent<Button>();
+        menu.exitButton = Drawn(CloseButton("Exit", panel).GetComponent<Button>(), 450, 350); // in the top right corner, above the camp's buttons
         var colours = menu.gameObject.AddComponent<UICraftingVisualReference>();
         colours.enoughIngredientColor = new Color32(255, 255, 255, 255);
         colours.notEnoughIngredientColor = new Color32(255, 0, 0, 255);

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Input: reads the key, mouse and axis state that the host sets through
-// PlayerLoop (SetKey, SetMousePosition, SetMouseScrollDelta). Down/Up hold only in the frame of the change.
+// Stand-in for UnityEngine.Input: reads the key, mouse, axis and typed text state that the host sets through
+// PlayerLoop (SetKey, SetMousePosition, SetMouseScrollDelta, TypeText). Down/Up and the typed text hold only in the
+// frame of the change.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,8 @@ namespace UnityEngine
         static HashSet<KeyCode> s_Now = new HashSet<KeyCode>(), s_Before = new HashSet<KeyCode>();
         internal static Vector3 s_HostMouse;
         internal static Vector2 s_HostScroll;
+        internal static string s_HostTyped = string.Empty;
+        static string s_Typed = string.Empty;
         static Vector3 s_Mouse, s_MouseBefore;
         static Vector2 s_Scroll;
 
@@ -24,6 +27,8 @@ namespace UnityEngine
             s_Mouse = s_HostMouse;
             s_Scroll = s_HostScroll;
             s_HostScroll = Vector2.zero; // a scroll is one frame's movement
+            s_Typed = s_HostTyped;
+            s_HostTyped = string.Empty; // so is a typed text
         }
 
         internal static void Reset()
@@ -31,6 +36,7 @@ namespace UnityEngine
             s_Host.Clear(); s_Now.Clear(); s_Before.Clear();
             s_HostMouse = s_Mouse = s_MouseBefore = Vector3.zero;
             s_HostScroll = s_Scroll = Vector2.zero;
+            s_HostTyped = s_Typed = string.Empty;
         }
 
         public static bool GetKey(KeyCode key) { return s_Now.Contains(key); }
@@ -47,6 +53,8 @@ namespace UnityEngine
         internal static IEnumerable<KeyCode> KeysDown() { return s_Now.Where(k => !s_Before.Contains(k)); }
 
         public static Vector3 mousePosition { get { return s_Mouse; } }
+        /// <summary>The characters typed this frame ('\b' a backspace).</summary>
+        public static string inputString { get { return s_Typed; } }
 
         // The default Input Manager axes that the scripts read, from the mouse.
         public static float GetAxisRaw(string axisName)

@@ -85,10 +85,13 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 position) { Input.s_HostMouse = position; }
         /// <summary>Scroll movement for the next frame only.</summary>
         public static void SetMouseScrollDelta(Vector2 delta) { Input.s_HostScroll = delta; }
+        /// <summary>Characters typed in the next frame only (Input.inputString; '\b' a backspace).</summary>
+        public static void TypeText(string text) { Input.s_HostTyped = text ?? string.Empty; }
         public static void ClearInput()
         {
             Input.s_Host.Clear();
             Input.s_HostScroll = Vector2.zero;
+            Input.s_HostTyped = string.Empty;
         }
 
         // ---- messages and platform events ----

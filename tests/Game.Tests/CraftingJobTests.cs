@@ -398,6 +398,11 @@ namespace Game.Tests
             Assert.True(GameHost.Get<GameObject>(building, "StateGroup").transform.GetChild(1).gameObject.activeSelf);
             Assert.Equal((1, 1), (Count(hero, "Wood"), Count(hero, "Rock")));
             Assert.Contains("The building has been upgraded!", TestHost.Messages());
+            // Its Exit leaves the menu.
+            Assert.True(GameHost.Click(UICraftingBuilding.Instance.exitButton));
+            GameHost.RunUntil(() => false, 2);
+            Assert.False(GameHost.Get<GameObject>(UICraftingBuilding.Instance, "craftingUpgradePanel").activeInHierarchy);
+            Assert.False(building.IsPlayerCrafting);
 
             // Saved and loaded, the level holds its station again, at Tier2.
             GameHost.PressKey(KeyCode.F5);

@@ -296,6 +296,14 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The player clicks into the new-save popup's name field and types there.
+        static void TypeName(string typed)
+        {
+            GameHost.PointerClick(GameHost.Get<TMP_InputField>(TestHost.Find<UIButtonSaveNewFile>(), "inputField").gameObject);
+            PlayerLoop.TypeText(typed);
+            PlayerLoop.RunFrame();
+        }
+
         [Fact]
         public void QuickSavingSavingUnderANameOverwritingAndDeletingWriteFilesThatReadBack()
         {
@@ -309,7 +317,7 @@ namespace Game.Tests
             Options(true);
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.SaveGame)));
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.CreateNewSave)));
-            GameHost.Get<TMP_InputField>(TestHost.Find<UIButtonSaveNewFile>(), "inputField").text = "Before the guard";
+            TypeName("Before the guard");
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveNewFile>()));
             Assert.Equal("Before the guard", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav").saveGameDesc);
             Assert.Equal(new[] { "Maelis", mate }, TeamIn("savegame2.sav"));
@@ -336,10 +344,10 @@ namespace Game.Tests
             Options(true);
             GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.SaveGame));
             GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.CreateNewSave));
-            TMP_InputField name = GameHost.Get<TMP_InputField>(TestHost.Find<UIButtonSaveNewFile>(), "inputField");
 
-            name.text = "Before the guard";
-            name.text = "";
+            TypeName("Before the guard");
+            Assert.True(ButtonOf<UIButtonSaveNewFile>().interactable);
+            TypeName(new string('\b', "Before the guard".Length));
 
             Assert.False(GameHost.Click(ButtonOf<UIButtonSaveNewFile>()));
             Assert.Single(SaveGameManager.CurrentSaveGameStats);

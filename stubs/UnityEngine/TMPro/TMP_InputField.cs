@@ -1,6 +1,7 @@
-// Stand-in for TextMeshPro's TMPro.TMP_InputField: holds the text the host types in (setting text raises
-// onValueChanged when it changes, as Unity's setter does); selected through the EventSystem (a click, Select())
-// it raises onSelect, and onEndEdit when editing ends (Enter, or deselect) before onDeselect. Nothing is drawn.
+// Stand-in for TextMeshPro's TMPro.TMP_InputField: holds its text (setting text raises onValueChanged when it
+// changes, as Unity's setter does); selected through the EventSystem (a click, Select()) it raises onSelect and takes
+// what the player types (Input.inputString, a backspace taking the last character) until editing ends (Enter, or
+// deselect), which raises onEndEdit before onDeselect. Nothing is drawn.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -43,9 +44,19 @@ namespace TMPro
             onDeselect.Invoke(m_Text);
         }
 
-        // Enter ends the editing; the field stays selected.
+        // Typed characters go into the field being edited; Enter ends the editing, the field staying selected.
         void Update()
         {
+            if (m_Editing && Input.inputString.Length > 0)
+            {
+                var typed = new System.Text.StringBuilder(m_Text);
+                foreach (char c in Input.inputString)
+                {
+                    if (c == '\b') { if (typed.Length > 0) typed.Length--; }
+                    else if (c != '\n' && c != '\r') typed.Append(c);
+                }
+                text = typed.ToString();
+            }
             if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)) EndEdit();
         }
 
