@@ -1141,6 +1141,7 @@ public static partial class GameHost
     {
         var tutorials = Add<TutorialManager>("TutorialManager");
         var window = Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>();
+        window.sortingOrder = 1; // drawn over the game's canvas and the panels open on it
         window.gameObject.AddComponent<GraphicRaycaster>(); // its button takes the pointer
         window.enabled = false;
         Set(tutorials, "tutorialWindowTemplate", window);
@@ -1151,8 +1152,11 @@ public static partial class GameHost
         var keys = description.gameObject.AddComponent<KeyBindingsOverride>();
         keys.forceOverrideUpdate = true;
         Set(keys, "textDesc", description);
-        Add<TextMeshProUGUI>("Text", Drawn(Add<Button>("Button", window.transform), 0, -300).transform); // below the text
+        Add<TextMeshProUGUI>("Text", Drawn(Add<Button>("Button", window.transform), -330, 470).transform); // right of the text
         var frame = Ui("Frame", window.transform).AddComponent<TutorialFrame>();
+        // [no tutorial names an anchor to move it to] the text in its frame where the window lays it out, in the screen's
+        // top left part, left of the main window's tabs, clear of what the open panels show
+        foreach (var part in new Component[] { title, description, frame }) Place(part.gameObject, -450, 470);
         Set(frame, "frameImage", frame.gameObject.AddComponent<Image>());
         Set(frame, "frame", frame.GetComponent<RectTransform>());
         Set(frame, "content", description.GetComponent<RectTransform>());
@@ -1202,14 +1206,22 @@ public static partial class GameHost
     }
 
     // [UITutorialMenu: an entry a tutorial seen, cloned from the entry prefab when the list opens] the
-    // options' tutorials list (BuildMainWindow, and the menu's, BuildMenuOptionButtons): each entry's title, and its
-    // description that its button shows and hides [UITutorialEntry].
+    // options' tutorials list (BuildMainWindow, and the menu's, BuildMenuOptionButtons), its entries one below the other:
+    // each entry's title on its button, and below it its description, hidden until the button shows it and hides it
+    // again [UITutorialEntry: its first Button], the entry sized to what shows.
     static void BuildTutorialMenu(GameObject list)
     {
         var menu = list.AddComponent<UITutorialMenu>();
-        var entry = PlayerLoop.CreatePrefab("TutorialEntry").AddComponent<UITutorialEntry>();
-        Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", Add<Button>("Expand", entry.transform).transform));
+        Place(list, 0, 300); // in the middle of the screen, right of the options' buttons
+        list.AddComponent<VerticalLayoutGroup>();
+        var prefab = PlayerLoop.CreatePrefab("TutorialEntry");
+        prefab.AddComponent<RectTransform>();
+        FittedColumn(prefab);
+        var entry = prefab.AddComponent<UITutorialEntry>();
+        var expand = Drawn(Ui("Expand", entry.transform).AddComponent<Button>(), 0, 0);
+        Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", expand.transform));
         var description = Add<TextMeshProUGUI>("Description", entry.transform);
+        description.gameObject.SetActive(false);
         Set(entry, "descTextMesh", description);
         Set(description.gameObject.AddComponent<KeyBindingsOverride>(), "textDesc", description); // the key names put into it, as in the window's
         // [UITutorialEntry.SetText writes the terms] each label's translation

@@ -198,6 +198,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCraftingPanelsTutorialIsSteppedThroughOverTheOpenPanel()
+        {
+            TestHost.Carry("ShortSwordRecipe");
+            ClickHand(GameHost.PutInHand("ShortSwordRecipe", true).isRightHandSlot, Button.Right);
+            Canvas window = GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate");
+            var step = window.GetComponentInChildren<UnityEngine.UI.Button>();
+            string Title() => GameHost.Get<TMPro.TextMeshProUGUI>(TutorialManager.Instance, "titleTutorial").text;
+
+            // C opens the crafting panel, a recipe known: its tutorial shows over it, Next, Next, then Close.
+            GameHost.PressKey(KeyCode.C);
+            Assert.True(GameHost.RunUntil(() => window.enabled, 10));
+            foreach (var title in new[] { "Recipes", "Crafting", "Ingredients" })
+            {
+                GameHost.RunUntil(() => false, 5);
+                Assert.Equal(title, Title());
+                Assert.True(GameHost.Click(step));
+            }
+            Assert.False(window.enabled);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void TheCraftingPanelsHelpToggleFadesItsOverlayInAndOut()
         {
             GameHost.PressKey(KeyCode.C);

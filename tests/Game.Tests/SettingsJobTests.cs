@@ -417,7 +417,7 @@ namespace Game.Tests
         static string Text(string name) { return TestHost.Find<TextMeshProUGUI>(t => t.name == name && t.GetComponentInParent<TutorialManager>() != null).text; }
 
         [Fact]
-        public void ATutorialVolumeAndTheGamesCodeShowTheirPanelsOnceAndTheReplayMenuListsThemWithTheirKeys()
+        public void ATutorialVolumeAndTheGamesCodeShowTheirPanelsOnceAndTheReplayMenuListsThemEachExpandingToItsDescriptionWithItsKeys()
         {
             Assert.True(GameHost.NewGame("Maelis"));
             Canvas window = GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate");
@@ -447,7 +447,7 @@ namespace Game.Tests
             Assert.StartsWith("Click the arrow button", Text("Description"));
             Assert.True(GameHost.Click(button));
 
-            // O opens the options, their Tutorials button the list of the tutorials seen, each description with its keys.
+            // O opens the options, their Tutorials button the list of the tutorials seen.
             GameHost.PressKey(KeyCode.O);
             Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "TutorialsButton")));
             GameObject replay = TestHost.Find<UITutorialMenu>().gameObject;
@@ -455,9 +455,16 @@ namespace Game.Tests
             GameHost.RunUntil(() => false, 5);
             UITutorialEntry[] entries = replay.GetComponentsInChildren<UITutorialEntry>();
             Assert.Equal(new[] { "Moving", "Menus", "World map", "Arrows" }, entries.Select(e => GameHost.Get<TextMeshProUGUI>(e, "titleTextMesh").text));
-            string description = GameHost.Get<TextMeshProUGUI>(entries[0], "descTextMesh").text;
-            Assert.Contains("W,A,S,D", description);
-            Assert.DoesNotContain("{[", description);
+            // An entry's button shows its description, with its keys, and hides it again.
+            TextMeshProUGUI description = GameHost.Get<TextMeshProUGUI>(entries[0], "descTextMesh");
+            Button expand = entries[0].GetComponentInChildren<Button>();
+            Assert.True(GameHost.Click(expand));
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(description.gameObject.activeSelf);
+            Assert.Contains("W,A,S,D", description.text);
+            Assert.DoesNotContain("{[", description.text);
+            Assert.True(GameHost.Click(expand));
+            Assert.False(description.gameObject.activeSelf);
 
             Restart();
             Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(Tutorials.ToList()));
