@@ -12,7 +12,8 @@ namespace Game.Tests
     /// <summary>
     /// The parts of the inventory, the portraits' hands and the crafting panel, each from the entry the player uses, in
     /// PrisonCells reached by a new game: a hand busy cooling down, a hand whose item is taken, the quest items' grid, an
-    /// item's durability bar, the projectile panel, recipes, the crafting tooltip and the crafting help overlay.
+    /// item's durability bar, the projectile panel, recipes, the crafting tooltip, the crafting panel's tutorial and the
+    /// crafting help overlay.
     /// </summary>
     public class InventoryPartsJobTests : IDisposable
     {
