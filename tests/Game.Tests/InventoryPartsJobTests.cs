@@ -12,7 +12,8 @@ namespace Game.Tests
     /// <summary>
     /// The parts of the inventory, the portraits' hands and the crafting panel, each from the entry the player uses, in
     /// PrisonCells reached by a new game: a hand busy cooling down, a hand whose item is taken, the quest items' grid, an
-    /// item's durability bar, the projectile panel, recipes, the crafting tooltip and the crafting help overlay.
+    /// item's durability bar, the projectile panel, recipes, the crafting tooltip, the crafting panel's tutorial and the
+    /// crafting help overlay.
     /// </summary>
     public class InventoryPartsJobTests : IDisposable
     {
@@ -194,6 +195,28 @@ namespace Game.Tests
                 GameHost.MoveMouseAway();
                 Assert.False(tooltip.activeSelf);
             }
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheCraftingPanelsTutorialIsSteppedThroughOverTheOpenPanel()
+        {
+            TestHost.Carry("ShortSwordRecipe");
+            ClickHand(GameHost.PutInHand("ShortSwordRecipe", true).isRightHandSlot, Button.Right);
+            Canvas window = GameHost.Get<Canvas>(TutorialManager.Instance, "tutorialWindowTemplate");
+            var step = window.GetComponentInChildren<UnityEngine.UI.Button>();
+            string Title() => GameHost.Get<TMPro.TextMeshProUGUI>(TutorialManager.Instance, "titleTutorial").text;
+
+            // C opens the crafting panel, a recipe known: its tutorial shows over it, Next, Next, then Close.
+            GameHost.PressKey(KeyCode.C);
+            Assert.True(GameHost.RunUntil(() => window.enabled, 10));
+            foreach (var title in new[] { "Recipes", "Crafting", "Ingredients" })
+            {
+                GameHost.RunUntil(() => false, 5);
+                Assert.Equal(title, Title());
+                Assert.True(GameHost.Click(step));
+            }
+            Assert.False(window.enabled);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
