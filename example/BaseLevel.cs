@@ -57,8 +57,8 @@ public static partial class GameHost
         BuildDebug();
         BuildAudioPool();
         BuildQuestLog();
-        BuildCrafting(gameCanvas);
         BuildItems();
+        BuildCrafting(gameCanvas);
         BuildArrows();
         BuildInventoryPanel();
         BuildCharacterStats();
@@ -977,6 +977,7 @@ public static partial class GameHost
         foreach (var effect in new[] { "iceEffect", "poisonEffect", "fireEffect", "lightEffect", "bloodEffect", "poisonHazardEffect", "underwaterHazardEffect", "lavaHazardEffect", "snowHazardEffect" })
         {
             var image = Add<Image>(effect, feedback.transform);
+            image.raycastTarget = false; // an effect over the view takes no pointer
             image.gameObject.SetActive(false);
             Set(feedback, effect, image);
         }
@@ -1730,14 +1731,14 @@ public static partial class GameHost
         // [UICraftingPlayersInventory, with the UIDisableNPCItem it requires: while the crafting panel is
         // open, the selected character's items in slots cloned from its slot prefab, each a Slot of the
         // Crafting section under a tagged InventoryIconParent, holding an icon cloned from its icon prefab
-        // (CraftingIconPrefab); the damaged items' copies become the repair tab's entries
-        // (UICraftingTabManager.AddRepairItems)]
+        // (CraftingIconPrefab, its throw the world item of BuildItems); the damaged items' copies become the
+        // repair tab's entries (UICraftingTabManager.AddRepairItems)]
         var inventory = Ui("CraftingInventory", root).AddComponent<UICraftingPlayersInventory>();
         Place(inventory.gameObject, -300, -100); // the cells in rows of six below the panel's middle
         Rows(inventory.gameObject, 6);
         inventory.inventorySection = InventoryManager.InventorySection.Crafting;
         Set(inventory, "uICraftingTabManager", list);
-        Set(inventory, "iconSlotInstance", CraftingIconPrefab());
+        Set(inventory, "iconSlotInstance", CraftingIconPrefab(Object.FindAnyObjectByType<AssetsManager>().itemProjectileContainer));
         var cell = PlayerLoop.CreatePrefab("CraftingSlot");
         // [DragHandler.SetCurrentSlotIndex: an icon's slot is the sibling index of its tagged slot]
         cell.tag = Tag(TagsList.TagsLists.InventorySlotIcon);

@@ -738,8 +738,9 @@ public static partial class GameHost
     // [UISetImageIcon], tint [UISetImageBackground] and count; [DragHandler] the click that picks it up;
     // [Slot.AddItemToInventory] the slot it is put down in, carried, in the panel's inventory [UISetSlotIndex];
     // [UICraftingManualSlots.AttachDragHandlerSetup, once dropped in a manual slot] its CanvasGroup,
-    // tooltip, throw [Dravivan.Player.Throw, off until carried] and slot index [UICraftingManualSlotIndex].
-    static GameObject CraftingIconPrefab()
+    // tooltip, throw [Dravivan.Player.Throw, off until carried: the world item takes its name] and slot index
+    // [UICraftingManualSlotIndex].
+    static GameObject CraftingIconPrefab(GameObject worldItem)
     {
         var prefab = PlayerLoop.CreatePrefab("CraftingIcon");
         prefab.AddComponent<RectTransform>();
@@ -749,7 +750,9 @@ public static partial class GameHost
         Set(prefab.AddComponent<UISetImageBackground>(), "backgroundImage", Add<Image>("Background", prefab.transform));
         Add<TextMeshProUGUI>("Count", prefab.transform);
         Set(prefab.AddComponent<UIToolTip>(), "toolTip", ItemTooltipPrefab());
-        prefab.AddComponent<Dravivan.Player.Throw>().enabled = false;
+        var toss = prefab.AddComponent<Dravivan.Player.Throw>();
+        toss.projectileTemplate = worldItem;
+        toss.enabled = false;
         prefab.AddComponent<UISetSlotIndex>();
         Add<UICraftingManualSlotIndex>("SlotIndex", prefab.transform);
         return prefab;

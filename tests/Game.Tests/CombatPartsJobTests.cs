@@ -77,6 +77,27 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // Just after a frost skeleton's ice bolt hits, while its vignette shows over the view, a click at the view's centre
+        // with a sword on the cursor throws the sword.
+        [Fact]
+        public void AClickOnTheWorldJustAfterAnIceHitThrowsTheItemOnTheCursor()
+        {
+            TestHost.NewGame(null);
+            TestHost.Carry("Sword");
+            GameHost.TakeOnCursor("Sword");
+            GameHost.PressKey(KeyCode.I);
+            CombatJobTests.Spider(new Vector3(12, 0, 3), GameHost.CreaturePrefab("SkeletonFrost"));
+            GameObject ice = GameHost.Get<UnityEngine.UI.Image>(UICharacterDmgFeedback.Instance, "iceEffect").gameObject;
+            Assert.True(GameHost.RunUntil(() => ice.activeSelf, 600));
+
+            GameHost.ClickAt(Camera.main.transform.position + Camera.main.transform.forward * 3);
+
+            Assert.True(ice.activeSelf);
+            Assert.Null(DragHandler.ItemBeingDragged);
+            Assert.Equal("Sword", UnityEngine.Object.FindAnyObjectByType<LootRandomInstantiate>().name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // Facing the side of the spawn tile that has no floor, a spider on the floor nine below: the party steps off the
         // ledge and falls onto it, which kills it.
         [Fact]

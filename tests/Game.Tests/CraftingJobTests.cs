@@ -250,6 +250,23 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // Taken from its cell of the crafting panel (C) and carried with the panel closed, a plank clicked on the world is thrown.
+        [Fact]
+        public void APlankTakenFromTheCraftingInventoryAndClickedOnTheWorldIsThrown()
+        {
+            TestHost.Carry("Plank");
+            GameHost.PressKey(KeyCode.C);
+            LeftClick(TestHost.Find<DragHandler>(d => d.name == "Plank" && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
+            GameHost.PressKey(KeyCode.C);
+
+            GameHost.ClickAt(Camera.main.transform.position + Camera.main.transform.forward * 3);
+
+            Assert.Null(DragHandler.ItemBeingDragged);
+            Assert.Empty(hero.inventory);
+            Assert.Equal("Plank", UnityEngine.Object.FindAnyObjectByType<LootRandomInstantiate>().name);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void SalvagingAPlankInTheManualTabGivesBackHalfItsIngredients()
         {
