@@ -1265,13 +1265,15 @@ public static partial class GameHost
         holder.SetActive(true);
     }
 
-    // The debug canvas: [DebugMethods.Start] wires each of its buttons (each an Image with a label, the
-    // list buttons cloning them), [OpenPanel] its panel, which holds them all but the one that opens it; [PlayerMoved] the position label; its
-    // hotkeys K and T. [ConsoleCommandUI.Update] the quote key shows the console: the input field (its
-    // onValueChanged and onEndEdit wired to OnValueChanged and OnEndEdit, as the inspector wires them),
-    // the suggestion list and its label template, the parameters helper and the info text. Awake
-    // lists the commands. [UIDebugActivation] 0, H (the main canvas), F11 (this canvas), F12 (the
-    // free camera, off).
+    // The debug canvas: [DebugMethods.Start] wires each of its buttons (each an Image with a label, the list buttons
+    // cloning them), [OpenPanel] its panel, which holds them all but the one that opens it, at the screen's right edge,
+    // clear of the creator's rows, swatches and colour picker; [PlayerMoved] the position label; its hotkeys K and T.
+    // [ShowSpritePanel] the sprite panel, hidden until its button shows it, holding the race picker of the debug tools
+    // [GenerateRandomCharacterPic, UpdateMainMenuNPC: GetComponentInChildren<UICharacterSelectRace>; isOnUIDebugTool:
+    // shown, it takes the creator's bodies by their tags]. [ConsoleCommandUI.Update] the quote key shows the console:
+    // the input field (its onValueChanged and onEndEdit wired to OnValueChanged and OnEndEdit, as the inspector wires
+    // them), the suggestion list and its label template, the parameters helper and the info text. Awake lists the
+    // commands. [UIDebugActivation] 0, H (the main canvas), F11 (this canvas), F12 (the free camera, off).
     static void BuildDebug()
     {
         var canvas = Ui("DebugCanvas", null);
@@ -1281,8 +1283,9 @@ public static partial class GameHost
         var debug = canvas.AddComponent<DebugMethods>();
         var panel = Ui("DebugPanel", canvas.transform);
         panel.SetActive(false);
-        Place(panel, -910, 80); // its buttons in rows across the screen, from its left edge below the middle's top
-        Rows(panel, 19);
+        Place(panel, 710, 490); // its buttons in rows of three from the screen's top right corner, down to above Start Game
+        Rows(panel, 3);
+        Set(panel.GetComponent<GridLayoutGroup>(), "m_CellSize", new Vector2(100, 30)); // its cell size, as the inspector sets it
         debug.panelsToSwitch = new[] { panel };
         foreach (var field in typeof(DebugMethods).GetFields())
         {
@@ -1291,10 +1294,15 @@ public static partial class GameHost
             var button = Ui(field.Name, (open ? canvas : panel).transform);
             button.AddComponent<Image>();
             if (open) Place(button, 880, -480); // in the bottom right corner
-            Ui("Label", button.transform).AddComponent<TextMeshProUGUI>();
+            Ui("Label", button.transform).AddComponent<TextMeshProUGUI>().rectTransform.sizeDelta = new Vector2(100, 30); // over its button only
             field.SetValue(debug, button.AddComponent<Button>());
         }
         debug.spritePanel = Ui("SpritePanel", panel.transform);
+        debug.spritePanel.SetActive(false);
+        var race = Ui("Race", debug.spritePanel.transform).AddComponent<UICharacterSelectRace>();
+        race.isOnUIDebugTool = true;
+        race.text = Ui("Value", race.transform).AddComponent<TextMeshProUGUI>();
+        race.text.raycastTarget = false; // a label, not over the panel's buttons
         debug.message = Ui("Message", panel.transform);
         debug.spellScrollContent = Ui("Spells", panel.transform);
         debug.playerPosition = Ui("PlayerPosition", panel.transform).AddComponent<TextMeshProUGUI>();

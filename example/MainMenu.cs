@@ -470,11 +470,13 @@ public static partial class GameHost
         rotate._pivot = model;
     }
 
-    // [AssetsManager.myCharactersAssets] a body of the character model (blank parts): its renderer, whose material
-    // the colours set, and a group a part, tagged for its row, with two blank parts to choose from.
+    // [AssetsManager.myCharactersAssets] a body of the character model (blank parts), tagged by its sex [the debug
+    // tools' UICharacterSelectRace finds it by the tag]: its renderer, whose material the colours set, and a group a
+    // part, tagged for its row, with two blank parts to choose from.
     static GameObject CharacterPartsPrefab(string sex)
     {
         var race = PlayerLoop.CreatePrefab("Chr_" + sex);
+        race.tag = Tag(sex == "Male" ? TagsList.TagsLists.MaleCharacter : TagsList.TagsLists.FemaleCharacter);
         Add<SkinnedMeshRenderer>("Body", race.transform).sharedMaterial = new Material(Shader.Find("Standard"));
         foreach (var part in new[] { TagsList.TagsLists.Hairs, TagsList.TagsLists.Heads, TagsList.TagsLists.Eyes, TagsList.TagsLists.Ears,
                      TagsList.TagsLists.EyeBrows, TagsList.TagsLists.FacialHairs, TagsList.TagsLists.Helmet, TagsList.TagsLists.HeadCoverHair,

@@ -116,7 +116,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AfterAGameWhoseSkillsPanelWasOpenedAndClosedTheCreatorsClassButtonsSetTheClassWithoutAnError()
+        public void AfterAGameWhoseSkillsPanelWasOpenedClosedAndLeftOpenTheCreatorsClassButtonsSetTheClassWithoutAnError()
         {
             Assert.True(GameHost.NewGame("Maelis"));
             GameHost.PressKey(KeyCode.K);
@@ -310,6 +310,28 @@ namespace Game.Tests
             // Save keeps the colour the picker shows, the saved swatch's orange.
             Assert.True(Click("Save") && Click("Color0") && Click("Saved"));
             Assert.Equal(orange, Hair());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithTheDebugPanelOpenTheCreatorsLowerRowsAndSwatchesTakeTheirClicksAndGenerateCustoNamesTheCharacter()
+        {
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
+            GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
+            PlayerLoop.RunFrame();
+            DebugMethods debug = TestHost.Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel));
+
+            UICharacterSelectEyes eyes = TestHost.Find<UICharacterSelectEyes>();
+            Assert.True(GameHost.Click(eyes.next));
+            Assert.Equal(1, eyes.currentIndex);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "EarsColor")));
+            Assert.True(TestHost.Find<CUIColorPicker>().gameObject.activeSelf);
+
+            // The sprite panel's race picker takes the creator's bodies; generateCusto draws a race, parts, colours and a name.
+            Assert.True(GameHost.Click(debug.showSpritePanel) && GameHost.Click(debug.generateCusto));
+            string name = TestHost.Find<TMP_InputField>(f => f.name == "Name").text;
+            Assert.Contains(name, PlayerManager.Instance.npcMaleNames.Concat(PlayerManager.Instance.npcFemaleNames));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
