@@ -1064,6 +1064,9 @@ public static partial class GameHost
         var chapters = Ui("Chapters", panel.transform).AddComponent<JournalAddChapter>();
         Place(chapters.gameObject, -300, 300); // the chapters one below the other on the panel's left, each above its entries
         chapters.gameObject.AddComponent<VerticalLayoutGroup>();
+        // The list's heading, its first child: chapter n, cloned into the list, takes sibling index n [JournalAddChapter],
+        // so the chapters follow it in their order whichever was found first.
+        Localized("Heading", chapters.transform).text = "Journal";
         var callBack = CanvasCallBack(panel.transform);
         callBack.CanvasIsEnabled.AddListener(chapters.OnCanvasEnabled);
         callBack.CanvasIsDisabled.AddListener(chapters.OnCanvasDisabled);
@@ -1427,7 +1430,8 @@ public static partial class GameHost
         window.questTemplate.AddComponent<Button>();
         Add<TextMeshProUGUI>("Heading", window.questTemplate.transform);
         var details = Ui("Details", panel.transform).transform;
-        Place(details.gameObject, 300, 0); // beside the rows
+        Place(details.gameObject, 300, 100); // beside the rows, above the rewards
+        details.gameObject.AddComponent<VerticalLayoutGroup>(); // the heading above the description above the entries
         window.questHeadingText = Add<TextMeshProUGUI>("Heading", details);
         window.questDescriptionText = Add<TextMeshProUGUI>("Description", details);
         window.questEntriesText = Add<TextMeshProUGUI>("Entries", details);

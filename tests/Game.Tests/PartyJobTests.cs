@@ -189,6 +189,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheJournalListsChapterOneAboveChapterTwoFoundFirst()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.BuildJournalVolume(2, JournalManager.JournalEntry.ch01_journalmine, new Vector3(6, 0, 3));
+            GameHost.BuildJournalVolume(1, JournalManager.JournalEntry.ch01_journalintro, new Vector3(9, 0, 3));
+            // The party walks into chapter 2's volume, then chapter 1's.
+            WorldJobTests.Step(KeyCode.W);
+            GameHost.Wait(0.5f);
+            WorldJobTests.Step(KeyCode.W);
+            GameHost.Wait(0.5f);
+            Assert.Equal(new[] { 2, 1 }, JournalManager.Instance.dictOfJournalEntries.Keys);
+
+            // J lists them in their order, chapter 1 above chapter 2.
+            GameHost.PressKey(KeyCode.J);
+            JournalChapterIndex[] chapters = TestHost.Find<JournalAddChapter>().GetComponentsInChildren<JournalChapterIndex>();
+            Assert.Equal(new[] { "Chapter 1: The Prison", "Chapter 2" }, chapters.OrderByDescending(c => c.transform.position.y).Select(c => GameHost.Get<TextMeshProUGUI>(c, "chapterTitle").text));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void KOpensTheSkillsWhereUpgradesArePendingUntilValidatedOrCancelled()
         {
             Assert.True(GameHost.NewGame("Maelis"));

@@ -64,6 +64,10 @@ namespace Game.Tests
             Assert.Equal(1f, rewards.GetComponent<CanvasGroup>().alpha);
             QuestReward reward = rewards.GetComponentsInChildren<QuestReward>().Single();
             Assert.Equal("IronKey: Iron key", reward.name + ": " + reward.GetComponentInChildren<TextMeshProUGUI>().text);
+            // Each drawn apart, one below the other: the heading, the description, the entries, the reward.
+            StandardUIQuestLogWindow window = TestHost.Find<StandardUIQuestLogWindow>();
+            Component[] shown = { window.questHeadingText, window.questDescriptionText, window.questEntriesText, reward };
+            Assert.All(shown.Skip(1).Zip(shown), pair => Assert.True(Corner(pair.First, 1).y <= Corner(pair.Second, 0).y, pair.First.name + " drawn over " + pair.Second.name));
             Image icon = reward.GetComponentInChildren<Image>();
             Assert.NotNull(icon?.sprite);
             Assert.Same(ResourceManager.Instance.GetSprite("IronKey"), icon.sprite);
@@ -75,6 +79,14 @@ namespace Game.Tests
         {
             StandardUIQuestLogWindow window = TestHost.Find<StandardUIQuestLogWindow>();
             return new[] { window.questHeadingText.text, window.questDescriptionText.text, window.questEntriesText.text };
+        }
+
+        // A corner of a UI object's rectangle on the screen (0 bottom left, 1 top left), where the raycast finds it.
+        static Vector3 Corner(Component ui, int corner)
+        {
+            var corners = new Vector3[4];
+            ((RectTransform)ui.transform).GetWorldCorners(corners);
+            return corners[corner];
         }
 
         [Fact]
