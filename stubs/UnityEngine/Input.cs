@@ -54,7 +54,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return s_Mouse; } }
         /// <summary>The characters typed this frame ('\b' a backspace).</summary>
-        public static string inputString { get { return s_Typed; } }
+        internal static string inputString { get { return s_Typed; } }
 
         // The default Input Manager axes that the scripts read, from the mouse.
         public static float GetAxisRaw(string axisName)
