@@ -291,9 +291,7 @@ namespace Game.Tests
         [Fact]
         public void AColourSavedInThePickerRecoloursAPartWhenItsSwatchIsClicked()
         {
-            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
-            GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
-            PlayerLoop.RunFrame();
+            GameHost.EnterCreator();
             bool Click(string button) => GameHost.Click(TestHost.Find<Button>(b => b.name == button));
             UICharacterColorCustomization hair = TestHost.Find<UICharacterColorCustomization>(c => c.colorSection == PlayerManager.PlayerBodyType.Hair);
             Color Hair() => GameHost.Get<GameObject>(hair, "character").GetComponentInChildren<Renderer>(true).sharedMaterial.GetColor("_Color_Hair");
@@ -316,9 +314,7 @@ namespace Game.Tests
         [Fact]
         public void WithTheDebugPanelOpenTheCreatorsLowerRowsAndSwatchesTakeTheirClicksAndGenerateCustoNamesTheCharacter()
         {
-            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
-            GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
-            PlayerLoop.RunFrame();
+            GameHost.EnterCreator();
             DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
 

@@ -483,9 +483,7 @@ namespace Game.Tests
         [Fact]
         public void TheCreatorsTurnedModelAppearanceColoursAndPointsSpentByHandMakeTheNewCharacterOnlyOnceEveryPointIsSpent()
         {
-            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
-            GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
-            PlayerLoop.RunFrame();
+            GameHost.EnterCreator();
             UIButtonsCustomization steps = TestHost.Find<UIButtonsCustomization>();
             Button next = GameHost.Get<GameObject>(steps, "buttonNext").GetComponent<Button>();
             Button back = GameHost.Get<GameObject>(steps, "buttonBack").GetComponent<Button>();
@@ -514,9 +512,7 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => !UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode));
             Assert.False(picker.activeSelf || GameHost.Get<GameObject>(UIMainMenuNewGame.Instance, "custoScreen").activeSelf);
             PlayerLoop.RunFrame(); // the camera's orbit restarts after its zoom [CameraCinematic.ZoomCamera]
-            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.CreateNewGame);
-            GameHost.RunUntil(() => UIMainMenuNewGame.Instance.IsPlayerInCustomizationMode);
-            PlayerLoop.RunFrame();
+            GameHost.EnterCreator();
             Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "HairColor")));
             Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Color1")));
             Assert.Equal(("Female", "Hair 2"), (TestHost.Find<UICharacterSelectRace>().text.text, TestHost.Find<UICharacterSelectHair>().text.text));

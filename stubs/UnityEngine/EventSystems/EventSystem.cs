@@ -123,14 +123,15 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        // The selection is dropped when the nearest select handler from the target up its parents is another object
-        // (or there is none); then a left press selects that handler when it is an active, interactable Selectable.
+        // When the nearest select handler from the target up its parents is another object than the selected one (or
+        // there is none), the selection moves: to that handler on a left press when it is an active, interactable
+        // Selectable, else to nothing.
         void PressSelection(GameObject target, bool left)
         {
             var pressed = Handler<ISelectHandler>(target);
-            if (pressed != m_CurrentSelected) SetSelectedGameObject(null);
+            if (pressed == m_CurrentSelected) return;
             var selectable = pressed != null ? pressed.GetComponent<Selectable>() : null;
-            if (left && selectable != null && selectable.isActiveAndEnabled && selectable.IsInteractable()) SetSelectedGameObject(pressed);
+            SetSelectedGameObject(left && selectable != null && selectable.isActiveAndEnabled && selectable.IsInteractable() ? pressed : null);
         }
 
         // The first GameObject from the target up its parents with an active, enabled handler of the event.
