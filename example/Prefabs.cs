@@ -81,6 +81,15 @@ public static partial class GameHost
         slot.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(600, 100);
         slot.AddComponent<Button>();
         var slotInstance = slot.AddComponent<UISaveGameInstance>();
+        // [UISaveGameInstance.SetSaveGame] the save's description and area above its date and play time, left of Delete
+        string[] texts = { "saveGameDescText", "areaNameText", "lastTimePlayedText", "timeSpentInGameText" };
+        for (int i = 0; i < texts.Length; i++)
+        {
+            var text = Add<TextMeshProUGUI>(texts[i], slot.transform);
+            text.rectTransform.sizeDelta = new Vector2(200, 40);
+            Place(text.gameObject, -180 + 220 * (i % 2), 25 - 50 * (i / 2));
+            Set(slotInstance, texts[i], text);
+        }
         var delete = Drawn(Add<Button>("Delete", slot.transform), 250, 0);
         delete.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
         Set(delete.gameObject.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);

@@ -318,8 +318,11 @@ namespace Game.Tests
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.SaveGame)));
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.CreateNewSave)));
             TypeName("Before the guard");
+            // Enter ends the editing; a click back into the field edits again.
+            GameHost.PressKey(KeyCode.Return);
+            TypeName("!");
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveNewFile>()));
-            Assert.Equal("Before the guard", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav").saveGameDesc);
+            Assert.Equal("Before the guard!", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame2.sav").saveGameDesc);
             Assert.Equal(new[] { "Maelis", mate }, TeamIn("savegame2.sav"));
 
             // Overwrite the start save from its slot; it keeps its name and takes the party now.
@@ -328,12 +331,22 @@ namespace Game.Tests
             Assert.Equal(new[] { "Maelis", mate }, TeamIn("savegame1.sav"));
             Assert.Equal("Prison Cells (Start)", SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == "savegame1.sav").saveGameDesc);
 
-            // Delete the named save from its slot's delete button and the popup.
-            UISaveGameInstance named = TestHost.Find<UISaveGameInstance>(s => s.SaveGameName == "savegame2.sav" && s.isActiveAndEnabled);
-            Assert.True(GameHost.Click(named.GetComponentInChildren<UIConfirmPopupDeleteSaveGame>().GetComponent<Button>()));
+            // Delete the quick save from its slot's delete button and the popup.
+            UISaveGameInstance quick = TestHost.Find<UISaveGameInstance>(s => s.SaveGameName == "quicksave.sav" && s.isActiveAndEnabled);
+            Assert.True(GameHost.Click(quick.GetComponentInChildren<UIConfirmPopupDeleteSaveGame>().GetComponent<Button>()));
             Assert.True(GameHost.Click(ButtonOf<UIButtonDeleteSaveFile>()));
-            Assert.False(File.Exists(saves + "savegame2.sav"));
-            Assert.DoesNotContain("savegame2.sav", SaveGameManager.CurrentSaveGameStats.Select(s => s.saveGameName));
+            Assert.False(File.Exists(saves + "quicksave.sav"));
+            Assert.DoesNotContain("quicksave.sav", SaveGameManager.CurrentSaveGameStats.Select(s => s.saveGameName));
+
+            // Back on the menu, the named save's slot of the Load list reads its name, area, date and play time.
+            Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => !b.isConfirmQuittingMainMenu)));
+            Assert.True(GameHost.Click(ButtonOf<UIButtonReturnMainMenu>(b => b.isConfirmQuittingMainMenu)));
+            Assert.True(GameHost.RunUntil(() => LevelManager.Instance.IsMainMenuAvailable, 6000, true));
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.Options);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Load")));
+            UISaveGameInstance named = TestHost.Find<UISaveGameInstance>(s => s.SaveGameName == "savegame2.sav" && s.isActiveAndEnabled);
+            string texts = string.Join(" / ", named.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+            Assert.Matches(@"^Before the guard! / Prison Cells / \d{4}-\d\d-\d\d \d\d:\d\d / 0:00$", texts);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

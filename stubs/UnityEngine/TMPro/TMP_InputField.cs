@@ -1,7 +1,7 @@
 // Stand-in for TextMeshPro's TMPro.TMP_InputField: holds its text (setting text raises onValueChanged when it
 // changes, as Unity's setter does); selected through the EventSystem (a click, Select()) it raises onSelect and takes
 // what the player types (Input.inputString, a backspace taking the last character) until editing ends (Enter, or
-// deselect), which raises onEndEdit before onDeselect. Nothing is drawn.
+// deselect), which raises onEndEdit before onDeselect; a click into it starts editing again. Nothing is drawn.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -30,7 +30,7 @@ namespace TMPro
             }
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData) { Select(); }
+        public virtual void OnPointerClick(PointerEventData eventData) { Select(); m_Editing = true; }
 
         public override void OnSelect(BaseEventData eventData)
         {
