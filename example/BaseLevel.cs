@@ -637,7 +637,7 @@ public static partial class GameHost
         var createNote = PlayerLoop.CreatePrefab("PopupCreateNote");
         createNote.AddComponent<RectTransform>();
         var create = createNote.AddComponent<UIPopupCreateNote>();
-        create.inputFieldDesc = Add<TMP_InputField>("Text", createNote.transform);
+        create.inputFieldDesc = Drawn(Ui("Text", createNote.transform).AddComponent<TMP_InputField>(), 0, 110); // above the legend and Confirm and Cancel
         create.inputFieldLegendIndex = Add<TMP_InputField>("LegendIndex", createNote.transform);
         create.toggleGroup = Add<ToggleGroup>("Legend", createNote.transform);
         var legend = Add<Toggle>("NoteSkull", create.toggleGroup.transform);

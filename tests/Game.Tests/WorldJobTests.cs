@@ -367,7 +367,10 @@ namespace Game.Tests
             ClickMapCell(cell);
             UIPopupCreateNote popup = UnityEngine.Object.FindAnyObjectByType<UIPopupCreateNote>();
             Assert.True(PlayerMovement.Instance.IsInNoteCreation);
-            popup.inputFieldDesc.text = "Lever behind the wall";
+            ClickMapCell(cell + Vector3Int.right); // refused while the popup is open; the press deselects the field
+            GameHost.PointerClick(popup.inputFieldDesc.gameObject);
+            PlayerLoop.TypeText("Lever behind the wall");
+            PlayerLoop.RunFrame();
             Assert.True(GameHost.Click(popup.buttonConfirmation));
 
             Assert.Equal(("Lever behind the wall", "NoteSkull"), (NoteAt(cell).noteMessage, NoteAt(cell).spriteName));
