@@ -1212,21 +1212,24 @@ public static partial class GameHost
     }
 
     // [UITutorialMenu: an entry a tutorial seen, cloned from the entry prefab when the list opens] the
-    // options' tutorials list (BuildMainWindow, and the menu's, BuildMenuOptionButtons), its entries one below the other:
-    // each entry's title on its button, and below it its description, hidden until the button shows it and hides it
-    // again [UITutorialEntry: its first Button], the entry sized to what shows.
+    // options' tutorials list (BuildMainWindow, and the menu's, BuildMenuOptionButtons), its entries in rows of five,
+    // all the game's tutorials on the screen: in an entry's cell, its title on its button, and below it its description,
+    // hidden until the button shows it and hides it again [UITutorialEntry: its first Button].
     static void BuildTutorialMenu(GameObject list)
     {
         var menu = list.AddComponent<UITutorialMenu>();
-        Place(list, 0, 300); // in the middle of the screen, right of the options' buttons
-        list.AddComponent<VerticalLayoutGroup>();
+        Place(list, -700, 350); // its rows from the screen's top left part, right of the options' buttons
+        Rows(list, 5);
+        Set(list.GetComponent<GridLayoutGroup>(), "m_CellSize", new Vector2(300, 200)); // its cell size, as the inspector sets it
         var prefab = PlayerLoop.CreatePrefab("TutorialEntry");
         prefab.AddComponent<RectTransform>();
-        FittedColumn(prefab);
+        prefab.AddComponent<VerticalLayoutGroup>();
         var entry = prefab.AddComponent<UITutorialEntry>();
         var expand = Drawn(Ui("Expand", entry.transform).AddComponent<Button>(), 0, 0);
+        ((RectTransform)expand.transform).sizeDelta = new Vector2(300, 50);
         Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", expand.transform));
         var description = Add<TextMeshProUGUI>("Description", entry.transform);
+        description.rectTransform.sizeDelta = new Vector2(300, 150); // the rest of the cell
         description.gameObject.SetActive(false);
         Set(entry, "descTextMesh", description);
         Set(description.gameObject.AddComponent<KeyBindingsOverride>(), "textDesc", description); // the key names put into it, as in the window's

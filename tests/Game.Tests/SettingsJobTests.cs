@@ -465,6 +465,20 @@ namespace Game.Tests
             Assert.DoesNotContain("{[", description.text);
             Assert.True(GameHost.Click(expand));
             Assert.False(description.gameObject.activeSelf);
+            // With every tutorial of the game seen (the debug panel's Unlock Tutorials), the list opened again holds them
+            // all on the screen: the last one's button shows its description.
+            DebugMethods debug = TestHost.Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.unlockTutorials) && GameHost.Click(debug.openPanel));
+            Button tutorials = TestHost.Find<Button>(b => b.name == "TutorialsButton");
+            Assert.True(GameHost.Click(tutorials) && GameHost.Click(tutorials));
+            entries = replay.GetComponentsInChildren<UITutorialEntry>();
+            Assert.Equal(GameHost.Get<List<TutorialManager.Tutorials>>(TutorialManager.Instance, "myCurrentTutorials").Count, entries.Length);
+            description = GameHost.Get<TextMeshProUGUI>(entries[^1], "descTextMesh");
+            Assert.True(GameHost.Click(entries[^1].GetComponentInChildren<Button>()));
+            Assert.True(description.gameObject.activeSelf);
+            var corners = new Vector3[4];
+            description.rectTransform.GetWorldCorners(corners);
+            Assert.True(corners[0].x >= 0 && corners[0].y >= 0 && corners[2].x <= Screen.width && corners[2].y <= Screen.height);
 
             Restart();
             Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(Tutorials.ToList()));

@@ -1,6 +1,6 @@
 // Stand-in for Unity UI's canvas-level components: UnityEngine.UI.CanvasScaler (settings kept),
-// GraphicRaycaster (finds the raycast-target graphic of its canvas drawn on top under a screen point, for
-// the EventSystem's pointer) and the Outline effect (kept, nothing drawn).
+// GraphicRaycaster (finds the raycast-target graphic of its canvas drawn on top under a screen point, none
+// for a point off the screen, for the EventSystem's pointer) and the Outline effect (kept, nothing drawn).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -24,6 +24,7 @@ namespace UnityEngine.UI
         // Root overlay canvases first cover the screen (Canvas.CoverScreen).
         internal static GameObject Raycast(Vector2 screenPoint)
         {
+            if (screenPoint.x < 0f || screenPoint.x > Screen.width || screenPoint.y < 0f || screenPoint.y > Screen.height) return null;
             GameObject top = null;
             int topOrder = int.MinValue;
             foreach (Canvas canvas in FindAll(typeof(Canvas), false))
