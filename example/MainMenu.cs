@@ -423,6 +423,7 @@ public static partial class GameHost
         BuildCharacterRotate(model.transform);
         var races = assets.myCharactersAssets.ConvertAll(prefab => Object.Instantiate(prefab, model.transform));
         races[1].SetActive(false);
+        races[1].transform.SetAsFirstSibling(); // [UICharacterSelectRace.Enable, isOnUIDebugTool: Female before Male among the model's children]
         Set(Picker<UICharacterSelectRace>("Race", appearance.transform), "allRaces", races);
         var rows = appearance.transform;
         Picker<UICharacterSelectHair>("Hair", rows);

@@ -324,10 +324,21 @@ namespace Game.Tests
             Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "EarsColor")));
             Assert.True(TestHost.Find<CUIColorPicker>().gameObject.activeSelf);
 
-            // The sprite panel's race picker takes the creator's bodies; generateCusto draws a race, parts, colours and a name.
-            Assert.True(GameHost.Click(debug.showSpritePanel) && GameHost.Click(debug.generateCusto));
+            // Female chosen in the race row, the sprite panel's race picker takes the creator's bodies, each once; generateCusto
+            // draws a race (Female under this seed), parts, colours and a name.
+            Assert.True(GameHost.Click(TestHost.Find<UICharacterSelectRace>(r => !r.isOnUIDebugTool).next));
+            Assert.True(GameHost.Click(debug.showSpritePanel));
+            UnityEngine.Random.InitState(2);
+            Assert.True(GameHost.Click(debug.generateCusto));
             string name = TestHost.Find<TMP_InputField>(f => f.name == "Name").text;
             Assert.Contains(name, PlayerManager.Instance.npcMaleNames.Concat(PlayerManager.Instance.npcFemaleNames));
+
+            // Next commits the character's appearance: each part coloured from the race's set takes the colour of the creator's
+            // Female set (its second race), none the cyan of a race with no set.
+            Assert.True(GameHost.Click(GameHost.Get<GameObject>(TestHost.Find<UIButtonsCustomization>(), "buttonNext").GetComponent<Button>()));
+            var committed = PlayerManager.Instance.CharacterCustoTmp;
+            var female = UICharacterCustomization.Instance.dictOfCharacterCustomSet[1].Where(set => committed.ContainsKey(set.parts) && set.color.a > 0);
+            Assert.All(female, set => Assert.Equal(set.color.ToVector3(), committed[set.parts].color.ToVector3()));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
