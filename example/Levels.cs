@@ -1621,8 +1621,9 @@ public static partial class GameHost
     }
 
     /// <summary>A travel point whose destinations the travel menu lists [the scene wires its click,
-    /// CustomMouseEvents.onMouseDownEvent, to TravelMenuActivation.EnableTravelMenuEvent]: one loading a
-    /// level at its spawn point per level given, available or not.</summary>
+    /// CustomMouseEvents.onMouseDownEvent, to TravelMenuActivation.EnableTravelMenuEvent(true), and the party leaving its
+    /// reach, a volume of maxInteractionDistance around it, to EnableTravelMenuEvent(false) (ColliderEvent.TriggerExit, for
+    /// the party only)]: one loading a level at its spawn point per level given, available or not.</summary>
     public static TravelMenuActivation BuildTravelPoint(Vector3 position, (LevelManager.AllLevels level, bool isAvailable)[] destinations, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("TravelPoint", position, new Vector3(1, 2, 1), level);
@@ -1631,7 +1632,10 @@ public static partial class GameHost
         {
             travel.travelProperties.Add(new TravelMenuActivation.TravelProperties { destinationName = destination.level.ToString(), isAvailable = destination.isAvailable, isLoadingLevel = true, levelToLoad = destination.level });
         }
-        go.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(() => travel.EnableTravelMenuEvent(true));
+        var mouse = go.AddComponent<CustomMouseEvents>();
+        mouse.onMouseDownEvent.AddListener(() => travel.EnableTravelMenuEvent(true));
+        var reach = TriggerBox("Reach", go.transform, Vector3.one * 2 * Get<float>(mouse, "maxInteractionDistance"));
+        Relay(reach.gameObject, null, other => travel.EnableTravelMenuEvent(false), true);
         return travel;
     }
 

@@ -474,13 +474,15 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
-        // Travel stays off until a destination is chosen, and the choice ends when the press on Travel deselects it: at
+        // Travel stays off until a destination is chosen; the party walking out of the point's reach closes the menu, and
+        // the click that opens it again ends the choice. The choice also ends when the press on Travel deselects it: at
         // the courtyard's point, which lists only the guard wards, Travel is off again.
         [Fact]
         public void TheTravelMenuListsTheAvailableDestinationsAndTravelsToTheOneChosen()
         {
             TravelMenuActivation point = GameHost.BuildTravelPoint(new Vector3(3, 0, 6), new[] { (LevelManager.AllLevels.CastleCourtyard, true), (LevelManager.AllLevels.GuardWards, false) });
             Button travel = GameHost.Get<Button>(UITravelMenu.Instance, "travelButton");
+            GameObject menu = GameHost.Get<UIFade>(UITravelMenu.Instance, "travelMenuUIFade").gameObject;
 
             Step(KeyCode.Q);
             GameHost.ClickAt(point.transform.position);
@@ -489,6 +491,17 @@ namespace Game.Tests
             UITravelButtonInstance destination = Assert.Single(UnityEngine.Object.FindObjectsByType<UITravelButtonInstance>(FindObjectsSortMode.None));
             Assert.Equal("Castle Courtyard", GameHost.Get<TextMeshProUGUI>(destination, "text").text);
             Assert.True(GameHost.Click(destination.GetComponent<Button>()));
+            GameHost.Wait(0.3f);
+            Step(KeyCode.D);
+            Step(KeyCode.D);
+            Assert.True(GameHost.RunUntil(() => !menu.activeSelf));
+            Step(KeyCode.A);
+            Step(KeyCode.A);
+            GameHost.ClickAt(point.transform.position);
+            GameHost.Wait(0.3f);
+            Assert.True(menu.activeSelf);
+            Assert.False(GameHost.Click(travel));
+            Assert.True(GameHost.Click(Assert.Single(UnityEngine.Object.FindObjectsByType<UITravelButtonInstance>(FindObjectsSortMode.None)).GetComponent<Button>()));
             GameHost.Wait(0.3f);
             Assert.True(GameHost.Click(travel));
             Assert.True(GameHost.WaitForLevel());
