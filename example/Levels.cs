@@ -1089,7 +1089,8 @@ public static partial class GameHost
 
     /// <summary>User layers of the level's floors (the game's ground layer, 8: LootManager.creatureLootSpawnLayerMask,
     /// Throw.layerMask), navigation objects [PlayerMovement.groundLayerMask, navigationLayerMask] and the level-wide
-    /// volumes (its SceneContainer box and area), which thrown items on the default layer don't meet (LoadBaseLevel).</summary>
+    /// volumes (its SceneContainer box and area) and the hazards and damage areas the party stands in, which thrown items
+    /// on the default layer don't meet (LoadBaseLevel).</summary>
     public const int GroundLayer = 8, NavigationLayer = 11, VolumeLayer = 12;
 
     /// <summary>The root of a loaded level, where its objects live.</summary>
@@ -1206,6 +1207,7 @@ public static partial class GameHost
     public static PlayerHazardDetection BuildHazard(Vector3 position, WaterManager.HazardEnumType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("Hazard" + type, position, new Vector3(3, 3, 3), level, true);
+        go.layer = VolumeLayer; // [BombBehavior.OnTriggerEnter: a bomb thrown from inside goes off on any contact]
         var hazard = go.AddComponent<PlayerHazardDetection>();
         Set(hazard, "hazardType", type);
         Relay(go, hazard.EnteredTrigger, hazard.ExitedTrigger);
@@ -1218,6 +1220,7 @@ public static partial class GameHost
     public static TrapDamageOverTime BuildDamageArea(Vector3 position, int damage, float everySeconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("DamageArea", position, new Vector3(3, 3, 3), level, true);
+        go.layer = VolumeLayer; // as a hazard's
         var trap = go.AddComponent<TrapDamageOverTime>();
         Set(trap, "damages", damage);
         Set(trap, "dmgEverySeconds", everySeconds);

@@ -183,7 +183,7 @@ namespace Game.Tests
         // ---- bombs and magic arrows ----
 
         // Thrown at a spider two tiles ahead, from the hand or by a click on the world with the bomb on the cursor, the bomb
-        // flies out of the level's volumes it starts in and goes off on the spider.
+        // flies out of the volumes it starts in (the level's, a damage area around the party) and goes off on the spider.
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -197,6 +197,7 @@ namespace Game.Tests
                 GameHost.TakeOnCursor("FireBomb");
                 GameHost.PressKey(KeyCode.I);
             }
+            GameHost.BuildDamageArea(PlayerMovement.Instance.transform.position, 1, 10);
             CreatureHP spider = CombatJobTests.Spider(new Vector3(9, 0, 3));
             float fullHP = spider.MyCreature.hp;
 
