@@ -1636,6 +1636,7 @@ public static partial class GameHost
             travel.travelProperties.Add(new TravelMenuActivation.TravelProperties { destinationName = destination.level.ToString(), isAvailable = destination.isAvailable, isLoadingLevel = true, levelToLoad = destination.level });
         }
         var mouse = go.AddComponent<CustomMouseEvents>();
+        Set(mouse, "ignorePlayerDistance", false); // [CustomMouseEvents.OnMouseDown: a click from within its reach]
         mouse.onMouseDownEvent.AddListener(() => travel.EnableTravelMenuEvent(true));
         var reach = TriggerBox("Reach", go.transform, Vector3.one * 2 * Get<float>(mouse, "maxInteractionDistance"));
         Relay(reach.gameObject, null, other => travel.EnableTravelMenuEvent(false), true);

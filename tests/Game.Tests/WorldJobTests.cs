@@ -478,7 +478,7 @@ namespace Game.Tests
         }
 
         // Travel stays off until a destination is chosen; the party walking out of the point's reach closes the menu, and
-        // the click that opens it again ends the choice. The choice also ends when the press on Travel deselects it: at
+        // the click that opens it again ends the choice; out of its reach, a click opens nothing. The choice also ends when the press on Travel deselects it: at
         // the courtyard's point, which lists only the guard wards, Travel is off again.
         [Fact]
         public void TheTravelMenuListsTheAvailableDestinationsAndTravelsToTheOneChosen()
@@ -512,7 +512,11 @@ namespace Game.Tests
             Assert.True(Loaded(LevelManager.AllLevels.CastleCourtyard));
             Assert.Equal(new Vector3(30, 0, 30), Party.position);
             Assert.Equal(LevelManager.AllLevels.CastleCourtyard, ScenesManager.Instance.ReturnPlayerCurrentLevel());
-            point = GameHost.BuildTravelPoint(new Vector3(30, 0, 33), new[] { (LevelManager.AllLevels.GuardWards, true) }, LevelManager.AllLevels.CastleCourtyard);
+            point = GameHost.BuildTravelPoint(new Vector3(30, 0, 36), new[] { (LevelManager.AllLevels.GuardWards, true) }, LevelManager.AllLevels.CastleCourtyard);
+            GameHost.ClickAt(point.transform.position);
+            GameHost.Wait(0.3f);
+            Assert.False(menu.activeSelf); // out of its reach, a click opens nothing
+            Step(KeyCode.W);
             GameHost.ClickAt(point.transform.position);
             GameHost.Wait(0.3f);
             Assert.Equal("GuardWards", Assert.Single(UnityEngine.Object.FindObjectsByType<UITravelButtonInstance>(FindObjectsSortMode.None)).name);
