@@ -478,8 +478,8 @@ namespace Game.Tests
         }
 
         // Travel stays off until a destination is chosen; the party walking out of the point's reach closes the menu, and
-        // the click that opens it again ends the choice; out of its reach, a click opens nothing. The choice also ends when the press on Travel deselects it: at
-        // the courtyard's point, which lists only the guard wards, Travel is off again.
+        // the click that opens it again ends the choice. The choice also ends when the press on Travel deselects it: at the
+        // courtyard's point, which lists only the guard wards and opens to no click from out of its reach, Travel is off again.
         [Fact]
         public void TheTravelMenuListsTheAvailableDestinationsAndTravelsToTheOneChosen()
         {
