@@ -1219,8 +1219,7 @@ public static partial class GameHost
     {
         var menu = list.AddComponent<UITutorialMenu>();
         Place(list, -700, 350); // its rows from the screen's top left part, right of the options' buttons
-        Rows(list, 5);
-        Set(list.GetComponent<GridLayoutGroup>(), "m_CellSize", new Vector2(300, 200)); // its cell size, as the inspector sets it
+        Rows(list, 5, new Vector2(300, 200));
         var prefab = PlayerLoop.CreatePrefab("TutorialEntry");
         prefab.AddComponent<RectTransform>();
         prefab.AddComponent<VerticalLayoutGroup>();
@@ -1305,8 +1304,7 @@ public static partial class GameHost
         var panel = Ui("DebugPanel", canvas.transform);
         panel.SetActive(false);
         Place(panel, 710, 490); // its buttons in rows of three from the screen's top right corner, down to above Start Game
-        Rows(panel, 3);
-        Set(panel.GetComponent<GridLayoutGroup>(), "m_CellSize", new Vector2(100, 30)); // its cell size, as the inspector sets it
+        Rows(panel, 3, new Vector2(100, 30));
         debug.panelsToSwitch = new[] { panel };
         foreach (var field in typeof(DebugMethods).GetFields())
         {
