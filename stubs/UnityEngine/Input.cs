@@ -53,6 +53,7 @@ namespace UnityEngine
         internal static IEnumerable<KeyCode> KeysDown() { return s_Now.Where(k => !s_Before.Contains(k)); }
 
         public static Vector3 mousePosition { get { return s_Mouse; } }
+        public static Vector2 mouseScrollDelta { get { return s_Scroll; } }
         /// <summary>The characters typed this frame ('\b' a backspace).</summary>
         internal static string inputString { get { return s_Typed; } }
 

@@ -16,6 +16,7 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
+        public Vector2 scrollDelta { get; set; }
         public GameObject pointerEnter;
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }

@@ -2,8 +2,8 @@
 // GameObject, sends the deselect and select events when the selection moves, answers whether the pointer
 // (Input.mousePosition) is over a raycast-target graphic of an enabled GraphicRaycaster's canvas, and
 // each frame sends the pointer's exit and enter events as the graphic under it changes, and a mouse
-// button's down, up and click events to the handlers under it; a press moves the selection to the control
-// pressed.
+// button's down, up and click events to the handlers under it, and the wheel's scroll to the scroll handler under
+// it; a press moves the selection to the control pressed.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -55,7 +55,8 @@ namespace UnityEngine.EventSystems
         }
 
         // The input module's pointer pass, each frame: the raycast target drawn on top under the mouse becomes the
-        // pointer's enter object (Hover), then the mouse buttons that went down or up act on it (Press).
+        // pointer's enter object (Hover), then the mouse buttons that went down or up act on it (Press), then the
+        // wheel's movement goes to the first scroll handler from it up its parents.
         void Update()
         {
             if (current != this) return;
@@ -66,6 +67,8 @@ namespace UnityEngine.EventSystems
             var target = GraphicRaycaster.Raycast(position);
             Hover(pointer, target);
             Press(target, position);
+            pointer.scrollDelta = Input.mouseScrollDelta;
+            if (pointer.scrollDelta.y != 0f) Send<IScrollHandler>(Handler<IScrollHandler>(target), h => h.OnScroll(pointer));
         }
 
         // The objects left, from the old enter object up to the parent it shares with the new one, hear OnPointerExit

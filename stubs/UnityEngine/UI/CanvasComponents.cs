@@ -1,6 +1,6 @@
 // Stand-in for Unity UI's canvas-level components: UnityEngine.UI.CanvasScaler (settings kept),
 // GraphicRaycaster (finds the raycast-target graphic of its canvas drawn on top under a screen point, none
-// for a point off the screen, for the EventSystem's pointer) and the Outline effect (kept, nothing drawn).
+// for a point off the screen or outside a mask over it, for the EventSystem's pointer) and the Outline effect (kept, nothing drawn).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -18,9 +18,10 @@ namespace UnityEngine.UI
     {
         // The raycast target under a screen point that is drawn on top, or null. A target is an active, enabled
         // graphic with raycastTarget whose nearest canvas has an enabled GraphicRaycaster, under no disabled
-        // canvas and no enabled CanvasGroup that blocks raycasts, its rectangle holding the point. Drawn on top
-        // is later in the hierarchy (children over their parents, later siblings over earlier ones), a root
-        // canvas of a higher sortingOrder over a lower one, of the same order one made later over an earlier one.
+        // canvas and no enabled CanvasGroup that blocks raycasts, its rectangle holding the point, as does that of each
+        // enabled RectMask2D above it. Drawn on top is later in the hierarchy (children over their parents, later
+        // siblings over earlier ones), a root canvas of a higher sortingOrder over a lower one, of the same order one
+        // made later over an earlier one.
         // Root overlay canvases first cover the screen (Canvas.CoverScreen).
         internal static GameObject Raycast(Vector2 screenPoint)
         {
@@ -46,7 +47,8 @@ namespace UnityEngine.UI
             return false;
         }
 
-        // The active subtree in draw order, leaving out what a blocking group or a disabled canvas hides.
+        // The active subtree in draw order, leaving out what a blocking group or a disabled canvas hides, and what a
+        // mask holds when the point lies outside it.
         static void Walk(Transform t, bool raycasting, Vector2 screenPoint, Camera cam, ref GameObject top)
         {
             var go = t.m_GameObject;
@@ -54,6 +56,7 @@ namespace UnityEngine.UI
             foreach (var c in go.m_Components)
             {
                 if (c is CanvasGroup group && group.enabled && !group.blocksRaycasts) return;
+                if (c is RectMask2D mask && mask.enabled && !RectTransformUtility.RectangleContainsScreenPoint((RectTransform)t, screenPoint, cam)) return;
                 if (c is Canvas canvas)
                 {
                     if (!canvas.enabled) return;
