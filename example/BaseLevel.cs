@@ -450,13 +450,13 @@ public static partial class GameHost
         options.SetActive(false);
         options.AddComponent<UIPauseGame>();
         var newSave = Popup(TagsList.TagsLists.NewSaveGamePopupMsg);
-        newSave.transform.SetParent(options.transform, false);
         var saveNew = ConfirmButton<UIButtonSaveNewFile>(newSave);
         var name = Drawn(Ui("Name", saveNew.transform.parent).AddComponent<TMP_InputField>(), 200, 0); // left of Yes, clear of the opener under the popup's place
         name.onValueChanged.AddListener(_ => saveNew.OnValueChanged());
         Set(saveNew, "inputField", name);
         Set(saveNew, "closeUIOnSave", newSave.GetComponentInChildren<UICloseMenu>(true));
         var saveList = BuildSaveGamePanel("SaveGames", options.transform, newSave);
+        newSave.transform.SetParent(options.transform, false); // after the list, so drawn over it
         saveList.SetActive(false);
         float y = 420;
         foreach (var mode in new[] { UIButtonSaveGameController.StartGame.SaveGame, UIButtonSaveGameController.StartGame.LoadGame })

@@ -69,7 +69,7 @@ public static partial class GameHost
     // ---- the save list, held by the menu (load) and the in-game options (save, load) ----
 
     // [UISaveGamePanel.SetMenuForSaveGame] a slot per save, cloned from the slot prefab into the list, one below the
-    // other from the screen's top: the slot [UISaveGameInstance: a click loads it or opens the overwrite popup] and, on
+    // other from its top: the slot [UISaveGameInstance: a click loads it or opens the overwrite popup] and, on
     // its right end, its delete button [UIConfirmPopupDeleteSaveGame: opens the delete popup]; its close button in the
     // top right corner; and, where the list saves, below it the button that opens the new-save popup
     // [UIButtonSaveGameController CreateNewSave, shown only when saving].
@@ -93,12 +93,20 @@ public static partial class GameHost
         var delete = Drawn(Add<Button>("Delete", slot.transform), 250, 0);
         delete.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
         Set(delete.gameObject.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
+        // The list's place is the scene's scroll view: the slots outside it take no pointer [RectMask2D], the wheel over
+        // it moves them a slot a step [ScrollRect], under its content, which lays them out
         var slots = Ui("Slots", panel.transform);
         Place(slots, 0, 100);
         ((RectTransform)slots.transform).sizeDelta = new Vector2(600, 600);
-        slots.AddComponent<VerticalLayoutGroup>();
+        slots.AddComponent<RectMask2D>();
+        var content = Ui("Content", slots.transform);
+        ((RectTransform)content.transform).sizeDelta = new Vector2(600, 600);
+        content.AddComponent<VerticalLayoutGroup>();
+        var scroll = slots.AddComponent<ScrollRect>();
+        scroll.content = (RectTransform)content.transform;
+        scroll.scrollSensitivity = 100;
         Set(list, "saveGameInstancePrefab", slotInstance);
-        Set(list, "saveGameListParent", slots.transform);
+        Set(list, "saveGameListParent", content.transform);
         // [UIMainMenu.OpenSaveGameMenu closes an open list through it]
         Drawn(CloseButton("Close", panel), 700, 380);
         if (newSavePopup == null) return panel;

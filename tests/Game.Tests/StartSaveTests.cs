@@ -231,8 +231,27 @@ namespace Game.Tests
             Assert.True(GameHost.NewGame("Maelis"));
             PartyJobTests.Recruit("Vesk");
 
+            // Nine saves (the start save, the oldest by a second of the wall clock, a quick save, seven under a name), then a
+            // tenth under a name typed into the new-save popup, each into a new file.
+            System.Threading.Thread.Sleep(1100);
+            GameHost.PressKey(KeyCode.F5);
             Options(true);
+            Button save = ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.SaveGame);
+            Assert.True(GameHost.Click(save));
+            for (int i = 2; i <= 9; i++)
+            {
+                Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.CreateNewSave)));
+                TypeName("Save " + i);
+                Assert.True(GameHost.Click(ButtonOf<UIButtonSaveNewFile>()));
+                Assert.Equal("Save " + i, SaveGameManager.CurrentSaveGameStats.Single(s => s.saveGameName == $"savegame{i}.sav").saveGameDesc);
+            }
+            Assert.True(GameHost.Click(save));
+
+            // The start save's slot, the last of the Load list, is brought into its place by the wheel over the list.
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.LoadGame)));
+            GameHost.MoveMouseTo((RectTransform)TestHost.Find<ScrollRect>().transform);
+            PlayerLoop.SetMouseScrollDelta(new Vector2(0, -5));
+            PlayerLoop.RunFrame();
             Assert.True(GameHost.Click(ButtonOf<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled)));
             Assert.True(GameHost.WaitForLevel());
             Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
@@ -245,7 +264,8 @@ namespace Game.Tests
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.ResumeGame);
             Assert.True(GameHost.WaitForLevel());
 
-            Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
+            // The newest save, made with Vesk, without Joymanda recruited since.
+            Assert.Equal(new[] { "Vesk", "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
             Assert.Contains("PrisonCells", TestHost.LoadedScenes());
             Assert.Empty(PlayerLoop.Exceptions);
         }
