@@ -1286,8 +1286,8 @@ public static partial class GameHost
     }
 
     // The debug canvas: [DebugMethods.Start] wires each of its buttons (each an Image with a label, the list buttons
-    // cloning them), [OpenPanel] its panel, which holds them all but the one that opens it, at the screen's right edge,
-    // clear of the creator's rows, swatches and colour picker; [PlayerMoved] the position label; its hotkeys K and T.
+    // cloning them), [OpenPanel] its panel, which holds them all but the one that opens it, scrolled at the screen's
+    // right edge, clear of the creator's rows, swatches and colour picker; [PlayerMoved] the position label; hotkeys K, T.
     // [ShowSpritePanel] the sprite panel, hidden until its button shows it, holding the race picker of the debug tools
     // [GenerateRandomCharacterPic, UpdateMainMenuNPC: GetComponentInChildren<UICharacterSelectRace>; isOnUIDebugTool:
     // shown, it takes the creator's bodies by their tags]. [ConsoleCommandUI.Update] the quote key shows the console:
@@ -1301,10 +1301,17 @@ public static partial class GameHost
         canvas.AddComponent<Canvas>().sortingOrder = 1; // drawn over the game's and the menu's canvases
         canvas.AddComponent<GraphicRaycaster>(); // its buttons and the console's field take the pointer
         var debug = canvas.AddComponent<DebugMethods>();
-        var panel = Ui("DebugPanel", canvas.transform);
+        var view = Ui("DebugScrollView", canvas.transform); // [the scene's scroll view] the wheel over the panel moves it
+        Place(view, 810, 70); // at the screen's right edge, from its top corner down to above Start Game
+        ((RectTransform)view.transform).sizeDelta = new Vector2(300, 940);
+        view.AddComponent<RectMask2D>(); // what the wheel moves out of it takes no pointer
+        var panel = Ui("DebugPanel", view.transform);
         panel.SetActive(false);
-        Place(panel, 710, 490); // its buttons in rows of three from the screen's top right corner, down to above Start Game
+        ((RectTransform)panel.transform).sizeDelta = new Vector2(300, 940); // its buttons in rows of three from the view's top
         Rows(panel, 3, new Vector2(100, 30));
+        var scroll = view.AddComponent<ScrollRect>();
+        scroll.content = (RectTransform)panel.transform; // its lists run past the view [DisplayCreatures: 78 entries]
+        scroll.scrollSensitivity = 30; // a row a wheel step
         debug.panelsToSwitch = new[] { panel };
         foreach (var field in typeof(DebugMethods).GetFields())
         {
@@ -1323,7 +1330,7 @@ public static partial class GameHost
         race.text = Ui("Value", race.transform).AddComponent<TextMeshProUGUI>();
         race.text.raycastTarget = false; // a label, not over the panel's buttons
         debug.message = Ui("Message", panel.transform);
-        debug.spellScrollContent = Ui("Spells", panel.transform);
+        debug.spellScrollContent = panel; // [ShowAllSpells] the scroll content, its entries after their button as the other lists'
         debug.playerPosition = Ui("PlayerPosition", panel.transform).AddComponent<TextMeshProUGUI>();
         // [DebugSaveCharacterCusto.SaveCurrentCharacterInfo, the saveCusto button] the panel's own
         // customization [UICharacterCustomization.Instance: the body type; isOnDebugPanelTools].

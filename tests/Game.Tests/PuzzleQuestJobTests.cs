@@ -492,6 +492,17 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.K);
             GameHost.Wait(1f);
             Assert.True(spider == null || spider.MyCreature.hp <= 0);
+            // The lists: the spells' last entry casts its poison cloud ahead of the party, which it hurts; the wheel over the
+            // panel brings Spider, far down the creatures, into view, and its entry spawns one.
+            Button Entry(string text) => debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == text);
+            var health = Hero.attributes.currentHealth;
+            Assert.True(GameHost.Click(debug.showAllSpells) && GameHost.Click(Entry("PoisonExplosion_AOE")) && GameHost.Click(debug.creaturesButton));
+            Assert.True(Hero.attributes.currentHealth < health);
+            GameHost.MoveMouseTo((RectTransform)debug.creaturesButton.transform);
+            for (int step = 0; step < 30; step++, PlayerLoop.RunFrame()) PlayerLoop.SetMouseScrollDelta(new Vector2(0, -1));
+            int creatures = UnityEngine.Object.FindObjectsOfType<CreatureHP>().Length;
+            Assert.True(GameHost.Click(Entry("Spider")));
+            Assert.Equal(creatures + 1, UnityEngine.Object.FindObjectsOfType<CreatureHP>().Length);
             bool cursor = Cursor.visible;
             GameHost.PressKey(KeyCode.Alpha0);
             GameHost.PressKey(KeyCode.H);
