@@ -257,10 +257,9 @@ public static partial class GameHost
     static GameObject BuildMainCanvas()
     {
         var mainCanvas = Ui("MainCanvas", null);
-        // [UICanvasManager.OnEnable: Canvas, which the portraits (UICharacterInGame.Start) and tooltips read]
-        mainCanvas.AddComponent<Canvas>();
-        // [UICanvasManager.OnEnable: CanvasScaler, whose reference resolution the map's note tooltip reads]
-        mainCanvas.AddComponent<CanvasScaler>();
+        // [UICanvasManager.OnEnable: Canvas, which the portraits (UICharacterInGame.Start) and tooltips read, and
+        // CanvasScaler, whose reference resolution the map's note tooltip reads]
+        RootCanvas(mainCanvas);
         // [EventSystem: the pointer's enter and exit (UIToolTip), UIUtils.IsCursorOverUserInterface] its graphics take the pointer
         mainCanvas.AddComponent<GraphicRaycaster>();
         var canvasManager = mainCanvas.AddComponent<UICanvasManager>();
@@ -424,7 +423,7 @@ public static partial class GameHost
     {
         var holder = Ui(tag.ToString(), null);
         holder.tag = Tag(tag);
-        holder.AddComponent<Canvas>();
+        RootCanvas(holder);
         holder.AddComponent<GraphicRaycaster>();
         var popup = Ui("Popup", holder.transform);
         popup.AddComponent<UIPopupSetPosition>();
@@ -632,7 +631,7 @@ public static partial class GameHost
         Set(Add<UIMapNoteToolTip>("NoteToolTip", tileMaps.transform), "toolTip", toolTip);
 
         var notes = Object.FindAnyObjectByType<UIMapNotesManager>();
-        notes.gameObject.AddComponent<Canvas>();
+        RootCanvas(notes.gameObject);
         notes.gameObject.AddComponent<GraphicRaycaster>(); // the popups cloned under it take the pointer
         var createNote = PlayerLoop.CreatePrefab("PopupCreateNote");
         createNote.AddComponent<RectTransform>();
@@ -1024,7 +1023,7 @@ public static partial class GameHost
         var controller = manager.AddComponent<DialogueSystemController>();
         controller.initialDatabase = Resources.Load<DialogueDatabase>("DialogueDatabase");
         var dialogueUI = Ui("Dialogue UI", manager.transform).AddComponent<StandardDialogueUI>();
-        dialogueUI.gameObject.AddComponent<Canvas>();
+        RootCanvas(dialogueUI.gameObject);
         dialogueUI.gameObject.AddComponent<GraphicRaycaster>(); // its answers take the pointer
         var subtitle = Ui("Subtitle Panel", dialogueUI.transform).AddComponent<StandardUISubtitlePanelOverride>();
         subtitle.subtitleText = Add<TextMeshProUGUI>("Subtitle Text", subtitle.transform);
@@ -1146,7 +1145,7 @@ public static partial class GameHost
     static void BuildTutorials()
     {
         var tutorials = Add<TutorialManager>("TutorialManager");
-        var window = Ui("TutorialWindow", tutorials.transform).AddComponent<Canvas>();
+        var window = RootCanvas(Ui("TutorialWindow", tutorials.transform));
         window.sortingOrder = 1; // drawn over the game's canvas and the panels open on it
         window.gameObject.AddComponent<GraphicRaycaster>(); // its button takes the pointer
         window.enabled = false;
@@ -1298,7 +1297,7 @@ public static partial class GameHost
     {
         var canvas = Ui("DebugCanvas", null);
         canvas.SetActive(false);
-        canvas.AddComponent<Canvas>().sortingOrder = 1; // drawn over the game's and the menu's canvases
+        RootCanvas(canvas).sortingOrder = 1; // drawn over the game's and the menu's canvases
         canvas.AddComponent<GraphicRaycaster>(); // its buttons and the console's field take the pointer
         var debug = canvas.AddComponent<DebugMethods>();
         var panel = Ui("DebugPanel", canvas.transform);

@@ -489,7 +489,7 @@ public static partial class GameHost
     static void BuildMiniPuzzles(Transform level)
     {
         var canvas = Ui("PuzzleCanvas", level);
-        canvas.AddComponent<Canvas>();
+        RootCanvas(canvas);
         canvas.AddComponent<GraphicRaycaster>();
         var findWord = Ui("FindWord", canvas.transform);
         findWord.SetActive(false);

@@ -192,7 +192,7 @@ public static partial class GameHost
     // below the other: UICharacterTraitUpdate's button, the name, the "owned" image].
     static void BuildTraitRows(UICharacterTraitManager traitManager, UIMainMenu menu)
     {
-        menu.gameObject.AddComponent<Canvas>();
+        RootCanvas(menu.gameObject);
         menu.gameObject.AddComponent<GraphicRaycaster>(); // the menu's graphics take the pointer
         menu.gameObject.tag = Tag(TagsList.TagsLists.Canvas);
         Set(traitManager, "counterTrait", Drawn(Ui("Counter", traitManager.transform).AddComponent<TextMeshProUGUI>(), -620, 330));

@@ -55,7 +55,7 @@ public static partial class GameHost
     {
         var quit = Ui("QuitPopup", null);
         quit.tag = Tag(TagsList.TagsLists.ConfirmQuitMessage);
-        quit.AddComponent<Canvas>();
+        RootCanvas(quit);
         quit.AddComponent<GraphicRaycaster>();
         quit.AddComponent<UIPopupSetPosition>();
         quit.SetActive(false);

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Canvas: the root of a UI tree; its settings are kept, nothing is drawn; a root overlay
-// canvas covers the screen.
+// canvas covers the screen at its CanvasScaler's scale.
 namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
@@ -19,17 +19,20 @@ namespace UnityEngine
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 
-        // A root canvas (none above it) drawn over the screen covers it, its centre at the screen's centre, one unit a
-        // pixel (the scaler's constant pixel size), as Unity lays it out; its elements' screen rectangles follow from
-        // it. Returns whether this canvas is a root one.
+        // A root canvas (none above it) drawn over the screen covers it, its centre at the screen's centre, scaled by
+        // its CanvasScaler's factor (one unit a pixel without one), as Unity lays it out; its elements' screen
+        // rectangles follow from it. Returns whether this canvas is a root one.
         internal bool CoverScreen()
         {
             for (var t = transform.parent; t != null; t = t.parent)
                 if (t.GetComponent<Canvas>() != null) return false;
             if (m_RenderMode == RenderMode.ScreenSpaceOverlay && transform is RectTransform rect)
             {
+                var scaler = GetComponent<UI.CanvasScaler>();
+                float scale = scaler != null ? scaler.ScaleFactor() : 1f;
                 rect.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
-                rect.sizeDelta = new Vector2(Screen.width, Screen.height);
+                rect.sizeDelta = new Vector2(Screen.width / scale, Screen.height / scale);
+                rect.localScale = new Vector3(scale, scale, scale);
             }
             return true;
         }

@@ -530,6 +530,14 @@ namespace Game.Tests
             Assert.False(Next<UISettingsGame>());
             Assert.Equal("Normal", TestHost.Find<UISettingsGame>().text.text);
 
+            // At a smaller resolution the UI scales to the screen: the page's Close and the options' Settings answer.
+            Assert.True(Category(SettingsManager.SettingCategory.Graphics));
+            UISettingsResolution resolution = TestHost.Find<UISettingsResolution>();
+            Assert.True(GameHost.Click(resolution.previous) && GameHost.Click(resolution.previous) && GameHost.Click(Apply));
+            Assert.Equal((1280, 720), (Screen.width, Screen.height));
+            Assert.True(GameHost.Click(TestHost.Find<UISettingsCloseMenu>().GetComponent<Button>()));
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "SettingsButton")));
+
             // Escape closes the settings.
             GameHost.PressKey(KeyCode.Escape);
             Assert.False(UIMainWindow.instance.settings.activeSelf);

@@ -1,4 +1,6 @@
-// Stand-in for Unity UI's canvas-level components: UnityEngine.UI.CanvasScaler (settings kept),
+// Stand-in for Unity UI's canvas-level components: UnityEngine.UI.CanvasScaler (the scale factor it gives its root
+// canvas: 1 at a constant pixel size, the default; scaling with the screen size, the screen's width against the
+// reference resolution's, as its default match of the width does),
 // GraphicRaycaster (finds the raycast-target graphic of its canvas drawn on top under a screen point, none
 // for a point off the screen, for the EventSystem's pointer) and the Outline effect (kept, nothing drawn).
 using UnityEngine.EventSystems;
@@ -8,9 +10,19 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
+        public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1 }
+
+        [SerializeField] ScaleMode m_UiScaleMode = ScaleMode.ConstantPixelSize;
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
 
+        public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
         public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
+
+        // The scale factor it gives its root canvas [Canvas.CoverScreen].
+        internal float ScaleFactor()
+        {
+            return m_UiScaleMode == ScaleMode.ScaleWithScreenSize ? Screen.width / m_ReferenceResolution.x : 1f;
+        }
     }
 
     [RequireComponent(typeof(Canvas))]
@@ -21,15 +33,15 @@ namespace UnityEngine.UI
         // canvas and no enabled CanvasGroup that blocks raycasts, its rectangle holding the point. Drawn on top
         // is later in the hierarchy (children over their parents, later siblings over earlier ones), a root
         // canvas of a higher sortingOrder over a lower one, of the same order one made later over an earlier one.
-        // Root overlay canvases first cover the screen (Canvas.CoverScreen).
+        // Root overlay canvases first cover the screen (Canvas.CoverScreen), also for a point off it, which finds nothing.
         internal static GameObject Raycast(Vector2 screenPoint)
         {
-            if (screenPoint.x < 0f || screenPoint.x > Screen.width || screenPoint.y < 0f || screenPoint.y > Screen.height) return null;
+            bool offScreen = screenPoint.x < 0f || screenPoint.x > Screen.width || screenPoint.y < 0f || screenPoint.y > Screen.height;
             GameObject top = null;
             int topOrder = int.MinValue;
             foreach (Canvas canvas in FindAll(typeof(Canvas), false))
             {
-                if (!canvas.CoverScreen() || Blocked(canvas.transform.parent) || canvas.sortingOrder < topOrder) continue;
+                if (!canvas.CoverScreen() || offScreen || Blocked(canvas.transform.parent) || canvas.sortingOrder < topOrder) continue;
                 Camera cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
                 GameObject hit = null;
                 Walk(canvas.transform, false, screenPoint, cam, ref hit);
