@@ -269,7 +269,10 @@ public static partial class GameHost
         Set(canvasManager, "signPopupMessage", sign);
         Set(canvasManager, "signPopupMessageText", sign.AddComponent<TextMeshProUGUI>());
         Set(canvasManager, "levelUpMessage", Fade("LevelUpMessage", mainCanvas.transform).gameObject.AddComponent<UICharacterLevelUp>().gameObject);
-        Set(canvasManager, "myFireCampRestCanvas", Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>());
+        var restCanvas = Ui("FireCampRest", mainCanvas.transform).GetComponent<CanvasGroup>();
+        restCanvas.alpha = 0; // hidden and taking no pointer until a camp shows it, as ShowFireCampRestButton(false) leaves it
+        restCanvas.interactable = restCanvas.blocksRaycasts = false;
+        Set(canvasManager, "myFireCampRestCanvas", restCanvas);
         // [AddNewNPC.QuestCompleted → Sign.CloseNPCUIMenu] the recruit's description panel; [a click on the recruit's
         // sign, Sign.OnMouseClick → NPCInformation.SetNPCText] its abilities, name, descriptions and picture
         var npcInformation = Ui("NPCInformation", mainCanvas.transform);
@@ -1226,7 +1229,9 @@ public static partial class GameHost
         var entry = prefab.AddComponent<UITutorialEntry>();
         var expand = Drawn(Ui("Expand", entry.transform).AddComponent<Button>(), 0, 0);
         ((RectTransform)expand.transform).sizeDelta = new Vector2(300, 50);
-        Set(entry, "titleTextMesh", Add<TextMeshProUGUI>("Title", expand.transform));
+        var title = Add<TextMeshProUGUI>("Title", expand.transform);
+        title.rectTransform.sizeDelta = new Vector2(300, 50); // over its button only
+        Set(entry, "titleTextMesh", title);
         var description = Add<TextMeshProUGUI>("Description", entry.transform);
         description.rectTransform.sizeDelta = new Vector2(300, 150); // the rest of the cell
         description.gameObject.SetActive(false);

@@ -479,6 +479,12 @@ namespace Game.Tests
             var corners = new Vector3[4];
             description.rectTransform.GetWorldCorners(corners);
             Assert.True(corners[0].x >= 0 && corners[0].y >= 0 && corners[2].x <= Screen.width && corners[2].y <= Screen.height);
+            // A click on the bottom of the first entry's unfolded description leaves the entry below it folded.
+            Assert.True(GameHost.Click(entries[0].GetComponentInChildren<Button>()));
+            GameHost.Get<TextMeshProUGUI>(entries[0], "descTextMesh").rectTransform.GetWorldCorners(corners);
+            PlayerLoop.SetMousePosition(new Vector3((corners[0].x + corners[2].x) / 2, corners[0].y + 5, 0));
+            GameHost.PressKey(KeyCode.Mouse0);
+            Assert.False(GameHost.Get<TextMeshProUGUI>(entries[5], "descTextMesh").gameObject.activeSelf);
 
             Restart();
             Assert.True(TutorialManager.Instance.IsTutorialAlreadyCompleted(Tutorials.ToList()));

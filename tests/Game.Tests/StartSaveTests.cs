@@ -117,6 +117,8 @@ namespace Game.Tests
             GameObject saveGames = GameHost.Get<GameObject>(UIMainMenu.Instance, "saveGames");
             GameObject background = GameHost.Get<GameObject>(UIMainMenu.Instance, "background");
             Assert.False(options.activeSelf || settings.activeSelf);
+            // The fire camp's rest button, which only a camp shows, takes no click on the menu.
+            Assert.False(GameHost.Click(TestHost.Find<UIFireCampButtons>().GetComponent<Button>()));
 
             GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.Options);
             Assert.True(options.activeSelf && background.activeSelf);
