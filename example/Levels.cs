@@ -204,7 +204,6 @@ public static partial class GameHost
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
         door.gameObject.AddComponent<TileVisibilityDoor>().parentTransform = door.transform;
         var area = TriggerBox("DoorArea", door.transform, new Vector3(3, 3, 3));
-        area.center = Vector3.up * 1.5f;
         Get<System.Collections.Generic.List<Transform>>(area.gameObject.AddComponent<IsPlayerInsideDoorArea>(), "forbiddenPositionsInsideDoorArea").Add(door.transform);
         door.gameObject.SetActive(true);
         return door;
@@ -342,15 +341,12 @@ public static partial class GameHost
         return receptacle;
     }
 
-    // A puzzle trigger standing as a walk-in volume over a tile (a trigger on the Ignore Raycast layer), firing the
-    // targets; the caller wires its relay and turns it on.
+    // A puzzle trigger standing as a walk-in volume over a tile (Volume), firing the targets; the caller wires its relay
+    // and turns it on.
     static T TileVolume<T>(string name, Vector3 tile, params Gameplay[] targets) where T : GameplayTrigger
     {
-        var trigger = PuzzleTrigger<T>(name, Cells, tile + Vector3.up * 1.5f, targets);
-        var box = trigger.gameObject.AddComponent<BoxCollider>();
-        box.size = new Vector3(3, 3, 3);
-        box.isTrigger = true;
-        trigger.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        var trigger = PuzzleTrigger<T>(name, Cells, tile, targets);
+        Volume(trigger.gameObject.AddComponent<BoxCollider>(), new Vector3(3, 3, 3));
         return trigger;
     }
 
@@ -608,7 +604,7 @@ public static partial class GameHost
         Set(wall, "wallToDisable", body.gameObject);
         Set(wall, "doorSecret", Secret(go, secretTiles, root));
         var volume = TriggerBox("Trigger", go.transform, new Vector3(3, 3, 3));
-        volume.transform.localPosition = new Vector3(0, 0, -1.5f);
+        volume.transform.localPosition = new Vector3(0, -1.5f, -1.5f);
         Set(volume.gameObject.AddComponent<IllusionaryWallTrigger>(), "illusionaryWall", wall);
         go.SetActive(true);
         return wall;
@@ -1032,9 +1028,7 @@ public static partial class GameHost
         Set(village, "characterPrefab", CompanionPrefab("PlayerNPCVillage", "playerPrefabVillage"));
         var location = Add<PlayerLocation>("PlayerLocation", root.transform);
         location.currentPlayerLocation = PlayerLocation.PlayerLocationEnum.Village;
-        var box = location.gameObject.AddComponent<BoxCollider>();
-        box.size = new Vector3(9, 3, 9);
-        box.isTrigger = true;
+        Volume(location.gameObject.AddComponent<BoxCollider>(), new Vector3(9, 3, 9));
         root.SetActive(true);
         return location;
     }
@@ -1077,7 +1071,7 @@ public static partial class GameHost
     {
         var volume = Add<ColliderEvent>("JournalTrigger_" + entry);
         volume.transform.position = position;
-        volume.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        Volume(volume.gameObject.AddComponent<BoxCollider>(), Vector3.one);
         var trigger = volume.gameObject.AddComponent<Dravivan.Environment.JournalTrigger>();
         trigger.journalEntries = new JournalManager.JournalEntries { chapterIndex = chapterIndex, journalEntry = entry, entryTitleId = entry + "_title", entryContentId = entry + "_content" };
         volume.TriggerEnter.AddListener(trigger.EnteredTrigger);
@@ -1089,8 +1083,8 @@ public static partial class GameHost
 
     /// <summary>User layers of the level's floors (the game's ground layer, 8: LootManager.creatureLootSpawnLayerMask,
     /// Throw.layerMask), navigation objects [PlayerMovement.groundLayerMask, navigationLayerMask] and the level-wide
-    /// volumes (its SceneContainer box and area) and the hazards and damage areas the party stands in, which thrown items
-    /// on the default layer don't meet (LoadBaseLevel).</summary>
+    /// volumes (its SceneContainer box and area), which thrown items on the default layer don't meet (LoadBaseLevel); a
+    /// click or a ray from within the level starts inside them, so passes through them. The other volumes: Volume.</summary>
     public const int GroundLayer = 8, NavigationLayer = 11, VolumeLayer = 12;
 
     /// <summary>The root of a loaded level, where its objects live.</summary>
@@ -1099,7 +1093,7 @@ public static partial class GameHost
         return SceneManager.GetSceneByName(level.ToString()).GetRootGameObjects().First(r => r.GetComponent<SceneContainer>()).transform;
     }
 
-    // A box of the level (a wall, a floor slab, a trigger volume on the Ignore Raycast layer) at the position, of the size.
+    // A box of the level (a wall, a floor slab, a trigger volume, Volume) at the position, of the size.
     static GameObject LevelVolume(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level, bool isTrigger = false)
     {
         var box = isTrigger ? TriggerBox(name, LevelRoot(level), size) : Add<BoxCollider>(name, LevelRoot(level));
@@ -1108,12 +1102,22 @@ public static partial class GameHost
         return box.gameObject;
     }
 
-    // A trigger box under the parent, of the size, on the Ignore Raycast layer (a volume that clicks and rays pass through);
-    // the caller places it.
+    // A trigger box under the parent, of the size, a volume (Volume); the caller places it on the floor it covers.
     static BoxCollider TriggerBox(string name, Transform parent, Vector3 size)
     {
-        var box = Add<BoxCollider>(name, parent);
+        return Volume(Add<BoxCollider>(name, parent), size);
+    }
+
+    // The box of a volume the party stands in, of the size: a trigger on the Ignore Raycast layer, which clicks and the
+    // game's rays pass through (their default mask) and whose contact a flying item's own flight skips
+    // [ProjectilePhysical.CustomOnTriggerEnter], though the volume's own script still hears it (a moving platform's
+    // volume); its box hangs from half a unit above its object's place, the floor, so the party's body (0 to 3 above its
+    // floor) and an item lying there or coming down meet it, while the box of a thrown item at its start (1.5 above the
+    // floor, Throw.offsetPrefabY) lies wholly above it [BombBehavior.OnTriggerEnter goes off on any contact].
+    static BoxCollider Volume(BoxCollider box, Vector3 size)
+    {
         box.size = size;
+        box.center = Vector3.down * (size.y / 2 - 0.5f);
         box.isTrigger = true;
         box.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         return box;
@@ -1207,7 +1211,6 @@ public static partial class GameHost
     public static PlayerHazardDetection BuildHazard(Vector3 position, WaterManager.HazardEnumType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("Hazard" + type, position, new Vector3(3, 3, 3), level, true);
-        go.layer = VolumeLayer; // [BombBehavior.OnTriggerEnter: a bomb thrown from inside goes off on any contact]
         var hazard = go.AddComponent<PlayerHazardDetection>();
         Set(hazard, "hazardType", type);
         Relay(go, hazard.EnteredTrigger, hazard.ExitedTrigger);
@@ -1220,7 +1223,6 @@ public static partial class GameHost
     public static TrapDamageOverTime BuildDamageArea(Vector3 position, int damage, float everySeconds, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("DamageArea", position, new Vector3(3, 3, 3), level, true);
-        go.layer = VolumeLayer; // as a hazard's
         var trap = go.AddComponent<TrapDamageOverTime>();
         Set(trap, "damages", damage);
         Set(trap, "dmgEverySeconds", everySeconds);
@@ -1233,7 +1235,7 @@ public static partial class GameHost
     /// navigation while the party is inside].</summary>
     public static NavigationSet BuildNavigationSet(Vector3 position, NavigationManager.NavigationType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
-        var set = LevelVolume("NavigationSet" + type, position + Vector3.up * 1.5f, new Vector3(3, 3, 3), level, true).AddComponent<NavigationSet>();
+        var set = LevelVolume("NavigationSet" + type, position, new Vector3(3, 3, 3), level, true).AddComponent<NavigationSet>();
         set.navigationType = type;
         return set;
     }
@@ -1276,7 +1278,7 @@ public static partial class GameHost
         down.enabled = false;
         foreach (var (tile, offset, on, off) in new[] { (foot, 0, up, down), (top, -height, down, up) })
         {
-            var modifier = LevelVolume("SlopeEnd", tile + Vector3.up * 1.5f, new Vector3(3, 3, 3), level, true).AddComponent<PlayerHeightModifier>();
+            var modifier = LevelVolume("SlopeEnd", tile, new Vector3(3, 3, 3), level, true).AddComponent<PlayerHeightModifier>();
             Set(modifier, "playerElevationOffset", offset);
             Set(modifier, "myColliderToEnable", on);
             Set(modifier, "oppositeColliderToDisable", off);
@@ -1332,7 +1334,7 @@ public static partial class GameHost
         foreach (var height in new[] { 0, offsetVertical })
         {
             var area = TriggerBox("TransitionArea", parent.transform, new Vector3(3, 3, 3));
-            area.transform.localPosition = new Vector3(-3, height + 1.5f, 0);
+            area.transform.localPosition = new Vector3(-3, height, 0);
             area.gameObject.AddComponent<ElevatorTransitionArea>();
         }
         parent.SetActive(true);
@@ -1452,9 +1454,7 @@ public static partial class GameHost
     public static DarkArea BuildDarkArea(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelObject("DarkArea", LevelRoot(level), position);
-        var box = go.AddComponent<BoxCollider>();
-        box.size = new Vector3(3, 3, 3);
-        box.isTrigger = true;
+        Volume(go.AddComponent<BoxCollider>(), new Vector3(3, 3, 3));
         var dark = go.AddComponent<DarkArea>();
         go.SetActive(true);
         return dark;
@@ -1936,9 +1936,8 @@ public static partial class GameHost
     /// with the party's collider].</summary>
     public static TrapDeathDamages BuildDeathTrap(Vector3 position, int damage)
     {
-        var trap = Add<BoxCollider>("DeathTrap");
+        var trap = Volume(Add<BoxCollider>("DeathTrap"), Vector3.one);
         trap.transform.position = position;
-        trap.isTrigger = true;
         var damages = trap.gameObject.AddComponent<TrapDeathDamages>();
         Set(damages, "deathDamages", damage);
         return damages;
@@ -2030,14 +2029,12 @@ public static partial class GameHost
         Set(whispers, "delayBetweenWhispers", new[] { 2f });
         BlankArt(whispers);
         var voice = Add<ColliderEvent>("VoiceBounds", root.transform);
-        var bounds = voice.gameObject.AddComponent<BoxCollider>();
-        bounds.size = new Vector3(9, 3, 9);
-        bounds.isTrigger = true;
+        Volume(voice.gameObject.AddComponent<BoxCollider>(), new Vector3(9, 3, 9));
         voice.TriggerEnter.AddListener(whispers.PlayerEntersVoiceHearing);
         voice.TriggerExit.AddListener(whispers.PlayerLeavesVoiceHearing);
         Set(whispers, "voiceTriggerBoundsGroup", voice.gameObject);
         var spot = Add<ColliderEvent>("ItemTrigger", root.transform);
-        spot.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        Volume(spot.gameObject.AddComponent<BoxCollider>(), Vector3.one);
         spot.TriggerEnter.AddListener(whispers.PlayerEntersItemTrigger);
         spot.TriggerExit.AddListener(whispers.PlayerExitsItemTrigger);
         var reveal = Child("Reveal", root.transform).gameObject;
@@ -2068,7 +2065,6 @@ public static partial class GameHost
         Set(platform, "platform", moving);
         BuildFloor(moving, start);
         var volume = TriggerBox("Loot", moving, new Vector3(3, 2, 3));
-        volume.center = Vector3.up;
         var loot = volume.gameObject.AddComponent<LootAutoParenting>();
         Set(loot, "parentItem", moving);
         Set(platform, "lootAutoParenting", loot);

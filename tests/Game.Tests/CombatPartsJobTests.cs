@@ -183,13 +183,23 @@ namespace Game.Tests
         // ---- bombs and magic arrows ----
 
         // Thrown at a spider two tiles ahead, from the hand or by a click on the world with the bomb on the cursor, the bomb
-        // flies out of the volumes it starts in (the level's, a damage area around the party) and goes off on the spider.
+        // flies out of the volumes it starts in (the level's, a damage area around the party) and goes off on the spider;
+        // so too by a click from beside a fire camp (placed on the tile behind), in its area, at the spider beyond the area.
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void AFireBombThrownFromTheHandOrByAClickOnTheWorldBurnsTheSpiderItMeetsAndExplodes(bool fromTheHand)
+        [InlineData(true, false)]
+        [InlineData(false, false)]
+        [InlineData(false, true)]
+        public void AFireBombThrownFromTheHandOrByAClickOnTheWorldBurnsTheSpiderItMeetsAndExplodes(bool fromTheHand, bool besideACamp)
         {
             TestHost.NewGame(null);
+            if (besideACamp)
+            {
+                WorldJobTests.Step(KeyCode.E);
+                WorldJobTests.Step(KeyCode.E);
+                CraftingJobTests.UseFireCampFromTheHand();
+                WorldJobTests.Step(KeyCode.Q);
+                WorldJobTests.Step(KeyCode.Q);
+            }
             TestHost.Carry("FireBomb", fromTheHand ? 2 : 1);
             if (fromTheHand) GameHost.PutInHand("FireBomb", true);
             else

@@ -134,8 +134,9 @@ namespace Game.Tests
         [Fact]
         public void AStepOffADeepLedgeDropsThePartyToTheFloorBelowAndHurtsIt()
         {
-            // Facing the side of the spawn tile that has no floor, with a floor nine below.
+            // Facing the side of the spawn tile that has no floor, with a floor nine below and a poison cloud over the drop.
             GameHost.BuildGround(new Vector3(3, -9, 0));
+            GameHost.BuildHazard(new Vector3(3, 0, 0), WaterManager.HazardEnumType.Poison);
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int health = maelis.attributes.currentHealth;
             Step(KeyCode.E);
@@ -674,6 +675,14 @@ namespace Game.Tests
             Step(KeyCode.S);
             Assert.True(GameHost.RunUntil(() => Gauge().fillAmount <= 0));
             Assert.Equal((WaterManager.HazardEnumType.None, false), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
+
+            // A log dropped by a click into the cloud on the next tile is clicked up from here, through the cloud.
+            TestHost.Carry("WoodLog");
+            GameHost.TakeOnCursor("WoodLog");
+            GameHost.PressKey(KeyCode.I);
+            GameHost.ClickAt(new Vector3(6, 0, 3));
+            ItemJobTests.ClickOn(UnityEngine.Object.FindAnyObjectByType<LootRandomInstantiate>());
+            Assert.Equal("WoodLog", DragHandler.ItemBeingDragged?.name);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
