@@ -283,7 +283,7 @@ public static partial class GameHost
             Set(description, field, Add<TextMeshProUGUI>(field, npcInformation.transform));
         Set(description, "npcImage", Add<Image>("Picture", npcInformation.transform));
         // [UIShowFireCampButton → ShowFireCampRestButton shows it by the selected camp: UIFireCampButtons rests there]
-        var restButton = Drawn(Add<Button>("FireCampRestButton", Get<CanvasGroup>(canvasManager, "myFireCampRestCanvas").transform), -700, -400); // in the screen's bottom left part
+        var restButton = Drawn(Add<Button>("FireCampRestButton", restCanvas.transform), -700, -400); // in the screen's bottom left part
         Set(restButton.gameObject.AddComponent<UIFireCampButtons>(), "isButtonRest", true);
         // [UICanvasManager.SetItemUIInfoOnScreen: an item taken on the cursor, DragHandler, LootGrab, UICharacterInGame]
         // the on-screen name of the item on the cursor [UINameInfoItem: its text, its count kept up, shown by its canvas
