@@ -1308,14 +1308,10 @@ public static partial class GameHost
         var view = Ui("DebugScrollView", canvas.transform); // [the scene's scroll view] the wheel over the panel moves it
         Place(view, 810, 70); // at the screen's right edge, from its top corner down to above Start Game
         ((RectTransform)view.transform).sizeDelta = new Vector2(300, 940);
-        view.AddComponent<RectMask2D>(); // what the wheel moves out of it takes no pointer
         var panel = Ui("DebugPanel", view.transform);
         panel.SetActive(false);
-        ((RectTransform)panel.transform).sizeDelta = new Vector2(300, 940); // its buttons in rows of three from the view's top
-        Rows(panel, 3, new Vector2(100, 30));
-        var scroll = view.AddComponent<ScrollRect>();
-        scroll.content = (RectTransform)panel.transform; // its lists run past the view [DisplayCreatures: 78 entries]
-        scroll.scrollSensitivity = 30; // a row a wheel step
+        Rows(panel, 3, new Vector2(100, 30)); // its buttons in rows of three from the view's top
+        ScrollView(view, panel, 30); // a row a wheel step, its lists running past the view [DisplayCreatures: 78 entries]
         debug.panelsToSwitch = new[] { panel };
         foreach (var field in typeof(DebugMethods).GetFields())
         {

@@ -113,8 +113,7 @@ public static partial class GameHost
         keyHole.gameObject.SetActive(true);
 
         var plate = PuzzleTrigger<PressurePlate>("PressurePlate", level, new Vector3(3, 0, 6), "DoorPlate");
-        plate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-        plate.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        Volume(plate.gameObject.AddComponent<BoxCollider>(), Vector3.one);
         plate.pressurePlate = Child("Plate", plate.transform);
         // [TileVisibilityPressurePlate: the world map's plate icon on its tile, none for a hidden plate]
         var plateIcon = plate.gameObject.AddComponent<TileVisibilityPressurePlate>();
@@ -759,9 +758,8 @@ public static partial class GameHost
         foreach (var (name, entry) in new[] { ("OldCells", 1), ("KeyCell", 2) })
         {
             var volume = Child(name, level);
-            volume.layer = LayerMask.NameToLayer("Ignore Raycast");
             volume.transform.position = new Vector3(6, 0, 3);
-            volume.AddComponent<BoxCollider>().isTrigger = true;
+            Volume(volume.AddComponent<BoxCollider>(), Vector3.one);
             var questEntry = volume.AddComponent<QuestTriggerCustomEntry>();
             questEntry.customQuestEntry = new QuestTriggerCustomEntry.CustomQuestEntry { questName = "FindTheKey", questEntry = entry, questState = QuestState.Success };
             var colliderEvent = volume.AddComponent<ColliderEvent>();
@@ -2265,14 +2263,12 @@ public static partial class GameHost
     // [QuestTriggerUpdate: a change of a quest re-fires the volume's ColliderEvent for the party standing in it;
     // ColliderEvent.TriggerEnter → QuestTriggerBark.TriggerBark, wired as the inspector does: while FindTheKey
     // is Active, the party's hint that the key is missing (HintManager.PlayHintBark), once] a hint volume
-    // around the spawn point, where the party talks to Joymanda, on the Ignore Raycast layer as trigger
-    // volumes are.
+    // around the spawn point, where the party talks to Joymanda, a volume (Volume) as the others are.
     static void BuildQuestHint(Transform level)
     {
         var volume = Child("KeyHint", level);
-        volume.layer = LayerMask.NameToLayer("Ignore Raycast");
         volume.transform.position = new Vector3(3, 0, 3);
-        volume.AddComponent<BoxCollider>().isTrigger = true;
+        Volume(volume.AddComponent<BoxCollider>(), Vector3.one);
         var bark = volume.AddComponent<QuestTriggerBark>();
         Set(bark, "hintType", HintManager.HintType.ItemMissing);
         bark.questName = "FindTheKey";

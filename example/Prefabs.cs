@@ -93,18 +93,13 @@ public static partial class GameHost
         var delete = Drawn(Add<Button>("Delete", slot.transform), 250, 0);
         delete.GetComponent<RectTransform>().sizeDelta = new Vector2(80, 80);
         Set(delete.gameObject.AddComponent<UIConfirmPopupDeleteSaveGame>(), "uISaveGameInstance", slotInstance);
-        // The list's place is the scene's scroll view: the slots outside it take no pointer [RectMask2D], the wheel over
-        // it moves them a slot a step [ScrollRect], under its content, which lays them out
+        // The list's place is the scene's scroll view, a slot a wheel step, its content laying the slots out
         var slots = Ui("Slots", panel.transform);
         Place(slots, 0, 100);
         ((RectTransform)slots.transform).sizeDelta = new Vector2(600, 600);
-        slots.AddComponent<RectMask2D>();
         var content = Ui("Content", slots.transform);
-        ((RectTransform)content.transform).sizeDelta = new Vector2(600, 600);
         content.AddComponent<VerticalLayoutGroup>();
-        var scroll = slots.AddComponent<ScrollRect>();
-        scroll.content = (RectTransform)content.transform;
-        scroll.scrollSensitivity = 100;
+        ScrollView(slots, content, 100);
         Set(list, "saveGameInstancePrefab", slotInstance);
         Set(list, "saveGameListParent", content.transform);
         // [UIMainMenu.OpenSaveGameMenu closes an open list through it]
