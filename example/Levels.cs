@@ -1094,9 +1094,10 @@ public static partial class GameHost
     // A box of the level (a wall, a floor slab, a trigger volume, Volume) at the position, of the size.
     static GameObject LevelVolume(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level, bool isTrigger = false)
     {
-        var box = isTrigger ? TriggerBox(name, LevelRoot(level), size) : Add<BoxCollider>(name, LevelRoot(level));
+        var box = Add<BoxCollider>(name, LevelRoot(level));
         box.transform.position = position;
         box.size = size;
+        if (isTrigger) Volume(box, size);
         return box.gameObject;
     }
 
@@ -1109,13 +1110,15 @@ public static partial class GameHost
     // The box of a volume the party stands in, of the size: a trigger on the Ignore Raycast layer, which clicks and the
     // game's rays pass through (their default mask) and whose contact a flying item's own flight skips
     // [ProjectilePhysical.CustomOnTriggerEnter], though the volume's own script still hears it (a moving platform's
-    // volume); its box hangs from half a unit above its object's place, the floor, so the party's body (0 to 3 above its
-    // floor) and an item lying there or coming down meet it, while the box of a thrown item at its start (1.5 above the
-    // floor, Throw.offsetPrefabY) lies wholly above it [BombBehavior.OnTriggerEnter goes off on any contact].
+    // volume); its box, of the size across, lies from its object's place, the floor, to half a unit above it, so the
+    // party's body (0 to 3 above its floor) and an item lying there (0.5 either side of the floor) or coming down meet it,
+    // while a party on the storey below (its body up to this floor) or above (3 up) does not, nor the box of a thrown item
+    // at its start (1.04 to 2.04 above the floor, Throw.offsetPrefabY), which lies wholly above it
+    // [BombBehavior.OnTriggerEnter goes off on any contact].
     static BoxCollider Volume(BoxCollider box, Vector3 size)
     {
-        box.size = size;
-        box.center = Vector3.down * (size.y / 2 - 0.5f);
+        box.size = new Vector3(size.x, 0.5f, size.z);
+        box.center = Vector3.up * 0.25f;
         box.isTrigger = true;
         box.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         return box;

@@ -104,17 +104,22 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A damage area, a snow cloud and a ladders' volume on the floor above the tile ahead leave the party there alone.
         [Fact]
         public void ADamageAreaHurtsThePartyEachSecondInsideAndNoMoreOnceItLeaves()
         {
             PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
             int health = maelis.attributes.currentHealth;
             GameHost.BuildDamageArea(Ahead, 5, 1);
+            GameHost.BuildDamageArea(Ahead + Vector3.up * 3, 5, 1);
+            GameHost.BuildHazard(Ahead + Vector3.up * 3, WaterManager.HazardEnumType.Snow);
+            GameHost.BuildNavigationSet(Ahead + Vector3.up * 3, NavigationManager.NavigationType.Ladders);
 
             WorldJobTests.Step(KeyCode.W);
             Assert.Equal(health - 5, maelis.attributes.currentHealth);
             GameHost.Wait(1.1f);
-            Assert.Equal(health - 10, maelis.attributes.currentHealth);
+            Assert.Equal((health - 10, false, NavigationManager.NavigationType.None),
+                (maelis.attributes.currentHealth, WaterManager.Instance.IsPlayerInHazard, NavigationManager.instance.CurrentNavigation));
             WorldJobTests.Step(KeyCode.S);
             GameHost.Wait(2);
 
