@@ -492,12 +492,13 @@ public static partial class GameHost
         BlankArt(Add<RopeManager>("RopeManager"));
     }
 
-    // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors
-    // and navigation objects in; its water collider and bubbles, listener filter and light.
+    // [PlayerMovement.ReturnIsPlayerCanFallFromLedge, ValidatePath] the layers its rays look for floors,
+    // navigation objects and shut doors in; its water collider and bubbles, listener filter and light.
     static void BuildPartyNavigation(GameObject player, PlayerMovement movement)
     {
         movement.groundLayerMask = 1 << GroundLayer;
         Set(movement, "navigationLayerMask", (LayerMask)(1 << NavigationLayer));
+        Set(movement, "doorLayerMask", (LayerMask)(1 << DoorLayer));
         // [WaterDetection.OnTriggerEnter/Exit: only this collider counts as the party in the water;
         // WaterAudio: the listener's underwater filter], a trigger on the Ignore Raycast layer, which clicks pass
         var waterTrigger = Add<BoxCollider>("WaterTrigger", player.transform);

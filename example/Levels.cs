@@ -190,8 +190,10 @@ public static partial class GameHost
         return lever;
     }
 
-    // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider and its audio source; on its tile, its
-    // world map icon [TileVisibilityDoor: turned the door's way] and its area [IsPlayerInsideDoorArea: a trigger over the
+    // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider [on while the door is shut; PlayerMovement.
+    // ReturnPlayerFacingDoor refuses a step whose ray, at rayCastHeigth (1.5) on doorLayerMask, meets it within 3: a box
+    // on the door layer at that height] and its audio source; on its tile, its world map icon [TileVisibilityDoor:
+    // turned the door's way] and its area [IsPlayerInsideDoorArea: a trigger over the
     // tile, which it lists among those kept from fire camps in its level, TileManager.ForbiddenPositionsForCampFire, which
     // FireCampManager checks; while the party is inside, PlayerPositionManager.IsPlayerInsideDoorArea keeps creatures
     // from teleporting or digging to it].
@@ -200,6 +202,8 @@ public static partial class GameHost
         var door = LevelObject(name, level, tile ?? new Vector3(9, 0, 0), name).AddComponent<Door>();
         door.animationItem = Clips(door.gameObject, "Open", "Close");
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
+        door.gateCollider.center = Vector3.up * 1.5f;
+        door.gateCollider.gameObject.layer = DoorLayer;
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
         door.gameObject.AddComponent<TileVisibilityDoor>().parentTransform = door.transform;
         var area = TriggerBox("DoorArea", door.transform, new Vector3(3, 3, 3));
@@ -1082,8 +1086,9 @@ public static partial class GameHost
     /// <summary>User layers of the level's floors (the game's ground layer, 8: LootManager.creatureLootSpawnLayerMask,
     /// Throw.layerMask), navigation objects [PlayerMovement.groundLayerMask, navigationLayerMask] and the level-wide
     /// volumes (its SceneContainer box and area), which thrown items on the default layer don't meet (LoadBaseLevel); a
-    /// click or a ray from within the level starts inside them, so passes through them. The other volumes: Volume.</summary>
-    public const int GroundLayer = 8, NavigationLayer = 11, VolumeLayer = 12;
+    /// click or a ray from within the level starts inside them, so passes through them. The other volumes: Volume. The
+    /// doors' gates [PlayerMovement.doorLayerMask: PuzzleDoor].</summary>
+    public const int GroundLayer = 8, NavigationLayer = 11, VolumeLayer = 12, DoorLayer = 13;
 
     /// <summary>The root of a loaded level, where its objects live.</summary>
     public static Transform LevelRoot(LevelManager.AllLevels level)
@@ -2158,9 +2163,9 @@ public static partial class GameHost
         return trackDirection;
     }
 
-    // The lever the player clicks, off at first, its trigger turning its target on and off (Lever.Animate →
-    // UpdateBehaviour → UpdateGamePlay): a puzzle lever, keyed by its target's name.
-    static Lever BuildLever(Vector3 position, Gameplay target, LevelManager.AllLevels level)
+    /// <summary>The lever the player clicks, off at first, its trigger turning its target on and off (Lever.Animate →
+    /// UpdateBehaviour → UpdateGamePlay): a puzzle lever, keyed by its target's name.</summary>
+    public static Lever BuildLever(Vector3 position, Gameplay target, LevelManager.AllLevels level)
     {
         return PuzzleLever(target.name + "Lever", LevelRoot(level), position, target);
     }

@@ -354,14 +354,20 @@ namespace Game.Tests
 
         // ---- fire camps ----
 
-        // A camp kit used from the hand, facing a door on the tile ahead, is refused; the party then walks into its area.
+        // A camp kit used from the hand, facing a shut door on the tile ahead, is refused, and so is a step into it; once
+        // its lever has opened it, the party walks into its area.
         [Fact]
-        public void ACampKitUsedAtADoorIsRefused()
+        public void ACampKitOrAStepAtAShutDoorIsRefusedUntilItsLeverOpensIt()
         {
-            GameHost.BuildDoor(Ahead);
+            Lever lever = GameHost.BuildLever(new Vector3(3.5f, 0.5f, 4), GameHost.BuildDoor(Ahead), LevelManager.AllLevels.PrisonCells);
             CraftingJobTests.UseFireCampFromTheHand();
             Assert.Null(UnityEngine.Object.FindAnyObjectByType<FireCamp>());
             Assert.Contains("Something nearby keeps you from placing a fire camp.", TestHost.Messages());
+            WorldJobTests.Step(KeyCode.W);
+            Assert.Equal(new Vector3(3, 0, 3), Party.position);
+
+            GameHost.ClickAt(lever.transform.position);
+            GameHost.RunUntil(() => false, 10);
             WorldJobTests.Step(KeyCode.W);
 
             Assert.True(PlayerPositionManager.Instance.IsPlayerInsideDoorArea);
@@ -377,13 +383,14 @@ namespace Game.Tests
             return sprite != null ? sprite.name : null;
         }
 
-        // A ladder on the tile ahead and a door on the next (cells 2 and 3 of the map's row 1): walked over, the map shows
-        // their icons.
+        // A ladder on the tile ahead and a door on the next (cells 2 and 3 of the map's row 1), opened by its lever: walked
+        // over, the map shows their icons.
         [Fact]
         public void TheMapShowsALaddersAndADoorsIconOnceSeen()
         {
             GameHost.BuildNavigation<Ladder>(Ahead, 270, NavigationGameplay.DirectionNav.Up, 3);
-            GameHost.BuildDoor(TwoAhead);
+            Lever lever = GameHost.BuildLever(new Vector3(3.5f, 0.5f, 4), GameHost.BuildDoor(TwoAhead), LevelManager.AllLevels.PrisonCells);
+            GameHost.ClickAt(lever.transform.position);
             GameHost.RunUntil(() => false, 10);
             Assert.Null(MapIcon(3, 1));
 
