@@ -1321,6 +1321,7 @@ public static partial class GameHost
             button.AddComponent<Image>();
             if (open) Place(button, 880, -480); // in the bottom right corner
             Ui("Label", button.transform).AddComponent<TextMeshProUGUI>().rectTransform.sizeDelta = new Vector2(100, 30); // over its button only
+            button.GetComponentInChildren<TextMeshProUGUI>(true).text = field.Name; // what it runs, by the field it is wired through
             field.SetValue(debug, button.AddComponent<Button>());
         }
         debug.spritePanel = Ui("SpritePanel", panel.transform);

@@ -1,15 +1,19 @@
-// Stand-in for UnityEngine.RectTransform: the Transform of a UI element, with a size. Anchors and
-// pivot stay at the element's centre (Unity's default; the scripts set neither), so the anchored
-// position is the local position and the rect is centred on it.
+// Stand-in for UnityEngine.RectTransform: the Transform of a UI element, with a size. Anchors stay at
+// the parent's centre (Unity's default; the scripts set none), so the anchored position is the local
+// position; it places the pivot, the element's centre unless the host sets it (a scroll view's content,
+// by its top), and a change of size keeps the pivot in place.
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
         [SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
 
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+
+        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
 
         public Vector2 anchoredPosition
         {
@@ -17,9 +21,9 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Rect rect { get { return new Rect(-0.5f * m_SizeDelta.x, -0.5f * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); } }
+        public Rect rect { get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); } }
 
-        public Vector2 offsetMax { get { return anchoredPosition + 0.5f * m_SizeDelta; } }
+        public Vector2 offsetMax { get { return anchoredPosition + new Vector2(rect.xMax, rect.yMax); } }
 
         // Bottom-left, top-left, top-right, bottom-right, in world space.
         public void GetWorldCorners(Vector3[] fourCornersArray)

@@ -477,10 +477,12 @@ namespace Game.Tests
             DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
             Assert.True(debug.panelsToSwitch[0].activeSelf);
+            // A button and a list's entry found by its label.
+            Button Entry(string text) => debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == text);
             Hero.attributes.currentHealth = 1;
             int points = Hero.attributes.availableSkillPoints;
-            Assert.True(GameHost.Click(debug.maxHealth));
-            Assert.True(GameHost.Click(debug.addSkillPoint));
+            Assert.True(GameHost.Click(Entry("maxHealth")));
+            Assert.True(GameHost.Click(Entry("addSkillPoint")));
             Assert.Equal(Hero.attributes.maxHealth, Hero.attributes.currentHealth);
             Assert.Equal(points + 1, Hero.attributes.availableSkillPoints);
 
@@ -494,7 +496,6 @@ namespace Game.Tests
             Assert.True(spider == null || spider.MyCreature.hp <= 0);
             // The lists: the spells' last entry casts its poison cloud ahead of the party, which it hurts; the wheel over the
             // panel brings Spider, far down the creatures, into view, and its entry spawns one.
-            Button Entry(string text) => debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == text);
             var health = Hero.attributes.currentHealth;
             Assert.True(GameHost.Click(debug.showAllSpells) && GameHost.Click(Entry("PoisonExplosion_AOE")) && GameHost.Click(debug.creaturesButton));
             Assert.True(Hero.attributes.currentHealth < health);

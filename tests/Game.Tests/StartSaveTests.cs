@@ -251,10 +251,24 @@ namespace Game.Tests
 
             // The start save's slot, the last of the Load list, is brought into its place by the wheel over the list.
             Assert.True(GameHost.Click(ButtonOf<UIButtonSaveGameController>(b => b.startGameMode == UIButtonSaveGameController.StartGame.LoadGame)));
-            GameHost.MoveMouseTo((RectTransform)TestHost.Find<ScrollRect>().transform);
+            ScrollRect view = TestHost.Find<ScrollRect>();
+            GameHost.MoveMouseTo((RectTransform)view.transform);
             PlayerLoop.SetMouseScrollDelta(new Vector2(0, -5));
             PlayerLoop.RunFrame();
-            Assert.True(GameHost.Click(ButtonOf<UISaveGameInstance>(s => s.SaveGameName == "savegame1.sav" && s.isActiveAndEnabled)));
+            // A save deleted there: the slots left fill the view from its bottom, the list's end, where a wheel step down
+            // leaves them.
+            Button Slot(string name) => ButtonOf<UISaveGameInstance>(s => s.SaveGameName == name && s.isActiveAndEnabled);
+            UISaveGameInstance[] slots = view.content.GetComponentsInChildren<UISaveGameInstance>();
+            Assert.True(GameHost.Click(slots[slots.Length - 2].GetComponentInChildren<UIConfirmPopupDeleteSaveGame>().GetComponent<Button>()));
+            Assert.True(GameHost.Click(ButtonOf<UIButtonDeleteSaveFile>(b => b.isActiveAndEnabled)));
+            GameHost.MoveMouseTo((RectTransform)view.transform);
+            float Bottom(Component ui) => ui.transform.TransformPoint(new Vector3(0, ((RectTransform)ui.transform).rect.yMin, 0)).y;
+            Assert.Equal(Bottom(view), Bottom(Slot("savegame1.sav")));
+            Vector2 at = view.content.anchoredPosition;
+            PlayerLoop.SetMouseScrollDelta(new Vector2(0, -1));
+            PlayerLoop.RunFrame();
+            Assert.Equal(at, view.content.anchoredPosition);
+            Assert.True(GameHost.Click(Slot("savegame1.sav")));
             Assert.True(GameHost.WaitForLevel());
             Assert.Equal(new[] { "Maelis" }, PlayerManager.Instance.ReturnAllCharacterInTeam().Select(p => p.attributes.name));
 

@@ -3,8 +3,9 @@
 // forced) each active layout group places its active children by their order, from its rectangle's top left
 // corner: a vertical group one below the other and a horizontal one side by side, each at its own size, a grid
 // in rows of its cells (Unity's default cell), each child sized to the cell. A child that is a group
-// itself then lays out its own children; with a content size fitter it first takes, in the axes fitted, the
-// size of what it holds. Nothing is measured: a child's own size is its rectangle's.
+// itself then lays out its own children; a group with a content size fitter (a child, or one that no group
+// holds, as a scroll view's content) first takes, in the axes fitted, the size of what it holds. Nothing is
+// measured: a child's own size is its rectangle's.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -22,11 +23,17 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
-        // The frame's layout pass: each active group that no active group holds lays out its children.
+        // The frame's layout pass: each active group that no active group holds takes its fitted size and lays out its
+        // children.
         internal static void LayOutAll()
         {
             foreach (LayoutGroup group in FindAll(typeof(LayoutGroup), false))
-                if (group.enabled && Group(group.transform.parent) == null) group.LayOut();
+                if (group.enabled && Group(group.transform.parent) == null)
+                {
+                    var rect = (RectTransform)group.transform;
+                    rect.sizeDelta = SizeOf(rect);
+                    group.LayOut();
+                }
         }
 
         static LayoutGroup Group(Transform t)
@@ -57,13 +64,13 @@ namespace UnityEngine.UI
             return size;
         }
 
-        // Gives the child its size and puts its top left corner at the point of this group's rectangle, then lays
-        // out the child's own children if it is a group.
+        // Gives the child its size and puts its top left corner at the point of this group's rectangle (its pivot that
+        // far right and down of it), then lays out the child's own children if it is a group.
         protected void Put(RectTransform child, Vector2 size, float left, float top)
         {
             child.sizeDelta = size;
             Rect r = ((RectTransform)transform).rect;
-            child.anchoredPosition = new Vector2(r.xMin + left + 0.5f * size.x, r.yMax - top - 0.5f * size.y);
+            child.anchoredPosition = new Vector2(r.xMin + left + child.pivot.x * size.x, r.yMax - top - (1f - child.pivot.y) * size.y);
             Group(child)?.LayOut();
         }
 

@@ -1,7 +1,9 @@
 // Stand-in for Unity UI's UnityEngine.UI.ScrollRect and RectMask2D, as far as the host's lists use them: a scroll view
-// whose content the mouse wheel over it moves up and down (scrollSensitivity pixels a wheel step), kept over its
-// viewport (its own rectangle when none is set): what the content holds neither starts below the viewport's top nor
-// ends above its bottom. A RectMask2D keeps the pointer from what lies outside its rectangle (GraphicRaycaster).
+// whose content the mouse wheel over it moves up and down (scrollSensitivity pixels a wheel step), its movement
+// clamped: after a wheel step and each frame (LateUpdate) the content's rectangle is kept over its viewport (its own
+// rectangle when none is set), neither its top below the viewport's top nor its bottom above the viewport's bottom; a
+// content shorter than the viewport counts as that tall, grown from its pivot (one pivoted at its top keeps to the
+// viewport's top). A RectMask2D keeps the pointer from what lies outside its rectangle (GraphicRaycaster).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -19,21 +21,27 @@ namespace UnityEngine.UI
         // A wheel step away from the player (scrollDelta.y > 0) moves the content down, towards its start.
         public void OnScroll(PointerEventData data)
         {
-            if (m_Content == null) return;
+            if (m_Content != null) Move(-data.scrollDelta.y * m_ScrollSensitivity);
+        }
+
+        void LateUpdate()
+        {
+            if (m_Content != null) Move(0f);
+        }
+
+        // Moves the content up by the distance, then back over the viewport as far as it left it.
+        void Move(float move)
+        {
             var view = m_Viewport != null ? m_Viewport : (RectTransform)transform;
             Rect r = view.rect;
-            float top = float.MinValue, bottom = float.MaxValue;
             var corners = new Vector3[4];
-            foreach (var child in m_Content.m_Children)
-            {
-                if (!child.gameObject.activeSelf || !(child is RectTransform rect)) continue;
-                rect.GetWorldCorners(corners);
-                top = Mathf.Max(top, view.InverseTransformPoint(corners[1]).y);
-                bottom = Mathf.Min(bottom, view.InverseTransformPoint(corners[0]).y);
-            }
-            if (top < bottom) return; // nothing to move
-            float move = Mathf.Clamp(-data.scrollDelta.y * m_ScrollSensitivity, r.yMax - top, Mathf.Max(r.yMax - top, r.yMin - bottom));
-            m_Content.anchoredPosition += new Vector2(0f, move);
+            m_Content.GetWorldCorners(corners);
+            float top = view.InverseTransformPoint(corners[1]).y + move, bottom = view.InverseTransformPoint(corners[0]).y + move;
+            float shortBy = Mathf.Max(0f, r.height - (top - bottom));
+            top += shortBy * (1f - m_Content.pivot.y);
+            bottom -= shortBy * m_Content.pivot.y;
+            move += Mathf.Max(0f, r.yMax - top) + Mathf.Min(0f, r.yMin - bottom);
+            if (move != 0f) m_Content.anchoredPosition += new Vector2(0f, move);
         }
     }
 
