@@ -114,8 +114,9 @@ public class UIPlayerInventory : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits for the player manager and loading to finish and for the end of frame, then rebuilds
-    /// icons for the selected character; it stops early if the main UI panel is closed.
+    /// Waits for the player manager and loading to finish and for the end of frame, then caches the
+    /// slots and rebuilds icons for the selected character; it stops before the icons if the main UI
+    /// panel is closed.
     /// </summary>
     private IEnumerator WaitForPlayerManagerInstance(bool isForceRefreshInventory)
     {
@@ -136,11 +137,6 @@ public class UIPlayerInventory : MonoBehaviour
             yield return null;
         }
         yield return new WaitForEndOfFrame();
-
-        if (!UIMainWindow.instance.IsMainUIPanelEnabled)
-        {
-            yield break;
-        }
 
       //Get all of the Slot used for the inventory - version 3
 
@@ -167,6 +163,11 @@ public class UIPlayerInventory : MonoBehaviour
           }
         }
       }
+
+        if (!UIMainWindow.instance.IsMainUIPanelEnabled)
+        {
+            yield break;
+        }
 
       // Destroying every icon first means each present item is re-created below.
       if (debugInvShouldDestroyIcon || isForceRefreshInventory)

@@ -256,6 +256,26 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // Before the inventory was ever opened: a camp kit spawned by a button, clicked up from the floor into the left
+        // hand and used there.
+        [Fact]
+        public void ACampKitClickedUpIntoAHandRightAfterANewGameIsUsedUpThere()
+        {
+            var button = new Vector3(3.5f, 0.5f, 4);
+            GameHost.BuildSpawnItems(button, new Vector3(4.5f, 0, 3), new ResourcesEnum.LootableItems { RefinedType = ResourcesEnum.RefinedType.FireCamp });
+            GameHost.Wait(0.5f);
+            GameHost.ClickAt(button);
+            ClickOn(WorldItem("FireCamp"));
+            ClickHand(false, Button.Left);
+            Assert.Equal("FireCamp", Portrait.LeftHandItem.resourcesItem.itemName);
+
+            ClickHand(false, Button.Right);
+            Assert.NotNull(UnityEngine.Object.FindAnyObjectByType<FireCamp>());
+            Assert.Empty(Inventory());
+            Assert.Null(Portrait.LeftHandItem);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void TheShovelDigsAHoleInTheSpotAheadThatIsRecordedAndDrawnOnTheWorldMap()
         {
