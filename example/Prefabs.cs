@@ -164,6 +164,8 @@ public static partial class GameHost
         parts.creatureTriggerGameplay = prefab.AddComponent<CreatureTriggerGameplay>();
         parts.creatureSecondaryEffects = prefab.AddComponent<CreatureSecondaryEffects>();
         parts.creatureSecondaryEffects.parentCreature = prefab;
+        // [CreatureSecondaryEffects.FreezeCreature, Freeze: the ice on the creature as it freezes and thaws]
+        Set(parts.creatureSecondaryEffects, "frozenImpact", PlayerLoop.CreatePrefab("FrozenImpact"));
         parts.creatureBloodEffect = prefab.AddComponent<CreatureBloodEffect>();
         Set(parts.creatureBloodEffect, "CreatureSecondaryEffects", parts.creatureSecondaryEffects);
         parts.creatureAnimController = prefab.AddComponent<CreatureAnimController>();

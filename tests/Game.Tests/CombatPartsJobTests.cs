@@ -7,8 +7,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The parts of combat that the game's prefabs and levels hold, in PrisonCells reached by a new game: the party's
-    /// poison and freeze, bombs and magic arrows, spells meeting walls, ranged and kamikaze creatures, a creature the
-    /// party falls onto, an arena's rounds and the boss's spin.
+    /// poison and freeze, bombs and magic arrows, spells meeting walls, ranged and kamikaze creatures, a frozen creature, a
+    /// creature the party falls onto, an arena's rounds and the boss's spin.
     /// </summary>
     public class CombatPartsJobTests : IDisposable
     {
@@ -74,6 +74,30 @@ namespace Game.Tests
             WorldJobTests.Step(KeyCode.W);
             Assert.False(maelis.attributes.isFrozen || frozen.activeSelf);
             Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // An ice bolt cast from the debug panel's spell list at a spider beside the party wounds and freezes it (its clip
+        // stopped); after the spell's duration it thaws and bites the party again.
+        [Fact]
+        public void AnIceBoltFreezesASpiderThatThawsAfterTheSpellsDurationAndBitesAgain()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame(null);
+            UnityEngine.Random.InitState(1);
+            CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
+            CreatureSecondaryEffects effects = spider.GetComponent<CreatureSecondaryEffects>();
+            float fullHP = spider.MyCreature.hp;
+            DebugMethods debug = TestHost.Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.showAllSpells));
+
+            Assert.True(GameHost.Click(debug.GetComponentsInChildren<UnityEngine.UI.Button>().Last(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "IceBolt")));
+
+            Assert.True(GameHost.RunUntil(() => effects.Animator.speed == 0, 60));
+            Assert.True(effects.IsCreatureFrozen && spider.MyCreature.hp < fullHP);
+            Assert.True(GameHost.RunUntil(() => !effects.IsCreatureFrozen, 600));
+            Assert.Equal(1, effects.Animator.speed);
+            int health = maelis.attributes.currentHealth;
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.currentHealth < health, 6000));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
