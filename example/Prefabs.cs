@@ -164,8 +164,10 @@ public static partial class GameHost
         parts.creatureTriggerGameplay = prefab.AddComponent<CreatureTriggerGameplay>();
         parts.creatureSecondaryEffects = prefab.AddComponent<CreatureSecondaryEffects>();
         parts.creatureSecondaryEffects.parentCreature = prefab;
-        // [CreatureSecondaryEffects.FreezeCreature, Freeze: the ice on the creature as it freezes and thaws]
+        // [CreatureSecondaryEffects.FreezeCreature, Freeze: the ice on the creature as it freezes and thaws;
+        // CreatureExplodesInShards: the shards it bursts into when killed while frozen]
         Set(parts.creatureSecondaryEffects, "frozenImpact", PlayerLoop.CreatePrefab("FrozenImpact"));
+        Set(parts.creatureSecondaryEffects, "frozenExplosion", PlayerLoop.CreatePrefab("FrozenExplosion"));
         parts.creatureBloodEffect = prefab.AddComponent<CreatureBloodEffect>();
         Set(parts.creatureBloodEffect, "CreatureSecondaryEffects", parts.creatureSecondaryEffects);
         parts.creatureAnimController = prefab.AddComponent<CreatureAnimController>();

@@ -472,10 +472,10 @@ public class CreatureHP : CreatureBase
 
         if (CreatureSecondaryEffects != null)
         {
-            CreatureSecondaryEffects.StopAllRunningCoroutines();
             // The frozen state is read before the running effects are stopped, and it decides
             // between shattering and the normal death.
             CreatureExplodeInIceShards = CreatureSecondaryEffects.IsCreatureFrozen;
+            CreatureSecondaryEffects.StopAllRunningCoroutines();
         }
 
         StartCoroutine(StartDeathSequence());

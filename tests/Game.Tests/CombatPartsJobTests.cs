@@ -101,6 +101,33 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A spider worn down by sword swings, then frozen by the debug panel's ice bolt and killed by a swing while still
+        // frozen, bursts into ice shards (its frozen explosion) and is gone, instead of the normal death.
+        [Fact]
+        public void ASpiderKilledWhileFrozenShattersIntoIceShards()
+        {
+            TestHost.NewGame("Sword");
+            UnityEngine.Random.InitState(1);
+            CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
+            CreatureSecondaryEffects effects = spider.GetComponent<CreatureSecondaryEffects>();
+            for (int i = 0; i < 20 && spider.MyCreature.hp > 25; i++) CombatJobTests.Swing();
+            DebugMethods debug = TestHost.Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.showAllSpells));
+            Assert.True(GameHost.Click(debug.GetComponentsInChildren<UnityEngine.UI.Button>().Last(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "IceBolt")));
+            Assert.True(GameHost.RunUntil(() => effects.Animator.speed == 0, 60));
+
+            for (int i = 0; i < 3 && !spider.IsDead; i++)
+            {
+                Assert.True(effects.IsCreatureFrozen);
+                CombatJobTests.Swing();
+            }
+
+            Assert.True(spider.IsDead);
+            Assert.True(GameHost.RunUntil(() => GameObject.Find("FrozenExplosion(Clone)") != null, 60));
+            Assert.True(spider == null);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // Just after a frost skeleton's ice bolt hits, while its vignette shows over the view, a click at the view's centre
         // with a sword on the cursor throws the sword.
         [Fact]
