@@ -1321,8 +1321,9 @@ public static partial class GameHost
             var button = Ui(field.Name, (open ? canvas : panel).transform);
             button.AddComponent<Image>();
             if (open) Place(button, 880, -480); // in the bottom right corner
-            Ui("Label", button.transform).AddComponent<TextMeshProUGUI>().rectTransform.sizeDelta = new Vector2(100, 30); // over its button only
-            button.GetComponentInChildren<TextMeshProUGUI>(true).text = field.Name; // what it runs, by the field it is wired through
+            var caption = Ui("Label", button.transform).AddComponent<TextMeshProUGUI>();
+            caption.rectTransform.sizeDelta = new Vector2(100, 30); // over its button only
+            caption.text = field.Name; // what it runs, by the field it is wired through
             field.SetValue(debug, button.AddComponent<Button>());
         }
         debug.spritePanel = Ui("SpritePanel", panel.transform);
