@@ -1099,10 +1099,9 @@ public static partial class GameHost
     // A box of the level (a wall, a floor slab, a trigger volume, Volume) at the position, of the size.
     static GameObject LevelVolume(string name, Vector3 position, Vector3 size, LevelManager.AllLevels level, bool isTrigger = false)
     {
-        var box = Add<BoxCollider>(name, LevelRoot(level));
+        var box = isTrigger ? TriggerBox(name, LevelRoot(level), size) : Add<BoxCollider>(name, LevelRoot(level));
         box.transform.position = position;
-        box.size = size;
-        if (isTrigger) Volume(box, size);
+        if (!isTrigger) box.size = size; // a trigger's box is its volume's
         return box.gameObject;
     }
 

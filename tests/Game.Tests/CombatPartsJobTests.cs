@@ -77,6 +77,14 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The spell's entry of the debug panel's spell list, found by its label, pressed.
+        static void CastFromTheDebugPanel(string spell)
+        {
+            DebugMethods debug = TestHost.Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.showAllSpells));
+            Assert.True(GameHost.Click(debug.GetComponentsInChildren<UnityEngine.UI.Button>().Last(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == spell)));
+        }
+
         // An ice bolt cast from the debug panel's spell list at a spider beside the party wounds and freezes it (its clip
         // stopped); after the spell's duration it thaws and bites the party again.
         [Fact]
@@ -87,10 +95,7 @@ namespace Game.Tests
             CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
             CreatureSecondaryEffects effects = spider.GetComponent<CreatureSecondaryEffects>();
             float fullHP = spider.MyCreature.hp;
-            DebugMethods debug = TestHost.Find<DebugMethods>();
-            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.showAllSpells));
-
-            Assert.True(GameHost.Click(debug.GetComponentsInChildren<UnityEngine.UI.Button>().Last(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "IceBolt")));
+            CastFromTheDebugPanel("IceBolt");
 
             Assert.True(GameHost.RunUntil(() => effects.Animator.speed == 0, 60));
             Assert.True(effects.IsCreatureFrozen && spider.MyCreature.hp < fullHP);
@@ -111,9 +116,7 @@ namespace Game.Tests
             CreatureHP spider = CombatJobTests.Spider(NextToTheParty);
             CreatureSecondaryEffects effects = spider.GetComponent<CreatureSecondaryEffects>();
             for (int i = 0; i < 20 && spider.MyCreature.hp > 25; i++) CombatJobTests.Swing();
-            DebugMethods debug = TestHost.Find<DebugMethods>();
-            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.showAllSpells));
-            Assert.True(GameHost.Click(debug.GetComponentsInChildren<UnityEngine.UI.Button>().Last(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "IceBolt")));
+            CastFromTheDebugPanel("IceBolt");
             Assert.True(GameHost.RunUntil(() => effects.Animator.speed == 0, 60));
 
             for (int i = 0; i < 3 && !spider.IsDead; i++)
