@@ -500,11 +500,12 @@ public static partial class GameHost
         Set(movement, "navigationLayerMask", (LayerMask)(1 << NavigationLayer));
         Set(movement, "doorLayerMask", (LayerMask)(1 << DoorLayer));
         // [WaterDetection.OnTriggerEnter/Exit: only this collider counts as the party in the water;
-        // WaterAudio: the listener's underwater filter], a trigger on the Ignore Raycast layer, which clicks pass
+        // WaterAudio: the listener's underwater filter], a trigger on the Water layer, 0.5 to 1.5 under the party's feet
         var waterTrigger = Add<BoxCollider>("WaterTrigger", player.transform);
         waterTrigger.tag = Tag(TagsList.TagsLists.PlayerWaterTrigger);
         waterTrigger.isTrigger = true;
-        waterTrigger.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        waterTrigger.gameObject.layer = WaterLayer;
+        waterTrigger.center = Vector3.down;
         // [WaterAudio.PlayerBreathing, PlayerMovement: a wall hit under water] the party's bubbles
         var waterVfx = Add<WaterVfx>("WaterVfx", player.transform);
         Set(waterVfx, "waterBubbleVfx", Add<ParticleSystem>("Bubbles", waterVfx.transform).gameObject);

@@ -1087,8 +1087,9 @@ public static partial class GameHost
     /// Throw.layerMask), navigation objects [PlayerMovement.groundLayerMask, navigationLayerMask] and the level-wide
     /// volumes (its SceneContainer box and area), which thrown items on the default layer don't meet (LoadBaseLevel); a
     /// click or a ray from within the level starts inside them, so passes through them. The other volumes: Volume. The
-    /// doors' gates [PlayerMovement.doorLayerMask: PuzzleDoor].</summary>
-    public const int GroundLayer = 8, NavigationLayer = 11, VolumeLayer = 12, DoorLayer = 13;
+    /// doors' gates [PlayerMovement.doorLayerMask: PuzzleDoor]. Unity's Water layer: the water and the party's water
+    /// trigger, which meet no other layer (LoadBaseLevel) and lie under their floor, where rays meet the floor first.</summary>
+    public const int GroundLayer = 8, NavigationLayer = 11, VolumeLayer = 12, DoorLayer = 13, WaterLayer = 4;
 
     /// <summary>The root of a loaded level, where its objects live.</summary>
     public static Transform LevelRoot(LevelManager.AllLevels level)
@@ -1650,10 +1651,12 @@ public static partial class GameHost
 
     /// <summary>A body of water [WaterDetection.OnTriggerEnter/Exit, with the party's water collider:
     /// WaterManager's hazard, the portraits' gauges; its caustics projector; WaterAudio's source and blank
-    /// clips].</summary>
+    /// clips], on the Water layer, its box 0.25 to 0.75 below its floor, where the party's water trigger meets it.</summary>
     public static WaterDetection BuildWater(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         var go = LevelVolume("Water", position, new Vector3(3, 3, 3), level, true);
+        go.layer = WaterLayer;
+        go.GetComponent<BoxCollider>().center = Vector3.down * 0.5f;
         go.SetActive(false);
         var water = go.AddComponent<WaterDetection>();
         Set(water, "projector", new GameObject("Projector"));

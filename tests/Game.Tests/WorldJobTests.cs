@@ -754,6 +754,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APartyThatDroppedARopeIntoTheWaterIsOutOfItOnceItWalksOut()
+        {
+            GameHost.BuildWater(new Vector3(6, 0, 3));
+            TestHost.Carry("Rope");
+            Step(KeyCode.W);
+            Assert.True(WaterManager.Instance.IsPlayerInWater);
+
+            // The rope, dropped by a click on the floor of the party's tile, falls into the water: the water meets only the
+            // party's water trigger.
+            GameHost.TakeOnCursor("Rope");
+            GameHost.PressKey(KeyCode.I);
+            GameHost.ClickAt(new Vector3(7, 0, 3));
+            GameHost.RunUntil(() => false, 30);
+            Step(KeyCode.S);
+            GameHost.Wait(2);
+
+            Assert.False(WaterManager.Instance.IsPlayerInWater);
+            Assert.Equal(0f, Gauge().fillAmount);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void ATorchInAHandBurnsASecondAtATimeAndLightsThePartyFullThenHalf()
         {
             TestHost.Carry("Torch");
