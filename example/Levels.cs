@@ -192,7 +192,8 @@ public static partial class GameHost
 
     // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider [on while the door is shut; PlayerMovement.
     // ReturnPlayerFacingDoor refuses a step whose ray, at rayCastHeigth (1.5) on doorLayerMask, meets it within 3: a box
-    // on the door layer at that height] and its audio source; on its tile, its world map icon [TileVisibilityDoor:
+    // on the door layer at that height; tagged Door, which a push (TagsList.ReturnIfPlayerCanBePushed), a spell, a throw
+    // and a creature's patrol meet as a door] and its audio source; on its tile, its world map icon [TileVisibilityDoor:
     // turned the door's way] and its area [IsPlayerInsideDoorArea: a trigger over the
     // tile, which it lists among those kept from fire camps in its level, TileManager.ForbiddenPositionsForCampFire, which
     // FireCampManager checks; while the party is inside, PlayerPositionManager.IsPlayerInsideDoorArea keeps creatures
@@ -204,6 +205,7 @@ public static partial class GameHost
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
         door.gateCollider.center = Vector3.up * 1.5f;
         door.gateCollider.gameObject.layer = DoorLayer;
+        door.gateCollider.gameObject.tag = Tag(TagsList.TagsLists.Door);
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
         door.gameObject.AddComponent<TileVisibilityDoor>().parentTransform = door.transform;
         var area = TriggerBox("DoorArea", door.transform, new Vector3(3, 3, 3));

@@ -234,6 +234,23 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A shut door on the tile behind the party stops the spin's push as a wall does: the party goes to the free side tile.
+        [Fact]
+        public void TheBossSpinPushesThePartyAsideFromAShutDoorBehindIt()
+        {
+            TestHost.NewGame(null);
+            GameHost.BuildDoor(new Vector3(0, 0, 3));
+            GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, NextToTheParty, 4);
+            Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
+            TestHost.Console("CreatureBossChangeStage 1");
+            GameHost.PressKey(KeyCode.Quote);
+
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 720));
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamStunned, 600));
+            Assert.Equal(new Vector3(3, 0, 6), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- bombs and magic arrows ----
 
         // Thrown at a spider two tiles ahead, from the hand or by a click on the world with the bomb on the cursor, the bomb

@@ -27,6 +27,9 @@ namespace Game.Tests
 
         static readonly Vector3 Ahead = new Vector3(6, 0, 3), TwoAhead = new Vector3(9, 0, 3);
 
+        // A lever ahead on the left, on the screen and within reach of the party.
+        static readonly Vector3 LeverInSight = new Vector3(4.5f, 1, 4);
+
         static bool Walkable(Vector3 tile)
         {
             return TileManager.instance.ReturnIfTileIsAvailable(tile);
@@ -364,7 +367,7 @@ namespace Game.Tests
         [Fact]
         public void ACampKitOrAStepAtAShutDoorIsRefusedUntilItsLeverOpensIt()
         {
-            Lever lever = GameHost.BuildLever(new Vector3(3.5f, 0.5f, 4), GameHost.BuildDoor(Ahead), LevelManager.AllLevels.PrisonCells);
+            Lever lever = GameHost.BuildLever(LeverInSight, GameHost.BuildDoor(Ahead), LevelManager.AllLevels.PrisonCells);
             CraftingJobTests.UseFireCampFromTheHand();
             Assert.Null(UnityEngine.Object.FindAnyObjectByType<FireCamp>());
             Assert.Contains("Something nearby keeps you from placing a fire camp.", TestHost.Messages());
@@ -394,7 +397,7 @@ namespace Game.Tests
         public void TheMapShowsALaddersAndADoorsIconOnceSeen()
         {
             GameHost.BuildNavigation<Ladder>(Ahead, 270, NavigationGameplay.DirectionNav.Up, 3);
-            Lever lever = GameHost.BuildLever(new Vector3(3.5f, 0.5f, 4), GameHost.BuildDoor(TwoAhead), LevelManager.AllLevels.PrisonCells);
+            Lever lever = GameHost.BuildLever(LeverInSight, GameHost.BuildDoor(TwoAhead), LevelManager.AllLevels.PrisonCells);
             GameHost.ClickAt(lever.transform.position);
             GameHost.RunUntil(() => false, 10);
             Assert.Null(MapIcon(3, 1));
