@@ -298,6 +298,11 @@ namespace Game.Tests
             Assert.Equal((Dig.DigType.Dirt, new Vector3(6, 0, 3)), (hole.digType, hole.dugHolePosition));
             Assert.NotNull(spot.GetComponentInChildren<TileVisibilityDigHole>());
             Assert.Equal(TileVisibility.TileType.DugHole, WorldMapManager.Instance.visitedTilesAttributes[new Vector3Int(6, 0, 3)].tileType);
+
+            // Stepped onto, the hole shows on the open map (cell 2 of its row 1).
+            WorldJobTests.Step(KeyCode.W);
+            GameHost.PressKey(KeyCode.Tab);
+            Assert.Equal("DugHole", WorldPartsJobTests.MapIcon(2, 1));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
