@@ -393,10 +393,13 @@ public static partial class GameHost
     }
 
     // [UIMessageManager.SpawnMessage: the save's confirmation, refusals...] the on-screen notices, from
-    // the message prefab its UIMessageContainer pools.
+    // the message prefab its UIMessageContainer pools, on the container's canvas: shown one below the other
+    // from the screen's top left corner, the newest last [SetAsLastSibling]; without a GraphicRaycaster they take no pointer.
     static void BuildMessages()
     {
         var messages = Ui("Messages", null);
+        RootCanvas(messages);
+        messages.AddComponent<VerticalLayoutGroup>();
         var container = messages.AddComponent<UIMessageContainer>();
         container.message = MessagePrefab();
         Set(container, "myAudioSource", messages.AddComponent<AudioSource>());

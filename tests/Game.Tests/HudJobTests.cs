@@ -196,6 +196,22 @@ namespace Game.Tests
             // F9 with no quick save says so each time.
             for (int i = 0; i < 8; i++) GameHost.PressKey(KeyCode.F9);
             Assert.Equal(5, TestHost.Messages().Length);
+            // They lie on the screen inside a canvas, one below the other in the order the container keeps them, at
+            // this resolution and at a smaller one.
+            foreach (int width in new[] { 1920, 1280 })
+            {
+                Screen.SetResolution(width, width * 9 / 16, FullScreenMode.Windowed);
+                PlayerLoop.RunFrame();
+                var corners = new Vector3[4];
+                float above = Screen.height;
+                foreach (UIMessage message in UnityEngine.Object.FindObjectsByType<UIMessage>(FindObjectsSortMode.None).OrderBy(m => m.transform.GetSiblingIndex()))
+                {
+                    Assert.NotNull(message.GetComponentInParent<Canvas>());
+                    ((RectTransform)message.transform).GetWorldCorners(corners);
+                    Assert.True(corners[0].x > -0.5f && corners[0].y > -0.5f && corners[2].x < Screen.width + 0.5f && corners[2].y < above + 0.5f, $"{width}: {corners[0]} {corners[2]}");
+                    above = corners[0].y;
+                }
+            }
             GameHost.Wait(5.2f);
             Assert.Empty(TestHost.Messages());
             Assert.Empty(PlayerLoop.Exceptions);
