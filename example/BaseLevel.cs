@@ -321,6 +321,9 @@ public static partial class GameHost
         var assets = Add<AssetsManager>("AssetsManager");
         assets.myTextAssets.Add(new AssetsManager.TextAssets { category = nameof(Traits), textAsset = Resources.Load<TextAsset>("Traits") });
         assets.myCreaturesAssets.AddRange(Resources.LoadAll<CreaturesSO>("Creatures").Select(c => CreaturePrefab(c.myItem.creatureType.ToString())));
+        // [DebugMethods.InstantiateDummyCreature; RemoveDummyCreature finds it by its name] the debug panel's dummy creature
+        assets.dummyCreature = CreaturePrefab("Spider");
+        assets.dummyCreature.name = "CreatureDummy";
         BuildMeshItems(assets);
         Add<TraitsManager>("TraitsManager");
         Add<ClassesManager>("ClassesManager").myClassesSO.AddRange(Resources.LoadAll<ClassesSO>("Classes"));

@@ -519,6 +519,27 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void TheDummyButtonSpawnsACreatureAheadOfThePartyThatTheConsoleRemovesAndAddsAgain()
+        {
+            Play();
+            DebugMethods debug = TestHost.Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel));
+            GameObject[] Dummies() => GameObject.FindGameObjectsWithTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.Enemy)).Where(x => x.name.Contains("CreatureDummy")).ToArray();
+            Transform party = PlayerMovement.Instance.playerTr;
+            // Its 3 ahead, doubled by ReturnPlayerPosition.
+            Vector3 ahead = party.position + party.forward * 6;
+            Assert.True(GameHost.Click(debug.GetComponentsInChildren<Button>().Single(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "dummyCreatureButton")));
+            GameHost.Wait(1);
+            Assert.Equal(ahead, Dummies().Single().GetComponent<CreatureHP>().transform.position);
+
+            TestHost.Console("CreatureDummyUpdate true false");
+            Assert.Empty(Dummies());
+            TestHost.Console("CreatureDummyUpdate true true");
+            Assert.Equal(ahead, Dummies().Single().transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- developer tools ----
 
         [Fact]
