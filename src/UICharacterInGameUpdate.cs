@@ -742,9 +742,10 @@ public class UICharacterInGameUpdate : MonoBehaviour
                 {
                     return;
                 }
-                // The hand keeps the units left of its stack and empties with the last one.
+                // The hand shows what its slot now holds: the units left of its stack, the empty flask of
+                // the last potion, or nothing.
                 InventoryManager.Item unitsLeft = InventoryManager.Instance.ReturnItemInInventorySection(UICharacterInGame.MyPlayer, inventorySection);
-                if (unitsLeft == null || unitsLeft.resourcesItem.itemName != itemToUse.resourcesItem.itemName)
+                if (unitsLeft == null)
                     ResetHand(inventorySection);
                 else if (inventorySection == InventoryManager.InventorySection.RightHand)
                     UpdateRightHandItem(RightHandItem = unitsLeft);

@@ -225,9 +225,11 @@ public class UICharacterWeaponUpdate : MonoBehaviour
 		}
 		else
 		{
-			// An empty slot clears the portrait hand icon and resets the stats text to the
-			// placeholder.
-			UpdateSprite(correctIndex, false, null);
+			// An empty slot shows the inventory's item for it (the flask of the hand's last potion, which the
+			// window's redraw, skipped while closed, does not draw), else it clears the portrait hand icon;
+			// the stats text follows.
+			Item = InventoryManager.Instance.ReturnItemInInventorySection(PlayerManager.Instance.ReturnCurrentSelectedCharacter(), Slot.inventorySection);
+			UpdateSprite(correctIndex, Item != null, Item != null ? ResourceManager.Instance.GetSprite(Item.resourcesItem.itemName) : null);
 			UpdateWeaponStatsUI(Item);
 		}
 

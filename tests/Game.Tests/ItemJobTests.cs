@@ -236,9 +236,34 @@ namespace Game.Tests
 
             GameHost.PressKey(KeyCode.Alpha2);
             Assert.Equal(Hero.attributes.maxHealth, Hero.attributes.currentHealth);
-            // The last potion's flask takes its slot, and the hand is empty.
+            // The last potion's flask takes its slot, and the hand shows it.
             Assert.Equal(new[] { "PotionEmptyx1@BackPack[0]", "PotionEmptyx1@RightHand[7]" }, Inventory());
-            Assert.Null(Portrait.RightHandItem);
+            Assert.Equal("PotionEmpty", Portrait.RightHandItem?.resourcesItem.itemName);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // Right after a new game, the inventory never opened: the flask of the hand's last potion shows in the hand, and a
+        // torch dropped on it there swaps it onto the cursor, as with the inventory open.
+        [Fact]
+        public void TheFlaskOfTheLastPotionDrunkFromAHandShowsThereAndATorchDroppedOnItSwapsItOut()
+        {
+            GameHost.BuildSpawnItems(new Vector3(3.5f, 0.5f, 4), new Vector3(4.5f, 0, 3), new ResourcesEnum.LootableItems { PotionType = ResourcesEnum.PotionType.MinorPotionHealing });
+            GameHost.BuildSpawnItems(new Vector3(4.5f, 0.5f, 4), new Vector3(4.5f, 0, 3), new ResourcesEnum.LootableItems { OneHandWeaponType = ResourcesEnum.OneHandWeaponType.Torch });
+            GameHost.Wait(0.5f);
+            GameHost.ClickAt(new Vector3(3.5f, 0.5f, 4));
+            ClickOn(WorldItem("MinorPotionHealing"));
+            ClickHand(false, Button.Left);
+
+            ClickHand(false, Button.Right);
+            Assert.Equal(new[] { "PotionEmptyx1@LeftHand[2]" }, Inventory());
+            Assert.Equal("PotionEmpty", Portrait.LeftHandItem?.resourcesItem.itemName);
+
+            GameHost.ClickAt(new Vector3(4.5f, 0.5f, 4));
+            ClickOn(WorldItem("Torch"));
+            ClickHand(false, Button.Left);
+            Assert.Equal(new[] { "Torchx1@LeftHand[2]" }, Inventory());
+            Assert.Equal("Torch", Portrait.LeftHandItem.resourcesItem.itemName);
+            Assert.Equal("PotionEmpty", DragHandler.ItemBeingDragged.name);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
