@@ -233,11 +233,18 @@ namespace Game.Tests
             // The empty flask goes to the backpack while a potion is left in the hand.
             Assert.Equal(new[] { "MinorPotionHealingx1@RightHand[7]", "PotionEmptyx1@BackPack[0]" }, Inventory());
             Assert.Equal(("MinorPotionHealing", 1), (Portrait.RightHandItem.resourcesItem.itemName, Portrait.RightHandItem.resourcesItem.currentStackable));
+            GameHost.PressKey(KeyCode.F5);
 
             GameHost.PressKey(KeyCode.Alpha2);
             Assert.Equal(Hero.attributes.maxHealth, Hero.attributes.currentHealth);
             // The last potion's flask takes its slot, and the hand shows it.
             Assert.Equal(new[] { "PotionEmptyx1@BackPack[0]", "PotionEmptyx1@RightHand[7]" }, Inventory());
+            Assert.Equal("PotionEmpty", Portrait.RightHandItem?.resourcesItem.itemName);
+
+            // The quick save loaded, the hand holds its last potion again, its slot with no icon: its flask shows there too.
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            GameHost.PressKey(KeyCode.Alpha2);
             Assert.Equal("PotionEmpty", Portrait.RightHandItem?.resourcesItem.itemName);
             Assert.Empty(PlayerLoop.Exceptions);
         }
