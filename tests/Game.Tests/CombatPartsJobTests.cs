@@ -207,11 +207,7 @@ namespace Game.Tests
         [Fact]
         public void TheBossSpinInItsLastStagePushesThePartyATileBack()
         {
-            TestHost.NewGame(null);
-            GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, NextToTheParty, 4);
-            Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
-            TestHost.Console("CreatureBossChangeStage 1");
-            GameHost.PressKey(KeyCode.Quote);
+            GameObject boss = BossInItsLastStageBesideTheParty();
 
             Assert.True(GameHost.RunUntil(() => boss.GetComponentInChildren<Animator>().GetBool(nameof(CreatureAnimController.AnimationType.Spin)), 600));
             Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 120));
@@ -238,17 +234,24 @@ namespace Game.Tests
         [Fact]
         public void TheBossSpinPushesThePartyAsideFromAShutDoorBehindIt()
         {
-            TestHost.NewGame(null);
+            BossInItsLastStageBesideTheParty();
             GameHost.BuildDoor(new Vector3(0, 0, 3));
-            GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, NextToTheParty, 4);
-            Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
-            TestHost.Console("CreatureBossChangeStage 1");
-            GameHost.PressKey(KeyCode.Quote);
 
             Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 720));
             Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsTeamStunned, 600));
             Assert.Equal(new Vector3(3, 0, 6), PlayerMovement.Instance.transform.position);
             Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        // After a new game, the console puts the boss beside the party in its last stage, where it spins.
+        static GameObject BossInItsLastStageBesideTheParty()
+        {
+            TestHost.NewGame(null);
+            GameObject boss = GameHost.AddBossArena(LevelManager.AllLevels.PrisonCells, NextToTheParty, 4);
+            Assert.True(GameHost.RunUntil(() => BossFightBehavior.Instance.CreatureAbility.MyCreatureIsAssigned, 600));
+            TestHost.Console("CreatureBossChangeStage 1");
+            GameHost.PressKey(KeyCode.Quote);
+            return boss;
         }
 
         // ---- bombs and magic arrows ----
