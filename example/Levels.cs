@@ -175,6 +175,12 @@ public static partial class GameHost
         trigger.gameObject.AddComponent<AudioSource>();
         trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
         trigger.objectToTrigger = targets;
+        // [EventActivationToggle.UpdateGamePlay: its parents' state] the toggle of each door's sides (PuzzleDoor) follows it
+        foreach (var toggle in targets.OfType<Door>().Select(door => door.GetComponentInChildren<EventActivationToggle>(true)).ToList())
+        {
+            trigger.objectToTrigger = trigger.objectToTrigger.Append(toggle).ToArray();
+            toggle.parentsTrigger = toggle.parentsTrigger.Append(trigger).ToArray();
+        }
         return trigger;
     }
 
@@ -192,12 +198,16 @@ public static partial class GameHost
 
     // [Door.Animate/ActivateDoor] its Open and Close clips, its gate collider [on while the door is shut; PlayerMovement.
     // ReturnPlayerFacingDoor refuses a step whose ray, at rayCastHeigth (1.5) on doorLayerMask, meets it within 3: a box
-    // on the door layer at that height; tagged Door, which a push (TagsList.ReturnIfPlayerCanBePushed), a spell, a throw
-    // and a creature's patrol meet as a door] and its audio source; on its tile, its world map icon [TileVisibilityDoor:
-    // turned the door's way] and its area [IsPlayerInsideDoorArea: a trigger over the
+    // on the door layer at that height; tagged Door, which a push (TagsList.ReturnIfPlayerCanBePushed) and a spell
+    // (TagsList.ReturnSpellsIgnoreCollidersTag) meet as a door] and its audio source; on its tile, its world map icon
+    // [TileVisibilityDoor: turned the door's way] and its area [IsPlayerInsideDoorArea: a trigger over the
     // tile, which it lists among those kept from fire camps in its level, TileManager.ForbiddenPositionsForCampFire, which
     // FireCampManager checks; while the party is inside, PlayerPositionManager.IsPlayerInsideDoorArea keeps creatures
-    // from teleporting or digging to it].
+    // from teleporting or digging to it]; its two sides [DoorOpenAccess: while the door is shut, the party entering one
+    // makes the other's tile unwalkable, which the creatures' paths read (TileManager), and the creatures inside one are
+    // tracked], a volume on the tile before it and one behind it along its facing, each the other's opposite, and the
+    // toggle that opens and closes both as the door opens and closes [EventActivationToggle: its true and false events;
+    // PuzzleTrigger makes it a target and its parent of each trigger of the door].
     static Door PuzzleDoor(string name, Transform level, Vector3? tile = null)
     {
         var door = LevelObject(name, level, tile ?? new Vector3(9, 0, 0), name).AddComponent<Door>();
@@ -210,12 +220,34 @@ public static partial class GameHost
         door.gameObject.AddComponent<TileVisibilityDoor>().parentTransform = door.transform;
         var area = TriggerBox("DoorArea", door.transform, new Vector3(3, 3, 3));
         Get<System.Collections.Generic.List<Transform>>(area.gameObject.AddComponent<IsPlayerInsideDoorArea>(), "forbiddenPositionsInsideDoorArea").Add(door.transform);
+        var sides = new[] { -3, 3 }.Select(z =>
+        {
+            var side = TriggerBox("Side" + z, door.transform, new Vector3(3, 3, 3)).gameObject.AddComponent<DoorOpenAccess>();
+            side.transform.localPosition = Vector3.forward * z;
+            side.myDoor = door;
+            return side;
+        }).ToArray();
+        sides[0].oppositeSide = sides[1].transform;
+        sides[1].oppositeSide = sides[0].transform;
+        var toggle = LevelObject("SidesToggle", door.transform, door.transform.position, name + "SidesToggle").AddComponent<EventActivationToggle>();
+        toggle.objectToTrigger = toggle.parentsTrigger = new Gameplay[0];
+        toggle.eventsToExecuteOnGameplayTrue = new[] { SidesEvent(sides, nameof(DoorOpenAccess.OpenBothSides)) };
+        toggle.eventsToExecuteOnGameplayFalse = new[] { SidesEvent(sides, nameof(DoorOpenAccess.CloseBothSides)) };
+        toggle.gameObject.SetActive(true);
         door.gameObject.SetActive(true);
         return door;
     }
 
+    // An event calling the method on each of a door's sides, as the inspector wires it.
+    static UnityEngine.Events.UnityEvent SidesEvent(DoorOpenAccess[] sides, string method)
+    {
+        var sidesEvent = new UnityEngine.Events.UnityEvent();
+        foreach (var side in sides) PlayerLoop.AddPersistentListener(sidesEvent, side, method);
+        return sidesEvent;
+    }
+
     /// <summary>A door on a tile of the loaded level, as the puzzles' doors are built (PuzzleDoor: its clips, gate, sound,
-    /// its map icon and its area), keyed by its place.</summary>
+    /// its map icon, its area and its sides), keyed by its place.</summary>
     public static Door BuildDoor(Vector3 tile, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
     {
         return PuzzleDoor("Door" + tile, LevelRoot(level), tile);
@@ -795,6 +827,9 @@ public static partial class GameHost
         var step = volume.gameObject.AddComponent<IncrementOnDestroyGeneric>();
         step.questAttributes.Add(new IncrementOnDestroyGeneric.QuestAttributes { questName = quest, shouldUpdateQuestManagerOnActiveQuestOnly = true, shouldCompleteQuestAutomatically = true, questEntry = 1 });
         var door = PuzzleTrigger<QuestTriggerGameplay>("QuestTrigger", level, position, "DoorQuest");
+        // [QuestItemIsUsed.OnEnable: on a load its event fires the trigger before any Start, and a toggle reads the state its
+        // Start registers (EventActivationToggle.UpdateProperties)] the trigger opens the door alone, not its sides' toggle
+        door.objectToTrigger = door.objectToTrigger.Take(1).ToArray();
         door.isTriggerOnce = true;
         door.gameObject.SetActive(true);
         var passage = place.AddComponent<QuestUnlockPassage>();
@@ -936,6 +971,9 @@ public static partial class GameHost
         var root = LevelRoot(level);
         var arena = PuzzleTrigger<CreatureArenas>("Arena", root, new Vector3(9, 0, 0), "DoorArena");
         Set(arena.objectToTrigger[0], "isDoorOpenedByDefault", true);
+        // the door shut while the arena is on: its sides' toggle closes them then, and opens them as the door opens
+        var toggle = arena.objectToTrigger[0].GetComponentInChildren<EventActivationToggle>(true);
+        (toggle.eventsToExecuteOnGameplayTrue, toggle.eventsToExecuteOnGameplayFalse) = (toggle.eventsToExecuteOnGameplayFalse, toggle.eventsToExecuteOnGameplayTrue);
         var spider = CreaturePrefab("Spider");
         spider.GetComponent<CreatureTriggerGameplay>().forceHiddenCreature = true;
         foreach (var position in rounds)

@@ -77,6 +77,25 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A shut door ahead, turned across the row, between the party and a spider two tiles past it: the party on its near
+        // side keeps the spider off its far side, so it neither reaches the door's tile nor bites; once the door's lever is
+        // clicked, the spider comes through.
+        [Fact]
+        public void ASpiderBeyondAShutDoorStaysOffItUntilItsLeverOpensIt()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame(null);
+            Door door = GameHost.BuildDoor(NextToTheParty);
+            door.transform.eulerAngles = new Vector3(0, 90, 0);
+            Lever lever = GameHost.BuildLever(new Vector3(4.5f, 1, 4), door, LevelManager.AllLevels.PrisonCells);
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(12, 0, 3));
+            int health = maelis.attributes.currentHealth;
+
+            Assert.False(GameHost.RunUntil(() => spider.transform.position == NextToTheParty || maelis.attributes.currentHealth < health, 1500));
+            GameHost.ClickAt(lever.transform.position);
+            Assert.True(GameHost.RunUntil(() => spider.transform.position == NextToTheParty, 1500));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // The spell's entry of the debug panel's spell list, found by its label, pressed.
         static void CastFromTheDebugPanel(string spell)
         {

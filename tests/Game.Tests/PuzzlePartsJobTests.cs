@@ -177,7 +177,7 @@ namespace Game.Tests
             GameHost.BuildEventActivations(LeftWall[0]);
             GameHost.Wait(0.5f);
             GameObject revealed = TestHost.Find<EventActivation>().transform.GetChild(0).gameObject;
-            GameObject lit = TestHost.Find<EventActivationToggle>().transform.GetChild(0).gameObject;
+            GameObject lit = TestHost.Find<EventActivationToggle>(t => t.name == "EventActivationToggle").transform.GetChild(0).gameObject;
 
             Click(LeftWall[0]);
             Assert.True(revealed.activeSelf && lit.activeSelf);
