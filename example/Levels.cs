@@ -174,13 +174,10 @@ public static partial class GameHost
         var trigger = LevelObject(name, level, position, name).AddComponent<T>();
         trigger.gameObject.AddComponent<AudioSource>();
         trigger.currentTriggerState = GameplayTrigger.TriggerStateCurrent.Off;
-        trigger.objectToTrigger = targets;
         // [EventActivationToggle.UpdateGamePlay: its parents' state] the toggle of each door's sides (PuzzleDoor) follows it
-        foreach (var toggle in targets.OfType<Door>().Select(door => door.GetComponentInChildren<EventActivationToggle>(true)).ToList())
-        {
-            trigger.objectToTrigger = trigger.objectToTrigger.Append(toggle).ToArray();
-            toggle.parentsTrigger = toggle.parentsTrigger.Append(trigger).ToArray();
-        }
+        var toggles = targets.OfType<Door>().Select(door => door.GetComponentInChildren<EventActivationToggle>(true)).ToArray();
+        trigger.objectToTrigger = targets.Concat(toggles).ToArray();
+        foreach (var toggle in toggles) toggle.parentsTrigger = toggle.parentsTrigger.Append(trigger).ToArray();
         return trigger;
     }
 
