@@ -208,6 +208,8 @@ public static partial class GameHost
     static Door PuzzleDoor(string name, Transform level, Vector3? tile = null)
     {
         var door = LevelObject(name, level, tile ?? new Vector3(9, 0, 0), name).AddComponent<Door>();
+        // off the tiles, it faces along the row, so its sides lie in the cells beside its own, off the tiles too
+        if (tile == null) door.transform.eulerAngles = new Vector3(0, 90, 0);
         door.animationItem = Clips(door.gameObject, "Open", "Close");
         door.gateCollider = Add<BoxCollider>("Gate", door.transform);
         door.gateCollider.center = Vector3.up * 1.5f;

@@ -650,6 +650,9 @@ public static partial class GameHost
         var fire = building.gameObject.AddComponent<BoxCollider>();
         fire.center = Vector3.up;
         fire.size = new Vector3(1.2f, 2, 1.2f);
+        // [TileSetDynamicUpdate: blocks its tile while on, frees it on destroy; BuildingClass.SetDefaultFootPrint turns
+        // on the busy tiles up to its top tier] the camp's busy tile, its own, which no step or creature's path enters
+        Get<GameObject>(building, "MapBusyTileGroup").transform.GetChild(0).gameObject.AddComponent<TileSetDynamicUpdate>();
 
         var rest = Add<FireCampPlayerRest>("Rest", camp.transform);
         Set(fireCamp, "fireCampPlayerRest", rest);

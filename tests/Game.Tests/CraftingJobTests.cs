@@ -485,10 +485,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RemovingAFireCampTakesItAwayAndDropsHalfOfItsMaterials()
+        public void RemovingAFireCampTakesItAwayFreesItsTileAndDropsHalfOfItsMaterials()
         {
             UseFireCampFromTheHand();
             string id = UnityEngine.Object.FindAnyObjectByType<FireCamp>().FireCampId;
+            // The camp stands on the tile ahead: a step onto it is refused.
+            WorldJobTests.Step(KeyCode.W);
+            Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
 
             var camp = CampMenu("Remove");
             GameHost.RunUntil(() => false, 5);
@@ -498,6 +501,8 @@ namespace Game.Tests
             // Half of the camp's recipe (4 wood, 2 rocks) falls on the ground before the party.
             Assert.Equal(new[] { "Rockx1", "Woodx2" }, UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None)
                 .Select(l => $"{l.name}x{l.ResourceItemAssigned.currentStackable}").OrderBy(x => x));
+            WorldJobTests.Step(KeyCode.W);
+            Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 

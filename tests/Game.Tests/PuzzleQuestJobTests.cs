@@ -57,6 +57,25 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.I);
         }
 
+        // A fire camp placed on (9,0,3), the row's tile beside the cell the puzzles' doors stand in, keeps its tile blocked
+        // when the lever opens its door: back at the spawn point after the lever's click, the party steps up to the camp and
+        // no further.
+        [Fact]
+        public void APuzzleDoorOpeningLeavesACampOnTheRowBesideItsCellBlockingItsTile()
+        {
+            Play();
+            WorldJobTests.Step(KeyCode.W);
+            CraftingJobTests.UseFireCampFromTheHand();
+            WorldJobTests.Step(KeyCode.S);
+            ClickObject("Lever");
+            Assert.True(IsOpen("DoorLever"));
+
+            WorldJobTests.Step(KeyCode.W);
+            WorldJobTests.Step(KeyCode.W);
+            Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void PuzzlesOpenTheirDoorsAndAReloadRebuildsTheLevelWithTheSavedState()
         {
