@@ -86,7 +86,7 @@ namespace Game.Tests
             PlayerManager.Player maelis = TestHost.NewGame(null);
             Door door = GameHost.BuildDoor(NextToTheParty);
             door.transform.eulerAngles = new Vector3(0, 90, 0);
-            Lever lever = GameHost.BuildLever(new Vector3(4.5f, 1, 4), door, LevelManager.AllLevels.PrisonCells);
+            Lever lever = GameHost.BuildLever(WorldPartsJobTests.LeverInSight, door, LevelManager.AllLevels.PrisonCells);
             CreatureHP spider = CombatJobTests.Spider(new Vector3(12, 0, 3));
             int health = maelis.attributes.currentHealth;
 
@@ -101,7 +101,7 @@ namespace Game.Tests
         {
             DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.showAllSpells));
-            Assert.True(GameHost.Click(debug.GetComponentsInChildren<UnityEngine.UI.Button>().Last(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == spell)));
+            Assert.True(GameHost.Click(TestHost.DebugEntry(spell)));
         }
 
         // An ice bolt cast from the debug panel's spell list at a spider beside the party wounds and freezes it (its clip

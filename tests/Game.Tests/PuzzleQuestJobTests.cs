@@ -469,7 +469,7 @@ namespace Game.Tests
             DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
             TestHost.Console("Teleport");
-            Assert.True(GameHost.Click(debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "Gate")));
+            Assert.True(GameHost.Click(TestHost.DebugEntry("Gate")));
             Assert.Equal(new Vector3(6, 0, 3), PlayerMovement.Instance.transform.position);
 
             // An enum argument: the level to load, the party at its spawn point, on its floor.
@@ -496,12 +496,10 @@ namespace Game.Tests
             DebugMethods debug = TestHost.Find<DebugMethods>();
             Assert.True(GameHost.Click(debug.openPanel));
             Assert.True(debug.panelsToSwitch[0].activeSelf);
-            // A button and a list's entry found by its label.
-            Button Entry(string text) => debug.GetComponentsInChildren<Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == text);
             Hero.attributes.currentHealth = 1;
             int points = Hero.attributes.availableSkillPoints;
-            Assert.True(GameHost.Click(Entry("maxHealth")));
-            Assert.True(GameHost.Click(Entry("addSkillPoint")));
+            Assert.True(GameHost.Click(TestHost.DebugEntry("maxHealth")));
+            Assert.True(GameHost.Click(TestHost.DebugEntry("addSkillPoint")));
             Assert.Equal(Hero.attributes.maxHealth, Hero.attributes.currentHealth);
             Assert.Equal(points + 1, Hero.attributes.availableSkillPoints);
 
@@ -516,12 +514,12 @@ namespace Game.Tests
             // The lists: the spells' last entry casts its poison cloud ahead of the party, which it hurts; the wheel over the
             // panel brings Spider, far down the creatures, into view, and its entry spawns one.
             var health = Hero.attributes.currentHealth;
-            Assert.True(GameHost.Click(debug.showAllSpells) && GameHost.Click(Entry("PoisonExplosion_AOE")) && GameHost.Click(debug.creaturesButton));
+            Assert.True(GameHost.Click(debug.showAllSpells) && GameHost.Click(TestHost.DebugEntry("PoisonExplosion_AOE")) && GameHost.Click(debug.creaturesButton));
             Assert.True(Hero.attributes.currentHealth < health);
             GameHost.MoveMouseTo((RectTransform)debug.creaturesButton.transform);
             for (int step = 0; step < 30; step++, PlayerLoop.RunFrame()) PlayerLoop.SetMouseScrollDelta(new Vector2(0, -1));
             int creatures = UnityEngine.Object.FindObjectsOfType<CreatureHP>().Length;
-            Assert.True(GameHost.Click(Entry("Spider")));
+            Assert.True(GameHost.Click(TestHost.DebugEntry("Spider")));
             Assert.Equal(creatures + 1, UnityEngine.Object.FindObjectsOfType<CreatureHP>().Length);
             bool cursor = Cursor.visible;
             GameHost.PressKey(KeyCode.Alpha0);

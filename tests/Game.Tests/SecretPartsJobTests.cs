@@ -36,7 +36,7 @@ namespace Game.Tests
 
         static Lever BuildSecretDoor()
         {
-            return GameHost.BuildSecretDoor(new Vector3(4.5f, 1, 4), new[] { new Vector3(9, 0, 3) });
+            return GameHost.BuildSecretDoor(WorldPartsJobTests.LeverInSight, new[] { new Vector3(9, 0, 3) });
         }
 
         [Fact]

@@ -118,6 +118,12 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).OrderBy(x => !x.gameObject.activeInHierarchy).First(x => match == null || match(x));
         }
 
+        /// <summary>The debug panel's button or list entry with the label (the last, where the lists repeat it).</summary>
+        public static UnityEngine.UI.Button DebugEntry(string label)
+        {
+            return Find<DebugMethods>().GetComponentsInChildren<UnityEngine.UI.Button>().Last(b => b.GetComponentInChildren<TextMeshProUGUI>().text == label);
+        }
+
         /// <summary>The texts of the on-screen messages shown.</summary>
         public static string[] Messages()
         {

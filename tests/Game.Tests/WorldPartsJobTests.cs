@@ -28,7 +28,7 @@ namespace Game.Tests
         static readonly Vector3 Ahead = new Vector3(6, 0, 3), TwoAhead = new Vector3(9, 0, 3);
 
         // A lever ahead on the left, on the screen and within reach of the party.
-        static readonly Vector3 LeverInSight = new Vector3(4.5f, 1, 4);
+        internal static readonly Vector3 LeverInSight = new Vector3(4.5f, 1, 4);
 
         static bool Walkable(Vector3 tile)
         {
