@@ -197,14 +197,15 @@ public static partial class GameHost
     // ReturnPlayerFacingDoor refuses a step whose ray, at rayCastHeigth (1.5) on doorLayerMask, meets it within 3: a box
     // on the door layer at that height; tagged Door, which a push (TagsList.ReturnIfPlayerCanBePushed) and a spell
     // (TagsList.ReturnSpellsIgnoreCollidersTag) meet as a door] and its audio source; on its tile, its world map icon
-    // [TileVisibilityDoor: turned the door's way] and its area [IsPlayerInsideDoorArea: a trigger over the
-    // tile, which it lists among those kept from fire camps in its level, TileManager.ForbiddenPositionsForCampFire, which
-    // FireCampManager checks; while the party is inside, PlayerPositionManager.IsPlayerInsideDoorArea keeps creatures
-    // from teleporting or digging to it]; its two sides [DoorOpenAccess: while the door is shut, the party entering one
-    // makes the other's tile unwalkable, which the creatures' paths read (TileManager), and the creatures inside one are
-    // tracked], a volume on the tile before it and one behind it along its facing, each the other's opposite, and the
-    // toggle that opens and closes both as the door opens and closes [EventActivationToggle: its true and false events;
-    // PuzzleTrigger makes it a target and its parent of each trigger of the door].
+    // [TileVisibilityDoor: turned the door's way] and its area [IsPlayerInsideDoorArea: a trigger over the tile, which it
+    // lists with its sides' tiles among those kept from fire camps in its level, TileManager.
+    // ForbiddenPositionsForCampFire, which FireCampManager checks; while the party is inside, PlayerPositionManager.
+    // IsPlayerInsideDoorArea keeps creatures from teleporting or digging to it]; its two sides [DoorOpenAccess: while the
+    // door is shut, the party entering one makes the other's tile unwalkable, which the creatures' paths read
+    // (TileManager), and the creatures inside one are tracked], a volume on the tile before it and one behind it along its
+    // facing, each the other's opposite, and the toggle that opens and closes both as the door opens and closes
+    // [EventActivationToggle: its true and false events; PuzzleTrigger makes it a target and its parent of each trigger of
+    // the door].
     static Door PuzzleDoor(string name, Transform level, Vector3? tile = null)
     {
         var door = LevelObject(name, level, tile ?? new Vector3(9, 0, 0), name).AddComponent<Door>();
@@ -218,7 +219,8 @@ public static partial class GameHost
         Set(door, "AudioSource", door.gameObject.AddComponent<AudioSource>());
         door.gameObject.AddComponent<TileVisibilityDoor>().parentTransform = door.transform;
         var area = TriggerBox("DoorArea", door.transform, new Vector3(3, 3, 3));
-        Get<System.Collections.Generic.List<Transform>>(area.gameObject.AddComponent<IsPlayerInsideDoorArea>(), "forbiddenPositionsInsideDoorArea").Add(door.transform);
+        var keptFromCamps = Get<System.Collections.Generic.List<Transform>>(area.gameObject.AddComponent<IsPlayerInsideDoorArea>(), "forbiddenPositionsInsideDoorArea");
+        keptFromCamps.Add(door.transform);
         var sides = new[] { -3, 3 }.Select(z =>
         {
             var side = TriggerBox("Side" + z, door.transform, new Vector3(3, 3, 3)).gameObject.AddComponent<DoorOpenAccess>();
@@ -226,6 +228,7 @@ public static partial class GameHost
             side.myDoor = door;
             return side;
         }).ToArray();
+        keptFromCamps.AddRange(sides.Select(side => side.transform));
         sides[0].oppositeSide = sides[1].transform;
         sides[1].oppositeSide = sides[0].transform;
         var toggle = LevelObject("SidesToggle", door.transform, door.transform.position, name + "SidesToggle").AddComponent<EventActivationToggle>();

@@ -29,7 +29,7 @@ public class IsPlayerInsideDoorArea : MonoBehaviour
 
         foreach (Transform pos in forbiddenPositionsInsideDoorArea)
         {
-            TileManager.instance.ForbiddenPositionsForCampFire[levelName].Add(pos.position);
+            TileManager.instance.ForbiddenPositionsForCampFire[levelName].Add(Utils.RoundPositionInt(pos.position));
         }
     }
 

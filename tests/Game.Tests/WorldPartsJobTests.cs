@@ -382,6 +382,20 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A camp kit used from the hand facing a door's side: a door two tiles ahead, turned along the row, so its side lies
+        // on the tile ahead; refused there, and the kit stays in the hand.
+        [Fact]
+        public void ACampKitUsedFacingADoorsSideTileIsRefusedAndStaysInTheHand()
+        {
+            GameHost.BuildDoor(TwoAhead).transform.eulerAngles = new Vector3(0, 90, 0);
+            CraftingJobTests.UseFireCampFromTheHand();
+
+            Assert.Null(UnityEngine.Object.FindAnyObjectByType<FireCamp>());
+            Assert.Contains("Something nearby keeps you from placing a fire camp.", TestHost.Messages());
+            Assert.Equal("FireCamp", UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGameUpdate.RightHandItem?.resourcesItem.itemName);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- world map ----
 
         // The icon the open map shows at a cell of the level's gameplay layer (or of another of its layers).
