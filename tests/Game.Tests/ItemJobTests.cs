@@ -32,7 +32,7 @@ namespace Game.Tests
 
         static PlayerManager.Player Hero => PlayerManager.Instance.ReturnCharacterPlayer();
         static Transform Level => GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells);
-        static UICharacterInGameUpdate Portrait => UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGameUpdate;
+        internal static UICharacterInGameUpdate Portrait => UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGameUpdate;
 
         static string[] Inventory() => Hero.inventory.Select(x => $"{x.resourcesItem.itemName}x{x.resourcesItem.currentStackable}@{x.inventorySection}[{x.slotIndex}]").OrderBy(x => x).ToArray();
 

@@ -392,7 +392,7 @@ namespace Game.Tests
 
             Assert.Null(UnityEngine.Object.FindAnyObjectByType<FireCamp>());
             Assert.Contains("Something nearby keeps you from placing a fire camp.", TestHost.Messages());
-            Assert.Equal("FireCamp", UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGameUpdate.RightHandItem?.resourcesItem.itemName);
+            Assert.Equal("FireCamp", ItemJobTests.Portrait.RightHandItem?.resourcesItem.itemName);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
