@@ -106,19 +106,16 @@ public class AStar3D : MonoBehaviour
             //Create a node with an added G cost
             AStarNode neighborNode = CreateAStarNode(node.G + blockSize, neighborXInt, neighborYInt, neighborZInt, true, node.ID);
             
-            // This is not a full sort. A node goes to the front only when its F is lower than the
-            // current head; otherwise it is appended. The head is the lowest F seen at insert
-            // time, but the rest of the list is unordered.
+            // The node is inserted after every node with an F lower than or equal to its own, so
+            // the list stays ordered by F and the head is always the lowest F.
             if (openedSet.Count > 0)
             {
-                if (openedSet[0].F <= neighborNode.F)
+                int insertIndex = 0;
+                while (insertIndex < openedSet.Count && openedSet[insertIndex].F <= neighborNode.F)
                 {
-                    openedSet.Add(neighborNode);
+                    insertIndex++;
                 }
-                else
-                {
-                    openedSet.Insert(0, neighborNode);
-                }
+                openedSet.Insert(insertIndex, neighborNode);
             }
             else
             {
