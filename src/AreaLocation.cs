@@ -254,6 +254,7 @@ public class AreaLocation : MonoBehaviour
     /// until WaitForLevelReady clears it.
     /// </summary>
     private bool IsPlayerEnterAreaTriggerOnEnable { get; set; }
+    private AreaType previousAreaTypeName;
 
     private void OnEnable()
     {
@@ -300,6 +301,8 @@ public class AreaLocation : MonoBehaviour
           AreaManager.Instance.ReturnIfAreaAlreadyVisited(currentAreaLocationName))
         {
             PlayerManager.AreaSubLocationName = subAreaName;
+            yield return new WaitForEndOfFrame();
+            IsPlayerEnterAreaTriggerOnEnable = false;
             yield break;
         }
             StartCoroutine(WaitForLevelLoaded());
@@ -322,6 +325,7 @@ public class AreaLocation : MonoBehaviour
                 "No streaming volume found! Area Location won't wait for it.", Utils.DebugCode.Informative);
         // The location is written before the level-ready wait, so PlayerManager already holds the
         // new area while the banner waits.
+        previousAreaTypeName = PlayerManager.AreaTypeName;
         UpdatePlayerLocation();
         StartCoroutine(WaitForLevelReady());
         yield return null;
@@ -349,7 +353,7 @@ public class AreaLocation : MonoBehaviour
         }
         // Runs whether or not a banner was shown.
         yield return new WaitForSeconds(delayFartAfterBanner);
-        // Compares the area type stored on PlayerManager with this zone's type.
+        // Compares the area type held before this zone's location was written with this zone's type.
         TriggerFlatulence();
         yield return new WaitForEndOfFrame();
         // Cleared after a frame end, re-enabling normal trigger entries.
@@ -379,7 +383,7 @@ public class AreaLocation : MonoBehaviour
     }
     private void TriggerFlatulence()
     {
-        if (PlayerManager.AreaTypeName != currentAreaTypeName)
+        if (previousAreaTypeName != currentAreaTypeName)
             TraitsManager.instance.TriggerFlatulenceEffect(TraitsManager.FlatulenceEffect.EnvironmentChange);
     }
 }
