@@ -49,7 +49,7 @@ public class AudioFade : MonoBehaviour
 
         audioSource.Play();
         // Volume overshoots the target by up to one frame's step, so it is clamped after the loop.
-        while (audioSource.volume <= defaultMaxVolume)
+        while (audioSource.volume < defaultMaxVolume)
         {
             audioSource.volume += Time.deltaTime * fadeSpeed;
             yield return null;
