@@ -27,6 +27,7 @@ public class AudioFade : MonoBehaviour
 
     public void FadeAudio(bool isFadeOut)
     {
+        StopAllCoroutines();
         if (isFadeOut)
         {
             // A coroutine cannot start on an inactive object, so the source is stopped and

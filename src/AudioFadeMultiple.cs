@@ -87,6 +87,7 @@ public class AudioFadeMultiple : MonoBehaviour
         if (!CanStartAudio())
             return;
 
+        StopAllCoroutines();
         if (isFadeOut)
             StartCoroutine(FadeOutAudio());
         else
@@ -117,11 +118,15 @@ public class AudioFadeMultiple : MonoBehaviour
 
     private IEnumerator FadeOutAudio()
     {
-        // Only the first source is ramped down. The others keep their volume until the loop ends
-        // and every source is stopped and set to 0.
+        // Every source is ramped down together until the first one ends the loop, then every
+        // source is stopped and set to 0.
         while (AudioSources[0].volume >= 0.1f)
         {
-            AudioSources[0].volume -= Time.deltaTime * fadeSpeed;
+            for (int i = 0; i < AudioSources.Length; i++)
+            {
+                if (AudioSources[i] != null)
+                    AudioSources[i].volume -= Time.deltaTime * fadeSpeed;
+            }
             yield return null;
         }
 
