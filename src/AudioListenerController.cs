@@ -23,6 +23,8 @@ public class AudioListenerController : MonoBehaviour
 
     private AudioLowPassFilter AudioLowPassFilter { get; set; }
 
+    private Coroutine cutOffRoutine;
+
     private void Awake()
     {
         if (Instance == null)
@@ -34,7 +36,11 @@ public class AudioListenerController : MonoBehaviour
     public void SetUnderwaterEffect(bool isEnabled)
     {
         if (gameObject.activeSelf)
-            StartCoroutine(SetCutOff(isEnabled));
+        {
+            if (cutOffRoutine != null)
+                StopCoroutine(cutOffRoutine);
+            cutOffRoutine = StartCoroutine(SetCutOff(isEnabled));
+        }
     }
 
     private IEnumerator SetCutOff(bool isEnabled)

@@ -49,6 +49,10 @@ namespace UnityEngine
             foreach (var co in m_Coroutines.ToArray())
                 if (co.RootRoutine == routine) co.Stop();
         }
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null && routine.m_Owner == this) routine.Stop();
+        }
         public void StopCoroutine(string methodName)
         {
             foreach (var co in m_Coroutines.ToArray())
