@@ -17,11 +17,14 @@ public class AudioTransitionEffect : MonoBehaviour
     [Tooltip("Setting the enum value to None will ignore it")]
     private AudioManager.AudioEffectSelection audioEffectOnExit;
 
+    private bool isPlayerInside;
+
     private void OnTriggerEnter(Collider other)
     {
         // The water trigger tag counts only on underwater transitions.
         if (other.CompareTag(TagsList.ReturnPlayerTag()) || isTransitionUnderwater && other.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.PlayerWaterTrigger)))
         {
+            isPlayerInside = true;
             SetEffect(true);
         }
     }
@@ -30,15 +33,20 @@ public class AudioTransitionEffect : MonoBehaviour
     {
         if (other.CompareTag(TagsList.ReturnPlayerTag()) || isTransitionUnderwater && other.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.PlayerWaterTrigger)))
         {
+            isPlayerInside = false;
             SetEffect(false);
         }
     }
 
     private void OnDisable()
     {
-        // Disabling applies the exit effect so the enter effect does not stay after the zone
-        // disappears.
-        SetEffect(false);
+        // Disabling while the player is inside applies the exit effect so the enter effect does
+        // not stay after the zone disappears.
+        if (isPlayerInside)
+        {
+            isPlayerInside = false;
+            SetEffect(false);
+        }
     }
 
     private void SetEffect(bool isOnEnter)
