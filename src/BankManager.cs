@@ -264,8 +264,8 @@ public class BankManager : MonoBehaviour
                 currentAmount += bankItems[i].resourcesItem.currentStackable;
             }
         }
-        // Strictly greater, so holding exactly the amount asked for returns false.
-        return (currentAmount > amount);
+        // Greater or equal, so holding exactly the amount asked for returns true.
+        return (currentAmount >= amount);
     }
 
     /// <summary>
