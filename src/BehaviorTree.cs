@@ -282,15 +282,16 @@ public class BehaviorTree : AStar
             if (roadMapResult == null)
             {
                 // ... Apply a ruse to them that they can only have once...
-                if (CreatureSpecialAbility.CreatureHasAbility(CreatureSpecialAbility.SpecialAbility.Teleport, out int indexTele) ||
+                bool hasTeleport = CreatureSpecialAbility.CreatureHasAbility(CreatureSpecialAbility.SpecialAbility.Teleport, out int indexTele);
+                if (hasTeleport ||
                     CreatureSpecialAbility.CreatureHasAbility(CreatureSpecialAbility.SpecialAbility.Dig, out int indexDig))
                 {
 
                     if (!creaturePatrol.ReturnIfPatrolPointsInReach())
                     {
-                        // A non-positive teleport index selects Dig. This ruse is used only when
+                        // A creature without the teleport ability digs. This ruse is used only when
                         // no patrol point is reachable.
-                        CreatureSpecialAbility.Ability ultimateRuse = indexTele <= 0
+                        CreatureSpecialAbility.Ability ultimateRuse = !hasTeleport
                             ? new CreatureSpecialAbility.Ability { specialAbility = CreatureSpecialAbility.SpecialAbility.Dig }
                             : new CreatureSpecialAbility.Ability { specialAbility = CreatureSpecialAbility.SpecialAbility.Teleport };
 
@@ -341,6 +342,11 @@ public class BehaviorTree : AStar
                 {
                     StartCoroutine(CreatureCanMove(myCurrentAI, roadMapResult));
                 }
+            }
+            else
+            {
+                creaturePatrol.SwitchPatrolPointInList();
+                StartCoroutine(CreatureEndMove());
             }
             yield break;
         }
