@@ -160,8 +160,8 @@ public class Brasero : GameplayTrigger
         TorchWallManager.Instance.AddTorchToManager(_Id, out ResourcesItem myTorchState);
 
         // Braseros lit from the start skip all effects here, since their fire, sound and lightmap
-        // lights were already enabled in GameplayTriggerAfterStart.
-        if (!shouldStartOnLoad)
+        // lights were already enabled in GameplayTriggerAfterStart, unless they can be toggled off.
+        if (!shouldStartOnLoad || canToggleBraseroEffect)
         {
             fireEffect.SetActive(true);
 
