@@ -234,9 +234,9 @@ public class CameraEffects : MonoBehaviour
         }
 
         CurrentDepthOfField.focusDistance.value = isFadeIn ? CurrentFocusDistance : MinFocusDistance;
-        // Units per second. For example, focus distance 10 with fadeDuration 1 gives 10 / 1 * 60 =
-        // 600.
-        float fadingSpeedInterp = CurrentFocusDistance / fadeDuration * 60;
+        // Units per second. For example, focus distance 10 with fadeDuration 1 gives 10 / 1 =
+        // 10.
+        float fadingSpeedInterp = CurrentFocusDistance / fadeDuration;
         // Fade-in lowers focus distance toward MinFocusDistance, and fade-out raises it back
         // toward CurrentFocusDistance.
         float progress = isFadeIn ? -1 : 1;
