@@ -59,6 +59,14 @@ private float[] farClipPlanedistances = new float[32];
 	/// exited.
 	/// </summary>
 	private static int cameraTriggerCnt = 0;
+	/// <summary>
+	/// TRUE while the camera is inside this instance's area.
+	/// </summary>
+	private bool isCameraInThisTrigger = false;
+	/// <summary>
+	/// The camera far clip plane before any area overrode it; -1 when not overridden.
+	/// </summary>
+	private static float defaultFarClipPlane = -1f;
 	public static bool IsCameraInTrigger
 	{
 		get => isCameraInTrigger;
@@ -93,7 +101,10 @@ private float[] farClipPlanedistances = new float[32];
 	private void SettingsManager_SettingsApplied()
 	{
 		// Refresh the far clip plane distances.
-		SetClippingPlanes(true);
+		if (isCameraInThisTrigger)
+		{
+			SetClippingPlanes(true);
+		}
 	}
 
 	private void OnDisable()
@@ -133,6 +144,7 @@ private float[] farClipPlanedistances = new float[32];
 			{
 				// We need to refresh the "IsCameraInTrigger" state.
 				IsCameraInTrigger = true;
+				isCameraInThisTrigger = true;
 			}
 
 			MyCamera = Camera.main.GetComponent<Camera>();
@@ -142,6 +154,10 @@ private float[] farClipPlanedistances = new float[32];
 			if (overrideFarClipPlaneForBackgroundEffect)
 			{
 				// Override the far clip plane to have the transparency effect of the background.
+				if (defaultFarClipPlane == -1)
+				{
+					defaultFarClipPlane = MyCamera.farClipPlane;
+				}
 				MyCamera.farClipPlane = overridenFarClipPlane;
 
 				// Reset to the saved value.
@@ -193,6 +209,7 @@ private float[] farClipPlanedistances = new float[32];
 	{
 		// Deactivate we are confirmed that the camera is out of the trigger (not in any other).
 		IsCameraInTrigger = false;
+		isCameraInThisTrigger = false;
 
 		if (isOnDisable)
 		{
@@ -204,6 +221,13 @@ private float[] farClipPlanedistances = new float[32];
 		if (IsCameraInTrigger)
 		{
 			return;
+		}
+
+		// Restore the far clip plane.
+		if (defaultFarClipPlane != -1 && Camera.main != null)
+		{
+			Camera.main.farClipPlane = defaultFarClipPlane;
+			defaultFarClipPlane = -1f;
 		}
 
 		// Restore default.
