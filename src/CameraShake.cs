@@ -38,7 +38,7 @@ public class CameraShake : MonoBehaviour
 	/// </summary>
 	public void PreShake()
 	{
-		// The world pose is captured at call time; every shake frame offsets from it.
+		// The world pose is captured at call time and again once movement ends; every shake frame offsets from it.
 		this.originalPos = this.transform.position;
 		this.originalRot = this.transform.rotation;
 		// Frame-based: 0.05 minus 0.0075 per frame runs 7 frames (0.05 down to 0.005), then ends
@@ -68,6 +68,8 @@ public class CameraShake : MonoBehaviour
 
 		// Set to moving.
 		PlayerMovement.Instance.IsMoving = true;
+		this.originalPos = this.transform.position;
+		this.originalRot = this.transform.rotation;
 
 		while (shakeIntensity > 0)
 		{
