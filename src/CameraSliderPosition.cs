@@ -92,9 +92,9 @@ public class CameraSliderPosition : MonoBehaviour
         // The current camera position becomes the new base, and the sliders are moved without
         // firing ValueChangeFOVCheck.
         DefaultCameraPosition = Cam.transform.localPosition;
-        sliderZPos.SetValueWithoutNotify(DefaultCameraPosition!.Value.z);
-        sliderYPos.SetValueWithoutNotify(DefaultCameraPosition!.Value.y);
-        valueCameraZ.text = DefaultCameraPosition.Value.z.ToString();
-        valueCameraY.text = DefaultCameraPosition.Value.y.ToString();
+        sliderZPos.SetValueWithoutNotify(0f);
+        sliderYPos.SetValueWithoutNotify(0f);
+        valueCameraZ.text = 0f.ToString();
+        valueCameraY.text = 0f.ToString();
     }
 }
