@@ -110,8 +110,9 @@ private float[] farClipPlanedistances = new float[32];
 	private void OnDisable()
 	{
 		SettingsManager.SettingsApplied -= SettingsManager_SettingsApplied;
-		// Also zeroes the shared counter, which affects every instance.
-		RestoreDefault(true);
+		// Only an area the camera is inside gives back its own part of the shared counter.
+		if (isCameraInThisTrigger)
+			RestoreDefault();
 	}
 
 	/// <summary>
@@ -202,20 +203,14 @@ private float[] farClipPlanedistances = new float[32];
 	/// <param name="other">The collider which gets out of the trigger.</param>
 	public void TriggerExited(Collider other)
 	{
-		RestoreDefault(false);
+		RestoreDefault();
 	}
 
-	private void RestoreDefault(bool isOnDisable)
+	private void RestoreDefault()
 	{
 		// Deactivate we are confirmed that the camera is out of the trigger (not in any other).
 		IsCameraInTrigger = false;
 		isCameraInThisTrigger = false;
-
-		if (isOnDisable)
-		{
-			// Reset also the counter.
-			cameraTriggerCnt = 0;
-		}
 
 		// We are still in another trigger, don't do anything.
 		if (IsCameraInTrigger)

@@ -88,9 +88,16 @@ public class CameraVFXTrigger : MonoBehaviour
     private void OnDisable()
     {
         StopAllCoroutines();
-        // Resetting here drops the trigger count, since this trigger's pending exit will never
-        // run.
-        if (CameraVFX.Instance) CameraVFX.Instance.ResetCameraInTrigger();
+        // Releasing this trigger's own inside flags here drops its part of the trigger count, since
+        // this trigger's pending exit will never run.
+        bool wasInside = IsPlayerInsideCollidersBounds();
+        foreach (var collider1 in myColliders.Keys.ToList())
+            if (myColliders[collider1])
+            {
+                myColliders[collider1] = false;
+                if (CameraVFX.Instance) CameraVFX.Instance.IsCameraInTrigger = false;
+            }
+        if (wasInside && CameraVFX.Instance) ShouldDisableVFX();
     }
 
     private void ShouldDisableVFX()
