@@ -153,6 +153,11 @@ public class CapturePNG : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
+        if (SetScreenShotName == string.Empty)
+        {
+            yield break;
+        }
+
         GeneratedSprite = TakeScreenShot(SetScreenShotName);
         // Clearing the name stops OnPostRender from starting further captures.
         SetScreenShotName = string.Empty;
@@ -180,8 +185,10 @@ public class CapturePNG : MonoBehaviour
         var tex = new Texture2D(textureSize.x, textureSize.y, textureFormat, false);
 
         // ReadPixels reads from the active render texture, so rTex is made active first.
+        var previousActive = RenderTexture.active;
         RenderTexture.active = rTex;
         tex.ReadPixels(new Rect(0, 0, rTex.width, rTex.height), 0, 0);
+        RenderTexture.active = previousActive;
 
         tex.Apply();
 
