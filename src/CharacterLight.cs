@@ -125,10 +125,9 @@ public class CharacterLight : MonoBehaviour
 
         this.characterLight.intensity = lightChangesProperties.currentCharacterLightIntensity;
         this.characterLight.range = lightChangesProperties.currentCharacterLightRange;
-        // The property setter shifts the counter, and the next line overwrites it with the saved
-        // value.
-        this.IsTeamInDarkArea = lightChangesProperties.isTeamInDarkArea;
+        // The saved counter is restored first, and the dark flag is derived from it.
         this.darkAreaCnt = lightChangesProperties.darkAreaCnt;
+        this.isTeamInDarkArea = this.darkAreaCnt > 0;
         this.CurrentDarkAreaGuid = lightChangesProperties.myGuid;
     }
 
