@@ -101,11 +101,13 @@ public class CinematicVideoController : MonoBehaviour
             // = 6 s.
             totalTime = ReturnTotalVoiceOverLength(cinematics.cinematicProperties[i].cinIds) + (delayBeforeVoiceOverStart * cinematics.cinematicProperties[i].cinIds.Length) + delayAfterVoiceOverEnds;
 
-            var clipDurationDifference = videoClipSegments[i + 1] - videoClipSegments[i];
+            var segments = voiceOverType == VoiceOverType.Outro ? videoClipSegmentsOutro : videoClipSegments;
 
-            // The key is the running voice-over time, not video time; a segment of 9.6 s over 6 s
+            var clipDurationDifference = segments[i + 1] - segments[i];
+
+            // The key is the segment's start in video time; a segment of 9.6 s over 6 s
             // of voice over gives rate 1.6. Duplicate keys throw on Add.
-            videoPlayRates.Add(clipSegmentsTotalDuration, clipDurationDifference / totalTime);
+            videoPlayRates.Add(segments[i], clipDurationDifference / totalTime);
 
             clipSegmentsTotalDuration += totalTime;
         }
