@@ -284,8 +284,8 @@ public class Classes
     /// <returns></returns>
     public int ReturnUniqueClassBonus(UniqueClassBonusType classBonusType)
     {
-        // Only ScholarXPBonus is looked up. Every other type reaches the final -1.
-        if (classBonusType == UniqueClassBonusType.ScholarXPBonus)
+        // Only ScholarXPBonus and ThiefChestBonus are looked up. Every other type reaches the final -1.
+        if (classBonusType == UniqueClassBonusType.ScholarXPBonus || classBonusType == UniqueClassBonusType.ThiefChestBonus)
         {
             // Returning -1 on a length mismatch keeps the loop from indexing past the shorter
             // array.
