@@ -68,7 +68,7 @@ public class AssetsManager : MonoBehaviour
         // it.
         if (Instance == null)
             Instance = this;
-        else
+        else if (Instance != this)
             Destroy(gameObject);
     }
 

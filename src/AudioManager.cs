@@ -87,7 +87,7 @@ public class AudioManager : MonoBehaviour
         {
             instance = this;
         }
-        else
+        else if (instance != this)
         {
             Destroy(gameObject);
         }

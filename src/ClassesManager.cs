@@ -23,7 +23,7 @@ public class ClassesManager : MonoBehaviour
         {
             Instance = this;
         }
-        else Destroy(this.gameObject);   
+        else if (Instance != this) Destroy(this.gameObject);   
     }
 
     private void Awake()

@@ -18,7 +18,7 @@ public class CreaturesManager : MonoBehaviour
         {
             instance = this;
         }
-        else
+        else if (instance != this)
         {
             // A second manager destroys its whole GameObject, not only this component.
             Destroy(this.gameObject);

@@ -253,7 +253,7 @@ public class LevelManager : MonoBehaviour
     {
         // This acts as a singleton guard, but the duplicate is destroyed at the end of the frame,
         // and the code below still runs for it in the meantime.
-        if (Instance != null)
+        if (Instance != null && Instance != this)
         {
             Destroy(gameObject);
         }

@@ -23,7 +23,7 @@ public class SkillsManager : MonoBehaviour
         {
             instance = this;
         }
-        else
+        else if (instance != this)
         {
             Destroy(this.gameObject);
         }

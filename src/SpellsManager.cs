@@ -53,7 +53,7 @@ public class SpellsManager : MonoBehaviour
         {
             Instance = this;
         }
-        else
+        else if (Instance != this)
         {
             Destroy(this.gameObject);
         }

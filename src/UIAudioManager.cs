@@ -134,7 +134,7 @@ public class UIAudioManager : MonoBehaviour
         {
             Instance = this;
         }
-        else
+        else if (Instance != this)
         {
             // A second manager destroys its whole GameObject, not just this component.
             Destroy(gameObject);
