@@ -148,20 +148,19 @@ public class CombatManager : MonoBehaviour
             bool isCreatureCriticalMelee;
             if (PlayerFormulas.ReturnIfMeleeAttackHitTarget(myPlayers[i], currentCreature, false, out isCreatureCriticalMelee)) 
             {
+                int hitDmg = dmg;
                 if (isCreatureCriticalMelee){
-                    // A critical hit doubles dmg for this player and for every player after it in
-                    // the loop.
-                    dmg *= 2;
+                    // A critical hit doubles dmg for this player only.
+                    hitDmg *= 2;
                 }
 
-                if (PlayerFormulas.ReturnIfBlockSuccess(myPlayers[i], currentCreature, dmg))
+                if (PlayerFormulas.ReturnIfBlockSuccess(myPlayers[i], currentCreature, hitDmg))
                 {
-                    // A successful block ends the whole attack, so players later in the list take
-                    // no damage.
-                    return;
+                    // A successful block spares only this player; the others are still attacked.
+                    continue;
                 }
 
-                int myFinalDmg = Mathf.RoundToInt(PlayerFormulas.ReturnDamagesWithArmorReduction(myPlayers[i], dmg));
+                int myFinalDmg = Mathf.RoundToInt(PlayerFormulas.ReturnDamagesWithArmorReduction(myPlayers[i], hitDmg));
                 bool isPlayerPoisoned;
                 // The poisoned result is only logged here.
                 PlayerFormulas.PlayerResistsTheEffect(myPlayers[i], spellEffect, SpellsManager.Instance.ReturnResistanceForSpell(spellEffect), currentCreature, out isPlayerPoisoned);
