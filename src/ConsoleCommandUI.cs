@@ -146,13 +146,14 @@ public class ConsoleCommandUI : ConsoleCommands
             // while it is open.
             console.SetActive(!console.activeSelf);
             IsConsoleCommandOpened = console.activeSelf;
-            // Only the references are dropped here, the spawned labels are left in the scene.
-            textWords.Clear();
+            // The spawned labels are destroyed here and rebuilt for the current text when the console opens.
+            ClearText();
             textMesh.gameObject.SetActive(false);
             if (console.activeSelf)
             {
                 //select the input field so that it has the focus
                 inputField.Select();
+                SpawnMethodLabelHelper(words.FindAll(w => w.ToLower().StartsWith(inputField.text.ToLower())));
 
             }
         }
