@@ -44,6 +44,8 @@ public class ConvertingItem : GameplayTrigger
 
 	[SerializeField]
 	private AudioClip flashAudioClip;
+
+	private bool exchangeInProgress;
 	
 	
 	/// <summary>
@@ -63,8 +65,8 @@ public class ConvertingItem : GameplayTrigger
 			listOfLootRandomInstantiate.Add(currentLoot);
 		}
 
-		// Checked on every entry, even for colliders without loot, so the check can pass again
-		// while a completed exchange is still fading.
+		// Checked on every entry, even for colliders without loot; ignored while an exchange is
+		// still consuming its offerings.
 		CompareOfferedItems();
 	}
 	
@@ -82,6 +84,11 @@ public class ConvertingItem : GameplayTrigger
 	/// </summary>
 	private void CompareOfferedItems()
 	{
+		if (exchangeInProgress)
+		{
+			return;
+		}
+
 		foreach (KeyValuePair<string, int> itemToFind in requiredItemsOnAltars)
 		{
 			// Quantities are summed across all stacks with the same name, so a stack of 2 and a
@@ -93,6 +100,7 @@ public class ConvertingItem : GameplayTrigger
 			}
 		}
 
+		exchangeInProgress = true;
 		StartCoroutine(OfferedItemsAreCompleted());
 	}
 
@@ -114,6 +122,7 @@ public class ConvertingItem : GameplayTrigger
 		// never seen.
 		ReturnItemsToExchange();
 		RemoveItemsFromAltar();
+		exchangeInProgress = false;
 		
 		yield return new WaitForSeconds(whiteScreenPause);
 		
