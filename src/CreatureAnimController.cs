@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using static Creatures;
 
@@ -283,9 +284,9 @@ public class CreatureAnimController : MonoBehaviour
         List<string> dictContainKey = new List<string>();
         foreach (KeyValuePair<string, float> info in ClipsInfo)
         {
-            // Matching is by substring, so "Attack" would also match AttackRange;
-            // AttackPhysicalShort also picks up its Sting and Claw variants.
-            if (info.Key.Contains(animationToPlay))
+            // Matching is by exact name or the name followed only by digits, so
+            // AttackPhysicalShort does not pick up its Sting and Claw variants.
+            if (info.Key.StartsWith(animationToPlay, System.StringComparison.Ordinal) && info.Key.Substring(animationToPlay.Length).All(char.IsDigit))
             {
                 dictContainKey.Add(info.Key);
             }
