@@ -180,6 +180,11 @@ public class CreatureArenas : GameplayTrigger
 		UpdateBehaviour();
 	}
 
+	private void OnDestroy()
+	{
+		CreatureHP.CreatureIsDamaged -= new CreatureHP.OnCreatureDamaged(CreatureIsDamaged);
+	}
+
 	/// <summary>
 	/// Based on the SO, we spawn a given number of creatures. We started with x first creatures I decided to activate, but it could be the 1st creature waiting in the liste or various ones.
 	/// We keep the index number going each time we spawn. X seconds pass before spawning the next "first bunch". We can also spawn the second list (to keep XX creatures maxed on screen)
