@@ -90,7 +90,13 @@ public class CreatureAttackRangeEvents : MonoBehaviour
     /// </summary>
     private IEnumerator SetAttackRangeEffect(bool isStartingEffect)
     {
-        string spellName = SetProjectileWeaponEffect(SpellPosition).name;
+        GameObject spellPrefab = SetProjectileWeaponEffect(SpellPosition);
+        if (spellPrefab == null)
+        {
+            yield break;
+        }
+
+        string spellName = spellPrefab.name;
 
         var spellVFXTransform = ReturnMissileTransform().GetComponentsInChildren<Transform>(true).Where(x => x.name == spellName).FirstOrDefault();
         if (spellVFXTransform != null)
