@@ -171,10 +171,11 @@ public class CreatureFormulas : MonoBehaviour
         // The level must be set before HP and XP, because both formulas read myCreature.level.
         myCreature.level = ReturnCreatureLevel(myChosenDifficultyProperties);
 
-        // hp holds the value before new-game-plus. Only maxHP is multiplied by the NG+ HP
-        // modifier, so the two differ whenever that modifier is not 1.
+        // maxHP is the difficulty-scaled HP multiplied by the NG+ HP modifier, and hp starts
+        // equal to maxHP.
         myCreature.hp = Mathf.RoundToInt(ReturnCreatureHP(myChosenCreatureProperties, myCreature) * (1 + myChosenDifficultyProperties.modifierCreatureHP));
         myCreature.maxHP = Mathf.RoundToInt(myCreature.hp * hpNGPlusModifier);
+        myCreature.hp = myCreature.maxHP;
 
         myCreature.baseXP = Mathf.RoundToInt(ReturnCreatureXP(myChosenCreatureProperties, myCreature) * (1 + myChosenDifficultyProperties.modifierCreatureXP));
         myCreature.baseXP = Mathf.RoundToInt(myCreature.baseXP * xpNGPlusModifier);
