@@ -114,11 +114,11 @@ public class CreatureGenerator : Gameplay
         if (creatureGeneratorNightmare != null)
         {
             // When a rules object is assigned it replaces any inspector array; if no rule matches
-            // the current nightmare level the result is null and the later Length accesses throw.
+            // the current nightmare level the inspector array is kept.
             creatureToSpawn = creatureGeneratorNightmare.creatureNightmareRules
                                      .Where(x => x.nightmareLevel == NightmareManager.Instance.myLevelToLoad)
                                      .Select(x => x.nightmareCreatures)
-                                     .FirstOrDefault();
+                                     .FirstOrDefault() ?? creatureToSpawn;
         }
 
         // Zero is read as "never set", so a generator whose saved HP is zero starts again at full
@@ -353,8 +353,8 @@ public class CreatureGenerator : Gameplay
                 }
 
                 // For fixed spawn points the next spawn waits until this creature has moved more
-                // than 2.5 units from spawnPoint or been destroyed, so spawns do not stack. The
-                // check uses spawnPoint even when a spawnPoints entry was chosen.
+                // than 2.5 units from its chosen spawn point or been destroyed, so spawns do not
+                // stack.
                 if (go != null && !isSpawnCloseToPlayer)
                 {
                     bool isTrue = true;
@@ -363,7 +363,7 @@ public class CreatureGenerator : Gameplay
                     while (isTrue)
                     {
                         if (go != null)
-                            isTrue = Utils.ArePositionsAlmostEqual(mycreatureTr.position, spawnPoint.position, 2.5f);
+                            isTrue = Utils.ArePositionsAlmostEqual(mycreatureTr.position, tempSpawnPoint.position, 2.5f);
                         else
                             isTrue = false;
                         yield return null;
