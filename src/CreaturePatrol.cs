@@ -179,6 +179,8 @@ public class CreaturePatrol : MonoBehaviour
     public void UpdatePatrolGroup(Transform newPatrolGroup)
     {
         patrolGroup = newPatrolGroup;
+        patrolList.Clear();
+        patrolListUsed.Clear();
         SaveAndUpdatePatrolGroup();
     }
 
