@@ -313,8 +313,7 @@ public class CreatureSecondaryEffects : CreatureBase
 
     /// <summary>
     /// The root lasts freezeDuration, not a duration passed in. Because there is no already-rooted
-    /// check, a second root replaces RootEffectInstance, and the earlier effect is never destroyed
-    /// by this code.
+    /// check, a second root replaces RootEffectInstance, and the earlier effect is destroyed first.
     /// </summary>
     public IEnumerator RootCreature()
     {
@@ -335,6 +334,11 @@ public class CreatureSecondaryEffects : CreatureBase
             yield return null;
         }
 
+        if (RootEffectInstance != null)
+        {
+            Destroy(RootEffectInstance);
+        }
+
         RootEffectInstance = Instantiate(rootEffect, transform.position, Quaternion.identity);
 
         yield return StartCoroutine(Root());
@@ -342,9 +346,14 @@ public class CreatureSecondaryEffects : CreatureBase
 
     IEnumerator Root()
     {
+        GameObject instance = RootEffectInstance;
+
         yield return new WaitForSeconds(freezeDuration);
 
-        Destroy(RootEffectInstance);
+        if (instance != null)
+        {
+            Destroy(instance);
+        }
     }
 
 }
