@@ -1252,7 +1252,8 @@ public class CreatureSpecialAbility : CreatureBase
             }
             else
             {
-                CreatureMove.SetCreatureNextPosition(TileManager.instance.ReturnClosestTileAroundPoint(AStar, _startingPos, minDistanceForCancelAction));
+                Vector3 fallbackPos = TileManager.instance.ReturnClosestTileAroundPoint(AStar, _startingPos, minDistanceForCancelAction);
+                CreatureMove.SetCreatureNextPosition(fallbackPos == Vector3.zero ? _startingPos : fallbackPos);
             }
         }
         else
@@ -1475,6 +1476,15 @@ public class CreatureSpecialAbility : CreatureBase
                     else
                     {
                         yield return StartCoroutine(PlayAnimation(_startingPos, destPosition, gameObject, CreatureAnimController.AnimationType.ChargeOut, returnsToIdle: true));
+                    }
+
+                    IsCreatureCharging = false;
+                }
+                else if (!validDestPos)
+                {
+                    if (!CreatureAbility.MyCreature.isNotAnimated)
+                    {
+                        yield return StartCoroutine(PlayAnimation(_startingPos, _startingPos, gameObject, CreatureAnimController.AnimationType.ChargeOut, returnsToIdle: true));
                     }
 
                     IsCreatureCharging = false;
