@@ -18,6 +18,8 @@ public class CreatureTriggerSpecialVFX : MonoBehaviour
 
     private List<float> defaultVFXSizes = new List<float>();
 
+    private Coroutine scaleCoroutine;
+
 
     //////////////////////////////////////////////////////////////////////////////////////////////////////
 
@@ -61,7 +63,7 @@ public class CreatureTriggerSpecialVFX : MonoBehaviour
     {
         // The clip length is passed in, but the scaling below ignores it and runs until
         // StopVFXScale is called.
-        StartCoroutine(ScaleVFX(animationEvent.floatParameter, animationEvent.animatorClipInfo.clip.length));
+        scaleCoroutine = StartCoroutine(ScaleVFX(animationEvent.floatParameter, animationEvent.animatorClipInfo.clip.length));
     }
 
     //////////////////////////////////////////////////////////////////////////////////////////////////////
@@ -87,7 +89,12 @@ public class CreatureTriggerSpecialVFX : MonoBehaviour
         // every child system, listed or not, finish its current cycle.
         if (animationEvent.intParameter == 1)
         {
-            StopAllCoroutines();
+            if (scaleCoroutine != null)
+            {
+                StopCoroutine(scaleCoroutine);
+                scaleCoroutine = null;
+            }
+            StopScale = true;
             var particleSystems = GetComponentsInChildren<ParticleSystem>().ToList();
             for (int i=0; i < particleSystems.Count; i++)
             {
