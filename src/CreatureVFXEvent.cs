@@ -127,8 +127,8 @@ public class CreatureVFXEvent : MonoBehaviour
             if (isLooping)
             {
                 // A looping effect must not be timed out, so its disabler is turned off; inactive
-                // children are skipped in this search.
-                DisableByTime disableByTime = closeRangeAttackVFXs[vfxIndex].GetComponentInChildren<DisableByTime>(false);
+                // children are included in this search.
+                DisableByTime disableByTime = closeRangeAttackVFXs[vfxIndex].GetComponentInChildren<DisableByTime>(true);
                 if (disableByTime)
                 {
                     disableByTime.enabled = false;
@@ -172,7 +172,7 @@ public class CreatureVFXEvent : MonoBehaviour
         {
             if (isLooping)
             {
-                DisableByTime disableByTime = closeRangeAttackVFXs[vfxIndex].GetComponentInChildren<DisableByTime>(false);
+                DisableByTime disableByTime = closeRangeAttackVFXs[vfxIndex].GetComponentInChildren<DisableByTime>(true);
                 if (disableByTime)
                 {
                     disableByTime.enabled = false;
