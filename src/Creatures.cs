@@ -470,7 +470,7 @@ public class Creatures
         incDamagePercent = 0.0f;
         if (resistanceToWeaponCategory == item.weaponAttackCategory)
         {
-            incDamagePercent = (1 + resistanceToWeaponPercent);
+            incDamagePercent = (1 + (resistanceToWeaponPercent / 100f));
         }
         // String equality is ordinal, and two null strings compare equal.
         return resistanceToWeaponCategory == item.weaponAttackCategory;
