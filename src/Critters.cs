@@ -276,7 +276,7 @@ public class Critters : MonoBehaviour
         }
         else if (IsPlayerInsideRadius && !hasTakenOff)
         {
-            TriggerEnter(IsPlayerInsideRadius);
+            StartCoroutine(StartRun());
         }
         else if (!hasTakenOff)
         {
