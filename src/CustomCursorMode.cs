@@ -29,7 +29,7 @@ public class CustomCursorMode : MonoBehaviour
     {
         if (Instance == null)
             Instance = this;
-        else
+        else if (Instance != this)
             Destroy(this.gameObject);
 
     }
