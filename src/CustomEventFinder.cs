@@ -88,7 +88,9 @@ public class CustomEventFinder : MonoBehaviour
                 // fields are not.
                 if ((fieldInfo.FieldType == typeof(UnityEvent)) || fieldInfo.FieldType.IsSubclassOf(typeof(UnityEvent)))
                 {
-                    uEvents.Add((UnityEvent)fieldInfo.GetValue(component));
+                    UnityEvent uEvent = (UnityEvent)fieldInfo.GetValue(component);
+                    if (uEvent != null)
+                        uEvents.Add(uEvent);
 
                     if (showFoundEventsInScripts)
                         Debug.Log("UnityEvent component found in script: " + component.GetType().Name);
