@@ -281,8 +281,8 @@ public class CustomMouseEvents : MonoBehaviour
             UIMessageManager.Instance.SpawnMessage(UIMessageManager.GenericMsg.CantInteractDuringCombat);
         }
         
-        // Assumes CombatManager.Instance exists here even though the message check above tests it
-        // for null.
-        return isDisabledDuringCombat && CombatManager.Instance.IsTeamInCombat;
+        // Treated as not in combat when no CombatManager.Instance exists, as in the message check
+        // above.
+        return isDisabledDuringCombat && CombatManager.Instance != null && CombatManager.Instance.IsTeamInCombat;
     }
 }

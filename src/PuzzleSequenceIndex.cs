@@ -122,7 +122,7 @@ public class PuzzleSequenceIndex : MonoBehaviour
             return false;
         
         //If the puzzle is disabled on combat.
-        if (isDisabledDuringCombat && CombatManager.Instance.IsTeamInCombat)
+        if (isDisabledDuringCombat && CombatManager.Instance != null && CombatManager.Instance.IsTeamInCombat)
             return false;
         
         //If the player is over a UI elemnet
