@@ -60,7 +60,7 @@ public static class DeepCloner
             {
                 // Each element is cloned on its own, so two slots pointing at one object become
                 // two separate copies.
-                var arrayElement = DeepCloner.CreateDeepClone(sourceArray.GetValue(i), publicOnly, allowCopyConstructors);
+                var arrayElement = DeepCloner.CreateDeepClone(sourceArray.GetValue(i), propertiesOnly, publicOnly, allowCopyConstructors, nonWritableNullListsCanBeSkipped);
                 (target as System.Array).SetValue(arrayElement, i);
             }
         }
@@ -85,7 +85,7 @@ public static class DeepCloner
             // copy array elements
             foreach (var sourceElement in sourceColl)
             {
-                var targetElement = DeepCloner.CreateDeepClone(sourceElement, publicOnly, allowCopyConstructors);
+                var targetElement = DeepCloner.CreateDeepClone(sourceElement, propertiesOnly, publicOnly, allowCopyConstructors, nonWritableNullListsCanBeSkipped);
                 (target as System.Collections.IList).Add(targetElement);
             }
         }
@@ -125,6 +125,13 @@ public static class DeepCloner
         {
             // target is always a new object of the same type as source
             System.Type objType = source.GetType();
+
+            // Texture2D gets no new instance, so the target shares the source texture.
+            if (objType == typeof(Texture2D))
+            {
+                target = source;
+                return;
+            }
 
             // clone constructor takes precedence
             if (allowCopyConstructors)
@@ -210,15 +217,26 @@ public static class DeepCloner
                             }
                         }
 
-                        // clear target items
-                        targetItems.Clear();
-
-                        // copy items
-                        foreach (object sourceItem in sourceItems)
+                        if (targetItems.IsFixedSize)
                         {
-                            // Items are added as they are, not cloned, so the source and target
-                            // lists share the item objects.
-                            targetItems.Add(sourceItem);
+                            // A fixed-size target such as an array is filled slot by slot.
+                            for (int i = 0; i < sourceItems.Count && i < targetItems.Count; ++i)
+                            {
+                                targetItems[i] = sourceItems[i];
+                            }
+                        }
+                        else
+                        {
+                            // clear target items
+                            targetItems.Clear();
+
+                            // copy items
+                            foreach (object sourceItem in sourceItems)
+                            {
+                                // Items are added as they are, not cloned, so the source and target
+                                // lists share the item objects.
+                                targetItems.Add(sourceItem);
+                            }
                         }
 
                         Debug.Log(string.Format("INFO: non-writable array/list property '{0}' was cloned by copying all items from source (i.e. not by re-assignment)", fieldOrProperty.Name));
@@ -521,7 +539,19 @@ public static class DeepCloner
 
         // A fresh target of the source's runtime type is filled by the core copy. T may be a base
         // type, and the result keeps the runtime type.
-        object target = CreateInstanceOfSameType(source); // for null objects this would target null
+        object target = null;
+        try
+        {
+            target = CreateInstanceOfSameType(source); // for null objects this would target null
+        }
+        catch (System.MissingMethodException)
+        {
+            // Without a parameterless constructor the copy constructor has to build the target.
+            if (!allowCopyConstructors)
+            {
+                throw;
+            }
+        }
 
         DeepCopyTo_Core<object>(source, ref target, propertiesOnly, publicOnly, allowCopyConstructors, nonWritableNullListsCanBeSkipped);
         return (T)target;
@@ -530,7 +560,7 @@ public static class DeepCloner
     public static T CreateDeepClone<T>(T source,
         bool propertiesOnly, bool publicOnly, bool allowCopyConstructors)
     {
-        return CreateDeepClone(source, propertiesOnly, publicOnly, false, true);
+        return CreateDeepClone(source, propertiesOnly, publicOnly, allowCopyConstructors, true);
     }
 
     public static T CreateDeepClone<T>(T source,
