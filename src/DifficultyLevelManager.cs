@@ -159,9 +159,9 @@ public class DifficultyLevelManager : MonoBehaviour
                     // 1.004.
                     hpModifier = 1f + (newGamePlusModifiers.baseHPIncrease + (currentSaveGameStats.currentNewGamePlusValue * newGamePlusModifiers.hpIncreasePerNewGamePlus))/ 100f;
                     xpModifier = 1f + (newGamePlusModifiers.baseXPIncrease + (currentSaveGameStats.currentNewGamePlusValue * newGamePlusModifiers.xpIncreasePerNewGamePlus)) / 100f;
-                    // Unlike HP and XP this has no 1 added, so it is the extra amount alone: with
-                    // defaults and new game plus 2 it is (0.1 + 0.2) / 100 = 0.003.
-                    dmgModifier = (newGamePlusModifiers.baseDmgIncrease + (currentSaveGameStats.currentNewGamePlusValue * newGamePlusModifiers.dmgIncreasePerNewGamePlus)) / 100f;
+                    // Like HP and XP this has 1 added: with
+                    // defaults and new game plus 2 it is 1 + (0.1 + 0.2) / 100 = 1.003.
+                    dmgModifier = 1f + (newGamePlusModifiers.baseDmgIncrease + (currentSaveGameStats.currentNewGamePlusValue * newGamePlusModifiers.dmgIncreasePerNewGamePlus)) / 100f;
                 }
             }
         }
