@@ -25,14 +25,16 @@ public class DisplayTutorial : MonoBehaviour
     [ConditionalHide("isTutorialInMainMenu", true)]
     [SerializeField] private Button button;
     /// <summary>
-    /// Set only after the delay, so a second player entry during the wait starts another coroutine.
+    /// Set only after the delay; a second player entry during the wait is ignored while the delay runs.
     /// </summary>
     private bool IsTriggered { get; set; }
+
+    private bool isDelayRunning;
 
     public void EnteredTrigger(Collider other)
     {
         // Only the player can start the tutorial, and only while it has not been shown yet.
-        if (TagsList.CompareColliderTagWithPlayer(other) && IsTriggered == false)
+        if (TagsList.CompareColliderTagWithPlayer(other) && IsTriggered == false && !isDelayRunning)
             StartCoroutine(DelayBeforeDisplayTutorial());
     }
 
@@ -40,6 +42,11 @@ public class DisplayTutorial : MonoBehaviour
     {
         if(displayTutorialOnEnable)
             StartCoroutine(DelayBeforeDisplayTutorial());
+    }
+
+    private void OnDisable()
+    {
+        isDelayRunning = false;
     }
 
     /// <summary>
@@ -51,7 +58,9 @@ public class DisplayTutorial : MonoBehaviour
         if (TutorialManager.Instance == null)
             yield break;
 
+        isDelayRunning = true;
         yield return new WaitForSeconds(delayDisplay);
+        isDelayRunning = false;
 
         IsTriggered = true;
 
