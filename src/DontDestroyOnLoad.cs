@@ -10,14 +10,20 @@ public class DontDestroyOnLoad : MonoBehaviour
     [Tooltip("Do we disable the item at launch or keep it active.")]
     private bool enableAtLaunch = true;
 
+    private bool launched;
+
 
     /// <summary>
-    /// Runs on every enable, not just once, so re-enabling the object repeats both calls.
+    /// Runs on every enable, not just once; the launch state is applied on the first enable only.
     /// </summary>
     private void OnEnable()
     {
         DontDestroyOnLoad(this.gameObject);
         // With the flag off the object deactivates itself right after being kept alive.
-        this.gameObject.SetActive(enableAtLaunch);
+        if (!launched)
+        {
+            launched = true;
+            this.gameObject.SetActive(enableAtLaunch);
+        }
     }
 }
