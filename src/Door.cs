@@ -111,7 +111,7 @@ public class Door : Gameplay
 
     public override System.Collections.IEnumerator Animate()
     {
-        if (isLocked) yield return null;
+        if (isLocked) yield break;
 
         AnimName = string.Empty;
         bool isGameplayComplete = GamePlayController.Instance.ConfirmTriggerGameplayRequirement(this);
