@@ -10,6 +10,7 @@ public class DoorOpenAccess : MonoBehaviour
     /// Creatures currently inside this trigger, each tracked once.
     /// </summary>
     private List<BehaviorTree> BehaviorTrees { get; set; }
+    private bool isPlayerInTrigger;
 
     private void Awake()
     {
@@ -41,11 +42,17 @@ public class DoorOpenAccess : MonoBehaviour
 
         if (TagsList.CompareColliderTagWithPlayer(other))
         {
+            isPlayerInTrigger = true;
             // Waits for the player to stop moving so the tile update applies to the settled
             // position.
             while (PlayerMovement.Instance.IsMoving)
             {
                 yield return null;
+            }
+
+            if (!isPlayerInTrigger)
+            {
+                yield break;
             }
 
             PlayerPositionManager.Instance.IsPlayerInsideDoorArea = true;
@@ -69,7 +76,7 @@ public class DoorOpenAccess : MonoBehaviour
 
             if (BehaviorTrees.Contains(creatureBehaviorTree))
             {
-                // Toggles the opposite-side restriction for every tracked creature before removing
+                // Clears the opposite-side restriction for every tracked creature before removing
                 // the exiting one.
                 UpdateRestrictedTilesForCreature(true);
                 BehaviorTrees.Remove(creatureBehaviorTree);
@@ -78,6 +85,7 @@ public class DoorOpenAccess : MonoBehaviour
 
         if (TagsList.CompareColliderTagWithPlayer(other))
         {
+            isPlayerInTrigger = false;
             PlayerPositionManager.Instance.IsPlayerInsideDoorArea = false;
 
         }
@@ -92,13 +100,12 @@ public class DoorOpenAccess : MonoBehaviour
 
         for (int i = 0; i < BehaviorTrees.Count; i++)
         {
-            // Toggles: adds the restriction when absent and removes it when present, regardless of
-            // isOpened.
-            if (!BehaviorTrees[i].restrictedFloorTiles.ContainsKey(oppositeSide.position))
+            // Adds the restriction when closing and it is absent; removes it when opening.
+            if (!isOpened && !BehaviorTrees[i].restrictedFloorTiles.ContainsKey(oppositeSide.position))
             {
                 BehaviorTrees[i].restrictedFloorTiles.Add(oppositeSide.position, isOpened);
             }          
-            else
+            else if (isOpened)
             {
                 BehaviorTrees[i].restrictedFloorTiles.Remove(oppositeSide.position);
             }
