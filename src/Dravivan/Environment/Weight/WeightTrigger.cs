@@ -37,6 +37,14 @@ namespace Dravivan.Environment.Weight
             }
         }
 
+        public override void GameplayAfterOnDisable()
+        {
+            base.GameplayAfterOnDisable();
+
+            // Disabling stops a pending activation, so a later enter may start it again.
+            isCoroutineStarted = false;
+        }
+
         public void PlayerEntersTrigger(Collider other)
         {
             if (isTriggerOnEnter == false)
@@ -48,12 +56,15 @@ namespace Dravivan.Environment.Weight
             if (GamePlayController.Instance.ConfirmTriggerGameplayRequirementInstance(this))
                 return;
 
+            if (isCoroutineStarted)
+                return;
+
             // The string overload is used so that StopCoroutine("UpdateGameplay") in
             // CheckIfCheating can cancel this coroutine.
             if (IsWeightValidated())
                 StartCoroutine("UpdateGameplay");
 
-            // Each enter starts another polling loop. Only StopAllCoroutines on exit ends them.
+            // Each enter without a pending activation starts another polling loop. Only StopAllCoroutines on exit ends them.
             StartCoroutine(CheckIfCheating());
         }
 
@@ -61,9 +72,10 @@ namespace Dravivan.Environment.Weight
         {
             // In enter mode, leaving the trigger cancels both the pending activation and the
             // polling loop.
-            if (isTriggerOnEnter == true)
+            if (isTriggerOnEnter == true && other.CompareTag(TagsList.ReturnPlayerTag()))
             {
                 StopAllCoroutines();
+                isCoroutineStarted = false;
                 return;
             }
 
