@@ -110,6 +110,14 @@ namespace Dravivan.Environment
             }
         }
 
+        public override void GameplayAfterOnDisable()
+        {
+            base.GameplayAfterOnDisable();
+
+            UICharacterInGameUpdate.GameplayItemIsUsed -= ValidateItemUsage;
+            IsTargetInsideBounds = false;
+        }
+
         private IEnumerator StartVoices()
         {
             yield return new WaitForSeconds(initialDelayWhispers);
