@@ -33,6 +33,7 @@ public class EnchantingTables : MonoBehaviour
         RuneOfBleedingMulti, RuneOfEagleMulti, RuneOfTravelMulti, RuneOfEnduranceMulti, RuneOfHasteMulti, RuneOfBitingMulti, RuneOfDishonorMulti,
         RuneOfFireMulti, RuneOfPoisonMulti, RuneOfIceMulti, RuneOfLightMulti, RuneOfNatureMulti, RuneOfConjurationMulti, RuneElementsMulti,
         RuneOfIceResistanceMulti, RuneOfFireResistanceMulti, RuneOfPoisonResistanceMulti, RuneOfLightResistanceMulti, RuneOfNatureResistanceMulti, RuneOfConjurationResistanceMulti,
+        RuneOfElementsMulti, RuneOfResistanceElementsMulti,
     }
     /// <summary>
     /// With one rune the suffix is that rune's own name; with several it is the highest-level
