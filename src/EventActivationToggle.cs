@@ -76,7 +76,7 @@ public class EventActivationToggle : GameplayTrigger
 
             ExecuteEvent(true);
         }
-        else if (correctRequirementCount < 1)
+        else if (correctRequirementCount < 1 && properties.isActivated == true)
         {
             properties.isActivated = false;
 
