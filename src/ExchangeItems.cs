@@ -75,6 +75,11 @@ public class ExchangeItems : MonoBehaviour
                         if (item.Value.currentStackable - currentItemsToRemove[i].currentStackable <= 0)
                         {
                             currentItemsToRemove[i].currentStackable -= item.Value.currentStackable;
+                            if (currentItemsToRemove[i].currentStackable <= 0)
+                            {
+                                currentItemsToRemove.Remove(currentItemsToRemove[i]);
+                                shouldBreakFromForListCount = true;
+                            }
                             item.Key.GetComponent<LootGrab>().RemoveLootFromGround();
                             dictOfResourcesItemsOnAltar.Remove(item.Key);
                             // Breaking right after changing the dictionary is required, since
