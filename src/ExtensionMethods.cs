@@ -545,9 +545,8 @@ public static class ExtensionMethods
         byte R = (byte)((HexVal >> 16) & 0xFF);
         byte G = (byte)((HexVal >> 8) & 0xFF);
         byte B = (byte)((HexVal) & 0xFF);
-        // Color takes 0 to 1 floats, yet these are byte values up to 255, so any non-zero channel
-        // goes past 1.
-        return new Color(R, G, B, 255);
+        // Color takes 0 to 1 floats, so the byte values go through Color32, which scales them down.
+        return new Color32(R, G, B, 255);
     }
 
     public static Vector3 ToVector3(this Color color) => new Vector3(color.r, color.g, color.b);
@@ -556,11 +555,10 @@ public static class ExtensionMethods
     {
         string[] values = stringToSplit.Split(splitBy);
 
-        // Split always returns at least one element, so this check never fires; fewer than three
-        // parts make the indexing throw. float.Parse uses the current culture here.
-        if (values.Length < 1) return Vector3.zero;
+        // Fewer than three parts return zero. float.Parse is culture-invariant here.
+        if (values.Length < 3) return Vector3.zero;
 
-        return new Vector3(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]));
+        return new Vector3(float.Parse(values[0], CultureInfo.InvariantCulture.NumberFormat), float.Parse(values[1], CultureInfo.InvariantCulture.NumberFormat), float.Parse(values[2], CultureInfo.InvariantCulture.NumberFormat));
     }
 
     public static Vector3 Abs(this Vector3 myVec) => new Vector3(Mathf.Abs(myVec.x), Mathf.Abs(myVec.y), Mathf.Abs(myVec.z));

@@ -1186,7 +1186,7 @@ public class QuestManager : MonoBehaviour
                     }
                 }
 
-                if (float.TryParse(requestedQuestVariableValue, out float numberFloat))
+                if (float.TryParse(requestedQuestVariableValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float numberFloat))
                 {
                     if (luaValue.asFloat == numberFloat)
                     {
@@ -1234,7 +1234,7 @@ public class QuestManager : MonoBehaviour
             }
             else if (isFloat)
             {
-                DialogueLua.SetVariable(questVariable, float.Parse(questVariableValue));
+                DialogueLua.SetVariable(questVariable, float.Parse(questVariableValue, System.Globalization.CultureInfo.InvariantCulture));
             }
             else if (isInt)
             {
