@@ -42,6 +42,7 @@ public class CameraSliderPosition : MonoBehaviour
     private IEnumerator SceneIsLoaded(Scene scene)
     {
         yield return StartCoroutine(ScenesManager.Instance.ReturnWhenContainerIsNotEmpty());
+        while (PlayerMovement.Instance == null) yield return null;
         // Several scenes can load additively; only the scene the player currently stands in should
         // rebind the sliders.
         if (ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(PlayerMovement.Instance.playerTr.position)

@@ -38,6 +38,7 @@ public class FOVSlider : MonoBehaviour
     private IEnumerator SceneIsLoaded(Scene scene)
     {
         yield return StartCoroutine(ScenesManager.Instance.ReturnWhenContainerIsNotEmpty());
+        while (PlayerMovement.Instance == null) yield return null;
         // Only the scene that contains the player's position binds the slider.
         if (ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(PlayerMovement.Instance.playerTr.position)
                 .ToString() != scene.name) yield break;
