@@ -90,7 +90,7 @@ public class Fade : MonoBehaviour
         {
             if (r.material.HasProperty(propertyColorName))
             {
-                max = Mathf.Max(max, r.material.color.a);
+                max = Mathf.Max(max, r.material.GetColor(propertyColorName).a);
             }
         }
         return max;
@@ -100,7 +100,7 @@ public class Fade : MonoBehaviour
     {
         // The sign of the time carries the direction: FadeOut passes a negative time, making the
         // speed negative and the alpha fall.
-        bool fadingOut = fadingOutTime < 0;
+        bool fadingOut = (1.0f / fadingOutTime) < 0;
 
         float fadingOutSpeed = 1.0f / fadingOutTime;
 
@@ -119,7 +119,7 @@ public class Fade : MonoBehaviour
             {
                 if (rendererObjects[i].material.HasProperty(propertyColorName))
                 {
-                    propertyColor = rendererObjects[i].material.color;
+                    propertyColor = rendererObjects[i].material.GetColor(propertyColorName);
                     propertyColor = new Color(propertyColor.r, propertyColor.g, propertyColor.b, alphaValue);
                     rendererObjects[i].material.SetColor(propertyColorName, propertyColor);
                 }
@@ -148,7 +148,7 @@ public class Fade : MonoBehaviour
                 {
                     if (rendererObjects[i].material.HasProperty(propertyColorName))
                     {
-                        propertyColor = rendererObjects[i].material.color;
+                        propertyColor = rendererObjects[i].material.GetColor(propertyColorName);
                         propertyColor = Color.Lerp(propertyColor, colorBlack, t);
                         rendererObjects[i].material.SetColor(propertyColorName, propertyColor);
                     }
@@ -220,7 +220,7 @@ public class Fade : MonoBehaviour
         {
             if (rendererObjects[i].material.HasProperty(propertyColorName))
             {
-                var color = rendererObjects[i].material.color;
+                var color = rendererObjects[i].material.GetColor(propertyColorName);
                 color = new Color(color.r, color.g, color.b, alphaValue);
                 rendererObjects[i].material.SetColor(propertyColorName, color);
             }
