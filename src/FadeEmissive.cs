@@ -171,10 +171,10 @@ public class FadeEmissive : MonoBehaviour
     /// </summary>
     private IEnumerator StartFadeInEmissive()
     {
-        // Starts from the colours currently on the materials, not from EmissivesColor.
-        List<Color> emissives = ReturnEmissiveColors();
+        // Starts from the saved original colours in EmissivesColor.
+        List<Color> emissives = EmissivesColor;
         float emissiveIntensity = minEmissiveIntensity;
-        // This is the divisor for every mesh: the brightest channel of the first mesh's present
+        // This is the divisor for every mesh: the brightest channel of the first mesh's original
         // colour. It makes the first mesh's brightest channel equal emissiveIntensity. Example:
         // first colour (4,2,0) at intensity 1 gives (1,0.5,0), and a second mesh at (2,2,2) gives
         // (0.5,0.5,0.5).
@@ -186,7 +186,7 @@ public class FadeEmissive : MonoBehaviour
         while ( emissiveIntensity <= maxEmissiveIntensity)
         {
             emissiveIntensity += Time.deltaTime * fadeIntensitySpeed;
-            for (int i = 0; i < emissives.Count; i++)
+            for (int i = 0; i < Mathf.Min(emissives.Count, meshesEmissive.Count); i++)
             {
                 // Clamps so the last frame lands exactly on maxEmissiveIntensity.
                 if (emissiveIntensity > maxEmissiveIntensity)
@@ -217,7 +217,7 @@ public class FadeEmissive : MonoBehaviour
     /// </summary>
     private IEnumerator StartFadeOutEmissive()
     {
-        List<Color> emissives = ReturnEmissiveColors();
+        List<Color> emissives = EmissivesColor;
         // A fade out always starts from maxEmissiveIntensity, whatever the present brightness.
         float emissiveIntensity = maxEmissiveIntensity;
         // Same divisor rule as the fade in: the first mesh's brightest channel ends up equal to
@@ -228,7 +228,7 @@ public class FadeEmissive : MonoBehaviour
         while (emissiveIntensity >= minEmissiveIntensity)
         {
             emissiveIntensity -= Time.deltaTime * fadeIntensitySpeed;
-            for (int i = 0; i < emissives.Count; i++)
+            for (int i = 0; i < Mathf.Min(emissives.Count, meshesEmissive.Count); i++)
             {
                 if (emissiveIntensity < minEmissiveIntensity)
                 {
