@@ -24,7 +24,7 @@ public class FadeLight
         // While paused with the level not ready, the lerp is skipped and the final value is set at
         // once.
         bool isEverythingElsePaused = PauseGame.GameIsPaused && !LevelManager.Instance.IsLevelReady;
-        bool isRaising = (newIntensity >= currentIntensity);
+        bool isRaising = (end >= start);
 
         if (!isEverythingElsePaused)
         {
