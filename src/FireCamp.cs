@@ -107,7 +107,7 @@ public class FireCamp : NPCDropLocation
     {
         // While the team rests, the spawned character takes the spot and animation frame of its
         // resting figure, which is then hidden.
-        if (PlayerMovement.Instance.IsTeamResting)
+        if (PlayerMovement.Instance.IsTeamResting && fireCampPlayerRest.DictOfPlayerRefAtCamp.ContainsKey(currentPlayer._Id))
         {
             Vector3 position = Vector3.zero;
             if (fireCampPlayerRest.DictOfPlayerRefAtCamp.ContainsKey(currentPlayer._Id))
