@@ -111,12 +111,16 @@ public class FlickeringLight : MonoBehaviour
             lightPosY = gameObject.transform.parent.transform.position.y + offsetPosLightFireCamp;
         }
 
-        // Only static lights keep a world anchor. For lights on the player or a creature,
-        // defaultPos stays zero.
+        // Only static lights keep a world anchor. Lights on the player keep their local offset,
+        // and for lights on a creature defaultPos stays zero.
         if (isOnPlayer == false && isLightOnCreature == false)
         {
             lightPos = new Vector3(currentLightTr.position.x, lightPosY, currentLightTr.position.z);
             defaultPos = lightPos;
+        }
+        else if (isOnPlayer && isLightOnCreature == false)
+        {
+            defaultPos = currentLightTr.localPosition;
         }
 
         isAwakeDone = true;
@@ -245,7 +249,10 @@ public class FlickeringLight : MonoBehaviour
             if (Time.time >= currentTime)
             {
                 var PosWithNoise = this.defaultPos + (UnityEngine.Random.insideUnitSphere * ShakeIntensity);
-                currentLightTr.position = PosWithNoise;
+                if (isOnPlayer && isLightOnCreature == false)
+                    currentLightTr.localPosition = PosWithNoise;
+                else
+                    currentLightTr.position = PosWithNoise;
                 // The jitter advances by fixed steps, so it moves at most once per
                 // delayShadowUpdate seconds.
                 currentTime += delayShadowUpdate;
