@@ -78,10 +78,14 @@ public class FloatingBounceEffect : MonoBehaviour
                         {
                             if (floatingItems[i].floatingItems[j].IsGameObjectValid(false))
                             {
-                                // Only valid items get a rest position.
+                                // Only valid items get a real rest position; others keep a placeholder so indices stay paired.
                                 floatingItems[i].defaultPositions.Add(isLocalPosition
                                     ? floatingItems[i].floatingItems[j].transform.localPosition
                                     : floatingItems[i].floatingItems[j].transform.position);
+                            }
+                            else
+                            {
+                                floatingItems[i].defaultPositions.Add(Vector3.zero);
                             }
                         }
                     }
@@ -273,8 +277,11 @@ public class FloatingBounceEffect : MonoBehaviour
                     {
                         for (int j = 0; j < floatingItems[i].floatingItems.Count; j++)
                         {
-                            floatingItems[i].floatingItems[j].transform.localPosition =
-                                floatingItems[i].defaultPositions[j];
+                            if (floatingItems[i].floatingItems[j].IsGameObjectValid(false))
+                            {
+                                floatingItems[i].floatingItems[j].transform.localPosition =
+                                    floatingItems[i].defaultPositions[j];
+                            }
                         }
                     }
                 }
@@ -291,7 +298,10 @@ public class FloatingBounceEffect : MonoBehaviour
                     {
                         for (int j = 0; j < floatingItems[i].floatingItems.Count; j++)
                         {
-                            floatingItems[i].floatingItems[j].transform.position = floatingItems[i].defaultPositions[j];
+                            if (floatingItems[i].floatingItems[j].IsGameObjectValid(false))
+                            {
+                                floatingItems[i].floatingItems[j].transform.position = floatingItems[i].defaultPositions[j];
+                            }
                         }
                     }
                 }
