@@ -92,6 +92,6 @@ internal static class Formatter
 
     internal static string ObjectAsString(object obj)
     {
-        return (obj != null) ? (string)obj : "(NULL)";
+        return (obj != null) ? obj.ToString() : "(NULL)";
     }
 }
