@@ -223,7 +223,8 @@ public class FractureMesh : MonoBehaviour
         }
 
 
-		myParticles.SetActive(false);
+		if (myParticles != null)
+			myParticles.SetActive(false);
 
 
     }
