@@ -19,7 +19,7 @@ public class GamePlayController : MonoBehaviour
 		{
 			Instance = this;
 		}
-		else
+		else if (Instance != this)
 		{
 			Destroy(gameObject);
 		}
