@@ -161,7 +161,7 @@ public class GenerateThumbnails : MonoBehaviour
                             }
                         }
 
-                        if (go.GetComponentsInChildren<Renderer>(true) != null)
+                        if (go.GetComponentsInChildren<Renderer>(true).Length > 0)
                         {
                             SetCameraBounds(go.GetComponentsInChildren<Renderer>(true), offset);
                         }
