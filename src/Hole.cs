@@ -46,9 +46,8 @@ public class Hole : NavigationGameplay
 		}
 		else
 		{
-			// Sets a world position of straight up by offsetVertical, not an offset from this
-			// hole.
-			navigationTile.transform.position = Vector3.up * offsetVertical;
+			// Places the tile under this hole, offsetVertical (negative for a hole) up from it.
+			navigationTile.transform.position = transform.position + Vector3.up * offsetVertical;
 		}
 
 		yield return null;
