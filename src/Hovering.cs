@@ -11,13 +11,17 @@ public class Hovering : MonoBehaviour
     Vector3 posOffset;
     Vector3 tempPos;
 
+    private void Start()
+    {
+        posOffset = transform.position;
+    }
+
     // Update is called once per frame
     private void Update()
     {
-        posOffset = transform.position;
         tempPos = posOffset;
-        // Offset is added to the current position every frame, so the motion accumulates rather
-        // than swinging about a fixed rest point; uses fixedTime, not time.
+        // Offset is added to the rest position captured at start, so the motion swings about a
+        // fixed rest point; uses fixedTime, not time.
         tempPos.y += Mathf.Sin(Time.fixedTime * Mathf.PI * frequencyPos) * amplitudePos;
         transform.position = tempPos;
     }
