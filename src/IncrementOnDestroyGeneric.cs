@@ -281,9 +281,8 @@ public class IncrementOnDestroyGeneric : IncrementOnDestroy
                     StartCoroutine(PlayAlertMsg(questAttributes[i].delayQuestEntryAlertOnUpdate));
                 }
 
-                // Returning here ends the whole loop, so entries after the first one that reaches
-                // this point are not processed.
-                return;
+                // Skipping to the next entry leaves later entries to be processed as well.
+                continue;
             }
 
             bool isQuestCompleted = true;
