@@ -246,7 +246,7 @@ public class InventoryManager : MonoBehaviour
 
             if (TraitsManager.instance.ReturnPlayerTrait(currentPlayer, out int[] existingTraitIntValues, Traits.TraitsClass.Energized) && existingTraitIntValues != null && existingTraitIntValues.Length > 0)
             {
-                healthPotionBonus *= existingTraitIntValues[0] * 100;
+                healthPotionBonus += healthPotionBonus * existingTraitIntValues[0] / 100;
                 Utils.DebugCustomDisplay(true, gameObject,Utils.DebugCode.Informative, "Player has the Trait Energized!, we increase the bonus from the drunk potion by:" + existingTraitIntValues[0]);
             }
 
@@ -561,7 +561,8 @@ public class InventoryManager : MonoBehaviour
 
         if (ReturnIfItemIsArmorEquipmentClass(myClass))
         {
-            inventorySectionEnum = (InventorySection)Enum.Parse(typeof(InventorySection), myCategory);
+            if (!Enum.TryParse(myCategory, out inventorySectionEnum))
+                return null;
         }
         else
         {
@@ -573,7 +574,7 @@ public class InventoryManager : MonoBehaviour
         {
             if (characterEquipmentItemSlots[i].mySection.ToString() == myCategory)
             {
-                return i;
+                return characterEquipmentItemSlots[i].slotIndex;
             }
         }
 
@@ -1118,9 +1119,9 @@ public class InventoryManager : MonoBehaviour
             if (myPlayer.inventory[itemPosOnGround.Value].resourcesItem.currentStackable < 1)
             {
                 itemResult.InventoryCurrentState = InventoryState.IsRemoved;
-                // The removal is passed a null player, so it resolves to the selected character
-                // even when myPlayer was switched to another team member above.
-                RemoveItemFromInventory(itemPosOnGround.Value, null, false, null);
+                // The removal is passed myPlayer, so it targets the owner of the stack even when
+                // myPlayer was switched to another team member above.
+                RemoveItemFromInventory(itemPosOnGround.Value, myPlayer, false, null);
                 
                 return itemResult;
             }
@@ -1429,9 +1430,10 @@ public class InventoryManager : MonoBehaviour
                         int remainder = resources[i].currentStackable + resourcesItem.currentStackable - resources[i].maxStackable;
                         resources[i].currentStackable = resources[i].maxStackable;
 
-                        // UpdateInventory sets the stack count on a fresh copy, so passing the
-                        // whole resource with a smaller count is fine.
-                        UpdateInventory(resourcesItem, remainder, InventorySection.None, player);
+                        // Only the remainder is passed on, as a fresh copy holding that count.
+                        ResourcesItem remainderItem = ResourceManager.Instance.ReturnResourcesItemNewSerialized(resourcesItem);
+                        remainderItem.currentStackable = remainder;
+                        UpdateInventory(remainderItem, remainder, InventorySection.None, player);
 
                         ProjectileOnGroundHaveBeenCollected?.Invoke(player);
                         return;
@@ -2355,7 +2357,7 @@ public class InventoryManager : MonoBehaviour
                 // whole.
                 if (kvp.Key == DragHandler.ItemBeingDragged.name)
                 {
-                    for (int i = 0; i < kvp.Value.Count; i++)
+                    for (int i = kvp.Value.Count - 1; i >= 0; i--)
                     {
                         if (kvp.Value[i].isEnabled)
                         {
