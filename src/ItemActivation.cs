@@ -204,13 +204,13 @@ public class ItemActivation : Gameplay
     #region VFX Delayer
     /// <summary>
     /// Waits are sequential: three inactive items with a delay of 1 appear at 1 s, 2 s and 3 s.
-    /// Items that are already active add no wait.
+    /// Items that are already in the target state add no wait.
     /// </summary>
     private IEnumerator DelayItemToActivate(bool isGameplayEnabled)
     {
         foreach (GameObject go in itemsToActivate)
         {
-            if (!go.activeSelf)
+            if (go.activeSelf != isGameplayEnabled)
             {
                 yield return new WaitForSeconds(ReturnDelay());
                 go.SetActive(isGameplayEnabled);
