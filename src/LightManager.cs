@@ -49,7 +49,7 @@ public class LightManager : MonoBehaviour
         [ProtoBuf.ProtoMember(34), HideInInspector, SerializeField, ColorUsage(true, true)] public Color32 groundColor;
         /// <summary>
         /// Ambient mode is restored from this string in UpdateRenderSettings; an empty or
-        /// unparsable value falls back to Trilight.
+        /// unparsable value falls back to ambientMode.
         /// </summary>
         [ProtoBuf.ProtoMember(40), HideInInspector, SerializeField] public string ambientModeString;
 
@@ -143,8 +143,8 @@ public class LightManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Requires MyCurrentDirectionalClass to be non-null; ReloadDirectionalLight checks this,
-    /// ChangeColorLighting does not.
+    /// Requires MyCurrentDirectionalClass to be non-null; ReloadDirectionalLight and
+    /// ChangeColorLighting check this.
     /// </summary>
     public void UpdateRenderSettings()
     {
@@ -155,7 +155,7 @@ public class LightManager : MonoBehaviour
 
         AmbientMode newMode;
         // The parsed mode is written back so ambientMode and ambientModeString agree after a load.
-        RenderSettings.ambientMode = System.Enum.TryParse(MyCurrentDirectionalClass.ambientModeString, out newMode) ? newMode : AmbientMode.Trilight;
+        RenderSettings.ambientMode = System.Enum.TryParse(MyCurrentDirectionalClass.ambientModeString, out newMode) ? newMode : MyCurrentDirectionalClass.ambientMode;
         MyCurrentDirectionalClass.ambientMode = RenderSettings.ambientMode;
     }
 
@@ -207,9 +207,13 @@ public class LightManager : MonoBehaviour
 
     public void ChangeColorLighting(LightClass lightClass)
     {
-        // Ambient mode is re-read from the current state before any lerp, so this follows the
-        // stored mode string, not lightClass alone.
-        UpdateRenderSettings();
+        // Render settings are re-applied from the current state when one is stored, then the
+        // ambient mode of lightClass is applied before any lerp.
+        if (MyCurrentDirectionalClass != null)
+        {
+            UpdateRenderSettings();
+        }
+        RenderSettings.ambientMode = lightClass.ambientMode;
 
         if (lightClass.ambientMode == AmbientMode.Trilight)
         {
