@@ -7,20 +7,20 @@ public class LightmapDataManagerSO : ScriptableObject
 {
     public List<LightmapDataSO> lightMapDatasSO = new List<LightmapDataSO>();
     /// <summary>
-    /// Returns the first entry whose first LightMapData lists the level, so order in
+    /// Returns the first entry with any LightMapData that lists the level, so order in
     /// lightMapDatasSO decides ties. Returns null when no asset matches.
     /// </summary>
     public LightmapDataSO.LightMapData GetLightMapData(LevelManager.AllLevels level)
     {
         foreach (var item in lightMapDatasSO)
         {
-            // Only element 0 is tested here; an asset that lists the level only in a later element
-            // is skipped. An asset with an empty lightMapData list throws here.
-            if (item.lightMapData[0] != null && item.lightMapData[0].levels.Contains(level))
+            // Every element is tested; an asset with an empty lightMapData list is skipped.
+            foreach (var entry in item.lightMapData)
             {
-                // The nested lookup searches every element of the matched asset, so it may return
-                // a later element than the one tested.
-                return item.GetLightMapData(level);
+                if (entry != null && entry.levels.Contains(level))
+                {
+                    return entry;
+                }
             }
         }
         return null;
