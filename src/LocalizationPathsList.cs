@@ -54,9 +54,13 @@ public class LocalizationPathsList
 
         if (tempItem.IsRecipe())
         {
-            // A recipe is localized under the path of the item it produces; this line uses
-            // Instance directly, not the fallback above.
-            tempItem = ResourceManager.Instance.ReturnItemInstance(tempItem.ReturnItemNameFromRecipeName());
+            // A recipe is localized under the path of the item it produces; if that item is not
+            // found, the recipe item itself is used.
+            ResourcesItem producedItem = resManager.ReturnItemInstance(tempItem.ReturnItemNameFromRecipeName());
+            if (producedItem != null)
+            {
+                tempItem = producedItem;
+            }
         }
 
         // Item-type paths such as potion, shield, armor or weapon take precedence over every quest
