@@ -36,9 +36,9 @@ public class LootDrop : MonoBehaviour
 		for (int i = 0; i < num; i++)
 		{
 			List<ResourcesItem> list = ResourceManager.Instance.ReturnItemsDataBaseFromClass(typeof(Raw));
-			// Index starts at 1 and the top is exclusive, so list[0] is never chosen. The list
-			// must hold at least 2 entries.
-			int index = Random.Range(1, list.Count);
+			// Index starts at 0 and the top is exclusive, so any entry can be chosen. The list
+			// must hold at least 1 entry.
+			int index = Random.Range(0, list.Count);
 			GameObject gameObject = Object.Instantiate(lootToDrop, base.transform.position, Quaternion.identity);
 			gameObject.GetComponent<LootRandomInstantiate>().ResourceItemAssigned = ResourceManager.Instance.ReturnResourcesItemNewSerialized(list[index]);
 			// The exclusive upper bound gives stacks of 1 to 4 when the max is 5.
