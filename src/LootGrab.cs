@@ -73,6 +73,8 @@ public class LootGrab : MonoBehaviour
             isLootGrabbed = true;
             UIUtils.CreateIconFromLoot(lootRandomInstantiate.ResourceItemAssigned, lootRandomInstantiate.ResourceItemAssigned.currentStackable);
         }
+        else
+            return;
         
         //Check for tutorial
         if(TutorialManager.Instance)
