@@ -104,10 +104,9 @@ public class LootSpawn : MonoBehaviour {
 	}
 
 	private static void UpdateLootSpawnOnTrap (GameObject projectile) {
-			// Casts from the direction vector used as a point, not from the projectile position,
-			// so the ray starts near the world origin. The range is 15 units and only trap-tagged
-			// hits count.
-			RaycastHit hit = System.Array.Find (Physics.RaycastAll (projectile.transform.TransformDirection (Vector3.up), -projectile.transform.TransformDirection (Vector3.up), 15f), (x =>
+			// Casts down from one unit above the projectile position. The range is 15 units and only
+			// trap-tagged hits count.
+			RaycastHit hit = System.Array.Find (Physics.RaycastAll (projectile.transform.position + projectile.transform.TransformDirection (Vector3.up), -projectile.transform.TransformDirection (Vector3.up), 15f), (x =>
 			                                                                                                                                                                       x.collider.CompareTag (TagsList.ReturnSelectedTag(TagsList.TagsLists.Trap))));
 
 			
