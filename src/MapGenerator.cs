@@ -422,8 +422,8 @@ public class MapGenerator : MonoBehaviour
 
         // Yaw is divided into quarter turns and the threshold lifts values just below a whole
         // number, so 269.99 degrees gives 2.99 + 0.1 = 3 (left) instead of 2. Yaw near 360 gives 4
-        // and falls to the default empty name.
-        switch ((int)(Mathf.Abs(PlayerPositionManager.Player.transform.eulerAngles.y / 90f) + threshold))
+        // and wraps back to 0 (up).
+        switch ((int)(Mathf.Abs(PlayerPositionManager.Player.transform.eulerAngles.y / 90f) + threshold) % 4)
         {
             case 0:
                 return "PlayerArrowUp";
