@@ -9,9 +9,8 @@ public class MeshRandomSpawn : MonoBehaviour
 
     private void Start()
     {
-        // Collects every descendant, including this transform itself when its parent differs from
-        // its own parent, so all of them start inactive.
-        Transform[] allGO = GetComponentsInChildren<Transform>(true).Where(x => x.gameObject.transform.parent != this.transform.parent).ToArray();
+        // Collects the direct children only, so all of them start inactive.
+        Transform[] allGO = GetComponentsInChildren<Transform>(true).Where(x => x.gameObject.transform.parent == this.transform).ToArray();
         DisableAll(allGO);
 
         int aliveObj = 0;
@@ -31,9 +30,15 @@ public class MeshRandomSpawn : MonoBehaviour
             // If all are disabled, force one to be active
             if (aliveObj < 1)
             {
-                // The fallback picks from allGO, which also holds deeper descendants and this
-                // object, so the one re-enabled is not always a direct child.
+                // The fallback picks from allGO, which holds only the direct children.
                 allGO[UnityEngine.Random.Range(0, allGO.Length)].gameObject.SetActive(true);
+            }
+        }
+        else
+        {
+            foreach (Transform go in allGO)
+            {
+                go.gameObject.SetActive(true);
             }
         }
     }
