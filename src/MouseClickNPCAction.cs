@@ -135,7 +135,7 @@ public class MouseClickNPCAction : MonoBehaviour
     private void ResumePatrol()
     {
         // Not arrived at destination yet ? resume patrol
-        if (agent.remainingDistance >= agent.stoppingDistance + 0.1f)
+        if (agent != null && agent.remainingDistance >= agent.stoppingDistance + 0.1f)
         {
             agent.isStopped = false;
             StartCoroutine(Utils.TurnNPCTowardTarget(Quaternion.identity, transform, rotatingSpeed, true));
