@@ -220,6 +220,8 @@ public class MovableCartTrack : MonoBehaviour
             // A stopped cart keeps its saved pose with effects off and never restarts on its own.
             if (!properties.isActivated)
             {
+                allCartVfxList = includeAllChildren ? cartVfxList.SelectMany(x => x.GetComponentsInChildren<ParticleSystem>()).ToList() : cartVfxList;
+
                 SetCartEffects(false);
 
                 yield break;
@@ -254,7 +256,7 @@ public class MovableCartTrack : MonoBehaviour
             }
         }
 
-        if (startOnLoad)
+        if (startOnLoad || (properties != null && properties.isActivated))
         {
             StartCoroutine(StartMineCartOnLoad());
         }
