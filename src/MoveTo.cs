@@ -75,9 +75,8 @@ public class MoveTo : MonoBehaviour
         while (myAgent.pathPending) { yield return null; }
 
 
-        // Arrival is measured straight-line to the target, not along the path; an unreachable
-        // target keeps this loop running forever.
-        while (Vector3.Distance(moveToLocation.position, myAgent.transform.position) >= myAgent.stoppingDistance)
+        // Arrival is measured along the agent's current path, not straight-line to the target.
+        while (myAgent.remainingDistance > myAgent.stoppingDistance)
         {
             yield return null;
         }
