@@ -144,13 +144,24 @@ public class MovingPlatform : Gameplay
 
 	public override void UpdateGamePlay()
 	{
-		// Stops any running move so a second trigger restarts from the current state rather than
-		// running two lerps at once.
+		// A trigger while the platform is still moving is ignored; otherwise any other coroutine
+		// is stopped so two lerps never run at once.
+		if (IsLerping)
+		{
+			return;
+		}
 		StopAllCoroutines();
 		if (gameObject.activeInHierarchy)
 		{
 			StartCoroutine(Animate());
 		}
+	}
+
+	// Disabling the object stops the move, so a later trigger is taken again.
+	public override void GameplayAfterOnDisable()
+	{
+		base.GameplayAfterOnDisable();
+		IsLerping = false;
 	}
 
 	public override IEnumerator Animate()
@@ -263,8 +274,8 @@ public class MovingPlatform : Gameplay
 
 	private Vector3 ReturnScaleCurrentValue(float percentScale, float currentScale)
 	{
-		// Example: a ratio of 3 gives 3*3-1 = 8, so a full extension grows from 1 to 9.
-		var _scaleRatio = scaleRatioPerMeter * scaleRatioPerMeter - 1f;
+		// Example: a maximum scale of 6 gives 6-1 = 5, so a full extension grows from 1 to 6.
+		var _scaleRatio = ReturnMaximumLocalScale() - 1f;
 
 		switch (scaleOrientation)
 		{

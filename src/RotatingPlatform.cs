@@ -83,14 +83,25 @@ public class RotatingPlatform : Gameplay
     /// </summary>
     public override void UpdateGamePlay()
     {
-        // A new interaction stops any rotation still running. The next one then starts from
-        // whatever angle the platform has reached.
+        // An interaction while the platform is still turning is ignored; otherwise any other
+        // coroutine is stopped so two rotations never run at once.
+        if (IsAnimating)
+        {
+            return;
+        }
         StopAllCoroutines();
 
         if (this.gameObject.activeInHierarchy)
         {
             StartCoroutine(Animate());
         }
+    }
+
+    // Disabling the object stops the rotation, so a later interaction is taken again.
+    public override void GameplayAfterOnDisable()
+    {
+        base.GameplayAfterOnDisable();
+        IsAnimating = false;
     }
 
     /// <summary>
