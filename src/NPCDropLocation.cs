@@ -51,9 +51,9 @@ public class NPCDropLocation : MonoBehaviour
             return false;
         }
         
-        // This is an equality check, not >=. If AssignedNPCRef ever grows past MaxNPC, the cap
-        // reports false again. Example: MaxNPC 8 with 9 assigned returns false.
-        if (MaxNPC == AssignedNPCRef.Count)
+        // This is a >= check. If AssignedNPCRef ever grows past MaxNPC, the cap still reports
+        // true. Example: MaxNPC 8 with 9 assigned returns true.
+        if (AssignedNPCRef.Count >= MaxNPC)
         {
             return true;
         }
