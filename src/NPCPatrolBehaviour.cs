@@ -539,6 +539,8 @@ public class NPCPatrolBehaviour : MonoBehaviour
         if (childsPatrols.Count < 1)
             SetPatrolPoints();
 
+        yield return null;
+
         // Each cycle starts a new coroutine instead of looping, and StopAllCoroutines ends the
         // chain wherever it is.
         StartCoroutine(PatrolStart());
