@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +8,9 @@ public class NavigationSet : MonoBehaviour
 {
 	public NavigationManager.NavigationType navigationType;
 
+	// Volumes the player is currently inside, in the order they were entered.
+	private static readonly List<NavigationSet> enteredVolumes = new List<NavigationSet>();
+
 	private void OnTriggerEnter(Collider other)
 	{
 		if (TagsList.CompareColliderTagWithPlayer(other) == true)
@@ -15,6 +19,7 @@ public class NavigationSet : MonoBehaviour
 			// Counting the triggers lets overlapping volumes work; the type resets only when the
 			// player has left all of them.
 			NavigationManager.instance.OnTriggerEnterCount += 1;
+			enteredVolumes.Add(this);
 		}
 	}
 
@@ -23,6 +28,13 @@ public class NavigationSet : MonoBehaviour
 		if (TagsList.CompareColliderTagWithPlayer(other) == true)
 		{
 			NavigationManager.instance.OnTriggerEnterCount -= 1;
+			enteredVolumes.Remove(this);
+			enteredVolumes.RemoveAll(volume => volume == null);
+
+			if (NavigationManager.instance.OnTriggerEnterCount >= 1 && enteredVolumes.Count > 0)
+			{
+				NavigationManager.instance.CurrentNavigation = enteredVolumes[enteredVolumes.Count - 1].navigationType;
+			}
 
 			if (NavigationManager.instance.OnTriggerEnterCount < 1)
 			{
