@@ -38,7 +38,7 @@ public class NpcManager : MonoBehaviour
         {
             instance = this;
         }
-        else
+        else if (instance != this)
         {
             Destroy(this.gameObject);
         }
