@@ -24,7 +24,7 @@ public class OutlineManager : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
         }
