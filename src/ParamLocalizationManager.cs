@@ -609,7 +609,7 @@ public class ParamLocalizationManager
 			if (!string.IsNullOrEmpty(textLearnClassFinal))
 			{
 				//Replace only the one the have the concording variable
-				if (textLearnClassFinal.Contains(listOfEnums[i].ToString().ToUpper()))
+				if (listOfEnums[i] == classVariables && textLearnClassFinal.Contains(listOfEnums[i].ToString().ToUpper()))
 				{
 					textLearnClassFinal = textLearnClassFinal.Replace(ReturnReplaceSegment(listOfEnums[i].ToString().ToUpper()), text);
 					// Only the first matching placeholder is replaced per call; a text with
