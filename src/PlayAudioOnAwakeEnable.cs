@@ -148,6 +148,8 @@ public class PlayAudioOnAwakeEnable : MonoBehaviour
 
     private void OnDisable()
     {
+        isAudioEventPlaying = false;
+
         if (MyAudioSource != null)
         {
             MyAudioSource.Stop();
