@@ -11,7 +11,7 @@ public class PlayCustomAnimation : MonoBehaviour
     [SerializeField]
     private Animator MyAnimator;
 
-    private IEnumerator idleCoroutine, idleBreakerCoroutine;
+    private IEnumerator idleCoroutine, idleBreakerCoroutine, playAnimationCoroutine;
 
     public bool AnimationHasEnded { get; set; }
 
@@ -66,7 +66,8 @@ public class PlayCustomAnimation : MonoBehaviour
         if (customAnimation.isInstantAnimationPlay) { MyAnimator.SetBool(AnimationManager.Instance.animationBoolQuickActionSet, true); }
         // PlayAnimation runs alongside the stand-by timer rather than before it, so the timer
         // counts from the trigger and not from the end of the clips.
-        StartCoroutine(PlayAnimation());
+        playAnimationCoroutine = PlayAnimation();
+        StartCoroutine(playAnimationCoroutine);
 
         // An infinite stand-by never sets AnimationHasEnded, so the flag stays false until another
         // call changes it.
@@ -135,6 +136,7 @@ public class PlayCustomAnimation : MonoBehaviour
     {
         yield return new WaitForSeconds(customAnimation.patrolPointStandByDuration);
         //Stop all animation triggered events
+        if (playAnimationCoroutine != null) { StopCoroutine(playAnimationCoroutine); }
         if (idleBreakerCoroutine != null) { StopCoroutine(idleBreakerCoroutine); }
         if (idleCoroutine != null) { StopCoroutine(idleCoroutine); }
         if (!ReturnIfCurrentNPCAnimatorIsValid()) { yield break; }
@@ -176,7 +178,8 @@ public class PlayCustomAnimation : MonoBehaviour
             MyAnimator.SetBool(AnimationManager.Instance.animationBoolIdleItem, false);
             MyAnimator.SetTrigger(AnimationManager.Instance.animationTriggerActionName);
 
-            StartCoroutine(PlayAnimation());
+            playAnimationCoroutine = PlayAnimation();
+            StartCoroutine(playAnimationCoroutine);
         }
     }
 
