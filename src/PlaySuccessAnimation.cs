@@ -116,7 +116,7 @@ public class PlaySuccessAnimation : Gameplay
         // We don't want to animate 
         if (isLocked)
         {
-            yield return null;
+            yield break;
         }
 
         // All on / off check
