@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -55,6 +56,9 @@ public class PlayerAudio : MonoBehaviour
     [SerializeField] private AudioClip deathUnderwater = default;
 
     public static PlayerAudio Instance { get; set; }
+
+    private readonly Dictionary<AudioSource, float> fadeDefaultVolumes = new Dictionary<AudioSource, float>();
+    private Coroutine nightmareClipCoroutine;
 
     /// <summary>
     /// Returns the first idle source of three; when all three are busy the third is reused and its
@@ -125,6 +129,11 @@ public class PlayerAudio : MonoBehaviour
         if (!hasFocus)
         {
             StopAllCoroutines();
+            foreach (KeyValuePair<AudioSource, float> pair in fadeDefaultVolumes)
+            {
+                pair.Key.volume = pair.Value;
+            }
+            fadeDefaultVolumes.Clear();
             myPlayerAudioSource01.Stop();
             myPlayerAudioSource02.Stop();
             myPlayerAudioSource03.Stop();
@@ -205,7 +214,7 @@ public class PlayerAudio : MonoBehaviour
 
         if (NightmareManager.Instance.IsPlayerInNightmareMode)
         {
-            StartCoroutine(StackNightmareAudioClips(source));
+            nightmareClipCoroutine = StartCoroutine(StackNightmareAudioClips(source));
         }
     }
 
@@ -232,6 +241,11 @@ public class PlayerAudio : MonoBehaviour
         // earlier clip.
         if (source.clip != null)
         {
+            if (nightmareClipCoroutine != null)
+            {
+                StopCoroutine(nightmareClipCoroutine);
+                nightmareClipCoroutine = null;
+            }
             source.Play();
         }
     }
@@ -491,6 +505,7 @@ public class PlayerAudio : MonoBehaviour
     private IEnumerator FadeOutAudioCoroutine(AudioSource audioSource, float fadeOffAudioSpeed)
     {
         float defaultVolume = audioSource.volume;
+        fadeDefaultVolumes[audioSource] = defaultVolume;
 
         // Fades out at fadeOffAudioSpeed volume per second, stops below 0.1, then restores the
         // starting volume so the pooled source is reusable. A speed of zero or less never ends the
@@ -503,6 +518,7 @@ public class PlayerAudio : MonoBehaviour
 
         audioSource.Stop();
         audioSource.volume = defaultVolume;
+        fadeDefaultVolumes.Remove(audioSource);
 
         yield return null;
     }
