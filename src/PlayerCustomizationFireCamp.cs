@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Poses a party member at the camp. Full setup runs once per enable; later calls only refresh the
+/// Poses a party member at the camp. Full setup runs once per enable or after the slot is cleared; later calls only refresh the
 /// visuals.
 /// </summary>
 [RequireComponent(typeof(Player3DCustomization))]
@@ -22,6 +22,7 @@ public class PlayerCustomizationFireCamp : MonoBehaviour
         if (myPlayer == null)
         {
             character.SetActive(false);
+            isFireCampSet = false;
             return;
         }
 
@@ -51,7 +52,7 @@ public class PlayerCustomizationFireCamp : MonoBehaviour
             player3DCustomization.RefreshCharacterVisualSetup(false);
         }
 
-        // Everything below runs once per enable; OnEnable resets the flag.
+        // Everything below runs once per setup; OnEnable and a call with no character reset the flag.
         if (isFireCampSet) return;
 
         PlayerNPCFireCampAnimation playerNPCFireCampAnimation = GetComponentInChildren<PlayerNPCFireCampAnimation>(true);
