@@ -42,7 +42,7 @@ public class PlayerDeath : MonoBehaviour
 
     private void PlayerIsDead(PlayerManager.Player player, bool isPlayerDead)
     {
-        if (UICharacterInGame == null) return;
+        if (UICharacterInGame == null || UICharacterInGame.MyPlayer == null) return;
 
         // Every portrait receives every death event, so only the matching character reacts.
         if (player._Id != UICharacterInGame.MyPlayer._Id)

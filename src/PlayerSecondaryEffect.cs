@@ -245,7 +245,7 @@ public class PlayerSecondaryEffect : MonoBehaviour
 
     private void PlayerIsDead(PlayerManager.Player currentPlayer, bool isPlayerDead)
     {
-        if (UICharacterInGame == null)
+        if (UICharacterInGame == null || UICharacterInGame.MyPlayer == null)
         {
             return;
         }
