@@ -59,6 +59,7 @@ public class PlayerHazardDetection : MonoBehaviour
     {
         if (TagsList.CompareColliderTagWithPlayer(other))
         {
+            StopAllCoroutines();
             WaterManager.Instance.IsPlayerInHazard = false;
             if (WaterManager.Instance.IsPlayerInHazard)
             {
