@@ -612,8 +612,9 @@ public class PlayerMovement : NavigationBase
                 navGameplay = goHit.GetComponentInChildren<NavigationGameplay>();
 
                 // On ladders only forward movement may use an up-down navigation object; sideways
-                // or backward steps into it are refused.
-                if (directionVector != playerTr.TransformDirection(Vector3.forward))
+                // or backward steps into it are refused. Without a NavigationGameplay the step goes
+                // on to SetMove, which logs the error and resets the move.
+                if (navGameplay != null && directionVector != playerTr.TransformDirection(Vector3.forward))
                 {
                     if (navGameplay.direction == NavigationGameplay.DirectionNav.UpDown 
                         && NavigationManager.instance.CurrentNavigation == NavigationManager.NavigationType.Ladders)
@@ -623,7 +624,7 @@ public class PlayerMovement : NavigationBase
                 }
 
                 // A broken up-down object on ladders refuses the climb.
-                if (navGameplay.isBroken)
+                if (navGameplay != null && navGameplay.isBroken)
                 {
                     if (navGameplay.direction == NavigationGameplay.DirectionNav.UpDown 
                         && NavigationManager.instance.CurrentNavigation == NavigationManager.NavigationType.Ladders)
@@ -634,7 +635,7 @@ public class PlayerMovement : NavigationBase
 
                 // ClimbLevel shifts the target tile so the tile check below uses the climbed
                 // position.
-                navGridDistance = navGameplay.ClimbLevel;
+                navGridDistance = navGameplay != null ? navGameplay.ClimbLevel : Vector3.zero;
             }
         }
 
@@ -1035,11 +1036,13 @@ public class PlayerMovement : NavigationBase
         {
             if (goHit != null)
             {
-                NavigationGameplay navGameplay = goHit.GetComponent<NavigationGameplay>();
+                NavigationGameplay navGameplay = goHit.GetComponentInChildren<NavigationGameplay>();
 
                 if (navGameplay == null)
                 {
                     Utils.DebugCustomDisplay(true, gameObject, Utils.DebugCode.Error, "No NavigationGameplay component found!", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
+                    ResetPlayerBehaviour();
+                    yield break;
                 }
 
                 // The flag is false during the climb and true after it completes.
