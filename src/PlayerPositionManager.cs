@@ -14,7 +14,7 @@ public class PlayerPositionManager : MonoBehaviour
     /// GameObject; the cache is refreshed once the stored object is destroyed and compares equal to
     /// null.
     /// </summary>
-    public static GameObject Player => player = player == null ? FindAnyObjectByType<PlayerMovement>(FindObjectsInactive.Include).gameObject : player;
+    public static GameObject Player => player = player == null ? FindAnyObjectByType<PlayerMovement>(FindObjectsInactive.Include)?.gameObject : player;
     public PlayerPosition MyPlayer { get; set; }
     public bool IsPlayerInsideDoorArea { get; set; }
 
@@ -89,7 +89,7 @@ public class PlayerPositionManager : MonoBehaviour
         // Each enable starts from a fresh PlayerPosition, so any previously held position is
         // dropped until it is set again.
         MyPlayer = new PlayerPosition();
-        player = FindAnyObjectByType<PlayerMovement>(FindObjectsInactive.Include).gameObject;
+        player = FindAnyObjectByType<PlayerMovement>(FindObjectsInactive.Include)?.gameObject;
         if (Player != null)
         {
             SimpleSmoothMouseLook = Player.GetComponentInChildren<SimpleSmoothMouseLook>(true);
