@@ -163,6 +163,12 @@ public class PlayerSecondaryEffect : MonoBehaviour
             // on the next pass.
             spell = SpellsManager.Instance.ReturnSpellFromType(UICharacterInGame.MyPlayer, ResourcesEnum.SpellType.PoisonArcane);
 
+            if (spell == null)
+            {
+                dictOfSecondaryEffectsCoroutine.Remove(ResourcesEnum.SpellType.PoisonArcane.ToString());
+                yield break;
+            }
+
             if (DebugPrintManager.Instance.enableSecondaryEffectsDebug)
             {
                 Utils.DebugCustomDisplay(isDebugPrintEnabled: true, gameObject: null, debugCode: Utils.DebugCode.Combat, msg: "Remaining Tick for spell : " + UICharacterInGame.MyPlayer.attributes.name + " " + spell.dotTickNbRemaining.ToString() + " " + spell.spellName, debugCode1: Utils.DebugCode.Informative, msg1: "", debugCode2: Utils.DebugCode.Informative, msg2: "", debugCode3: Utils.DebugCode.Informative, msg3: "");
@@ -195,6 +201,13 @@ public class PlayerSecondaryEffect : MonoBehaviour
             // Freeze ticks only count down; they deal no damage.
             UpdateSecondaryEffect(spell, false, false);
             spell = SpellsManager.Instance.ReturnSpellFromType(UICharacterInGame.MyPlayer, ResourcesEnum.SpellType.IceArcane);
+
+            if (spell == null)
+            {
+                CheckIfTeamFrozen();
+                dictOfSecondaryEffectsCoroutine.Remove(ResourcesEnum.SpellType.IceArcane.ToString());
+                yield break;
+            }
         }
 
         SpellsManager.Instance.RemoveSecondaryEffectFromDict(UICharacterInGame.MyPlayer, spell);
