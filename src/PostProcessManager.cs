@@ -43,6 +43,7 @@ public class PostProcessManager : MonoBehaviour
         if (postProcessVolume == null)
         {
             Utils.DebugCustomDisplay<GameObject, Utils.DebugCode, Utils.DebugCode>(true, gameObject, Utils.DebugCode.Error, "No Post Process Volume to add / remove to the list!");
+            return;
         }
 
         if (isAdded)
