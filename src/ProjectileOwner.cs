@@ -121,12 +121,12 @@ public class ProjectileOwner : MonoBehaviour
             return false;
         }
 
-        if (Creature == null && Player == null)
+        if (Creature == null)
         {
             return false;
         }
 
-        // Reached with a player but no creature, Creature is read while null.
+        // Only a creature owner has a type to compare against the ignore list.
         for (int i = 0; i < creatureTypeIgnoreSpell.Length; i++)
         {
             if (creatureTypeIgnoreSpell[i] == Creature.creatureType)
