@@ -12,6 +12,9 @@ using Random = UnityEngine.Random;
 [System.Serializable]
 public class ProjectileSingleHole : ProjectileHole
 {
+    // True once EnableBehaviour has been started for the current active period.
+    bool behaviourRunning;
+
     #region Trap Behavior
 
     /// <summary>
@@ -42,10 +45,12 @@ public class ProjectileSingleHole : ProjectileHole
         if (!IsGamePlayActive)
         {
             StopAllCoroutines();
+            behaviourRunning = false;
         }
-        else
+        else if (!behaviourRunning)
         {
-            // Another EnableBehaviour is started here without stopping those already running.
+            // EnableBehaviour is started once while the requirement keeps holding.
+            behaviourRunning = true;
             StartCoroutine(EnableBehaviour());
         }
     }
@@ -59,6 +64,7 @@ public class ProjectileSingleHole : ProjectileHole
             return;
         
         IsGamePlayActive = true;
+        behaviourRunning = true;
         StartCoroutine(EnableBehaviour());
     }
 
@@ -68,6 +74,14 @@ public class ProjectileSingleHole : ProjectileHole
         // The flag is cleared as well as the coroutines, so a later start is accepted.
         IsGamePlayActive = false;
         StopAllCoroutines();
+        behaviourRunning = false;
+    }
+
+    // Disabling the object stops its coroutines, so the behaviour can be started again.
+    public override void GameplayAfterOnDisable()
+    {
+        base.GameplayAfterOnDisable();
+        behaviourRunning = false;
     }
     #endregion
 

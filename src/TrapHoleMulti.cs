@@ -34,6 +34,9 @@ public class TrapHoleMulti : Gameplay
 
     public bool IsGamePlayConfirmed { get; set; }
 
+    // True once a sequence has been started for the current active period.
+    bool sequenceRunning;
+
     public override void GameplayAfterStart()
     {
         // Groups are collected from children tagged TrapGroup, and each group's traps from its own
@@ -70,9 +73,15 @@ public class TrapHoleMulti : Gameplay
         if (!IsGamePlayConfirmed)
         {
             StopAllCoroutines();
+            sequenceRunning = false;
             ResetTraps();
             return;
         }
+
+        // A sequence started by an earlier update keeps running; no second one is started.
+        if (sequenceRunning)
+            return;
+        sequenceRunning = true;
 
         // Linear takes priority when both setup flags are set. If neither is set, nothing starts.
         if (isTrapSetupLinear)
@@ -86,6 +95,13 @@ public class TrapHoleMulti : Gameplay
             StartCoroutine(StartFlapTrapSequence());
             return;
         }
+    }
+
+    // Disabling the object stops its coroutines, so a sequence can be started again.
+    public override void GameplayAfterOnDisable()
+    {
+        base.GameplayAfterOnDisable();
+        sequenceRunning = false;
     }
 
     void ResetTraps()
