@@ -195,6 +195,10 @@ public class PuzzleSequenceIndex : MonoBehaviour
         {
             SetButtonCollider(false);
         }
+        else
+        {
+            IsButtonEnabled = true;
+        }
         
         // The index is reported only after the push and pull have finished.
         OnMouseClick?.Invoke(indexOrder);
