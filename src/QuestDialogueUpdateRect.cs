@@ -11,6 +11,7 @@ public class QuestDialogueUpdateRect : MonoBehaviour
 
     private RectTransform RectTr { get; set; }
     private Vector3 DefaultPos { get; set; }
+    private bool HasDefaultPos { get; set; }
 
     private void OnEnable()
     {
@@ -19,9 +20,13 @@ public class QuestDialogueUpdateRect : MonoBehaviour
 
         RectTr = GetComponent<RectTransform>();
 
-        // The default position is taken at each enable; an enable while the panel is offset stores
-        // the offset position as the default.
-        DefaultPos = RectTr.localPosition;
+        // The default position is taken at the first enable only; a later enable while the panel
+        // is offset keeps the original default.
+        if (HasDefaultPos == false)
+        {
+            DefaultPos = RectTr.localPosition;
+            HasDefaultPos = true;
+        }
     }
 
     private void OnDisable()
