@@ -79,8 +79,8 @@ public class QuestDisplayReward : MonoBehaviour
             return;
         }
 
-        // The XP entry is created once and reused; when it is hidden because XP is zero or
-        // disabled, the last XP entry keeps its state.
+        // The XP entry is created once and reused; it is hidden when XP is zero or
+        // disabled.
         if (xp >0 && shouldDisplayXPReward)
         {   if(currentRewardXP == null && isDisplayQuest)
             {
@@ -92,6 +92,10 @@ public class QuestDisplayReward : MonoBehaviour
         else
         {
             Utils.DebugCustomDisplay(true,null,Utils.DebugCode.Quests,"No xp to give, disabling the xp text in the quest log.");
+            if (currentRewardXP != null)
+            {
+                currentRewardXP.SetActive(false);
+            }
         }
 
         // Old entries are destroyed before new ones are built, so switching quests never stacks
