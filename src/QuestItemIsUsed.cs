@@ -108,6 +108,10 @@ public class QuestItemIsUsed : MonoBehaviour
     private void OnDisable()
     {
         UICharacterInGameUpdate.GameplayItemIsUsed -= ValidateItemUsage;
+        if (isSequenceRunning)
+        {
+            SetSequenceRunning(false);
+        }
     }
 
     private void ReloadEventsOnCompletedQuests()
@@ -156,9 +160,9 @@ public class QuestItemIsUsed : MonoBehaviour
         {
             if (questRequirements[i].isActivationOnMouseClick)
             {
-                // Runs validation once for each matching requirement; calls after the first may
-                // stop at the running sequence when a flash started, or run the events again.
+                // Runs validation once when any requirement is activated on mouse click.
                 ValidateItemUsage(null);
+                break;
             }
         }
     }
@@ -170,6 +174,7 @@ public class QuestItemIsUsed : MonoBehaviour
             if (questRequirements[i].isActivationOnCustomEvent)
             {
                 ValidateItemUsage(null);
+                break;
             }
         }
     }
