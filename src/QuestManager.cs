@@ -468,6 +468,7 @@ public class QuestManager : MonoBehaviour
                 List<string> ingredientsInQuestTitle = ingredients.Split(',').ToList();
                 string currentIngredientName = string.Empty;
                 string currentIngredientAmount = string.Empty;
+                List<int> currentIngredientIDs = new List<int>();
 
                 //We need to use thes string to calculate how many items we have and how many we would need
                 foreach (string ingredient in ingredientsInQuestTitle)
@@ -476,13 +477,14 @@ public class QuestManager : MonoBehaviour
                     // name list and the amount list stay the same length.
                     if (!string.IsNullOrEmpty(DialogueLua.GetQuestField(activeQuestName, ingredient).asString))
                     {
-                        currentIngredientName += DialogueLua.GetQuestField(activeQuestName, ingredient).asString + ",";
-
                         //who's the current ingredient?
                         List<int> currentIngredientIDBis = ExtensionMethods.ReturnIntListFromString(ingredient);
 
                         if (currentIngredientIDBis.Count > 0)
                         {
+                            currentIngredientName += DialogueLua.GetQuestField(activeQuestName, ingredient).asString + ",";
+                            currentIngredientIDs.Add(currentIngredientIDBis[0]);
+
                             //How much do we need of this  OWN ingredient?
                             currentIngredientAmount += DialogueLua.GetQuestField(activeQuestName, "ItemRequiredAmount0" + currentIngredientIDBis[0]).asInt.ToString() + ",";
                         }
@@ -507,15 +509,13 @@ public class QuestManager : MonoBehaviour
                 //make sure the player has an ingredient for the current slot                
                 HasAllIngredients(currentIngredientName, currentIngredientAmount, out List<int> currentAmount);
 
-                // Assumes currentAmount lines up index by index with these names;
-                // HasAllIngredients leaves it empty or short when the name and amount counts
-                // differ or an amount fails to parse, so currentAmount[i] can then throw.
+                // currentAmount lines up index by index with these names, as each name is collected
+                // with its amount; with no ingredient it is empty and the parse below skips slot 0.
                 List<string> currentIngredientAsArray = currentIngredientName.Replace(" ", string.Empty).Split(',').ToList();
                 List<string> currentIngredientsAmountToFind = currentIngredientAmount.Split(',').ToList();
 
-                // Slot i maps to quest entry i + 1 and field "ItemCurrentAmount0" + (i + 1), so
-                // names whose Lua field is empty are dropped and any later ingredient shifts down
-                // onto the wrong entry.
+                // Slot i maps to the quest entry and "ItemCurrentAmount0" field of the ingredient ID
+                // collected for it.
                 for (int i = 0; i < currentIngredientAsArray.Count; i++)
                 {
                     //we retrieve the right info
@@ -525,21 +525,21 @@ public class QuestManager : MonoBehaviour
                         //or equal, then it's already finish, otherwise it's updating its value in the list. Yeah not an elegant way, but whatever works.
                         if (currentAmount[i] >= currentAmountToFind)
                         {
-                            if (QuestLog.GetQuestEntryState(activeQuestName, i + 1) != QuestState.Success)
+                            if (QuestLog.GetQuestEntryState(activeQuestName, currentIngredientIDs[i]) != QuestState.Success)
                             {
-                                QuestLog.SetQuestEntryState(activeQuestName, i + 1, "success");
+                                QuestLog.SetQuestEntryState(activeQuestName, currentIngredientIDs[i], "success");
                             }
 
-                            DialogueLua.SetQuestField(activeQuestName, "ItemCurrentAmount0" + (i + 1), currentAmountToFind);
+                            DialogueLua.SetQuestField(activeQuestName, "ItemCurrentAmount0" + currentIngredientIDs[i], currentAmountToFind);
                         }
                         else
                         {
-                            if (QuestLog.GetQuestEntryState(activeQuestName, i + 1) != QuestState.Active)
+                            if (QuestLog.GetQuestEntryState(activeQuestName, currentIngredientIDs[i]) != QuestState.Active)
                             {
-                                QuestLog.SetQuestEntryState(activeQuestName, i + 1, "active");
+                                QuestLog.SetQuestEntryState(activeQuestName, currentIngredientIDs[i], "active");
                             }
 
-                            DialogueLua.SetQuestField(activeQuestName, "ItemCurrentAmount0" + (i + 1), currentAmount[i]);
+                            DialogueLua.SetQuestField(activeQuestName, "ItemCurrentAmount0" + currentIngredientIDs[i], currentAmount[i]);
                         }
                     }
                 }
