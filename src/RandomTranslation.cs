@@ -36,6 +36,8 @@ public class RandomTranslation : MonoBehaviour
     private float currentTransX;
     private float currentTransY;
     private float currentTransZ;
+    private float offsetMaxX, offsetMinX, offsetMaxY, offsetMinY, offsetMaxZ, offsetMinZ;
+    private bool offsetsSet;
 
     [Header("Select which direction you want to move")]
     public bool moveX;
@@ -60,6 +62,11 @@ public class RandomTranslation : MonoBehaviour
             {
                 DefaultPosition = transform.localPosition;
                 DefaultRotation = transform.localRotation;
+            }
+            else
+            {
+                DefaultPosition = transform.position;
+                DefaultRotation = transform.rotation;
             }
             DefaultScale = transform.localScale;
 
@@ -105,14 +112,21 @@ public class RandomTranslation : MonoBehaviour
 
         // Offsets become absolute world coordinates. Both are added: start x 5, max 2, min -1
         // gives bounds 7 and 4.
-        translationMaxX = currentTransX + translationMaxX;
-        translationMinX = currentTransX + translationMinX;
+        if (!offsetsSet)
+        {
+            offsetMaxX = translationMaxX; offsetMinX = translationMinX;
+            offsetMaxY = translationMaxY; offsetMinY = translationMinY;
+            offsetMaxZ = translationMaxZ; offsetMinZ = translationMinZ;
+            offsetsSet = true;
+        }
+        translationMaxX = currentTransX + offsetMaxX;
+        translationMinX = currentTransX + offsetMinX;
 
-        translationMaxY = currentTransY + translationMaxY;
-        translationMinY = currentTransY + translationMinY;
+        translationMaxY = currentTransY + offsetMaxY;
+        translationMinY = currentTransY + offsetMinY;
 
-        translationMaxZ = currentTransZ + translationMaxZ;
-        translationMinZ = currentTransZ + translationMinZ;
+        translationMaxZ = currentTransZ + offsetMaxZ;
+        translationMinZ = currentTransZ + offsetMinZ;
 
         // One random delay is shared, and each enabled axis waits it in turn. With a delay of 0.4,
         // X starts at 0.4, Y at 0.8 and Z at 1.2.
