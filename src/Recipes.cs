@@ -37,7 +37,7 @@ public class Recipes : MonoBehaviour
         int UnknownRecipesCnt = 0;
         // The ScriptableObject list wins when it is not empty; otherwise the inspector list is
         // used.
-        List<ResourcesEnum.LootableItems> list = lootItems.GetLootItems().Count > 0 ? lootItems.GetLootItems() : recipesList;
+        List<ResourcesEnum.LootableItems> list = lootItems != null && lootItems.GetLootItems().Count > 0 ? lootItems.GetLootItems() : recipesList;
 
         for (int i = 0; i < list.Count; i ++)
         {
