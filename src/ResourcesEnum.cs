@@ -109,10 +109,10 @@ public class ResourcesEnum
             }
             else
             {
-                // The same newItem reference is added amount times, not separate instances. An
-                // amount of 0 or less adds nothing.
+                // Each unit is added as a separate instance from the manager. An amount of 0 or
+                // less adds nothing.
                 for (int i = 0; i < amount; i++)
-                    itemsToSpawn.Add(newItem);
+                    itemsToSpawn.Add(i == 0 ? newItem : (ResourcesItem)ResourceManager.Instance.ReturnResourcesItemNewSerialized(lootItem.Key));
             }
         }
 
