@@ -4,13 +4,13 @@ public class RiftTeleportManager : MonoBehaviour
 {
     [SerializeField] Transform teleportEntranceRift;
     /// <summary>
-    /// Stays null until ReturnTeleportTransform is first called.
+    /// Set in Awake.
     /// </summary>
     public static RiftTeleportManager Instance;
 
     private void Awake()
     {
-        Instance = null;
+        Instance = this;
     }
 
     public Transform ReturnTeleportTransform()
