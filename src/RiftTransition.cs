@@ -28,8 +28,6 @@ public class RiftTransition : MonoBehaviour
     [SerializeField] float multiplyScaleValue = 1.5f;
     [SerializeField] float scaleSpeed = 1.5f;
 
-    Vector3 endScale;
-
     private bool mouseIsOver = false;
     bool mouseIsOutside = false;
 
@@ -109,7 +107,7 @@ public class RiftTransition : MonoBehaviour
         // We just get the current y, because of canvas rect.
         float currentScaleY = scalableItems[index].transform.localScale.y;
 
-        endScale = new Vector3(defaultScalableItems[index].x, scaleEndY, defaultScalableItems[index].z);
+        Vector3 endScale = new Vector3(defaultScalableItems[index].x, scaleEndY, defaultScalableItems[index].z);
 
         if (isScalingUp)
         {
