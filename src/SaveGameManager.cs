@@ -176,6 +176,7 @@ public class SaveGameManager : MonoBehaviour
 
         string[] files = Directory.GetFiles(PathsList.ReturnSaveGameFolder(), "*.sav");
 
+        CurrentSaveGameStats.Clear();
         InitSaveGameDetails(files);
 
         //Check Tutorial
@@ -202,14 +203,24 @@ public class SaveGameManager : MonoBehaviour
     {
         foreach (string file in files)
         {
-            using (FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read))
+            try
             {
-                // Only the first length-prefixed record, the slot header, is read; the rest of the
-                // file is left untouched so listing slots stays cheap. A file that fails to parse
-                // here throws out of Awake before SaveGameDetailsAreCompleted is set.
-                CurrentSaveGameStats.Add(Serializer.DeserializeWithLengthPrefix<SaveGameStats>(fileStream, PrefixStyle.Fixed32));
-                
-            } 
+                using (FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read))
+                {
+                    // Only the first length-prefixed record, the slot header, is read; the rest of the
+                    // file is left untouched so listing slots stays cheap. A file that fails to parse
+                    // here is logged and skipped so the other slots are still listed.
+                    SaveGameStats stats = Serializer.DeserializeWithLengthPrefix<SaveGameStats>(fileStream, PrefixStyle.Fixed32);
+                    if (stats != null)
+                    {
+                        CurrentSaveGameStats.Add(stats);
+                    }
+                }
+            }
+            catch (System.Exception ex)
+            {
+                Debug.LogError("Save header read error: " + file + " " + ex.Message);
+            }
         }
     }
 
