@@ -398,7 +398,10 @@ public class SerializationManager : MonoBehaviour
                         // checked at all.
                         if ((creatureHP && creaturesItemsList[x].isDead && creaturesItemsList[x].respawnTime >= realRespawnDelay && creaturesItemsList[x].canCreatureRespawnOnDeath) || (creaturesItemsList[x].canCreatureRespawnOnDeath == false && creaturesItemsList[x].isDead))
                         {
-                            creatureHP.SetDeathOnReload(creaturesItemsList[x]._Id);
+                            if (creatureHP)
+                            {
+                                creatureHP.SetDeathOnReload(creaturesItemsList[x]._Id);
+                            }
                         }
                         else
                         {
