@@ -312,7 +312,7 @@ public class SimpleSmoothMouseLook : MonoBehaviour
         isTrapHole = false;
         if (Physics.Raycast(playerMovement.playerTr.position + Vector3.up * playerMovement.rayCastHeigth, playerMovement.playerTr.TransformDirection(Vector3.forward), out RaycastHit hitForward, 4))
         {
-            return IsNavigationElement(hitForward.transform.gameObject, playerForward * playerMovement.gridSize);
+            return IsNavigationElement(hitForward.transform.gameObject, playerMovement.playerTr.position + playerForward * playerMovement.gridSize);
         }
         else
         {
