@@ -275,21 +275,20 @@ public class SkillsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns true, meaning empty, when no skill lists the class. Otherwise the category's enum
-    /// value is compared with the cost stored in the class column.
+    /// Returns true, meaning empty, when no skill lists the class. Otherwise the category's cost
+    /// is compared with the cost stored in the class column.
     /// </summary>
     public bool ReturnIfSkillCategoryIsEmpty(Skills.SkillCategory skillCategory,string skillClass)
     {
         int? indexToLookFor = ReturnPlayerClassIndexForSkillCostCategory(skillClass);
-        int skillCategoryToLookFor = (int)skillCategory;
+        int skillCategoryToLookFor = ReturnSkillCategoryCost(skillCategory);
         
         if (indexToLookFor.HasValue)
         {
             foreach (var skill in DictOfSkillsRef)
             {
-                // This compares the raw enum value with the stored cost, not
-                // ReturnSkillCategoryIndex, so it depends on the enum values matching the cost
-                // numbers.
+                // This compares the category cost from ReturnSkillCategoryCost with the stored
+                // cost.
                 if (skill.Value.skillCost[indexToLookFor.Value] == skillCategoryToLookFor)
                 {
                     return false;
