@@ -113,12 +113,12 @@ public class SocketItem : MonoBehaviour
 
     public void EnableItemOnComplete(bool isEnable)
     {
-        onCompleteRevealItem.SetActive(isEnable);
+        if (onCompleteRevealItem != null) onCompleteRevealItem.SetActive(isEnable);
 
         // The effect stays hidden whenever hasEffect is false, even when the item is revealed.
         if (!hasEffect) isEnable = false;
 
-        onCompleteRevealEffect.SetActive(isEnable);
+        if (onCompleteRevealEffect != null) onCompleteRevealEffect.SetActive(isEnable);
     }
 
     private bool CompareOfferedItems(string addedItemName)
