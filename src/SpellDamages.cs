@@ -14,6 +14,9 @@ public class SpellDamages : MonoBehaviour
     ProjectileOwner ProjectileOwner { get; set; }
     Spells MySpell { get; set; }
 
+    Coroutine playersLoop;
+    Dictionary<CreatureHP, Coroutine> creatureLoops = new Dictionary<CreatureHP, Coroutine>();
+
     IEnumerator Start()
     {
         ProjectileOwner = GetComponentInChildren<ProjectileOwner>();
@@ -32,35 +35,60 @@ public class SpellDamages : MonoBehaviour
         if (other.CompareTag(TagsList.ReturnPlayerTag()))
         {
             List<PlayerManager.Player> players = PlayerManager.Instance.ReturnAllCharacterInTeam();
-            // Every team member is hit. A poison result on any member starts a full-team damage
-            // loop, so several poisoned members start several parallel loops.
+            // Every team member is hit. A poison result on any member starts a single full-team
+            // damage loop.
+            bool poisoned = false;
             for (int i = 0; i < players.Count; i++)
             {
                 ResourcesEnum.ResistanceType resistType;
                 PlayerFormulas.PlayerIsAttackedWithSpell(players[i], MySpell, out resistType);
                 if (resistType == ResourcesEnum.ResistanceType.Poison)
                 {
-                    StartCoroutine(StartPlayersDamages(players, resistType));
+                    poisoned = true;
                 }
+            }
+            if (poisoned)
+            {
+                playersLoop = StartCoroutine(StartPlayersDamages(players, ResourcesEnum.ResistanceType.Poison));
             }
         }
         else if (other.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.Enemy)))
         {
             CreatureHP creature = other.gameObject.GetComponent<CreatureHP>();
-            StartCoroutine(StartCreatureDamages(creature));
+            Coroutine loop = StartCoroutine(StartCreatureDamages(creature));
+            if (creature != null)
+            {
+                creatureLoops[creature] = loop;
+            }
         }
     }
 
     private void OnTriggerExit(Collider other)
     {
-        // Any exit, from any collider, stops every damage loop, including those for other targets
-        // still inside.
-        StopAllCoroutines();
+        // An exit stops only the damage loop of the target that left.
+        if (other.CompareTag(TagsList.ReturnPlayerTag()))
+        {
+            if (playersLoop != null)
+            {
+                StopCoroutine(playersLoop);
+                playersLoop = null;
+            }
+        }
+        else if (other.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.Enemy)))
+        {
+            CreatureHP creature = other.gameObject.GetComponent<CreatureHP>();
+            Coroutine loop;
+            if (creature != null && creatureLoops.TryGetValue(creature, out loop))
+            {
+                StopCoroutine(loop);
+                creatureLoops.Remove(creature);
+            }
+        }
     }
 
     /// <summary>
-    /// Re-arms itself every delayDamages seconds until the creature is destroyed or dead, or an
-    /// exit stops all coroutines.
+    /// Re-arms itself every delayDamages seconds until the creature is destroyed or dead, or it
+    /// exits the trigger.
     /// </summary>
     IEnumerator StartCreatureDamages(CreatureHP creature)
     {
@@ -86,7 +114,7 @@ public class SpellDamages : MonoBehaviour
         }
         creature.UpdateHPWithDot(ProjectileOwner.MySpell.dotDmg, false, poison, fire);
 
-        StartCoroutine(StartCreatureDamages(creature));
+        creatureLoops[creature] = StartCoroutine(StartCreatureDamages(creature));
     }
 
     /// <summary>
@@ -107,7 +135,7 @@ public class SpellDamages : MonoBehaviour
         }
         //UI
         UICharacterDmgFeedback.Instance.SetSpellEffect(MySpell);
-        StartCoroutine(StartPlayersDamages(players, resistance));
+        playersLoop = StartCoroutine(StartPlayersDamages(players, resistance));
         yield return null;
     }
 }
