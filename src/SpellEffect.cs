@@ -25,7 +25,7 @@ public class SpellEffect : MonoBehaviour
     [Header("If TRUE, the spells will use the player's position to spawn in front of him (multi fireball for example)")]
     [SerializeField] bool isSpawnInFront = false;
     [SerializeField][Tooltip("If TRUE, the projectile will follow the angle rotation of the transform spawnpoint")] bool shouldOrientateProjectile = false;
-    [Tooltip("If TRUE, the spell is cast by a creature or a trap and we need to set the SpellDestroy extra tag -> PLAYER")]
+    [field: Tooltip("If TRUE, the spell is cast by a creature or a trap and we need to set the SpellDestroy extra tag -> PLAYER")]
     public bool IsCastByCreatureOrTrap { get; set; }
     public int NbOffProjectiles
     {
