@@ -554,15 +554,15 @@ public class SpellsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The stored effect is replaced when it has more ticks left than the new spell. Returns the
+    /// The stored effect is replaced when it has fewer ticks left than the new spell. Returns the
     /// effect that is then stored, or null if none was stored.
     /// </summary>
     public Spells UpdateSecondaryEffect(PlayerManager.Player currentPlayer, Spells mySpell)
     {
         if (currentPlayer.dictOfSecondaryEffects.ContainsKey(mySpell.spellName))
         {
-            //spell is less powerful than current 
-            if (currentPlayer.dictOfSecondaryEffects[mySpell.spellName].dotTickNbRemaining > mySpell.dotTickNbRemaining)
+            //current is less powerful than spell 
+            if (currentPlayer.dictOfSecondaryEffects[mySpell.spellName].dotTickNbRemaining < mySpell.dotTickNbRemaining)
             {
                 currentPlayer.dictOfSecondaryEffects[mySpell.spellName] = mySpell;
             }
