@@ -50,8 +50,8 @@ public class StationManager : MonoBehaviour
             }
         }
         // Also reached when the slots are packed with no gap (0, 1, 2) and when the inventory is
-        // empty; both cases return 0.
-        return 0;
+        // empty; both cases return the next index after the last item (3, or 0 when empty).
+        return stationInventory.Count;
     }
 
     /// <summary>
