@@ -69,7 +69,7 @@ public class DungeonEntrance : MonoBehaviour
         var levelsToSpawn = StreamingManager.Instance.ReturnLevelsNotLoaded(destinationNeighbour);
         TeleportManager.Instance.SetStreamingLevels(levelsToLoad, destinationNeighbour, levelsToSpawn);
 
-        yield return StartCoroutine(TeleportManager.Instance.TeleportPlayer(teleportTransform.transform, delayBeforeTeleport,
+        yield return TeleportManager.Instance.StartCoroutine(TeleportManager.Instance.TeleportPlayer(teleportTransform.transform, delayBeforeTeleport,
         delayBeforeFadeIn, fadeSpeed, fadeColor,
         EnterHideout, areaLocationName: AreaLocation.AreaLocationName.None));
 

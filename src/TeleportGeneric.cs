@@ -32,9 +32,9 @@ public class TeleportGeneric : MonoBehaviour
             audioFadeProperties.delayAfterAudioForFadeIn = delayAfterAudioForFadeIn > 0 ? (float?)delayAfterAudioForFadeIn : null;
         }
 
-        // The coroutine runs on this component, so deactivating this GameObject stops the teleport
-        // sequence.
-        StartCoroutine(TeleportManager.Instance.TeleportPlayer(
+        // The coroutine runs on the teleport manager, so deactivating this GameObject does not stop
+        // the teleport sequence.
+        TeleportManager.Instance.StartCoroutine(TeleportManager.Instance.TeleportPlayer(
             destinationPoint,
             delayBeforeTeleport,
             delayBeforeFadeIn,
