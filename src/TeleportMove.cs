@@ -12,12 +12,19 @@ public class TeleportMove : MonoBehaviour
 
     private Transform[] transformsLocation;
     public bool IsGamePlayActive { get; set; }
+    private bool isLoopRunning;
 
     public float delayBetweenMoves = 1;
 
     private void Start()
     {
         AssignVariables();
+    }
+
+    private void OnDisable()
+    {
+        // Unity stops coroutines when disabled, so the loop must be allowed to start again.
+        isLoopRunning = false;
     }
 
     void AssignVariables()
@@ -39,8 +46,11 @@ public class TeleportMove : MonoBehaviour
     {
         IsGamePlayActive = isActive;
 
-        // Every call starts a new coroutine, so repeated activations can run several loops at once
-        // until StopAllCoroutines ends them.
+        // An activation while the loop is already running keeps the existing loop.
+        if (isActive && isLoopRunning)
+        {
+            return;
+        }
         StartCoroutine(MoveTeleport());
     }
     IEnumerator MoveTeleport()
@@ -48,13 +58,16 @@ public class TeleportMove : MonoBehaviour
         if(!IsGamePlayActive)
         {
             StopAllCoroutines();
+            isLoopRunning = false;
         }
         else
         {
+            isLoopRunning = true;
             while (IsGamePlayActive)
             {
                 yield return StartCoroutine(LoopTeleport());
             }
+            isLoopRunning = false;
         }
     }
 
