@@ -48,7 +48,7 @@ public class TeleportProjectiles : MonoBehaviour
                     }
                 }
 
-                RedirectProjectile(scriptProjectile.gameObject);
+                if (scriptProjectile != null) RedirectProjectile(scriptProjectile.gameObject);
             }
         }
     }
