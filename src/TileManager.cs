@@ -384,24 +384,24 @@ public class TileManager : MonoBehaviour
     {
         List<Vector3> availableTiles = new List<Vector3>();
 
-        // Offsets use 1 + distanceInTile, so distance 1 gives tiles two steps away; 0 is forced to
+        // Offsets use distanceInTile directly, so distance 1 gives the adjacent ring; 0 is forced to
         // 1 and gives the same ring.
         if (distanceInTile == 0)
         {
             distanceInTile = 1;
         }
 
-        availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.forward + Vector3.forward * distanceInTile, Vector3.zero, out Vector3 outVectorForward));
-        availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.back + Vector3.back * distanceInTile, Vector3.zero, out Vector3 outVectorBack));
-        availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.left + Vector3.left * distanceInTile, Vector3.zero, out Vector3 outVectorLeft));
-        availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.right + Vector3.right * distanceInTile, Vector3.zero, out Vector3 outVectorRight));
+        availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.forward * distanceInTile, Vector3.zero, out Vector3 outVectorForward));
+        availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.back * distanceInTile, Vector3.zero, out Vector3 outVectorBack));
+        availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.left * distanceInTile, Vector3.zero, out Vector3 outVectorLeft));
+        availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.right * distanceInTile, Vector3.zero, out Vector3 outVectorRight));
 
         if (addCornerTiles)
         {
-            availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.forward + Vector3.forward * distanceInTile, Vector3.right + Vector3.right * distanceInTile, out Vector3 outVectorForwardRight));
-            availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.forward + Vector3.forward * distanceInTile, Vector3.left + Vector3.left * distanceInTile, out Vector3 outVectorForwardLeft));
-            availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.back + Vector3.back * distanceInTile, Vector3.right + Vector3.right * distanceInTile, out Vector3 outVectorBackRight));
-            availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.back + Vector3.back * distanceInTile, Vector3.left + Vector3.left * distanceInTile, out Vector3 outVectorBackLeft));
+            availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.forward * distanceInTile, Vector3.right * distanceInTile, out Vector3 outVectorForwardRight));
+            availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.forward * distanceInTile, Vector3.left * distanceInTile, out Vector3 outVectorForwardLeft));
+            availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.back * distanceInTile, Vector3.right * distanceInTile, out Vector3 outVectorBackRight));
+            availableTiles.Add(Utils.ReturnNewPosition(point, Vector3.back * distanceInTile, Vector3.left * distanceInTile, out Vector3 outVectorBackLeft));
         }
 
         return availableTiles.Distinct().ToList();
