@@ -361,7 +361,7 @@ public class TraitsManager : MonoBehaviour
             {
                 // We select Traits that will not exceed the maximum point to spend
                 List<Traits> lstAffToRand = randomizedLoop2.Where(x =>
-                                -x.traitCntModifier <= bonusPoints).ToList();
+                                x.traitCntModifier <= bonusPoints).ToList();
 
 
                 // there is no traits compatible no need to keep looping

@@ -133,12 +133,12 @@ public class UICharacterTraitManager : MonoBehaviour
             //Then fill the rest with bonus
             List<Traits> bonDictCopy = bonusTraits.ToList<Traits>();
 
-            // The filter compares negated bonus values to the remaining points; the outer loop
-            // retries until bonus spend equals affliction spend.
+            // Only bonuses that fit the remaining points are drawn; the outer loop retries until
+            // bonus spend equals affliction spend.
             while (bonusPoints > 0)
             {
                 //Only get trait if the added points are under the max
-                var traitFilter = bonDictCopy.Where(x => -x.traitCntModifier <= bonusPoints).ToList();
+                var traitFilter = bonDictCopy.Where(x => x.traitCntModifier <= bonusPoints).ToList();
 
                 //If there is none available for the remaining points, get out of loop
                 if (traitFilter.Count < 1) { break; }
