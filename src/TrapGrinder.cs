@@ -70,12 +70,6 @@ public class TrapGrinder : Gameplay
     /// </summary>
     private void Start()
     {
-        if(isSaw && delays.Length != trGrinders.Length)
-        {
-            Utils.DebugCustomDisplay(true, gameObject, Utils.DebugCode.Error, "Mismatch between the delays' length and the traps amount!", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
-            return;
-        }
-
         //Apply the world size on the rails to correctly scale them up
         grinderRails.transform.localScale = new Vector3(1, 1, grinderLength);
         navigationTile.transform.localScale = new Vector3(1, 1, grinderLength);
@@ -91,6 +85,12 @@ public class TrapGrinder : Gameplay
         if (trGrinders.Length < 1)
         {
             Utils.DebugCustomDisplay(true, gameObject, Utils.DebugCode.Error, "No grinder gameplay found! Aborting.", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
+            return;
+        }
+
+        if(isSaw && delays.Length != trGrinders.Count(t => t.name != grinders.name))
+        {
+            Utils.DebugCustomDisplay(true, gameObject, Utils.DebugCode.Error, "Mismatch between the delays' length and the traps amount!", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
             return;
         }
 
@@ -253,7 +253,7 @@ public class TrapGrinder : Gameplay
     /// </summary>
     private IEnumerator StartMovement(CustomPosition cP)
     {
-        if(!myAudioSource.isPlaying)
+        if(myAudioSource && !myAudioSource.isPlaying)
             PlayAudio(true);
 
         RotatingZOrientation = -1;
@@ -352,6 +352,9 @@ public class TrapGrinder : Gameplay
 
     private void PlayAudio(bool shouldPlay)
     {
+        if(!myAudioSource)
+            return;
+
         if(shouldPlay)
         {
             myAudioSource.clip = rotatingGrinder;
