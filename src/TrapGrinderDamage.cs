@@ -66,7 +66,7 @@ public class TrapGrinderDamage : MonoBehaviour
         else
         {
             //Depending on the better dot product we will hit in some directions things to hit the first row of the grid in that direction
-            if (dot > 0.5f && !flat)
+            if (dot > 0f && !flat)
             {
                 //Z Positive rotating ways
                 if(grinderPosition == TrapGrinderPosition.GrinderPosition.ZLeftSide)
