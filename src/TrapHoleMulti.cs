@@ -157,6 +157,7 @@ public class TrapHoleMulti : Gameplay
         {
             // Looping starts a fresh coroutine instead of repeating inside this one.
             // StopAllCoroutines in UpdateGamePlay is what ends the chain.
+            yield return null;
             StartCoroutine(StartFlapTrapSequence());
         }
 
@@ -231,6 +232,7 @@ public class TrapHoleMulti : Gameplay
         {
             // Looping restarts the whole sequence, so groups toggled an odd number of times start
             // the next pass in a flipped state.
+            yield return null;
             StartCoroutine(StartLinearTrapSequence());
         }
 
