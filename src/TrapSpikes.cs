@@ -228,8 +228,8 @@ public class TrapSpikes : Gameplay
 
     /// <summary>
     /// This also sets the active flag, so an override from a group starts the trap even when it was
-    /// never switched on itself. The next cycle begins delayBetweenMovement + delayBetweenAttack
-    /// after this one.
+    /// never switched on itself. The next cycle begins delayBetweenAttack after the retraction
+    /// of this one has finished.
     /// </summary>
     private IEnumerator StartMovement()
     {
@@ -244,7 +244,7 @@ public class TrapSpikes : Gameplay
             // The retraction is timed from when the extension started, not from when it finished,
             // so a delay shorter than 1/trapSpeedUp lets both lerps run at once.
             yield return new WaitForSeconds(delayBetweenMovement);
-            StartCoroutine(MoveDown());
+            yield return StartCoroutine(MoveDown());
 
             yield return new WaitForSeconds(delayBetweenAttack);
 
