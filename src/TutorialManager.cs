@@ -104,6 +104,8 @@ public class TutorialManager : MonoBehaviour
 
 			private List<TutorialSection> tutorialSectionsToDisplay = new List<TutorialSection>();
 
+			private bool isTutorialAsEvent = false;
+
 
 	#endregion
 
@@ -217,6 +219,12 @@ public class TutorialManager : MonoBehaviour
 			{
 				CloseTutorial();
 				return;				
+			}
+
+			if (isTutorialAsEvent)
+			{
+				StartCoroutine(CheckTutorialStatus(false));
+				return;
 			}
 
 			UpdateTutorialSectionBeforeDisplay(false);
@@ -374,6 +382,7 @@ public class TutorialManager : MonoBehaviour
 
 			// Except also removes duplicate entries, so a section listed twice is queued once.
 			tutorialSectionsToDisplay = tutorialsToDisplay.Except(listToRemove).ToList();
+			isTutorialAsEvent = false;
 
 			UpdateTutorialSectionBeforeDisplay(true);
 		}
@@ -390,6 +399,7 @@ public class TutorialManager : MonoBehaviour
 			}
 
 			tutorialSectionsToDisplay = tutorialsToDisplay.ToList();
+			isTutorialAsEvent = true;
 
 			PlayTutorialAudio(true);
 
@@ -426,6 +436,7 @@ public class TutorialManager : MonoBehaviour
 			IsTutorialSet = false;
 
 			isNGPlusTutorial = false;
+			isTutorialAsEvent = false;
 
 			if (buttonMainMenu)
 			{
@@ -621,9 +632,8 @@ public class TutorialManager : MonoBehaviour
 				UIRefAnchorForTutorial = tutorial.UIRefAnchorForTutorial;
 			}
 			
-			// This checks the inspector anchor, not the override. An override tutorial with no
-			// inspector anchor is not moved, yet it is still marked as set.
-			if (tutorial.UIRefAnchorForTutorial != null)
+			// This checks the resolved anchor, either the override or the inspector one.
+			if (UIRefAnchorForTutorial != null)
 			{
 				if (tutorial.arrowDisplay == TutorialFrame.ArrowDisplay.None)
 				{
