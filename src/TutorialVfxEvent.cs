@@ -47,9 +47,8 @@ public class TutorialVfxEvent : MonoBehaviour
 
     #region Receive Events
     /// <summary>
-    /// Hiding always applies to every matching entry; showing stops the whole loop at the first
-    /// entry whose panel or player check fails, so later entries for the same section are skipped
-    /// too.
+    /// Hiding always applies to every matching entry; showing skips only the entries whose panel
+    /// or player check fails, so later entries for the same section are still processed.
     /// </summary>
     void DisplayTutorial(TutorialManager.TutorialSection tutorialSection, bool isEnabled)
     {
@@ -66,21 +65,20 @@ public class TutorialVfxEvent : MonoBehaviour
                 {
                     if (!myTutorialVFXs[i].isCharacterSpecific)
                     {
-                        // An entry that requires a panel but has none assigned is never shown, and
-                        // it also ends the loop.
+                        // An entry that requires a panel but has none assigned is never shown.
                         if (myTutorialVFXs[i].requiresSpecificPanel && myTutorialVFXs[i].panelToUseOnActivation == null)
-                            return;
+                            continue;
 
-                        //if there is a panel we need to use to display the tutorial vfx and it has been disabled we also return
+                        //if there is a panel we need to use to display the tutorial vfx and it has been disabled we also skip this entry
                         if (myTutorialVFXs[i].panelToUseOnActivation != null && !myTutorialVFXs[i].panelToUseOnActivation.activeSelf)
-                            return;
+                            continue;
                     }
                     //the tutorial vfx is only displayed to the player the tutorial is meant for
                     else if (uICharacterInGame.MyPlayer != TutorialManager.Instance.CurrentTutorialPlayer)
                     {
                         // Character-specific entries skip the panel checks and depend only on the
                         // player match.
-                        return;
+                        continue;
                     }
 
 
