@@ -104,6 +104,9 @@ public class UIBankInventory : MonoBehaviour
 		{
 			Destroy(transform.GetChild(i).gameObject);
 		}
+
+		inventorySlots.Clear();
+		inventorySections.Clear();
 	}
 
 	private IEnumerator PreDisplayItems()
