@@ -13,7 +13,7 @@ public class UICharacterBodyPartSelect
     {
         List<GameObject> temp = GameObject.FindGameObjectsWithTag(tag).ToList();
 
-        if(temp.Count == 0)
+        if(temp.Count == 0 && !string.IsNullOrEmpty(alternateTag))
         {
             temp = GameObject.FindGameObjectsWithTag(alternateTag).ToList();
         }
