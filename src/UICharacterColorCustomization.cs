@@ -256,7 +256,7 @@ public class UICharacterColorCustomization : MonoBehaviour
     {
         // Takes the first picker under colorPickerGO, even if inactive, and seeds it with the
         // swatch colour so opening it causes no colour jump.
-        this.CUIColorPicker = colorPickerGO.GetComponentInChildren<CUIColorPicker>();
+        this.CUIColorPicker = colorPickerGO.GetComponentInChildren<CUIColorPicker>(true);
         this.CUIColorPicker.UICharacterColorCustomization = this;
         this.CUIColorPicker.Color = MyColorImage.color;
         colorPickerGO.SetActive(true);
