@@ -2125,9 +2125,9 @@ public class DebugMethods : MonoBehaviour
             if (valName == "None" || valName == "Male" || valName == "Female")
                 continue;
 
-            // The set at index 0 is read on every pass but is not used afterwards. If the
-            // dictionary has no key 0, this throws.
-            var currentIndexType = characterCustomization.dictOfCharacterCustomSet[0];
+            // The set at index 0 is read on every pass if present but is not used afterwards; an
+            // unpopulated dictionary is tolerated.
+            characterCustomization.dictOfCharacterCustomSet.TryGetValue(0, out _);
 
             // A reset uses one fixed skin-like default color for every part. Otherwise each part
             // picks independently from the colors shown on the pickers, which throws if no picker

@@ -509,8 +509,8 @@ public class UICharacterCustomizationRandomize : MonoBehaviour
                 continue;
             }
 
-            // This reads race 0's entry, so race 0 must already be populated when this runs.
-            _ = characterCustomization.dictOfCharacterCustomSet[0];
+            // This reads race 0's entry if present; an unpopulated dictionary is tolerated.
+            characterCustomization.dictOfCharacterCustomSet.TryGetValue(0, out _);
             // The int overload of Random.Range excludes the upper bound, so any returned index
             // lies within the list when it is not empty.
             Color color = workedColor[UnityEngine.Random.Range(0, workedColor.Count)];
