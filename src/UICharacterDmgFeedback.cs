@@ -90,6 +90,16 @@ public class UICharacterDmgFeedback : MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        // Coroutines stop when the component is disabled, so no fade is running afterwards.
+        foreach (DmgEffect key in new List<DmgEffect>(IsVignetteEffectRunning.Keys))
+        {
+            IsVignetteEffectRunning[key] = false;
+            IsVignetteEffectReset[key] = false;
+        }
+    }
+
     public void ResetAllHazardEffets()
     {
         SetHazardEffect(DmgEffect.PoisonHazard, false);
