@@ -8,7 +8,7 @@ using UnityEngine.UI;
 //We mostly, just disable the visual section
 
 [RequireComponent(typeof(UICharacterInGameEmptyLoot))]
-public class UICharacterInGameEmpty : MonoBehaviour, IPointerEnterHandler
+public class UICharacterInGameEmpty : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {
     public int characterInGameSlotCurrentPosition = 1;
     public Vector2 RectPosition;
