@@ -651,8 +651,7 @@ public class UICharacterInGameUpdate : MonoBehaviour
             }
 
             // Items not allowed in combat show a message that depends on the item type and nothing
-            // else happens; execution continues to the later checks, which return for most of
-            // these items.
+            // else happens.
             if(!itemToUse.resourcesItem.canUseInCombat && CombatManager.Instance.IsTeamInCombat)
             {
                 if(itemToUse.resourcesItem.IsRope())
@@ -671,6 +670,7 @@ public class UICharacterInGameUpdate : MonoBehaviour
                 {
                     UIMessageManager.Instance.SpawnMessage(UIMessageManager.GenericMsg.CantInteractDuringCombat, true);
                 }
+                return;
             }
             // We can use the item
             else
@@ -826,6 +826,7 @@ public class UICharacterInGameUpdate : MonoBehaviour
                     {
                         ResourceManager.Instance.ReturnThrowWeaponWithRequirement(itemToUse.resourcesItem, out ResourceManager.CombatAttributes attributesThrow);
                         ThrowItem(attributesThrow, itemToUse, ReturnCurrentHandStatus(usedHand), (usedHand == PlayerUsingHands.RightHand), false);
+                        itemToUse = usedHand == PlayerUsingHands.RightHand ? RightHandItem : LeftHandItem;
                         if (itemToUse == null)
                         {
                             return;
@@ -868,6 +869,10 @@ public class UICharacterInGameUpdate : MonoBehaviour
                             StartCoroutine(DisplayCantUsedItem(noAmmoText));
                         }                        
                         UIAudioManager.Instance.PlayForbiddenItem();
+                        if (itemInOppositeHand != null)
+                        {
+                            ResetHandsAndPanel(ReturnCurrentHandStatus(usedHand));
+                        }
                     }
                     else if (itemToUse.resourcesItem.resourceClass == ResourcesEnum.Class.RangeWeapon)
                     {
@@ -902,6 +907,7 @@ public class UICharacterInGameUpdate : MonoBehaviour
                         if (UICharacterInGame.CharacterInGameSlotCurrentPosition > 1)
                         {
                             UIAudioManager.Instance.PlayForbiddenItem();
+                            ResetHandsAndPanel(ReturnCurrentHandStatus(usedHand));
                         }
                         else
                         {
@@ -1090,6 +1096,12 @@ public class UICharacterInGameUpdate : MonoBehaviour
         while (nbOfProjectiles > 0)
         {
             yield return new WaitForSeconds(delayBetweenThrow);
+            InventoryManager.Item currentItem = isRightHand ? RightHandItem : LeftHandItem;
+            if (currentItem == null || currentItem.resourcesItem.itemName != item.resourcesItem.itemName)
+            {
+                yield break;
+            }
+            item = currentItem;
             ThrowItem(attributes, item, playerUsingHands, isRightHand, isMultiple);            
             nbOfProjectiles--;
         }
