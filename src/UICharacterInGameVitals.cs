@@ -49,8 +49,8 @@ public class UICharacterInGameVitals : MonoBehaviour
 
         // Both splash objects must hold a TextMeshProUGUI child, or DisplaySplashDmg fails when it
         // sets the text.
-        dmgBloodTxt     = bloodEffect.GetComponentInChildren<TextMeshProUGUI>();
-        dmgPoisonTxt    = poisonEffect.GetComponentInChildren<TextMeshProUGUI>();
+        dmgBloodTxt     = bloodEffect.GetComponentInChildren<TextMeshProUGUI>(true);
+        dmgPoisonTxt    = poisonEffect.GetComponentInChildren<TextMeshProUGUI>(true);
         UpdateVitals();
     }
 
@@ -72,8 +72,9 @@ public class UICharacterInGameVitals : MonoBehaviour
     /// </summary>
     private void UpdateVitals()
     {
-        // Assumes Start has already set UICharacterInGame; a vitals event that fires before then
-        // meets a null reference.
+        // A vitals event that fires before Start has set UICharacterInGame is skipped; Start
+        // refreshes the vitals once setup is done.
+        if (this.UICharacterInGame == null) { return; }
         PlayerManager.Player player = this.UICharacterInGame.MyPlayer;
         sliderHP.maxValue   = player.attributes.maxHealth;
         sliderHP.value      = player.attributes.currentHealth;
@@ -95,6 +96,8 @@ public class UICharacterInGameVitals : MonoBehaviour
             PlayerAudio.Instance.PlayHitDamage(this.UICharacterInGame.MyPlayer.attributes.isCharacterMale); 
         }
 
+        if (dmgBloodTxt == null) { dmgBloodTxt = bloodEffect.GetComponentInChildren<TextMeshProUGUI>(true); }
+        if (dmgPoisonTxt == null) { dmgPoisonTxt = poisonEffect.GetComponentInChildren<TextMeshProUGUI>(true); }
         TextMeshProUGUI dmgText     = isPoison ? dmgPoisonTxt : dmgBloodTxt;
 
         // Only one splash shows at a time: poison hides blood and blood hides poison.

@@ -144,7 +144,7 @@ public class UISpellRuneBehavior : MonoBehaviour
 
         if(spellFeedbackText == null)
         {
-            spellFeedbackText = spellFeedbackGO.GetComponentInChildren<TextMeshProUGUI>();
+            spellFeedbackText = spellFeedbackGO.GetComponentInChildren<TextMeshProUGUI>(true);
         }
 
         revertRuneButton.interactable = false;
