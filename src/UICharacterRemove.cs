@@ -41,6 +41,11 @@ public class UICharacterRemove : MonoBehaviour, IPointerClickHandler
         if (confirmationPopup == null || UICharacterInGame == null) { throw new MissingReferenceException("confirmationPopup is null and /or UICharacterInGame is null"); }
     }
 
+    private void OnDisable()
+    {
+        IsWaitInProgress                = false;
+    }
+
     public void OnPointerClick(PointerEventData eventData)
     {
         if (eventData.button == PointerEventData.InputButton.Right)
