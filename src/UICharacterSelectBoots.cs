@@ -87,9 +87,8 @@ public class UICharacterSelectBoots : UISettingsSelect
     {
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.BootsRight);
 
-        // Unlike body paint, there is no upper bound check here, so a stored index past the list
-        // end throws.
-        if (currentIndex < 0)
+        // As with body paint, a stored index outside the list range falls back to the first item.
+        if (currentIndex < 0 || currentIndex > allBootsRight.Count - 1 || currentIndex > allBootsLeft.Count - 1)
             currentIndex = 0;
 
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allBootsRight[currentIndex].name, PlayerManager.PlayerBodyType.BootsRight, currentIndex);

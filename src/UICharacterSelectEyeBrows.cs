@@ -99,7 +99,7 @@ public class UICharacterSelectEyeBrows : UISettingsSelect
         // first entry.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.EyeBrows);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allEyebrows.Count - 1)
         {
             currentIndex = 0;
         }

@@ -99,7 +99,7 @@ public class UICharacterSelectEyes : UISettingsSelect
         // first entry.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Eyes);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allEyes.Count - 1)
         {
             currentIndex = 0;
         }

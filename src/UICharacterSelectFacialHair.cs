@@ -106,7 +106,7 @@ public class UICharacterSelectFacialHair : UISettingsSelect
         // becomes the first entry.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Beard);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allFacialHairs.Count - 1)
         {
             currentIndex = 0;
         }

@@ -120,7 +120,7 @@ public class UICharacterSelectGloves : UISettingsSelect
         // Only the right-hand saved index is read back, and it is then used for both hands.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.GlovesRight);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allGlovesRight.Count - 1 || currentIndex > allGlovesLeft.Count - 1)
         {
             currentIndex = 0;
         }

@@ -76,13 +76,12 @@ public class UICharacterSelectHair : UISettingsSelect
         // A negative stored index means none was saved and is treated as the first hair.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Hair);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allHairs.Count - 1)
         {
             currentIndex = 0;
         }
 
-        // The stored index is not checked against the list size. A saved index past the end throws
-        // here.
+        // A saved index past the end of the list also becomes the first hair.
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allHairs[currentIndex].name,PlayerManager.PlayerBodyType.Hair, currentIndex);
 
         CurrentSelectedHair = allHairs[currentIndex];

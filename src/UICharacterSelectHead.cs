@@ -80,7 +80,7 @@ public class UICharacterSelectHead : UISettingsSelect
         // A negative result is read as no saved head and mapped to 0 below.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Head);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allHeads.Count - 1)
         {
             currentIndex = 0;
         }

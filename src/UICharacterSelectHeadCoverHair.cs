@@ -84,12 +84,12 @@ public class UICharacterSelectHeadCoverHair : UISettingsSelect
         // A saved negative index is clamped to the first part.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.HeadCoverHair);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allFacialHeadCoverHairs.Count - 1)
         {
             currentIndex = 0;
         }
 
-        // A stored index larger than the new list throws here.
+        // A stored index larger than the new list also becomes the first part.
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allFacialHeadCoverHairs[currentIndex].name, PlayerManager.PlayerBodyType.HeadCoverHair, currentIndex);
 
         CurrentSelectedHeadCoverHair = allFacialHeadCoverHairs[currentIndex];

@@ -74,12 +74,12 @@ public class UICharacterSelectHeadCoverHelmet : UISettingsSelect
         // A negative value marks no saved choice and becomes 0.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.HeadCoverHelmet);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allFacialHeadCoverHelmets.Count - 1)
         {
             currentIndex = 0;
         }
 
-        // The saved index is assumed to be within the rebuilt list.
+        // A saved index beyond the rebuilt list also becomes 0.
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allFacialHeadCoverHelmets[currentIndex].name, PlayerManager.PlayerBodyType.HeadCoverHelmet, currentIndex);
 
         CurrentSelectedHeadCoverHelmet = allFacialHeadCoverHelmets[currentIndex];

@@ -84,12 +84,12 @@ public class UICharacterSelectHeadCoverNoFacialHair : UISettingsSelect
         // A negative stored index defaults to the first part.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.HeadCoverNoFacialHair);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allHeadNoFacialHairs.Count - 1)
         {
             currentIndex = 0;
         }
 
-        // No upper-bound check, so a saved index beyond the list throws.
+        // A saved index beyond the list also defaults to the first part.
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allHeadNoFacialHairs[currentIndex].name, PlayerManager.PlayerBodyType.HeadCoverNoFacialHair, currentIndex);
 
         CurrentSelectedHeadNoFacialHair = allHeadNoFacialHairs[currentIndex];

@@ -77,7 +77,7 @@ public class UICharacterSelectShoulders : UISettingsSelect
         // The index stored on the customization singleton survives a race change; a negative value
         // means nothing stored yet and falls back to 0.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.ShouldersRight);
-        if (currentIndex < 0) { currentIndex = 0; }
+        if (currentIndex < 0 || currentIndex > allShouldersRight.Count - 1 || currentIndex > allShouldersLeft.Count - 1) { currentIndex = 0; }
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allShouldersRight[currentIndex].name,
             PlayerManager.PlayerBodyType.ShouldersRight, currentIndex);
         CurrentSelectedShouldersRight = allShouldersRight[currentIndex];

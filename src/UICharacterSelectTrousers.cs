@@ -64,7 +64,7 @@ public class UICharacterSelectTrousers : UISettingsSelect
     {
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Trousers);
         // A negative stored index means no choice yet, so the first entry is used.
-        if (currentIndex < 0) { currentIndex = 0; }
+        if (currentIndex < 0 || currentIndex > allTrousers.Count - 1) { currentIndex = 0; }
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allTrousers[currentIndex].name,
             PlayerManager.PlayerBodyType.Trousers, currentIndex);
         CurrentSelectedTrousers = allTrousers[currentIndex];
