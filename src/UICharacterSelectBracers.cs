@@ -127,12 +127,17 @@ public class UICharacterSelectBracers : UISettingsSelect
         // becomes the first piece.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.BracersRight);
 
+        if (currentIndex > maxIndex)
+        {
+            currentIndex = maxIndex;
+        }
+
         if (currentIndex < 0)
         {
             currentIndex = 0;
         }
 
-        // An index saved for a longer list can exceed this list's range and throw here.
+        // An index saved for a longer list is brought down to this list's last piece above.
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allBracersRight[currentIndex].name, PlayerManager.PlayerBodyType.BracersRight, currentIndex);
         CurrentSelectedBracersRight = allBracersRight[currentIndex];
         CurrentSelectedBracersLeft = allBracersLeft[currentIndex];

@@ -109,7 +109,7 @@ public class UICharacterSelectChest : UISettingsSelect
         // first chest.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Chest);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allChests.Count - 1)
         {
             currentIndex = 0;
         }

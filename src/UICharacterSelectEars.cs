@@ -100,7 +100,7 @@ public class UICharacterSelectEars : UISettingsSelect
         // first entry.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Ears);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allEars.Count - 1)
         {
             currentIndex = 0;
         }
