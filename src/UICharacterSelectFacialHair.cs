@@ -24,14 +24,14 @@ public class UICharacterSelectFacialHair : UISettingsSelect
 
     #region
     /// <summary>
-    /// An index outside 0..Count-1 falls back to the first entry's name; with an empty list this
-    /// throws.
+    /// An index outside 0..Count-1 falls back to the first entry's name; with an empty list the
+    /// name is empty.
     /// </summary>
     public string ReturnFromSelectedIndex(int index)
     {
         if (index < 0 || index > allFacialHairs.Count - 1)
         {      
-            return allFacialHairs[0].name;
+            return allFacialHairs.Count > 0 ? allFacialHairs[0].name : string.Empty;
         }
 
         return allFacialHairs[index].name;
@@ -154,7 +154,7 @@ public class UICharacterSelectFacialHair : UISettingsSelect
 
         SetFromGeneration();
 
-        return allFacialHairs[currentIndex].name;
+        return allFacialHairs.Count > 0 ? allFacialHairs[currentIndex].name : string.Empty;
     }
 
     /// <summary>
