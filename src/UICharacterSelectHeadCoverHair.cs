@@ -17,7 +17,7 @@ public class UICharacterSelectHeadCoverHair : UISettingsSelect
     {
         if (index < 0 || index > allFacialHeadCoverHairs.Count - 1)
         {
-            return allFacialHeadCoverHairs[0].name;
+            return allFacialHeadCoverHairs.Count > 0 ? allFacialHeadCoverHairs[0].name : string.Empty;
         }
 
         return allFacialHeadCoverHairs[index].name;
@@ -135,13 +135,13 @@ public class UICharacterSelectHeadCoverHair : UISettingsSelect
     /// <returns></returns>
     public string ReturnAndSetRandomElement()
     {
-        // With an empty list Range(0, 0) returns 0. SetText returns early, but the indexed return
-        // below then throws.
+        // With an empty list Range(0, 0) returns 0. SetText returns early, and the return
+        // below then yields an empty name.
         currentIndex = Random.Range(0, allFacialHeadCoverHairs.Count);
 
         SetFromGeneration();
 
-        return allFacialHeadCoverHairs[currentIndex].name;
+        return allFacialHeadCoverHairs.Count > 0 ? allFacialHeadCoverHairs[currentIndex].name : string.Empty;
     }
 
     /// <summary>
