@@ -124,7 +124,12 @@ public class UICharacterSelectHeadCoverHelmet : UISettingsSelect
     /// <returns></returns>
     public string ReturnAndSetRandomElement()
     {
-        // Range(0, count) is exclusive of count. An empty list makes the return below throw.
+        // Range(0, count) is exclusive of count. An empty list yields an empty name.
+        if (allFacialHeadCoverHelmets.Count < 1)
+        {
+            return string.Empty;
+        }
+
         currentIndex = Random.Range(0, allFacialHeadCoverHelmets.Count);
 
         SetFromGeneration();
