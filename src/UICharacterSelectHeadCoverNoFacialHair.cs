@@ -18,7 +18,7 @@ public class UICharacterSelectHeadCoverNoFacialHair : UISettingsSelect
     {
         if (index < 0 || index > allHeadNoFacialHairs.Count - 1)
         {
-            return allHeadNoFacialHairs[0].name;
+            return allHeadNoFacialHairs.Count > 0 ? allHeadNoFacialHairs[0].name : string.Empty;
         }
 
         return allHeadNoFacialHairs[index].name;
@@ -139,7 +139,7 @@ public class UICharacterSelectHeadCoverNoFacialHair : UISettingsSelect
 
         SetFromGeneration();
 
-        return allHeadNoFacialHairs[currentIndex].name;
+        return allHeadNoFacialHairs.Count > 0 ? allHeadNoFacialHairs[currentIndex].name : string.Empty;
     }
 
     /// <summary>
