@@ -16,6 +16,11 @@ public class UICharacterSelectHeadCoverNoHair : UISettingsSelect
 
     public string ReturnFromSelectedIndex(int index)
     {
+        if (allHeadCoverNoHairs.Count < 1)
+        {
+            return string.Empty;
+        }
+
         if (index < 0 || index > allHeadCoverNoHairs.Count - 1)
         {
             return allHeadCoverNoHairs[0].name;
@@ -81,15 +86,15 @@ public class UICharacterSelectHeadCoverNoHair : UISettingsSelect
     /// </summary>
     private void SetCurrentResolutionIndex()
     {
-        // A negative index, meaning none was saved, becomes 0.
+        // A negative index, meaning none was saved, or one beyond the list becomes 0.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.HeadCoverNoHair);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allHeadCoverNoHairs.Count - 1)
         {
             currentIndex = 0;
         }
 
-        // Assumes the stored index still fits the list for the current race.
+        // The index now fits the list for the current race.
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allHeadCoverNoHairs[currentIndex].name, PlayerManager.PlayerBodyType.HeadCoverNoHair, currentIndex);
 
         CurrentSelectedHeadCoverNoHair = allHeadCoverNoHairs[currentIndex];
@@ -134,7 +139,12 @@ public class UICharacterSelectHeadCoverNoHair : UISettingsSelect
     /// <returns></returns>
     public string ReturnAndSetRandomElement()
     {
-        // The int Range excludes the max. An empty list makes the return below throw.
+        // The int Range excludes the max. An empty list returns an empty name.
+        if (allHeadCoverNoHairs.Count < 1)
+        {
+            return string.Empty;
+        }
+
         currentIndex = Random.Range(0, allHeadCoverNoHairs.Count);
 
         SetFromGeneration();
