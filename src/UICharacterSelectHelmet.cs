@@ -16,6 +16,11 @@ public class UICharacterSelectHelmet : UISettingsSelect
 
     public string ReturnFromSelectedIndex(int index)
     {
+        if (allHelmets.Count < 1)
+        {
+            return string.Empty;
+        }
+
         if (index < 0 || index > allHelmets.Count - 1)
         {
             return allHelmets[0].name;
@@ -83,12 +88,12 @@ public class UICharacterSelectHelmet : UISettingsSelect
         // A negative saved index maps to the first helmet.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Helmet);
 
-        if (currentIndex < 0)
+        if (currentIndex < 0 || currentIndex > allHelmets.Count - 1)
         {
             currentIndex = 0;
         }
 
-        // A stored index past the end of the list throws.
+        // A stored index past the end of the list also maps to the first helmet.
         text.text = UICharacterCustomization.Instance.UpdateMeshPartName(allHelmets[currentIndex].name, PlayerManager.PlayerBodyType.Helmet, currentIndex);
 
         CurrentSelectedHelmet = allHelmets[currentIndex];
@@ -133,6 +138,11 @@ public class UICharacterSelectHelmet : UISettingsSelect
     /// <returns></returns>
     public string ReturnAndSetRandomElement()
     {
+        if (allHelmets.Count < 1)
+        {
+            return string.Empty;
+        }
+
         // Range max is exclusive, so four helmets give indexes 0 to 3.
         currentIndex = Random.Range(0, allHelmets.Count);
 
