@@ -115,10 +115,9 @@ public class UICharacterSelectProfession : MonoBehaviour
     /// </summary>
     private void SetFromGeneration()
     {
-        // Button interactivity is set from the generated index. With maxIndex 3 and index 1,
-        // previous is enabled and next is disabled because 2 is not less than 3.
-        previous.interactable = (currentIndex < maxIndex) && (currentIndex != 0);
-        next.interactable = (currentIndex + 1 < maxIndex);
+        // Navigation wraps around, so both buttons stay interactable for any generated index.
+        previous.interactable = true;
+        next.interactable = true;
         SetText();
     }
 
