@@ -426,5 +426,27 @@ namespace Game.Tests
             Assert.Equal(firebolts, UnityEngine.Object.FindObjectsByType<ProjectileOwner>(FindObjectsSortMode.None).Length);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void ASpiderWhosePatrolWalkIsShorterThanItsLeastKeepsPatrollingAndComesForThePartyOnceItShows()
+        {
+            TestHost.NewGame(null);
+            GameObject prefab = GameHost.CreaturePrefab("Spider");
+            // The least walk its prefab sets for a patrol is two tiles: a walk of one tile back to its point is shorter.
+            prefab.GetComponent<BehaviorTree>().minRoadMapDistancePatrol = 2;
+            CreatureHP spider = Spider(ThreeTilesAway, prefab);
+            GameHost.RunUntil(() => false, 2);
+
+            // The free camera (F12) hides the party: the spider goes back to patrolling, toward its point.
+            GameHost.PressKey(KeyCode.F12);
+            Assert.True(CombatManager.Instance.IsTeamInvisible);
+            GameHost.Wait(5f);
+            GameHost.PressKey(KeyCode.F12);
+            Assert.False(CombatManager.Instance.IsTeamInvisible);
+
+            // The party shows again: the spider, still patrolling, sees it and comes.
+            Assert.True(GameHost.RunUntil(() => spider.transform.position == NextToTheParty, 1200));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
