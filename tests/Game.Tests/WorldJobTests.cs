@@ -854,5 +854,24 @@ namespace Game.Tests
             Assert.False(distortion.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // An area of the one the party holds, shown around the party (a subarea of the cells), takes it back when the
+        // party leaves it for another area and returns.
+        [Fact]
+        public void AnAreaShownAroundThePartyInTheAreaItHoldsTakesThePartyBackWhenItReturns()
+        {
+            Assert.True(GameHost.RunUntil(() => PlayerManager.AreaLocationName == AreaLocation.AreaLocationName.PrisonCells &&
+                AreaManager.Instance.ReturnIfAreaAlreadyVisited(AreaLocation.AreaLocationName.PrisonCells)));
+            GameHost.BuildAreaLocation(Party.position, AreaLocation.AreaLocationName.PrisonCells, AreaLocation.AreaType.Interior);
+            GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
+            GameHost.Wait(1);
+
+            Step(KeyCode.W);
+            Assert.True(GameHost.RunUntil(() => PlayerManager.AreaLocationName == AreaLocation.AreaLocationName.GuardWards));
+            Step(KeyCode.S);
+
+            Assert.True(GameHost.RunUntil(() => PlayerManager.AreaLocationName == AreaLocation.AreaLocationName.PrisonCells));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
