@@ -654,5 +654,23 @@ namespace Game.Tests
         {
             Assert.Throws<FileNotFoundException>(() => new LevelEditorConfig().LoadGame("missing.xml"));
         }
+
+        // The quote key shows the console's suggestions for its field's text, and typing narrows them to the commands
+        // starting with what is typed: the labels shown before are gone.
+        [Fact]
+        public void TheConsolesSuggestionsAreTheCommandsStartingWithTheTypedText()
+        {
+            Play();
+            ConsoleCommandUI console = TestHost.Console();
+            InputField field = GameHost.Get<InputField>(console, "inputField");
+
+            field.text = "XP";
+            GameHost.RunUntil(() => false, 2);
+
+            Transform list = GameHost.Get<GameObject>(console, "contentList").transform;
+            Assert.Equal(console.words.Where(w => w.StartsWith("XP", StringComparison.OrdinalIgnoreCase)),
+                list.Cast<Transform>().Select(t => t.GetComponent<TextMeshProUGUI>().text));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
