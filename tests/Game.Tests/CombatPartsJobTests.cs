@@ -357,5 +357,42 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => firebolt == null, 130));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // ---- an arena left ----
+
+        // An arena whose challenge runs when the party returns to the menu is gone with its level: in the next game a
+        // spider killed and another one wounded take their blows as anywhere else.
+        [Fact]
+        public void AfterAnArenaLeftDuringItsChallengeTheNextGamesSpidersAreKilledAndWoundedWithoutAnError()
+        {
+            TestHost.NewGame("Sword");
+            CreatureArenas arena = GameHost.AddCreatureArena(LevelManager.AllLevels.PrisonCells, NextToTheParty);
+            CreatureHP guard = arena.listOfArenaRules[0].selectedCreaturesToActivate[0].GetComponent<CreatureHP>();
+            GameHost.ClickAt(new Vector3(5, 0.5f, 4));
+            Assert.True(GameHost.RunUntil(() => !guard.MyCreature.IscreatureHidden, 300));
+            GameHost.PressKey(KeyCode.O);
+            foreach (bool confirm in new[] { false, true })
+            {
+                Assert.True(GameHost.Click(TestHost.Find<UIButtonReturnMainMenu>(b => b.isConfirmQuittingMainMenu == confirm).GetComponent<UnityEngine.UI.Button>()));
+            }
+            Assert.True(GameHost.RunUntil(() => LevelManager.Instance.IsMainMenuAvailable, 6000, true));
+            Assert.True(arena == null);
+
+            TestHost.NewGame("Sword");
+            UnityEngine.Random.InitState(1);
+            GameHost.AddCreatureGenerator(LevelManager.AllLevels.PrisonCells, NextToTheParty, 2, 1, GameHost.CreaturePrefab("Spider"));
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<CreatureHP>()?.CreatureAbility?.MyCreatureIsAssigned == true, 600));
+            CreatureHP first = UnityEngine.Object.FindAnyObjectByType<CreatureHP>();
+            for (int i = 0; i < 90 && !first.IsDead; i++) CombatJobTests.Swing();
+            Assert.True(first.IsDead);
+            Assert.True(GameHost.RunUntil(() => !first, 600));
+
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<CreatureHP>()?.CreatureAbility?.MyCreatureIsAssigned == true, 600));
+            CreatureHP second = UnityEngine.Object.FindAnyObjectByType<CreatureHP>();
+            float fullHP = second.MyCreature.hp;
+            for (int i = 0; i < 30 && second.MyCreature.hp == fullHP; i++) CombatJobTests.Swing();
+            Assert.True(second.MyCreature.hp < fullHP);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
