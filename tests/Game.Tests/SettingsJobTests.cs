@@ -549,5 +549,20 @@ namespace Game.Tests
             Assert.False(UIMainWindow.instance.settings.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // The new game plus makes the creatures hit harder, as it makes them tougher: its damage multiplier, like its
+        // health one, starts above 1.
+        [Fact]
+        public void TheNewGamePlusStartedFromItsPropRaisesTheCreaturesDamage()
+        {
+            FinishTheGame();
+            GameHost.ClickAt(TestHost.Find<UISettingsNewGamePlus>().transform.position);
+            Assert.True(GameHost.WaitForLevel());
+
+            DifficultyLevelManager.Instance.ReturnCurrentNGPlusModifiers(out float hp, out _, out float dmg);
+            Assert.True(hp > 1f);
+            Assert.True(dmg > 1f, "damage multiplier " + dmg);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
