@@ -1255,12 +1255,15 @@ public static partial class GameHost
     }
 
     /// <summary>A hazard cloud (poison, lava, snow) with its relay [ColliderEvent → PlayerHazardDetection
-    /// EnteredTrigger / ExitedTrigger: WaterManager's hazard, the portraits' gauges].</summary>
-    public static PlayerHazardDetection BuildHazard(Vector3 position, WaterManager.HazardEnumType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    /// EnteredTrigger / ExitedTrigger: WaterManager's hazard, the portraits' gauges; a delay above zero sets delayTrigger
+    /// and delayOnEnter: the hazard takes hold that many seconds after the party enters].</summary>
+    public static PlayerHazardDetection BuildHazard(Vector3 position, WaterManager.HazardEnumType type, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells, float delay = 0)
     {
         var go = LevelVolume("Hazard" + type, position, new Vector3(3, 3, 3), level, true);
         var hazard = go.AddComponent<PlayerHazardDetection>();
         Set(hazard, "hazardType", type);
+        Set(hazard, "delayTrigger", delay > 0);
+        Set(hazard, "delayOnEnter", delay);
         Relay(go, hazard.EnteredTrigger, hazard.ExitedTrigger);
         return hazard;
     }

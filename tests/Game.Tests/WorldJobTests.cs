@@ -873,5 +873,24 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => PlayerManager.AreaLocationName == AreaLocation.AreaLocationName.PrisonCells));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // A cloud that takes hold only two seconds after the party enters, left at once: the party stays out of the
+        // hazard, its gauge empty and its health whole.
+        [Fact]
+        public void LeavingADelayedCloudBeforeItTakesHoldKeepsThePartyOutOfTheHazard()
+        {
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+            GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison, delay: 2);
+
+            Step(KeyCode.W);
+            Step(KeyCode.S);
+            GameHost.Wait(5);
+
+            Assert.Equal((WaterManager.HazardEnumType.None, false), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
+            Assert.Equal(0f, Gauge().fillAmount);
+            Assert.Equal(health, maelis.attributes.currentHealth);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
