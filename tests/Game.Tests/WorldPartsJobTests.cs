@@ -451,5 +451,27 @@ namespace Game.Tests
             Assert.True(WorldMapDisplay.instance.IsMapOpened);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // The cart sent off by its lever, quick-saved and loaded while still on its way: the level's cart rolls on from
+        // where the save found it and stops at the end of the track.
+        [Fact]
+        public void AMineCartSavedOnItsWayRollsOnAfterALoadToTheTracksEnd()
+        {
+            Lever lever = GameHost.BuildMineCart(new Vector3(15, 0, 9), new Vector3(4.5f, 1, 3));
+            MovableCartTrack cart = UnityEngine.Object.FindAnyObjectByType<MovableCartTrack>();
+            GameHost.Wait(0.5f);
+
+            GameHost.ClickAt(lever.transform.position);
+            Assert.True(GameHost.RunUntil(() => cart.transform.position == new Vector3(12, 0, 9)));
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+            GameHost.BuildMineCart(new Vector3(15, 0, 9), new Vector3(4.5f, 1, 3));
+            cart = UnityEngine.Object.FindAnyObjectByType<MovableCartTrack>();
+
+            Assert.True(GameHost.RunUntil(() => Vector3.Distance(new Vector3(6, 0, 15), cart.transform.position) < 0.01f));
+            StoppedAtTheTracksEnd(cart);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
