@@ -892,5 +892,23 @@ namespace Game.Tests
             Assert.Equal(health, maelis.attributes.currentHealth);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // The lever pulled again while its platform is still on its way: the platform goes on to its end, whose tile is
+        // then walkable, rather than stopping halfway with no tile under it.
+        [Fact]
+        public void ALeverPulledAgainWhileItsPlatformMovesLeavesThePlatformGoingOnToItsEnd()
+        {
+            Lever lever = GameHost.BuildMovingPlatform(new Vector3(6, 0, 6), new Vector3(3, 0, 9), new Vector3(4.5f, 1, 3), 4);
+            GameHost.RunUntil(() => false, 10);
+
+            GameHost.ClickAt(lever.transform.position);
+            GameHost.Wait(1);
+            GameHost.ClickAt(lever.transform.position);
+            GameHost.Wait(4);
+
+            Assert.True(TileManager.instance.ReturnIfTileIsAvailable(new Vector3(3, 0, 9)));
+            Assert.False(TileManager.instance.ReturnIfTileIsAvailable(new Vector3(6, 0, 6)));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
