@@ -287,6 +287,13 @@ public static partial class GameHost
     /// it and resets the buttons.</summary>
     public static PuzzleSequence BuildPuzzleSequence(Vector3[] buttons, params int[] order)
     {
+        return BuildPuzzleSequence(buttons, true, order);
+    }
+
+    /// <summary>A button sequence as above; without disableButtonOnClick a pushed button takes the next click at once, so
+    /// the order may push one button more than once.</summary>
+    public static PuzzleSequence BuildPuzzleSequence(Vector3[] buttons, bool disableButtonOnClick, params int[] order)
+    {
         var sequence = PuzzleTrigger<PuzzleSequence>("PuzzleSequence", Cells, buttons[0], "DoorSequence");
         Set(sequence, "puzzleSequenceIndexOrder", order.ToList());
         Set(sequence, "buttonPress", sequence.GetComponent<AudioSource>());
@@ -301,7 +308,7 @@ public static partial class GameHost
             button.transform.position = buttons[i];
             var index = button.gameObject.AddComponent<PuzzleSequenceIndex>();
             Set(index, "indexOrder", i);
-            Set(index, "disableButtonOnClick", true);
+            Set(index, "disableButtonOnClick", disableButtonOnClick);
             index.OnMouseClick.AddListener(sequence.IsBehaviorUpdated);
         }
         sequence.gameObject.SetActive(true);

@@ -201,5 +201,17 @@ namespace Game.Tests
             Assert.False(TileManager.instance.ReturnIfTileIsAvailable(Ahead));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // Buttons that stay ready after a push: the order pushes the middle one twice and opens the door.
+        [Fact]
+        public void ASequenceWhoseButtonsStayReadyTakesAButtonTwice()
+        {
+            GameHost.BuildPuzzleSequence(LeftWall, false, 1, 0, 1);
+            GameHost.Wait(0.5f);
+
+            foreach (int i in new[] { 1, 0, 1 }) Click(LeftWall[i]);
+            Assert.True(IsOpen("DoorSequence"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
