@@ -179,5 +179,20 @@ namespace Game.Tests
             Assert.NotSame(SettingsManager.CurrentPlayerGlobalSettings, SettingsManager.ModifiedPlayerGlobalSettings);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void AnEmptySaveFileLeftByAnInterruptedSaveKeepsTheOtherSlotsListed()
+        {
+            OpenSaveMenu(("savegame1.sav", 100), ("savegame2.sav", 200));
+            // The next save was cut off before a byte of it was written; the game starts again.
+            File.WriteAllBytes(folder + "savegame3.sav", new byte[0]);
+            TestHost.Restart();
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.Options);
+            Assert.True(GameHost.Click(TestHost.Find<Button>(b => b.name == "Load")));
+            panel = GameHost.Get<GameObject>(UIMainMenu.Instance, "saveGames").GetComponent<UISaveGamePanel>();
+
+            Assert.Equal(new[] { "savegame2.sav", "savegame1.sav" }, ShownSlots());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
