@@ -2232,8 +2232,9 @@ public static partial class GameHost
     /// end and again, spinning; the rail and navigation tile scaled to its length in tiles, the tiles kept from camps
     /// (forbiddenCreatureTile, cloned along the rail), its sound]. The grinder's collider relays its trigger as the
     /// scene wires it [ColliderGrinderEvent with its TrapGrinderPosition → TrapGrinderDamage.StartDamages /
-    /// StopDamages: damage every dmgEverySeconds while the party is touched].</summary>
-    public static TrapGrinder BuildGrinderTrap(Vector3 tile, float yaw, int lengthInTiles, float speed, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    /// StopDamages: damage every dmgEverySeconds while the party is touched]. With sawDelays, a saw [isSaw: its grinder
+    /// found among the grinders' children, a TrapRotate spinning it, setting off after its delay].</summary>
+    public static TrapGrinder BuildGrinderTrap(Vector3 tile, float yaw, int lengthInTiles, float speed, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells, float[] sawDelays = null)
     {
         var go = LevelObject("TrapGrinder", LevelRoot(level), tile);
         go.transform.rotation = Quaternion.Euler(0, yaw, 0);
@@ -2259,6 +2260,12 @@ public static partial class GameHost
         relay.TriggerEnterGrinderPosition.AddListener(damage.StartDamages);
         relay.TriggerExitGrinderPosition = new MyCollidersEvent();
         relay.TriggerExitGrinderPosition.AddListener(damage.StopDamages);
+        if (sawDelays != null)
+        {
+            trap.isSaw = true;
+            Set(trap, "delays", sawDelays);
+            grinder.gameObject.AddComponent<TrapRotate>();
+        }
         go.SetActive(true);
         return trap;
     }

@@ -910,5 +910,19 @@ namespace Game.Tests
             Assert.False(TileManager.instance.ReturnIfTileIsAvailable(new Vector3(6, 0, 6)));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // A saw, its grinder found among its children, sets off after its delay and runs over the party's tile, hurting it.
+        [Fact]
+        public void ASawSetsOffAfterItsDelayAndHurtsThePartyWhenItRunsOverItsTile()
+        {
+            TrapGrinder trap = GameHost.BuildGrinderTrap(new Vector3(6, 0, 3), 270, 5, 80, sawDelays: new[] { 0.5f });
+            Collider saw = trap.grinders.GetComponentInChildren<Collider>();
+            PlayerManager.Player maelis = PlayerManager.Instance.ReturnCharacterPlayer();
+            int health = maelis.attributes.currentHealth;
+
+            Assert.True(GameHost.RunUntil(() => Mathf.Abs(saw.transform.position.x - Party.position.x) < 1.5f, 600));
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.currentHealth < health, 60));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
