@@ -394,5 +394,31 @@ namespace Game.Tests
             Assert.True(second.MyCreature.hp < fullHP);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // A poison skull's cloud over a party of two, both poisoned as it bursts: its next tick hurts each member once,
+        // by the cloud's damage (2), not once for every poisoned member.
+        [Fact]
+        public void APoisonCloudOverTwoPoisonedMembersHurtsEachOnceATick()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame("Sword");
+            PlayerManager.Player bran = PartyJobTests.Recruit("Bran");
+            UnityEngine.Random.InitState(3);
+            CreatureHP skull = CombatJobTests.Spider(NextToTheParty, GameHost.CreaturePrefab("SkullPoison"));
+            for (int i = 0; i < 40 && !skull.IsDead; i++)
+            {
+                GameHost.PressKey(KeyCode.Alpha2);
+                GameHost.PressKey(KeyCode.Alpha4);
+                GameHost.RunUntil(() => skull.IsDead, 62);
+            }
+            Assert.True(skull.IsDead);
+            Assert.True(GameHost.RunUntil(() => UnityEngine.Object.FindAnyObjectByType<SpellDamages>() != null, 120));
+            GameHost.RunUntil(() => false, 2);
+            (int maelisHealth, int branHealth) = (maelis.attributes.currentHealth, bran.attributes.currentHealth);
+
+            Assert.True(GameHost.RunUntil(() => maelis.attributes.currentHealth < maelisHealth, 180));
+            Assert.NotNull(UnityEngine.Object.FindAnyObjectByType<SpellDamages>());
+            Assert.Equal((maelisHealth - 2, branHealth - 2), (maelis.attributes.currentHealth, bran.attributes.currentHealth));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
