@@ -448,5 +448,31 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => spider.transform.position == NextToTheParty, 1200));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void ABackRowMembersRefusedBucklerLeavesHerHandsFreeToSwingASword()
+        {
+            TestHost.NewGame(null);
+            PartyJobTests.Recruit("Bran");
+            PlayerManager.Player third = PartyJobTests.Recruit("Tamsin");
+            GameHost.PressKey(KeyCode.F3);
+            GameHost.RunUntil(() => PlayerManager.Instance.ReturnCurrentSelectedCharacter() == third, 10);
+            GameHost.PressKey(KeyCode.I); // closes the inventory that F3 opened
+            TestHost.Carry("Buckler");
+            TestHost.Carry("Sword");
+            GameHost.PutInHand("Buckler", true);
+            GameHost.PutInHand("Sword", false);
+            UICharacterInGameUpdate portrait = GameHost.Hand(true).GetComponentInParent<UICharacterInGameUpdate>();
+
+            // From the back row the buckler cannot parry: the right click is refused.
+            GameHost.PointerClick(GameHost.Hand(true).gameObject, PointerEventData.InputButton.Right);
+            GameHost.RunUntil(() => false, 3);
+            Assert.False(GameHost.Get<BoxCollider>(PlayerMovement.Instance.GetComponentInChildren<PlayerUseShield>(), "shieldCollider").enabled);
+
+            // Her sword still swings: both hands show their cooldown.
+            GameHost.PointerClick(GameHost.Hand(false).gameObject, PointerEventData.InputButton.Right);
+            Assert.True(GameHost.Get<Image>(portrait, "bothHandUsePanel").gameObject.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
