@@ -185,6 +185,17 @@ public class MovableCartTrack : MonoBehaviour
 
         animatedTransform = animatedItem.transform;
 
+        if (includeAllChildren)
+        {
+            // Flattens every listed system and its children, including the listed ones themselves,
+            // so their loop flags are all toggled together.
+            allCartVfxList = cartVfxList.SelectMany(x => x.GetComponentsInChildren<ParticleSystem>()).ToList();
+        }
+        else
+        {
+            allCartVfxList = cartVfxList;
+        }
+
         // Seeded from the inspector values first; a saved record below overwrites it.
         CartPositionEndAnimation = new Vector3(TravelDistanceX, TravelDistanceY, TravelDistanceZ);
 
@@ -220,8 +231,6 @@ public class MovableCartTrack : MonoBehaviour
             // A stopped cart keeps its saved pose with effects off and never restarts on its own.
             if (!properties.isActivated)
             {
-                allCartVfxList = includeAllChildren ? cartVfxList.SelectMany(x => x.GetComponentsInChildren<ParticleSystem>()).ToList() : cartVfxList;
-
                 SetCartEffects(false);
 
                 yield break;
@@ -232,17 +241,6 @@ public class MovableCartTrack : MonoBehaviour
             // First load with no record: registers the scene pose so later moves and stops update
             // an existing entry.
             MovingItemManager.Instance.SetMovingItemProperties(Id, transform.position, transform.eulerAngles, true, startOnLoad, MyNextTrackDirection, CartPositionEndAnimation);
-        }
-
-        if (includeAllChildren)
-        {
-            // Flattens every listed system and its children, including the listed ones themselves,
-            // so their loop flags are all toggled together.
-            allCartVfxList = cartVfxList.SelectMany(x => x.GetComponentsInChildren<ParticleSystem>()).ToList();
-        }
-        else
-        {
-            allCartVfxList = cartVfxList;
         }
 
         if (isCreatureHidden)
