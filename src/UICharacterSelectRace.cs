@@ -30,6 +30,7 @@ public class UICharacterSelectRace : UISettingsSelect
             for (int i = 0; i < allRaces[0].transform.parent.childCount; i++)
             {
                 if(allRaces[0].transform.parent.GetChild(i).name.Contains(secondGenderName, System.StringComparison.InvariantCultureIgnoreCase)
+                    && !(secondGenderName == "male" && allRaces[0].transform.parent.GetChild(i).name.Contains("female", System.StringComparison.InvariantCultureIgnoreCase))
                     && allRaces[0].name != allRaces[0].transform.parent.GetChild(i).name)
                 {
                     // Inserting at 0 keeps the male body first, which SetBodyType relies on when
