@@ -21,7 +21,7 @@ public class UICharacterSetHandBusy : MonoBehaviour
 
     private void Awake()
     {
-        // Subscribed in Awake and never removed, so the handlers keep running while the object is
+        // Subscribed in Awake and removed in OnDestroy, so the handlers keep running while the object is
         // disabled.
         UICharacterHandBusyFeedback.HandsAreBusy -= new UICharacterHandBusyFeedback.OnBusyHand(UICharacterHandBusyFeedback_HandsAreBusy);
         UICharacterHandBusyFeedback.HandsAreBusy += new UICharacterHandBusyFeedback.OnBusyHand(UICharacterHandBusyFeedback_HandsAreBusy);
@@ -30,6 +30,13 @@ public class UICharacterSetHandBusy : MonoBehaviour
 
         UIMainWindow.PanelHasChanged += new UIMainWindow.OnPanelChanged(PanelHasChanged);
         UICharacterIconCreation.CharacterSelectionChanged += new UICharacterIconCreation.OnCharacterSelectionChanged(CharacterSelectionChanged);
+    }
+
+    private void OnDestroy()
+    {
+        UICharacterHandBusyFeedback.HandsAreBusy -= new UICharacterHandBusyFeedback.OnBusyHand(UICharacterHandBusyFeedback_HandsAreBusy);
+        UIMainWindow.PanelHasChanged -= new UIMainWindow.OnPanelChanged(PanelHasChanged);
+        UICharacterIconCreation.CharacterSelectionChanged -= new UICharacterIconCreation.OnCharacterSelectionChanged(CharacterSelectionChanged);
     }
 
     private void PanelHasChanged(UIPanelButtonSwitch.PanelType panelType)
@@ -53,7 +60,10 @@ public class UICharacterSetHandBusy : MonoBehaviour
         // which hand through usedHand.
         if (UICharacterBusyHandManager.Instance.ReturnIfHandsAreBusy(InventoryManager.InventorySection.None, out usedHand))
         {
-            SetHandUIFeedback(true, usedHand, PlayerManager.Instance.ReturnCurrentSelectedCharacter());
+            // usedHand names only the first busy hand, so each hand reads its own state (or both
+            // hands') from the manager's list.
+            List<UICharacterInGameUpdate.PlayerUsingHands> busyHands = UICharacterBusyHandManager.Instance.CurrentBusyHands[PlayerManager.Instance.ReturnCurrentSelectedCharacter()];
+            SetHandUIFeedback(busyHands.Contains(myHand) || busyHands.Contains(UICharacterInGameUpdate.PlayerUsingHands.Both), myHand, PlayerManager.Instance.ReturnCurrentSelectedCharacter());
         }
         else
         {
