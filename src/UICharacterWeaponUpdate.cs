@@ -38,6 +38,12 @@ public class UICharacterWeaponUpdate : MonoBehaviour
 		UICharacterInGameUpdate.DestroyDragHandler += DestroyDragHandler;
 		PlayerFormulas.ItemIsDamaged += ItemIsDamaged;
 	}
+	private void OnDestroy()
+	{
+		UICharacterInGameUpdate.CharacterAddItem -= ItemChanged;
+		UICharacterInGameUpdate.DestroyDragHandler -= DestroyDragHandler;
+		PlayerFormulas.ItemIsDamaged -= ItemIsDamaged;
+	}
 	private void OnEnable()
 	{
 		UICharacterInGamePosition = ReturnUICharacterInGamePosition();
