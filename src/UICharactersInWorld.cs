@@ -18,10 +18,15 @@ public class UICharactersInWorld : MonoBehaviour
 
     private void Start()
     {
-        // Subscribed in Start and never removed, so the list keeps rebuilding on group changes
-        // while it is hidden.
+        // Subscribed in Start and removed only in OnDestroy, so the list keeps rebuilding on group
+        // changes while it is hidden.
         PlayerManager.CharacterGroupChange -= new PlayerManager.OnCharacterGroupChange(CharacterGroupChanged);
         PlayerManager.CharacterGroupChange += new PlayerManager.OnCharacterGroupChange(CharacterGroupChanged);
+    }
+
+    private void OnDestroy()
+    {
+        PlayerManager.CharacterGroupChange -= new PlayerManager.OnCharacterGroupChange(CharacterGroupChanged);
     }
 
     private void OnEnable()
