@@ -79,8 +79,8 @@ public class UICloseMenu : UIButtonBase
     #region PUBLIC METHODS
 
     /// <summary>
-    /// A UIFade on menuToClose or any entry in additionalMenusToClose makes every menu close by
-    /// fading. Only when neither is present is the canvas or object switched off directly.
+    /// Each menu that has a UIFade closes by fading. A menuToClose without a UIFade has its canvas
+    /// or object switched off directly.
     /// </summary>
     public override void CloseMenu()
     {
@@ -94,6 +94,14 @@ public class UICloseMenu : UIButtonBase
             {
                 //just close the selected menu
                 viewFade.Fade(false, menuToClose, null);
+            }
+            else if (menuToCloseCanvas != null)
+            {
+                menuToCloseCanvas.DisableCanvas();
+            }
+            else
+            {
+                menuToClose.SetActive(false);
             }
 
             if (additionalMenusToClose.Length > 0)
