@@ -56,8 +56,8 @@ public class UICraftingAssignInfo : MonoBehaviour
 			}
 		}
 
-		// Hidden icons are re-shown a frame later, after the sprite is assigned.
-		if (!icon.gameObject.activeSelf)
+		// Hidden icons are re-shown a frame later, after the sprite is assigned. Repair entries hide theirs.
+		if (!icon.gameObject.activeSelf || IsRepairItem)
 		{
 			StartCoroutine(WaitAFrame(true));
 		}
@@ -96,7 +96,7 @@ public class UICraftingAssignInfo : MonoBehaviour
 	private IEnumerator WaitAFrame(bool isActive)
 	{
 		yield return new WaitForEndOfFrame();
-		icon.gameObject.SetActive(isActive);
+		icon.gameObject.SetActive(isActive && !IsRepairItem);
 	}
 
 	public void SetRepairItemChildOfRecipe(GameObject go)
