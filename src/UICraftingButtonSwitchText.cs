@@ -20,12 +20,19 @@ public class UICraftingButtonSwitchText : MonoBehaviour
         TextMeshProUGUI = buttonCraft.GetComponentInChildren<TextMeshProUGUI>(true);
 
         UICraftingManualSlots = FindObjectOfType<UICraftingManualSlots>();
-        // These handlers are never removed, so this object is expected to live as long as the
-        // manual slots and the static events it listens to.
+        // These handlers are removed in OnDestroy.
         UICraftingManualSlots.CraftingIngredientChanged += CraftingIngredientChanged;
         UICraftingSlots.RecipeDisplayed += RecipeDisplayed;
 
         ResourceInProgress.ResourceCraftingIsCompleted += UpdateText;
+    }
+
+    private void OnDestroy()
+    {
+        UICraftingManualSlots.CraftingIngredientChanged -= CraftingIngredientChanged;
+        UICraftingSlots.RecipeDisplayed -= RecipeDisplayed;
+
+        ResourceInProgress.ResourceCraftingIsCompleted -= UpdateText;
     }
 
     private void RecipeDisplayed(Dictionary<string, int> craftingInfo, string recipeName, InventoryManager.Item item)

@@ -85,6 +85,12 @@ public class UICraftingResultSlot : MonoBehaviour
         resultSlots.Add(resultSlot);
     }
 
+    private void OnDestroy()
+    {
+        global::UICraftingManualSlots.CraftingIngredientChanged -= CraftingIngredientChanged;
+        UICraftingSlots.RecipeDisplayed -= RecipeDisplayed;
+    }
+
     /// <summary>
     /// Recipe-driven screens reset the result slots whenever a recipe is shown or cleared; manual
     /// crafting keeps its own preview.

@@ -56,7 +56,7 @@ public class UICraftingSlotUpdate : MonoBehaviour
 
     #region Key Functions
     /// <summary>
-    /// Subscribed in Awake with no unsubscribe here, so the handlers stay attached while the object
+    /// Subscribed in Awake and removed in OnDestroy, so the handlers stay attached while the object
     /// is disabled.
     /// </summary>
     private void Awake()
@@ -65,6 +65,13 @@ public class UICraftingSlotUpdate : MonoBehaviour
         InventoryManager.InventoryChanged += InventoryChanged;
         BankManager.InventoryBankChanged += BankInventoryChanged;
         IngredientImage = GetComponent<Image>();
+    }
+
+    private void OnDestroy()
+    {
+        UICraftingSlots.RecipeDisplayed -= RecipeDisplayed;
+        InventoryManager.InventoryChanged -= InventoryChanged;
+        BankManager.InventoryBankChanged -= BankInventoryChanged;
     }
 
     private void OnEnable()
