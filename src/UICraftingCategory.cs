@@ -94,27 +94,27 @@ public class UICraftingCategory : MonoBehaviour
     }
     private void UICraftingCategoryClicked()
     {
-        // Assumes a Toggle is present. Button-only categories reach myToggle.isOn and would throw
-        // a null reference.
-        if (!myToggle.isOn && disableToggleActionIfNotOn)
+        // Button-only categories have no Toggle and are treated as switched on.
+        bool isOn = myToggle == null || myToggle.isOn;
+        if (!isOn && disableToggleActionIfNotOn)
         {
             return;
         }
 
         // Repair, or salvage when switched on, replaces the whole filter with this single station,
         // so these modes never mix with crafting stations.
-        if (isRepair || (isSalvage && myToggle.isOn))
+        if (isRepair || (isSalvage && isOn))
         {
             CurrentCraftingToolRequirements.Clear();
             CurrentCraftingToolRequirements.Add(craftingToolRequirement);
-            if (myToggle.isOn)
+            if (isOn)
             {
                 CraftingToolRequirement = craftingToolRequirement;
             }
         }
         else if (craftingToolRequirement == ResourcesEnum.CraftingToolRequirement.Any)
         {
-            if (myToggle.isOn)
+            if (isOn)
             {
                 // Turning on Any fills the list with every station; turning it off falls back to
                 // None.
@@ -148,7 +148,7 @@ public class UICraftingCategory : MonoBehaviour
                 CurrentCraftingToolRequirements.Remove(ResourcesEnum.CraftingToolRequirement.Any);
             }
 
-            if (!myToggle.isOn)
+            if (!isOn)
             {
                 CurrentCraftingToolRequirements.Remove(craftingToolRequirement);
             }

@@ -139,10 +139,11 @@ public class UICraftingTierCategory : MonoBehaviour
     /// </summary>
     private void OnClicked()
     {
-        // Assumes a Toggle on this object; with only a Button, myToggle is null and this throws.
+        // Button-only filters have no Toggle and are treated as switched on.
+        bool isOn = myToggle == null || myToggle.isOn;
         if (resourceTier == ResourcesEnum.CraftingTier.All)
         {
-            if (myToggle.isOn)
+            if (isOn)
             {
                 AddAllTiers();
                 UICraftingTierTabs.Instance.SetTogglesHighlights(true);
@@ -167,7 +168,7 @@ public class UICraftingTierCategory : MonoBehaviour
                 CurrentSelectedTierRecipes.Remove(ResourcesEnum.CraftingTier.All);
             }
 
-            if (!myToggle.isOn)
+            if (!isOn)
             {
                 CurrentSelectedTierRecipes.Remove(resourceTier);
             }
