@@ -178,7 +178,7 @@ public class UICraftingManualSlots : MonoBehaviour
             {
                 for (int i = 0; i < icsList.Value.Count; i++)
                 {
-                    if (icsList.Value[i].isEnabled)
+                    if (icsList.Value[i].isEnabled && (!isAdvancedNPC || icsList.Value[i].manualCraftingSlot < currListCount))
                     {
                         MyContainer.Add(new Container
                         {
