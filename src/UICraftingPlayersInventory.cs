@@ -293,7 +293,7 @@ public class UICraftingPlayersInventory : MonoBehaviour
                     _items[i].inventorySectionPickedUp = iconSlot.gameObject.GetComponentInChildren<Slot>().inventorySectionPickedUp;
                     if (uISetSlotIndex)
                     {
-                        uISetSlotIndex.SlotIndex = i;
+                        uISetSlotIndex.SlotIndex = _items[i].slotIndex;
                     }
 
                     inventoryCraftingClasses[index].itemGO = go;
@@ -366,7 +366,7 @@ public class UICraftingPlayersInventory : MonoBehaviour
                 if (inventoryCraftingClasses[j].item == allItems[i])
                 {
                     //Stack Can not be bellow 1
-                    if (allItems[i].resourcesItem.currentStackable > 1)
+                    if (allItems[i].resourcesItem.stackable || allItems[i].resourcesItem.currentStackable > 1)
                     {
                         inventoryCraftingClasses[j].itemGO.GetComponentInChildren<TextMeshProUGUI>().text = allItems[i].resourcesItem.currentStackable.ToString();
                     }
