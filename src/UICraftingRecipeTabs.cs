@@ -138,13 +138,13 @@ public class UICraftingRecipeTabs : MonoBehaviour
     }
 
     /// <summary>
-    /// Parsing is case-sensitive, and an unmatched name gives None instead of throwing.
+    /// Parsing ignores case, and an unmatched name gives None instead of throwing.
     /// </summary>
     private ResourcesEnum.CraftingToolRequirement GetEnumValue(string enumString)
     {
-        if (Enum.TryParse(typeof(ResourcesEnum.CraftingToolRequirement), enumString, out object result))
+        if (Enum.TryParse(enumString, true, out ResourcesEnum.CraftingToolRequirement result))
         {
-            return (ResourcesEnum.CraftingToolRequirement)result;
+            return result;
         }
         else
         {
