@@ -133,6 +133,7 @@ public class UICraftingResultSlot : MonoBehaviour
 
         if (item != null)
         {
+            ItemEnchantedResult = null;
             // if enchanting uncraft rune from item
             if (UICraftingCategory.CraftingToolRequirement == ResourcesEnum.CraftingToolRequirement.Enchanting &&
                 UICraftingManualSlots.ReturnIfOnlyOneIngredientAndDisenchant(out _))
@@ -214,7 +215,7 @@ public class UICraftingResultSlot : MonoBehaviour
         {
             // Removes from the end so that the template at index 0 is never destroyed, even when
             // dict is empty.
-            for (int i = resultSlots.Count - 1; i >= dict.Count; i--)
+            for (int i = resultSlots.Count - 1; i >= Math.Max(dict.Count, 1); i--)
             {
                 Destroy(resultSlots[i]);
                 resultSlots.RemoveAt(i);
