@@ -18,8 +18,8 @@ public class UICraftingSlots : MonoBehaviour
     /// Rebuilt from the direct children in GetAllDirectChildImages, so it follows the child order
     /// of this transform.
     /// </summary>
-    [Tooltip("Ingredients Images references for all the slots")]
-    [SerializeField]
+    [field: Tooltip("Ingredients Images references for all the slots")]
+    [field: SerializeField]
     Image[] Ingredients{ get; set; }
 
     /// <summary>
