@@ -154,9 +154,8 @@ public class UICraftingCategory : MonoBehaviour
             }
             else
             {
-                // Add may insert a duplicate if the toggle reports on twice. Remove then takes
-                // away only one copy.
-                CurrentCraftingToolRequirements.Add(craftingToolRequirement);
+                if (!CurrentCraftingToolRequirements.Contains(craftingToolRequirement))
+                    CurrentCraftingToolRequirements.Add(craftingToolRequirement);
                 CraftingToolRequirement = craftingToolRequirement;
             }
             

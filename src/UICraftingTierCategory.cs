@@ -174,7 +174,8 @@ public class UICraftingTierCategory : MonoBehaviour
             }
             else
             {
-                CurrentSelectedTierRecipes.Add(resourceTier);
+                if (!CurrentSelectedTierRecipes.Contains(resourceTier))
+                    CurrentSelectedTierRecipes.Add(resourceTier);
                 SelectedTierRecipe = resourceTier;
             }
 
