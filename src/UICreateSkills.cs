@@ -173,8 +173,9 @@ public class UICreateSkills : MonoBehaviour
         {
             for (int i = 0; i < skillCategories.Count; i++)
             {
-                // Holds -1 when no category group matches, and indexing with it then throws.
+                // Holds -1 when no category group matches; that category is then skipped.
                 int foundedSkillCategoryIndex = ReturnSkillCategoryIndex(skillCategories[i]);
+                if (foundedSkillCategoryIndex < 0) { continue; }
                 List<Skills> tmpListOfSkills = SkillsManager.instance.ReturnListOfCategorySkills(skillCategories[i].ToString(), CurrentSelectedProfession);
 
                 // The Forbidden category heading is always hidden; every other heading is turned
@@ -253,7 +254,6 @@ public class UICreateSkills : MonoBehaviour
 
         // Guards against building the headings twice; ResetSkills clears the flag.
         if (is1stTimeCreated) { return; }
-        is1stTimeCreated = true;
 
         PlayerManager.Player playerCharacter = PlayerManager.Instance.ReturnCurrentSelectedCharacter();
 
@@ -268,6 +268,7 @@ public class UICreateSkills : MonoBehaviour
                 return;
             }
         }
+        is1stTimeCreated = true;
 
         if (!isCharacterCreation)
         {
@@ -322,7 +323,7 @@ public class UICreateSkills : MonoBehaviour
                 {                    
                     skillCategoryTitleInst.SetActive(false);
                 }
-                skillCategoryTitleInst.GetComponentInChildren<UIToggleSkillCategory>().SetCategory(skillCategories[i].ToString());
+                skillCategoryTitleInst.GetComponentInChildren<UIToggleSkillCategory>(true).SetCategory(skillCategories[i].ToString());
 
                 Instantiate(spacer, this.transform);
             }
