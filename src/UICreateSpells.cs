@@ -42,11 +42,11 @@ public class UICreateSpells : MonoBehaviour
 
         // Unsubscribing before subscribing keeps repeated EnableCanvas calls from stacking
         // duplicate handlers.
-        SpellsManager.SpellIsFound -= UpdateSpellsCategories;
+        SpellsManager.SpellIsFound -= SetSpellCategoryVisible;
         UICharacterIconCreation.CharacterSelectionChanged -= SetSpellCategoryVisible;
         UIMainWindow.PanelHasChanged -= PanelHasChanged;
 
-        SpellsManager.SpellIsFound += UpdateSpellsCategories;
+        SpellsManager.SpellIsFound += SetSpellCategoryVisible;
         UICharacterIconCreation.CharacterSelectionChanged += SetSpellCategoryVisible;
         UIMainWindow.PanelHasChanged += PanelHasChanged;
 
@@ -59,7 +59,7 @@ public class UICreateSpells : MonoBehaviour
 
     public void DisableCanvas()
     {
-        SpellsManager.SpellIsFound -= UpdateSpellsCategories;
+        SpellsManager.SpellIsFound -= SetSpellCategoryVisible;
         UICharacterIconCreation.CharacterSelectionChanged -= SetSpellCategoryVisible;
         UIMainWindow.PanelHasChanged -= PanelHasChanged;
     }
