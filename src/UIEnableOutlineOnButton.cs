@@ -67,11 +67,25 @@ public class UIEnableOutlineOnButton : MonoBehaviour, IPointerClickHandler
         UpdateDictionary();
     }
 
+    private void OnEnable()
+    {
+        if (!MyCustomGroupOutline.ContainsKey(indexGroup))
+        {
+            MyCustomGroupOutline.Add(indexGroup, new List<Outline>());
+        }
+        if (!MyCustomGroupOutline[indexGroup].Contains(MyOutline))
+        {
+            MyCustomGroupOutline[indexGroup].Add(MyOutline);
+        }
+    }
+
     private void OnDisable()
     {
-        // Any button being disabled empties every group, including those of buttons still active,
-        // until their Awake runs again.
-        MyCustomGroupOutline.Clear();
+        // A disabled button leaves its own group only; it registers again in OnEnable.
+        if (MyCustomGroupOutline.ContainsKey(indexGroup))
+        {
+            MyCustomGroupOutline[indexGroup].Remove(MyOutline);
+        }
     }
 
     /// <summary>
