@@ -88,9 +88,8 @@ public class UIFadePulse : MonoBehaviour
 
     public void StopFadeLoop()
     {
-        // Restores the values saved at the start of the loop. The flag is cleared afterwards, so
-        // StartLoop runs its final fade out at fadeOutSpeed.
-        SetFadeProperties(true);
+        // Clearing the flag lets StartLoop run its final fade out at fadeOutSpeed, with the loop's
+        // settings, and restore the values saved at the start of the loop after it.
         isFadeLooping = false;
         if (shouldCancelOnStopLoop)
         {
@@ -98,6 +97,7 @@ public class UIFadePulse : MonoBehaviour
             // Also stops the fade currently running inside UIFade, which StopAllCoroutines here
             // does not reach.
             uIFade.StopCanvasCoroutine();
+            SetFadeProperties(true);
             if (shouldResetCanvasOnCancel) { canvasGroup.alpha = isCanvasFadedOnLoad ? 0 : 1; }
         }
     }
@@ -118,9 +118,11 @@ public class UIFadePulse : MonoBehaviour
             }
             yield return null;
         }
+        StopCoroutine(fadeTextCoroutine);
         uIFade.StopCanvasCoroutine();
         uIFade.fadeSpeed = fadeOutSpeed;
         yield return (StartCoroutine(uIFade.FadeMe(false, canvasGroup.gameObject, canvasGroup)));
+        SetFadeProperties(true);
         // Set only after the final fade out, so callers can wait on it.
         FadePulseIsCompleted = true;
         yield return null;
@@ -143,13 +145,13 @@ public class UIFadePulse : MonoBehaviour
     private void SetFadeProperties(bool isRestore = false)
     {
         //store the previous fade state to restore once we have our loop done.
-        uIFadeDestroyEndFade = uIFade.DestroyEndFade;
+        if (!isRestore) uIFadeDestroyEndFade = uIFade.DestroyEndFade;
         uIFade.DestroyEndFade = isRestore ? uIFadeDestroyEndFade : false;
-        uIFadeAutoHide = uIFade.AutoHide;
+        if (!isRestore) uIFadeAutoHide = uIFade.AutoHide;
         uIFade.AutoHide = isRestore ? uIFadeAutoHide : false;
-        uIFadeShouldFadeCanvasGroup = uIFade.shouldFadeCanvasGroup;
+        if (!isRestore) uIFadeShouldFadeCanvasGroup = uIFade.shouldFadeCanvasGroup;
         uIFade.shouldFadeCanvasGroup = isRestore ? uIFadeShouldFadeCanvasGroup : true;
-        uIFadeFadeSpeed = uIFade.fadeSpeed;
+        if (!isRestore) uIFadeFadeSpeed = uIFade.fadeSpeed;
         uIFade.fadeSpeed = isRestore ? uIFadeFadeSpeed : fadeLoopSpeed;
     }
 }
