@@ -673,7 +673,7 @@ public class UIMainWindow : MonoBehaviour
             if (option.activeSelf == false)
             {
                 CloseExternalPanel(out bool lPanelWasOpened);
-                if (WorldMapDisplay.instance.IsMapOpened)
+                if (WorldMapDisplay.instance != null && WorldMapDisplay.instance.IsMapOpened)
                 {
                     WorldMapDisplay.instance.CloseMapOnEscape();
                     return;
