@@ -42,6 +42,7 @@ public class UIMessageContainer : MonoBehaviour
 
         public bool isMessageEnabled;
         public int spawnIndex;
+        public Coroutine endMessageCoroutine;
     }
 
     private List<Messages> poolOfMessagesPrefab = new List<Messages>();
@@ -188,13 +189,16 @@ public class UIMessageContainer : MonoBehaviour
 
         myMessage.uIFade.Fade(true, myMessage.messageGO);
 
-        StartCoroutine(CheckEndMessage(myMessage));
+        // A reused slot's earlier timer is stopped, so it cannot fade out or hide the newer notice.
+        if (myMessage.endMessageCoroutine != null) StopCoroutine(myMessage.endMessageCoroutine);
+        myMessage.endMessageCoroutine = StartCoroutine(CheckEndMessage(myMessage));
         UpdateListOfMessages();
     }
 
     private IEnumerator CheckEndMessage(Messages myMessage)
     {
-        yield return StartCoroutine(myMessage.uIMessageDuration.StartMessageTimer(myMessage.uIFade));
+        // Run inside this coroutine, so stopping it stops the timer too.
+        yield return myMessage.uIMessageDuration.StartMessageTimer(myMessage.uIFade);
 
         myMessage.isMessageEnabled = false;
         myMessage.messageGO.SetActive(false);
