@@ -60,12 +60,12 @@ public class UIOptionButtonsManager : MonoBehaviour
         if (SaveGameManager.CurrentSaveGameStats.Count > 0 && !isCurrentSaveGame) return;
 
         //set it to start new game
-        if (isCurrentSaveGame)
+        if (isCurrentSaveGame && SaveGameManager.CurrentSaveGameStats.Count > 0)
         {
             var savedGames = SaveGameManager.Instance.ReturnLastSaveGamePlayed();
 
-            // Assumes at least one save remains after deleting the current one; an empty list
-            // throws.
+            // At least one save remains here; when none are left the start-new-game branch
+            // runs instead.
             LevelManager.Instance.RefreshSaveGameMainMenuSetup(savedGames[0].currentLevel);
             if (UIMainMenu.Instance)
             {
