@@ -247,7 +247,7 @@ public class UIPlayerInventory : MonoBehaviour
             }
             else
             {
-                if (inventorySection != InventoryManager.InventorySection.None)
+                if (inventorySection != InventoryManager.InventorySection.None && shouldSetInventorySection)
                 {
                     // slotIndex is used as an index into inventorySlots and must be within its
                     // length.
@@ -297,9 +297,9 @@ public class UIPlayerInventory : MonoBehaviour
             //The Instance id have been distroyed, therefor we nust instantiate a new one
             if (ShouldInstantiateInventory)
             {
-              // With the new setup on, a slot already holding the same item keeps its icon and is
-              // skipped.
-              if (debugInvNewSetup && !isForceRefreshInventory && currentInventorySlot != null)
+              // With the new setup on and the icons not destroyed above, a slot already holding the
+              // same item keeps its icon and is skipped.
+              if (debugInvNewSetup && !isForceRefreshInventory && !debugInvShouldDestroyIcon && currentInventorySlot != null)
               {
                 DragHandler checkSlotItem = currentInventorySlot.GetComponentInChildren<DragHandler>();
                 if(checkSlotItem != null && checkSlotItem.Item != null && checkSlotItem.Item.resourcesItem == currentCharacterInfo.inventory[index].resourcesItem)
