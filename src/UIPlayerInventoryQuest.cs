@@ -127,6 +127,7 @@ public class UIPlayerInventoryQuest : MonoBehaviour
 
         for (int _index = 0; _index < _slotToBeRemoved.Count; _index++)
         {
+            _slotToBeRemoved[_index].transform.SetParent(null, false);
             Destroy(_slotToBeRemoved[_index]);
         }
 
