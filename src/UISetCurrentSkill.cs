@@ -110,7 +110,7 @@ public class UISetCurrentSkill : MonoBehaviour
 
         SetCanvasGroupInteraction(cost.HasValue ? cost.Value > 0 : false);
 
-        if (cost.HasValue && cost.Value < 1)
+        if (!cost.HasValue || cost.Value < 1)
         {
             return;
         }
@@ -160,6 +160,7 @@ public class UISetCurrentSkill : MonoBehaviour
         }
 
         SetSkillFromMainMenu();
+        SetSkillLevel(MySkill.tempLevel < 1);
 
         // With no committed and no pending level the level box is hidden; it is re-shown and
         // refreshed once either becomes non-zero.
