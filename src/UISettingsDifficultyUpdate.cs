@@ -58,9 +58,9 @@ public class UISettingsDifficultyUpdate : MonoBehaviour
             difficultyProperties[i].difficultyAssets.SetActive(difficultyProperties[i].difficultyLevel == difficultySelected);
         }
         
-        // Called directly, so saved games are updated to the shown difficulty even without
-        // pressing Apply.
-        ApplyChangesSettings(SettingsManager.SettingCategory.Game);
+        // Called directly only for the applied settings; a modified selection reaches saved
+        // games when Apply is pressed.
+        if (!isModifiedSettings) ApplyChangesSettings(SettingsManager.SettingCategory.Game);
     }
 
     private void ApplyChangesSettings (SettingsManager.SettingCategory settingCategory)
