@@ -147,6 +147,7 @@ public class UISpellMemorizedSelection : MonoBehaviour, IPointerClickHandler
         myImage.color = UIColorTemplate.Instance.colorTextWhite;
         uIToolTip.enabled = false;
         myCanvasGroup.alpha = UIFadedValuesTemplate.Instance.canvasAlphaFadedValue;
+        IsLocked = true;
         myButton.interactable = false;
     }
 
@@ -185,7 +186,7 @@ public class UISpellMemorizedSelection : MonoBehaviour, IPointerClickHandler
         uIToolTip.enabled = isEnabled;
         // Every sprite change except the locked one goes through here, so showing a default or
         // filled slot also unlocks it; SetLockedSprite is the only path that sets the slot back to
-        // non-interactable, though it does not set IsLocked.
+        // non-interactable and locked.
         IsLocked = false;
         myButton.interactable = true;
     }
