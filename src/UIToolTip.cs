@@ -388,7 +388,7 @@ public class UIToolTip : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
                 // instead of the base recipe item.
                 if (UIEnchantCrafting.IsRecipeEnchanting && UICraftingResultSlot.Instance.ItemEnchantedResult != null)
                 {
-                    item.resourcesItem = UICraftingResultSlot.Instance.ItemEnchantedResult;
+                    item.resourcesItem = ResourceManager.Instance.ReturnResourcesItemNewSerialized(UICraftingResultSlot.Instance.ItemEnchantedResult);
                     item.resourcesItem.currentDurability = item.resourcesItem.maxDurability; //Force full durability to be displayed
                 }
                 else
