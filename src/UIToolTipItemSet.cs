@@ -250,8 +250,8 @@ public class UIToolTipItemSet : MonoBehaviour
         if (ResourceManager.Instance.ReturnIsWeapon(Item.resourcesItem) ||
             ResourceManager.Instance.ReturnIfClassIsArmorOrShield(Item.resourcesItem))
             itemAttributeTitle.SetActive(true);
-        // isWeaponCrit is true only for weapons. It gates the cooldown line and the damage and
-        // cooldown comparisons.
+        // isWeaponCrit is true only for weapons. It gates the cooldown line and its comparison,
+        // and picks the weapon or projectile damage comparison.
         if (ResourceManager.Instance.ReturnIsWeapon(Item.resourcesItem, out ResourceManager.CombatAttributes result))
         {
             combatAttributes = result;
@@ -282,8 +282,8 @@ public class UIToolTipItemSet : MonoBehaviour
             var isMinCompromised = Item.resourcesItem.maxDurability > 0 && durabilityPercent != 1 ? " <color=#" + colorHex + ">(" + Mathf.RoundToInt(combatAttributes.minAtkDmg * durabilityPercent) + "-" + Mathf.RoundToInt(combatAttributes.maxAtkDmg * durabilityPercent) + ")</color>" : string.Empty;
             var currentWeaponDmgMinEfficiency = Instantiate(attributeText, contentGroup.transform).GetComponent<TextMeshProUGUI>();
             currentWeaponDmgMinEfficiency.text = LocalizationManager.GetTranslation(UICraftingTextTemplate.instance.dmgRangeText) + ": " + combatAttributes.minAtkDmg + "-" + combatAttributes.maxAtkDmg + isMinCompromised +
-                ReturnValueComparison(itemsToCompare, combatAttributes.minAtkDmg, isWeaponClass: isWeaponCrit, isProjectileClass: isWeaponCrit, isDmgMin: true, isMinMaxRange: true) +
-                ReturnValueComparison(itemsToCompare, combatAttributes.maxAtkDmg, isWeaponClass: isWeaponCrit, isProjectileClass: isWeaponCrit, isDmgMax: true, isMinMaxRange: true);
+                ReturnValueComparison(itemsToCompare, combatAttributes.minAtkDmg, isWeaponClass: isWeaponCrit, isProjectileClass: !isWeaponCrit, isDmgMin: true, isMinMaxRange: true) +
+                ReturnValueComparison(itemsToCompare, combatAttributes.maxAtkDmg, isWeaponClass: isWeaponCrit, isProjectileClass: !isWeaponCrit, isDmgMax: true, isMinMaxRange: true);
             // Weapon Use Delay
             if (isWeaponCrit)
             {
