@@ -109,6 +109,7 @@ public class UpdateItemMaterial : MonoBehaviour
     /// </summary>
     public void SetFresnel(bool isVisible, Color32 color)
     {
+        if (customRendererGroup == null) customRendererGroup = this.gameObject;
         Renderer[] renderers = customRendererGroup.GetComponentsInChildren<Renderer>(true);
 
         foreach (Renderer item in renderers)
