@@ -33,10 +33,13 @@ public class VFXTrigger : MonoBehaviour
     }
     private static bool isCameraInTrigger = false;
     private static int cameraTriggerCnt = 0;
+    // Number of entries this volume has added to the shared counter and not yet removed
+    private int ownTriggerCnt = 0;
 
     public void TriggerEntered()
     {
         IsCameraInTrigger = true;
+        ownTriggerCnt++;
 
         // The world effect is switched on at every entry, even if it is already playing.
         Utils.SetVFXEffects(vfxEffect, true, true, true);
@@ -65,7 +68,11 @@ public class VFXTrigger : MonoBehaviour
     {
         // Decrements the shared count first, so the check below sees whether any other volume
         // still holds the camera.
-        IsCameraInTrigger = false;
+        if (ownTriggerCnt > 0)
+        {
+            ownTriggerCnt--;
+            IsCameraInTrigger = false;
+        }
 
         if (IsCameraInTrigger)
             return;
