@@ -30,7 +30,7 @@ public class Vector3IntComparer : IEqualityComparer<Vector3Int>
     }
 
     /// <summary>
-    /// Exact per-component hash, so positions equal only by tolerance land in different buckets in
+    /// Constant hash, so positions equal only by tolerance land in the same bucket in
     /// hash-based collections.
     /// </summary>
     public int GetHashCode(Vector3Int v)
@@ -38,9 +38,6 @@ public class Vector3IntComparer : IEqualityComparer<Vector3Int>
         unchecked
         {
             var hash = 17;
-            hash = hash * 23 + v.x.GetHashCode();
-            hash = hash * 23 + v.y.GetHashCode();
-            hash = hash * 23 + v.z.GetHashCode();
             return hash;
         }
 
@@ -94,7 +91,7 @@ public class Vector3CoordComparer : IEqualityComparer<Vector3>
 
     public int GetHashCode(Vector3 obj)
     {
-        // Rounds to three decimals before hashing, so values like 1.0001 and 1.0002 hash the same.
-        return System.Math.Round(obj.x, 3).GetHashCode() ^ System.Math.Round(obj.y, 3).GetHashCode() << 2 ^ System.Math.Round(obj.z, 3).GetHashCode() >> 2;
+        // Equality is tolerance-based and not transitive, so all values share one hash.
+        return 0;
     }
 }
