@@ -116,8 +116,8 @@ public class Village : NPCDropLocation
         if (IsTileFree(Vector3.back, out position))
             return position;
 
-        // If all four tiles are taken this returns the world origin, not a fallback point.
-        return Vector3.zero;
+        // If all four tiles are taken a random patrol point is used instead.
+        return ReturnRandomPatrolPointPosition();
     }
 
     bool IsTileFree(Vector3 dir, out Vector3 pos)
