@@ -59,7 +59,7 @@ public class VolumeTrigger : GameplayTrigger
         else
         if (canBeTriggeredByProjectile)
         {
-            if (TagsList.ReturnIfProjectileTag(other))
+            if (TagsList.ReturnIfProjectileTag(other) || !playerTriggerOnly)
             {
                 StartCoroutine(DelayForTrigger());
             }
