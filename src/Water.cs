@@ -56,9 +56,10 @@ public class Water : MonoBehaviour
     {
         hintMessage = noEmptyBottleHintType;
 
-        // Right after a refill the hint is suppressed, and the flag stays set.
+        // Right after a refill the hint is suppressed once, and the flag is cleared.
         if (IsPotionRefilled)
         {
+            IsPotionRefilled = false;
             return false;
         }
 
