@@ -117,8 +117,8 @@ public class WaterBreathingLevel : MonoBehaviour
         {
             waterLevel.sprite = hazardType == WaterManager.HazardEnumType.Snow ? frostEffect : genericEffect;
             waterLevel.color = UIColorTemplate.Instance.ReturnHazardColor(hazardType);
-            // The fill coroutine is not stopped first, so a second enter event runs a second loop
-            // and the gauge fills faster.
+            // Any running fill or drain loop is stopped first, so only one loop changes the gauge.
+            StopAllCoroutines();
             StartCoroutine(RaiseDangerIndicatorLevel(isWater, hazardType));
             if(shouldHandsBeDisabled)
             {
