@@ -60,8 +60,8 @@ public class WaterDetection : MonoBehaviour
 
     #region TRIGGER STUFF
     /// <summary>
-    /// Only the first entry checks the tag and starts audio, event and caustics; later entries just
-    /// reapply the camera effect, but every call still counts one more hazard entry.
+    /// Every entry checks the tag; only the first starts audio, event and caustics, later entries just
+    /// reapply the camera effect, and every tagged call counts one more hazard entry.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
@@ -77,11 +77,13 @@ public class WaterDetection : MonoBehaviour
         }
         else
         {
+            if (!other.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.PlayerWaterTrigger))) return;
+
             SetCameraEffect(true);
         }
 
-        // Incremented on every trigger entry, even untagged colliders, while exit decrements only
-        // for tagged ones, so the count balances only if both see the same colliders.
+        // Incremented only for tagged colliders, matching exit, which decrements only for tagged
+        // ones, so the count balances.
         WaterManager.Instance.IsPlayerInHazard = true;
         WaterManager.Instance.HazardType = WaterManager.HazardEnumType.Water;
     }
