@@ -608,5 +608,27 @@ namespace Game.Tests
             Assert.Equal((0, 1), (Count(hero, "IronSword"), Count(hero, "RuneOfFire")));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // At the forge the repair tab lists the worn sword: its entry's icon stays hidden behind the sword, the tab opened
+        // first or again after the forge's tab.
+        [Fact]
+        public void TheRepairEntrysIconStaysHiddenBehindItsItemEachTimeTheRepairTabOpens()
+        {
+            TestHost.Carry("IronSword");
+            WearTheParty();
+            EnterStation(Station.Blacksmith);
+            OpenRecipes();
+            var tabs = UICraftingRecipeTabs.Instance;
+            var entry = TestHost.Find<UICraftingAssignInfo>(e => e.name == "IronSword");
+
+            foreach (var tab in new[] { tabs.repair, tabs.blacksmith, tabs.repair })
+            {
+                Assert.True(GameHost.Click(tab));
+                GameHost.RunUntil(() => false, 3);
+                Assert.Equal(tab == tabs.repair, entry.gameObject.activeInHierarchy);
+                Assert.False(GameHost.Get<Image>(entry, "icon").gameObject.activeSelf);
+            }
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
