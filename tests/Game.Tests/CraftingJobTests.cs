@@ -630,5 +630,28 @@ namespace Game.Tests
             }
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // At the tier-2 woodworking station the manual tab's fourth slot takes the rocks; the party steps out of the
+        // station's area while the craft runs, down to three slots, and the all tab leaves the rocks in their slot, not
+        // also back in the backpack.
+        [Fact]
+        public void RocksLeftInASlotTheStationNoLongerOpensAreNotAlsoGivenBackToTheBackpack()
+        {
+            TestHost.Carry("Wood", 5);
+            TestHost.Carry("Rock", 2);
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+            InManualSlots("Wood");
+            DropInSlot("Rock", 3);
+            GameHost.RunUntil(() => false, 2);
+            Assert.True(GameHost.Click(CraftButton));
+
+            WorldJobTests.Step(KeyCode.S);
+            LeftClick(UICraftingRecipeTabs.Instance.reset.gameObject);
+
+            Assert.Equal(3, PlayerManager.Instance.ReturnAvailableSlotsForCrafting());
+            Assert.Equal((0, "Rock"), (Count(hero, "Rock"), UICraftingManualSlots.Instance.ReturnItemFromCraftingSlotIndex(3).resourcesItem.itemName));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
