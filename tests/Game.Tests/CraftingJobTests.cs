@@ -653,5 +653,23 @@ namespace Game.Tests
             Assert.Equal((0, "Rock"), (Count(hero, "Rock"), UICraftingManualSlots.Instance.ReturnItemFromCraftingSlotIndex(3).resourcesItem.itemName));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // The plank's recipe takes five of the six woods: the wood's icon in the panel's inventory counts the one left.
+        [Fact]
+        public void AfterAPlankIsCraftedFromSixWoodTheCraftingInventoryShowsTheOneWoodLeft()
+        {
+            TestHost.Carry("Wood", 6);
+            TestHost.Carry("Rock", 2);
+            EnterStation(Station.Woodworking, Level.Tier2);
+            OpenRecipes();
+
+            Select("Plank");
+            Assert.True(GameHost.Click(CraftButton));
+            WaitForTheCraft();
+
+            DragHandler wood = TestHost.Find<DragHandler>(d => d.name == "Wood" && d.GetComponentInParent<UICraftingPlayersInventory>() != null);
+            Assert.Equal((1, "1"), (Count(hero, "Wood"), wood.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
