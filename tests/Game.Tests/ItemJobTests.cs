@@ -703,5 +703,22 @@ namespace Game.Tests
             Assert.Empty(Dropped());
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // Wooden arrows hovered in the backpack while arrows of the same damage are in the hand: their damage is compared
+        // with the arrows', and no difference is shown.
+        [Fact]
+        public void HoveringWoodenArrowsWithArrowsOfTheSameDamageInHandShowsNoDamageDifference()
+        {
+            TestHost.Carry("Arrow", 5);
+            GameHost.PutInHand("Arrow", true);
+            TestHost.Carry("WoodenArrow", 3);
+            GameHost.PressKey(KeyCode.I);
+
+            GameHost.MoveMouseTo((RectTransform)Slots("BackPack").GetChild(0).GetComponentInChildren<DragHandler>().transform);
+            GameHost.RunUntil(() => false, 3);
+
+            Assert.Equal(new[] { "Wooden arrow|Missing Description|Damage: 2-4|Weight: 0.1kg", "(equipped) Arrow|Missing Description|Damage: 2-4|Weight: 0.1kg" }, Cards());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
