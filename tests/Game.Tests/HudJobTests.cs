@@ -216,5 +216,17 @@ namespace Game.Tests
             Assert.Empty(TestHost.Messages());
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void ANoticeShownWhereAnOlderOneWasForcedOutStaysItsOwnFiveSeconds()
+        {
+            // Five notices force the oldest out; a sixth a second later takes its place and keeps its own time.
+            for (int i = 0; i < 5; i++) GameHost.PressKey(KeyCode.F9);
+            GameHost.Wait(1f);
+            GameHost.PressKey(KeyCode.F9);
+            GameHost.Wait(4.5f);
+            Assert.Single(TestHost.Messages());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
