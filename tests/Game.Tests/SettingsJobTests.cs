@@ -564,5 +564,25 @@ namespace Game.Tests
             Assert.True(dmg > 1f, "damage multiplier " + dmg);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void HardChosenInTheMenuThenDiscardedLeavesTheResumedGameOnNormal()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            Restart();
+            OpenSettings(SettingsManager.SettingCategory.Game);
+            Assert.True(Next<UISettingsGame>());
+            Assert.Equal("Hard", TestHost.Find<UISettingsGame>().text.text);
+            GameHost.Wait(0.2f);
+            // Closing asks whether to keep the change; the player discards it.
+            GameHost.Click(TestHost.Find<UISettingsCloseMenu>().GetComponent<Button>());
+            Assert.True(GameHost.Click(Popup("Ignore")));
+            GameHost.PressKey(KeyCode.Escape);
+
+            GameHost.ClickMenuProp(UIMainMenuSelector.MenuType.ResumeGame);
+            Assert.True(GameHost.WaitForLevel());
+            Assert.Equal(DifficultyLevelManager.DifficultyLevel.Normal, DifficultyLevelManager.Instance.ReturnDifficultyProperties().difficultyLevel);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
