@@ -617,5 +617,34 @@ namespace Game.Tests
             Assert.True(Holds(PlayerManager.Instance.ReturnCharacterPlayer(), "BookShadow"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // In the dungeon, whose one tile leaves no free tile around the party, a companion left in a village waits at the
+        // village's patrol point, from where the party, turned to it, takes it back.
+        [Fact]
+        public void ACompanionLeftInAVillageWithNoFreeTileAroundThePartyWaitsAtItsPatrolPoint()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            PlayerManager.Player companion = Recruit("Bran");
+            DungeonEntrance entrance = GameHost.BuildDungeonEntrance(new Vector3(4.5f, 1, 3), LevelManager.AllLevels.Dungeon01);
+            GameHost.RunUntil(() => false, 5);
+            GameHost.ClickAt(entrance.transform.position);
+            Assert.True(GameHost.RunUntil(() => TeleportManager.Instance.IsPlayerTeleporting));
+            Assert.True(GameHost.RunUntil(() => !TeleportManager.Instance.IsPlayerTeleporting));
+            GameHost.BuildVillage(PlayerMovement.Instance.transform.position);
+            GameHost.Wait(1f);
+
+            RightClickPortrait(companion);
+            Assert.True(GameHost.Click(GameHost.Get<Button>(UICharacterRemove.UIPopupConfirmation.GetComponent<UICharacterRemoveInformation>(), "applyButton")));
+            GameHost.Wait(1f);
+
+            PlayerNPC villager = TestHost.Find<PlayerNPC>(n => n.CurrentPlayer == companion && n.name.StartsWith("PlayerNPCVillage"));
+            Assert.Equal((new Vector3(63, 0, 60), "Dungeon01"), (villager.transform.position, villager.gameObject.scene.name));
+            GameHost.Wait(2.5f);
+            WorldJobTests.Step(KeyCode.Q);
+            GameHost.ClickAt(villager.GetComponentInChildren<NPCReturnGroup>().transform.position + Vector3.up * 0.9f);
+            GameHost.Wait(1f);
+            Assert.Equal(new[] { "Maelis", companion.attributes.name }, Team());
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
