@@ -924,5 +924,22 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => maelis.attributes.currentHealth < health, 60));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // The party steps out of a poison cloud and straight back in: its gauge goes on from where the step out left it,
+        // not emptied by the drain that the step out began.
+        [Fact]
+        public void APartyBackInAPoisonCloudAtOnceKeepsItsGaugeWhereItWas()
+        {
+            GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison);
+            Step(KeyCode.W);
+            Assert.True(GameHost.RunUntil(() => Gauge().fillAmount >= 0.3f, 5000));
+
+            Step(KeyCode.S);
+            Step(KeyCode.W);
+            GameHost.Wait(0.5f);
+
+            Assert.InRange(Gauge().fillAmount, 0.1f, 0.3f);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
