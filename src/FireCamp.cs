@@ -109,11 +109,7 @@ public class FireCamp : NPCDropLocation
         // resting figure, which is then hidden.
         if (PlayerMovement.Instance.IsTeamResting && fireCampPlayerRest.DictOfPlayerRefAtCamp.ContainsKey(currentPlayer._Id))
         {
-            Vector3 position = Vector3.zero;
-            if (fireCampPlayerRest.DictOfPlayerRefAtCamp.ContainsKey(currentPlayer._Id))
-            {
-                position = fireCampPlayerRest.DictOfPlayerRefAtCamp[currentPlayer._Id].transform.position;
-            }
+            Vector3 position = fireCampPlayerRest.DictOfPlayerRefAtCamp[currentPlayer._Id].transform.position;
 
             GameObject character = Instantiate(characterPrefab, position, Quaternion.identity);
             character.GetComponent<PlayerNPC>().SetCharacter(currentPlayer, transform, location, true);

@@ -35,13 +35,7 @@ public class Vector3IntComparer : IEqualityComparer<Vector3Int>
     /// </summary>
     public int GetHashCode(Vector3Int v)
     {
-        unchecked
-        {
-            var hash = 17;
-            return hash;
-        }
-
-
+        return 17;
     }
 }
 
