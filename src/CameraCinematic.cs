@@ -160,11 +160,11 @@ public class CameraCinematic : MonoBehaviour
             percentageComplete = Mathf.Sin(percentageComplete * Mathf.PI * 0.5f);
             if (isZoomIn)
             {
-                transform.position = Vector3.Lerp(startingPos,(Vector3) cameraEndPos,percentageComplete);
+                transform.position = Vector3.Lerp(startingPos,cameraEndPos,percentageComplete);
             }
             else
             {
-                transform.position = Vector3.Lerp(startingPos,(Vector3)cameraOrigin,percentageComplete);
+                transform.position = Vector3.Lerp(startingPos,cameraOrigin,percentageComplete);
             }
             if (shouldLookAtPoint)
             {

@@ -427,7 +427,7 @@ public class ChestBox : Gameplay
         yield return new WaitForEndOfFrame();
 
         var randomRotationScr = item.GetComponentInChildren<RandomRotation>(true);
-        Quaternion? rotation = randomRotationScr != null ? (Quaternion?)randomRotationScr.transform.rotation : null;
+        Quaternion? rotation = randomRotationScr != null ? randomRotationScr.transform.rotation : null;
 
         SerializationManager.Instance.ItemIsDropped(projectile, false, resourceItem, null, rotation);
 

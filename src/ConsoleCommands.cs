@@ -642,7 +642,7 @@ public class ConsoleCommands : MonoBehaviour
         {
             // The kill flag is indexed by the current NG+ value, so marking the boss dead affects
             // only the current cycle; an NG+ value at or past the array length throws.
-            saveGameStats.currentBossKilledInNewGamePlus[(int)saveGameStats.currentNewGamePlusValue] = true;
+            saveGameStats.currentBossKilledInNewGamePlus[saveGameStats.currentNewGamePlusValue] = true;
         }
         else
         {

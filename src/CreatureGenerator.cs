@@ -172,7 +172,7 @@ public class CreatureGenerator : Gameplay
 
         // Pause volumes are collected only while their root is active; an inactive root leaves any
         // previous list entries in place.
-        if (pauseSpawnAreaVolumes != null && (bool)pauseSpawnAreaVolumes.activeSelf)
+        if (pauseSpawnAreaVolumes != null && pauseSpawnAreaVolumes.activeSelf)
         {
             forbiddenCollidersList.Clear();
             forbiddenCollidersList.AddRange(pauseSpawnAreaVolumes.GetComponentsInChildren<Collider>().ToList());
@@ -447,7 +447,7 @@ public class CreatureGenerator : Gameplay
 
             // At distance zero the player's own tile is tested.
             if (i != 0)
-                trueGridPosition += tr.TransformDirection(Vector3.forward) * (float)i * (float)intGridSize;
+                trueGridPosition += tr.TransformDirection(Vector3.forward) * i * intGridSize;
 
             bool isInForbiddenArea = IsCreatureSpawnPositionInForbiddenArea(trueGridPosition);
                         

@@ -877,7 +877,7 @@ public class CreatureSpecialAbility : CreatureBase
 
     public IEnumerator CreatureUseSpecialAbility(Ability ability, Vector3? forcedPosition = null)
     {
-        switch ((SpecialAbility)ability.specialAbility)
+        switch (ability.specialAbility)
         {
             case SpecialAbility.Jump:
                 yield return StartCoroutine(ActivateJumpAbility(ability));

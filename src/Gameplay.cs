@@ -137,7 +137,7 @@ public class Gameplay : MonoBehaviour
 
         // A locked mechanism whose key is left at enum value 0 fails in Awake so the setup mistake
         // shows early.
-        if((int)keyNeeded == 0 && isLocked)
+        if(keyNeeded == ResourcesEnum.KeyType.None && isLocked)
         {
             throw new UnassignedReferenceException("The key is not assigned but is required!");
         }

@@ -1947,7 +1947,7 @@ public class InventoryManager : MonoBehaviour
         item.removeItemFromInventoryAtIndex = item.slotIndex;
 
         //Delegate is used in Triggers to trigger action
-        ConsumableHaveBeenUsed?.Invoke(usedPlayer, item, item.resourcesItem.currentStackable >= 1 ? 1 : (int?)null);
+        ConsumableHaveBeenUsed?.Invoke(usedPlayer, item, item.resourcesItem.currentStackable >= 1 ? 1 : null);
 
         //Remove item if stackableCount is lower than 1 or if it's supposed to be destroyed
         if (item.resourcesItem.currentStackable < 1 || nb == null)

@@ -52,7 +52,7 @@ public class NewGamePlusTrophy : MonoBehaviour
                 
                 // Example: 7 trophies at 3 per row gives 3 rows, the last one holding a single
                 // trophy.
-                int nbOfRows = Mathf.CeilToInt((float) nbOfTrophies / (float) nbOfTrophiesPerRow);
+                int nbOfRows = Mathf.CeilToInt(nbOfTrophies / (float) nbOfTrophiesPerRow);
 
                 int iTrophyCounter = 0;
                 for (int r = 0; r < nbOfRows; r++)

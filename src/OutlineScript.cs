@@ -75,7 +75,7 @@ public class OutlineScript : MonoBehaviour
         // The quad camera is hidden and not saved with the scene, so it never shows in the
         // hierarchy.
         camObj.hideFlags = HideFlags.HideAndDontSave;
-        cam = camObj.AddComponent<Camera>() as Camera;
+        cam = camObj.AddComponent<Camera>();
         cam.enabled = false; // we have manual camera render calls
 
         // linked list of GameObjects to outline, one per Outline
@@ -136,7 +136,7 @@ public class OutlineScript : MonoBehaviour
     {
         // Height over width, e.g. 1080/1920 = 0.5625; it scales the horizontal shader offsets so
         // the outline is equally thick in x and y.
-        float aspectRatio       = (float)Screen.height / (float)Screen.width;
+        float aspectRatio       = Screen.height / (float)Screen.width;
 
         Color outlineColor      = outlineInfos[inOutlineIndex].color;
         outlineMat.color        = outlineColor;
@@ -293,7 +293,7 @@ public class OutlineScript : MonoBehaviour
 
         internal void SetLayerForObjects(int inLayerIndex)
         {
-            aspectRatio = (float)Screen.height / (float)Screen.width;
+            aspectRatio = Screen.height / (float)Screen.width;
 
             outlineRenderers.Clear();
             outlineSpriteRenderers.Clear();

@@ -143,7 +143,7 @@ public class ParamLocalizationManager
 				{
 					// Costs are stored as non-integers and rounded for display, e.g. 2.5 becomes 2
 					// under banker's rounding in Mathf.RoundToInt.
-					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillCommon), Mathf.RoundToInt((float)PlayerFormulas.Instance.SkillPointsCommon).ToString());
+					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillCommon), Mathf.RoundToInt(PlayerFormulas.Instance.SkillPointsCommon).ToString());
 					break;
 				}
 				break;
@@ -152,7 +152,7 @@ public class ParamLocalizationManager
 				//When category primary of skill required, the text contains the primary template to prepare to be replace
 				if (skillCategoryTitleText.Contains(skillPrimary))
 				{
-					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillPrimary), Mathf.RoundToInt((float)PlayerFormulas.Instance.SkillPointsPrimary).ToString());
+					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillPrimary), Mathf.RoundToInt(PlayerFormulas.Instance.SkillPointsPrimary).ToString());
 					break;
 				}
 				break;
@@ -161,7 +161,7 @@ public class ParamLocalizationManager
 				//When category secondary of skill required, the text contains the secondary template to prepare to be replace
 				if (skillCategoryTitleText.Contains(skillSecondary))
 				{
-					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillSecondary), Mathf.RoundToInt((float)PlayerFormulas.Instance.SkillPointsSecondary).ToString());
+					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillSecondary), Mathf.RoundToInt(PlayerFormulas.Instance.SkillPointsSecondary).ToString());
 					break;
 				}
 				break;
@@ -170,7 +170,7 @@ public class ParamLocalizationManager
 				//When category tertiary of skill required, the text contains the tertiary template to prepare to be replace
 				if (skillCategoryTitleText.Contains(skillTertiary))
 				{
-					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillTertiary), Mathf.RoundToInt((float)PlayerFormulas.Instance.SkillPointsTertiary).ToString());
+					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillTertiary), Mathf.RoundToInt(PlayerFormulas.Instance.SkillPointsTertiary).ToString());
 					break;
 				}
 				break;
@@ -179,7 +179,7 @@ public class ParamLocalizationManager
 				//When category quaternian of skill required, the text contains the quaternian template to prepare to be replace
 				if (skillCategoryTitleText.Contains(skillQuaternian))
 				{
-					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillQuaternian), Mathf.RoundToInt((float)PlayerFormulas.Instance.SkillPointsQuaternian).ToString());
+					skillCategoryTitleText = skillCategoryTitleText.Replace(ReturnReplaceSegment(skillQuaternian), Mathf.RoundToInt(PlayerFormulas.Instance.SkillPointsQuaternian).ToString());
 					break;
 				}
 				break;
@@ -209,7 +209,7 @@ public class ParamLocalizationManager
 				// exists in the array the placeholder stays in the text.
 				if (PlayerFormulas.ReturnIfBonusExistsInArray(spell.skillsReqLevel))
 				{
-					spellDesc = spellDesc.Replace(ReturnReplaceSegment(spellMinLevel), Mathf.RoundToInt((float)spell.skillsReqLevel[0]).ToString());
+					spellDesc = spellDesc.Replace(ReturnReplaceSegment(spellMinLevel), Mathf.RoundToInt(spell.skillsReqLevel[0]).ToString());
 				}
 			}
 

@@ -1124,7 +1124,7 @@ public class PlayerFormulas : MonoBehaviour
         Classes currentClass = ClassesManager.Instance.ReturnCharacterClass(currentPlayer.attributes.playerClass);
 
         // The class modifier times constitution is truncated to an int.
-        return (int)(currentPlayer.attributes.constitution * currentClass.baseHPModifier);
+        return currentPlayer.attributes.constitution * currentClass.baseHPModifier;
     }
 
     private static int ReturnPlayerHPPerLevel(PlayerManager.Player currentPlayer)
@@ -1182,7 +1182,7 @@ public class PlayerFormulas : MonoBehaviour
     private static int ReturnPlayerBaseMP(PlayerManager.Player currentPlayer)
     {
         Classes currentClass = ClassesManager.Instance.ReturnCharacterClass(currentPlayer.attributes.playerClass);
-        return (int)(currentPlayer.attributes.wisdom * currentClass.baseMPModifier);
+        return currentPlayer.attributes.wisdom * currentClass.baseMPModifier;
     }
 
     private static int ReturnPlayerMPPerLevel(PlayerManager.Player currentPlayer)
@@ -2034,7 +2034,7 @@ public class PlayerFormulas : MonoBehaviour
                 // The shield rating is armour per unit of weight, times the strength multiplier,
                 // plus armour/8. Armour 10 and weight 5 at multiplier 1 give 2 + 1.25 = 3.25,
                 // scaled by durability efficiency.
-                float ACRating = (float)equipments[i].resourcesItem.armorClass / equipments[i].resourcesItem.weight * ReturnStatBonusModifier(currentPlayer, AbilityType.Strength) + equipments[i].resourcesItem.armorClass / defaultACRatingIncrementBonus;
+                float ACRating = equipments[i].resourcesItem.armorClass / equipments[i].resourcesItem.weight * ReturnStatBonusModifier(currentPlayer, AbilityType.Strength) + equipments[i].resourcesItem.armorClass / defaultACRatingIncrementBonus;
                 trueACRateing += ACRating * ratio;
             }
         }
@@ -2475,7 +2475,7 @@ public class PlayerFormulas : MonoBehaviour
             {
                 Utils.DebugCustomDisplay(true, null, Utils.DebugCode.Error, "item seems to be null: " + (item == null ? "null item" : item.resourcesItem.itemName));
             }
-            float itemUsedValue = (float)item.resourcesItem.currentDurability / (float)item.resourcesItem.maxDurability;
+            float itemUsedValue = item.resourcesItem.currentDurability / item.resourcesItem.maxDurability;
 
             // The ratio is clamped to the range 0 to 1 before band lookup.
             if (item.resourcesItem.currentDurability >= item.resourcesItem.maxDurability)
@@ -2506,7 +2506,7 @@ public class PlayerFormulas : MonoBehaviour
 
         public static float ReturnCurrentWarningPercent(InventoryManager.Item item)
         {
-            float itemUsedValue = (float)item.resourcesItem.currentDurability / (float)item.resourcesItem.maxDurability;
+            float itemUsedValue = item.resourcesItem.currentDurability / item.resourcesItem.maxDurability;
 
             if (item.resourcesItem.currentDurability >= item.resourcesItem.maxDurability)
             {

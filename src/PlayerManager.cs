@@ -354,7 +354,7 @@ public class PlayerManager : MonoBehaviour
     public int? ReturnCharacterPositionInList(Player player)
     {
         int index = player == null ? -1 : charactersInfo.FindIndex(x => x._Id == player._Id);
-        return index >= 0 ? index : (int?)null;
+        return index >= 0 ? index : null;
     }
 
     public Player ReturnPlayerFromGUID(string guid)

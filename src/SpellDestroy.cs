@@ -59,8 +59,8 @@ public class SpellDestroy : MonoBehaviour
             isEnemyOrTrapCastingSpell = true;
         }
         // The extra tag is passed only when enabled. Passing null leaves the default ignore set.
-        if (TagsList.ReturnSpellsIgnoreCollidersTag(other, shouldCheckExtraTag ? extraTag : (TagsList.TagsLists?)null,
-                                                    isEnemyOrTrapCastingSpell ? additionalCreatureTag : (TagsList.TagsLists?)null))
+        if (TagsList.ReturnSpellsIgnoreCollidersTag(other, shouldCheckExtraTag ? extraTag : null,
+                                                    isEnemyOrTrapCastingSpell ? additionalCreatureTag : null))
         {
             return;
         }

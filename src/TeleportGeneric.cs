@@ -29,7 +29,7 @@ public class TeleportGeneric : MonoBehaviour
         {
             // A delay of zero or below is passed on as null. This writes into the serialized
             // properties object itself.
-            audioFadeProperties.delayAfterAudioForFadeIn = delayAfterAudioForFadeIn > 0 ? (float?)delayAfterAudioForFadeIn : null;
+            audioFadeProperties.delayAfterAudioForFadeIn = delayAfterAudioForFadeIn > 0 ? delayAfterAudioForFadeIn : null;
         }
 
         // The coroutine runs on the teleport manager, so deactivating this GameObject does not stop

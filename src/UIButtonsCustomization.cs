@@ -94,7 +94,7 @@ public class UIButtonsCustomization : MonoBehaviour
         // The panel switch uses the state from before it changes, then the state moves one step.
         SwitchPanel((int)CustomizationState, false);
         CustomizationState = CustomizationState.Previous();
-        if ((int)CustomizationState == 0)
+        if (CustomizationState == Customization.CharacterCustomization)
             buttonBack.SetActive(false);
     }
 

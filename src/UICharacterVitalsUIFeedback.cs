@@ -95,7 +95,7 @@ public class UICharacterVitalsUIFeedback : MonoBehaviour
     {
         // Both values are cast to float so the division is not done as an integer division. A
         // maxHealth of 0 gives infinity or NaN instead of an exception.
-        float healthPercent = (float)characterPosition.player.attributes.currentHealth / (float)characterPosition.player.attributes.maxHealth;
+        float healthPercent = characterPosition.player.attributes.currentHealth / (float)characterPosition.player.attributes.maxHealth;
 
         // With the default of 0.5, a health of 30% gives alpha 0.7. At 50% or more the alpha is 0,
         // so the image jumps from hidden to 0.5 when health crosses the threshold.

@@ -84,11 +84,11 @@ public class UICreateTraits : MonoBehaviour
 
     private void GenerateTraits()
     {
-        GameObject newTrait = Instantiate(traitsTitle, transform) as GameObject;
+        GameObject newTrait = Instantiate(traitsTitle, transform);
         // Appended after existing children so the titles appear after them in the layout.
         newTrait.transform.SetAsLastSibling();
 
-        TraitsCategoryTitleInstance = Instantiate(traitsCategoryTitle, transform) as GameObject;
+        TraitsCategoryTitleInstance = Instantiate(traitsCategoryTitle, transform);
         TraitsCategoryTitleInstance.transform.SetAsLastSibling();
 
         is1stTimeCreated = true;

@@ -316,7 +316,7 @@ public class UIPlayerInventory : MonoBehaviour
                 }
               }
               //instantiate the itemIcon - version 3
-              itemIcon = (GameObject)Instantiate(iconSlotInstance, currentInventorySlot);
+              itemIcon = Instantiate(iconSlotInstance, currentInventorySlot);
               itemIcon.name = currentCharacterInfo.inventory[index].resourcesItem.itemName;
               //set icon in image to its current icon sprite
 

@@ -70,7 +70,7 @@ public class UISettingsKeySet : MonoBehaviour
         playerKeyText.text = "";
         CurrentTextValue = "";
         keyText.color = UIColorTemplate.Instance.colorRangeWarning[UIColorTemplate.Instance.colorRangeWarning.Length - 1];
-        SettingsManager.Instance.UpdateKeyInProgress(VariableNameRef, (KeyCode)0, CurrentTextValue);
+        SettingsManager.Instance.UpdateKeyInProgress(VariableNameRef, KeyCode.None, CurrentTextValue);
     }
  
     /// <summary>

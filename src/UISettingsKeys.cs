@@ -115,7 +115,7 @@ public class UISettingsKeys : MonoBehaviour
             if(shortcutKeys[i].inProgressKeyCodeValue == (int)newKeyCodeAdded && shortcutKeys[i].uISettingsKeySet != recentlyChangedKey)
             {
                 shortcutKeys[i].uISettingsKeySet.DeleteDuplicateKey();
-                SettingsManager.Instance.UpdateKeyInProgress(shortcutKeys[i].variableName, (KeyCode)0, string.Empty);
+                SettingsManager.Instance.UpdateKeyInProgress(shortcutKeys[i].variableName, KeyCode.None, string.Empty);
                 hasDuplicate = true;
             }
             else

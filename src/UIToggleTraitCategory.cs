@@ -30,7 +30,7 @@ public class UIToggleTraitCategory : MonoBehaviour
     {
         // The prefab reference is replaced by the new instance, so later toggles act on that
         // instance.
-        GameObject newCategory = Instantiate(toggleCategory, transform.parent) as GameObject;
+        GameObject newCategory = Instantiate(toggleCategory, transform.parent);
         newCategory.transform.SetAsLastSibling();
         toggleCategory = newCategory;
 

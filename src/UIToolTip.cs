@@ -282,8 +282,8 @@ public class UIToolTip : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
             Vector2 defaultResolution = UIUtils.ReturnDefaulUIConfiguration;
             // Scale factors between the current screen and the reference UI size, e.g. a 3840 wide
             // screen against a 1920 reference gives x = 2, so the icon offset doubles.
-            float x = (float)Screen.width / defaultResolution.x;
-            float y = (float)Screen.height / defaultResolution.y;
+            float x = Screen.width / defaultResolution.x;
+            float y = Screen.height / defaultResolution.y;
             
             var position = TTtopLeftCornerOffset;
             Vector2 offset = UIUtils.ReturnAdjustedUIOffsetPosition(offsetPosition);

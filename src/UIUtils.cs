@@ -22,7 +22,7 @@ public class UIUtils
 
         Vector2 proportion = newResolution / originalResolution;
 
-        var screenAspectRatio = (float)Screen.width / (float)Screen.height;
+        var screenAspectRatio = Screen.width / (float)Screen.height;
 
         // Above 2:1, such as 3440x1440 (about 2.39), x uses the height ratio so offsets are not
         // stretched sideways; that gives (0.667, 0.667) instead of (0.896, 0.667).

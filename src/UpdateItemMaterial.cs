@@ -52,7 +52,7 @@ public class UpdateItemMaterial : MonoBehaviour
         }
         // One shared instance is made per component so the asset itself is never modified; the
         // local name shadows the field.
-        Material newMaterial = Instantiate(this.newMaterial) as Material;
+        Material newMaterial = Instantiate(this.newMaterial);
         newMaterial.name = this.newMaterial.ToString() + "Instance";
 
         // Character mode replaces the single material on every renderer not ignored, without any

@@ -178,7 +178,7 @@ namespace Solvetec
 			{
 				// The neighbor keeps the y passed into the search, not the node's own y, so the
 				// whole search stays on one height.
-				Vector3 posToCheck = new Vector3((float)(xTile + (int)neighborNodeToCheck[i].x), yHight, (float)(zTile + (int)neighborNodeToCheck[i].y));
+				Vector3 posToCheck = new Vector3(xTile + (int)neighborNodeToCheck[i].x, yHight, zTile + (int)neighborNodeToCheck[i].y);
 
 				if (ReturnIfRestrictedFloorTile(posToCheck)) // if there is no floor tile for neighbor node
 					continue;
@@ -208,7 +208,7 @@ namespace Solvetec
 
 				// The ID truncates y to an int while posToCheck keeps the float, so set lookups go
 				// by ID.
-				Vector3 tileID = new Vector3((float)(xTile + (int)neighborNodeToCheck[i].x), (float)((int)yHight), (float)(zTile + (int)neighborNodeToCheck[i].y));
+				Vector3 tileID = new Vector3(xTile + (int)neighborNodeToCheck[i].x, (int)yHight, zTile + (int)neighborNodeToCheck[i].y);
 
 				if (NeighborClosedSet(tileID)) // is in the closed list ? check opened Dict for rapid search result
 					continue;

@@ -84,7 +84,7 @@ namespace UnityEngine
         internal virtual Bounds? LocalBounds()
         {
             var filter = GetComponent<MeshFilter>();
-            return filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : (Bounds?)null;
+            return filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : null;
         }
     }
 
@@ -93,7 +93,7 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
-        internal override Bounds? LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : (Bounds?)null; }
+        internal override Bounds? LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : null; }
     }
 
     public class SpriteRenderer : Renderer

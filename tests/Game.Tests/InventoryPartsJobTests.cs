@@ -103,7 +103,7 @@ namespace Game.Tests
             UIDurability Bar(string item) => Slots("BackPack").GetComponentsInChildren<DragHandler>().Single(d => d.name == item).GetComponentInChildren<UIDurability>(true);
             Image bar = Bar("ShortSword").GetComponentInChildren<Image>();
             Assert.True(bar.enabled);
-            Assert.Equal((float)sword.currentDurability / sword.maxDurability, bar.rectTransform.localScale.x, 3);
+            Assert.Equal(sword.currentDurability / sword.maxDurability, bar.rectTransform.localScale.x, 3);
             Assert.Equal(UIColorTemplate.Instance.ReturnCurrentDurabilityColor(bar.rectTransform.localScale.x, out _), bar.color);
             Assert.False(Bar("Wood").gameObject.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);

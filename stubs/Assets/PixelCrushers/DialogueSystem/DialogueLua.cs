@@ -80,7 +80,7 @@ namespace PixelCrushers.DialogueSystem
             foreach (var field in asset.fields)
             {
                 table[field.title] = field.type == FieldType.Number ? double.Parse(field.value, CultureInfo.InvariantCulture)
-                    : field.type == FieldType.Boolean ? bool.Parse(field.value) : (object)(field.value ?? string.Empty);
+                    : field.type == FieldType.Boolean ? bool.Parse(field.value) : field.value ?? string.Empty;
             }
         }
 
