@@ -130,17 +130,17 @@ public class QuestItemIsUsed : MonoBehaviour
     /// Fade in, pause, mid event, fade out, one after another; skipped when either manager is
     /// missing.
     /// </summary>
-    private IEnumerator PlayFlashEffect(QuestRequirement pauseFlashDuration)
+    private IEnumerator PlayFlashEffect(QuestRequirement questRequirement)
     {
         if (ResurrectionManager.Instance == null || QuestManager.Instance == null)
         {
             yield break;
         }
         
-        yield return StartCoroutine(ResurrectionManager.Instance.StartResurrectionSequence(pauseFlashDuration.fadeInColor));
-        yield return new WaitForSeconds(pauseFlashDuration.pauseFlashDuration);
-        pauseFlashDuration.BetweenFlashFades?.Invoke();
-        yield return StartCoroutine(ResurrectionManager.Instance.EndResurrectionSequence(pauseFlashDuration.fadeOutColor));
+        yield return StartCoroutine(ResurrectionManager.Instance.StartResurrectionSequence(questRequirement.fadeInColor));
+        yield return new WaitForSeconds(questRequirement.pauseFlashDuration);
+        questRequirement.BetweenFlashFades?.Invoke();
+        yield return StartCoroutine(ResurrectionManager.Instance.EndResurrectionSequence(questRequirement.fadeOutColor));
     }
 
     public void UpdatePlayerInsideTriggerVolumeEvent(bool isInside)
