@@ -647,10 +647,10 @@ public class QuestManager : MonoBehaviour
 
         // Only unassigned or grantable quests are started; active, successful or failed quests
         // keep their state, yet the item update below still runs.
-        var isQuestUnassignedOrAbandoned = QuestLog.GetQuestState(name);
+        var questState = QuestLog.GetQuestState(name);
 
         //If an active quest is found, we don't continue to anything and wait for the player to either turn in or redo the quest
-        if (isQuestUnassignedOrAbandoned == QuestState.Unassigned || isQuestUnassignedOrAbandoned == QuestState.Grantable)
+        if (questState == QuestState.Unassigned || questState == QuestState.Grantable)
         {
             QuestLog.SetQuestState(name, QuestState.Active);
 
