@@ -463,8 +463,6 @@ public class QuestNPCController : MonoBehaviour
     /// </summary>
     private bool ReturnIfAllQuestsRequirementsAreDone(int questIndex, bool isConversation = false)
     {
-        bool allConditionsAreDone = true;
-
         for (int i = 0; i < nPCQuestsSO.NPCQuests[questIndex].requiredQuests.Count; i++)
         {
             if (nPCQuestsSO.NPCQuests[questIndex].requiredQuests[i].ignoreQuestRequirement)
@@ -554,7 +552,7 @@ public class QuestNPCController : MonoBehaviour
             }
         }
 
-        return allConditionsAreDone;
+        return true;
     }
 
     /// <summary>
