@@ -344,10 +344,10 @@ public class ResourceInProgress : MonoBehaviour
                         }
 
                         //add the recipe for the parent aswell
-                        RecipesManager.Instance.AddRecipeToPlayerRecipeList(itemInManualSlot.Value.resourcesItem.itemName, out bool addednew);
+                        RecipesManager.Instance.AddRecipeToPlayerRecipeList(itemInManualSlot.Value.resourcesItem.itemName, out bool isRecipeAlreadyKnown);
                         // This counts when the out flag is true, the reverse of the ingredient
                         // check above.
-                        if (!addednew)
+                        if (!isRecipeAlreadyKnown)
                         {
                             newRecipesCount++;
                         }
