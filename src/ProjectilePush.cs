@@ -60,10 +60,10 @@ public class ProjectilePush : MonoBehaviour
             if (lootRandomInstantiate != null && lootRandomInstantiate.ResourceItemAssigned != null && !string.IsNullOrEmpty(lootRandomInstantiate.ResourceItemAssigned.thrownPlayerRefGuid))
             {
                 InventoryManager.Instance.AddThrownItemBackInPlayerHandsOrInventory(PlayerManager.Instance.ReturnPlayerFromGUID(lootRandomInstantiate.ResourceItemAssigned.thrownPlayerRefGuid), lootRandomInstantiate.ResourceItemAssigned);
-                if (this.gameObject.TryGetComponent<LootGrab>(out LootGrab CC))
+                if (this.gameObject.TryGetComponent<LootGrab>(out LootGrab lootGrab))
                 {
                     //remove item from ground - we wont move the items on ground in this case
-                    CC.RemoveLootFromGround();
+                    lootGrab.RemoveLootFromGround();
                 }
             }//Only for the items dropped by the monster or of the ground or by the player - not for pickable items
             else
