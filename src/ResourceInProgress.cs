@@ -345,8 +345,8 @@ public class ResourceInProgress : MonoBehaviour
 
                         //add the recipe for the parent aswell
                         RecipesManager.Instance.AddRecipeToPlayerRecipeList(itemInManualSlot.Value.resourcesItem.itemName, out bool isRecipeAlreadyKnown);
-                        // This counts when the out flag is true, the reverse of the ingredient
-                        // check above.
+                        // Counts the recipe only when it was not known before, as the ingredient
+                        // check above does.
                         if (!isRecipeAlreadyKnown)
                         {
                             newRecipesCount++;
