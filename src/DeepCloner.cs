@@ -433,7 +433,7 @@ public static class DeepCloner
     {
         // Matches only a closed List<T> itself; subclasses of List<T> are caught by IsList
         // instead.
-        var b = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>); return b;
+        return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
     }
 
     static object CreateInstanceOfSameType(object source)
