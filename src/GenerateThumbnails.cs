@@ -101,14 +101,14 @@ public class GenerateThumbnails : MonoBehaviour
                     if (!shouldCancel)
                     {
                         // Ignored Items. 
-                        var shouldRotate = false;
+                        var shouldSkipCustomRotation = false;
                         // A match here only skips the category's custom rotation; the item is
                         // still photographed.
                         for (int y = 0; y < categories[x].ignoreNames.Count; y++)
                         {
                             if (i.name.Contains(categories[x].ignoreNames[y], System.StringComparison.OrdinalIgnoreCase))
                             {
-                                shouldRotate = true;
+                                shouldSkipCustomRotation = true;
                             }
                         }
 
@@ -127,7 +127,7 @@ public class GenerateThumbnails : MonoBehaviour
                         // rotation is added first, then the default Z angle when rotateFirst is
                         // set without useCustomRotation, then any forced rotation whose name
                         // matches.
-                        if (!shouldRotate) go.transform.eulerAngles += categories[x].customItemRotation;
+                        if (!shouldSkipCustomRotation) go.transform.eulerAngles += categories[x].customItemRotation;
                         if (categories[x].rotateFirst && !categories[x].useCustomRotation) go.transform.eulerAngles = new Vector3(0, 0, defaultRotationItems);
 
                         Vector3 offset = categories[x].offsetCameraPosition;
