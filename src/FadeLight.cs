@@ -60,12 +60,12 @@ public class FadeLight
         float i = 0.0f;
         float step = 1.0f / timer;
 
-        bool isNotPausedState = PauseGame.GameIsPaused && !LevelManager.Instance.IsLevelReady;
+        bool isEverythingElsePaused = PauseGame.GameIsPaused && !LevelManager.Instance.IsLevelReady;
 
         // Alpha is dropped, so the result always has an alpha of 1.
         Color newColor = new Color(nextColor.r, nextColor.g, nextColor.b);
 
-        if (!isNotPausedState)
+        if (!isEverythingElsePaused)
         {
             while (i <= 1.0f)
             {
