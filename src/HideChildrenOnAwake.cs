@@ -53,7 +53,7 @@ public class HideChildrenOnAwake : MonoBehaviour
         foreach (var objects in listOfObjectsToHide)
         {
             // Looks only at renderers on the listed object itself, not its children.
-            var mm = objects.GetComponents<Renderer>();
+            var renderers = objects.GetComponents<Renderer>();
 
             if (disableGameObjects)
             {
@@ -61,7 +61,7 @@ public class HideChildrenOnAwake : MonoBehaviour
                 objects.SetActive(isHidden == false);
             }
 
-            foreach (var renderer in mm)
+            foreach (var renderer in renderers)
             {
                 if (disableGameObjects)
                 {
