@@ -200,7 +200,6 @@ public class GamePlayController : MonoBehaviour
 	/// </summary>
 	public bool ConfirmTriggerGameplayRequirementInstance(Gameplay target)
 	{
-		bool result = false;
 		string _keyGameplay = target._Id;
 
 
@@ -215,7 +214,7 @@ public class GamePlayController : MonoBehaviour
 				}
 		}
 		
-		return result;
+		return false;
 
 	}
 
