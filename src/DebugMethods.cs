@@ -1760,8 +1760,7 @@ public class DebugMethods : MonoBehaviour
         // The prefab asset itself is renamed to drop "(Clone)", so the change also applies to
         // later spawns from that asset.
         GameObject creature = AssetsManager.Instance.ReturnSelectedGameObject(creaturesList[x], AssetsManager.Instance.myCreaturesAssets);
-        var replaceString = creature.name.Replace("(Clone)", "");
-        creature.name = replaceString;
+        creature.name = creature.name.Replace("(Clone)", "");
 
         Instantiate(creature, ReturnPlayerPosition(PlayerMovement.Instance.gridSize), Quaternion.identity);
     }
