@@ -1957,7 +1957,7 @@ public class DebugMethods : MonoBehaviour
         // abilitiesPoints on CurrentNPC are kept and an error is logged.
         if (UICharacterPointsManager.Instance)
         {
-            UICharacterPointsManager.Instance.ReturnStatsForNewlyCreatedCharacter(out int str, out int dex, out int con, out int luck, out int wis, out string availablePoints, out int usedPoints, out string availableStatsPoints);
+            UICharacterPointsManager.Instance.ReturnStatsForNewlyCreatedCharacter(out int str, out int dex, out int con, out int luck, out int wis, out string charName, out int skillPointsBonus, out string playerClass);
 
             // The five values are stored in the order str, dex, wis, con, luck. UpdateMainMenuNPC
             // later reads them back by index against the NPC's abilities array, so the two orders

@@ -64,7 +64,7 @@ public class DebugSaveCharacterCusto : MonoBehaviour
                 out int luc,
                 out int wis,
                 out playerNameStr,
-                out int voiceType,
+                out int skillPointsBonus,
                 out string charClass
             );
 
@@ -137,7 +137,7 @@ public class DebugSaveCharacterCusto : MonoBehaviour
                     out int luc,
                     out int wis,
                     out string characterName,
-                    out int voiceType,
+                    out int skillPointsBonus,
                     out string charClass
                 );
 
