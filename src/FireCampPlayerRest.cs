@@ -48,7 +48,7 @@ public class FireCampPlayerRest : MonoBehaviour
 
     GameObject CurrentFireCampButton { get; set; }
 
-    float totalDurationAtFireCamp { get; set; }
+    float restStartTimeAtFireCamp { get; set; }
 
     private void OnDisable()
     {
@@ -332,7 +332,7 @@ public class FireCampPlayerRest : MonoBehaviour
             }
         }
         // Stores the time the rest began; the buff delay is measured from this.
-        totalDurationAtFireCamp = Time.time;
+        restStartTimeAtFireCamp = Time.time;
         StartCoroutine(WhileAtTheCamp());
 
         WaterManager.Instance.TeamEntersFireCamp(true);
@@ -491,7 +491,7 @@ public class FireCampPlayerRest : MonoBehaviour
 
                 // Buffs apply only after delayBeforeResistanceBonuses seconds at the camp and are
                 // applied again each tick after that.
-                if (item.spellsUsed.Length == item.spellsPowerIndex.Length && item.spellsPowerIndex.Length != 0 && Time.time - totalDurationAtFireCamp >= delayBeforeResistanceBonuses)
+                if (item.spellsUsed.Length == item.spellsPowerIndex.Length && item.spellsPowerIndex.Length != 0 && Time.time - restStartTimeAtFireCamp >= delayBeforeResistanceBonuses)
                 {
                     SpellsManager.Instance.BuffPlayers(item);
                 }
