@@ -152,18 +152,18 @@ public class FractureMesh : MonoBehaviour
 
         listOfRigidsPositions.Clear();
 
-        foreach (Rigidbody rigids in rigids)
+        foreach (Rigidbody rigid in rigids)
         {
             // Every piece must have a MeshRenderer with a material exposing "_Color", or this
             // throws and setup stops.
             listOfRigidsPositions.Add(new RigidsProperty()
             {
-                rigidbody = rigids,
-                localPosition = rigids.transform.localPosition,
-                localRotation = rigids.transform.localRotation,
-                localScale = rigids.transform.localScale,
-                material = rigids.GetComponent<MeshRenderer>().sharedMaterial,
-                color = rigids.GetComponent<MeshRenderer>().sharedMaterial.GetColor("_Color")
+                rigidbody = rigid,
+                localPosition = rigid.transform.localPosition,
+                localRotation = rigid.transform.localRotation,
+                localScale = rigid.transform.localScale,
+                material = rigid.GetComponent<MeshRenderer>().sharedMaterial,
+                color = rigid.GetComponent<MeshRenderer>().sharedMaterial.GetColor("_Color")
 
             });
         }
@@ -325,11 +325,11 @@ public class FractureMesh : MonoBehaviour
     /// </summary>
     void SetPiecesKinematic(bool valueIn)
     {
-        foreach (Rigidbody rigids in rigids)
+        foreach (Rigidbody rigid in rigids)
         {
-            rigids.isKinematic = valueIn;
+            rigid.isKinematic = valueIn;
 
-            rigids.GetComponent<Collider>().enabled = !valueIn;
+            rigid.GetComponent<Collider>().enabled = !valueIn;
 
         }
 
@@ -350,10 +350,10 @@ public class FractureMesh : MonoBehaviour
 		// Falls back to this object's own position when no explosion origin is assigned.
 		Vector3 explosionPos = explosionImpulsePosition != null ? explosionImpulsePosition.position : transform.position;
 
-		foreach (Rigidbody rigids in rigids)
+		foreach (Rigidbody rigid in rigids)
         {
 
-			rigids.AddExplosionForce(force, explosionPos, radius, upwardModifier, forceMode);
+			rigid.AddExplosionForce(force, explosionPos, radius, upwardModifier, forceMode);
 		}
     }
 
@@ -365,9 +365,9 @@ public class FractureMesh : MonoBehaviour
     {
         Break();
 
-        foreach (Rigidbody rigids in rigids)
+        foreach (Rigidbody rigid in rigids)
         {
-            rigids.AddForce(Vector3.down * force, forceMode);
+            rigid.AddForce(Vector3.down * force, forceMode);
         }
     }
 }
