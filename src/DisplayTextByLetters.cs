@@ -29,8 +29,8 @@ public class DisplayTextByLetters : MonoBehaviour
         var charArray = text.text.ToString().ToCharArray();
         int totalVisibleCharacters = charArray.Length;
         int counter = 0;
-        bool isTrue = true;
-        while (isTrue)
+        bool isRevealing = true;
+        while (isRevealing)
         {
             // The modulo never wraps here because the loop stops once the count reaches the total,
             // e.g. 5 letters shows 0..5 over six steps.
@@ -38,7 +38,7 @@ public class DisplayTextByLetters : MonoBehaviour
             text.maxVisibleCharacters = visibleCount; // How many characters should TextMeshPro display?
             if (visibleCount >= totalVisibleCharacters)
             {
-                isTrue = false;
+                isRevealing = false;
             }
             counter += 1;
             yield return new WaitForSeconds(textDisplaySpeed);
