@@ -64,7 +64,7 @@ public class UISpellUpdate : MonoBehaviour {
 
 		// With 3 seconds or less left, tEnd is zero, so the icon pulses from the first frame;
 		// longer buffs start pulsing startWarningTime seconds before the end.
-		if (mySpell.remainingDuration > 3f) {
+		if (mySpell.remainingDuration > startWarningTime) {
 			CanvasGroup.alpha = 1f;
 			tEnd = t - startWarningTime;
 		} else
