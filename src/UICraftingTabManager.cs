@@ -303,10 +303,10 @@ public class UICraftingTabManager : MonoBehaviour
                 var isRecipeExist = ReturnIfRecipeExistsForThisTier();
                 // True only when something is visible and the tier has recipes; the notice shows
                 // whenever either part fails.
-                var bothConditionsAreFalse = isAnyRecipeVisible && isRecipeExist;
-                noRecipeForThisTierGO.SetActive(!bothConditionsAreFalse);
+                var bothConditionsAreTrue = isAnyRecipeVisible && isRecipeExist;
+                noRecipeForThisTierGO.SetActive(!bothConditionsAreTrue);
 
-                if (!bothConditionsAreFalse)
+                if (!bothConditionsAreTrue)
                 {
                     // The "no recipe at tier" message wins when both parts fail, so the "not found
                     // yet" text appears only when recipes exist but none are unlocked here.
