@@ -34,8 +34,8 @@ public class UIHideoutNetwork : MonoBehaviour
 		// new key.
 		_result.GetComponentInChildren<TextMeshProUGUI>().text = I2.Loc.LocalizationManager.GetTranslation("Areas/" + hideoutNetwork.ToString());
 
-		var test = _result.GetComponentInChildren<UIHideoutNetworkReferences>();
-		test.SetHideoutLocationRefs(hideoutNetwork);
-		test.SetHideoutSprite(HideoutManager.Instance.ReturnIfNeworkCompleted(hideoutNetwork));
+		var hideoutNetworkReferences = _result.GetComponentInChildren<UIHideoutNetworkReferences>();
+		hideoutNetworkReferences.SetHideoutLocationRefs(hideoutNetwork);
+		hideoutNetworkReferences.SetHideoutSprite(HideoutManager.Instance.ReturnIfNeworkCompleted(hideoutNetwork));
 	}
 }
