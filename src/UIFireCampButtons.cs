@@ -54,11 +54,11 @@ public class UIFireCampButtons : UIButtonBase
 
         // The button is disabled while an NPC is assigned to the camp's location.
         bool isNPCOnHirenpc = UICraftingBuilding.Instance.SelectedFireCamp.ReturnIfLocationHasAssignedNPC();
-        Button getComponentInChildren = gameObject.GetComponentInChildren<Button>(true);
+        Button button = gameObject.GetComponentInChildren<Button>(true);
 
-        if(getComponentInChildren)
+        if(button)
         {
-            getComponentInChildren.interactable = !isNPCOnHirenpc;
+            button.interactable = !isNPCOnHirenpc;
         }
         else
         {
@@ -68,7 +68,7 @@ public class UIFireCampButtons : UIButtonBase
         }
 
         // The tooltip is shown only while the button is disabled, to explain why.
-        if (getComponentInChildren.interactable)
+        if (button.interactable)
         {
             this.UIToolTip.enabled = false;
         }
