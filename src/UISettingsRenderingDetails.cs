@@ -31,12 +31,12 @@ public class UISettingsRenderingDetails : UISettingsSelect
     /// </summary>
     private void SetRenderingDetailsIndex(bool isDefault)
     {
-        for (int playerDetailRenderings = 0; playerDetailRenderings < SettingsManager.Instance.renderingDetailPlayer.Count; playerDetailRenderings++)
+        for (int i = 0; i < SettingsManager.Instance.renderingDetailPlayer.Count; i++)
         {
-            if (SettingsManager.Instance.renderingDetailPlayer[playerDetailRenderings] == SettingsManager.Instance.ReturnSelectedGlobalSettings(isDefault).renderingDetails)
+            if (SettingsManager.Instance.renderingDetailPlayer[i] == SettingsManager.Instance.ReturnSelectedGlobalSettings(isDefault).renderingDetails)
             {
-                currentIndex = playerDetailRenderings;
-                text.text = I2.Loc.LocalizationManager.GetTranslation(SettingsManager.Instance.renderingDetailPlayer[playerDetailRenderings].ToString());
+                currentIndex = i;
+                text.text = I2.Loc.LocalizationManager.GetTranslation(SettingsManager.Instance.renderingDetailPlayer[i].ToString());
                 if (!isDefault)
                 {
                     break;
