@@ -687,7 +687,7 @@ public class UISpellRuneBehavior : MonoBehaviour
     public void InstantiateSpell(Spells spell, string spellName = "")
     {
         // Spawn point: spellOffset units ahead of the player plus offsetSpellSpawnUp upward.
-        Vector3 myTransform = PlayerMovement.Instance.playerTr.position +
+        Vector3 spawnPosition = PlayerMovement.Instance.playerTr.position +
             PlayerMovement.Instance.playerTr.TransformDirection(Vector3.forward) * spellOffset +
             Vector3.up * PlayerMovement.Instance.offsetSpellSpawnUp;
 
@@ -697,7 +697,7 @@ public class UISpellRuneBehavior : MonoBehaviour
 
         if (spellPrefab)
         {
-            var spellObject = Instantiate(spellPrefab, myTransform, PlayerMovement.Instance.playerTr.rotation).GetComponentInChildren<ProjectileOwner>(true);
+            var spellObject = Instantiate(spellPrefab, spawnPosition, PlayerMovement.Instance.playerTr.rotation).GetComponentInChildren<ProjectileOwner>(true);
 
             if (spell == null || string.IsNullOrEmpty(spell.spellName))
             {
