@@ -89,9 +89,9 @@ public class UISettingsMenu : MonoBehaviour
         MissingKeyWarning.blocksRaycasts = isActive;
         MissingKeyWarning.interactable = isActive;
     }
-    private void ClickedOnSettingsButton(int y)
+    private void ClickedOnSettingsButton(int sectionIndex)
     {
-        currentSelectedSettingsSection = y;
+        currentSelectedSettingsSection = sectionIndex;
         ValidateChangeMenu();
     }
     /// <summary>
