@@ -94,8 +94,7 @@ public class UISettingsKeys : MonoBehaviour
     private string ReturnNewName (int keyCodeValue)
     {
         // Removes the "Alpha" prefix, so number-row keys show as the digit alone.
-        string newName = ((KeyCode)keyCodeValue).ToString().Replace(alpha, "");
-        return newName;
+        return ((KeyCode)keyCodeValue).ToString().Replace(alpha, "");
     }
 
     /// <summary>
