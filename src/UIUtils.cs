@@ -29,9 +29,7 @@ public class UIUtils
         if (screenAspectRatio > 2f)
             proportion.x = proportion.y; //Maintain the aspect ratio of the screen
 
-        Vector2 newPosition = new Vector2(offsetPosition.x * proportion.x, offsetPosition.y * proportion.y);
-  
-        return newPosition;
+        return new Vector2(offsetPosition.x * proportion.x, offsetPosition.y * proportion.y);
     }
 
     /// <summary>
