@@ -193,9 +193,7 @@ public class UISetCurrentSkill : MonoBehaviour
         {
             Classes currentClass = ClassesManager.Instance.ReturnCharacterClass(CurrentSelectedProfession);
 
-            int currentLevel = SetSkillPointsForCharacterCreation(MySkill, currentClass);
-
-            MySkill.currentLevel = currentLevel;
+            MySkill.currentLevel = SetSkillPointsForCharacterCreation(MySkill, currentClass);
         }
     }
 
