@@ -88,9 +88,7 @@ public class UIPlayerInventoryQuest : MonoBehaviour
         // no slot matches.
         foreach (InventoryManager.Item _item in _player.inventory.Where(x => x.inventorySection == InventoryManager.InventorySection.Quests))
         {
-            int _index = ReturnItemIndex(_slots, _item.slotIndex);
-
-            _item.slotIndex = _index;
+            _item.slotIndex = ReturnItemIndex(_slots, _item.slotIndex);
         }
     }
 
