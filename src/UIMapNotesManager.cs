@@ -163,13 +163,12 @@ public class UIMapNotesManager : MonoBehaviour
         var selectedList = imgIconList.Where(x => x.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.NoteLegend)))
             .ToList();
 
-        var noteMessage = textInputField;
         UIAudioManager.Instance.AddNoteToMap();
         CreateNote(new Notes()
         {
             spriteName = selectedList[0].sprite.name,
             notePos = notePos,
-            noteMessage = noteMessage,
+            noteMessage = textInputField,
         });
     }
 
