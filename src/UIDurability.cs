@@ -48,8 +48,7 @@ public class UIDurability : MonoBehaviour
         if (item != null)
         {
             float progress = PlayerFormulas.ItemDurability.ReturnCurrentWarningPercent(item);
-            bool dummy;
-            durabilityProgressBar.color = UIColorTemplate.Instance.ReturnCurrentDurabilityColor(progress, out dummy);
+            durabilityProgressBar.color = UIColorTemplate.Instance.ReturnCurrentDurabilityColor(progress, out _);
             // Only the x scale changes, so the bar shrinks horizontally with progress; 0.25 gives
             // a quarter-width bar.
             progressBarRectTr.localScale = new Vector3(progress, progressBarRectTr.localScale.y, progressBarRectTr.localScale.z);
