@@ -38,13 +38,13 @@ public class VFXsRandomPlay : MonoBehaviour
             // so one cycle spans 6–14 s.
             yield return new WaitForSeconds(Random.Range(minDelay, maxDelay));
 
-            float getMinDurationVFX = Random.Range(minDuration, maxDuration);
-            PlayRandomVFX(ps, getMinDurationVFX);
-            yield return new WaitForSeconds(getMinDurationVFX);
+            float randomDuration = Random.Range(minDuration, maxDuration);
+            PlayRandomVFX(ps, randomDuration);
+            yield return new WaitForSeconds(randomDuration);
         }
     }
 
-    private void PlayRandomVFX(ParticleSystem ps, float getMinDurationVFX)
+    private void PlayRandomVFX(ParticleSystem ps, float randomDuration)
     {
         if (ps == null)
         {
@@ -57,7 +57,7 @@ public class VFXsRandomPlay : MonoBehaviour
             ParticleSystem.MainModule mainModule = ps.main;
             // Duration is only changed while the system is stopped, since Unity rejects changing
             // it during playback.
-            mainModule.duration = getMinDurationVFX;
+            mainModule.duration = randomDuration;
             ps.Play();
         }
     }
