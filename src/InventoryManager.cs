@@ -374,13 +374,11 @@ public class InventoryManager : MonoBehaviour
         if(currentPlayer == null)
             currentPlayer = PlayerManager.Instance.ReturnCurrentSelectedCharacter();
 
-        Item Backup;
         for (int i = 0; i < currentPlayer.inventory.Count; i++)
         {
             if (currentPlayer.inventory[i].inventorySection == section)
             {
-                Backup = RemoveItemFromInventory(i, currentPlayer,false,nb);
-                return Backup;
+                return RemoveItemFromInventory(i, currentPlayer,false,nb);
             }
         }
 
