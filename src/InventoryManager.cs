@@ -2640,8 +2640,7 @@ public class InventoryManager : MonoBehaviour
                     return x.resourcesItem.currentStackable.CompareTo(y.resourcesItem.currentStackable);
                 });
 
-                List<Item> itemsRef = BankManager.instance.bankItems;
-                cntNb = RemoveCraftingElementFromRecipe(cntNb, itemsRef, itemsToRemoveFromBank, tempPlayerForBank, entry.Key);
+                cntNb = RemoveCraftingElementFromRecipe(cntNb, BankManager.instance.bankItems, itemsToRemoveFromBank, tempPlayerForBank, entry.Key);
             }
 
 
@@ -2657,8 +2656,7 @@ public class InventoryManager : MonoBehaviour
                     return x.resourcesItem.currentStackable.CompareTo(y.resourcesItem.currentStackable);
                 });
 
-                List<Item> items = players[i].inventory;
-                cntNb = RemoveCraftingElementFromRecipe(cntNb, items, itemsToRemove, players[i], entry.Key);
+                cntNb = RemoveCraftingElementFromRecipe(cntNb, players[i].inventory, itemsToRemove, players[i], entry.Key);
             }
         }
 
