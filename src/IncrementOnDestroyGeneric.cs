@@ -200,8 +200,7 @@ public class IncrementOnDestroyGeneric : IncrementOnDestroy
             }
 
             int value = DialogueLua.GetVariable(variable).asInt;
-            int maxCount = max;
-            if (value >= maxCount)
+            if (value >= max)
             {
                 QuestManager.Instance.TriggerCustomVariableReachedCount(questNameToTrigger);
             }
