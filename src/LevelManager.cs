@@ -493,8 +493,7 @@ public class LevelManager : MonoBehaviour
         // unloads.
         if (PlayerMovement.Instance != null && PlayerMovement.Instance.playerTr != null)
         {
-            GameObject g = PlayerMovement.Instance.playerTr.gameObject;
-            SceneManager.MoveGameObjectToScene(g, SceneManager.GetSceneByName(AllLevels.BaseLevel.ToString()));
+            SceneManager.MoveGameObjectToScene(PlayerMovement.Instance.playerTr.gameObject, SceneManager.GetSceneByName(AllLevels.BaseLevel.ToString()));
         }
 
         int nbOfLevelsToUnload = 0;
