@@ -18,7 +18,7 @@ public class LootItemsSO : ScriptableObject
         if (isLootItemTreasureHunter)
         {
             var nb = LockedItemManager.Instance.ReturnNbOfTreasureHunterLooted();
-            List<ResourcesEnum.LootableItems> bc = new List<ResourcesEnum.LootableItems>();
+            List<ResourcesEnum.LootableItems> treasureHunterLoot = new List<ResourcesEnum.LootableItems>();
 
             ResourcesEnum.LootableItems lootableItem = new ResourcesEnum.LootableItems();
 
@@ -27,8 +27,8 @@ public class LootItemsSO : ScriptableObject
                 // Enum.Parse throws if the built name is not a ScrollType member, so the name and
                 // count must match the enum.
                 lootableItem.scrollType = (ResourcesEnum.ScrollType)System.Enum.Parse(typeof(ResourcesEnum.ScrollType), lootItemName + (nb + 1).ToString());
-                bc.Add(lootableItem);
-                return bc;
+                treasureHunterLoot.Add(lootableItem);
+                return treasureHunterLoot;
             }
             else
                 return lootItems.Where(x => !(x.isLootDisabled)).ToList();
