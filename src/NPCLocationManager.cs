@@ -69,8 +69,8 @@ public class NPCLocationManager : MonoBehaviour
 
         if (dictOfPlayersCamp.Count > 0)
         {
-            NPCDropLocation[] players = FindObjectsByType<NPCDropLocation>(FindObjectsSortMode.None);
-            foreach (NPCDropLocation item in players)
+            NPCDropLocation[] dropLocations = FindObjectsByType<NPCDropLocation>(FindObjectsSortMode.None);
+            foreach (NPCDropLocation item in dropLocations)
             {
                 if (dictOfPlayersCamp.ContainsKey(item._Id))
                 {
