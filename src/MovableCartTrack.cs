@@ -493,15 +493,15 @@ public class MovableCartTrack : MonoBehaviour
 
     private void SetVfxStates(bool isEnabled)
     {
-        ParticleSystem.MainModule diRockRollRespawn;
+        ParticleSystem.MainModule vfxMainModule;
 
         for (int i = 0; i < allCartVfxList.Count; i++)
         {
-            diRockRollRespawn = allCartVfxList[i].main;
+            vfxMainModule = allCartVfxList[i].main;
 
             // Turning loop off lets running particles finish rather than cutting them; only
             // enabling calls Play.
-            diRockRollRespawn.loop = isEnabled;
+            vfxMainModule.loop = isEnabled;
 
             if (isEnabled)
             {
