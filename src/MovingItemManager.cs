@@ -56,15 +56,15 @@ public class MovingItemManager : MonoBehaviour
     public void SetMovingItemProperties(string guid, Vector3 position, Vector3 eulerAngle, bool isAlive, bool isActive, MovableCartTrack.TrackDirection nextPlaying, Vector3 cartPositionEndAnimation)
     {
 
-        MovingItemProperties newMovingItemManager = ReturnMovingItemProperties(position, eulerAngle, isAlive, isActive, nextPlaying, cartPositionEndAnimation);
+        MovingItemProperties newMovingItemProperties = ReturnMovingItemProperties(position, eulerAngle, isAlive, isActive, nextPlaying, cartPositionEndAnimation);
         if (dictOfMovingItems.ContainsKey(guid))
         {
             // A fresh object replaces the entry, so references from earlier reads are not updated.
-            dictOfMovingItems[guid] = newMovingItemManager;
+            dictOfMovingItems[guid] = newMovingItemProperties;
         }
         else
         {
-            dictOfMovingItems.Add(guid, newMovingItemManager);
+            dictOfMovingItems.Add(guid, newMovingItemProperties);
         }
     }
 
