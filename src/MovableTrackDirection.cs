@@ -43,9 +43,9 @@ public class MovableTrackDirection : MonoBehaviour
         {
             if (enableAngleDebug)
             {
-                Vector3 typeA = other.transform.position - myTransform.position;
-                float angle = Vector3.Angle(typeA, transform.forward);
-                Utils.DebugCustomDisplay(true, gameObject, Utils.DebugCode.PathCreation, "1. Debug Break " + typeA + " " + angle, Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
+                Vector3 directionToCart = other.transform.position - myTransform.position;
+                float angle = Vector3.Angle(directionToCart, transform.forward);
+                Utils.DebugCustomDisplay(true, gameObject, Utils.DebugCode.PathCreation, "1. Debug Break " + directionToCart + " " + angle, Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
             }
 
             if (ignorePerpendicularTrackDetector)
