@@ -124,11 +124,11 @@ public class MaterialPropertySetterManager : MonoBehaviour
     public int ReturnIndexFromCurrentMaterial(string tagName)
     {
 
-        foreach (KeyValuePair<TextureType, int> texturePropertyBlock in dictOfTextureTypeIndex)
+        foreach (KeyValuePair<TextureType, int> textureTypeIndex in dictOfTextureTypeIndex)
         {
-            if (tagName == texturePropertyBlock.Key.ToString())
+            if (tagName == textureTypeIndex.Key.ToString())
             {
-                return texturePropertyBlock.Value;
+                return textureTypeIndex.Value;
             }
         }
         // -1 means the tag is not a key of the dictionary.
@@ -136,9 +136,9 @@ public class MaterialPropertySetterManager : MonoBehaviour
     }
     public bool ReturnIfTagIsValid(string tagName)
     {
-        foreach (KeyValuePair<TextureType, int> texturePropertyBlock in dictOfTextureTypeIndex)
+        foreach (KeyValuePair<TextureType, int> textureTypeIndex in dictOfTextureTypeIndex)
         {
-            if (tagName == texturePropertyBlock.Key.ToString())
+            if (tagName == textureTypeIndex.Key.ToString())
             {
                 return true;
             }
