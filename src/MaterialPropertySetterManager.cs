@@ -154,18 +154,18 @@ public class MaterialPropertySetterManager : MonoBehaviour
         }
 
         // Both out values stay null when no block matches the scene.
-        TexturePropertyBlock pp = ReturnTexturePropertyBlock(goToUpdate, out textureToCompare);
+        TexturePropertyBlock texturePropertyBlock = ReturnTexturePropertyBlock(goToUpdate, out textureToCompare);
         materialToApplyChanges = null;
-        if (pp == null)
+        if (texturePropertyBlock == null)
         {
             return materialPropertyBlock;
         }
-        materialToApplyChanges = pp.MaterialToUpdate;
+        materialToApplyChanges = texturePropertyBlock.MaterialToUpdate;
         switch (propertyType)
         {
             // Only the Texture type changes the block; the other types return it unchanged.
             case MaterialPropertyType.Texture:
-                materialPropertyBlock.SetTexture(pp.MyColorTextureName, pp.MyNewColorTexture);
+                materialPropertyBlock.SetTexture(texturePropertyBlock.MyColorTextureName, texturePropertyBlock.MyNewColorTexture);
                 break;
             default:
                 break;
