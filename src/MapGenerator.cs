@@ -257,7 +257,7 @@ public class MapGenerator : MonoBehaviour
         UpdatePlayerArrowPosition(isPlayerPosition, index);
     }
 
-    public void SetGameplayTileSprite(WorldMapManager.VisitedTilesAttributes dictValue, Vector3Int playerPos)
+    public void SetGameplayTileSprite(WorldMapManager.VisitedTilesAttributes dictValue, Vector3Int mapTilePosition)
     {
         // Setup Gameplay and Fences tile map sprites
         if (dictValue.tileType != TileVisibility.TileType.None || dictValue.fenceType != TileVisibility.FenceType.None)
@@ -270,14 +270,14 @@ public class MapGenerator : MonoBehaviour
                 tileInfo = ReturnRandomSpriteFromName(dictValue.tileType.ToString());
                 // tileInfo is used without a null check here, so a tile type with no matching
                 // sprite throws before the later null log.
-                TileMapManager.Instance.UpdateTile(playerPos, tileInfo.name, dictValue.currentMapGroupInt, true);
+                TileMapManager.Instance.UpdateTile(mapTilePosition, tileInfo.name, dictValue.currentMapGroupInt, true);
             }
 
             if (dictValue.fenceType != TileVisibility.FenceType.None)
             {
                 // The condition tests fenceType while the sprite is looked up from fenceTileType.
                 tileInfo = ReturnRandomSpriteFromName(dictValue.fenceTileType.ToString());
-                TileMapManager.Instance.UpdateTile(playerPos, tileInfo.name, dictValue.currentMapGroupInt, true, true);
+                TileMapManager.Instance.UpdateTile(mapTilePosition, tileInfo.name, dictValue.currentMapGroupInt, true, true);
             }
 
             // tileInfo holds only the last lookup, so the fence result decides this message when
