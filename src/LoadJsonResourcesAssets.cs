@@ -138,12 +138,12 @@ public class LoadJsonResourcesAssets : MonoBehaviour
     /// Because we are generating a list that contains all categories at once, we have to deserialize the json from each category and add it to the final list
     /// </summary>
     /// <returns></returns>
-    private static ResourcesItem[] ReturnResourceItemInstance(string t, string jsonToParse, out Type type)
+    private static ResourcesItem[] ReturnResourceItemInstance(string category, string jsonToParse, out Type type)
     {
         ResourcesItem[] items = null;
         type = null;
         //Now we have to cast it and populate
-        if (t.Contains("Raw"))
+        if (category.Contains("Raw"))
         {
 
             Raw[] rawRes = JsonHelper.FromJson<Raw>(jsonToParse);
@@ -155,7 +155,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Raw);
 
         }
-        else if (t.Contains("Refined"))
+        else if (category.Contains("Refined"))
         {
 
             Refined[] refinedRes = JsonHelper.FromJson<Refined>(jsonToParse);
@@ -164,7 +164,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Refined);
 
         }
-        else if (t.Contains("Shield"))
+        else if (category.Contains("Shield"))
         {
 
             Shield[] shieldRes = JsonHelper.FromJson<Shield>(jsonToParse);
@@ -173,7 +173,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Shield);
 
         }
-        else if (t.Contains("Ring"))
+        else if (category.Contains("Ring"))
         {
 
             Ring[] ringRes = JsonHelper.FromJson<Ring>(jsonToParse);
@@ -182,7 +182,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Ring);
 
         }
-        else if (t.Contains("Boots"))
+        else if (category.Contains("Boots"))
         {
 
             Boots[] bootsRes = JsonHelper.FromJson<Boots>(jsonToParse);
@@ -191,7 +191,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Boots);
 
         }
-        else if (t.Contains("Helmet"))
+        else if (category.Contains("Helmet"))
         {
 
             Helmet[] helmetRes = JsonHelper.FromJson<Helmet>(jsonToParse);
@@ -200,7 +200,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Helmet);
 
         }
-        else if (t.Contains("Gloves"))
+        else if (category.Contains("Gloves"))
         {
 
             Gloves[] glovesRes = JsonHelper.FromJson<Gloves>(jsonToParse);
@@ -209,7 +209,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Gloves);
 
         }
-        else if (t.Contains("Staff"))
+        else if (category.Contains("Staff"))
         {
 
             Staff[] staffRes = JsonHelper.FromJson<Staff>(jsonToParse);
@@ -218,7 +218,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Staff);
 
         }
-        else if (t.Contains("Trousers"))
+        else if (category.Contains("Trousers"))
         {
 
             Trousers[] trouserRes = JsonHelper.FromJson<Trousers>(jsonToParse);
@@ -227,7 +227,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Trousers);
 
         }
-        else if (t.Contains("Chest"))
+        else if (category.Contains("Chest"))
         {
 
             Chest[] chestRes = JsonHelper.FromJson<Chest>(jsonToParse);
@@ -236,7 +236,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Chest);
 
         }
-        else if (t.Contains("Necklace"))
+        else if (category.Contains("Necklace"))
         {
 
             Necklace[] necklaceRes = JsonHelper.FromJson<Necklace>(jsonToParse);
@@ -245,7 +245,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Necklace);
 
         }
-        else if (t.Contains("Key"))
+        else if (category.Contains("Key"))
         {
 
             Key[] keyRes = JsonHelper.FromJson<Key>(jsonToParse);
@@ -254,7 +254,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Key);
 
         }
-        else if (t.Contains("Potion"))
+        else if (category.Contains("Potion"))
         {
 
             Potion[] potionRes = JsonHelper.FromJson<Potion>(jsonToParse);
@@ -264,7 +264,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
 
 
         }
-        else if (t.Contains("Book"))
+        else if (category.Contains("Book"))
         {
 
             Book[] bookRes = JsonHelper.FromJson<Book>(jsonToParse);
@@ -274,7 +274,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
 
 
         }
-        else if (t.Contains("SpellRune"))
+        else if (category.Contains("SpellRune"))
         {
 
             SpellRune[] spellRes = JsonHelper.FromJson<SpellRune>(jsonToParse);
@@ -283,7 +283,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(SpellRune);
 
         }
-        else if (t.Contains("EnchantedRune"))
+        else if (category.Contains("EnchantedRune"))
         {
 
             EnchantedRune[] enchantRes = JsonHelper.FromJson<EnchantedRune>(jsonToParse);
@@ -292,7 +292,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(EnchantedRune);
 
         }
-        else if (t.Contains("OneHandWeapon"))
+        else if (category.Contains("OneHandWeapon"))
         {
 
             OneHandWeapon[] oneHandWeaponRes = JsonHelper.FromJson<OneHandWeapon>(jsonToParse);
@@ -301,7 +301,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(OneHandWeapon);
 
         }
-        else if (t.Contains("TwoHandWeapon"))
+        else if (category.Contains("TwoHandWeapon"))
         {
 
             TwoHandWeapon[] twoHandWeaponRes = JsonHelper.FromJson<TwoHandWeapon>(jsonToParse);
@@ -310,7 +310,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(TwoHandWeapon);
 
         }
-        else if (t.Contains("RangeWeapon"))
+        else if (category.Contains("RangeWeapon"))
         {
 
             RangeWeapon[] rangeWeaponRes = JsonHelper.FromJson<RangeWeapon>(jsonToParse);
@@ -319,7 +319,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(RangeWeapon);
 
         }
-        else if (t.Contains("ThrowingWeapon"))
+        else if (category.Contains("ThrowingWeapon"))
         {
 
             ThrowingWeapon[] throwingWeaponRes = JsonHelper.FromJson<ThrowingWeapon>(jsonToParse);
@@ -328,7 +328,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(ThrowingWeapon);
 
         }
-        else if (t.Contains("Projectile"))
+        else if (category.Contains("Projectile"))
         {
 
             Projectile[] projectileRes = JsonHelper.FromJson<Projectile>(jsonToParse);
@@ -337,7 +337,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Projectile);
 
         }
-        else if (t.Contains("Bracers"))
+        else if (category.Contains("Bracers"))
         {
 
             Bracers[] bracersRes = JsonHelper.FromJson<Bracers>(jsonToParse);
@@ -346,7 +346,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Bracers);
 
         }
-        else if (t.Contains("Building"))
+        else if (category.Contains("Building"))
         {
 
             Building[] buildingRes = JsonHelper.FromJson<Building>(jsonToParse);
@@ -355,7 +355,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Building);
 
         }
-        else if (t.Contains("Scroll"))
+        else if (category.Contains("Scroll"))
         {
 
             Scroll[] scrollRes = JsonHelper.FromJson<Scroll>(jsonToParse);
@@ -364,7 +364,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Scroll);
 
         }
-        else if (t.Contains("Spirits"))
+        else if (category.Contains("Spirits"))
         {
 
             Spirits[] spiritRes = JsonHelper.FromJson<Spirits>(jsonToParse);
@@ -373,7 +373,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Spirits);
 
         }
-        else if (t.Contains("TreasureMap"))
+        else if (category.Contains("TreasureMap"))
         {
 
             TreasureMap[] treasureRes = JsonHelper.FromJson<TreasureMap>(jsonToParse);
@@ -382,7 +382,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(TreasureMap);
 
         }
-        else if (t.Contains("Quest"))
+        else if (category.Contains("Quest"))
         {
 
             Quest[] questRes = JsonHelper.FromJson<Quest>(jsonToParse);
@@ -391,7 +391,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Quest);
 
         }
-        else if (t.Contains("Pistol"))
+        else if (category.Contains("Pistol"))
         {
 
             Pistol[] pistolRes = JsonHelper.FromJson<Pistol>(jsonToParse);
@@ -400,7 +400,7 @@ public class LoadJsonResourcesAssets : MonoBehaviour
             type = typeof(Pistol);
 
         }
-        else if (t.Contains("Recipe"))
+        else if (category.Contains("Recipe"))
         {
             Recipe[] recipeRes = JsonHelper.FromJson<Recipe>(jsonToParse);
             items = recipeRes;
