@@ -32,14 +32,14 @@ public class LightmapDataManagerSO : ScriptableObject
         {
             // One LightmapData per colour texture; renderer lightmapIndex values index into this
             // array, so texture order must match the baked indices.
-            var va = new LightmapData[data.lightmapColor.Length];
+            var lightmaps = new LightmapData[data.lightmapColor.Length];
             for (int i = 0; i < data.lightmapColor.Length; i++)
             {
-                va[i] = new LightmapData();
-                va[i].lightmapColor = data.lightmapColor[i];
+                lightmaps[i] = new LightmapData();
+                lightmaps[i].lightmapColor = data.lightmapColor[i];
             }
 
-            LightmapSettings.lightmaps = va;
+            LightmapSettings.lightmaps = lightmaps;
             LightmapSettings.lightmapsMode = data.lightmapsMode;
             // Probes are set before SetProbes so the tetrahedralization runs on the new probe set.
             LightmapSettings.lightProbes = data.lightProbes;
