@@ -263,7 +263,7 @@ public class AStar3D : MonoBehaviour
     private static int Heuristic(Vector3 start, Vector3 goal)
     {
         //Manhattan distance on a square grid
-        return (int)((Mathf.Abs(start.x - goal.x) + Mathf.Abs(start.y - goal.y) + Mathf.Abs(start.z - goal.z)) / 4f);
+        return (int)((Mathf.Abs(start.x - goal.x) + Mathf.Abs(start.y - goal.y) + Mathf.Abs(start.z - goal.z)) / blockSize);
     }
 
     //Create a node with f, g and h values
