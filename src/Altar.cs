@@ -185,11 +185,11 @@ public class Altar : GameplayTrigger
                 {
                     // Finds the recipe by name on each item pass. This assumes every key still has
                     // a matching entry in itemsToExchange.
-                    ItemsToExchange temp =
+                    ItemsToExchange recipe =
                         itemsToExchange.Where(x => x.name == itemToExchange).FirstOrDefault();
 
-                    if (temp.requiresQuestToUnlock &&
-                        QuestLog.GetQuestState(temp.questName) != temp.requestedQuestState)
+                    if (recipe.requiresQuestToUnlock &&
+                        QuestLog.GetQuestState(recipe.questName) != recipe.requestedQuestState)
                     {
                         continue;
                     }
