@@ -192,12 +192,12 @@ public class AnimationManager : MonoBehaviour
     public bool SetRandomStartAnimation (Animator animator, float startTimeInPercent) {
 
         var currentClip = animator.GetCurrentAnimatorClipInfo (0);
-        var hash = animator.GetCurrentAnimatorStateInfo(0);
+        var stateInfo = animator.GetCurrentAnimatorStateInfo(0);
 
         if (currentClip.Length != 0) {
             // startTimeInPercent is in 0-100: 50 on a 2 s clip plays from 1 s. Animator.Play takes
             // a normalized time, so this value is only in range for clips up to 1 s.
-            animator.Play (hash.fullPathHash, 0, currentClip[0].clip.length * startTimeInPercent / 100.0f);
+            animator.Play (stateInfo.fullPathHash, 0, currentClip[0].clip.length * startTimeInPercent / 100.0f);
             return true;
         }
 
