@@ -144,10 +144,10 @@ public class AudioRandom : MonoBehaviour
         }
 
         // Counts the non-empty clip lists, so one source is needed per list (up to two).
-        int audioVariable = randomsList.Count > 0 ? 1 : 0;
-        audioVariable += idlesList.Count > 0 ? 1 : 0;
+        int nbOfNonEmptyClipLists = randomsList.Count > 0 ? 1 : 0;
+        nbOfNonEmptyClipLists += idlesList.Count > 0 ? 1 : 0;
 
-        if (AudioSource.Length < audioVariable)
+        if (AudioSource.Length < nbOfNonEmptyClipLists)
         {
             Utils.DebugCustomDisplay(true, gameObject, Utils.DebugCode.Error,
                 "AudioSources are < from the available lists of random audios.");
