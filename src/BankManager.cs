@@ -174,7 +174,6 @@ public class BankManager : MonoBehaviour
     /// </summary>
     public InventoryManager.Item RemoveItemFromBank(int slotIndex)
     {
-        InventoryManager.Item item = new InventoryManager.Item();
         InventoryManager.Item serializedItem = InventoryManager.Instance.SerializeResource(bankItems[slotIndex]);
         bankItems.Remove(bankItems[slotIndex]);
         InventoryBankChanged?.Invoke(false);
@@ -225,7 +224,6 @@ public class BankManager : MonoBehaviour
     }
     public InventoryManager.Item ReturnSerializedItemFromBank(int currentItemSiblingPosition)
     {
-        InventoryManager.Item itemmm = new InventoryManager.Item();
         InventoryManager.Item serializedItem = InventoryManager.Instance.SerializeResource(bankItems[currentItemSiblingPosition]);
         return serializedItem;
     }
