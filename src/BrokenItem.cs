@@ -251,11 +251,11 @@ return listOfHint;
     
     private bool IsItemRepaired()
     {
-        List<BrokenItemProperty> brokenPart = brokenItemProperties.FindAll(x => x.isItemUsedForRepair).ToList();
+        List<BrokenItemProperty> repairedProperties = brokenItemProperties.FindAll(x => x.isItemUsedForRepair).ToList();
 
         // Repair is complete only when every property has been used. With an empty property list,
         // the first matching drop would count as repaired, but none can match.
-        return brokenPart.Count == brokenItemProperties.Count;
+        return repairedProperties.Count == brokenItemProperties.Count;
     }
 
     private void ItemIsAdded(InventoryManager.Item item, int nbOfItems)
