@@ -421,17 +421,17 @@ public class BuildingClass : MonoBehaviour
     private string ReturnSignText()
     {
         // Only tiers 1 to 5 get a numeral; other levels leave the sign empty.
-        switch ((int)buildingLevel)
+        switch (buildingLevel)
         {
-            case 1:
+            case BuildingLevel.Tier1:
                 return "I";
-            case 2:
+            case BuildingLevel.Tier2:
                 return "II";
-            case 3:
+            case BuildingLevel.Tier3:
                 return "III";
-            case 4:
+            case BuildingLevel.Tier4:
                 return "IV";
-            case 5:
+            case BuildingLevel.Tier5:
                 return "V";
         }
 
