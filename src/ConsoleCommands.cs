@@ -706,13 +706,13 @@ public class ConsoleCommands : MonoBehaviour
         // member, so a body counts only while someone carries it.
         for (int i = 0; i < listCharacters.Count; i++)
         {
-            var listSW = listCharacters[i].inventory;
+            var characterInventory = listCharacters[i].inventory;
 
-            for (int j = 0; j < listSW.Count; j++)
+            for (int j = 0; j < characterInventory.Count; j++)
             {
-                if (listSW[j].resourcesItem.isNPCToRessurect)
+                if (characterInventory[j].resourcesItem.isNPCToRessurect)
                 {
-                    guidsToResurrect.Add(listSW[j].resourcesItem.deadCharacterGUID);
+                    guidsToResurrect.Add(characterInventory[j].resourcesItem.deadCharacterGUID);
                 }
             }
         }
