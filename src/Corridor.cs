@@ -119,7 +119,7 @@ public class Corridor : NavigationGameplay
 
 		// Scales speed so a 4-unit move keeps the base rate; an 8-unit move gets ratio 0.5 and
 		// takes twice as long per unit, giving constant world speed.
-		speedRatioBaseDistance = Mathf.Abs(4.0f / Vector3.Distance(startPosition, endPosition));
+		speedRatioBaseDistance = Mathf.Abs(defaultStairsDistance / Vector3.Distance(startPosition, endPosition));
 
 		var currentSpeed = moveSpeedChange / gridSize * factor * PlayerMovement.Instance.currentPercentBonus * speedRatioBaseDistance * PlayerMovement.Instance.corridorSpeedModifier;
 
