@@ -177,7 +177,7 @@ public class CreatureAudioManager : MonoBehaviour
     /// </summary>
     private void CleanDict()
     {
-        var undeadEntries = new List<AudioProperty>();
+        var destroyedEntries = new List<AudioProperty>();
 
         foreach (var kvpList in audioPropertiesList)
         {
@@ -185,17 +185,17 @@ public class CreatureAudioManager : MonoBehaviour
             {
                 if (ap.objectTransform == null)
                 {
-                    undeadEntries.Add(ap);
+                    destroyedEntries.Add(ap);
                 }
             }
         }
 
-        for(int i = 0; i < undeadEntries.Count; i++)
+        for(int i = 0; i < destroyedEntries.Count; i++)
         {
             foreach (var kvpList in audioPropertiesList)
             {
-                if (kvpList.Value.Contains(undeadEntries[i]))
-                    kvpList.Value.Remove(undeadEntries[i]);
+                if (kvpList.Value.Contains(destroyedEntries[i]))
+                    kvpList.Value.Remove(destroyedEntries[i]);
             }
         }
     }
