@@ -253,7 +253,6 @@ public class CreatureAudioManager : MonoBehaviour
 
     private float ReturnDistance(Vector3 p1, Vector3 p2)
     {
-        float myDis = (p1 - p2).magnitude;
-        return myDis;
+        return (p1 - p2).magnitude;
     }
 }
