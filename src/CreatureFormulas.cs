@@ -147,8 +147,7 @@ public class CreatureFormulas : MonoBehaviour
 
         // With no DifficultyLevelManager the NG+ level term stays 0. Example: level 10 gives 1 +
         // 10 * 0.035 = 1.35.
-        float modifier = 1 + (creatureLevel * strModifier) + creatureLevelModifier;
-        return modifier;
+        return 1 + (creatureLevel * strModifier) + creatureLevelModifier;
     }
 
     public void UpdateCreatureStats(Creatures myCreature, DifficultyLevelManager.DifficultyProperties difficultyProperties = null, CreatureFormulas.CreatureProperties creatureProperties = null)
