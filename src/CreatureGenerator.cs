@@ -357,15 +357,15 @@ public class CreatureGenerator : Gameplay
                 // stack.
                 if (go != null && !isSpawnCloseToPlayer)
                 {
-                    bool isTrue = true;
+                    bool isNearSpawnPoint = true;
                     Transform mycreatureTr = go.transform;
                     
-                    while (isTrue)
+                    while (isNearSpawnPoint)
                     {
                         if (go != null)
-                            isTrue = Utils.ArePositionsAlmostEqual(mycreatureTr.position, tempSpawnPoint.position, 2.5f);
+                            isNearSpawnPoint = Utils.ArePositionsAlmostEqual(mycreatureTr.position, tempSpawnPoint.position, 2.5f);
                         else
-                            isTrue = false;
+                            isNearSpawnPoint = false;
                         yield return null;
                     }
                 }
