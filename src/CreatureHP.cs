@@ -173,13 +173,12 @@ public class CreatureHP : CreatureBase
     /// by a FireArcane spell deals 30. The hit bypasses reductionDmg, crit and the hit reaction
     /// because it goes through UpdateHPWithDot.
     /// </summary>
-    private void UpdateHPFromSpell(Spells MySpell, PlayerManager.Player player)
+    private void UpdateHPFromSpell(Spells spell, PlayerManager.Player player)
     {
         if (IsDead)
             return;
 
         //Base damage from the spell
-        Spells spell = MySpell;
         int finalDmg = spell.spellDmg;
 
         //Creature dmg resistance - is the creature weak against that type of element?
