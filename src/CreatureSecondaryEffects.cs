@@ -64,8 +64,7 @@ public class CreatureSecondaryEffects : CreatureBase
         {
             // Reading rend.material creates a separate material instance for each renderer. That
             // instance is what gets restored after a freeze.
-            MeshRendererMaterial meshRendererMaterial = CreateMeshRendererMaterial(rend, rend.material);
-            meshRendererMaterialList.Add(meshRendererMaterial);
+            meshRendererMaterialList.Add(CreateMeshRendererMaterial(rend, rend.material));
         }
 
         if(meshRendererMaterialList.Count < 1)
@@ -78,13 +77,11 @@ public class CreatureSecondaryEffects : CreatureBase
 
     MeshRendererMaterial CreateMeshRendererMaterial(Renderer r, Material m)
     {
-        MeshRendererMaterial meshRendererMaterial = new MeshRendererMaterial()
+        return new MeshRendererMaterial()
         {
             rend = r,
             mat = m
         };
-
-        return meshRendererMaterial;
     }
 
      
