@@ -627,8 +627,7 @@ public class CreatureSpecialAbility : CreatureBase
         {
             if (hit.collider.CompareTag(TagsList.ReturnPlayerTag()))
             {
-                // The value 3 here matches TileSize.
-                if (hit.distance > 3 && hit.distance <= maxDistance * TileSize)
+                if (hit.distance > TileSize && hit.distance <= maxDistance * TileSize)
                 {
                     return true;
                 }
