@@ -144,7 +144,7 @@ public class UICraftingManualSlots : MonoBehaviour
     {
         // While a resource is in progress, only slots below the available count are cleared. Slots
         // at or above it are left as they are and their placeholders are hidden.
-        bool isAdvancedNPC = ResourceInProgress.IsResourceInProgress;
+        bool isResourceInProgress = ResourceInProgress.IsResourceInProgress;
         int currListCount = PlayerManager.Instance.ReturnAvailableSlotsForCrafting();
 
         //Remove the clicked events
@@ -152,7 +152,7 @@ public class UICraftingManualSlots : MonoBehaviour
 
         foreach (var item in tempDico)
         {
-            if (isAdvancedNPC)
+            if (isResourceInProgress)
             {
                 if (item.Key < currListCount)
                 {
@@ -178,7 +178,7 @@ public class UICraftingManualSlots : MonoBehaviour
             {
                 for (int i = 0; i < icsList.Value.Count; i++)
                 {
-                    if (icsList.Value[i].isEnabled && (!isAdvancedNPC || icsList.Value[i].manualCraftingSlot < currListCount))
+                    if (icsList.Value[i].isEnabled && (!isResourceInProgress || icsList.Value[i].manualCraftingSlot < currListCount))
                     {
                         MyContainer.Add(new Container
                         {
@@ -202,7 +202,7 @@ public class UICraftingManualSlots : MonoBehaviour
 
         foreach (var item in tempDico2)
         {
-            if (isAdvancedNPC)
+            if (isResourceInProgress)
             {
                 if (item.Key < currListCount)
                 {
@@ -223,7 +223,7 @@ public class UICraftingManualSlots : MonoBehaviour
 
         foreach (var item in slots)
         {
-            if (isAdvancedNPC)
+            if (isResourceInProgress)
             {
                 if (item.Key < currListCount)
                 {
