@@ -130,14 +130,14 @@ public class UICraftingManualSlots : MonoBehaviour
     }
 
 
-    public InventoryManager.Item ReturnItemFromCraftingSlotIndex(int a)
+    public InventoryManager.Item ReturnItemFromCraftingSlotIndex(int slotIndex)
     {
-        if (!itemsInManualSlots.ContainsKey(a))
+        if (!itemsInManualSlots.ContainsKey(slotIndex))
         {
             return null;
         }
 
-        return itemsInManualSlots[a];
+        return itemsInManualSlots[slotIndex];
     }
 
     public void ClearManualRecipe(bool returnItems)
