@@ -110,18 +110,18 @@ public class UICharacterTraitManager : MonoBehaviour
                 if (traitFilter.Count < 1) { break; }
 
                 //Increment, but have a random affliction first
-                Traits denominator = traitFilter[Random.Range(0, traitFilter.Count)];
+                Traits pickedTrait = traitFilter[Random.Range(0, traitFilter.Count)];
 
                 //Save trait and update added points
-                traitsPicked.Add(denominator);
-                AddTrait(true, denominator);
+                traitsPicked.Add(pickedTrait);
+                AddTrait(true, pickedTrait);
                 // Modifiers are negative here: with 5 points left, a -3 affliction leaves 2 and
                 // adds 3 to afflictionPointsSpent.
-                randAfflictionPoints += denominator.traitCntModifier;
-                afflictionPointsSpent -= denominator.traitCntModifier;
+                randAfflictionPoints += pickedTrait.traitCntModifier;
+                afflictionPointsSpent -= pickedTrait.traitCntModifier;
 
                 //Remove to not get it twice
-                affDictCopy.Remove(denominator);
+                affDictCopy.Remove(pickedTrait);
 
                 nbAfflictions--;
             }
@@ -144,16 +144,16 @@ public class UICharacterTraitManager : MonoBehaviour
                 if (traitFilter.Count < 1) { break; }
 
                 //Increment, but have a random bonus first
-                Traits denominator = traitFilter[Random.Range(0, traitFilter.Count)];
+                Traits pickedTrait = traitFilter[Random.Range(0, traitFilter.Count)];
 
                 //Save trait and update added points
-                traitsPicked.Add(denominator);
-                AddTrait(true, denominator);
-                bonusPoints -= denominator.traitCntModifier;
-                bonusTraitPointsSpent += denominator.traitCntModifier;
+                traitsPicked.Add(pickedTrait);
+                AddTrait(true, pickedTrait);
+                bonusPoints -= pickedTrait.traitCntModifier;
+                bonusTraitPointsSpent += pickedTrait.traitCntModifier;
 
                 //Remove to not get it twice
-                bonDictCopy.Remove(denominator);
+                bonDictCopy.Remove(pickedTrait);
             }
 
         } while (bonusTraitPointsSpent != afflictionPointsSpent);
