@@ -42,10 +42,10 @@ public class UIColorItemIconTemplate : MonoBehaviour {
 
 		if (item != null && item.hasPrefixName) {
 
-			var castedIntToEnum = (int)item.prefixItemName;
+			var prefixIndex = (int)item.prefixItemName;
 
-			if (castedIntToEnum < enchantingColorsDefinition.Count)
-				return enchantingColorsDefinition[castedIntToEnum];
+			if (prefixIndex < enchantingColorsDefinition.Count)
+				return enchantingColorsDefinition[prefixIndex];
 			else
 				return defaultItemColor;
 		} else
@@ -55,12 +55,12 @@ public class UIColorItemIconTemplate : MonoBehaviour {
 	public Color ReturnItemTextBonusColor(ResourcesItem item) {
 		if (item != null && item.hasPrefixName) {
 
-			var castedIntToEnum = (int)item.prefixItemName;
+			var prefixIndex = (int)item.prefixItemName;
 
 			// A prefix past the end of the list uses the light title color, while an item with no
 			// prefix uses the content color.
-			if (castedIntToEnum < enchantingColorsDefinition.Count)
-				return enchantingColorsDefinition[castedIntToEnum];
+			if (prefixIndex < enchantingColorsDefinition.Count)
+				return enchantingColorsDefinition[prefixIndex];
 			else
 				return UIColorTemplate.Instance.colorTextTitleLight;
 		} else
