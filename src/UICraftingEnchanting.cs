@@ -569,8 +569,8 @@ public class UICraftingEnchanting : MonoBehaviour
         {
             // Extraction needs the skill bonus to be at least the number of runes on the item. It
             // is false when the slot is empty or the item has no runes.
-            float nbOfRunes = PlayerFormulas.ReturnPlayerSkillBonus(ResourcesEnum.EffectBonusType.RuneExtracting, PlayerManager.Instance.ReturnCurrentSelectedCharacter());
-            return currentItemInEnchantSlot.resourcesItem.ReturnRuneAmountInItem() <= nbOfRunes;
+            float extractingSkillBonus = PlayerFormulas.ReturnPlayerSkillBonus(ResourcesEnum.EffectBonusType.RuneExtracting, PlayerManager.Instance.ReturnCurrentSelectedCharacter());
+            return currentItemInEnchantSlot.resourcesItem.ReturnRuneAmountInItem() <= extractingSkillBonus;
         }
         return false;
     }
