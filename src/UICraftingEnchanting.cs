@@ -291,23 +291,23 @@ public class UICraftingEnchanting : MonoBehaviour
 
         // When true, rune slots are lit and accept drops; when false, they are shaded and block
         // nothing. The equipment flag works the same way for the item slot.
-        bool disableRuneIcons = isOnEnchantingZone && isRuneItem && isRuneCompatibleWithEquipment && !isEquipmentFullRuneSlots;
+        bool enableRuneIcons = isOnEnchantingZone && isRuneItem && isRuneCompatibleWithEquipment && !isEquipmentFullRuneSlots;
         // Equipment is accepted only if every rune already placed in a rune slot can enchant it.
-        bool disableEquipmentIcon = isOnEnchantingZone && isItemWithRuneSlot && areRunesCompatibleWithItem;
+        bool enableEquipmentIcon = isOnEnchantingZone && isItemWithRuneSlot && areRunesCompatibleWithItem;
         //Shade the slots that can't receive the item on the mouse
         for (int i = 0; i < recipeSlotsCustomCrafting.Count; i++)
         {
             if (recipeSlotsCustomCrafting[i].isRuneSlot)
             {
-                recipeSlotsCustomCrafting[i].enchantSlotCanvas.alpha = disableRuneIcons ? UIFadedValuesTemplate.Instance.craftingIconEnabled : UIFadedValuesTemplate.Instance.craftingIconEnchantingShaded;
-                recipeSlotsCustomCrafting[i].enchantSlotCanvas.blocksRaycasts = disableRuneIcons;
-                recipeSlotsCustomCrafting[i].uICraftingSlotUpdate.SetVFXState(disableRuneIcons);
+                recipeSlotsCustomCrafting[i].enchantSlotCanvas.alpha = enableRuneIcons ? UIFadedValuesTemplate.Instance.craftingIconEnabled : UIFadedValuesTemplate.Instance.craftingIconEnchantingShaded;
+                recipeSlotsCustomCrafting[i].enchantSlotCanvas.blocksRaycasts = enableRuneIcons;
+                recipeSlotsCustomCrafting[i].uICraftingSlotUpdate.SetVFXState(enableRuneIcons);
             }
             else
             {
-                recipeSlotsCustomCrafting[i].enchantSlotCanvas.alpha = disableEquipmentIcon ? UIFadedValuesTemplate.Instance.craftingIconEnabled : UIFadedValuesTemplate.Instance.craftingIconEnchantingShaded;
-                recipeSlotsCustomCrafting[i].enchantSlotCanvas.blocksRaycasts = disableEquipmentIcon;
-                recipeSlotsCustomCrafting[i].uICraftingSlotUpdate.SetVFXState(disableEquipmentIcon);
+                recipeSlotsCustomCrafting[i].enchantSlotCanvas.alpha = enableEquipmentIcon ? UIFadedValuesTemplate.Instance.craftingIconEnabled : UIFadedValuesTemplate.Instance.craftingIconEnchantingShaded;
+                recipeSlotsCustomCrafting[i].enchantSlotCanvas.blocksRaycasts = enableEquipmentIcon;
+                recipeSlotsCustomCrafting[i].uICraftingSlotUpdate.SetVFXState(enableEquipmentIcon);
             }
         }
         ReturnAndUpdateSkillIconFeedback(itemOnMouse, isRuneItem);
