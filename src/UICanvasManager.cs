@@ -90,13 +90,13 @@ public class UICanvasManager : MonoBehaviour
         // at defaultBusyCanvasValue (0.25) and cannot be clicked.
         if (UICraftingBuilding.Instance && isVisible)
         {
-            var shouldFadeOut =
+            var canRestAtFireCamp =
                 UICraftingBuilding.Instance.ReturnIfPlayerCanRestAtFireCamp();
 
-            myFireCampRestCanvas.interactable = shouldFadeOut;
-            myFireCampRestCanvas.blocksRaycasts = shouldFadeOut;
+            myFireCampRestCanvas.interactable = canRestAtFireCamp;
+            myFireCampRestCanvas.blocksRaycasts = canRestAtFireCamp;
             myFireCampRestCanvas.alpha =
-                shouldFadeOut ? defaultFadedCanvasValue : defaultBusyCanvasValue;
+                canRestAtFireCamp ? defaultFadedCanvasValue : defaultBusyCanvasValue;
             return;
         }
 
