@@ -51,7 +51,7 @@ public class UICharacterDeathOverlay : MonoBehaviour
     /// </summary>
     private void SetDeathBackground()
     {
-        bool isQuest = true;
+        bool isOutsideQuestOrJournal = true;
         // Returns without touching the overlay while either singleton is missing, so the overlay
         // keeps its previous state.
         if (UIMainWindow.instance == null || PlayerManager.Instance == null)
@@ -61,14 +61,14 @@ public class UICharacterDeathOverlay : MonoBehaviour
         }
         else if (UIMainWindow.instance.PanelType == UIPanelButtonSwitch.PanelType.QuestLog || UIMainWindow.instance.PanelType == UIPanelButtonSwitch.PanelType.Journal)
         {
-            isQuest = false;
+            isOutsideQuestOrJournal = false;
         }
 
         if (gameObject.activeInHierarchy)
         {
             // In the quest log and journal the overlay is always hidden, whatever the selected
             // character's state.
-            if (!isQuest)
+            if (!isOutsideQuestOrJournal)
             {
                 deathPlayerUIOverlay.enabled = false;
                 return;
