@@ -57,10 +57,9 @@ public class UICraftingItemResource : MonoBehaviour
     //*****[ UTILS ]*****
     private void UpdateMaterialInstance(string iconName, int index)
     {
-        string getStuffName = iconName;
         // The text is a localization term (folder plus icon name), which the Localize component
         // translates.
-        uICraftingMaterialInstance.description.text = scriptLocalizationFolder + getStuffName;
+        uICraftingMaterialInstance.description.text = scriptLocalizationFolder + iconName;
 
         ResourceManager.Instance.SetSprite(uICraftingMaterialInstance.spriteImage, iconName);
 
