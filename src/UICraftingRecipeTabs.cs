@@ -51,9 +51,9 @@ public class UICraftingRecipeTabs : MonoBehaviour
     /// The argument becomes the toggle's isOn value; the checkmark is shown fully opaque either
     /// way.
     /// </summary>
-    public void SetNoneToggle(bool isSilent)
+    public void SetNoneToggle(bool isOn)
     {
-        none.SetIsOnWithoutNotify(isSilent);
+        none.SetIsOnWithoutNotify(isOn);
         // A zero duration with ignoreTimeScale makes the alpha change immediately, even while the
         // game is paused.
         none.graphic.CrossFadeAlpha(1, 0f, true);
