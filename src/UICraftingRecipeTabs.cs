@@ -69,11 +69,11 @@ public class UICraftingRecipeTabs : MonoBehaviour
     /// <summary>
     /// Set the default toggle when using Campfire and other
     /// </summary>
-    /// <param name="craftingToolRequirement"></param>
+    /// <param name="buildingType"></param>
     /// <param name="shouldAddFireCampFilter"></param>
-    public void SetDefaultToggle(BuildingClass.BuildingType craftingToolRequirement, bool shouldAddFireCampFilter)
+    public void SetDefaultToggle(BuildingClass.BuildingType buildingType, bool shouldAddFireCampFilter)
     {
-        ResourcesEnum.CraftingToolRequirement craftingToolRequirementObject = GetEnumValue(craftingToolRequirement.ToString());
+        ResourcesEnum.CraftingToolRequirement craftingToolRequirementObject = GetEnumValue(buildingType.ToString());
         List<ResourcesEnum.CraftingToolRequirement> currentCraftingToolRequirements = new List<ResourcesEnum.CraftingToolRequirement> { ResourcesEnum.CraftingToolRequirement.None };
         if (!currentCraftingToolRequirements.Contains(craftingToolRequirementObject))
         {
@@ -95,7 +95,7 @@ public class UICraftingRecipeTabs : MonoBehaviour
         // A building type not handled by the switch leaves toggle null, and the next line then
         // throws.
         Toggle toggle = null;
-        switch (craftingToolRequirement)
+        switch (buildingType)
         {
             case BuildingClass.BuildingType.Campfire:
                 // isOn is set with notify, so these tabs' onValueChanged handlers do fire.
