@@ -37,8 +37,7 @@ public class UICharacterInGameRemoveItem : MonoBehaviour
             // The hand is reset before the drop so the panel does not keep showing an item that is
             // about to leave the hand.
             uICharacterInGameUpdate.ResetHand(inventorySection);
-            Vector3 board = dropppedItemsPosition.position;
-            InventoryManager.Instance.DropItemFromDragHandler(board);
+            InventoryManager.Instance.DropItemFromDragHandler(dropppedItemsPosition.position);
         }
         else
             RefreshPlayerHands();
