@@ -48,9 +48,8 @@ public class UICharacterInGameRemoveItem : MonoBehaviour
         // The returned item is ignored here; the hand item is read again below through
         // ReturnItemInInventorySection.
         InventoryManager.Instance.ReturnItemFromHandPosition(uICharacterInGameUpdate.UICharacterInGame.MyPlayer, inventorySection);
-        InventoryManager.InventorySection section = inventorySection;
         // Sections other than RightHand and LeftHand leave the panel unchanged.
-        switch (section)
+        switch (inventorySection)
         {
             case InventorySection.RightHand:
                 uICharacterInGameUpdate.RightHandItem = InventoryManager.Instance.ReturnItemInInventorySection(uICharacterInGameUpdate.UICharacterInGame.MyPlayer, InventorySection.RightHand);
@@ -79,8 +78,7 @@ public class UICharacterInGameRemoveItem : MonoBehaviour
         }
 
         var itemResource = InventoryManager.Instance.ReturnItemFromHandPosition(uICharacterInGameUpdate.UICharacterInGame.MyPlayer, inventorySection);
-        InventorySection section = inventorySection;
-        switch (section)
+        switch (inventorySection)
         {
             case InventorySection.RightHand:
                 if (itemResource == null)
