@@ -810,7 +810,7 @@ public class UICharacterInGameUpdate : MonoBehaviour
                             backStab = true;
                         }
 
-                        int miss = PlayerUseWeapon.PlayerAttackChoice(isMelee, weaponHandlerTypeMelee, attributesMelee, itemToUse, UICharacterInGame.MyPlayer, backStab, out bool IsHarvesting, out ResourcesEnum.CraftingToolRequirement toolRequirement);
+                        int attackDamage = PlayerUseWeapon.PlayerAttackChoice(isMelee, weaponHandlerTypeMelee, attributesMelee, itemToUse, UICharacterInGame.MyPlayer, backStab, out bool IsHarvesting, out ResourcesEnum.CraftingToolRequirement toolRequirement);
                         
                         if(IsHarvesting)
                         {
@@ -819,7 +819,7 @@ public class UICharacterInGameUpdate : MonoBehaviour
                             attributesMelee.useDelay = PlayerFormulas.ReturnHarvestingDelayForWeapon(itemToUse.resourcesItem, toolRequirement);
                         }
 
-                        StartCoroutine(DisplayUsedWeapon(attributesMelee, ReturnCurrentHandStatus(usedHand), backStab, miss, false, false, IsHarvesting));                        
+                        StartCoroutine(DisplayUsedWeapon(attributesMelee, ReturnCurrentHandStatus(usedHand), backStab, attackDamage, false, false, IsHarvesting));                        
                     }
                     // We throw an item we check the corresponding item to know which one can be thrown together
                     else if (itemToUse.resourcesItem.resourceClass == ResourcesEnum.Class.ThrowingWeapon)
