@@ -259,16 +259,16 @@ public class UICharacterInGamePosition : MonoBehaviour
         yield return new WaitForEndOfFrame();
     }
     /// <summary>
-    /// x is the index into charactersInfo and is stored as indexPosInCharactersList. A null player
+    /// characterIndex is the index into charactersInfo and is stored as indexPosInCharactersList. A null player
     /// leaves it at -1.
     /// </summary>
-    private GameObject CreateCharacter(PlayerManager.Player player, int x, int inGameSlot)
+    private GameObject CreateCharacter(PlayerManager.Player player, int characterIndex, int inGameSlot)
     {
         GameObject charEm = Instantiate(characterInGamePrefab, transform);
         if (player != null)
         {
             charEm.GetComponentInChildren<UICharacterInGame>().CharacterInGameSlotCurrentPosition = player.attributes.characterInGameSlot;
-            charEm.GetComponentInChildren<UICharacterInGame>().indexPosInCharactersList = x;
+            charEm.GetComponentInChildren<UICharacterInGame>().indexPosInCharactersList = characterIndex;
             charEm.GetComponentInChildren<UICharacterInGame>().characterImage.sprite = player.attributes.SpriteImage;
             charEm.name = player.attributes.name;
         }        
