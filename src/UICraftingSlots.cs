@@ -302,7 +302,7 @@ public class UICraftingSlots : MonoBehaviour
         }
 
         // Used as a running index so ingredient i goes to child slot i.
-        int max = 0;
+        int index = 0;
         if (ItemCraftingInfo == null)
         {
             Debug.LogError("Dictionary for crafting item is null - invalid object is checked in the crafting section", this.gameObject);
@@ -316,8 +316,8 @@ public class UICraftingSlots : MonoBehaviour
         ResetMaterials(false);
         foreach (KeyValuePair<string, int> item1 in ItemCraftingInfo)
         {
-            UpdateMaterialInstance(item1.Key, max);
-            max++;
+            UpdateMaterialInstance(item1.Key, index);
+            index++;
         }
 
         // UI Update
