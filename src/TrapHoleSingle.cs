@@ -51,9 +51,9 @@ public class TrapHoleSingle : Gameplay
 
         // Iterating an Animation yields its AnimationStates, so every clip plays at
         // animationSpeed.
-        foreach (AnimationState agr in animationItem)
+        foreach (AnimationState animationState in animationItem)
         {
-            agr.speed = animationSpeed;
+            animationState.speed = animationSpeed;
         }
 
         // Traps restored by a reload are animated through EnableGameplayOnReload instead.
