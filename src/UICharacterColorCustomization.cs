@@ -223,8 +223,7 @@ public class UICharacterColorCustomization : MonoBehaviour
     void Start()
     {
         // Throws if the character has no renderer at all; inactive renderers are included.
-        var item = character.GetComponentInChildren<Renderer>(true);
-        BodyTypeMaterial = item.sharedMaterial;
+        BodyTypeMaterial = character.GetComponentInChildren<Renderer>(true).sharedMaterial;
         // Skips images whose parent is this object's parent, which excludes sibling images; the
         // first remaining one becomes the swatch. With none found, defaults are not set and later
         // clicks cannot read a colour.
