@@ -66,12 +66,12 @@ public class UICharacterSelectBodyPaint : UISettingsSelect
         // The base class cycles currentIndex from zero up to this value.
         maxIndex = allBodyPaints.Count - 1;
 
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
     #endregion
     #region TEXT SETTINGS
 
-    void SetCurrentResolutionIndex()
+    void SetCurrentPartIndex()
     {
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.BodyPaint);
 

@@ -48,7 +48,7 @@ public class UICharacterSelectBoots : UISettingsSelect
     #region SMALL FUNCTIONS
     private void Start()
     {
-        // Reset here, but SetCurrentResolutionIndex replaces it with the stored part index.
+        // Reset here, but SetCurrentPartIndex replaces it with the stored part index.
         currentIndex = 0;
         SetItemsOnStart();
     }
@@ -78,12 +78,12 @@ public class UICharacterSelectBoots : UISettingsSelect
         // Only the right list sets the range, so a shorter left list would fail when indexed.
         maxIndex = allBootsRight.Count - 1;
 
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
     #endregion
     #region TEXT SETTINGS
 
-    void SetCurrentResolutionIndex()
+    void SetCurrentPartIndex()
     {
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.BootsRight);
 

@@ -118,10 +118,10 @@ public class UICharacterSelectBracers : UISettingsSelect
         // indexing it by currentIndex throws.
         maxIndex = allBracersRight.Count - 1;
 
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         // The saved index is read back so a rebuild keeps the player's choice; a negative value
         // becomes the first piece.

@@ -99,10 +99,10 @@ public class UICharacterSelectChest : UISettingsSelect
 
         maxIndex = allChests.Count - 1;
 
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
 
         // The saved index is read back so a rebuild keeps the choice; a negative value becomes the

@@ -90,10 +90,10 @@ public class UICharacterSelectEars : UISettingsSelect
 
         maxIndex = allEars.Count - 1;
 
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
 
         // The saved index is read back so a rebuild keeps the choice; a negative value becomes the

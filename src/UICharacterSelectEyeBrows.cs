@@ -89,10 +89,10 @@ public class UICharacterSelectEyeBrows : UISettingsSelect
 
         maxIndex = allEyebrows.Count - 1;
 
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
 
         // The saved index is read back so a rebuild keeps the choice; a negative value becomes the

@@ -96,10 +96,10 @@ public class UICharacterSelectFacialHair : UISettingsSelect
 
         maxIndex = allFacialHairs.Count - 1;
 
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
 
         // The saved Beard index is read back so a rebuild keeps the choice; a negative value

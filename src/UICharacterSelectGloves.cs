@@ -112,10 +112,10 @@ public class UICharacterSelectGloves : UISettingsSelect
         // indexing it by currentIndex throws.
         maxIndex = allGlovesRight.Count - 1;
 
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         // Only the right-hand saved index is read back, and it is then used for both hands.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.GlovesRight);

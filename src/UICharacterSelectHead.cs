@@ -69,13 +69,13 @@ public class UICharacterSelectHead : UISettingsSelect
 
         // maxIndex is count minus one, so one head gives 0 and no heads gives -1.
         maxIndex = allHeads.Count - 1;
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
     /// <summary>
     /// Set body parts based on a existing index value from a character save
     /// </summary>
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         // A negative result is read as no saved head and mapped to 0 below.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Head);

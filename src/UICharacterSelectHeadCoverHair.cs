@@ -73,13 +73,13 @@ public class UICharacterSelectHeadCoverHair : UISettingsSelect
         }
 
         maxIndex = allFacialHeadCoverHairs.Count - 1;
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
     /// <summary>
     /// Set body parts based on a existing index value from a character save
     /// </summary>
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         // A saved negative index is clamped to the first part.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.HeadCoverHair);

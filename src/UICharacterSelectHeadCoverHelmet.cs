@@ -63,13 +63,13 @@ public class UICharacterSelectHeadCoverHelmet : UISettingsSelect
 
         // With five helmets the indexes run 0 to 4.
         maxIndex = allFacialHeadCoverHelmets.Count - 1;
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
     /// <summary>
     /// Set body parts based on a existing index value from a character save
     /// </summary>
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         // A negative value marks no saved choice and becomes 0.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.HeadCoverHelmet);

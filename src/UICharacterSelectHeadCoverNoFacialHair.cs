@@ -73,13 +73,13 @@ public class UICharacterSelectHeadCoverNoFacialHair : UISettingsSelect
 
         // maxIndex is -1 when the group has no children.
         maxIndex = allHeadNoFacialHairs.Count - 1;
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
     /// <summary>
     /// Set body parts based on a existing index value from a character save
     /// </summary>
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         // A negative stored index defaults to the first part.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.HeadCoverNoFacialHair);

@@ -78,13 +78,13 @@ public class UICharacterSelectHeadCoverNoHair : UISettingsSelect
 
         // Two covers give maxIndex 1.
         maxIndex = allHeadCoverNoHairs.Count - 1;
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
     /// <summary>
     /// Set cover no hair parts based on a existing index value from a character save
     /// </summary>
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         // A negative index, meaning none was saved, or one beyond the list becomes 0.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.HeadCoverNoHair);

@@ -77,13 +77,13 @@ public class UICharacterSelectHelmet : UISettingsSelect
         }
 
         maxIndex = allHelmets.Count - 1;
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
     /// <summary>
     /// Set body parts based on a existing index value from a character save
     /// </summary>
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         // A negative saved index maps to the first helmet.
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Helmet);

@@ -59,10 +59,10 @@ public class UICharacterSelectRace : UISettingsSelect
     
     private void Start()
     {
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         currentIndex = 0;
         CheckTextSex(0);

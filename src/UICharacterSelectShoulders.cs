@@ -69,10 +69,10 @@ public class UICharacterSelectShoulders : UISettingsSelect
         }
 
         maxIndex = allShouldersRight.Count - 1;
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         // The index stored on the customization singleton survives a race change; a negative value
         // means nothing stored yet and falls back to 0.

@@ -57,10 +57,10 @@ public class UICharacterSelectTrousers : UISettingsSelect
         }
 
         maxIndex = allTrousers.Count - 1;
-        SetCurrentResolutionIndex();
+        SetCurrentPartIndex();
     }
 
-    private void SetCurrentResolutionIndex()
+    private void SetCurrentPartIndex()
     {
         currentIndex = UICharacterCustomization.Instance.ReturnPartIndex(PlayerManager.PlayerBodyType.Trousers);
         // A negative stored index means no choice yet, so the first entry is used.
