@@ -385,8 +385,6 @@ namespace Solvetec
 				for ( int i = 0; i < roadMap.Count; i++ )
 					Utils.SpawnDebugSpheres( Color.yellow, roadMap[i].pos, "roadMap_F:" + roadMap[i].F + "_" + roadMap[i].G + "_" + roadMap[i].H + "_Weight:" + roadMap[i].hasWeight + " " + roadMap[i].name, gameObject);
 
-			int xxx = 0;
-
 			if (roadMap.Count > 1)
 			{
 				// Removes the start tile so the first entry is the next step; a one-node path
@@ -394,7 +392,7 @@ namespace Solvetec
 				roadMap.RemoveAt( 0 );
 			}
 
-			return (xxx == 0) ?  roadMap : null;
+			return roadMap;
 		}
 		#region check if roadmap is forbidden
 		/// <summary>
