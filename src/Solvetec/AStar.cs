@@ -453,9 +453,7 @@ namespace Solvetec
 			tileW02.tileToPos = pos;
 			// Looks up both directions, since a weight applies whichever way the pair is crossed.
 			bool tryget = ( AStarManager.Instance.weightTilesOverride.TryGetValue( tileW01, out weight ) || AStarManager.Instance.weightTilesOverride.TryGetValue( tileW02, out weight ) );
-			bool resultRetrunW = ((tryget == true) && (weight != 0));
-
-			return resultRetrunW;
+			return ((tryget == true) && (weight != 0));
 
 
 		}
