@@ -482,11 +482,11 @@ public class SaveGameManager : MonoBehaviour
     /// </summary>
     private SaveGameStats CreateNewSaveGame(bool isQuickSave, string saveGameFileName, string desc)
     {
-        SaveGameStats savegame1 = ReturnCurrentSaveGameInfo();
+        SaveGameStats currentSave = ReturnCurrentSaveGameInfo();
 
         if (DebugPrintManager.Instance.enableSaveGameDebug)
         {
-            Utils.DebugCustomDisplay(true, null, Utils.DebugCode.SaveData, "CreateNewSaveGame: ReturnCurrentTimeInGame() " + ReturnCurrentTimeInGame() + " currentSave.name:  " + savegame1?.saveGameName + " currentSave.timeSpentInGame: " + savegame1?.timeSpentInGame, Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
+            Utils.DebugCustomDisplay(true, null, Utils.DebugCode.SaveData, "CreateNewSaveGame: ReturnCurrentTimeInGame() " + ReturnCurrentTimeInGame() + " currentSave.name:  " + currentSave?.saveGameName + " currentSave.timeSpentInGame: " + currentSave?.timeSpentInGame, Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
         }
 
         CurrentSaveGameStats.Add(new SaveGameStats
@@ -503,8 +503,8 @@ public class SaveGameManager : MonoBehaviour
             levels = PlayerManager.Instance.ReturnAllCharactersLevelInTeam(),
             spriteCharacterNames = PlayerManager.Instance.ReturnAllCharactersSpriteNameInTeam(out string pictureName),
             pictureName = pictureName,
-            currentNewGamePlusValue = savegame1 != null ? savegame1.currentNewGamePlusValue : 0,
-            currentBossKilledInNewGamePlus = savegame1 == null ? new List<bool>() { false } : savegame1.currentBossKilledInNewGamePlus.ToList(),
+            currentNewGamePlusValue = currentSave != null ? currentSave.currentNewGamePlusValue : 0,
+            currentBossKilledInNewGamePlus = currentSave == null ? new List<bool>() { false } : currentSave.currentBossKilledInNewGamePlus.ToList(),
             currentVersion = gameVersionSO.currentVersion,
             isNewGamePlusReadyToStart = false,
         });
@@ -533,17 +533,17 @@ public class SaveGameManager : MonoBehaviour
     /// </summary>
     public static float ReturnCurrentTimeInGame()
     {
-        SaveGameStats savegame1 = ReturnCurrentSaveGameInfo();
+        SaveGameStats currentSave = ReturnCurrentSaveGameInfo();
         float time = ReturnTimeSpentInGameSinceLastSave();
 
-        if (savegame1 != null)
+        if (currentSave != null)
         {
-            return savegame1.timeSpentInGame + time;
+            return currentSave.timeSpentInGame + time;
         }
 
         if (DebugPrintManager.Instance.enableSaveGameDebug)
         {
-            Utils.DebugCustomDisplay(true, null, Utils.DebugCode.SaveData, "ReturnCurrentTimeInGame: " + time.ToString() + " is saveFile != null" + (savegame1 != null).ToString(), Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
+            Utils.DebugCustomDisplay(true, null, Utils.DebugCode.SaveData, "ReturnCurrentTimeInGame: " + time.ToString() + " is saveFile != null" + (currentSave != null).ToString(), Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "", Utils.DebugCode.Informative, "");
         }
 
         return time;
@@ -891,8 +891,8 @@ public class SaveGameManager : MonoBehaviour
 
         string saveGamePath = PathsList.ReturnSaveGameFolder();
         string fullPath = isQuickLoad == true ? saveGamePath + PathsList.ReturnQuickSaveGameFile() : saveGamePath + CurrentSaveGameName;
-        SaveGameStats savegame1 = ReturnCurrentSaveGameInfo();
-        SettingsManager.CurrentPlayerGlobalSettings.difficultyLevel = savegame1.difficultyLevel;
+        SaveGameStats currentSave = ReturnCurrentSaveGameInfo();
+        SettingsManager.CurrentPlayerGlobalSettings.difficultyLevel = currentSave.difficultyLevel;
         SettingsManager.Instance.SettingsHaveChanged(false);
 
         LoadSaveData(fullPath);
