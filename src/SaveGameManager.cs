@@ -341,13 +341,11 @@ public class SaveGameManager : MonoBehaviour
             if (CurrentSaveGameStats[i].isQuickSave == true)
             {
                 saveGameExists = true;
-                SaveGameStats saveGameStats = UpdateSaveGameDetails(CurrentSaveGameStats[i], "AutoSave", true);
-                return saveGameStats;
+                return UpdateSaveGameDetails(CurrentSaveGameStats[i], "AutoSave", true);
             }
         }
 
-        SaveGameStats saveGameStats1 = CreateNewSaveGame(true, PathsList.ReturnQuickSaveGameFile(), "AutoSave");
-        return saveGameStats1;
+        return CreateNewSaveGame(true, PathsList.ReturnQuickSaveGameFile(), "AutoSave");
     }
 
     #endregion
@@ -397,8 +395,7 @@ public class SaveGameManager : MonoBehaviour
         if (saveGameStats == null) //if a file is loaded, it already has a savegamestats.
         {
             string saveGameFileName = PathsList.ReturnNewSaveGameFile(ReturnNextAvailableIncrement());
-            SaveGameStats saveGameStats1 = CreateNewSaveGame(false, saveGameFileName, desc);
-            SaveGame(false, saveGameStats1, saveGameFileName);
+            SaveGame(false, CreateNewSaveGame(false, saveGameFileName, desc), saveGameFileName);
         }
         else
         {
@@ -581,9 +578,7 @@ public class SaveGameManager : MonoBehaviour
 
     public List<SaveGameStats> ReturnLastSaveGamePlayed()
     {
-        List<SaveGameStats> tempCurrentSaveGameList = CurrentSaveGameStats.OrderByDescending(x => x.lastTimePlayed).ToList();
-
-        return tempCurrentSaveGameList;
+        return CurrentSaveGameStats.OrderByDescending(x => x.lastTimePlayed).ToList();
     }
 
     public void IncreaseNGPlus()
