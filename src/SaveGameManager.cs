@@ -405,8 +405,8 @@ public class SaveGameManager : MonoBehaviour
 
     public void UpdateAndSaveGame(string desc, SaveGameStats saveGameStats, bool isNewGamePlusReadyToStart = false)
     {
-        SaveGameStats saveGameStats1 = UpdateSaveGameDetails(saveGameStats, desc, saveGameStats.isQuickSave, isNewGamePlusReadyToStart);
-        SaveGame(saveGameStats.isQuickSave, saveGameStats1, saveGameStats.saveGameName);
+        SaveGameStats updatedStats = UpdateSaveGameDetails(saveGameStats, desc, saveGameStats.isQuickSave, isNewGamePlusReadyToStart);
+        SaveGame(saveGameStats.isQuickSave, updatedStats, saveGameStats.saveGameName);
     }
 
     #endregion
@@ -420,23 +420,23 @@ public class SaveGameManager : MonoBehaviour
     /// </summary>
     public void CreateNewSaveGameForNG(SaveGameStats saveGameStats)
     {
-        SaveGameStats saveGameStats1 = DuplicateSaveGameStatesForNG(saveGameStats, true);
+        SaveGameStats newGamePlusStats = DuplicateSaveGameStatesForNG(saveGameStats, true);
 
-        saveGameStats1.saveGameDesc += "+";
-        saveGameStats1.saveGameName = PathsList.ReturnNewSaveGameFile(ReturnNextAvailableIncrement());
+        newGamePlusStats.saveGameDesc += "+";
+        newGamePlusStats.saveGameName = PathsList.ReturnNewSaveGameFile(ReturnNextAvailableIncrement());
         // Assumes the list holds an entry at index currentNewGamePlusValue, which
         // CreateNewSaveGame and this method keep true by growing it one step per cycle.
-        saveGameStats1.currentBossKilledInNewGamePlus[saveGameStats1.currentNewGamePlusValue] = true;
-        saveGameStats1.currentNewGamePlusValue++;
-        saveGameStats1.currentBossKilledInNewGamePlus.Add(false);
+        newGamePlusStats.currentBossKilledInNewGamePlus[newGamePlusStats.currentNewGamePlusValue] = true;
+        newGamePlusStats.currentNewGamePlusValue++;
+        newGamePlusStats.currentBossKilledInNewGamePlus.Add(false);
 
         // The name must become current before ClearGame and SaveGame so the header lookup and
         // play-time totals refer to the new slot.
-        CurrentSaveGameName = saveGameStats1.saveGameName;
+        CurrentSaveGameName = newGamePlusStats.saveGameName;
 
-        CurrentSaveGameStats.Add(saveGameStats1);
+        CurrentSaveGameStats.Add(newGamePlusStats);
         ClearGame(false, true, true);
-        SaveGame(false, saveGameStats1, saveGameStats1.saveGameName);
+        SaveGame(false, newGamePlusStats, newGamePlusStats.saveGameName);
     }
 
     /// <summary>
@@ -444,32 +444,32 @@ public class SaveGameManager : MonoBehaviour
     /// </summary>
     private SaveGameStats DuplicateSaveGameStatesForNG(SaveGameStats saveGameStats, bool isForNGPlus)
     {
-        SaveGameStats saveGameStats1 = new SaveGameStats();
+        SaveGameStats duplicatedStats = new SaveGameStats();
 
         float time = ReturnCurrentTimeInGame();
-        saveGameStats1.timeSpentInGame = time;
+        duplicatedStats.timeSpentInGame = time;
         DateTime now = DateTime.UtcNow;
         now = now.ToLocalTime();
         // Seconds since 1970 measured against local time, not UTC; the value is used only to order
         // slots by most recent play.
-        saveGameStats1.lastTimePlayed = (int)(now - new DateTime(1970, 1, 1)).TotalSeconds;
-        saveGameStats1.saveGameName = saveGameStats.saveGameName;
-        saveGameStats1.saveGameDesc = saveGameStats.saveGameDesc;
-        saveGameStats1.currentLevel = isForNGPlus == true ? LevelManager.AllLevels.PrisonCells : saveGameStats.currentLevel;
-        saveGameStats1.currentAreaName = isForNGPlus == true ? AreaLocationName.PrisonCells : saveGameStats.currentAreaName;
-        saveGameStats1.currentAreaSubName = isForNGPlus == true ? AreaLocationName.PrisonCells : saveGameStats.currentAreaSubName;
-        saveGameStats1.difficultyLevel = saveGameStats.difficultyLevel;
-        saveGameStats1.isQuickSave = false;
+        duplicatedStats.lastTimePlayed = (int)(now - new DateTime(1970, 1, 1)).TotalSeconds;
+        duplicatedStats.saveGameName = saveGameStats.saveGameName;
+        duplicatedStats.saveGameDesc = saveGameStats.saveGameDesc;
+        duplicatedStats.currentLevel = isForNGPlus == true ? LevelManager.AllLevels.PrisonCells : saveGameStats.currentLevel;
+        duplicatedStats.currentAreaName = isForNGPlus == true ? AreaLocationName.PrisonCells : saveGameStats.currentAreaName;
+        duplicatedStats.currentAreaSubName = isForNGPlus == true ? AreaLocationName.PrisonCells : saveGameStats.currentAreaSubName;
+        duplicatedStats.difficultyLevel = saveGameStats.difficultyLevel;
+        duplicatedStats.isQuickSave = false;
         // Throws if the source slot has no characters, because element 0 is read directly.
-        saveGameStats1.spriteCharacterNames = isForNGPlus == true ? new List<string>() { saveGameStats.spriteCharacterNames[0] } : saveGameStats.spriteCharacterNames.ToList();
-        saveGameStats1.levels = isForNGPlus == true ? new List<int>() { saveGameStats.levels[0] } : saveGameStats.levels.ToList();
-        saveGameStats1.pictureName = saveGameStats.pictureName;
-        saveGameStats1.currentNewGamePlusValue = saveGameStats.currentNewGamePlusValue;
-        saveGameStats1.currentBossKilledInNewGamePlus = saveGameStats.currentBossKilledInNewGamePlus.ToList();
-        saveGameStats1.currentVersion = saveGameStats.currentVersion;
-        saveGameStats1.isNewGamePlusReadyToStart = isForNGPlus;
+        duplicatedStats.spriteCharacterNames = isForNGPlus == true ? new List<string>() { saveGameStats.spriteCharacterNames[0] } : saveGameStats.spriteCharacterNames.ToList();
+        duplicatedStats.levels = isForNGPlus == true ? new List<int>() { saveGameStats.levels[0] } : saveGameStats.levels.ToList();
+        duplicatedStats.pictureName = saveGameStats.pictureName;
+        duplicatedStats.currentNewGamePlusValue = saveGameStats.currentNewGamePlusValue;
+        duplicatedStats.currentBossKilledInNewGamePlus = saveGameStats.currentBossKilledInNewGamePlus.ToList();
+        duplicatedStats.currentVersion = saveGameStats.currentVersion;
+        duplicatedStats.isNewGamePlusReadyToStart = isForNGPlus;
 
-        return saveGameStats1;
+        return duplicatedStats;
     }
 
     /// <summary>
