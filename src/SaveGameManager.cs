@@ -714,11 +714,11 @@ public class SaveGameManager : MonoBehaviour
             return;
         }
 
-        string path1 = PathsList.ReturnSaveGameFolder() + pictureName + ".png";
+        string picturePath = PathsList.ReturnSaveGameFolder() + pictureName + ".png";
 
-        if (File.Exists(path1))
+        if (File.Exists(picturePath))
         {
-            File.Delete(path1);
+            File.Delete(picturePath);
         }
     }
     #endregion
