@@ -412,9 +412,9 @@ public class SerializationManager : MonoBehaviour
                             {
                                 break;
                             }
-                            bool of;
+                            bool isBusy;
                             //If creature is dead and close to the campfire, we kill it and we don't respawn it!
-                            if (creaturesItemsList[x].isDead && creatureHP && FireCampManager.Instance.ReturnIfCampFireIsCloseFromPositionAndBusy(scene.name, creaturesItemsList[x].myPos, out of))
+                            if (creaturesItemsList[x].isDead && creatureHP && FireCampManager.Instance.ReturnIfCampFireIsCloseFromPositionAndBusy(scene.name, creaturesItemsList[x].myPos, out isBusy))
                             {
                                 if (DebugPrintManager.Instance.enableSaveGameDebug)
                                 {
