@@ -999,7 +999,7 @@ public class SerializationManager : MonoBehaviour
             return;
         }
 
-        DropItems itemDroppedList = new DropItems
+        DropItems droppedItem = new DropItems
         {
             ResourceItemDropped = resourceItem,
             myPos = tempPosition == null ? item.transform.position : (Vector3)tempPosition,
@@ -1016,11 +1016,11 @@ public class SerializationManager : MonoBehaviour
             return;
         }
 
-        itemDroppedList.isFromLevel = isProjectileFromLevel;
+        droppedItem.isFromLevel = isProjectileFromLevel;
 
-        itemDroppedList.currentLevel = ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(item.transform.position);
+        droppedItem.currentLevel = ScenesManager.Instance.ReturnCurrentLevelFromAssetPosition(item.transform.position);
 
-        itemsDroppedList.Add(itemDroppedList);
+        itemsDroppedList.Add(droppedItem);
 
         //We want to store the player position so we can load it later.
         if (resourceItem.isCharacterDead)
@@ -1029,7 +1029,7 @@ public class SerializationManager : MonoBehaviour
         }
 
         // Moves the object into its level's scene so it unloads and saves along with that level.
-        MoveGameObjectToScene(item.gameObject, itemDroppedList.currentLevel);
+        MoveGameObjectToScene(item.gameObject, droppedItem.currentLevel);
     }
 
     public void UpdateDroppedItemPositions(string _Id, Transform itemTransform)
