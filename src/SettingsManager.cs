@@ -437,7 +437,7 @@ public class SettingsManager : MonoBehaviour
 
                 // KeyCode 0 is KeyCode.None, so the shown label is cleared instead of using
                 // charValue.
-                if (keyCode == 0)
+                if (keyCode == KeyCode.None)
                 {
                     // no key selected: the key text is cleared
                     ModifiedPlayerGlobalSettings.shortcutKeys[i].keyChar = "";
