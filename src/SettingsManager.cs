@@ -588,12 +588,12 @@ public class SettingsManager : MonoBehaviour
 
         currentGlobalSettings.resolution = SerializeResolution(currentGlobalSettings.currentResolution);     // write the resolution in these settings
 
-        GlobalSettings defaultPlayerGlobalSettings = (GlobalSettings)JsonConvert.DeserializeObject(JsonConvert.SerializeObject(currentGlobalSettings), typeOfCurrentGlobalSettings);
+        GlobalSettings copiedGlobalSettings = (GlobalSettings)JsonConvert.DeserializeObject(JsonConvert.SerializeObject(currentGlobalSettings), typeOfCurrentGlobalSettings);
 
         // Resolution is rebuilt from the string, so only width and height survive the copy.
-        defaultPlayerGlobalSettings.currentResolution = DeserializeResolution(currentGlobalSettings.resolution); // create a new resolution from string
+        copiedGlobalSettings.currentResolution = DeserializeResolution(currentGlobalSettings.resolution); // create a new resolution from string
 
-        return defaultPlayerGlobalSettings;
+        return copiedGlobalSettings;
     }
 
     /// <summary>
