@@ -154,12 +154,12 @@ public class RotatingPlatform : Gameplay
 
         while (IsAnimating)
         {
-            float colorLerpCompletion = (Time.time - _timeStartedLerping) / timeTakenDuringLerp;
+            float rotationLerpCompletion = (Time.time - _timeStartedLerping) / timeTakenDuringLerp;
             // The completion can go past 1 on the last frame. Quaternion.Slerp clamps it, so the
             // platform stops exactly at endRot.
-            rotatingPoint.transform.rotation = Quaternion.Slerp(startRot, endRot, colorLerpCompletion);
+            rotatingPoint.transform.rotation = Quaternion.Slerp(startRot, endRot, rotationLerpCompletion);
 
-            if (colorLerpCompletion >= 1f)
+            if (rotationLerpCompletion >= 1f)
             {
                 IsAnimating = false;
             }
