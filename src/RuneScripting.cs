@@ -423,7 +423,7 @@ public class ThrowingWeapon : ResourcesItem
 public class TitleTables : MonoBehaviour
 {
 
-    private static List<Titles> ReturnTitlesCount()
+    private static List<Titles> ReturnAllTitles()
     {
         // Enum.GetValues returns the titles ordered by value, so list index i is the title with
         // value i. This only holds while the values stay contiguous from 0.
@@ -461,26 +461,26 @@ public class TitleTables : MonoBehaviour
                 playerSkillsFilled += currentPlayer.playerSkills[i].currentLevel;
             }
         }
-        var titlesCount = ReturnTitlesCount();
+        var titles = ReturnAllTitles();
         // Integer division of the summed max levels by the number of titles, None included. If the
         // max-level total is smaller than the title count, the step is 0, and the early return
         // below avoids dividing by zero.
-        int stepPerPlayerLevel = playerSkillsMaxed / titlesCount.Count;
+        int stepPerPlayerLevel = playerSkillsMaxed / titles.Count;
         if (stepPerPlayerLevel <= 0)
         {
-            return titlesCount[0];
+            return titles[0];
         }
         // Title index is filled points divided by the step, minus one. Example: 9 titles and 90
         // max levels give a step of 10; 35 filled levels give 35/10 - 1 = 2, which is
         // ProfessionLvl2. Below one full step the index is -1, which falls back to the first
         // title.
         int checkedTitleIndex = playerSkillsFilled / stepPerPlayerLevel - 1;
-        if (titlesCount.Count > checkedTitleIndex && checkedTitleIndex >= 0)
+        if (titles.Count > checkedTitleIndex && checkedTitleIndex >= 0)
         {
-            return titlesCount[checkedTitleIndex];
+            return titles[checkedTitleIndex];
         }
         else
-            return titlesCount[0];
+            return titles[0];
     }
     /// <summary>
     /// The order and contiguity of the values drive the title computation above. Adding a title
