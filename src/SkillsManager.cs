@@ -318,10 +318,10 @@ public class SkillsManager : MonoBehaviour
                 if (!skill.Value.isUnlockable)
                 {
                     //we retrieve the skillCost class common class in an out variable 
-                    int? test = ReturnSkillCostClassIndexFromSkillName(skillClass, skill.Value.skillName, out bool primarySkill);
+                    int? skillCost = ReturnSkillCostClassIndexFromSkillName(skillClass, skill.Value.skillName, out bool primarySkill);
 
-                    //if test has value (meaning there's a cost) and the cost = 1 (second column, common cost) 
-                    bool common = test.HasValue && test.Value == 1;
+                    //if skillCost has value (meaning there's a cost) and the cost = 1 (second column, common cost) 
+                    bool common = skillCost.HasValue && skillCost.Value == 1;
                     
                     // Adds skills whose class is the common class, plus skills from other classes
                     // that the player's class can buy at the common cost of 1, unless they belong
