@@ -171,13 +171,13 @@ public class SpellsManager : MonoBehaviour
 
     public Spells ReturnSpellCasted(PlayerManager.Player currentPlayer, int[] spellOrder)
     {
-        foreach (var player in currentPlayer.playerSpells)
+        foreach (var spell in currentPlayer.playerSpells)
         {
             // Returns the first known spell whose combination matches the casting order exactly,
             // element by element and in the same order. Spells with no combination are skipped.
-            if (player.spellCombinaison != null && player.spellCombinaison.Length == spellOrder.Length && player.spellCombinaison.SequenceEqual(spellOrder))
+            if (spell.spellCombinaison != null && spell.spellCombinaison.Length == spellOrder.Length && spell.spellCombinaison.SequenceEqual(spellOrder))
             {
-                return player;
+                return spell;
             }
         }
 
