@@ -128,10 +128,10 @@ public class SpellDamages : MonoBehaviour
         Creatures creature = null == ProjectileOwner.Creature ? null : ProjectileOwner.Creature;
         for (int i = 0; i < players.Count; i++)
         {
-            bool resist;
+            bool isPoison;
             PlayerFormulas.PlayerResistsTheEffect(players[i], ProjectileOwner.MySpell,
-                resistance, creature, out resist);
-            PlayerFormulas.UpdatePlayerHealth(players[i], -MySpell.spellDmg, resist);
+                resistance, creature, out isPoison);
+            PlayerFormulas.UpdatePlayerHealth(players[i], -MySpell.spellDmg, isPoison);
         }
         //UI
         UICharacterDmgFeedback.Instance.SetSpellEffect(MySpell);

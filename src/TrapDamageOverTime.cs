@@ -129,8 +129,8 @@ public class TrapDamageOverTime : MonoBehaviour
             {
                 ResourcesEnum.ResistanceType resistType;
                 PlayerFormulas.PlayerIsAttackedWithSpell(myPlayers[idx], MySpell, out resistType);
-                bool hitCrit;
-                PlayerFormulas.PlayerResistsTheEffect(myPlayers[idx], MySpell, resistType, null, out hitCrit);
+                bool isPoison;
+                PlayerFormulas.PlayerResistsTheEffect(myPlayers[idx], MySpell, resistType, null, out isPoison);
             }
             else
                 PlayerFormulas.UpdatePlayerHealth(myPlayers[idx], -damages, false);
