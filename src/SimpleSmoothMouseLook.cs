@@ -295,8 +295,8 @@ public class SimpleSmoothMouseLook : MonoBehaviour
     {
         Quaternion targetOrientation = Quaternion.Euler(targetDirection);
         // Pitches by clampLookItemDownInDegrees.x, -7 by default, around the local right axis.
-        var yRotation = Quaternion.AngleAxis(clampLookItemDownInDegrees.x, targetOrientation * Vector3.right);
-        transform.localRotation = Utils.SmoothDampQuaternion(PlayerCam.transform.localRotation, yRotation, ref cameraAngleVelocity, cameraTimeToLookatItem);
+        var xRotation = Quaternion.AngleAxis(clampLookItemDownInDegrees.x, targetOrientation * Vector3.right);
+        transform.localRotation = Utils.SmoothDampQuaternion(PlayerCam.transform.localRotation, xRotation, ref cameraAngleVelocity, cameraTimeToLookatItem);
     }
     /// <summary>
     /// Checks the tile ahead for a drop. A forward hit within 4 units decides the result from the
