@@ -195,18 +195,18 @@ public class SneakItem : MonoBehaviour
         // The closed angle is negated: with closed = 30 and opened = 90, the door turns to -30
         // when closing and to 90 when opening on the chosen axis.
         int isOpening = isOpeningAccess ? 1 : -1;
-        var resultSpeed = isOpeningAccess ? openedRotationAngle : closedRotationAngle;
+        var rotationAngle = isOpeningAccess ? openedRotationAngle : closedRotationAngle;
 
         switch (rotationOrientation)
         {
             case RotationOrientation.AxeX:
-                return new Vector3(resultSpeed * isOpening, rotatingPoint.eulerAngles.y, rotatingPoint.eulerAngles.z);
+                return new Vector3(rotationAngle * isOpening, rotatingPoint.eulerAngles.y, rotatingPoint.eulerAngles.z);
 
             case RotationOrientation.AxeY:
-                return new Vector3(rotatingPoint.eulerAngles.x, resultSpeed * isOpening, rotatingPoint.eulerAngles.z);
+                return new Vector3(rotatingPoint.eulerAngles.x, rotationAngle * isOpening, rotatingPoint.eulerAngles.z);
 
             case RotationOrientation.AxeZ:
-                return new Vector3(rotatingPoint.eulerAngles.x, rotatingPoint.eulerAngles.y, resultSpeed * isOpening);
+                return new Vector3(rotatingPoint.eulerAngles.x, rotatingPoint.eulerAngles.y, rotationAngle * isOpening);
 
             default:
                 return new Vector3(0,0,0);
@@ -216,18 +216,18 @@ public class SneakItem : MonoBehaviour
     private Vector3 ReturnLocalEulerAngle()
     {
         int isOpening = isOpeningAccess ? 1 : -1;
-        var resultSpeed = isOpeningAccess ? openedRotationAngle : closedRotationAngle;
+        var rotationAngle = isOpeningAccess ? openedRotationAngle : closedRotationAngle;
 
         switch (rotationOrientation)
         {
             case RotationOrientation.AxeX:
-                return new Vector3(resultSpeed * isOpening, rotatingPoint.localEulerAngles.y, rotatingPoint.localEulerAngles.z);
+                return new Vector3(rotationAngle * isOpening, rotatingPoint.localEulerAngles.y, rotatingPoint.localEulerAngles.z);
 
             case RotationOrientation.AxeY:
-                return new Vector3(rotatingPoint.localEulerAngles.x, resultSpeed * isOpening, rotatingPoint.localEulerAngles.z);
+                return new Vector3(rotatingPoint.localEulerAngles.x, rotationAngle * isOpening, rotatingPoint.localEulerAngles.z);
 
             case RotationOrientation.AxeZ:
-                return new Vector3(rotatingPoint.localEulerAngles.x, rotatingPoint.localEulerAngles.y, resultSpeed * isOpening);
+                return new Vector3(rotatingPoint.localEulerAngles.x, rotatingPoint.localEulerAngles.y, rotationAngle * isOpening);
 
             default:
                 return new Vector3(0, 0, 0);
