@@ -147,7 +147,7 @@ public class Sudoku : MonoBehaviour
 
     void PrintGrid(ref int[,] grid)
     {
-        int[] randomNb = new int[nbOfText];
+        int[] flatGrid = new int[nbOfText];
         int counter = 0;
 
         for (int row = 0; row < sizeTable; row++)
@@ -155,12 +155,12 @@ public class Sudoku : MonoBehaviour
             for (int col = 0; col < sizeTable; col++)
             {
 
-                randomNb[counter] = grid[row, col];
+                flatGrid[counter] = grid[row, col];
                 counter++;
             }
         }
 
-        StartCoroutine(LerpedOutput(randomNb));
+        StartCoroutine(LerpedOutput(flatGrid));
     }
 
     bool FindUnassignedLocation(int[,] grid, ref int row, ref int col)
