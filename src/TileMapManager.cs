@@ -159,10 +159,10 @@ public class TileMapManager : MonoBehaviour
         {
             if (AllTileMapsDict.ContainsKey(CurrentPlayerLevel))
             {
-                var spritegp = AllTileMapsDict[CurrentPlayerLevel].environmentTileMap.GetSprite(gridPosition);
-                var spriteenvi = AllTileMapsDict[CurrentPlayerLevel].gameplayTileMap.GetSprite(gridPosition);
-                var index = AllTileMapsDict[CurrentPlayerLevel].extraWallsTileMap.GetSprite(gridPosition);
-                Debug.Log("Clicked Tiles: gp: " + spriteenvi + " envi: " + spritegp + " extra walls: " + index);
+                var spriteenvi = AllTileMapsDict[CurrentPlayerLevel].environmentTileMap.GetSprite(gridPosition);
+                var spritegp = AllTileMapsDict[CurrentPlayerLevel].gameplayTileMap.GetSprite(gridPosition);
+                var spriteExtraWalls = AllTileMapsDict[CurrentPlayerLevel].extraWallsTileMap.GetSprite(gridPosition);
+                Debug.Log("Clicked Tiles: gp: " + spritegp + " envi: " + spriteenvi + " extra walls: " + spriteExtraWalls);
             }
             else
             {
