@@ -208,8 +208,7 @@ public class TileMapManager : MonoBehaviour
             {
                 Vector3 calcPoint = Tilemap.GetCellCenterLocal(Tilemap.WorldToCell(gridPosition));
                 Debug.Log(gridPosition.ToString() + " " + calcPoint.ToString());
-                var cord = CurrentNotesLevel.GetSprite(gridPosition);
-                Debug.Log(cord);
+                Debug.Log(CurrentNotesLevel.GetSprite(gridPosition));
             }
 
             if (!ReturnIfNoteExists(gridPosition))
