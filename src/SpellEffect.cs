@@ -57,9 +57,8 @@ public class SpellEffect : MonoBehaviour
     void SetSpellPosition()
     {
         // Three units ahead of the player, raised by offsetSpellSpawnUp.
-        Vector3 playerPos = PlayerMovement.Instance.playerTr.position + PlayerMovement.Instance.playerTr.TransformDirection(Vector3.forward) * 3f
+        transform.position = PlayerMovement.Instance.playerTr.position + PlayerMovement.Instance.playerTr.TransformDirection(Vector3.forward) * 3f
                             + PlayerMovement.Instance.offsetSpellSpawnUp * Vector3.up;
-        transform.position = playerPos;
     }
 
     IEnumerator FireWithDelay()
