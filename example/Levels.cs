@@ -835,17 +835,17 @@ public static partial class GameHost
         Relay(volume.gameObject, _ => used.UpdatePlayerInsideTriggerVolumeEvent(true), _ => used.UpdatePlayerInsideTriggerVolumeEvent(false), true);
         var step = volume.gameObject.AddComponent<IncrementOnDestroyGeneric>();
         step.questAttributes.Add(new IncrementOnDestroyGeneric.QuestAttributes { questName = quest, shouldUpdateQuestManagerOnActiveQuestOnly = true, shouldCompleteQuestAutomatically = true, questEntry = 1 });
-        var door = PuzzleTrigger<QuestTriggerGameplay>("QuestTrigger", level, position, "DoorQuest");
+        var trigger = PuzzleTrigger<QuestTriggerGameplay>("QuestTrigger", level, position, "DoorQuest");
         // [QuestItemIsUsed.OnEnable: on a load its event fires the trigger before any Start, and a toggle reads the state its
         // Start registers (EventActivationToggle.UpdateProperties)] the trigger opens the door alone, not its sides' toggle
-        door.objectToTrigger = door.objectToTrigger.Take(1).ToArray();
-        door.isTriggerOnce = true;
-        door.gameObject.SetActive(true);
+        trigger.objectToTrigger = trigger.objectToTrigger.Take(1).ToArray();
+        trigger.isTriggerOnce = true;
+        trigger.gameObject.SetActive(true);
         var passage = place.AddComponent<QuestUnlockPassage>();
         Get<System.Collections.Generic.List<GameObject>>(passage, "creatureTileWeights").Add(Add<CreatureTilesWeight>("CreatureTilesWeight", place.transform).gameObject);
         var requirement = new QuestItemIsUsed.QuestRequirement { requiredQuestName = quest, requiredQuestState = QuestState.Active, isItemRequired = true, requiredItemType = item, isTriggeringFlash = true, OnQuestItemUsed = new UnityEngine.Events.UnityEvent(), triggerEventsOnQuestCompleted = true, OnPostFlashEvent = new UnityEngine.Events.UnityEvent() };
         requirement.OnPostFlashEvent.AddListener(step.IncrementOnCustomGameplayEvent);
-        requirement.OnQuestItemUsed.AddListener(door.ActivateGameplay);
+        requirement.OnQuestItemUsed.AddListener(trigger.ActivateGameplay);
         requirement.OnQuestItemUsed.AddListener(passage.UnlockPassage);
         used.questRequirements.Add(requirement);
         place.AddComponent<QuestGameplayController>().questItemProperties.Add(new QuestGameplayController.QuestItemProperties { questName = quest, requestedQuestState = QuestState.Active, itemsToSpawns = { volume.gameObject } });
