@@ -139,7 +139,7 @@ namespace UnityEngine
             if (original is GameObject go) return CloneGameObject(go, parent, worldStays, pose);
             if (original is Component c)
             {
-                var root = CloneGameObject(c.gameObject, parent, worldStays, pose, c, out var mappedComponent);
+                CloneGameObject(c.gameObject, parent, worldStays, pose, c, out var mappedComponent);
                 return mappedComponent;
             }
             Object clone;
