@@ -116,7 +116,7 @@ namespace Game.Tests
         [InlineData(NavigationManager.NavigationType.Ladders)]
         public void StairsAndLaddersUpTakeThePartyATileForwardAndALevelUp(NavigationManager.NavigationType type)
         {
-            NavigationSet stairsArea = GameHost.BuildNavigationSet(new Vector3(6, 0, 3), type);
+            GameHost.BuildNavigationSet(new Vector3(6, 0, 3), type);
             if (type == NavigationManager.NavigationType.Stairs)
                 GameHost.BuildNavigation<Stairs>(new Vector3(9, 0, 3), 270, NavigationGameplay.DirectionNav.Up, 3);
             else
@@ -232,7 +232,7 @@ namespace Game.Tests
             GameHost.PressKey(KeyCode.F5);
             Assert.Equal(AreaLocation.AreaLocationName.PrisonCells, SaveGameManager.CurrentSaveGameStats.Single(s => s.isQuickSave).currentAreaName);
             Assert.True(GameHost.RunUntil(() => !banner.gameObject.activeSelf));
-            AreaLocation area = GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
+            GameHost.BuildAreaLocation(new Vector3(6, 0, 3), AreaLocation.AreaLocationName.GuardWards, AreaLocation.AreaType.Interior);
             int changes = 0;
             PlayerManager.OnLocationChange count = (tool, isLevelChange) => changes++;
             PlayerManager.LocationHasChanged += count;
