@@ -232,10 +232,14 @@ public class CreatureArenas : GameplayTrigger
 	/// <param name="isDead"></param>
 	private void CreatureIsDamaged(Creatures myCreature, int dmg, bool isDead)
 	{
+		// The event is static, so every creature reports here: only the current round's own count.
+		if (!listOfArenaRules[currentRoundIndex].selectedCreaturesToActivate.Any(c => c != null && c.GetComponent<CreatureAbility>().MyCreature == myCreature))
+		{
+			return;
+		}
+
 		if (isDead)
 		{
-			// Deaths are counted from every creature that reports damage, not only this arena's,
-			// because the event is static.
 			listOfArenaRules[currentRoundIndex].nbOfDeadCreatures++;
 		}
 

@@ -420,5 +420,28 @@ namespace Game.Tests
             Assert.Equal((maelisHealth - 2, branHealth - 2), (maelis.attributes.currentHealth, bran.attributes.currentHealth));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // A spider that is not the arena's, killed beside the party while the arena's own spider still lives, ends no
+        // round: the door stays shut.
+        [Fact]
+        public void ASpiderNotTheArenasKilledDuringItsChallengeLeavesItsDoorShut()
+        {
+            TestHost.NewGame("Sword");
+            UnityEngine.Random.InitState(3);
+            CreatureHP stray = CombatJobTests.Spider(NextToTheParty);
+            CreatureArenas arena = GameHost.AddCreatureArena(LevelManager.AllLevels.PrisonCells, new Vector3(12, 0, 3));
+            GameObject gate = ((Door)arena.objectToTrigger[0]).gateCollider.gameObject;
+            CreatureHP guard = arena.listOfArenaRules[0].selectedCreaturesToActivate[0].GetComponent<CreatureHP>();
+            Assert.True(GameHost.RunUntil(() => !gate.activeSelf, 300));
+            GameHost.ClickAt(new Vector3(5, 0.5f, 4));
+            Assert.True(GameHost.RunUntil(() => gate.activeSelf && !guard.MyCreature.IscreatureHidden, 300));
+
+            for (int i = 0; i < 60 && !stray.IsDead; i++) CombatJobTests.Swing();
+            Assert.True(stray.IsDead);
+
+            Assert.False(GameHost.RunUntil(() => !gate.activeSelf, 120));
+            Assert.False(guard.IsDead);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
