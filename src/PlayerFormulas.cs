@@ -871,7 +871,13 @@ public class PlayerFormulas : MonoBehaviour
         List<Player> currentPlayers = PlayerManager.Instance.ReturnAllCharacterInTeam();
         for (int i = 0; i < currentPlayers.Count; i++)
         {
-            UpdateAllPlayersHealth(-(int)(currentPlayers[i].attributes.currentHealth * percentDmg), false, isRestoreHealth);
+            // Each member loses that share of its own health once; its items wear as from a team hit.
+            int hpModifier = -(int)(currentPlayers[i].attributes.currentHealth * percentDmg);
+            if (!isRestoreHealth)
+            {
+                DurabilityDmg.SetDurabilityLossOnGroupFall(currentPlayers[i], Mathf.Abs(hpModifier));
+            }
+            UpdatePlayerHealth(currentPlayers[i], hpModifier, false);
         }
     }
 

@@ -215,5 +215,17 @@ namespace Game.Tests
             combat.SetCreatureToCombat(false, "bat");
             Assert.False(combat.IsTeamInCombat);
         }
+
+        [Fact]
+        public void UpdatePlayersHealthBasedOnPercentage_HitsEachMemberOnceByItsOwnHealth()
+        {
+            Scene();
+            var strong = Member(100, 100);
+            var weak = Member(50, 100);
+
+            PlayerFormulas.UpdatePlayersHealthBasedOnPercentage(0.1f, false);
+
+            Assert.Equal(new[] { 90, 45 }, new[] { strong, weak }.Select(p => p.attributes.currentHealth));
+        }
     }
 }
