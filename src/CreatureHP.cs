@@ -138,10 +138,7 @@ public class CreatureHP : CreatureBase
                         isMissileCrit = true;
                         dmg *= 2;
                     }
-                    // reductionDmg is taken here and again inside UpdateHP. For example 100 dmg
-                    // with reductionDmg 20 becomes 80 here, then 80 - 16 = 64 is subtracted from
-                    // hp.
-                    dmg -= dmg * MyCreature.reductionDmg / 100f;
+                    // reductionDmg is taken once, inside UpdateHP.
 
                     if (projectile.IsMagicalProjectile) UpdateMagicalProjectile(projectile);
                     projectile.ResetOwner(true);

@@ -474,5 +474,24 @@ namespace Game.Tests
             Assert.True(GameHost.Get<Image>(portrait, "bothHandUsePanel").gameObject.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // A spider whose hide takes off nine tenths of each blow is still wounded by the tenth of an arrow's damage left.
+        [Fact]
+        public void AnArrowStillWoundsASpiderThatTakesOffNineTenthsOfEachBlow()
+        {
+            TestHost.NewGame(null);
+            TestHost.Carry("Bow");
+            TestHost.Carry("Arrow");
+            GameHost.PutInHand("Bow", true);
+            GameHost.PutInHand("Arrow", false);
+            CreatureHP spider = Spider(NextToTheParty);
+            spider.MyCreature.reductionDmg = 90;
+            float fullHP = spider.MyCreature.hp;
+
+            GameHost.PressKey(KeyCode.Alpha2);
+
+            Assert.True(GameHost.RunUntil(() => spider.MyCreature.hp < fullHP, 120));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
