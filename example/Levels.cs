@@ -822,9 +822,11 @@ public static partial class GameHost
     /// scene wires it, opens a door [QuestTriggerGameplay, once] and lifts the creatures' tile weights off the passage
     /// [QuestUnlockPassage], again when the place is built with the quest done [triggerEventsOnQuestCompleted: a load];
     /// after the flash the quest's first entry succeeds and, its entries done, the quest [IncrementOnDestroyGeneric,
-    /// shouldCompleteQuestAutomatically: QuestManager.SetQuestCompleted, its alert and rewards]. Returns the
+    /// shouldCompleteQuestAutomatically: QuestManager.SetQuestCompleted, its alert and rewards]. With onClick, a click on
+    /// its altar in the volume [its collider, CustomMouseEvents.onMouseDownEvent → TriggerOnMouseClick, as the scene wires
+    /// it] does this instead of the item [isActivationOnMouseClick, no item required]. Returns the
     /// QuestItemIsUsed; the door is its QuestTriggerGameplay's target.</summary>
-    public static QuestItemIsUsed BuildQuestItemPlace(Vector3 position, string quest, ResourcesEnum.QuestType item)
+    public static QuestItemIsUsed BuildQuestItemPlace(Vector3 position, string quest, ResourcesEnum.QuestType item, bool onClick = false)
     {
         var level = LevelRoot(LevelManager.AllLevels.PrisonCells);
         var place = Child("QuestItemPlace", level);
@@ -843,11 +845,18 @@ public static partial class GameHost
         trigger.gameObject.SetActive(true);
         var passage = place.AddComponent<QuestUnlockPassage>();
         Get<System.Collections.Generic.List<GameObject>>(passage, "creatureTileWeights").Add(Add<CreatureTilesWeight>("CreatureTilesWeight", place.transform).gameObject);
-        var requirement = new QuestItemIsUsed.QuestRequirement { requiredQuestName = quest, requiredQuestState = QuestState.Active, isItemRequired = true, requiredItemType = item, isTriggeringFlash = true, OnQuestItemUsed = new UnityEngine.Events.UnityEvent(), triggerEventsOnQuestCompleted = true, OnPostFlashEvent = new UnityEngine.Events.UnityEvent() };
+        var requirement = new QuestItemIsUsed.QuestRequirement { requiredQuestName = quest, requiredQuestState = QuestState.Active, isItemRequired = !onClick, isActivationOnMouseClick = onClick, requiredItemType = item, isTriggeringFlash = true, OnQuestItemUsed = new UnityEngine.Events.UnityEvent(), triggerEventsOnQuestCompleted = true, OnPostFlashEvent = new UnityEngine.Events.UnityEvent() };
         requirement.OnPostFlashEvent.AddListener(step.IncrementOnCustomGameplayEvent);
         requirement.OnQuestItemUsed.AddListener(trigger.ActivateGameplay);
         requirement.OnQuestItemUsed.AddListener(passage.UnlockPassage);
         used.questRequirements.Add(requirement);
+        if (onClick)
+        {
+            var altar = Add<BoxCollider>("Altar", place.transform);
+            altar.transform.position = position + Vector3.up * 0.5f;
+            altar.size = Vector3.one * 0.5f;
+            altar.gameObject.AddComponent<CustomMouseEvents>().onMouseDownEvent.AddListener(used.TriggerOnMouseClick);
+        }
         place.AddComponent<QuestGameplayController>().questItemProperties.Add(new QuestGameplayController.QuestItemProperties { questName = quest, requestedQuestState = QuestState.Active, itemsToSpawns = { volume.gameObject } });
         place.SetActive(true);
         return used;

@@ -283,12 +283,14 @@ public class QuestItemIsUsed : MonoBehaviour
         for (int i = 0; i < questRequirements.Count; i++)
         {
             // A requirement passes when every enabled check holds: an empty quest name skips the
-            // state check, and entry 0 skips the entry check.
+            // state check, entry 0 skips the entry check, and one without an item answers only its
+            // own activation (an item's use, or a click or custom event).
             if (debugIgnoreRequirements || 
                 (
             ((string.IsNullOrEmpty(questRequirements[i].requiredQuestName) || QuestLog.GetQuestState(questRequirements[i].requiredQuestName) == questRequirements[i].requiredQuestState)
              && (questRequirements[i].requiredQuestEntryCompleted == 0 || QuestLog.GetQuestEntryState(questRequirements[i].requiredQuestName, questRequirements[i].requiredQuestEntryCompleted) == QuestState.Success))
              && (!questRequirements[i].isNPCRequired || PlayerManager.Instance.ReturnIfCharacterInTeam(questRequirements[i].requiredNPC)))
+             && (questRequirements[i].isItemRequired || (item == null) == (questRequirements[i].isActivationOnMouseClick || questRequirements[i].isActivationOnCustomEvent))
              && (!questRequirements[i].isItemRequired || (item != null && item.resourcesItem.itemName == (questRequirements[i].requiredItemType.ToString()))))
             {
                 completedRequirements.Add(questRequirements[i]);

@@ -160,6 +160,26 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        [Fact]
+        public void AQuestPlaceOpenedByAClickIgnoresAnItemUsedInItsVolume()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            CustomMouseEvents sign = GameHost.BuildSign("AltarChalice", new Vector3(4.5f, 0.5f, 4), "BronzeChalice");
+            QuestItemIsUsed place = GameHost.BuildQuestItemPlace(new Vector3(4, 0, 3), "BronzeChalice", ResourcesEnum.QuestType.ChaliceBronze, true);
+            GameHost.ClickAt(sign.transform.position);
+            Assert.True(GameHost.RunUntil(() => QuestLog.GetQuestState("BronzeChalice") == QuestState.Active, 300));
+
+            // The chalice used in the place's volume does nothing there; a click on its altar opens the door.
+            TestHost.Carry("ChaliceBronze");
+            ItemJobTests.ClickHand(GameHost.PutInHand("ChaliceBronze", true).isRightHandSlot, PointerEventData.InputButton.Right);
+            GameHost.Wait(3);
+            Assert.False(PuzzleQuestJobTests.IsOpen("DoorQuest"));
+            Assert.Contains(PlayerManager.Instance.ReturnCharacterPlayer().inventory, i => i.resourcesItem.itemName == "ChaliceBronze");
+            GameHost.ClickAt(place.transform.position + Vector3.up * 0.5f);
+            Assert.True(GameHost.RunUntil(() => PuzzleQuestJobTests.IsOpen("DoorQuest"), 600));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // The bank's hideout list (B): its network's name, then each hideout's line and whether its found mark shows.
         static string[] HideoutList()
         {
