@@ -510,6 +510,18 @@ public static partial class GameHost
         return chain;
     }
 
+    /// <summary>A pull chain (BuildChain) whose target hides a barrier while the chain is on and shows it again when off
+    /// [ItemActivationToggle, a Gameplay keyed by its id: the barrier among its itemsToDeactivate]. Returns the barrier.</summary>
+    public static GameObject BuildBarrierToggle(Vector3 chainPosition)
+    {
+        var toggle = LevelObject("ItemActivationToggle", Cells, chainPosition, "ItemActivationToggle").AddComponent<ItemActivationToggle>();
+        var barrier = Child("Barrier", toggle.transform);
+        toggle.itemsToDeactivate = new[] { barrier };
+        var chain = PullChain("BarrierChain", chainPosition, toggle);
+        foreach (var go in new Component[] { toggle, chain }) go.gameObject.SetActive(true);
+        return barrier;
+    }
+
     // A hidden object, and an event that shows or hides it as the inspector wires it [GameObject.SetActive].
     static UnityEngine.Events.UnityEvent ShowEvent(GameObject target, bool show)
     {

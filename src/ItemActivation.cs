@@ -143,9 +143,9 @@ public class ItemActivation : Gameplay
         //First, disable all unwanted items
         foreach (GameObject go in itemsToDeactivate)
         {
-            // Only objects that are currently active are touched, so an inactive object is never
-            // switched on when the gameplay is false.
-            if (go.activeSelf)
+            // Only objects not yet in the target state are touched, so a false gameplay switches
+            // back on what a true one switched off.
+            if (go.activeSelf == isGameplayEnabled)
             {
                 go.SetActive(!isGameplayEnabled);
             }

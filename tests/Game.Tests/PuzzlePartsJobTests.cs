@@ -213,5 +213,18 @@ namespace Game.Tests
             Assert.True(IsOpen("DoorSequence"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void ABarrierHiddenWhileItsChainIsOnShowsAgainWhenTheChainTurnsOff()
+        {
+            GameObject barrier = GameHost.BuildBarrierToggle(LeftWall[0]);
+            GameHost.Wait(0.5f);
+
+            Click(LeftWall[0]);
+            Assert.False(barrier.activeSelf);
+            Click(LeftWall[0]);
+            Assert.True(barrier.activeSelf);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
