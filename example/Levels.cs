@@ -522,6 +522,27 @@ public static partial class GameHost
         return barrier;
     }
 
+    /// <summary>A door that opens once the puzzle is solved and its trap runs no more [ActionMonitoring, a GameplayTrigger
+    /// keyed by its id, opening DoorMonitoring]: a trap that its lever switches on and off (BuildTrapGeneric), its
+    /// StartRotating and StopRotating wired to DisableBehaviorEvent and EnableBehaviorEvent (a behaviour running, then
+    /// stopped), and the solution, a pull chain whose EventActivation raises SuccessBehaviorEvent, as the inspector wires
+    /// them. Returns the trap's lever.</summary>
+    public static Lever BuildActionMonitoring(Vector3 trapPosition, Vector3 leverPosition, Vector3 chainPosition)
+    {
+        var monitoring = PuzzleTrigger<ActionMonitoring>("ActionMonitoring", Cells, chainPosition, "DoorMonitoring");
+        monitoring.gameObject.SetActive(true);
+        var lever = BuildTrapGeneric(trapPosition, leverPosition);
+        var trap = (TrapGeneric)lever.objectToTrigger[0];
+        PlayerLoop.AddPersistentListener(trap.StartRotating, monitoring, nameof(ActionMonitoring.DisableBehaviorEvent));
+        PlayerLoop.AddPersistentListener(trap.StopRotating, monitoring, nameof(ActionMonitoring.EnableBehaviorEvent));
+        var solution = LevelObject("MonitoringSolution", Cells, chainPosition, "MonitoringSolution").AddComponent<EventActivation>();
+        solution.eventsToExecute = new[] { new UnityEngine.Events.UnityEvent() };
+        PlayerLoop.AddPersistentListener(solution.eventsToExecute[0], monitoring, nameof(ActionMonitoring.SuccessBehaviorEvent));
+        var chain = PullChain("MonitoringChain", chainPosition, solution);
+        foreach (var go in new Component[] { solution, chain }) go.gameObject.SetActive(true);
+        return lever;
+    }
+
     // A hidden object, and an event that shows or hides it as the inspector wires it [GameObject.SetActive].
     static UnityEngine.Events.UnityEvent ShowEvent(GameObject target, bool show)
     {

@@ -41,11 +41,12 @@ public class ActionMonitoring : GameplayTrigger
 
     public void SuccessBehaviorEvent()
     {
-        // Success only activates when no behaviour is running; otherwise activation waits.
+        // Success fires only when no behaviour is running; otherwise activation waits for the
+        // count to reach zero.
+        properties.isActivated = true;
+        UpdateProperties(null);
         if (properties.currentRunningBehaviors < 1)
         {
-            properties.isActivated = true;
-            UpdateProperties(null);
             UpdateBehaviour();
         }
 

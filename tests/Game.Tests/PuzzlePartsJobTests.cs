@@ -226,5 +226,19 @@ namespace Game.Tests
             Assert.True(barrier.activeSelf);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void ASolutionFoundWhileTheTrapRunsOpensTheDoorOnceTheTrapIsStopped()
+        {
+            Lever lever = GameHost.BuildActionMonitoring(new Vector3(6, 1, 1.5f), new Vector3(4.5f, 1, 3), LeftWall[0]);
+            GameHost.Wait(0.5f);
+
+            Click(lever.transform.position);
+            Click(LeftWall[0]);
+            Assert.False(IsOpen("DoorMonitoring"));
+            Click(lever.transform.position);
+            Assert.True(IsOpen("DoorMonitoring"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
