@@ -43,7 +43,7 @@ public class Recipes : MonoBehaviour
         {
             foreach (KeyValuePair<string, string> values in ResourcesEnum.ReturnLootItems(list[i]))
             {
-                RecipesManager.Instance.AddRecipeToPlayerRecipeList(values.Key, out bool isRecipeAlreadyKnown);
+                RecipesManager.Instance.AddRecipeToPlayerRecipeList(values.Key, out bool isRecipeAlreadyKnown, false);
 
                 if (!isRecipeAlreadyKnown)
                 {

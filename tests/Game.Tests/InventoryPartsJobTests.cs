@@ -162,6 +162,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABookOfANewRecipeTeachesItWithASingleNewRecipeMessage()
+        {
+            GameHost.BuildRecipeBook(GameHost.LevelRoot(LevelManager.AllLevels.PrisonCells), new Vector3(6, 0, 3), new ResourcesEnum.LootableItems { OneHandWeaponType = ResourcesEnum.OneHandWeaponType.ShortSword });
+            GameHost.ClickAt(new Vector3(6, 0, 3));
+            GameHost.Wait(1);
+
+            Assert.True(ResourceManager.Instance.IsRecipeFound("ShortSword"));
+            Assert.Equal(new[] { "New recipe found!" }, TestHost.Messages().Where(m => m.Contains("recipe")));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void HoveringAStationsRecipeShowsTheCraftingTooltipWithItsMaterialsHaveAndNeedCounts()
         {
             TestHost.Carry("Wood", 6);
