@@ -139,8 +139,8 @@ public class BehaviorTree : AStar
             new(-tileSize, 0),
         };
 
-        // Shared static field. The most recently started creature becomes the owner of the next
-        // node names.
+        // Fields of this instance: each creature paths from, and names its nodes after, its own
+        // object.
         myCurrentAI = this.gameObject;
         myCurrentAITr = myCurrentAI.transform;
         if (!creaturePatrol)
