@@ -484,7 +484,7 @@ public class DragHandler : MonoBehaviour, IPointerClickHandler
 
                     // Check if we are over pocket or normal crafting zone.
                     int craftingSlot = (currentItemSiblingPosition >= UICraftingPlayersInventory.NbOfPocketsSlots ? (currentItemSiblingPosition - UICraftingPlayersInventory.NbOfPocketsSlots) : currentItemSiblingPosition);
-                    dataUpdatedResult = InventoryManager.Instance.UpdateInventory(resourcesItem, int.Parse(ItemBeingDragged.GetComponentInChildren<TextMeshProUGUI>().text), craftingSlot, InventoryManager.InventorySection.BackPack);
+                    dataUpdatedResult = InventoryManager.Instance.UpdateInventory(resourcesItem, int.Parse(ItemBeingDragged.GetComponentInChildren<TextMeshProUGUI>().text), craftingSlot, Item.inventorySection);
 
                 }
                 else if (currentInventorySection == InventoryManager.InventorySection.Bank)

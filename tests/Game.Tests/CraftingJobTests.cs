@@ -671,5 +671,30 @@ namespace Game.Tests
             Assert.Equal((1, "1"), (Count(hero, "Wood"), wood.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // In the crafting panel (C), a wood taken with shift from the stack in the first pocket and clicked back on it joins
+        // that stack, not the rock in the backpack's first cell.
+        [Fact]
+        public void AUnitTakenFromAPocketsStackInTheCraftingInventoryGoesBackOnThatStack()
+        {
+            TestHost.Carry("Rock");
+            TestHost.Carry("Wood", 3);
+            GameHost.PressKey(KeyCode.C);
+            Transform pocket = TestHost.Find<UICraftingPlayersInventory>().transform.GetChild(0);
+            LeftClick(TestHost.Find<DragHandler>(d => d.name == "Wood" && d.GetComponentInParent<UICraftingPlayersInventory>() != null).gameObject);
+            LeftClick(pocket.GetComponentInChildren<Slot>().gameObject);
+            PlayerLoop.SetKey(KeyCode.LeftShift, true);
+            PlayerLoop.RunFrame();
+            LeftClick(pocket.GetComponentInChildren<DragHandler>().gameObject);
+            PlayerLoop.SetKey(KeyCode.LeftShift, false);
+            Assert.Equal("1", DragHandler.ItemBeingDragged.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            LeftClick(pocket.GetComponentInChildren<DragHandler>().gameObject);
+
+            Assert.Null(DragHandler.ItemBeingDragged);
+            Assert.Equal(new[] { "Rockx1@BackPack[0]", "Woodx3@Pockets[0]" }, hero.inventory.Select(i => $"{i.resourcesItem.itemName}x{i.resourcesItem.currentStackable}@{i.inventorySection}[{i.slotIndex}]").OrderBy(x => x));
+            Assert.Equal("3", pocket.GetComponentInChildren<DragHandler>().GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
