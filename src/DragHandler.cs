@@ -409,7 +409,7 @@ public class DragHandler : MonoBehaviour, IPointerClickHandler
 
                 if (MySlot.inventorySectionPickedUp == InventoryManager.InventorySection.Bank)
                 {
-                    Item = BankManager.instance.ReturnSerializedItemFromBank(currentItemSiblingPosition);
+                    Item = BankManager.instance.ReturnSerializedItemFromBank(BankManager.instance.ReturnBankItemPositionFromBankSlot(currentItemSiblingPosition).Value);
                 }
                 else if (MySlot.inventorySection == InventoryManager.InventorySection.Crafting)
                 {

@@ -720,5 +720,33 @@ namespace Game.Tests
             Assert.Equal(new[] { "Wooden arrow|Missing Description|Damage: 2-4|Weight: 0.1kg", "(equipped) Arrow|Missing Description|Damage: 2-4|Weight: 0.1kg" }, Cards());
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // In the hideout's bank, the stack of wood put in its third cell, its only item: a second shift-click takes one
+        // more unit.
+        [Fact]
+        public void EachShiftClickOnTheBanksStackTakesOneMoreUnit()
+        {
+            TestHost.Carry("WoodLog", 3);
+            BankHideout door = GameHost.BuildHideoutDoor(Level, new Vector3(4.5f, 0, 3), "HideoutPrisonCells01", new Vector3(6, 0, 3), Stand);
+            GameHost.RunUntil(() => false, 3);
+            GameHost.ClickAt(door.transform.position);
+            Assert.True(GameHost.RunUntil(() => HideoutManager.Instance.ReturnIfHideoutAlreadyActivated("HideoutPrisonCells01"), 2000));
+            TakeFromBackpack("WoodLog");
+            GameHost.PressKey(KeyCode.B);
+            Transform bank = UIMainWindow.instance.bank.transform.Cast<Transform>().First(t => t.name == "BankSlots");
+            ClickSlot(bank.GetChild(2));
+
+            // Each click with shift held (the frames after a click let the keys go).
+            for (int click = 0; click < 2; click++)
+            {
+                PlayerLoop.SetKey(KeyCode.LeftShift, true);
+                PlayerLoop.RunFrame();
+                ClickSlot(bank.GetChild(2));
+            }
+
+            Assert.Equal("2", DragHandler.ItemBeingDragged.GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.Equal(1, BankManager.instance.bankItems.Single().resourcesItem.currentStackable);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
