@@ -76,7 +76,7 @@ public class UICharacterInGame : MonoBehaviour, IBeginDragHandler, IEndDragHandl
     /// <summary>
     /// Null when indexPosInCharactersList is still -1, or past the list (a portrait left from before a
     /// save with fewer characters was loaded, until the level's load replaces it). The drop branch in OpenOrAddToInventory
-    /// dereferences it without a check.
+    /// then refuses the item.
     /// </summary>
     public PlayerManager.Player MyPlayer
     {
@@ -182,8 +182,8 @@ public class UICharacterInGame : MonoBehaviour, IBeginDragHandler, IEndDragHandl
         // check if the player is adding an item
         if (DragHandler.ItemBeingDragged != null)
         {
-            // the character is dead
-            if (MyPlayer.IsPlayerDead)
+            // no character behind the portrait yet, or the character is dead
+            if (MyPlayer == null || MyPlayer.IsPlayerDead)
             {
                 UIAudioManager.Instance.PlayForbiddenItem();
                 return;
