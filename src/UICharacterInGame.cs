@@ -196,8 +196,8 @@ public class UICharacterInGame : MonoBehaviour, IBeginDragHandler, IEndDragHandl
 
             // The member is refused only when the inventory is full and no existing stack has room
             // left. itemSucces is filled only by the stack check.
-            if (InventoryManager.Instance.ReturnIfInventoryFull(MyPlayer, out _)
-                && !InventoryManager.Instance.ReturnIfInventoryHasStackableSpaceForItem(MyPlayer, item.resourcesItem, out _, out itemSucces))
+            if (!InventoryManager.Instance.ReturnIfInventoryHasStackableSpaceForItem(MyPlayer, item.resourcesItem, out _, out itemSucces)
+                && InventoryManager.Instance.ReturnIfInventoryFull(MyPlayer, out _))
             {
                 if (UIMessageManager.Instance)
                 {

@@ -748,5 +748,22 @@ namespace Game.Tests
             Assert.Equal(1, BankManager.instance.bankItems.Single().resourcesItem.currentStackable);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // Twenty logs on the cursor dropped on the portrait of their member, who carries three more and has free cells: the
+        // three become twenty and the three over stay on the cursor.
+        [Fact]
+        public void AStackDroppedOnThePortraitFillsTheMembersStackAndKeepsTheRestOnTheCursor()
+        {
+            TestHost.Carry("WoodLog", 20);
+            TestHost.Carry("WoodLog", 3);
+            TakeFromBackpack("WoodLog");
+
+            GameHost.PointerClick(UICharacterInGamePosition.Instance.charactersPlayerOrder[0].uICharacterInGame.gameObject);
+            GameHost.RunUntil(() => false, 3);
+
+            Assert.Equal(new[] { "WoodLogx20@BackPack[1]" }, Inventory());
+            Assert.Equal("3", DragHandler.ItemBeingDragged.GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
