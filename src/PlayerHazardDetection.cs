@@ -18,6 +18,7 @@ public class PlayerHazardDetection : MonoBehaviour
     [SerializeField] private List<GameObject> vfxEffects = new List<GameObject>();
     private List<Collider> MyBounds { get; set; } = new List<Collider>();
     [SerializeField] private bool IsTargetInsideBounds { get; set; }
+    private bool IsHazardCounted { get; set; }
     [Tooltip("If true, we delay the action before the trigger activates.")]
     [SerializeField] private bool delayTrigger;
     [SerializeField] private float delayOnEnter;
@@ -49,17 +50,24 @@ public class PlayerHazardDetection : MonoBehaviour
             PlayerIsInHazard?.Invoke(true, hazardType);
         }
         WaterManager.Instance.IsPlayerInHazard = true;
+        IsHazardCounted = true;
         WaterManager.Instance.HazardType = hazardType;
     }
 
     /// <summary>
-    /// Clears the shared hazard flag and type, and raises the exit event when the player leaves.
+    /// Clears the shared hazard flag and type, and raises the exit event when the player leaves
+    /// after the hazard took hold.
     /// </summary>
     public void ExitedTrigger(Collider other)
     {
         if (TagsList.CompareColliderTagWithPlayer(other))
         {
             StopAllCoroutines();
+            if (!IsHazardCounted)
+            {
+                return;
+            }
+            IsHazardCounted = false;
             WaterManager.Instance.IsPlayerInHazard = false;
             if (WaterManager.Instance.IsPlayerInHazard)
             {

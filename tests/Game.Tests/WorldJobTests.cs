@@ -941,5 +941,19 @@ namespace Game.Tests
             Assert.InRange(Gauge().fillAmount, 0.1f, 0.3f);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // A delayed cloud left before it takes hold, then entered again: this time it takes hold.
+        [Fact]
+        public void ADelayedCloudLeftBeforeItTakesHoldTakesHoldWhenThePartyComesBack()
+        {
+            GameHost.BuildHazard(new Vector3(6, 0, 3), WaterManager.HazardEnumType.Poison, delay: 2);
+            Step(KeyCode.W);
+            Step(KeyCode.S);
+            Step(KeyCode.W);
+            GameHost.Wait(3);
+
+            Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
