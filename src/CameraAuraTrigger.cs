@@ -15,6 +15,7 @@ public class CameraAuraTrigger : MonoBehaviour
 
     Color DirectionalLightColor { get; set; }
     LightShadows DirectionalLightShadows { get; set; }
+    bool IsDirectionalLightSaved { get; set; }
 
     [Tooltip("The default aura settings before entering the nightmare more")]
     [SerializeField]
@@ -70,6 +71,7 @@ public class CameraAuraTrigger : MonoBehaviour
             DirectionalLightIntensity = light.intensity;
             DirectionalLightColor = light.color;
             DirectionalLightShadows = light.shadows;
+            IsDirectionalLightSaved = true;
         }
         else
         {
@@ -96,8 +98,7 @@ public class CameraAuraTrigger : MonoBehaviour
     }
 
     /// <summary>
-    /// Restoring only happens if entry saved values first; otherwise the defaults (zero intensity,
-    /// clear color) are written to the light.
+    /// Restoring only happens if entry saved values first; otherwise the light is left as it is.
     /// </summary>
     private void UpdateAuraCameraSettings()
     {
@@ -113,7 +114,7 @@ public class CameraAuraTrigger : MonoBehaviour
             }
         }
 
-        if (toggleAuraOnDirectionalLight && LightManager.Instance != null)
+        if (toggleAuraOnDirectionalLight && IsDirectionalLightSaved && LightManager.Instance != null)
         {
             // Leaves the AuraLight enabled on exit as well as on entry.
             LightManager.Instance.gameObject.GetComponentInChildren<AuraLight>(true).enabled = true;
