@@ -116,8 +116,8 @@ public class CameraAuraTrigger : MonoBehaviour
 
         if (toggleAuraOnDirectionalLight && IsDirectionalLightSaved && LightManager.Instance != null)
         {
-            // Leaves the AuraLight enabled on exit as well as on entry.
-            LightManager.Instance.gameObject.GetComponentInChildren<AuraLight>(true).enabled = true;
+            // Switches the AuraLight that entry enabled off again.
+            LightManager.Instance.gameObject.GetComponentInChildren<AuraLight>(true).enabled = false;
             SaveDirectionalLightInfo(true);
         }
     }
