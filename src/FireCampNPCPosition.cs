@@ -13,12 +13,11 @@ public class FireCampNPCPosition : MonoBehaviour
     private Transform fireCampTr;
 
     /// <summary>
-    /// Turns to face the campfire first, then moves to the npc spot. The facing direction is taken
-    /// from where the object started.
+    /// Moves to the npc spot first, then turns to face the campfire from there.
     /// </summary>
     private void Start()
     {
-        transform.LookAt(fireCampTr);
         transform.position = npcPosition.position;
+        transform.LookAt(fireCampTr);
     }
 }

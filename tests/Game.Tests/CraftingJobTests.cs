@@ -551,6 +551,25 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // At rest, each seat stands on its spot around the fire and faces the fire.
+        [Fact]
+        public void AtRestEachSeatFacesTheFireFromItsSpot()
+        {
+            UseFireCampFromTheHand();
+
+            var camp = CampMenu();
+            GameHost.RunUntil(() => false, 300);
+
+            FireCampNPCPosition[] seats = camp.GetComponentsInChildren<FireCampNPCPosition>();
+            Assert.Equal(4, seats.Length);
+            foreach (FireCampNPCPosition seat in seats)
+            {
+                Assert.Equal(seat.npcPosition.position, seat.transform.position);
+                Assert.InRange(Vector3.Angle(seat.transform.forward, camp.transform.position - seat.transform.position), 0f, 1f);
+            }
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void ALevelLoadBringsTheNightmareOfTheHardestRuleWhoseMinimumLevelThePlayerHas()
         {
