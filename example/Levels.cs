@@ -1560,6 +1560,19 @@ public static partial class GameHost
         return dark;
     }
 
+    /// <summary>A flickering lamp [FlickeringLightDistance: within flickerDistance of the party its light flickers
+    /// (FlickeringLight) and casts its soft shadows; farther it does neither], its light set to soft shadows and the
+    /// lamp's mesh that FlickeringLight watches.</summary>
+    public static FlickeringLightDistance BuildFlickeringLamp(Vector3 position, LevelManager.AllLevels level = LevelManager.AllLevels.PrisonCells)
+    {
+        var go = LevelObject("FlickeringLamp", LevelRoot(level), position);
+        go.AddComponent<Light>().shadows = LightShadows.Soft;
+        go.AddComponent<FlickeringLight>().attachedMesh = Add<MeshRenderer>("Lamp", go.transform);
+        var lamp = go.AddComponent<FlickeringLightDistance>();
+        go.SetActive(true);
+        return lamp;
+    }
+
     /// <summary>A teleport pad on a tile, on from the start [TeleportPlayer, a Gameplay keyed by its id:
     /// its trigger child, TeleportTrigger.OnTriggerEnter, sends the party that stops on it to the
     /// destination, facing its way], with its sounds; the same trigger, tagged Teleport, sends a thrown item or a spell

@@ -45,10 +45,10 @@ public class FlickeringLightDistance : MonoBehaviour
                     flickeringLight.enabled = true;
                 }
 
-                // Near the player, the light uses soft shadows and vertex mode. Far away, it uses
-                // no shadows and pixel mode.
+                // Near the player, the light uses soft shadows and pixel mode. Far away, it uses
+                // no shadows and vertex mode.
                 lightFlicker.shadows = LightShadows.Soft;
-                lightFlicker.renderMode = LightRenderMode.ForceVertex;
+                lightFlicker.renderMode = LightRenderMode.ForcePixel;
             }
         }
         else if (Vector3.Distance(this.goPosition, PlayerPositionManager.Player.transform.position) > flickerDistance)
@@ -61,7 +61,7 @@ public class FlickeringLightDistance : MonoBehaviour
             }
 
             lightFlicker.shadows = LightShadows.None;
-            lightFlicker.renderMode = LightRenderMode.ForcePixel;
+            lightFlicker.renderMode = LightRenderMode.ForceVertex;
         }
     }
 

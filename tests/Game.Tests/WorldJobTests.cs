@@ -955,5 +955,19 @@ namespace Game.Tests
             Assert.Equal((WaterManager.HazardEnumType.Poison, true), (WaterManager.Instance.HazardType, WaterManager.Instance.IsPlayerInHazard));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // A flickering lamp beyond its distance from the party lights per vertex with no shadows; a step brings the
+        // party within it, and the lamp lights per pixel, casting its soft shadows.
+        [Fact]
+        public void AFlickeringLampCastsItsSoftShadowsPerPixelOnceThePartyComesNear()
+        {
+            Light lamp = GameHost.BuildFlickeringLamp(new Vector3(16, 1.5f, 3)).GetComponent<Light>();
+            PlayerLoop.RunFrame();
+            Assert.Equal((LightShadows.None, LightRenderMode.ForceVertex), (lamp.shadows, lamp.renderMode));
+
+            Step(KeyCode.W);
+            Assert.Equal((LightShadows.Soft, LightRenderMode.ForcePixel), (lamp.shadows, lamp.renderMode));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
 }
 }
