@@ -197,7 +197,7 @@ public class Cinematics : MonoBehaviour
         }
 
         // on cinematic start
-        if (videoPlayer.isPlaying && videoPlayerTime >= cinematicPropertiesPlaying[currentTextIndex].startTime && !cinematicPropertiesPlaying[currentTextIndex].hasPlayed && !IsCinematicCompleted)
+        if (videoPlayer.isPlaying && currentTextIndex < cinematicPropertiesPlaying.Count && videoPlayerTime >= cinematicPropertiesPlaying[currentTextIndex].startTime && !cinematicPropertiesPlaying[currentTextIndex].hasPlayed && !IsCinematicCompleted)
         {
 			DisplaySubtitle();
 		}

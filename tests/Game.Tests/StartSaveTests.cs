@@ -527,6 +527,19 @@ namespace Game.Tests
             Assert.False(second.isActiveAndEnabled);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // An outro that has no subtitles plays to its end all the same, and the game returns to the menu.
+        [Fact]
+        public void AnOutroWithNoSubtitlesPlaysToItsEndAndReturnsToTheMenu()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            TestHost.Find<Cinematics>().cinematicPropertiesOutro.Clear();
+
+            PlayerEndGame.Instance.StartEndGame();
+
+            Assert.True(GameHost.RunUntil(() => TestHost.LoadedScenes().Contains("MainMenu") && LevelManager.Instance.IsMainMenuAvailable, 20000, true));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     
 
         [Fact]
