@@ -1014,7 +1014,7 @@ public class DebugMethods : MonoBehaviour
     public void StreamLevel(string levelName)
     {
         bool isSceneFound = false;
-        bool isRootFound;
+        bool isRootMissing;
 
         // look for scene
         for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++)
@@ -1023,7 +1023,7 @@ public class DebugMethods : MonoBehaviour
                 isSceneFound = true;
         }
 
-        var isRootActive = ReturnIfRootIsActivated(levelName, out isRootFound);
+        var isRootActive = ReturnIfRootIsActivated(levelName, out isRootMissing);
 
         // A scene that is already open with its root active gets unloaded. The unload callback
         // fires before the async unload starts, so listeners see the scene while it is still
@@ -1033,10 +1033,10 @@ public class DebugMethods : MonoBehaviour
             LevelManager.Instance.TriggerCallBackEventForUnloadingScenes(new List<string>() { levelName });
             UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(levelName);
         }
-        else if (isRootFound)
-            UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(levelName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
-        else
+        else if (isRootMissing)
             StartCoroutine(ActivateSceneRootGameObject(levelName));
+        else
+            UnityEngine.SceneManagement.SceneManager.GetSceneByName(levelName).GetRootGameObjects().Where(x => x.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.InitializeLevel))).ToList().ForEach(x => x.SetActive(true));
     }
 
     /// <summary>

@@ -672,5 +672,24 @@ namespace Game.Tests
                 list.Cast<Transform>().Select(t => t.GetComponent<TextMeshProUGUI>().text));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // The debug panel's streaming list: a click on PrisonCave, loaded hidden beside PrisonCells, shows its root
+        // without a second copy, and a click on CastleCourtyard, not loaded, loads it with its root shown.
+        [Fact]
+        public void TheStreamingListShowsAHiddenLevelInPlaceAndLoadsAMissingOneShown()
+        {
+            Play();
+            DebugMethods debug = TestHost.Find<DebugMethods>();
+            Assert.True(GameHost.Click(debug.openPanel) && GameHost.Click(debug.streamingLevels));
+            bool Shown(string level) => TestHost.Find<SceneContainer>(x => x.name == level).gameObject.activeSelf;
+            Assert.False(Shown("PrisonCave"));
+
+            Assert.True(GameHost.Click(TestHost.DebugEntry("PrisonCave")) && GameHost.Click(TestHost.DebugEntry("CastleCourtyard")));
+            GameHost.RunUntil(() => false, 10);
+
+            Assert.Single(TestHost.LoadedScenes(), "PrisonCave");
+            Assert.True(Shown("PrisonCave") && Shown("CastleCourtyard"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
