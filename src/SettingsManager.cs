@@ -680,9 +680,15 @@ public class SettingsManager : MonoBehaviour
             // We save difficulty level anyway
             DifficultyLevelManager.DifficultyLevel saveDifficultyLevel = CurrentPlayerGlobalSettings.difficultyLevel;
 
-            // We revert the settings back to default
-            ModifiedPlayerGlobalSettings = SerializeNewSettings(GameDefaultPlayerGlobalSettings);  // deep copying settings
-            CurrentPlayerGlobalSettings = SerializeNewSettings(GameDefaultPlayerGlobalSettings);    // deep copying settings
+            // We revert the chosen category back to default: its panel has put its defaults in the current settings,
+            // the keys, the language and the difficulty are taken here, and the modified settings follow
+            if (currentSettingCategory == SettingCategory.Keys)
+                CurrentPlayerGlobalSettings.shortcutKeys = SerializeNewSettings(GameDefaultPlayerGlobalSettings).shortcutKeys;
+            else if (currentSettingCategory == SettingCategory.Language)
+                CurrentPlayerGlobalSettings.currentLanguage = GameDefaultPlayerGlobalSettings.currentLanguage;
+            else if (currentSettingCategory == SettingCategory.Game)
+                CurrentPlayerGlobalSettings.difficultyLevel = GameDefaultPlayerGlobalSettings.difficultyLevel;
+            ModifiedPlayerGlobalSettings = SerializeNewSettings(CurrentPlayerGlobalSettings);  // deep copying settings
             
             // Checking if the player is in the main menu scene or not
             if (UIMainMenu.Instance == null)
@@ -694,7 +700,7 @@ public class SettingsManager : MonoBehaviour
         }
 
 		// We need to serialize the struct variables
-		UpdateAllKeysInSettings(isSavingModifiedSettings, isRevertToDefault);
+		UpdateAllKeysInSettings(isSavingModifiedSettings, isRevertToDefault && currentSettingCategory == SettingCategory.Keys);
 
         // We need to copy the shortcut key script references into the current settings
         UpdateAllKeysScriptRef(true, isRevertToDefault);

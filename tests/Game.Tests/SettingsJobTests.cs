@@ -584,5 +584,24 @@ namespace Game.Tests
             Assert.Equal(DifficultyLevelManager.DifficultyLevel.Normal, DifficultyLevelManager.Instance.ReturnDifficultyProperties().difficultyLevel);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // Reverting a page to its defaults leaves the other pages' applied settings: the Game page's inverted camera and
+        // the Keys page's rebinding stay through the Audio page's revert, and the Keys page's revert gives the key back.
+        [Fact]
+        public void RevertingAPageToItsDefaultsLeavesTheOtherPagesSettings()
+        {
+            OpenSettings(SettingsManager.SettingCategory.Game);
+            Assert.True(GameHost.Click(GameHost.Get<Toggle>(TestHost.Find<UISettingsGame>(), "cameraHorizontal")) && GameHost.Click(Apply));
+            Assert.True(Category(SettingsManager.SettingCategory.Keys));
+            Rebind(nameof(InputsList.kbInputInventory), KeyCode.U);
+            Assert.True(GameHost.Click(Apply));
+            Button revert = GameHost.Get<Button>(TestHost.Find<UISettingsConfirm>(), "cancelButton");
+
+            Assert.True(Category(SettingsManager.SettingCategory.Audio) && GameHost.Click(revert));
+            Assert.Equal((true, KeyCode.U), (SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal, InputsList.kbInputInventory));
+            Assert.True(Category(SettingsManager.SettingCategory.Keys) && GameHost.Click(revert));
+            Assert.Equal((true, KeyCode.I), (SettingsManager.CurrentPlayerGlobalSettings.invertCamHorizontal, InputsList.kbInputInventory));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
