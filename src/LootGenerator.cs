@@ -251,9 +251,9 @@ public class LootGenerator : MonoBehaviour
         if (PlayerPositionManager.Instance && PlayerPositionManager.Instance.MyPlayer != null)
             positionsInsideBounds = RemoveTilesFromSelection(PlayerPositionManager.Instance.MyPlayer.PlayerLastKnownPosition, positionsInsideBounds);
 
-        // Entries only reduce the budget when the list is below maxLootSpawn; each live item or
-        // item ready to respawn takes one slot and clears its surrounding tiles.
-        if (generatedLootProperties.Count < maxLootSpawn)
+        // Each live item or item ready to respawn in the list takes one slot of the budget and
+        // clears its surrounding tiles.
+        if (generatedLootProperties.Count > 0)
         {
             for (int i = 0; i < generatedLootProperties.Count; i++)
             {

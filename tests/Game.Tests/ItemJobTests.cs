@@ -609,6 +609,26 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The level's loot generator (its GUID kept, as its scene holds it) built again after the quick save is loaded: the
+        // saved flower still lying there takes its whole budget, and no second flower spawns.
+        [Fact]
+        public void AfterAReloadALootGeneratorWhoseLootStillLiesSpawnsNoMore()
+        {
+            LootGenerator generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
+            GameHost.RunUntil(() => false, 30);
+            string id = generator.GetComponent<GUIDGenerator>()._id;
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+
+            generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
+            generator.GetComponent<GUIDGenerator>()._id = id;
+            GameHost.RunUntil(() => false, 30);
+            Assert.Single(generator.generatedLootProperties);
+            Assert.Single(UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None), d => d.name == "FlowerRed");
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 6. harvesting and digging (digging: the shovel above) ----
 
         [Fact]
