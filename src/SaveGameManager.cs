@@ -1257,10 +1257,11 @@ public class SaveGameManager : MonoBehaviour
             }
             catch (System.Exception ex)
             {
-                // A failure here is only logged: every record read before the failing one has
-                // already replaced live state and every later one keeps whatever ClearGame left,
-                // so the game continues with partly loaded data.
+                // A failure here is logged and thrown on to the caller: every record read before the
+                // failing one has already replaced live state and every later one keeps whatever
+                // ClearGame left, so the game must not continue as if the save had loaded.
                 Debug.LogError("Deserialization error: " + ex.Message + " Error Stream Position: " + fileStream.Position);
+                throw;
             }
         }
     }

@@ -651,5 +651,30 @@ namespace Game.Tests
             Assert.Empty(environment.GetComponentsInChildren<PlayerCustomizationFireCamp>());
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // A quick save cut short partway through its records: F9 fails with the read error, and the game does not go on
+        // as if it had reloaded the save.
+        [Fact]
+        public void F9OnAQuickSaveCutShortFailsInsteadOfGoingOnAsReloaded()
+        {
+            Assert.True(GameHost.NewGame("Maelis"));
+            GameHost.PressKey(KeyCode.F5);
+            string file = saves + PathsList.ReturnQuickSaveGameFile();
+            File.WriteAllBytes(file, File.ReadAllBytes(file).Take((int)new FileInfo(file).Length * 3 / 5).ToArray());
+            int reloaded = 0;
+            SaveGameManager.OnSaveGameIsReloaded count = () => reloaded++;
+            SaveGameManager.SaveGameIsReloaded += count;
+            try
+            {
+                GameHost.PressKey(KeyCode.F9);
+                GameHost.RunUntil(() => PlayerLoop.Exceptions.Count > 0, 600);
+            }
+            finally
+            {
+                SaveGameManager.SaveGameIsReloaded -= count;
+            }
+            Assert.Equal(0, reloaded);
+            Assert.IsType<EndOfStreamException>(Assert.Single(PlayerLoop.Exceptions));
+        }
     }
 }
