@@ -142,11 +142,13 @@ public class GenerateThumbnails : MonoBehaviour
                             }
                         }
 
+                        var isRotationForced = false;
                         for (int z = 0; z < categories[x].forceRotationItems.Count; z++)
                         {
                             if (i.name.Contains(categories[x].forceRotationItems[z].itemName, System.StringComparison.OrdinalIgnoreCase))
                             {
                                 go.transform.eulerAngles = categories[x].forceRotationItems[z].forcedRotation;
+                                isRotationForced = true;
                                 
                                 // Holds the capture until pauseOnScreenshot is cleared in the
                                 // inspector, so the pose can be adjusted by hand while the
@@ -171,8 +173,9 @@ public class GenerateThumbnails : MonoBehaviour
                         }
 
                         // Without rotateFirst the default angle is applied only after the camera
-                        // has been placed, so the bounds come from the unrotated pose.
-                        if (!categories[x].rotateFirst && !categories[x].useCustomRotation) go.transform.eulerAngles = new Vector3(0, 0, defaultRotationItems);
+                        // has been placed, so the bounds come from the unrotated pose; a forced
+                        // rotation keeps its pose.
+                        if (!categories[x].rotateFirst && !categories[x].useCustomRotation && !isRotationForced) go.transform.eulerAngles = new Vector3(0, 0, defaultRotationItems);
 
 
                         Path = PathsList.ReturnGeneratedItems() + categories[x].categoryName + "/";

@@ -691,5 +691,31 @@ namespace Game.Tests
             Assert.True(Shown("PrisonCave") && Shown("CastleCourtyard"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        // The thumbnails generator's Lights category (neither rotating first nor using its custom rotation) given a forced
+        // rotation for the torch as it opens: the torch's picture is taken in that pose.
+        [Fact]
+        public void TheThumbnailsGeneratorTakesAnItemOfAForcedRotationInThatPose()
+        {
+            string picture = PathsList.ReturnGeneratedItems() + "Lights/Torch.png";
+            if (File.Exists(picture)) File.Delete(picture);
+            var forced = new GenerateThumbnails.ForceRotationItem { itemName = "Torch", forcedRotation = new Vector3(0, 90, 0) };
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> opened =
+                (scene, mode) => UnityEngine.Object.FindAnyObjectByType<GenerateThumbnails>()?.categories[0].forceRotationItems.Add(forced);
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += opened;
+            try
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("ThumbnailsGenerator", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+                Assert.True(GameHost.RunUntil(() => File.Exists(picture), 300));
+            }
+            finally
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= opened;
+            }
+
+            Assert.Equal(0f, Vector3.Distance(forced.forcedRotation, TestHost.Find<Transform>(x => x.name == "Torch(Clone)").eulerAngles), 3);
+            File.Delete(picture);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
