@@ -251,8 +251,8 @@ public class LootGenerator : MonoBehaviour
         if (PlayerPositionManager.Instance && PlayerPositionManager.Instance.MyPlayer != null)
             positionsInsideBounds = RemoveTilesFromSelection(PlayerPositionManager.Instance.MyPlayer.PlayerLastKnownPosition, positionsInsideBounds);
 
-        // Each live item or item ready to respawn in the list takes one slot of the budget and
-        // clears its surrounding tiles.
+        // Each live item or item still waiting to respawn in the list takes one slot of the budget
+        // and clears its surrounding tiles.
         if (generatedLootProperties.Count > 0)
         {
             for (int i = 0; i < generatedLootProperties.Count; i++)
@@ -270,8 +270,8 @@ public class LootGenerator : MonoBehaviour
                     }
                     else
                     {
-                        //If the item can be respawned, we remove the current position from selection
-                        if (ReturnIfItemCanBeRespawned(generatedLootProperties[i].timeOfRespawn))
+                        //If the item can't be respawned yet, we remove the current position from selection
+                        if (!ReturnIfItemCanBeRespawned(generatedLootProperties[i].timeOfRespawn))
                         {
                             positionsInsideBounds =
                                 RemoveTilesFromSelection(generatedLootProperties[i].itemPosition, positionsInsideBounds);

@@ -629,6 +629,30 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The level's loot generator built again after the quick save is loaded (its GUID kept), its flower taken before the
+        // save: the flower waiting for its respawn delay keeps its slot, and no new flower spawns.
+        [Fact]
+        public void ALootGeneratorsTakenFlowerIsNotBackOnAReloadBeforeItsRespawnDelay()
+        {
+            LootGenerator generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
+            GameHost.RunUntil(() => false, 30);
+            string id = generator.GetComponent<GUIDGenerator>()._id;
+            WorldJobTests.Step(KeyCode.W);
+            ClickOn(WorldItem("FlowerRed"));
+            Assert.Equal("FlowerRed", DragHandler.ItemBeingDragged.name);
+            WorldJobTests.Step(KeyCode.S);
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+
+            generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
+            generator.GetComponent<GUIDGenerator>()._id = id;
+            GameHost.RunUntil(() => false, 30);
+            Assert.Single(generator.generatedLootProperties);
+            Assert.Null(WorldItem("FlowerRed"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // ---- 6. harvesting and digging (digging: the shovel above) ----
 
         [Fact]
