@@ -1036,7 +1036,7 @@ public class DebugMethods : MonoBehaviour
         else if (isRootMissing)
             StartCoroutine(ActivateSceneRootGameObject(levelName));
         else
-            UnityEngine.SceneManagement.SceneManager.GetSceneByName(levelName).GetRootGameObjects().Where(x => x.CompareTag(TagsList.ReturnSelectedTag(TagsList.TagsLists.InitializeLevel))).ToList().ForEach(x => x.SetActive(true));
+            LevelManager.Instance.EnableSceneRootPrefab(levelName, true);
     }
 
     /// <summary>

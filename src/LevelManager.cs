@@ -1048,7 +1048,7 @@ public class LevelManager : MonoBehaviour
         }
     }
 
-    private void EnableSceneRootPrefab(string sceneName, bool isVisible)
+    public void EnableSceneRootPrefab(string sceneName, bool isVisible)
     {
         for (int i = 0; i < SceneManager.sceneCount; i++)
         {
