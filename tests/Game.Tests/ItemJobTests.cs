@@ -609,6 +609,19 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A quick save and its load, then the level's loot generator built again with the GUID it had, as its scene holds it.
+        static LootGenerator ReloadedLootGenerator(string id)
+        {
+            GameHost.PressKey(KeyCode.F5);
+            GameHost.PressKey(KeyCode.F9);
+            Assert.True(GameHost.WaitForLevel());
+
+            LootGenerator generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
+            generator.GetComponent<GUIDGenerator>()._id = id;
+            GameHost.RunUntil(() => false, 30);
+            return generator;
+        }
+
         // The level's loot generator (its GUID kept, as its scene holds it) built again after the quick save is loaded: the
         // saved flower still lying there takes its whole budget, and no second flower spawns.
         [Fact]
@@ -617,13 +630,7 @@ namespace Game.Tests
             LootGenerator generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
             GameHost.RunUntil(() => false, 30);
             string id = generator.GetComponent<GUIDGenerator>()._id;
-            GameHost.PressKey(KeyCode.F5);
-            GameHost.PressKey(KeyCode.F9);
-            Assert.True(GameHost.WaitForLevel());
-
-            generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
-            generator.GetComponent<GUIDGenerator>()._id = id;
-            GameHost.RunUntil(() => false, 30);
+            generator = ReloadedLootGenerator(id);
             Assert.Single(generator.generatedLootProperties);
             Assert.Single(UnityEngine.Object.FindObjectsByType<LootRandomInstantiate>(FindObjectsSortMode.None), d => d.name == "FlowerRed");
             Assert.Empty(PlayerLoop.Exceptions);
@@ -641,13 +648,7 @@ namespace Game.Tests
             ClickOn(WorldItem("FlowerRed"));
             Assert.Equal("FlowerRed", DragHandler.ItemBeingDragged.name);
             WorldJobTests.Step(KeyCode.S);
-            GameHost.PressKey(KeyCode.F5);
-            GameHost.PressKey(KeyCode.F9);
-            Assert.True(GameHost.WaitForLevel());
-
-            generator = GameHost.BuildLootGenerator(Level, new Vector3(7.5f, 0, 3), new Vector3(6, 2, 3), "PrisonCellsGenerator");
-            generator.GetComponent<GUIDGenerator>()._id = id;
-            GameHost.RunUntil(() => false, 30);
+            generator = ReloadedLootGenerator(id);
             Assert.Single(generator.generatedLootProperties);
             Assert.Null(WorldItem("FlowerRed"));
             Assert.Empty(PlayerLoop.Exceptions);
