@@ -482,7 +482,9 @@ public class PlayerFormulas : MonoBehaviour
         }
         else
         {
-            xp = currentCreature.baseXP * (1 - (currentCreature.level - (float)currentPlayer.attributes.currentLevel) / xpPlayerModifier);
+            // Creatures below the player's level lose 1 / xpPlayerModifier of base XP per level of
+            // difference, down to none. Base 100, creature level 8 against player level 10 gives 100 * 0.6 = 60.
+            xp = currentCreature.baseXP * Mathf.Max(0, 1 - (currentPlayer.attributes.currentLevel - (float)currentCreature.level) / xpPlayerModifier);
         }
 
         return Mathf.RoundToInt(xp);

@@ -188,6 +188,26 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // A spider that Maelis has outgrown by two levels since it woke gives her a fifth less of its base XP a level
+        // of difference when she falls on it.
+        [Fact]
+        public void ASpiderTwoLevelsBelowThePartyGivesThreeFifthsOfItsBaseXP()
+        {
+            PlayerManager.Player maelis = TestHost.NewGame(null);
+            GameHost.BuildGround(new Vector3(3, -9, 0));
+            CreatureHP spider = CombatJobTests.Spider(new Vector3(3, -9, 0));
+            while (maelis.attributes.currentLevel < spider.MyCreature.level + 2) TestHost.Console("XPAdd " + (maelis.attributes.nextXPLevel - maelis.attributes.currentXp));
+            GameHost.PressKey(KeyCode.Quote);
+            int xp = maelis.attributes.currentXp;
+            WorldJobTests.Step(KeyCode.E);
+
+            WorldJobTests.Step(KeyCode.W);
+
+            Assert.True(spider.IsDead);
+            Assert.Equal(Mathf.RoundToInt(spider.MyCreature.baseXP * 0.6f), maelis.attributes.currentXp - xp);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // The arena's lever starts its challenge: its door closes and the party is in combat; the spider of each round wakes
         // beside the party in turn, the second once the first is dead, and the rounds cleared the door opens again.
         [Fact]
