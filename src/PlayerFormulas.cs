@@ -1736,7 +1736,7 @@ public class PlayerFormulas : MonoBehaviour
         {
             if (currentSpellsArmor[i].spellName == SpellName.LightSphere.ToString())
             {
-                lightMultiplier = 1 + (currentSpellsArmor[i].buffBonus / 100);
+                lightMultiplier = 1 + (currentSpellsArmor[i].buffBonus / 100f);
             }
         }
 

@@ -227,5 +227,19 @@ namespace Game.Tests
 
             Assert.Equal(new[] { 90, 45 }, new[] { strong, weak }.Select(p => p.attributes.currentHealth));
         }
+
+        [Fact]
+        public void ArmorReduction_LightSphereBuffWidensTheAbsorbedShare()
+        {
+            Scene();
+            var plain = Member(100, 100);
+            var lit = Member(100, 100);
+            var sphere = Spell(ResourcesEnum.SpellName.LightSphere.ToString(), SpellType.Buff);
+            sphere.buffBonus = 50;
+            SpellsManager.Instance.AddSpellToPlayerBuff(lit, sphere, null);
+
+            // No armour: 14 / 6 rounds to 2% absorbed, and the sphere's half again to 4%.
+            Assert.Equal(new[] { 98f, 96f }, new[] { plain, lit }.Select(p => PlayerFormulas.ReturnDamagesWithArmorReduction(p, 100)));
+        }
     }
 }
