@@ -475,10 +475,11 @@ public static class DeepCloner
     #region // - source target pairs -
 
     /// <summary>
-    /// Copies into the caller's existing target. The shorter overloads below default to properties
+    /// Copies into the caller's target, passed by ref so that an instance a copier builds in its place (a copy
+    /// constructor's, an array of another length) reaches the caller. The shorter overloads below default to properties
     /// only, public only, no copy constructors and skipping null non-writable lists.
     /// </summary>
-    public static void DeepCopyTo<T>(T source, T target,
+    public static void DeepCopyTo<T>(T source, ref T target,
         bool propertiesOnly, bool publicOnly, bool allowCopyConstructors, bool nonWritableNullListsCanBeSkipped)
         where T : class
     {
@@ -491,7 +492,7 @@ public static class DeepCloner
             propertiesOnly, publicOnly, allowCopyConstructors, nonWritableNullListsCanBeSkipped);
     }
 
-    public static void DeepCopyTo<T>(T source, T target,
+    public static void DeepCopyTo<T>(T source, ref T target,
         bool propertiesOnly, bool publicOnly, bool allowCopyConstructors)
         where T : class
     {
@@ -499,22 +500,22 @@ public static class DeepCloner
             propertiesOnly, publicOnly, allowCopyConstructors, true);
     }
 
-    public static void DeepCopyTo<T>(T source, T target, bool propertiesOnly, bool publicOnly) where T : class
+    public static void DeepCopyTo<T>(T source, ref T target, bool propertiesOnly, bool publicOnly) where T : class
     {
         DeepCopyTo_Core(source, ref target, propertiesOnly, publicOnly, false, true);
     }
 
-    public static void DeepCopyTo<T>(T source, T target, bool propertiesOnly) where T : class
+    public static void DeepCopyTo<T>(T source, ref T target, bool propertiesOnly) where T : class
     {
         DeepCopyTo_Core(source, ref target, propertiesOnly, true, false, true);
     }
 
-    public static void DeepCopyTo<T>(T source, T target) where T : class
+    public static void DeepCopyTo<T>(T source, ref T target) where T : class
     {
         DeepCopyTo_Core(source, ref target, true, true, false, true);
     }
 
-    public static void DeepCopyTo<T>(T source, T target, DeepClonerSettings settings) where T : class
+    public static void DeepCopyTo<T>(T source, ref T target, DeepClonerSettings settings) where T : class
     {
         if (settings == null)
         {

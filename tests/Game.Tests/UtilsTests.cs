@@ -129,5 +129,22 @@ namespace Game.Tests
             RaiseTorchLightHasChanged(Torchelight.TorchIntensity.Half, item);
             Assert.Equal(1f, flame.intensity);
         }
+
+        public class Marked
+        {
+            public string Name { get; set; }
+            public Marked() { }
+            public Marked(Marked other) { Name = other.Name + " copied"; }
+        }
+
+        [Fact]
+        public void DeepCopyTo_ACopyConstructorsInstanceReachesTheCallersTarget()
+        {
+            var target = new Marked();
+
+            DeepCloner.DeepCopyTo(new Marked { Name = "Sword" }, ref target, true, true, true, true);
+
+            Assert.Equal("Sword copied", target.Name);
+        }
     }
 }
