@@ -1212,7 +1212,7 @@ public static partial class GameHost
         colours.colorTextDecreaseStat = Color.red;
     }
 
-    // [SettingsManager.ApplyQualitySettings: without it, it stops before VSync] the main camera's
+    // [SettingsManager.ApplyQualitySettings] the main camera's
     // post-processing volume, whose ambient occlusion the graphics settings turn on and off.
     static void AddPostProcessVolume(GameObject camera)
     {

@@ -757,16 +757,13 @@ public class SettingsManager : MonoBehaviour
             UpdateClipPlanes(mainCamera);
 
             PostProcessVolume postProcessVolume = mainCamera.GetComponentInChildren<PostProcessVolume>(true);
-            if (!postProcessVolume){
-                // Returning here also skips the vSync update and the SettingsApplied event.
-                return;
-            }
+            if (postProcessVolume){
+                // Ambient occlusion is toggled from the game settings
+                postProcessVolume.profile.TryGetSettings(out AmbientOcclusion ambientOcclusion);
+                ambientOcclusion.enabled.value = CurrentPlayerGlobalSettings.ambiantOcclusion;
 
-            // Ambient occlusion is toggled from the game settings
-            postProcessVolume.profile.TryGetSettings(out AmbientOcclusion ambientOcclusion);
-            ambientOcclusion.enabled.value = CurrentPlayerGlobalSettings.ambiantOcclusion;
-            
-            Utils.DebugCustomDisplay(true, this.gameObject, Utils.DebugCode.HighWarning, $"We need to change that section as now we have multiple post process volumes in the maps!");
+                Utils.DebugCustomDisplay(true, this.gameObject, Utils.DebugCode.HighWarning, $"We need to change that section as now we have multiple post process volumes in the maps!");
+            }
         }
 
         // Vsync
