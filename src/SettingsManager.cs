@@ -759,8 +759,8 @@ public class SettingsManager : MonoBehaviour
             PostProcessVolume postProcessVolume = mainCamera.GetComponentInChildren<PostProcessVolume>(true);
             if (postProcessVolume){
                 // Ambient occlusion is toggled from the game settings
-                postProcessVolume.profile.TryGetSettings(out AmbientOcclusion ambientOcclusion);
-                ambientOcclusion.enabled.value = CurrentPlayerGlobalSettings.ambiantOcclusion;
+                if (postProcessVolume.profile.TryGetSettings(out AmbientOcclusion ambientOcclusion))
+                    ambientOcclusion.enabled.value = CurrentPlayerGlobalSettings.ambiantOcclusion;
 
                 Utils.DebugCustomDisplay(true, this.gameObject, Utils.DebugCode.HighWarning, $"We need to change that section as now we have multiple post process volumes in the maps!");
             }
