@@ -954,11 +954,11 @@ public class InventoryManager : MonoBehaviour
         return result;
     }
     
-    public void UpdateInventoryFromUnstackingItem(PlayerManager.Player myPlayer,int slotPos,int quantity)
+    public void UpdateInventoryFromUnstackingItem(PlayerManager.Player myPlayer,int slotPos,InventorySection section,int quantity)
     {
         for (int i = 0; i < myPlayer.inventory.Count; i++)
         {
-            if(myPlayer.inventory[i].slotIndex == slotPos)
+            if(myPlayer.inventory[i].inventorySection == section && myPlayer.inventory[i].slotIndex == slotPos)
             {
                 myPlayer.inventory[i].resourcesItem.currentStackable += quantity;
 

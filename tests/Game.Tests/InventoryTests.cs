@@ -134,6 +134,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UnstackingFromABackpackSlotLeavesThePocketStackInTheSameSlotIndexAlone()
+        {
+            PlayerManager players = World(Wood);
+            PlayerManager.Player player = Join(players, true, 1, 1);
+            InventoryManager.Instance.UpdateInventory(Get("Wood"), 20);
+            InventoryManager.Instance.UpdateInventory(Get("Wood"), 5);
+            Assert.Equal(new[] { (Section.BackPack, 0, 20), (Section.Pockets, 0, 5) },
+                player.inventory.Select(x => (x.inventorySection, x.slotIndex, x.resourcesItem.currentStackable)));
+
+            InventoryManager.Instance.UpdateInventoryFromUnstackingItem(player, 0, Section.BackPack, -8);
+
+            Assert.Equal(new[] { (Section.BackPack, 0, 12), (Section.Pockets, 0, 5) },
+                player.inventory.Select(x => (x.inventorySection, x.slotIndex, x.resourcesItem.currentStackable)));
+        }
+
+        [Fact]
         public void DrinkingAHealthPotionHealsUpToMaximumAndLeavesAnEmptyFlaskInItsSlot()
         {
             PlayerManager players = World(new Potion { itemName = "HealthPotion", affectedStat = "Healing", bonusStat = 30 }, new Refined { itemName = "PotionEmpty" });
