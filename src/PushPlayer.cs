@@ -38,6 +38,13 @@ public class PushPlayer : MonoBehaviour
 
     private void OnDisable()
     {
+        // Disabling stops the push coroutine before its end, so its stun and camera effect are
+        // lifted here.
+        if (IsPushingPlayer)
+        {
+            CameraEffects.Instance.TriggerStunEffect(false);
+            PlayerMovement.Instance.IsTeamStunned = false;
+        }
         IsPushingPlayer = false;
     }
 

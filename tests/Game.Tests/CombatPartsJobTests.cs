@@ -282,6 +282,23 @@ namespace Game.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        // The boss switched off while its spin's push still stuns the party (its push stopped with it): the stun lifts and
+        // the party steps again.
+        [Fact]
+        public void ABossSwitchedOffMidPushLiftsItsStunFromTheParty()
+        {
+            GameObject boss = BossInItsLastStageBesideTheParty();
+            Assert.True(GameHost.RunUntil(() => PlayerMovement.Instance.IsTeamStunned, 720));
+            Assert.True(GameHost.RunUntil(() => !PlayerMovement.Instance.IsMoving, 60));
+
+            boss.SetActive(false);
+
+            Assert.False(PlayerMovement.Instance.IsTeamStunned);
+            WorldJobTests.Step(KeyCode.W);
+            Assert.Equal(new Vector3(3, 0, 3), PlayerMovement.Instance.transform.position);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         // After a new game, the console puts the boss beside the party in its last stage, where it spins.
         static GameObject BossInItsLastStageBesideTheParty()
         {
